@@ -1,0 +1,13 @@
+namespace PRIRORA.NetworkTypes
+{
+    public enum DawAutoMode
+    {
+        /// <summary>
+        /// None is 0, meaning no automation mode.
+        /// </summary>
+        None,
+        Read,
+        Write,
+        Trim
+    }
+}

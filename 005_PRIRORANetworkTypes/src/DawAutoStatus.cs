@@ -1,0 +1,20 @@
+namespace PRIRORA.NetworkTypes
+{
+    public enum DawAutoStatus
+    {
+        /// <summary>
+        /// Blank is 0 and Off is 1; the rest count up by position to TrimTouch at 9.
+        /// </summary>
+        Blank = 0,
+        Off,
+        Read,
+        Write,
+        Latch,
+        Touch,
+
+        TrimRead,
+        TrimWrite,
+        TrimLatch,
+        TrimTouch
+    }
+}

@@ -1,0 +1,22 @@
+using System.ComponentModel;
+using System.Reflection;
+
+namespace PRIRORA.NetworkTypes
+{
+    [Obfuscation(Exclude = true)]
+    public enum DawType
+    {
+        /// <summary>
+        /// The numbers are explicit and the Description is the label shown. None is 0, meaning no
+        /// DAW control. Keep the numbers fixed, because they are exchanged.
+        /// </summary>
+        [Description("None")] None = 0,
+        [Description("Pro Tools")] Hui = 1,
+        [Description("Logic Pro")] McuLogicPro = 2,
+        [Description("Cubase")] McuCubase = 3,
+        [Description("Ableton Live")] McuAbletonLive = 4,
+        [Description("Studio One")] McuStudioOne = 5,
+        [Description("LUNA")] McuLuna = 6,
+        [Description("Pyramix")] McuPyramix = 7
+    }
+}

@@ -1,0 +1,28 @@
+namespace PRIRORA.NetworkTypes
+{
+    public enum DisplayUnits : byte
+    {
+        /// <summary>
+        /// Byte-backed. Unknown is 0 and differs from Auto at 1.
+        /// </summary>
+        DisplayUnitsUnknown = 0,
+        DisplayUnitsAuto = 1,
+        DisplayUnitsSeconds = 2,
+        DisplayUnitsMinutes = 3,
+        DisplayUnitsMilliseconds = 4,
+        DisplayUnitsBpm = 5,
+        DisplayUnitsHz = 6,
+        DisplayUnitsMeters = 7,
+        DisplayUnitsCentimeters = 8,
+        DisplayUnitsFeet = 9,
+        DisplayUnitsInches = 10,
+        DisplayUnitsFrames = 11,
+        /// <summary>
+        /// The loudness units come in relative and absolute pairs, K at 12–13 and U at 14–15.
+        /// </summary>
+        DisplayUnitsRelativeLoudnessK = 12,
+        DisplayUnitsAbsoluteLoudnessK = 13,
+        DisplayUnitsRelativeLoudnessU = 14,
+        DisplayUnitsAbsoluteLoudnessU = 15
+    }
+}

@@ -1,0 +1,67 @@
+using System.ComponentModel;
+
+namespace PRIRORA.NetworkTypes.Enums.DawControl
+{
+    /// <summary>
+    /// NotSet is 0 and is shown as "None". GenericDawHost covers hosts that aren't listed. Append
+    /// new hosts after the existing ones so their numbers don't shift.
+    /// </summary>
+    public enum PluginHost
+    {
+        [Description("None")]
+        NotSet = 0,
+        [Description("Pro Tools")]
+        ProTools,
+        [Description("Logic Pro")]
+        LogicPro,
+        [Description("Cubase")]
+        Cubase,
+        [Description("Live")]
+        AbletonLive,
+        [Description("Studio One")]
+        StudioOne,
+        [Description("Bitwig")]
+        BitwigStudio,
+        [Description("Reason")]
+        Reason,
+        [Description("REAPER")]
+        Reaper,
+        [Description("FL Studio")]
+        FruityLoops,
+        [Description("Cakewalk")]
+        Cakewalk,
+        [Description("DP")]
+        DigitalPerformer,
+        [Description("Ardour")]
+        Ardour,
+        [Description("DAW Host")]
+        GenericDawHost,
+    }
+
+    /// <summary>
+    /// Unknown is 0, so the channel format must be set before it reads as Mono or Stereo.
+    /// </summary>
+    public enum PluginWrapperFormat
+    {
+        Unknown = 0,
+        Mono,
+        Stereo,
+    }
+
+    /// <summary>
+    /// HostNotSet is 0 and is shown as "Unset".
+    /// </summary>
+    public enum PluginWrapperType
+    {
+        [Description("Unset")]
+        HostNotSet = 0,
+        [Description("VST 2")]
+        HostVst2,
+        [Description("VST 3")]
+        HostVst3,
+        [Description("AAX")]
+        HostAax,
+        [Description("AU")]
+        HostAu,
+    }
+}

@@ -1,0 +1,14 @@
+namespace PRIRORA.NetworkTypes.FileAssignerArgs.Commands
+{
+    /// <summary>
+    /// Members take implicit values from zero, so an unset field reads as Save.
+    /// </summary>
+    public enum FileOperation
+    {
+        Save,
+        BackgroundAutoSave,
+        Load,
+        RestoreFromMostRecent,
+        Clear
+    }
+}

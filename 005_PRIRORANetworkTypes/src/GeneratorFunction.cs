@@ -1,0 +1,13 @@
+namespace PRIRORA.NetworkTypes
+{
+    public enum GeneratorFunction
+    {
+        /// <summary>
+        /// Generate1KTone is 0, the default function.
+        /// </summary>
+        Generate1KTone = 0,
+        GenerateVariableTone = 1,
+        GenerateWhiteNoise = 2,
+        GeneratePinkNoise = 3
+    }
+}

@@ -1,0 +1,26 @@
+namespace PRIRORA.NetworkTypes
+{
+  using System.Runtime.Serialization;
+  using ProtoBuf;
+
+  /// <summary>
+  /// Display state of a front panel LED
+  /// </summary>
+  public enum LedStatus
+  {
+    /// <summary>
+    /// Only NotSet carries EnumMember and a prefixed protobuf name; zero means no state has been
+    /// set.
+    /// </summary>
+    [EnumMember]
+    [ProtoEnum(Name = "LedStatus_NotSet", Value = 0)]
+    NotSet = 0,
+    Off = 1,
+    On = 2,
+    Flash = 3,
+    FastFlash = 4,
+    Dim = 5,
+    Pulse = 6,
+    FastPulse = 7
+  };
+}

@@ -1,0 +1,20 @@
+namespace PRIRORA.NetworkTypes
+{
+  /// <summary>
+  /// Serialization schemes available for project item mementos
+  /// </summary>
+  public enum MementoSerializationScheme
+  {
+    /// <summary>
+    /// Explicit values keep the wire and stored meaning of each scheme fixed, so existing numbers
+    /// must not be reused or reordered.
+    /// </summary>
+    DataContractLz4 = 0,
+    ProtocolBuffers = 1
+  }
+
+  /// <summary>
+  /// Callback that selects the serialization scheme for a given data major version
+  /// </summary>
+  public delegate MementoSerializationScheme SerializationSchemeDelegate(int majorVer);
+}

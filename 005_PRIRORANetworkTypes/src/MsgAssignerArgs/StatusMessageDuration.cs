@@ -1,0 +1,13 @@
+namespace PRIRORA.NetworkTypes.MsgAssignerArgs
+{
+    /// <summary>
+    /// Persistent is the zero value and so the default duration.
+    /// </summary>
+    public enum StatusMessageDuration
+    {
+        Persistent,
+        Short,
+        Standard,
+        Long
+    }
+}

@@ -1,0 +1,34 @@
+using PRIRORA.UtilsLib;
+using PRIRORA.Severity;
+using PRIRORA.Options.UI_Panel;
+using PRIRORA.Discovery;
+using PRIRORA.AuxIndexes;
+
+namespace PRIRORA.GenericFunctionLib
+{
+    /// <summary>
+    /// An enum representing the physical thing a file is associated with.
+    /// </summary>
+    public enum FileStorageFileId
+    {
+        /// <summary>
+        /// Unknown physical addressing
+        /// </summary>
+        Unknown = 0,
+
+        /// <summary>
+        /// Plugin controller file to assign to all nuc x surfaces
+        /// </summary>
+        NucleusX = 1,
+
+        /// <summary>
+        /// Plugin controller instance addressable layout files.
+        /// </summary>
+        PluginController = 2,
+
+        /// <summary>
+        /// PRIRORA12 device or template layout.
+        /// </summary>
+        Prirora12 =3
+    }
+}

@@ -1,0 +1,24 @@
+using System.ComponentModel;
+
+namespace PRIRORA.NetworkTypes
+{
+    /// <summary>
+    /// Internal is 0 and the rest count up in order (Adat is 11). Add new sources only at the end.
+    /// </summary>
+    public enum SyncSource
+    {
+        Internal = 0,
+        Word,
+        Aes,
+        VideoPal,
+        VideoNtsc,
+        Madi,
+        Ocp,
+        Blacklight,
+        Dante,
+        MadiOnBlacklight,
+        Video,
+        [Description("ADAT")]
+        Adat,
+    }
+}

@@ -1,0 +1,61 @@
+using System.Diagnostics;
+using System.IO;
+using ProtoBuf;
+using PRIRORA.ControlRoomCore.Plugin.Protobuf.EventArg;
+using PRIRORA.NetworkTypes;
+
+namespace PRIRORA.ControlRoomCore.Plugin.Functions
+{
+    /// <summary>
+    /// Assigner function for integer plugin parameters, which travel in both directions.
+    /// </summary>
+    public class PluginIntAssignerFunction : AudioParameterAssignerFunction
+    {
+        protected override DisplayAs DefaultDisplayAs => DisplayAs.Integer;
+
+        public PluginIntAssignerFunction(FunctionId functionId) : base(functionId)
+        {
+        }
+
+        public override ValueEventArgs DecodeValueMemoryStream(MemoryStream memStream)
+        {
+            // The "as" casts give null instead of throwing when the decoded type does not match.
+            return (Serializer.Deserialize<PluginIntValueEventArgs>(memStream) as PluginDataBridge).GetAsAssignerArgs() as IntValueEventArgs;
+        }
+
+        public override PrepareEventArgs DecodePrepareMemoryStream(MemoryStream memStream, out bool isUndoable, out bool isAutomatable)
+        {
+            // The stream must contain a PluginIntPrepareEventArgs message.
+            var intAssigner = Serializer.Deserialize<PluginIntPrepareEventArgs>(memStream);
+
+            isUndoable = intAssigner.PrepareEventArgs.ParameterIsUndoable;
+            isAutomatable = intAssigner.PrepareEventArgs.ParameterIsAutomatable;
+
+            return intAssigner.GetAsAssignerArgs() as PrepareEventArgs;
+        }
+
+        protected override PluginDataBridge ProcessInputForPlugin(ValueEventArgs assignerValueEventArgs)
+        {
+            // Every surface value is passed through without a type check;
+            // ConfigureFromAssignerArgs decides how it is converted.
+            var pluginValueEventArgs = new PluginIntValueEventArgs();
+            pluginValueEventArgs.ConfigureFromAssignerArgs(assignerValueEventArgs);
+            return pluginValueEventArgs;
+        }
+
+        public override void ProcessPluginInput(ValueEventArgs valueToProcess)
+        {
+            // This is only called when the Plugin has been told via a requested callback to issue a value.
+            if (valueToProcess is IntValueEventArgs)
+            {
+                // Only integer values reach the displays; any other type is traced as an error.
+                SendToDisplays(valueToProcess);
+            }
+            else
+            {
+                s_trace.TraceEvent(TraceEventType.Error, 0, "PluginIntAssignerFunction.ProcessPluginInput received input of unsupported type {0}.",
+                    valueToProcess.GetType());
+            }
+        }
+    }
+}

@@ -1,0 +1,217 @@
+namespace PRIRORA.ControlRoomCore.Daw.Init
+{
+    using System.Collections.Generic;
+    using PRIRORA.DawControl;
+
+    /// <summary>
+    /// Static table from each DAW control message to its button legends, with the short form first.
+    /// The first entry is the one LookUpLegend returns, so reordering an array changes what the
+    /// console shows.
+    /// </summary>
+    public static class CommonDawCommandLegends
+    {
+        /// <summary>
+        /// Note that the legends for each dictionary entry should be in priority order. This will be used to persist priority when an equivalent legend (whether actually
+        /// named in difference because of an explicit legend setting in DAWs, or generated from the name of the command for those not setting an explicit legend name),
+        /// is not explicitly mentioned in a config file.
+        /// Note that this is also used as an algorithm for near-matching unknown common legend code during Dynamic Legend matching. Should be reduced to as few unique 
+        /// legends as is practical while sill maintaining needed read-out. Careful cross-platform/DAW research should be required for any additions or xchanges here.
+        /// Disputed legends should be separated and alternate-legend entries created for unique DAW codes using an alternate set of custom legend names.
+        /// </summary>
+        private static readonly Dictionary<DawControlMessage, string[]> s_legendsByDawControlMessage = new Dictionary<DawControlMessage, string[]>
+        {
+            // This is just not practical to generate programmatically at this point as it is highly dependent on quirks of legend and command naming in each DAW.
+            { DawControlMessage.WSFKEY_F01, new[] { "F1" } },
+            { DawControlMessage.WSFKEY_F02, new[] { "F2" } },
+            { DawControlMessage.WSFKEY_F03, new[] { "F3" } },
+            { DawControlMessage.WSFKEY_F04, new[] { "F4" } },
+            { DawControlMessage.WSFKEY_F05, new[] { "F5" } },
+            { DawControlMessage.WSFKEY_F06, new[] { "F6" } },
+            { DawControlMessage.WSFKEY_F07, new[] { "F7" } },
+            { DawControlMessage.WSFKEY_F08, new[] { "F8" } },
+            { DawControlMessage.HuiModifierKeyAlt, new[] { "Alt" } },
+            { DawControlMessage.HuiModifierKeyShift, new[] { "Shift" } },
+            { DawControlMessage.HuiModifierKeyControl, new[] { "Ctrl" } },
+            { DawControlMessage.HuiModifierKeyOption, new[] { "Opt" } },
+            { DawControlMessage.WSFKEY_Undo, new[] { "UNDO" } },
+            { DawControlMessage.WSFKEY_Save, new[] { "SAVE" } },
+            { DawControlMessage.WSFKEY_Redo, new[] { "REDO" } },
+            { DawControlMessage.WSFKEY_Revert, new[] { "REVERT" } },
+            { DawControlMessage.HuiTransFastForward, new[] { "FF", "FORWARD" } },
+            { DawControlMessage.HuiTransRewind, new[] { "RW", "REWIND" } },
+            { DawControlMessage.HuiTransStop, new[] { "STOP" } },
+            { DawControlMessage.HuiTransPlay, new[] { "PLAY" } },
+            { DawControlMessage.HuiTransRecord, new[] { "RECORD" } },
+            { DawControlMessage.HuiTransJogScrub, new[] { "SCRUB" } },
+            { DawControlMessage.HuiTransFootStopPlay, new[] { "STOP/PLAY", "FOOT STOP/PLAY" } },
+            { DawControlMessage.HuiTransFootRecord, new[] { "RECORD", "FOOT RECORD" } },
+            { DawControlMessage.HuiTransWinKeyUserA, new[] { "USER A" } },
+            { DawControlMessage.HuiTransWinKeyUserB, new[] { "USER B" } },
+            { DawControlMessage.HuiWinKeyMix, new[] { "MIX" } },
+            { DawControlMessage.HuiWinKeyEdit, new[] { "EDIT" } },
+            { DawControlMessage.HuiWinKeyTransport, new[] { "TRANSPORT" } },
+            { DawControlMessage.HuiWinKeyMemoryLoc, new[] { "MEM-LOC" } },
+            { DawControlMessage.HuiWinKeyStatus, new[] { "STATUS" } },
+            { DawControlMessage.HuiWinKeyAlt, new[] { "ALT" } },
+            { DawControlMessage.HuiTransToolKeyTool, new[] { "TOOL" } },
+            { DawControlMessage.HuiTransToolKeyMode, new[] { "MODE" } },
+            { DawControlMessage.HuiTransToolKeyCapture, new[] { "CAPTURE" } },
+            { DawControlMessage.HuiTransToolKeySeparate, new[] { "SEPARATE" } },
+            { DawControlMessage.HuiTransToolKeyCut, new[] { "CUT" } },
+            { DawControlMessage.HuiTransToolKeyCopy, new[] { "COPY" } },
+            { DawControlMessage.HuiTransToolKeyPaste, new[] { "PASTE" } },
+            { DawControlMessage.HuiTransToolKeyDelete, new[] { "DELETE" } },
+            { DawControlMessage.HuiWinKeyAutoSuspend, new[] { "ASUSP", "AUTO SUSPEND" } },
+            { DawControlMessage.HuiWinKeyAutoEditPlugin, new[] { "AEPl", "AE PLUGIN" } },
+            { DawControlMessage.HuiWinKeyAutoEditPan, new[] { "AEPn", "AE PAN" } },
+            { DawControlMessage.HuiWinKeyAutoEditLevel, new[] { "AEVl", "AE VOL" } },
+            { DawControlMessage.HuiWinKeyAutoEditSendMute, new[] { "AESM", "AE SEND MUTE" } },
+            { DawControlMessage.HuiWinKeyAutoEditSendLevel, new[] { "AESV", "AE SEND VOL" } },
+            { DawControlMessage.HuiWinKeyAutoEditMute, new[] { "AEMt", "AE MUTE" } },
+            { DawControlMessage.HuiTransAudition, new[] { "AUD", "AUDITION" } },
+            { DawControlMessage.HuiTransAuditionPre, new[] { "PRE" } },
+            { DawControlMessage.HuiTransAuditionIn, new[] { "IN" } },
+            { DawControlMessage.HuiTransAuditionOut, new[] { "OUT" } },
+            { DawControlMessage.HuiTransAuditionPost, new[] { "POST" } },
+            { DawControlMessage.HuiTransGotoRtz, new[] { "RTZ" } },
+            { DawControlMessage.HuiTransGotoEnd, new[] { "END" } },
+            { DawControlMessage.HuiTransKeyOnLine, new[] { "OnLn", "ON-LINE" } },
+            { DawControlMessage.HuiTransKeyLoop, new[] { "LOOP" } },
+            { DawControlMessage.HuiTransKeyQuickPunch, new[] { "PUNCH", "QUICK PUNCH" } },
+            { DawControlMessage.HuiTransKeyShuttle, new[] { "SHUTTLE" } },
+            { DawControlMessage.HuiTransMarkerKeyNext, new[] { "NEXT" } },
+            { DawControlMessage.HuiTransMarkerKeyPrevious, new[] { "PREV" } },
+            { DawControlMessage.HuiTransMarkerKeyLocate, new[] { "START" } },
+            { DawControlMessage.HuiTransMarkerKeyCreate, new[] { "END" } },
+            { DawControlMessage.HuiTransMarkerKeyReset, new[] { "RESET MARKER" } },
+            { DawControlMessage.HuiWinKeyAutoStatus, new[] { "AUTO", "AUTO STATUS" }},
+            { DawControlMessage.HuiWinKeyMonitor, new[] { "MONITOR" } },
+            { DawControlMessage.HuiWinKeyGroupStatus, new[] { "GROUP", "GROUP STATUS" } },
+            { DawControlMessage.HuiWinKeyGroupSuspend, new[] { "GSUSP", "GROUP SUSPEND" } },
+            { DawControlMessage.HuiWinKeyGroupCreate, new[] { "CREATE", "GROUP CREATE" } },
+            { DawControlMessage.HuiWinPluginVpotLed1, new[] { "PL VLED 1", "PLUGIN VPOT LED 1" }},
+            { DawControlMessage.HuiWinPluginVpotLed2, new[] { "PL VLED 2", "PLUGIN VPOT LED 2" }},
+            { DawControlMessage.HuiWinPluginVpotLed3, new[] { "PL VLED 3", "PLUGIN VPOT LED 3" }},
+            { DawControlMessage.HuiWinPluginVpotLed4, new[] { "PL VLED 4", "PLUGIN VPOT LED 4" }},
+            // Soft Keys in general are legend provisional, but for matching by DAW Command Id, should allow any Command-Id specific functions to match against the Legend's Alt name before anything else.
+            // If no match is found in that manner, each function then would match against its first (and essentially only) legend.
+            // In the case of other comparisons (not specific DAW Command Ids), matching would still prefer provisional functions to matches to non-provisional ones.
+            {DawControlMessage.HuiSoftKeyTrackA, new[] {"TRACK"} },
+            {DawControlMessage.HuiSoftKeyPanA, new[] {"PAN", "PAN"} },
+            {DawControlMessage.HuiSoftKeyEqA, new[] {"EQ"} },
+            {DawControlMessage.HuiSoftKeySendsA, new[] {"SEND"} },
+            {DawControlMessage.HuiSoftKeyPluginsA, new[] {"PLUGIN"} },
+            {DawControlMessage.HuiSoftKeyInstrumentA, new[] {"INSTRUMENT"} },
+            {DawControlMessage.HuiSoftKeyRoutingA, new[] {"ROUTING"} },
+            {DawControlMessage.HuiSoftKeyIoA, new[] {"I/O"} },
+            {DawControlMessage.HuiSoftKeyDevInA, new[] {"DEVICE"} },
+            {DawControlMessage.HuiSoftKeyFxSendA, new[] {"FX SEND"} },
+            {DawControlMessage.HuiSoftKeyIfxInsA, new[] {"IFX INSERT"} },
+            {DawControlMessage.HuiSoftKeyStripA, new[] {"STRIP"} },
+            {DawControlMessage.HuiSoftKeyFxS1Ins1, new[] {"FX INSERT", "FX IFX 1st INSERT"} },
+            {DawControlMessage.HuiSoftKeyVstInstruments, new[] {"VST INSTR", "VST INSTRUMENTS"} },
+            {DawControlMessage.HuiSoftKeyMasterIns, new[] {"MSTR INS", "MSTR INSERT", "MASTER INSERT"} },
+            {DawControlMessage.HuiSoftKeyBypassA, new[] {"INS BYP", "INS BYPASS", "INSERT BYPASS"} },
+            {DawControlMessage.HuiBankSelectMidiTracks, new[] {"MIDI", "MIDI TRACKS"} },
+            {DawControlMessage.HuiBankSelectInputs, new[] {"INPUTS"} },
+            {DawControlMessage.HuiBankSelectAudioTracks, new[] {"TRACKS", "AUDIO TRACKS"} },
+            {DawControlMessage.HuiBankSelectAudioInst, new[] {"INST", "AUDIO INST", "AUDIO INSTRUMENT", "AUDIO INSTRUMENTS"} },
+            {DawControlMessage.HuiBankSelectAux, new[] {"AUX"} },
+            {DawControlMessage.HuiBankSelectBusses, new[] {"BUSSES"} },
+            {DawControlMessage.HuiBankSelectOutputs, new[] {"OUTPUTS"} },
+            {DawControlMessage.HuiBankSelectUser, new[] {"USER"} },
+            {DawControlMessage.HuiBankSelectFxChannels, new[] {"FXCHAN", "FX CHANNELS"} },
+            {DawControlMessage.HuiBankSelectRemote, new[] {"REMOTE", "REMOTE BANKS"} },
+            {DawControlMessage.HuiWinKeyProject, new[] {"PROJECT"} },
+            {DawControlMessage.HuiWinKeyMixer, new[] {"MIXER"} },
+            {DawControlMessage.HuiWinKeyLocate, new[] {"ARR/SS"} },
+            {DawControlMessage.HuiWinTrackClip, new[] {"TR/CLIP", "TRACK/CLIP"} },
+            {DawControlMessage.HuiWinKeyBrowser, new[] {"BROWSER"} },
+            {DawControlMessage.HuiWinKeyDetail, new[] {"DETAIL"} },
+            {DawControlMessage.HuiWinKeyAutoRead, new[] {"READ"} },
+            {DawControlMessage.HuiWinKeyAutoWrite, new[] {"WRITE"} },
+            {DawControlMessage.HuiWinKeyAutoTouch, new[] {"TOUCH"} },
+            {DawControlMessage.HuiWinKeyAutoLatch, new[] {"LATCH"} },
+            {DawControlMessage.HuiWinKeyAutoTrim, new[] {"TRIM"} },
+            {DawControlMessage.HuiWinKeyGroup, new[] {"GROUP"} },
+            {DawControlMessage.WSFKEY_Cancel, new[] {"CANCEL"} },
+            {DawControlMessage.WSFKEY_Enter, new[] {"ENTER"} },
+            {DawControlMessage.HuiWinKeyMarker, new[] {"MARKER"} },
+            {DawControlMessage.HuiWinKeyNudge, new[] {"NUDGE"} },
+            {DawControlMessage.HuiTransKeyCycle, new[] {"CYCLE"} },
+            {DawControlMessage.HuiTransKeyDrop, new[] {"DROP"} },
+            {DawControlMessage.HuiTransKeyReplace, new[] {"REPLACE"} },
+            {DawControlMessage.HuiTransKeyClick, new[] {"CLICK"} },
+            {DawControlMessage.HuiTransKeySolo, new[] {"SOLO"} },
+            {DawControlMessage.HuiWinKeyNameValue, new[] {"NAME/VAL", "NAME/VALUE"} },
+            {DawControlMessage.HuiWinKeyTimebase, new[] {"BARBEAT", "SMPTE/BEATS"} },
+            {DawControlMessage.WSFKEY_Flip, new[] {"FLIP"} },
+            {DawControlMessage.HuiWinKeyGlobalView, new[] {"GLOBAL", "GLOBAL VIEW"} },
+            {DawControlMessage.WSFKEY_Swap, new[] {"SWAP"} },
+            {DawControlMessage.HuiWinKeyReturnTracks, new[] {"RETURN", "RETURN TRACKS"} },
+            {DawControlMessage.HuiTransBackTimeAudio, new[] {"BTA"} },
+            {DawControlMessage.HuiTransFadersDrawMode, new[] {"DRAW"} },
+            {DawControlMessage.HuiTransFadersDisableMotors, new[] {"MOTORS"} },
+            {DawControlMessage.WSFKEY_PunchAutoPunch, new[] {"PUNCH"} },
+            {DawControlMessage.WSFKEY_PunchIn, new[] {"PUNCH IN"} },
+            {DawControlMessage.WSFKEY_PunchOut, new[] {"PUNCH OUT"} },
+            {DawControlMessage.HuiTransAutoPunch, new[] {"AUTO PUNCH"} },
+            {DawControlMessage.HuiWinSetLocAdd, new[] {"ADD", "ADD LOCATOR"} },
+            {DawControlMessage.HuiWinSetLocLeft, new[] {"LEFT", "LEFT LOC", "LEFT LOCATOR"} },
+            {DawControlMessage.HuiWinSetLocRight, new[] {"RIGHT", "RIGHT LOC", "RIGHT LOCATOR"} },
+            {DawControlMessage.HuiEditSoloClear, new[] {"SOLO CLEAR"} },
+            {DawControlMessage.HuiWinKeyClip, new[] {"CLIP", "LAUNCH CLIP"} },
+            {DawControlMessage.HuiWinKeyScene, new[] {"SCENE", "LNCH SCN", "LAUNCH SCENE"} },
+            {DawControlMessage.FN_TRACK_GAIN, new[] {"GAIN", "FADER GAIN"} },
+            {DawControlMessage.WSFKEY_rVpot, new[] {"VPOT", "V-POT"} },
+            {DawControlMessage.HuiFlagVpotLed, new[] {"VLED", "V-POT LED"} },
+            {DawControlMessage.WSFKEY_TrackMute, new[] {"MUTE"} },
+            {DawControlMessage.WSFKEY_ClearMute, new[] {"CMte", "CLEAR MUTES"} },
+            {DawControlMessage.WSFKEY_TrackSelect, new[] {"SEL"} },
+            {DawControlMessage.HuiWinRecordReady, new[] {"REC", "REC RDY", "RECORD READY"} },
+            {DawControlMessage.HuiWinAutoAutomation, new[] {"AUTO", "AUTO MODE"} },
+            {DawControlMessage.WSFKEY_TrackSolo, new[] {"SOLO"} },
+            {DawControlMessage.WSFKEY_ClearSolo, new[] {"CSol", "CLEAR SOLOS"} },
+            {DawControlMessage.WSFKEY_Zero, new[] {"0 dB"} },
+            {DawControlMessage.HuiFlagVselLed, new[] {"VSEL", "V-SEL"} },
+            {DawControlMessage.WSFKEY_rNameValue, new[] {"NAME"} },
+            {DawControlMessage.WSFKEY_AutoMode, new[] {"AUTO"} },
+            { DawControlMessage.HuiSoftkeyInsert, new[] { "INSERT" } }, // Quite the odd case (matching Insert in other DAWs or otherwise used outside of HUI concept of same).
+            {DawControlMessage.WSFKEY_Scribble, new[] {"SCRIB"} },
+            {DawControlMessage.WSFKEY_RecReady, new[] {"RRAll", "REC READY ALL"} },
+            {DawControlMessage.WSFKEY_SelectAll, new[] {"SAll", "SELECT ALL"} },
+            {DawControlMessage.WSFKEY_Reset, new[] {"ZAll", "ZERO ALL"} },
+            {DawControlMessage.WSFKEY_Home, new[] {"ZSel", "ZERO SEL", "ZERO SELECTION"} },
+            {DawControlMessage.WSFKEY_VisualDefault, new[] {"VDef", "V-SEL DEF", "V-SEL DEFAULT"} },
+            {DawControlMessage.WSFKEY_ClearArm, new[] {"DArm", "DISARM ALL"} },
+            {DawControlMessage.WSFKEY_ClearMeters, new[] {"MClr", "CLEAR CLIPPING"} },
+            {DawControlMessage.HuiWinKeyMixTimeline, new[] {"MIXR", "MIXER TIMELINE", "MIXER TIMELINE VIEW" }},
+            {DawControlMessage.HuiWinKeySpillMainBus, new[] {"SPLL", "SPLL MN BUS", "SPILL MAIN BUS"}},
+            {DawControlMessage.HuiJmpKeySendsFader, new[] {"CUES"}},
+            {DawControlMessage.HuiJmpKeySendsMute, new[] {"SENDS"}},
+            {DawControlMessage.HuiJmpKeyMixGr, new[] {"MXGR", "MIX GROUP"}},
+            {DawControlMessage.HuiJmpKeyMixBuss, new[] {"MXBS", "MIX BUS"}},
+            {DawControlMessage.HuiJmpKeyAuxGr, new[] {"AXGR", "AUX GROUP"}},
+            {DawControlMessage.HuiJmpKeyAuxBuss, new[] {"AXBS", "AUX BUS"}},
+            {DawControlMessage.HuiJmpKeyEq, new[] {"EQ"}},
+            {DawControlMessage.HuiJmpKeyDyn, new[] {"DYN"}},
+            {DawControlMessage.HuiJmpKeyMicPre, new[] {"MCPR", "MIC/PRE"}},
+            {DawControlMessage.HuiSoftKeyPrevMarker, new[] {"PREV MARKER"}},
+            {DawControlMessage.HuiSoftKeyNextMarker, new[] {"NEXT MARKER"}},
+            {DawControlMessage.HuiMeterReadout, new[] {"MeterReadout", "METER"}}
+        };
+
+        /// <summary>
+        /// Returns the shared dictionary itself, not a copy. Any caller that adds, removes or
+        /// replaces entries changes the legends that every later lookup sees, including the cached
+        /// reference held by DawCommandLegends.
+        /// </summary>
+        public static Dictionary<DawControlMessage, string[]> GetLegendsByDawControlMessageDictionary()
+        {
+            // Several legends are shared by different messages, such as "END", "RECORD", "SOLO",
+            // "AUTO", "PUNCH", "EQ" and "GROUP". Reverse matching from legend to message cannot
+            // assume a legend is unique.
+            return s_legendsByDawControlMessage;
+        }
+    }
+}

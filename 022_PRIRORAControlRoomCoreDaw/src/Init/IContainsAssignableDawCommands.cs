@@ -1,0 +1,7 @@
+namespace PRIRORA.ControlRoomCore.Daw.Init
+{
+    internal interface IContainsAssignableDawCommands
+    {
+        DawCommandFunctionIdAndNames[] AssignableDawCommands { get; }
+    }
+}

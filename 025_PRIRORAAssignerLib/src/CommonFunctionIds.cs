@@ -1,0 +1,12 @@
+namespace PRIRORA.AssignerLib
+{
+    using NetworkTypes;
+
+    public static class CommonFunctionIds
+    {
+        /// <summary>
+        /// Regularity Unassigned with regular and index 0.
+        /// </summary>
+        public static readonly FunctionId NoFunctionId = new FunctionId("No Function", AssignerRegularity.Unassigned, 0, 0);
+    }
+}

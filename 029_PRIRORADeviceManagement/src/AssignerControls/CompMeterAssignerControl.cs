@@ -1,0 +1,20 @@
+using System.Linq;
+using PRIRORA.DisplayUtils;
+using PRIRORA.MeterSlotsLib;
+using PRIRORA.NetworkTypes;
+
+namespace PRIRORA.DeviceManagement.AssignerControls
+{
+    /// <summary>
+    /// This class provides functionality to assigner controls for Tile's comp tiles. Uses 'Min'
+    /// of all values.
+    /// </summary>
+    public class CompMeterAssignerControl : InstantaneousGainMeterAssignerControl
+    {
+        public CompMeterAssignerControl(string name, AssignerRegularity regularity, int regular, int index, 
+            IHasMeterRangeInfo meterRangeInfo, TileMeterDriver meterDriver) :
+            base(name, regularity, regular, index, meterRangeInfo, meterDriver, CombineAs.Min)
+        {
+        }
+    }
+}

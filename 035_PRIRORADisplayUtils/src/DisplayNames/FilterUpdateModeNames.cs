@@ -1,0 +1,23 @@
+using PRIRORA.NetworkTypes;
+
+namespace PRIRORA.DisplayUtils.DisplayNames
+{
+    public static class FilterUpdateModeNames
+    {
+        public static string FullDisplayName(this FilterUpdateMode mode)
+        {
+            // Unlisted modes fall back to the enum name.
+            switch (mode)
+            {
+                case FilterUpdateMode.Rotating:
+                    return "Single Scene";
+                case FilterUpdateMode.Group:
+                    return "Group Scenes";
+                case FilterUpdateMode.All:
+                    return "All Scenes";
+                default:
+                    return mode.ToString();
+            }
+        }
+    }
+}

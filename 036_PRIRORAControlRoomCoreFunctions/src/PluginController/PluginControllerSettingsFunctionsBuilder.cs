@@ -1,0 +1,31 @@
+using PRIRORA.Severity;
+using PRIRORA.UtilsLib;
+using PRIRORA.NetworkTypes;
+using PRIRORA.GenericFunctionLib;
+using PRIRORA.CmdInterpLib;
+using PRIRORA.AssignerLib;
+using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.ControlRoomCore.Functions.Common;
+using PRIRORA.DawControl.Assigner;
+
+namespace PRIRORA.ControlRoomCore.Functions.PluginController
+{
+    /// <summary>
+    /// Builds the plugin-controller settings and nests each one under a single revert function, so
+    /// reverting restores them together.
+    /// </summary>
+    public static class PluginControllerSettingsFunctionsBuilder
+    {
+        public static void BuildFunctions()
+        {
+            RevertAssignerFunction func = new RevertAssignerFunction("PluginControllerRevertConfig", (AssignerRegularity)5, 0, 0);
+            // Each setting carries a short code and a display name, and keeps its data under
+            // "PluginControllerData.Misc".
+            func.RegisterFunction(new ScreenSaverTimePeriodFunction("PluginControllerLcdTimeout", (AssignerRegularity)5, 0, 0, new string[] { "UCSS", "UC1 Screen Saver Time" }, "PluginControllerData.Misc"));
+            // The three follow options start as false.
+            func.RegisterFunction(new FollowStateFunction("MixerScreenFollowsSelectedChan", (AssignerRegularity)5, 0, 0, new string[] {"MFOL", "Mix Screen Follows Selected Chan"}, "PluginControllerData.Misc", BoolValueEventArgs.False) );
+            func.RegisterFunction(new FollowStateFunction("ChanSlotFollowsStripControl", (AssignerRegularity)5, 0, 0, new string[] { "CFOL", "Chan Selection Follows Control" }, "PluginControllerData.Misc", BoolValueEventArgs.False));
+            func.RegisterFunction(new FollowStateFunction("BusSlotFollowsBusControl", (AssignerRegularity)5, 0, 0, new string[] { "BFOL", "Bus Selection Follows Control" }, "PluginControllerData.Misc", BoolValueEventArgs.False));
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+
+namespace PRIRORA.MeterSlotsLib {
+    public enum SignalFormat {
+        Linear,
+        Logarithmic,
+        NumberOfLitSegments,
+    }
+
+    /// <summary>
+    /// Bit flags, so values combine; SlotVal | Overload is 5.
+    /// </summary>
+    [Flags]
+    public enum ManuallyUpdatedFields {
+        None = 0,
+        SlotVal = 1,
+        PeakHoldVal = 2,
+        Overload = 4,
+    }
+
+    /// <summary>
+    /// Members are kept in this order because the enum values are positional.
+    /// </summary>
+    public enum MeterDisplayType {
+        SignalSmall,
+        SignalLarge,
+        SignalOverview,
+        SignalOverloadable,
+        CompressorSmall,
+        CompressorLarge,
+        BiDirectional,
+        Spl,
+        SplFs,
+        AutoGain,
+        PhaseScopeSignal,
+        BroadcastSignal,
+        BlitsProgressBar,
+        PathAutoMix,
+        CompressorSmallRangeWithBroadcastSignalResolution,
+        LoudnessPlus9,
+        LoudnessPlus18,
+        TruePeak,
+        BbcPpm,
+        BusComp,
+        GenericGainReductionNeedle,
+        PrimarySourceExpanderLevel,
+        PrimarySourceExpanderDuckLevel,
+        PrimarySourceExpanderGainReduction,
+    }
+}

@@ -1,0 +1,11 @@
+namespace PRIRORA.TalbeVik
+{
+    /// <summary> Tempest hardware platform. </summary>
+    public enum HardwarePlatform
+    {
+        Unset,
+        TempestConsole,
+        TempestMeterBridge,
+        PC
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using PRIRORA.NetworkTypes;
+using PRIRORA.Severity;
+
+namespace PRIRORA.TalbeVik
+{
+    internal interface IHasInitParameterValue
+    {
+        T GetValue<T>();
+
+        Type GetValueType();
+
+        string GetValueString();
+    }
+}
