@@ -295,7 +295,7 @@ public class TelnetListener
 
   private static void TelnetLoop(TcpClient client)
   {
-    ThreadManager.Add(null);
+    ThreadManager.Add((string)null);
     s_trace.TraceEvent(TraceEventType.Information, 0, "Telnet loop starts");
     // Get a stream object for reading and writing
     NetworkStream stream = client.GetStream();
@@ -474,7 +474,7 @@ public class TelnetListener
   }
   private static void TelnetListen()
   {
-    ThreadManager.Add(null);
+    ThreadManager.Add((string)null);
     try
     {
       IPAddress localAddr = IPAddress.Any;

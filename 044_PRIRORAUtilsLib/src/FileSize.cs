@@ -142,7 +142,7 @@ namespace PRIRORA.UtilsLib
             {
                 // This is a secondary thread, but this call is made just in case the thread is terminated while
                 // performing an antomic operation.
-                ThreadManager.Add(null);
+                ThreadManager.Add((string)null);
                 while ( false == LifetimeManagement.ApplicationHasBegunShuttingDown && false == LifetimeManagement.ApplicationIsShuttingDown )
                 {
                     // Make a copy of the monior list to allow us to add monitors while monitoring.
