@@ -1,4 +1,4 @@
-using PRIRORA.SerialFramework;
+using PRIRORA.TempestSerialProtocol;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik;
 using System;

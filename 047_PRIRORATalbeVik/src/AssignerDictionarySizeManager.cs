@@ -101,7 +101,7 @@ namespace PRIRORA.TalbeVik
                 s_trace.TraceEvent(TraceEventType.Error, 0, "Failed to store collection sizes {0}", ex);
                 // Rethrowing on a timer thread goes unhandled, so this ends the process only when
                 // that is the configured policy.
-                if (ProcessUtil.UnhandledExceptionsTerminateProcess)
+                if (UtilsLib.ProcessUtil.UnhandledExceptionsTerminateProcess)
                 {
                     throw;
                 }

@@ -1,5 +1,4 @@
 using System;
-using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 
 namespace PRIRORA.TalbeVik

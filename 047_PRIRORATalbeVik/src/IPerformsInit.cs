@@ -1,5 +1,4 @@
 using System.Text;
-using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 
 namespace PRIRORA.TalbeVik

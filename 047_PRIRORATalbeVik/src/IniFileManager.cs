@@ -18,7 +18,7 @@ namespace PRIRORA.TalbeVik
         /// </summary>
         public static IniFile GetProcessIniFile()
         {
-            return GetIniFile(ProcessUtil.ExecutableName + ".ini");
+            return GetIniFile(UtilsLib.ProcessUtil.ExecutableName + ".ini");
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace PRIRORA.TalbeVik
                     catch (System.Exception ex)
                     {
                         s_trace.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, $"IniFileManager: SaveIniFiles: Exception: {ex}");
-                        if (ProcessUtil.UnhandledExceptionsTerminateProcess)
+                        if (UtilsLib.ProcessUtil.UnhandledExceptionsTerminateProcess)
                         {
                             throw;
                         }

@@ -161,7 +161,7 @@ namespace PRIRORA.TalbeVik
                 mainThreadName = "Main";
             }
 
-            ThreadManager.Add(null);
+            ThreadManager.Add((string)null);
             // A .NET thread's Name can be set only once. If this step runs a second time, or the
             // name was already set, the assignment throws InvalidOperationException.
             Thread.CurrentThread.Name = mainThreadName;
@@ -259,7 +259,7 @@ namespace PRIRORA.TalbeVik
             string extraLogIdentifier = null;
             parameters.TryGetParameter<string>("InitTelnetAndSeverity.ExtraLogIdentifier", out extraLogIdentifier);
 
-            TelnetAndSeverityInit.InitTelnetAndSeverity(prompt, ProcessUtil.IsInDevelopmentMode, telnetPort, readFromConsole, extraLogIdentifier);
+            TelnetAndSeverityInit.InitTelnetAndSeverity(prompt, UtilsLib.ProcessUtil.IsInDevelopmentMode, telnetPort, readFromConsole, extraLogIdentifier);
             // Later elements can test this flag to know that severity logging is available.
             parameters.AddParameter<bool>("InitTelnetAndSeverity.SeverityInitialised", true);
         }
@@ -311,7 +311,7 @@ namespace PRIRORA.TalbeVik
             s_trace.TraceEvent(TraceEventType.Critical, 0, "Unhandled exception: {0}", e.ExceptionObject);
             // The process exits with code 1 only when the runtime is already terminating and the
             // setting leaves termination to this handler. Otherwise the exception is only traced.
-            if ( e.IsTerminating && !ProcessUtil.UnhandledExceptionsTerminateProcess )
+            if ( e.IsTerminating && !UtilsLib.ProcessUtil.UnhandledExceptionsTerminateProcess )
             {
                 // System architecture purposely don't support a controlled and possibly clean process shutdown
                 // but continue to run with an unhandled exception. 1) Exceptions are Exceptional, and shouldn't occur in product,
@@ -329,7 +329,7 @@ namespace PRIRORA.TalbeVik
             // Marking the exception observed stops the runtime from escalating it under the policy
             // that throws unobserved task exceptions. It is left unobserved when process
             // termination is wanted.
-            if ( !ProcessUtil.UnhandledExceptionsTerminateProcess )
+            if ( !UtilsLib.ProcessUtil.UnhandledExceptionsTerminateProcess )
             {
                 e.SetObserved();
             }

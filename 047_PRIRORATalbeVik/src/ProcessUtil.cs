@@ -92,10 +92,10 @@ namespace PRIRORA.TalbeVik
 				SetSoftwarePlatform(SoftwarePlatform.Windows);
 			}
 
-			// Any string containing neither "console" nor "pc" leaves the platform Unknown, unless
+			// Any string containing neither "console" nor "pc" leaves the platform Unset, unless
 			// it was set earlier, and trips these asserts.
-			PriroraAssert.Assert(HardwarePlatform != HardwarePlatform.Unknown, "Unable to infer the hardware platform.");
-			PriroraAssert.Assert(SoftwarePlatform != SoftwarePlatform.Unknown, "Unable to infer the software platform.");
+			PriroraAssert.Assert(HardwarePlatform != HardwarePlatform.Unset, "Unable to infer the hardware platform.");
+			PriroraAssert.Assert(SoftwarePlatform != SoftwarePlatform.Unset, "Unable to infer the software platform.");
 		}
 	}
 }

@@ -7,7 +7,8 @@ namespace PRIRORA.TalbeVik
         Windows,
         WindowsEmbedded,
         MacOS,
-        Linux
+        Linux,
+        Test
     }
 
     /// <summary>

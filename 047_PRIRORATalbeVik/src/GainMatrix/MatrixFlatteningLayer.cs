@@ -1,5 +1,4 @@
 using System.Diagnostics;
-using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 

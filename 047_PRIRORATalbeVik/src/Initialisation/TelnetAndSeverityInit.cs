@@ -132,7 +132,7 @@ namespace PRIRORA.TalbeVik.Initialisation
             var multiWriter = new MultiWriter(multiWriterName, Console.Out);
             Console.SetOut(multiWriter);
 
-            Singleton<SeveritySetter>.Instance.LateInit(multiWriter);
+            Singleton<SeveritySetter>.Instance.LateInit(multiWriter, SystemFilePaths.ConfigFileDir);
 
             s_trace = new SeverityTraceSource("TelnetAndSeverityInit", SourceLevels.Information);
             MultiWriter.SetTraceSource(new SeverityTraceSource("MultiWriter"));

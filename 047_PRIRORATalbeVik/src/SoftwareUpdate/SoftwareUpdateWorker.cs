@@ -157,7 +157,7 @@ namespace PRIRORA.TalbeVik.SoftwareUpdate
          {
             ((System.Diagnostics.TraceSource)s_trace).TraceEvent(System.Diagnostics.TraceEventType.Error, 0,
                $"DownloadDataWatchdogTimerTimedOut failed with {ex}");
-            if (ProcessUtil.UnhandledExceptionsTerminateProcess)
+            if (UtilsLib.ProcessUtil.UnhandledExceptionsTerminateProcess)
                throw;
          }
          finally
