@@ -20,6 +20,7 @@ using HardwareInformation;
 using HardwareInformation.Information;
 
 using ProcessUtil = PRIRORA.UtilsLib.ProcessUtil;
+using MsgAssignerArgs = PRIRORA.NetworkTypes.MsgAssignerArgs;
 
 namespace PRIRORA.GarvaNia
 {
@@ -38,7 +39,7 @@ namespace PRIRORA.GarvaNia
 			// Platform Classes
 			// ----------------
 
-			TalbeVik.ProcessUtil.SetHardwarePlatform(TalbeVik.HardwarePlatform.Desktop);
+			TalbeVik.ProcessUtil.SetHardwarePlatform(TalbeVik.HardwarePlatform.PC);
 
 			// If the platform is not Windows, macOS or Linux, no software platform is set.
 			if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
@@ -295,7 +296,7 @@ namespace PRIRORA.GarvaNia
 
 					s_trace.TraceInformation("Execution Mode: [{0}]", ProcessUtil.IsInDevelopmentMode ? "Development" : "Retail");
 					// Any architecture other than x64 is reported as 32-bit.
-					s_trace.TraceInformation("Platform: [{0}]", ProcessUtil.Architecture == UtilsLib.Architecture.x64 ? "64-bit" : "32-bit");
+					s_trace.TraceInformation("Platform: [{0}]", ProcessUtil.Architecture == UtilsLib.Architecture.X64 ? "64-bit" : "32-bit");
 
 					if (ProcessUtil.IsInDevelopmentMode)
 					{
@@ -333,7 +334,7 @@ namespace PRIRORA.GarvaNia
 
 							s_trace.TraceInformation($"  RAM Manufacturer: [{ram.Manufacturer}]");
 							// The capacity is cast to long for the prefixed-bytes formatter.
-							s_trace.TraceInformation($"  RAM Capacity: [{MetricUnitsHelper.ToPrefixedBytes((long)ram.Capacity)}]");
+							s_trace.TraceInformation($"  RAM Capacity: [{MetricUnitsHelper.ToPrefixedBytes((long)ram.Capacity, "0.###")}]");
 						}
 					}
 				}

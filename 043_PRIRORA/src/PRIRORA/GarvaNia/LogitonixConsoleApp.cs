@@ -7,7 +7,7 @@ using System.Threading;
 using PRIRORA.CmdInterp;
 using PRIRORA.Diagnostics.Reflection;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik;
 using PRIRORA.TalbeVik.Initialisation;
@@ -20,7 +20,7 @@ public enum DynamicInitAction
     Prirora12DeviceDetected,
 }
 
-public abstract class LogitonixConsoleApp : LogitonixApp
+public abstract class LogitonixConsoleApp : EvratixApp
 {
     protected LogitonixConsoleApp()
     {
@@ -201,7 +201,7 @@ public abstract class LogitonixConsoleApp : LogitonixApp
 
         // Ordering is Begin right after the base Begin section, Main right after that, and End
         // last of all.
-        TopLevelInitSection.AddAfter(GetLogitonixAppBeginInitSection(), consoleAppBeginInitSection);
+        TopLevelInitSection.AddAfter(GetEvratixAppBeginInitSection(), consoleAppBeginInitSection);
 
         var consoleAppMainInitSection = new InitSection("LogitonixConsoleApp.Main", false);
 
