@@ -476,7 +476,7 @@ namespace PRIRORA.ValdaRio
         {
             // The received-data event is only waited on for Windows variants; elsewhere the wait
             // loop polls with short sleeps.
-            return ProcessUtil.SoftwarePlatform.IsWindowsVariant();
+            return TalbeVik.ProcessUtil.SoftwarePlatform.IsWindowsVariant();
         }
 
         private int GetWaitForBytesThreadSleepInterval(int timeOutMilliseconds)

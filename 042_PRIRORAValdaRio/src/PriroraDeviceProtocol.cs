@@ -21,7 +21,9 @@ namespace PRIRORA.ValdaRio
             [Description("Timeout")]
             TimeOut,
             [Description("Read Error")]
-            ReadError
+            ReadError,
+            [Description("Fatal Error")]
+            FatalError
         }
 
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("PriroraDeviceProtocol", SourceLevels.Information);

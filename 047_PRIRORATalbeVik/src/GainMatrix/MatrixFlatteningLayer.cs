@@ -13,7 +13,7 @@ namespace PRIRORA.TalbeVik.GainMatrix
     public class MatrixFlatteningLayer
         : GainMatrixLayer
     {
-        public MatrixFlatteningLayer(string layerName, FlatteningOrientation flatteningOrientation, int minInputX, int maxInputX, int minInputY, int maxInputY, int minOutputX)
+        public MatrixFlatteningLayer(string layerName, FlatteningOrientation flatteningOrientation, int minInputX, int maxInputX, int minInputY, int maxInputY, int minOutputX = 0)
             : base(layerName, minInputX, maxInputX, minInputY, maxInputY, minOutputX, minOutputX + ((1 + maxInputX - minInputX) * (1 + maxInputY - minInputY)) - 1, 0, 0)
         {
             m_flatteningOrientation = flatteningOrientation;

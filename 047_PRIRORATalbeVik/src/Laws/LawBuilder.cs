@@ -18,7 +18,7 @@ namespace PRIRORA.TalbeVik.Laws
         /// <param name="minControlPosition"></param>
         /// <param name="controlEndZonePercentage"></param>
         /// <returns></returns>
-        public static ILaw MakeMeALaw(PrepareEventArgs prepareEventArgs, double maxControlPosition,
+        public static ILaw MakeMeALaw(this PrepareEventArgs prepareEventArgs, double maxControlPosition = 1.0,
             double minControlPosition = 0, double controlEndZonePercentage = 0.25,
             bool usePositionConverter = false, ILaw preferredLaw = null,
             BuildLawIfCompatibleDelegate preferredLawBuilder = null)
