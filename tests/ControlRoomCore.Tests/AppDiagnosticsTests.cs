@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using PRIRORA.CmdInterp;
+using PRIRORA.Diagnostics;
+using PRIRORA.GarvaNia;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    public class AppDiagnosticsTests
+    {
+        [Fact]
+        public void ExportReport_WritesEverySectionInOrderAndWaitsForOutputAfterEach()
+        {
+            var happened = new List<string>();
+            var report = new ExportReport();
+            report.RegisterInfoAction("First", () => happened.Add("First"));
+            report.RegisterInfoAction("Broken", () => throw new InvalidOperationException("broken dump"));
+            report.RegisterInfoAction("Last", () => happened.Add("Last"));
+            report.RegisterWaitForOutputAction(() => happened.Add("wait"));
+
+            var output = CaptureConsole(report.CallInfoActions);
+
+            Assert.Equal(new[] { "First", "wait", "wait", "Last", "wait" }, happened);
+            Assert.True(output.IndexOf("==== Export Report: First ====", StringComparison.Ordinal) < output.IndexOf("==== Export Report: Last ====", StringComparison.Ordinal));
+        }
+
+        [Fact]
+        public void GarbageTest_ReportsMemoryAboveTheMaximumOnceUntilBackToNormal()
+        {
+            var messages = new List<string>();
+            EventHandler<GarbageTestEventArgs> handler = (sender, e) => messages.Add(e.Message);
+            GarbageTest.GarbageTestMessageCallback += handler;
+            try
+            {
+                var garbageTest = new GarbageTest(maximumMemoryUse: 1000, highMemoryUse: long.MaxValue, normalMemoryUse: 500, physicalMemoryTraceDelta: long.MaxValue, gcMemoryTraceDelta: long.MaxValue);
+
+                garbageTest.Check(2000, 0);
+                garbageTest.Check(3000, 0);
+                garbageTest.Check(800, 0);
+                garbageTest.Check(2000, 0);
+                garbageTest.Check(400, 0);
+                garbageTest.Check(2500, 0);
+
+                Assert.Equal(2, messages.Count);
+                Assert.Contains("above the maximum", messages[0]);
+            }
+            finally
+            {
+                GarbageTest.GarbageTestMessageCallback -= handler;
+            }
+        }
+
+        [Fact]
+        public void ProcessUtilCommand_ShowsTheUtilsLibProcessProperties()
+        {
+            Interp.Instance.AddCmd(new ShowProcessUtilPropertiesCommand().Cmd);
+
+            var output = CaptureConsole(() =>
+            {
+                Interp.Instance.Execute("/");
+                Interp.Instance.Execute("ProcessUtil");
+            });
+
+            Assert.Contains("BuildType: [Retail]", output);
+            Assert.Contains("IsInDevelopmentMode: [False]", output);
+        }
+
+        private static string CaptureConsole(Action action)
+        {
+            var previous = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(writer);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(previous);
+            }
+            return writer.ToString();
+        }
+    }
+}
