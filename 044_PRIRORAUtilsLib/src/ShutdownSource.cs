@@ -28,6 +28,14 @@ namespace PRIRORA.UtilsLib
         /// <summary>
         /// Another instance of the software was started and multiple instances are forbidden.
         /// </summary>
-        MultipleInstancesForbidden
+        MultipleInstancesForbidden,
+
+        CmdLine,
+
+        Console,
+
+        AssemblyLoadContext,
+
+        NormalUserShutdown
     }
 }

@@ -287,7 +287,7 @@ namespace PRIRORA.UtilsLib
 
     public static class StopwatchHelperFunctions
     {
-        public static float TimestampTicksToMilliseconds(long timeStampTicks)
+        public static float TimestampTicksToMilliseconds(this long timeStampTicks)
         {
             // Multiplying before dividing keeps sub-tick precision. For example, 2500 ticks at a
             // frequency of 10,000,000 give 0.25 ms.
@@ -301,7 +301,7 @@ namespace PRIRORA.UtilsLib
             return (milliseconds * Stopwatch.Frequency) / 1000L;
         }
 
-        public static float MillisecondsSinceTimestamp(long startTimestamp)
+        public static float MillisecondsSinceTimestamp(this long startTimestamp)
         {
             return TimestampTicksToMilliseconds(Stopwatch.GetTimestamp() - startTimestamp);
         }

@@ -27,9 +27,9 @@ namespace PRIRORA.CmdInterp
 
         /// <summary>
         /// Adds a command or level. A command with the name of one already here replaces it; a
-        /// level with the name of one already here joins it.
+        /// level with the name of one already here joins it. Answers this level, so additions chain.
         /// </summary>
-        public void AddCmd(Cmd cmd)
+        public CmdLevel AddCmd(Cmd cmd)
         {
             lock (m_cmds)
             {
@@ -38,7 +38,7 @@ namespace PRIRORA.CmdInterp
                 {
                     existingLevel.m_sameNameLevels.Add(level);
                     level.Parent = this;
-                    return;
+                    return this;
                 }
                 if (existing != null)
                     m_cmds.Remove(existing);
@@ -46,6 +46,7 @@ namespace PRIRORA.CmdInterp
                     added.Parent = this;
                 m_cmds.Add(cmd);
             }
+            return this;
         }
 
         public void RemoveCmd(Cmd cmd)
