@@ -264,7 +264,7 @@ namespace PRIRORA.Communication.Ftdi
                 string driverVersionString = null;
                 // The driver version is only queried on Windows variants. On other platforms the
                 // open succeeds without it, and the log line leaves the version out.
-                if (ProcessUtil.SoftwarePlatform.IsWindowsVariant())
+                if (TalbeVik.ProcessUtil.SoftwarePlatform.IsWindowsVariant())
                 {
                     ftStatus = GetDriverVersion(this, out driverVersionString);
                     if (ftStatus != FtdiDriver.FT_STATUS.FT_OK)
@@ -629,7 +629,7 @@ namespace PRIRORA.Communication.Ftdi
                 case StopBits.One:
                     deviceData.StopBits = FtdiDriver.FT_STOP_BITS.FT_STOP_BITS_1;
                     break;
-                case StopBits.OnePointFive:
+                case StopBits.OneHalf:
                     // One and a half stop bits cannot be expressed in the driver's stop-bit
                     // values, so this is rejected with an exception rather than a false return.
                     throw new NotSupportedException("Ftdi Device doesn't support one half stop bits");
@@ -711,13 +711,13 @@ namespace PRIRORA.Communication.Ftdi
                     case FlowControlType.None:
                         deviceFlowControlStruct.FlowControl = FtdiDriver.FT_FLOW_CONTROL.FT_FLOW_NONE;
                         break;
-                    case FlowControlType.HardwareRts:
+                    case FlowControlType.RtsCts:
                         deviceFlowControlStruct.FlowControl = FtdiDriver.FT_FLOW_CONTROL.FT_FLOW_RTS_CTS;
                         break;
-                    case FlowControlType.HardwareDtr:
+                    case FlowControlType.DtrDsr:
                         deviceFlowControlStruct.FlowControl = FtdiDriver.FT_FLOW_CONTROL.FT_FLOW_DTR_DSR;
                         break;
-                    case FlowControlType.Software:
+                    case FlowControlType.XonXoff:
                         deviceFlowControlStruct.FlowControl = FtdiDriver.FT_FLOW_CONTROL.FT_FLOW_XON_XOFF;
                         break;
                     default:
@@ -814,7 +814,7 @@ namespace PRIRORA.Communication.Ftdi
                 // On macOS and Linux no notification is registered, yet the call reports success.
                 // Callers must poll for received data there, because the event passed in is never
                 // signalled by the driver.
-                if (ProcessUtil.SoftwarePlatform.IsMacOS() || ProcessUtil.SoftwarePlatform.IsLinux())
+                if (TalbeVik.ProcessUtil.SoftwarePlatform.IsMacOS() || TalbeVik.ProcessUtil.SoftwarePlatform.IsLinux())
                 {
                     s_trace.TraceEvent(TraceEventType.Warning, 0,
                         "RegisterReceivedEvent is currently unsupported in OSX.");

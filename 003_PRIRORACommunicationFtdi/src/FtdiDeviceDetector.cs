@@ -137,7 +137,7 @@ namespace PRIRORA.Communication.Ftdi
 
             // FindOrAddLevel lets other detectors share or reuse the "FTDI" level without creating
             // duplicates.
-            Level level = interp.FindOrAddLevel("FTDI", "FTDI Library Diagnostics");
+            CmdLevel level = interp.FindOrAddLevel("FTDI", "FTDI Library Diagnostics");
 
             level.AddCmd(new Cmd("LibraryVersion", "Show the library version", VersionCmd));
         }
