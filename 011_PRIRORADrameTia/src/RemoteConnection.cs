@@ -158,7 +158,7 @@ namespace PRIRORA.DrameTia
 					}
 				}
 
-				Disconnect( "ReceiveThread: Receive thread finishing...", LifetimeManagement.ApplicationHasBegunShuttingDown ? ConnectionCloseReason.ApplicationClosing : ConnectionCloseReason.ReceiveThreadFinishing, true );
+				Disconnect( "ReceiveThread: Receive thread finishing...", LifetimeManagement.ApplicationHasBegunShuttingDown ? ConnectionCloseReason.WeAreShuttingDown : ConnectionCloseReason.WeHaveStoppedOurReceiveThread, true );
 			}
 			catch( Exception e )
 			{
@@ -590,7 +590,7 @@ namespace PRIRORA.DrameTia
 			{
 				try
 				{
-					ThreadManager.AddAndSetDebugName();
+					ThreadManager.AddAndSetDebugName( nameof( RemoteConnectionHeartbeatTimer ) );
 
 					if( m_timeOutIfWeDontReceiveHeartbeats )
 					{

@@ -178,11 +178,11 @@ namespace PRIRORA.DrameTia
             {
               // The returned value is discarded; the call still throws on a datagram shorter than
               // four bytes, which the catch below logs before reconnecting.
-              message.CopyUInt32FromByteArray(0);
+              IntegerBufferCopy.CopyUInt32FromByteArray(message, 0);
 
               // A datagram of at least one but fewer than eight bytes throws here and leads to a
               // reconnect.
-              UInt32 thisMessageSize = message.CopyUInt32FromByteArray(CommsConstants.MessageSizePosition);
+              UInt32 thisMessageSize = IntegerBufferCopy.CopyUInt32FromByteArray(message, CommsConstants.MessageSizePosition);
 
               Int32 startIndex = 0;
 
@@ -204,7 +204,7 @@ namespace PRIRORA.DrameTia
                 // The next size is only read when all four of its bytes fall inside the datagram;
                 // otherwise zero ends the loop.
                 thisMessageSize = (startIndex + CommsConstants.MessageSizePosition + sizeof(UInt32) <= messageLength)
-                  ? message.CopyUInt32FromByteArray(startIndex + CommsConstants.MessageSizePosition)
+                  ? IntegerBufferCopy.CopyUInt32FromByteArray(message, startIndex + CommsConstants.MessageSizePosition)
                   : 0;
               }
             }
