@@ -237,7 +237,7 @@ namespace PRIRORA.DrameTia
 				uint juceDataBlockSizeMinusHeader = IntegerBufferCopy.CopyUInt32FromByteArray( msgBuffer, ii );
 				ii += sizeof( uint );
 
-				payloadSize = juceDataBlockSizeMinusHeader - sizeof( uint );
+				payloadSize = juceDataBlockSizeMinusHeader;
 
 				if( payloadSize == juceMessageBlockSize - juceMessageStartDatum &&
 					payloadSize >= sizeof( uint ) )
