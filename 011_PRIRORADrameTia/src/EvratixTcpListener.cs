@@ -90,7 +90,7 @@ namespace PRIRORA.DrameTia
                 m_listenSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 // Sets the IP time-to-live to 1, which keeps the socket's packets from being
                 // routed past the local network.
-                m_listenSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.IpTimeToLive, 1);
+                m_listenSocket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.IpTimeToLive, 1);
                 m_listenSocket.Bind(endpoint);
 
                 // Re-reads the endpoint after Bind to get the auto-allocated port when 0 was

@@ -107,30 +107,25 @@ namespace ControlRoomCore.Tests
 
         public (EMessageEventType Type, long WhereTo, byte[] Payload) Receive()
         {
-            return Parse(ReadExactly(8, out byte[] header));
+            byte[] header = ReadExactly(8);
+            byte[] body = ReadExactly((int)IntegerBufferCopy.CopyUInt32FromByteArray(header, 4));
+            var packet = new byte[header.Length + body.Length];
+            Buffer.BlockCopy(header, 0, packet, 0, header.Length);
+            Buffer.BlockCopy(body, 0, packet, header.Length, body.Length);
+            return ParsePacket(packet);
+        }
 
-            byte[] ReadExactly(int count, out byte[] buffer)
+        private byte[] ReadExactly(int count)
+        {
+            var buffer = new byte[count];
+            int read = 0;
+            while (read < count)
             {
-                buffer = new byte[count];
-                int read = 0;
-                while (read < count)
-                {
-                    int n = m_stream.Read(buffer, read, count - read);
-                    Assert.True(n > 0, "Link closed while reading");
-                    read += n;
-                }
-                return buffer;
+                int n = m_stream.Read(buffer, read, count - read);
+                Assert.True(n > 0, "Link closed while reading");
+                read += n;
             }
-
-            (EMessageEventType, long, byte[]) Parse(byte[] head)
-            {
-                uint size = IntegerBufferCopy.CopyUInt32FromByteArray(head, 4);
-                ReadExactly((int)size, out byte[] body);
-                var packet = new byte[8 + size];
-                Buffer.BlockCopy(head, 0, packet, 0, 8);
-                Buffer.BlockCopy(body, 0, packet, 8, (int)size);
-                return ParsePacket(packet);
-            }
+            return buffer;
         }
 
         /// <summary>
@@ -222,6 +217,34 @@ namespace ControlRoomCore.Tests
                 {
                     broadcaster.StopBroadcasting();
                 }
+            }
+        }
+
+        [Fact]
+        public void UdpMessageArrivesAsOneFrame()
+        {
+            var frames = new BlockingCollection<byte[]>();
+            var opened = new BlockingCollection<int>();
+            using (var receiver = new UdpReceiver(IPAddress.Loopback, "TestUdp"))
+            {
+                receiver.ReceivePortOpened += (sender, e) => opened.Add(e.Port);
+                receiver.MessageReceived += (sender, e) => frames.Add(e.Message);
+                receiver.StartReceiving();
+                Assert.True(opened.TryTake(out int port, TimeSpan.FromSeconds(5)), "Receive port not opened");
+
+                using (var udpSender = new UdpSender(new IPEndPoint(IPAddress.Loopback, port), "TestUdp", CommsUtils.CreateMessagePacketHeader(7)))
+                {
+                    var property = new LgxPropertyStringArray();
+                    property.SetValue(new[] { "meter", "data" });
+                    udpSender.SendUdpMessage(EMessageEventType.EMET_DataStream, 99, property.SerializeThis());
+
+                    Assert.True(frames.TryTake(out byte[] frame, TimeSpan.FromSeconds(5)), "No UDP frame arrived");
+                    var (type, whereTo, payload) = TestLinkClient.ParsePacket(frame);
+                    Assert.Equal(EMessageEventType.EMET_DataStream, type);
+                    Assert.Equal(99, whereTo);
+                    Assert.Equal(new[] { "meter", "data" }, Serializer.Deserialize<LgxPropertyStringArray>(new MemoryStream(payload)).GetValue());
+                }
+                receiver.StopReceiving();
             }
         }
 
