@@ -158,7 +158,7 @@ namespace PRIRORA.DrameTia
 					}
 				}
 
-				Disconnect( "ReceiveThread: Receive thread finishing...", LifetimeManagement.ApplicationHasBegunShuttingDown ? ConnectionCloseReason.ApplicationClosing : ConnectionCloseReason.ReceiveThreadFinishing, true );
+				Disconnect( "ReceiveThread: Receive thread finishing...", LifetimeManagement.ApplicationHasBegunShuttingDown ? ConnectionCloseReason.WeAreShuttingDown : ConnectionCloseReason.WeHaveStoppedOurReceiveThread, true );
 			}
 			catch( Exception e )
 			{
@@ -237,7 +237,7 @@ namespace PRIRORA.DrameTia
 				uint juceDataBlockSizeMinusHeader = IntegerBufferCopy.CopyUInt32FromByteArray( msgBuffer, ii );
 				ii += sizeof( uint );
 
-				payloadSize = juceDataBlockSizeMinusHeader - sizeof( uint );
+				payloadSize = juceDataBlockSizeMinusHeader;
 
 				if( payloadSize == juceMessageBlockSize - juceMessageStartDatum &&
 					payloadSize >= sizeof( uint ) )
@@ -590,7 +590,7 @@ namespace PRIRORA.DrameTia
 			{
 				try
 				{
-					ThreadManager.AddAndSetDebugName();
+					ThreadManager.AddAndSetDebugName( nameof( RemoteConnectionHeartbeatTimer ) );
 
 					if( m_timeOutIfWeDontReceiveHeartbeats )
 					{
