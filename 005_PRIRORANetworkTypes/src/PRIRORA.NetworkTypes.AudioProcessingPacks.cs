@@ -1,7 +1,6 @@
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
-using PRIRORA.NetworkTypes.Transmission;
 
 namespace PRIRORA.NetworkTypes
 {

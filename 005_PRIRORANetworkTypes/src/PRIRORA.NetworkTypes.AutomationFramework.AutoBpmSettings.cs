@@ -1,7 +1,5 @@
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
-using PRIRORA.NetworkTypes.AudioConsole;
-using PRIRORA.NetworkTypes.Metering;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.NetworkTypes

@@ -4,7 +4,6 @@ using System
   ; using System.Linq
   ; using PRIRORA.NetworkTypes
   ; using PRIRORA.Severity
-  ; using PRIRORA.TalbeVik
   ; using PRIRORA.UtilsLib ;
 
 namespace PRIRORA.DisplayUtils

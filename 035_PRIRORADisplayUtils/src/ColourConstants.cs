@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 

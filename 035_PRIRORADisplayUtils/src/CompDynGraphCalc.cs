@@ -1,4 +1,3 @@
-using PRIRORA.Options;
 using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Ranges;
 

@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib.Ranges;
-using PRIRORA.UtilsLib.Log;
-using PRIRORA.Assigner;
 using PRIRORA.Utils;
 using System.Xml.Serialization;
 

@@ -1,4 +1,3 @@
-using PRIRORA.Options;
 using System;
 using System.Diagnostics;
 using PRIRORA.NetworkTypes;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 
-using PRIRORA.UtilsLib.Log;
 
 namespace PRIRORA.DisplayUtils
 {

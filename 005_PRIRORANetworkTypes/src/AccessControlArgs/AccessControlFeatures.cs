@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using ProtoBuf;
-using PRIRORA.Options.UI_Panel;
 
 namespace PRIRORA.NetworkTypes.AccessControlArgs
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
-using HashtablePool;
-using PRIRORA.NetworkTypes.DataStructures;
 
 namespace PRIRORA.NetworkTypes.DirectData
 {

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using ProtoBuf;
-using PRIRORA.NetworkTypes.Options.Events;
 
 namespace PRIRORA.NetworkTypes.Events
 {

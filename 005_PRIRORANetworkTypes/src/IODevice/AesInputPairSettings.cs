@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Runtime.Serialization;
 using ProtoBuf;
-using PRIRORA.NetworkTypes.BaseClasses;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.NetworkTypes.IODevice

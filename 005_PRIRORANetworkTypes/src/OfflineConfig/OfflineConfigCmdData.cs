@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using PRIRORA.NetworkTypes.MiscAssignerArgs;
-using PRIRORA.NetworkTypes.ProjectFile;
 
 namespace PRIRORA.NetworkTypes.OfflineConfig
 {

@@ -1,4 +1,3 @@
-using NetworkTypesCommon.Routing;
 
 namespace PRIRORA.NetworkTypes.Routing
 {

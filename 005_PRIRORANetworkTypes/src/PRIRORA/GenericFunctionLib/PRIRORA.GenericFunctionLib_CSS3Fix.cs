@@ -1,8 +1,5 @@
 using PRIRORA.UtilsLib;
 using PRIRORA.Severity;
-using PRIRORA.Options.UI_Panel;
-using PRIRORA.Discovery;
-using PRIRORA.AuxIndexes;
 
 namespace PRIRORA.GenericFunctionLib
 {

@@ -1,7 +1,6 @@
 using ProtoBuf;
 using System.Linq;
 using System.Runtime.Serialization;
-using PRIRORA.NetworkTypes.Project.Commands.Exceptions;
 
 namespace PRIRORA.NetworkTypes.Project.Commands
 {

@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PRIRORA.NetworkTypes
+{
+    /// <summary>
+    /// Rules over <see cref="AssignerRegularity"/>: which regulars each regularity has, how a regular
+    /// maps to a 0-based index, the short label and the hash name, and which regularities are
+    /// slaves of a master regularity.
+    /// </summary>
+    /// <remarks>
+    /// Each regularity owns one contiguous range of regulars, Min to Max. Regulars are 1-based,
+    /// except NotSet, whose only regular is 0. A Dsp regularity is the slave of the regularity of
+    /// the same path type (PerDspChan of PerChan and so on) and has the same range.
+    /// </remarks>
+    public static class AssignerRegularityHelper
+    {
+        private struct RegularRange
+        {
+            public readonly int Min;
+            public readonly int Max;
+
+            public RegularRange(int min, int max)
+            {
+                Min = min;
+                Max = max;
+            }
+        }
+
+        /// <summary>
+        /// Number of regulars of each master regularity; every range starts at 1. PerRack and
+        /// PerRackSlot follow EffectsRackMap (rack slots interleaved over the racks), the MIDI and
+        /// DAW counts follow Sizes.
+        /// </summary>
+        private static readonly Dictionary<AssignerRegularity, int> s_numRegulars = new Dictionary<AssignerRegularity, int>
+        {
+            { AssignerRegularity.PerStrip, 8 },
+            { AssignerRegularity.PerBay, 4 },
+            { AssignerRegularity.PerSurface, 4 },
+            { AssignerRegularity.PerProxy, 4 },
+            { AssignerRegularity.PerConsole, 1 },
+            { AssignerRegularity.PerChan, 64 },
+            { AssignerRegularity.PerAux, 24 },
+            { AssignerRegularity.PerStem, 16 },
+            { AssignerRegularity.PerMaster, 4 },
+            { AssignerRegularity.PerDryChan, 64 },
+            { AssignerRegularity.PerDryAux, 24 },
+            { AssignerRegularity.PerDryStem, 16 },
+            { AssignerRegularity.PerDryMaster, 4 },
+            { AssignerRegularity.PerAutomatic, 1 },
+            { AssignerRegularity.PerAssigner, 1 },
+            { AssignerRegularity.PerRackObject, 32 },
+            { AssignerRegularity.PerRack, 4 },
+            { AssignerRegularity.PerRackSlot, 32 },
+            { AssignerRegularity.PerMuteGroup, 8 },
+            { AssignerRegularity.PerVca, 16 },
+            { AssignerRegularity.PerTalkbackChan, 4 },
+            { AssignerRegularity.PerLayer, 8 },
+            { AssignerRegularity.PerBank, 8 },
+            { AssignerRegularity.PerSoloBus, 2 },
+            { AssignerRegularity.PerSoloChan, Constants.Sizes.NumSoloChannelExtInputs },
+            { AssignerRegularity.PerMatrixChan, 16 },
+            { AssignerRegularity.PerMatrix, 1 },
+            { AssignerRegularity.PerMadiCard, 4 },
+            { AssignerRegularity.PerBlacklightCard, 4 },
+            { AssignerRegularity.PerEffectsLoop, 8 },
+            { AssignerRegularity.PerInternalIO, 1 },
+            { AssignerRegularity.PerRehearsalSlot, Constants.Sizes.NumGroupRehearsalModeFunctions },
+            { AssignerRegularity.PerAutomationCue, 999 },
+            { AssignerRegularity.PerRemoteIODevice, 32 },
+            { AssignerRegularity.PerNetworkIOCard, 4 },
+            { AssignerRegularity.PerTrackBus, 48 },
+            { AssignerRegularity.PerMixMinus, 16 },
+            { AssignerRegularity.PerAutoMixGroup, 8 },
+            { AssignerRegularity.PerAflBus, 1 },
+            { AssignerRegularity.PerPflBus, 1 },
+            { AssignerRegularity.PerToneBus, 1 },
+            { AssignerRegularity.PerIdentBus, 1 },
+            { AssignerRegularity.PerStudioMonitor, 2 },
+            { AssignerRegularity.PerMonitorSection, 1 },
+            { AssignerRegularity.PerEvent, 100 },
+            { AssignerRegularity.PerScreen, 4 },
+            { AssignerRegularity.PerKvmCard, 4 },
+            { AssignerRegularity.PerMeterBridgeSlot, 32 },
+            { AssignerRegularity.PerControllerChan, 8 },
+            { AssignerRegularity.PerControllerMaster, 1 },
+            { AssignerRegularity.PerLocalAutomatedSurface, 1 },
+            { AssignerRegularity.PerRemoteAutomatedSurface, 4 },
+            { AssignerRegularity.PerTacoBank, 8 },
+            { AssignerRegularity.PerControlledDaw, 4 },
+            { AssignerRegularity.PerDawControlMidiPort, 12 },
+            { AssignerRegularity.PerDawChan, 12 * Constants.Sizes.NumDawChannelsPerMidiPort },
+            { AssignerRegularity.PerMeterBridgeScreen, 5 },
+            { AssignerRegularity.PerChannelView, 8 },
+            { AssignerRegularity.PerIpMidiPort, Constants.Sizes.NumIpMidiPorts },
+            { AssignerRegularity.PerSignalSwitcher, 8 },
+            { AssignerRegularity.PerTalkbackGroup, 8 },
+            { AssignerRegularity.PerOscDevice, 8 },
+            { AssignerRegularity.PerOscControlPath, 64 },
+            { AssignerRegularity.PerDawLayer, 8 },
+            { AssignerRegularity.PerNucleusXTile, 8 },
+            { AssignerRegularity.PerSoftKey, 8 },
+            { AssignerRegularity.PerSoftKeyBank, 8 },
+            { AssignerRegularity.PerPluginControllerTile, 4 },
+            { AssignerRegularity.PerNativeChannelStripPlugin, 64 },
+            { AssignerRegularity.PerNativeBusCompPlugin, 8 },
+            { AssignerRegularity.PerPluginMixerChannelStripSlot, 64 },
+            { AssignerRegularity.PerPluginMixerBusCompSlot, 8 },
+            { AssignerRegularity.PerPluginMixerBusCompThumbnailSlot, 8 },
+            { AssignerRegularity.PerPrirora12Unit, 1 },
+            { AssignerRegularity.PerPrirora12AnalogueInput, 2 },
+            { AssignerRegularity.PerPrirora12DigitalInput, 2 },
+            { AssignerRegularity.PerPrirora12PlaybackReturn, 2 },
+            { AssignerRegularity.PerPrirora12TalkbackChan, 2 },
+            { AssignerRegularity.PerPrirora12MonitorOut, 2 },
+            { AssignerRegularity.PerPrirora12LineOut, 2 },
+            { AssignerRegularity.PerPrirora12HeadphoneOut, 2 },
+            { AssignerRegularity.PerPrirora12AflBus, 1 },
+            { AssignerRegularity.PerUf1Tile, 4 },
+            { AssignerRegularity.PerPrirora4kBChannelStripPlugin, 64 },
+        };
+
+        /// <summary>
+        /// Slave regularity to its master.
+        /// </summary>
+        private static readonly Dictionary<AssignerRegularity, AssignerRegularity> s_masters = new Dictionary<AssignerRegularity, AssignerRegularity>
+        {
+            { AssignerRegularity.PerDspChan, AssignerRegularity.PerChan },
+            { AssignerRegularity.PerDspAux, AssignerRegularity.PerAux },
+            { AssignerRegularity.PerDspStem, AssignerRegularity.PerStem },
+            { AssignerRegularity.PerDspMaster, AssignerRegularity.PerMaster },
+            { AssignerRegularity.PerDspDryChan, AssignerRegularity.PerDryChan },
+            { AssignerRegularity.PerDspDryAux, AssignerRegularity.PerDryAux },
+            { AssignerRegularity.PerDspDryStem, AssignerRegularity.PerDryStem },
+            { AssignerRegularity.PerDspDryMaster, AssignerRegularity.PerDryMaster },
+            { AssignerRegularity.PerDspRackObject, AssignerRegularity.PerRackObject },
+            { AssignerRegularity.PerSlaveRackMeter, AssignerRegularity.PerRackObject },
+            { AssignerRegularity.PerDspTalkbackChan, AssignerRegularity.PerTalkbackChan },
+            { AssignerRegularity.PerDspSoloChan, AssignerRegularity.PerSoloChan },
+            { AssignerRegularity.PerDspMatrixChan, AssignerRegularity.PerMatrixChan },
+            { AssignerRegularity.PerDspTrackBus, AssignerRegularity.PerTrackBus },
+            { AssignerRegularity.PerDspMixMinus, AssignerRegularity.PerMixMinus },
+            { AssignerRegularity.PerDspAflBus, AssignerRegularity.PerAflBus },
+            { AssignerRegularity.PerDspPflBus, AssignerRegularity.PerPflBus },
+            { AssignerRegularity.PerDspToneBus, AssignerRegularity.PerToneBus },
+            { AssignerRegularity.PerDspIdentBus, AssignerRegularity.PerIdentBus },
+        };
+
+        private static readonly Dictionary<AssignerRegularity, RegularRange> s_ranges = BuildRanges();
+
+        private static readonly Dictionary<AssignerRegularity, string> s_labels =
+            Enum.GetValues(typeof(AssignerRegularity)).Cast<AssignerRegularity>().Distinct()
+                .ToDictionary(regularity => regularity, MakeLabel);
+
+        private static Dictionary<AssignerRegularity, RegularRange> BuildRanges()
+        {
+            var ranges = new Dictionary<AssignerRegularity, RegularRange> { { AssignerRegularity.NotSet, new RegularRange(0, 0) } };
+            foreach (var entry in s_numRegulars)
+            {
+                ranges[entry.Key] = new RegularRange(1, entry.Value);
+            }
+
+            // A slave has the regulars of its master.
+            foreach (var entry in s_masters)
+            {
+                ranges[entry.Key] = ranges[entry.Value];
+            }
+
+            return ranges;
+        }
+
+        /// <summary>
+        /// "PerDryChan" gives "DryChan"; NotSet keeps its name.
+        /// </summary>
+        private static string MakeLabel(AssignerRegularity regularity)
+        {
+            var name = regularity.ToString();
+            return name.StartsWith("Per", StringComparison.Ordinal) && name.Length > 3 ? name.Substring(3) : name;
+        }
+
+        private static RegularRange Range(AssignerRegularity regularity)
+        {
+            if (s_ranges.TryGetValue(regularity, out var range))
+            {
+                return range;
+            }
+
+            throw new ArgumentOutOfRangeException(nameof(regularity), regularity, "Regularity has no regulars.");
+        }
+
+        public static int Min(this AssignerRegularity regularity)
+        {
+            return Range(regularity).Min;
+        }
+
+        public static int Max(this AssignerRegularity regularity)
+        {
+            return Range(regularity).Max;
+        }
+
+        public static int NumRegulars(this AssignerRegularity regularity)
+        {
+            var range = Range(regularity);
+            return range.Max - range.Min + 1;
+        }
+
+        /// <summary>
+        /// Min to Max in ascending order.
+        /// </summary>
+        public static IEnumerable<int> AllRegulars(this AssignerRegularity regularity)
+        {
+            var range = Range(regularity);
+            return Enumerable.Range(range.Min, range.Max - range.Min + 1);
+        }
+
+        public static bool IsRegularValid(this AssignerRegularity regularity, int regular)
+        {
+            return s_ranges.TryGetValue(regularity, out var range) && regular >= range.Min && regular <= range.Max;
+        }
+
+        /// <summary>
+        /// 0-based position of the regular in its regularity: Min gives 0, Max gives NumRegulars - 1.
+        /// A regular outside the range throws ArgumentOutOfRangeException.
+        /// </summary>
+        public static int ToIndex(this AssignerRegularity regularity, int regular)
+        {
+            if (!IsRegularValid(regularity, regular))
+            {
+                throw new ArgumentOutOfRangeException(nameof(regular), regular, $"Not a regular of {regularity}.");
+            }
+
+            return regular - Range(regularity).Min;
+        }
+
+        /// <summary>
+        /// Short name for display and diagnostics.
+        /// </summary>
+        public static string Label(this AssignerRegularity regularity)
+        {
+            return s_labels.TryGetValue(regularity, out var label) ? label : regularity.ToString();
+        }
+
+        /// <summary>
+        /// The name that goes into id hashes. It is the member name, so a hash does not change when
+        /// the enum is renumbered.
+        /// </summary>
+        public static string HashName(this AssignerRegularity regularity)
+        {
+            return regularity.ToString();
+        }
+
+        public static bool IsSlaveRegularity(this AssignerRegularity regularity)
+        {
+            return s_masters.ContainsKey(regularity);
+        }
+
+        /// <summary>
+        /// The master of a slave regularity; any other regularity is its own master.
+        /// </summary>
+        public static AssignerRegularity GetMasterRegularity(this AssignerRegularity regularity)
+        {
+            return s_masters.TryGetValue(regularity, out var master) ? master : regularity;
+        }
+    }
+}
