@@ -12,7 +12,7 @@ namespace PRIRORA.NetworkTypes {
 
         public static int ToIntOrder(this AmbisonicsOrder order) {
             // Any order other than FirstOrder maps to 2.
-            return (order == AmbisonicsOrder.FirstOrder) ? 1 : 2;
+            return (order == AmbisonicsOrder.First) ? 1 : 2;
         }
 
         public static bool HasCentreChannel(this AmbisonicsDecoderMultiSpeakerFormat format) {

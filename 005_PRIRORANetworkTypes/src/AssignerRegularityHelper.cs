@@ -214,6 +214,15 @@ namespace PRIRORA.NetworkTypes
             return Enumerable.Range(range.Min, range.Max - range.Min + 1);
         }
 
+        /// <summary>
+        /// False for NotSet, whose only regular 0 stands for "no regular", and for a regularity
+        /// with no range.
+        /// </summary>
+        public static bool AnyValidRegulars(this AssignerRegularity regularity)
+        {
+            return s_ranges.TryGetValue(regularity, out var range) && range.Max >= 1;
+        }
+
         public static bool IsRegularValid(this AssignerRegularity regularity, int regular)
         {
             return s_ranges.TryGetValue(regularity, out var range) && regular >= range.Min && regular <= range.Max;

@@ -170,7 +170,8 @@ namespace PRIRORA.NetworkTypes
         [Description("1080p/59.94")]
         Prog1080_60DF = 21,
         [Description("1080p/60")]
-        Prog1080_60 = 22
+        Prog1080_60 = 22,
+        None = 0,
     }
 
     /// <summary>
@@ -192,7 +193,9 @@ namespace PRIRORA.NetworkTypes.Enums
     public enum PathNumberingScheme
     {
         CountFormattedPaths,
-        CountPathLegs
+        CountPathLegs,
+        Default,
+        AutoRenumber,
     }
 
     /// <summary>

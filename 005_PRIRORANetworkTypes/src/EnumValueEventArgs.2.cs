@@ -51,7 +51,7 @@ namespace PRIRORA.NetworkTypes
         {
             // The name must match exactly one entry. A missing or ambiguous name asserts and then
             // throws ArgumentException.
-            if (!EnumExtensions.TryGetEnumValue(enumValueName, ref m_enumValue))
+            if (!EnumExtensions.TryGetEnumValue(enumValueName, out m_enumValue))
             {
                 PriroraAssert.Assert(false, "EnumValueEventArgs(string) passed name which doesn't have exactly one match in the enum type.");
                 throw new ArgumentException(string.Format("EnumValueEventArgs(string) passed name {0} which doesn't give exactly 1 match for enum type {1}.", enumValueName, typeof(TEnum)));

@@ -6,6 +6,7 @@ namespace PRIRORA.NetworkTypes
         /// Values come from position: Xyz is 0 and Sub is 1.
         /// </summary>
         Xyz,
-        Sub
+        Sub,
+        UserMeter,
     }
 }

@@ -62,6 +62,14 @@ namespace PRIRORA.NetworkTypes
             m_hashU64 = functionId.m_hashU64;
         }
 
+        /// <summary>
+        /// Copy of functionId with the parts given replaced; a null part keeps functionId's.
+        /// </summary>
+        public FunctionId(FunctionId functionId, string name, AssignerRegularity? regularity, int? regular, int? index)
+            : this(name ?? functionId.m_name, regularity ?? functionId.m_regularity, regular ?? functionId.m_regular, index ?? functionId.m_index)
+        {
+        }
+
         /// <summary> Clone and selectively modify the properties. </summary>
         public virtual FunctionId CloneAndModify(string name = null, AssignerRegularity? regularity = null, int? regular = null, int? index = null)
         {

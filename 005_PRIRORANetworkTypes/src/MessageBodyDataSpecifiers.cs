@@ -34,7 +34,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         public static string[] ToLegends(this SampleRate sampleRate)
         {
-            if (sampleRate == SampleRate.NotSet)
+            if (sampleRate == SampleRate.NoSampleRate)
             {
                 return new[] {"None"};
             }
@@ -106,12 +106,12 @@ namespace PRIRORA.NetworkTypes
     public static class SoloFeedHelpers
     {
         /// <summary>
-        /// SoloBusToFeed.None counts as feeding every solo bus. Otherwise both the bus kind and the
+        /// SoloBusToFeed.SoloBusNone counts as feeding every solo bus. Otherwise both the bus kind and the
         /// bus number (1 or 2) must match the regularity and regular.
         /// </summary>
         public static bool FeedsSoloBus(this SoloBusToFeed soloBusToFeed, AssignerRegularity soloBusRegularity, int soloBusRegular)
         {
-            if(soloBusToFeed == SoloBusToFeed.None)
+            if(soloBusToFeed == SoloBusToFeed.SoloBusNone)
             {
                 return true;
             }
@@ -157,7 +157,7 @@ namespace PRIRORA.NetworkTypes
         public static bool IsPermittedIrFftLength(this TfAnalyserFftLength fftLen)
         {
             // This relies on the enum's declaration order to set the permitted range.
-            return TfAnalyserFftLength.lg1024 <= fftLen && fftLen <= TfAnalyserFftLength.lg262144;
+            return TfAnalyserFftLength.Fft1K <= fftLen && fftLen <= TfAnalyserFftLength.Fft256K;
         }
 
         public static int LengthInSamples(this TfAnalyserFftLength fftLen)

@@ -33,6 +33,16 @@ namespace PRIRORA.NetworkTypes
             m_location = location;
         }
 
+        /// <summary>
+        /// Copy of functionId with the parts given replaced; a null part keeps functionId's, and a
+        /// null location keeps its location when it is a NetworkFunctionId, else Here.
+        /// </summary>
+        public NetworkFunctionId(FunctionId functionId, string name, AssignerRegularity? regularity, int? regular, int? index, AssignerFunctionLocation? location)
+            : base(functionId, name, regularity, regular, index)
+        {
+            m_location = location ?? (functionId as NetworkFunctionId)?.Location ?? AssignerFunctionLocation.Here;
+        }
+
         /// <summary> Clone and selectively modify the properties. </summary>
         public override FunctionId CloneAndModify(string name = null, AssignerRegularity? regularity = null, int? regular = null, int? index = null)
         {

@@ -56,5 +56,6 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         [Description("7.1.4")]
         Standard714,
+        Stereo,
     }
 }

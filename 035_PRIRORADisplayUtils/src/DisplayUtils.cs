@@ -46,9 +46,9 @@ namespace PRIRORA.DisplayUtils
 
             for (int i = 0; i < m_numFunctions; i++)
             {
-                // plotSummed is false because the summing is done here across bands, not inside
-                // each calculator.
-                m_eqGraphCalcs[i] = new EQGraphCalc(minFreq, maxFreq, numPoints, plotGain, plotPhase, maxPlottedPhaseDegrees, plotSummed: false);
+                // wrapPhase is false because the phases are summed here across bands first and
+                // wrapped after that, not inside each calculator.
+                m_eqGraphCalcs[i] = new EQGraphCalc(minFreq, maxFreq, numPoints, plotGain, plotPhase, maxPlottedPhaseDegrees, wrapPhase: false);
             }
 
             // Every band starts valid, so all of them count in the summed curve until told

@@ -15,20 +15,20 @@ namespace PRIRORA.DisplayUtils
         {
             switch (destinationType)
             {
-                case EventDestinationType.GpOutput:
+                case EventDestinationType.GpiOutput:
                     return "GP Output";
                 case EventDestinationType.MidiOutput:
                     return "MIDI Output";
                 // This destination is shown as an input, which matches
                 // EventType.DestinationAutomation; the source side of automation is shown as an
                 // output.
-                case EventDestinationType.Automation:
+                case EventDestinationType.AutomationInput:
                     return "Automation Input";
-                case EventDestinationType.ConsoleFunction:
+                case EventDestinationType.Function:
                     return "Console Function";
-                case EventDestinationType.AFV:
+                case EventDestinationType.AudioFollowVideo:
                     return "AFV";
-                case EventDestinationType.FaderFunction:
+                case EventDestinationType.Fader:
                     return "Fader Function";
                 default:
                     return destinationType.ToString();

@@ -15,25 +15,25 @@ namespace PRIRORA.DisplayUtils
         {
             switch (sourceType)
             {
-                case EventSourceType.GpInput:
+                case EventSourceType.GpiInput:
                     return "GP Input";
                 case EventSourceType.MidiInput:
                     return "MIDI Input";
                 // A source of the automation kind is shown as an output, the mirror of the
                 // destination kind, which is shown as an input.
-                case EventSourceType.Automation:
+                case EventSourceType.AutomationOutput:
                     return "Automation Output";
-                case EventSourceType.ConsoleFunction:
+                case EventSourceType.Function:
                     return "Console Function";
                 case PRIRORA.NetworkTypes.Events.EventSourceType.UserKey:
                     return "User Key";
-                case PRIRORA.NetworkTypes.Events.EventSourceType.FaderOpen:
+                case PRIRORA.NetworkTypes.Events.EventSourceType.FaderStartOpen:
                     return "Fader Open";
-                case PRIRORA.NetworkTypes.Events.EventSourceType.FaderClose:
+                case PRIRORA.NetworkTypes.Events.EventSourceType.FaderStartClose:
                     return "Fader Close";
-                case EventSourceType.PathControls:
+                case EventSourceType.PathControl:
                     return "Path Controls";
-                case EventSourceType.FaderFunction:
+                case EventSourceType.Fader:
                     return "Fader Function";
                 default:
                     return sourceType.ToString();

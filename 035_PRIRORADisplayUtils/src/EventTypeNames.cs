@@ -15,9 +15,9 @@ namespace PRIRORA.DisplayUtils
         {
             switch (eventType)
             {
-                case EventType.DestinationAutomation:
+                case EventType.AutomationInput:
                     return "Automation Input";
-                case EventType.SourceAutomation:
+                case EventType.AutomationOutput:
                     return "Automation Output";
                 case EventType.ConsoleFunction:
                     return "Console Function";

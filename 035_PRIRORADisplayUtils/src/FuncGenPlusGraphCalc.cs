@@ -37,7 +37,7 @@ namespace PRIRORA.DisplayUtils {
                     m_toneFreqHz = value;
                     // Only the tone shape is recalculated here, yet the tone plot never uses the
                     // frequency. It draws a fixed two-cycle sine.
-                    if (m_functionType == GeneratorFunction.SINE || m_functionType == GeneratorFunction.WOBBLE) {
+                    if (m_functionType == GeneratorFunction.Generate1KTone || m_functionType == GeneratorFunction.GenerateVariableTone) {
                         CalculatePlotValues();
                     }
                 }
@@ -50,7 +50,7 @@ namespace PRIRORA.DisplayUtils {
                 if (m_bandPassInState != value) {
                     m_bandPassInState = value;
                     // This setting only has an effect on PINK_NOISE
-                    if (m_functionType == GeneratorFunction.PINK_NOISE) {
+                    if (m_functionType == GeneratorFunction.GeneratePinkNoise) {
                         CalculatePlotValues();
                     }
                 }
@@ -118,21 +118,21 @@ namespace PRIRORA.DisplayUtils {
             // 2 kHz.
             m_bandPassLowerFreqHz = m_bandPassCentreFreqHz * Math.Pow(2, -0.5 * m_bandPassBandwidthOct);
             m_bandPassUpperFreqHz = m_bandPassCentreFreqHz * Math.Pow(2, +0.5 * m_bandPassBandwidthOct);
-            if (m_functionType == GeneratorFunction.PINK_NOISE) {
+            if (m_functionType == GeneratorFunction.GeneratePinkNoise) {
                 CalculatePlotValues();
             }
         }
 
         private void CalculatePlotValues() {
             switch (m_functionType) {
-                case GeneratorFunction.SINE:
-                case GeneratorFunction.WOBBLE:
+                case GeneratorFunction.Generate1KTone:
+                case GeneratorFunction.GenerateVariableTone:
                     CalculateTonePlotValues();
                     break;
-                case GeneratorFunction.WHITE_NOISE:
+                case GeneratorFunction.GenerateWhiteNoise:
                     CalculateWhiteNoisePlotValues();
                     break;
-                case GeneratorFunction.PINK_NOISE:
+                case GeneratorFunction.GeneratePinkNoise:
                     // Unlisted function types keep the previous plot values, but GraphChanged
                     // still fires.
                     CalculatePinkNoisePlotValues();
@@ -196,14 +196,14 @@ namespace PRIRORA.DisplayUtils {
 
         public double[] GetPlotValues(out bool plotShapeIsFillable) {
             switch (m_functionType) {
-                case GeneratorFunction.SINE:
-                case GeneratorFunction.WOBBLE:
+                case GeneratorFunction.Generate1KTone:
+                case GeneratorFunction.GenerateVariableTone:
                     plotShapeIsFillable = true;
                     break;
-                case GeneratorFunction.WHITE_NOISE:
+                case GeneratorFunction.GenerateWhiteNoise:
                     plotShapeIsFillable = false;
                     break;
-                case GeneratorFunction.PINK_NOISE:
+                case GeneratorFunction.GeneratePinkNoise:
                     plotShapeIsFillable = m_bandPassInState;
                     break;
                 default:

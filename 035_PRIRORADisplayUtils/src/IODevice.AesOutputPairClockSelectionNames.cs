@@ -12,7 +12,7 @@ namespace PRIRORA.DisplayUtils
       switch ( clockSelection )
       {
       case AesOutputPairSettings.ClockSelection.Internal : return "Internal" ;
-      case AesOutputPairSettings.ClockSelection.Input    : return "Input" ;
+      case AesOutputPairSettings.ClockSelection.FromRx    : return "Input" ;
       default :
         throw new System.ArgumentOutOfRangeException( nameof( clockSelection ) ) ;
       }

@@ -305,7 +305,7 @@ namespace PRIRORA.DisplayUtils
             {
                 var formatInfo = info.FormattingInfo;
                 // Sources whose component type is neither LFE nor UserMeter are dropped.
-                if (formatInfo.ComponentType == FormatComponentType.LFE)
+                if (formatInfo.ComponentType == FormatComponentType.Sub)
                 {
                     lfeInfo.MeterEntries.Add(info.MeterEntry);
                 }

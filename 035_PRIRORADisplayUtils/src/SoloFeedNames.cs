@@ -25,13 +25,13 @@ namespace PRIRORA.DisplayUtils
         {
             switch (soloFeedPoint)
             {
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.NotSet:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.NoFeed:
                     return "None";
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.Pre:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.PreFader:
                     return "Pre";
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.Post:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.PostAll:
                     return "Post";
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.Default:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.UseBusDefault:
                     return "Dflt";
                 default:
                     return StringHelperFunctions.Truncate(soloFeedPoint.ToString(), 4);
@@ -46,13 +46,13 @@ namespace PRIRORA.DisplayUtils
         {
             switch (soloFeedPoint)
             {
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.NotSet:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.NoFeed:
                     return "NF";
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.Pre:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.PreFader:
                     return "Pr";
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.Post:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.PostAll:
                     return "Po";
-                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.Default:
+                case PRIRORA.NetworkTypes.PathMainSoloFeedPoint.UseBusDefault:
                     return "Df";
                 default:
                     return StringHelperFunctions.Truncate(soloFeedPoint.ToString(), 2);

@@ -17,20 +17,20 @@ namespace PRIRORA.DisplayUtils
             {
                 case SyncSource.Internal:
                     return "Int";
-                case SyncSource.SuperClock:
+                case SyncSource.Word:
                     return "Word";
-                case SyncSource.AES:
+                case SyncSource.Aes:
                     return "AES";
-                case SyncSource.PAL:
+                case SyncSource.VideoPal:
                     return "PAL";
-                case SyncSource.NTSC:
+                case SyncSource.VideoNtsc:
                     return "NTSC";
-                case SyncSource.MADI:
+                case SyncSource.Madi:
                     return "MADI";
                 //5.0 This was Blackburst, use Blacklight instead
                 case SyncSource.Blacklight:
                     return "Blacklight";
-                case SyncSource.ADAT:
+                case SyncSource.Adat:
                     return "ADAT";
                 default:
                     return syncSource.ToString();

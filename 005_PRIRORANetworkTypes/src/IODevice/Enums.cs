@@ -22,7 +22,9 @@ namespace PRIRORA.NetworkTypes.IODevice
         HcSrcInternal = 7,
 
         BlacklightBridge = 8,
-        XLightBridge = 9
+        XLightBridge = 9,
+        BlacklightConcentrator = 10,
+        XLightConcentrator = 11,
     }
 
     public enum PhysicalPortMode

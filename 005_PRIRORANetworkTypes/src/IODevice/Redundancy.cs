@@ -119,7 +119,7 @@ namespace PRIRORA.NetworkTypes.IODevice
 
             // ResourcesStatus appears only when it is not Ok. For example, "Redundancy
             // [enabled][scheme][rank][status]" gains a fifth bracket when it is set.
-            if (ResourcesStatus != RedundantResourcesStatus.Ok)
+            if (ResourcesStatus != RedundantResourcesStatus.Safe)
             {
                 sb.Append("[").Append(ResourcesStatus).Append("]");
             }

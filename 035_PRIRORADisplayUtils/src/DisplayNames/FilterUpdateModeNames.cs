@@ -9,11 +9,11 @@ namespace PRIRORA.DisplayUtils.DisplayNames
             // Unlisted modes fall back to the enum name.
             switch (mode)
             {
-                case FilterUpdateMode.Rotating:
+                case FilterUpdateMode.EditSingle:
                     return "Single Scene";
-                case FilterUpdateMode.Group:
+                case FilterUpdateMode.EditGroup:
                     return "Group Scenes";
-                case FilterUpdateMode.All:
+                case FilterUpdateMode.EditAll:
                     return "All Scenes";
                 default:
                     return mode.ToString();

@@ -30,7 +30,7 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
             PriroraAssert.Assert(channelNameOptions != null);
 
             // Default should have been very first added so this should be guaranteed.
-            PriroraAssert.Assert(channelNameOptions.Contains(ChannelNameOption.Default));
+            PriroraAssert.Assert(channelNameOptions.Contains(ChannelNameOption.PathNumber));
 
             // Add options in reverse priority order so that first to be popped is highest priority.
             for (int i = ChannelNameOptionHelper.PriorityOrder.Length - 1; i >= 0; --i)

@@ -19,7 +19,7 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
 
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("DisplayAsUnitsConverterExtensions");
 
-        private static SampleRate      s_sampleRate = SampleRate.SR_48000;
+        private static SampleRate      s_sampleRate = SampleRate.Rate48000;
         private static CFrameRate      s_frameRate = new CFrameRate(eFrameRate.FPS24df);
         private static double          s_speedOfSound = 343.21;
         public static event EventHandler ConversionChanged;

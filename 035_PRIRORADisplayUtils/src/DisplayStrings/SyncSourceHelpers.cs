@@ -17,13 +17,13 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
                 { SyncSource.Internal     , "Int"         },
                 { SyncSource.Word         , "Word"        },
                 { SyncSource.Aes          , "AES"         },
-                { SyncSource.Pal          , "PAL"         },
-                { SyncSource.Ntsc         , "NTSC"        },
+                { SyncSource.VideoPal          , "PAL"         },
+                { SyncSource.VideoNtsc         , "NTSC"        },
                 { SyncSource.Madi         , "MADI"        },
                 { SyncSource.Ocp          , "OCP"         },
-                { SyncSource.BliiXLight   , "BLII/X-Light"},
-                { SyncSource.DanteExpander, "Dante Expander"},
-                { SyncSource.BliiMadi     , "BLII MADI"   },
+                { SyncSource.Blacklight   , "BLII/X-Light"},
+                { SyncSource.Dante, "Dante Expander"},
+                { SyncSource.MadiOnBlacklight     , "BLII MADI"   },
                 { SyncSource.Video        , "Video"       },
                 { SyncSource.Adat         , "ADAT"        },
             };
@@ -70,8 +70,8 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
             {
                 case SyncSource.Madi:
                 case SyncSource.Ocp:
-                case SyncSource.BliiXLight:
-                case SyncSource.BliiMadi:
+                case SyncSource.Blacklight:
+                case SyncSource.MadiOnBlacklight:
                 case SyncSource.Video:
                     return true;
             }

@@ -9,7 +9,7 @@ namespace PRIRORA.DisplayUtils.Meters
         /// </summary>
         public static bool IsDawMeter(this MeterEntry meterEntry)
         {
-            return MeterDomain.DAW == meterEntry.DomainId;
+            return MeterDomain.Daw == meterEntry.DomainId;
         }
     }
 }

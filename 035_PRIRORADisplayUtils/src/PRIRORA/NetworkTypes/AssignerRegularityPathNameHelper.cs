@@ -16,38 +16,38 @@ namespace PRIRORA.NetworkTypes
       new Dictionary<AssignerRegularity, string>
       {
         // Channel assigners
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_INPUT,       "Ch"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_INPUT,   "*Ch"       },
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_AUX,         "Aux"       },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_AUX,     "*Aux"      },
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_STEM,        "Stem"      },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_STEM,    "*Stem"     },
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_MASTER,      "Master"    },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_MASTER,  "*Master"   },
+        { AssignerRegularity.PerChan,       "Ch"        },
+        { AssignerRegularity.PerDryChan,   "*Ch"       },
+        { AssignerRegularity.PerAux,         "Aux"       },
+        { AssignerRegularity.PerDryAux,     "*Aux"      },
+        { AssignerRegularity.PerStem,        "Stem"      },
+        { AssignerRegularity.PerDryStem,    "*Stem"     },
+        { AssignerRegularity.PerMaster,      "Master"    },
+        { AssignerRegularity.PerDryMaster,  "*Master"   },
 
         // Specific VCAs
-        { AssignerRegularity.PRIRORA_REGULARITY_VCA,                 "VCA"       },
+        { AssignerRegularity.PerVca,                 "VCA"       },
 
         // Special channels (solo/TB/matrix etc.)
-        { AssignerRegularity.PRIRORA_REGULARITY_SOLO_CHANNEL,        "Solo Channel"  },
-        { AssignerRegularity.PRIRORA_REGULARITY_MATRIX_CHANNEL,      "Matrix"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_TALKBACK_CHANNEL,    "TB"            },
+        { AssignerRegularity.PerSoloChan,        "Solo Channel"  },
+        { AssignerRegularity.PerMatrixChan,      "Matrix"        },
+        { AssignerRegularity.PerTalkbackChan,    "TB"            },
 
         // Off-console routing targets
-        { AssignerRegularity.PRIRORA_REGULARITY_TRACK_BUS,                  "Track Bus"  },
-        { AssignerRegularity.PRIRORA_REGULARITY_MIX_MINUS,                  "Mix Minus"  },
-        { AssignerRegularity.PRIRORA_REGULARITY_AFL,                        "AFL"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_PFL,                        "PFL"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_TONE_BUS,                   "Tone Bus"   },
-        { AssignerRegularity.PRIRORA_REGULARITY_IDENT_BUS,                  "Ident Bus"  },
+        { AssignerRegularity.PerTrackBus,                  "Track Bus"  },
+        { AssignerRegularity.PerMixMinus,                  "Mix Minus"  },
+        { AssignerRegularity.PerAflBus,                        "AFL"        },
+        { AssignerRegularity.PerPflBus,                        "PFL"        },
+        { AssignerRegularity.PerToneBus,                   "Tone Bus"   },
+        { AssignerRegularity.PerIdentBus,                  "Ident Bus"  },
 
         // Messages and other random things...
-        { AssignerRegularity.PRIRORA_REGULARITY_OSCPath,                    "OSC"        },
+        { AssignerRegularity.PerOscControlPath,                    "OSC"        },
 
         // Rack
-        { AssignerRegularity.PRIRORA_REGULARITY_RACK_OBJECT,                ""           },
-        { AssignerRegularity.PRIRORA_REGULARITY_RACK_OBJECT_OCP,            ""           },
-        { AssignerRegularity.PRIRORA_REGULARITY_RACK_SLOT,                  ""           }
+        { AssignerRegularity.PerRackObject,                ""           },
+        { AssignerRegularity.PerDspRackObject,            ""           },
+        { AssignerRegularity.PerRackSlot,                  ""           }
       } ;
 
     /// <summary>
@@ -59,38 +59,38 @@ namespace PRIRORA.NetworkTypes
       new Dictionary<AssignerRegularity, string>
       {
         // Channel assigners
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_INPUT,       "c"         },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_INPUT,   "*c"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_AUX,         "a"         },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_AUX,     "*a"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_STEM,        "s"         },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_STEM,    "*s"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_CHANNEL_MASTER,      "m"         },
-        { AssignerRegularity.PRIRORA_REGULARITY_DRY_CHANNEL_MASTER,  "*m"        },
+        { AssignerRegularity.PerChan,       "c"         },
+        { AssignerRegularity.PerDryChan,   "*c"        },
+        { AssignerRegularity.PerAux,         "a"         },
+        { AssignerRegularity.PerDryAux,     "*a"        },
+        { AssignerRegularity.PerStem,        "s"         },
+        { AssignerRegularity.PerDryStem,    "*s"        },
+        { AssignerRegularity.PerMaster,      "m"         },
+        { AssignerRegularity.PerDryMaster,  "*m"        },
 
         // Specific VCAs
-        { AssignerRegularity.PRIRORA_REGULARITY_VCA,                 "v"         },
+        { AssignerRegularity.PerVca,                 "v"         },
 
         // Special channels (solo/TB/matrix etc.)
-        { AssignerRegularity.PRIRORA_REGULARITY_SOLO_CHANNEL,        "sc"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_MATRIX_CHANNEL,      "m"         },
-        { AssignerRegularity.PRIRORA_REGULARITY_TALKBACK_CHANNEL,    "t"         },
+        { AssignerRegularity.PerSoloChan,        "sc"        },
+        { AssignerRegularity.PerMatrixChan,      "m"         },
+        { AssignerRegularity.PerTalkbackChan,    "t"         },
 
         // Off-console routing targets
-        { AssignerRegularity.PRIRORA_REGULARITY_TRACK_BUS,           "tb"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_MIX_MINUS,           "mm"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_AFL,                 "af"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_PFL,                 "pf"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_TONE_BUS,            "tn"        },
-        { AssignerRegularity.PRIRORA_REGULARITY_IDENT_BUS,           "id"        },
+        { AssignerRegularity.PerTrackBus,           "tb"        },
+        { AssignerRegularity.PerMixMinus,           "mm"        },
+        { AssignerRegularity.PerAflBus,                 "af"        },
+        { AssignerRegularity.PerPflBus,                 "pf"        },
+        { AssignerRegularity.PerToneBus,            "tn"        },
+        { AssignerRegularity.PerIdentBus,           "id"        },
 
         // Messages and other random things...
-        { AssignerRegularity.PRIRORA_REGULARITY_OSCPath,             "oc"        },
+        { AssignerRegularity.PerOscControlPath,             "oc"        },
 
         // Rack
-        { AssignerRegularity.PRIRORA_REGULARITY_RACK_OBJECT,         ""          },
-        { AssignerRegularity.PRIRORA_REGULARITY_RACK_OBJECT_OCP,     ""          },
-        { AssignerRegularity.PRIRORA_REGULARITY_RACK_SLOT,           ""          }
+        { AssignerRegularity.PerRackObject,         ""          },
+        { AssignerRegularity.PerDspRackObject,     ""          },
+        { AssignerRegularity.PerRackSlot,           ""          }
       } ;
 
     /// <summary>
