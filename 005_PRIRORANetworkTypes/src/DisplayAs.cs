@@ -168,6 +168,36 @@ namespace PRIRORA.NetworkTypes
         /// <summary>
         /// This is the highest value used. New entries take 150 onward, up to 255.
         /// </summary>
-        DisplayAsSelectableStringList = 149
+        DisplayAsSelectableStringList = 149,
+        Freq = DisplayAsFreq,
+        PercentRatio = DisplayAsPercentRatio,
+        Speed = DisplayAsSpeed,
+        Time = DisplayAsTime,
+        Ratio = DisplayAsRatio,
+        CenterPan = 150,
+        DelaySamples = 151,
+        EnumeratedStype = 152,
+        FaderDownUp = 153,
+        FaderTopBottom = 154,
+        FreqFilter = 155,
+        FrequencyDisplayedAsk = 156,
+        FrontRearPan = 157,
+        GainDb = 158,
+        GainValue = 159,
+        Hz = 160,
+        LeftRightPan = 161,
+        Level = 162,
+        LfoSteps = 163,
+        Ms = 164,
+        Nanoseconds = 165,
+        Pan = 166,
+        Pan2 = 167,
+        PanBalance = 168,
+        PanPercent = 169,
+        PanPosition = 170,
+        Parametric = 171,
+        PluginPan = 172,
+        TimeDisplayedAsMillis = 173,
+        ZPan = 174,
     }
 }

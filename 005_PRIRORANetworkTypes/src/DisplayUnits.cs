@@ -23,6 +23,17 @@ namespace PRIRORA.NetworkTypes
         DisplayUnitsRelativeLoudnessK = 12,
         DisplayUnitsAbsoluteLoudnessK = 13,
         DisplayUnitsRelativeLoudnessU = 14,
-        DisplayUnitsAbsoluteLoudnessU = 15
+        DisplayUnitsAbsoluteLoudnessU = 15,
+        Default = DisplayUnitsUnknown,
+        TimeSeconds = DisplayUnitsSeconds,
+        TimeMinutes = DisplayUnitsMinutes,
+        TimeMilliseconds = DisplayUnitsMilliseconds,
+        TimeTimecode = DisplayUnitsFrames,
+        FrequencyHz = DisplayUnitsHz,
+        FrequencyCPM = DisplayUnitsBpm,
+        DistanceMeters = DisplayUnitsMeters,
+        DistanceCentimeters = DisplayUnitsCentimeters,
+        DistanceFeet = DisplayUnitsFeet,
+        DistanceFeetAndInches = 16,
     }
 }

@@ -310,5 +310,6 @@ namespace PRIRORA.NetworkTypes
         /// Adaptive Learning sound correction filter
         /// </summary>
         AudioConfiguration,
+        AUTO_SECTION_EXTERNAL_CONTROL,
     }
 }

@@ -11,79 +11,79 @@ namespace PRIRORA.DisplayUtils
     {
       switch ( autoSection )
       {
-      case AutoSection.AUTO_SECTION_NAME_COLOUR :
+      case AutoSection.Labels :
         return "Name Eyeconix Colour" ;
 
-      case AutoSection.AUTO_SECTION_VCA :
+      case AutoSection.VcaGrouping :
         return "VCA Grouping" ;
 
-      case AutoSection.AUTO_SECTION_FX :
+      case AutoSection.FxParams :
         return "FX" ;
 
-      case AutoSection.AUTO_SECTION_DELAY2 :
+      case AutoSection.AllPassFilter :
         return "All Pass Filter" ;
 
-      case AutoSection.AUTO_SECTION_DISPLAY :
+      case AutoSection.DisplaySettings :
         return "Display Settings" ;
 
-      case AutoSection.AUTO_SECTION_MUTE_GROUP :
+      case AutoSection.MuteGroup :
         return "Mute Group Master" ;
 
-      case AutoSection.AUTO_SECTION_FADER :
+      case AutoSection.Fader :
         return "Fader" ;
 
-      case AutoSection.AUTO_SECTION_MUTE :
+      case AutoSection.Mute :
         return "Mute" ;
 
-      case AutoSection.AUTO_SECTION_AUX :
+      case AutoSection.DspAuxBusRouting :
         return "Aux" ;
 
-      case AutoSection.AUTO_SECTION_DRY_AUX :
+      case AutoSection.DryAuxBusRouting :
         return "Dry Aux" ;
 
-      case AutoSection.AUTO_SECTION_MASTER :
+      case AutoSection.DspMasterBusRouting :
         return "Master" ;
 
-      case AutoSection.AUTO_SECTION_DRY_MASTER :
+      case AutoSection.DryMasterBusRouting :
         return "Dry Master" ;
 
-      case AutoSection.AUTO_SECTION_STEM :
+      case AutoSection.DspStemBusRouting :
         return "Stem" ;
 
-      case AutoSection.AUTO_SECTION_DRY_STEM :
+      case AutoSection.DryStemBusRouting :
         return "Dry Stem" ;
 
-      case AutoSection.AUTO_SECTION_MIX_MINUS :
+      case AutoSection.MixMinusBusRouting :
         return "Mix Minus" ;
 
-      case AutoSection.AUTO_SECTION_TRACK_BUS :
+      case AutoSection.TrackBusRouting :
         return "Track Bus" ;
 
-      case AutoSection.AUTO_SECTION_AUTOMIX :
+      case AutoSection.AutoMix :
         return "Auto Mix" ;
 
-      case AutoSection.AUTO_SECTION_DYN :
+      case AutoSection.Dynamics1 :
         return "Dynamics 1" ;
 
-      case AutoSection.AUTO_SECTION_DYN2 :
+      case AutoSection.Dynamics2 :
         return "Dynamics 2" ;
 
-      case AutoSection.AUTO_SECTION_BUS_SETTINGS :
+      case AutoSection.BusSettings :
         return "Bus Settings" ;
 
-      case AutoSection.AUTO_SECTION_LAYER_BANK :
+      case AutoSection.Layers :
         return "Layer & Bank" ;
 
-      case AutoSection.AUTO_SECTION_FADER2 :
+      case AutoSection.Fader2 :
         return "Fader 2" ;
 
-      case AutoSection.AUTO_SECTION_FADER_REMOTE :
+      case AutoSection.FaderRemote :
         return "Fader Remote" ;
 
       case AutoSection.AUTO_SECTION_EXTERNAL_CONTROL :
         return "External Control" ;
 
-      case AutoSection.AUTO_SECTION_AFV :
+      case AutoSection.Afv :
         return "AFV" ;
 
       default :
@@ -99,41 +99,41 @@ namespace PRIRORA.DisplayUtils
     {
       switch ( autoSection )
       {
-      case AutoSection.AUTO_SECTION_DYN :
+      case AutoSection.Dynamics1 :
         return "Dyn1" ;
 
-      case AutoSection.AUTO_SECTION_DYN2 :
+      case AutoSection.Dynamics2 :
         return "Dyn2" ;
 
-      case AutoSection.AUTO_SECTION_DELAY3 :
+      case AutoSection.Delay :
         return "Delay" ;
 
-      case AutoSection.AUTO_SECTION_EQ :
+      case AutoSection.EQ :
         return "EQ" ;
 
-      case AutoSection.AUTO_SECTION_FADER :
-      case AutoSection.AUTO_SECTION_FADER2 :
+      case AutoSection.Fader :
+      case AutoSection.Fader2 :
         return "Fader" ;
 
-      case AutoSection.AUTO_SECTION_FILTER :
+      case AutoSection.Filter :
         return "Filter" ;
 
-      case AutoSection.AUTO_SECTION_INPUT :
+      case AutoSection.Input :
         return "Input" ;
 
-      case AutoSection.AUTO_SECTION_MUTE :
+      case AutoSection.Mute :
         return "Mute" ;
 
-      case AutoSection.AUTO_SECTION_PAN :
+      case AutoSection.Panning :
         return "Pan" ;
 
-      case AutoSection.AUTO_SECTION_DELAY2 :
+      case AutoSection.AllPassFilter :
         return "Delay" ;
 
-      case AutoSection.AUTO_SECTION_DYN_COMP :
+      case AutoSection.Compressor :
         return "Comp" ;
 
-      case AutoSection.AUTO_SECTION_DYN_GATE :
+      case AutoSection.Gate :
         return "Gate" ;
 
       default :

@@ -70,7 +70,7 @@ namespace PRIRORA.DisplayUtils
                     new List<EffectMenuItemContainer>()
                     {
                         new EffectCategoryMenuItemContainer(EffectCategory.Compressor),
-                        new EffectTypeMenuItemContainer(EffectsRackType.Gate),
+                        new EffectTypeMenuItemContainer(EffectsRackType.RackGate),
                         new EffectCategoryMenuItemContainer(EffectCategory.DynamicEQ),
                         new EffectTypeMenuItemContainer(EffectsRackType.Expander),
                         new EffectTypeMenuItemContainer(EffectsRackType.D_Essor)

@@ -18,128 +18,128 @@ namespace PRIRORA.DisplayUtils
             // MT-Delay", so that the short menu name can drop the family part.
             switch (effectsRackType)
             {
-                case EffectsRackType.None:
+                case EffectsRackType.NoType:
                     return "None";
                 case EffectsRackType.Blank:
                     return "Blank";
-                case EffectsRackType.GFlexEq32Filter:
+                case EffectsRackType.GraphicEQ:
                     return "32-Filter G-Flex EQ";
-                case EffectsRackType.LeVerb:
+                case EffectsRackType.Reverb:
                     return "LeVerb";
                 case EffectsRackType.DeEsser:
                     return "De-Esser";
-                case EffectsRackType.PEq10Band:
+                case EffectsRackType.ParametricEQ:
                     return "10-Band P-EQ";
-                case EffectsRackType.PEq6Band:
+                case EffectsRackType.Parametric6EQ:
                     return "6-Band P-EQ";
                 case EffectsRackType.BusComp:
                     return "Bus Comp";
-                case EffectsRackType.LongEcho:
+                case EffectsRackType.SimpleDelay:
                     return "Long Echo Delay";
-                case EffectsRackType.ShortEcho:
+                case EffectsRackType.ShortSimpleDelay:
                     return "Short Echo Delay";
-                case EffectsRackType.MTDelay6Tap:
+                case EffectsRackType.MultiTapDelay:
                     return "6-Tap MT-Delay";
-                case EffectsRackType.MTDelay4Tap:
+                case EffectsRackType.Multi4TapDelay:
                     return "4-Tap MT-Delay";
-                case EffectsRackType.MTDelay2Tap:
+                case EffectsRackType.Multi2TapDelay:
                     return "2-Tap MT-Delay";
-                case EffectsRackType.DynEq4Band:
+                case EffectsRackType.DynamicEQ:
                     return "4-Band Dyn-EQ";
-                case EffectsRackType.DynEq2Band:
+                case EffectsRackType.DynamicEQ2:
                     return "2-Band Dyn-EQ";
-                case EffectsRackType.DynEq1Band:
+                case EffectsRackType.DynamicEQ1:
                     return "1-Band Dyn-EQ";
                 // Fgen and FunctionGenerator are separate members that share one display name, so
                 // a list showing both would show the same text twice.
-                case EffectsRackType.Fgen:
+                case EffectsRackType.FuncGen:
                     return "Function Generator";
-                case EffectsRackType.VocalChorus:
+                case EffectsRackType.ChorusVocal:
                     return "Vocal Chorus";
-                case EffectsRackType.GuitarChorus:
+                case EffectsRackType.ChorusGuitar:
                     return "Guitar Chorus";
-                case EffectsRackType.StereoChorus:
+                case EffectsRackType.ChorusStereo:
                     return "Stereo Chorus";
-                case EffectsRackType.BandSplitChorus:
+                case EffectsRackType.ChorusBandSplit:
                     return "Band-Split Chorus";
                 case EffectsRackType.DeNoiser:
                     return "De-Noiser";
-                case EffectsRackType.ClassicPhaser:
+                case EffectsRackType.PhaserClassic:
                     return "Classic Phaser";
-                case EffectsRackType.ClassicFlanger:
+                case EffectsRackType.FlangerClassic:
                     return "Classic Flanger";
-                case EffectsRackType.EnvelopeFlanger:
+                case EffectsRackType.FlangerEnvelope:
                     return "Envelope Flanger";
-                case EffectsRackType.BandSplitFlanger:
+                case EffectsRackType.FlangerBandsplit:
                     return "Band-Split Flanger";
-                case EffectsRackType.PanningFlanger:
+                case EffectsRackType.FlangerPanning:
                     return "Panning Flanger";
                 case EffectsRackType.ListenMicComp:
                     return "Listen Mic Comp";
                 case EffectsRackType.PitchShifter:
                     return "Pitch Shifter";
-                case EffectsRackType.VhdSaturator:
+                case EffectsRackType.VHD:
                     return "VHD Saturator";
                 case EffectsRackType.TransientShaper:
                     return "Transient Shaper";
                 // The Analyser member is shown as "RTA Analyser" and not by its member name.
                 // Anything that matches on display text must use the string here.
-                case EffectsRackType.Analyser:
+                case EffectsRackType.RTA:
                     return "RTA Analyser";
-                case EffectsRackType.Spectralyser:
+                case EffectsRackType.FFTAnalyser:
                     return "Spectra-lyser";
-                case EffectsRackType.GatedVerb:
+                case EffectsRackType.ReverbGated:
                     return "Gated Verb";
-                case EffectsRackType.ErVerb:
+                case EffectsRackType.ReverbHall:
                     return "ER-Verb";
-                case EffectsRackType.ErVerbRoom:
+                case EffectsRackType.ReverbHallRecordingRoom:
                     return "RecRoom ER-Verb";
-                case EffectsRackType.ErVerbStadium:
+                case EffectsRackType.ReverbHallStadium:
                     return "Stadium ER-Verb";
-                case EffectsRackType.ErVerbCathedral:
+                case EffectsRackType.ReverbHallCathedral:
                     return "Cathedral ER-Verb";
-                case EffectsRackType.ErVerbTight:
+                case EffectsRackType.ReverbHallTight:
                     return "Tight ER-Verb";
-                case EffectsRackType.ErVerbAmbience:
+                case EffectsRackType.ReverbHallAmbient:
                     return "Ambient ER-Verb";
-                case EffectsRackType.PlateVerb:
+                case EffectsRackType.ReverbPlate:
                     return "Plate Verb";
-                case EffectsRackType.SplMeter:
+                case EffectsRackType.SPLMeter:
                     return "SPL Meter";
-                case EffectsRackType.AutomixWide4:
+                case EffectsRackType.AutoGain4:
                     return "4-Wide Automix";
-                case EffectsRackType.AutomixWide8:
+                case EffectsRackType.AutoGain8:
                     return "8-Wide Automix";
-                case EffectsRackType.AutomixWide12:
+                case EffectsRackType.AutoGain12:
                     return "12-Wide Automix";
-                case EffectsRackType.AutomixWide16:
+                case EffectsRackType.AutoGain16:
                     return "16-Wide Automix";
-                case EffectsRackType.AutomixWide24:
+                case EffectsRackType.AutoGain24:
                     return "24-Wide Automix";
-                case EffectsRackType.ContourEq:
+                case EffectsRackType.DrawEQ:
                     return "Contour-EQ";
-                case EffectsRackType.MultiBandCompressor:
+                case EffectsRackType.MultiBandComp:
                     return "Multi-Band Comp";
-                case EffectsRackType.Gate:
+                case EffectsRackType.RackGate:
                     return "Gate";
-                case EffectsRackType.DegenVerb:
+                case EffectsRackType.ReverbDegen:
                     return "Degen Verb";
                 // The mono phase scope is given the same name as the stereo one, so the two cannot
                 // be told apart by name alone.
-                case EffectsRackType.PhaseScope:
-                case EffectsRackType.MonophonicPhaseScope:
+                case EffectsRackType.JellyfishPhaseScope:
+                case EffectsRackType.LissajousPhaseScope:
                     return "Phase-Scope";
-                case EffectsRackType.AmpCabinet:
+                case EffectsRackType.AmpCab:
                     return "Amp Cabinet";
-                case EffectsRackType.BassAmplifier:
+                case EffectsRackType.BassAmp:
                     return "Bass Amp";
                 case EffectsRackType.TapeEcho:
                     return "Tape Echo";
-                case EffectsRackType.GFlexEq8Filter:
+                case EffectsRackType.MEQ8:
                     return "8-Filter G-Flex EQ";
-                case EffectsRackType.GFlexEq16Filter:
+                case EffectsRackType.MEQ16:
                     return "16-Filter G-Flex EQ";
-                case EffectsRackType.GFlexEq24Filter:
+                case EffectsRackType.MEQ24:
                     return "24-Filter G-Flex EQ";
                 case EffectsRackType.PingPongDelay:
                     return "Ping Pong Delay";
@@ -147,64 +147,64 @@ namespace PRIRORA.DisplayUtils
                     return "Stereo Monitoring";
                 case EffectsRackType.MultiFormatMonitoring:
                     return "Multi Format Monitoring";
-                case EffectsRackType.AutoBPM:
+                case EffectsRackType.AutoBpm:
                     return "Auto BPM";
                 case EffectsRackType.AllPass:
                     return "All Pass";
-                case EffectsRackType.FunctionGenerator:
+                case EffectsRackType.FuncGenPlus:
                     return "Function Generator";
-                case EffectsRackType.SixOneToneGenerator:
+                case EffectsRackType.BlitsGenerator:
                     return "5.1 Tone Generator";
-                case EffectsRackType.StereoToneGenerator:
+                case EffectsRackType.StereoIdentGenerator:
                     return "Stereo Tone Generator";
                 case EffectsRackType.UpMixer:
                     return "Up Mixer";
-                case EffectsRackType.DownMixerOnePoint0:
+                case EffectsRackType.DownMixerMono:
                     return "1.0 DownMixer";
-                case EffectsRackType.DownMixerTwoPoint0:
+                case EffectsRackType.DownMixerStereo:
                     return "2.0 DownMixer";
-                case EffectsRackType.ShortSimpleDelay:
+                case EffectsRackType.ShortBasicDelay:
                     return "Short Simple Delay";
-                case EffectsRackType.LongSimpleDelay:
+                case EffectsRackType.LongBasicDelay:
                     return "Long Simple Delay";
                 case EffectsRackType.LoudnessMeter:
                     return "Loudness Meter";
                 case EffectsRackType.TruePeakMeter:
                     return "True Peak Meter";
-                case EffectsRackType.SummingModule:
+                case EffectsRackType.Summer:
                     return "Summing Module";
-                case EffectsRackType.SubmoniX:
+                case EffectsRackType.SubSynth:
                     return "SubmoniX";
                 case EffectsRackType.AmbisonicsEncoder:
                     return "Ambisonics Encoder";
                 case EffectsRackType.AmbisonicsDecoder:
                     return "Ambisonics Decoder";
-                case EffectsRackType.AmbisonicsDecoderV2:
+                case EffectsRackType.AmbisonicsDecoder2:
                     return "Ambisonics Decoder v2";
                 case EffectsRackType.AutoPan:
                     return "Auto Pan";
                 case EffectsRackType.TransferFunctionAnalyser:
                     return "Transfer Function Analyser";
-                case EffectsRackType.ThreeSixtyTranscoder:
+                case EffectsRackType.AmbisonicsTranscoder:
                     return "360 Transcoder";
                 case EffectsRackType.SignalDetector:
                     return "Signal Detector";
-                case EffectsRackType.BbcPpMeter:
+                case EffectsRackType.BbcPpm:
                     return "BBC PPM";
                 // 5.2 these are new with v5.2
-                case EffectsRackType.Binaural3DMixEncoderLite:
+                case EffectsRackType.BinauralRendererSmall:
                     return "Binaural 3D Encoder - S";
-                case EffectsRackType.Binaural3DMixEncoderPro:
+                case EffectsRackType.BinauralRendererMedium:
                     return "Binaural 3D Encoder - M";
-                case EffectsRackType.Binaural3DMixEncoderMax:
+                case EffectsRackType.BinauralRendererLarge:
                     return "Binaural 3D Encoder - L";
-                case EffectsRackType.MatrixMixerLite:
+                case EffectsRackType.MatrixMixerSmall:
                     return "Matrix Mixer - S";
-                case EffectsRackType.MatrixMixerMax:
+                case EffectsRackType.MatrixMixerLarge:
                     return "Matrix Mixer - L";
                 case EffectsRackType.Blitzer:
                     return "Blitzer";
-                case EffectsRackType.Sourcerer:
+                case EffectsRackType.PrimarySourceExpander:
                     return "Sourcerer";
                 case EffectsRackType.LtRtDownMixer:
                     return "Lt Rt DownMixer";
@@ -227,89 +227,89 @@ namespace PRIRORA.DisplayUtils
             // each appear in more than one family, so they must never be used as lookup keys.
             switch (effectsRackType)
             {
-                case EffectsRackType.GFlexEq32Filter:
+                case EffectsRackType.GraphicEQ:
                     return "32-Filter";
                 case EffectsRackType.BusComp:
                     return "Bus";
-                case EffectsRackType.PEq10Band:
+                case EffectsRackType.ParametricEQ:
                     return "10-Band";
-                case EffectsRackType.PEq6Band:
+                case EffectsRackType.Parametric6EQ:
                     return "6-Band";
-                case EffectsRackType.LongEcho:
+                case EffectsRackType.SimpleDelay:
                     return "Long";
-                case EffectsRackType.ShortEcho:
+                case EffectsRackType.ShortSimpleDelay:
                     return "Short";
-                case EffectsRackType.MTDelay6Tap:
+                case EffectsRackType.MultiTapDelay:
                     return "6-Tap";
-                case EffectsRackType.MTDelay4Tap:
+                case EffectsRackType.Multi4TapDelay:
                     return "4-Tap";
-                case EffectsRackType.MTDelay2Tap:
+                case EffectsRackType.Multi2TapDelay:
                     return "2-Tap";
-                case EffectsRackType.DynEq4Band:
+                case EffectsRackType.DynamicEQ:
                     return "4-Band";
-                case EffectsRackType.DynEq2Band:
+                case EffectsRackType.DynamicEQ2:
                     return "2-Band";
-                case EffectsRackType.DynEq1Band:
+                case EffectsRackType.DynamicEQ1:
                     return "1-Band";
-                case EffectsRackType.VocalChorus:
+                case EffectsRackType.ChorusVocal:
                     return "Vocal";
-                case EffectsRackType.GuitarChorus:
+                case EffectsRackType.ChorusGuitar:
                     return "Guitar";
-                case EffectsRackType.StereoChorus:
+                case EffectsRackType.ChorusStereo:
                     return "Stereo";
-                case EffectsRackType.BandSplitChorus:
+                case EffectsRackType.ChorusBandSplit:
                     return "Band-Split";
-                case EffectsRackType.ClassicFlanger:
+                case EffectsRackType.FlangerClassic:
                     return "Classic";
-                case EffectsRackType.EnvelopeFlanger:
+                case EffectsRackType.FlangerEnvelope:
                     return "Envelope";
-                case EffectsRackType.BandSplitFlanger:
+                case EffectsRackType.FlangerBandsplit:
                     return "Band-Split";
-                case EffectsRackType.PanningFlanger:
+                case EffectsRackType.FlangerPanning:
                     return "Panning";
                 case EffectsRackType.ListenMicComp:
                     return "Listen Mic";
                 // The plain ER-Verb is the family entry that covers every variant, so its short
                 // name is "All".
-                case EffectsRackType.ErVerb:
+                case EffectsRackType.ReverbHall:
                     return "All";
-                case EffectsRackType.ErVerbRoom:
+                case EffectsRackType.ReverbHallRecordingRoom:
                     return "RecRoom";
-                case EffectsRackType.ErVerbStadium:
+                case EffectsRackType.ReverbHallStadium:
                     return "Stadium";
-                case EffectsRackType.ErVerbCathedral:
+                case EffectsRackType.ReverbHallCathedral:
                     return "Cathedral";
-                case EffectsRackType.ErVerbTight:
+                case EffectsRackType.ReverbHallTight:
                     return "Tight";
-                case EffectsRackType.ErVerbAmbience:
+                case EffectsRackType.ReverbHallAmbient:
                     return "Ambient";
-                case EffectsRackType.MultiBandCompressor:
+                case EffectsRackType.MultiBandComp:
                     return "Multi-Band";
-                case EffectsRackType.AmpCabinet:
+                case EffectsRackType.AmpCab:
                     return "Amp Cabinet";
-                case EffectsRackType.BassAmplifier:
+                case EffectsRackType.BassAmp:
                     return "Bass Amp";
-                case EffectsRackType.GFlexEq8Filter:
+                case EffectsRackType.MEQ8:
                     return "8-Filter";
-                case EffectsRackType.GFlexEq16Filter:
+                case EffectsRackType.MEQ16:
                     return "16-Filter";
-                case EffectsRackType.GFlexEq24Filter:
+                case EffectsRackType.MEQ24:
                     return "24-Filter";
                 // Only the 4-, 8- and 12-wide automix share the name "Automix". The 16- and
                 // 24-wide ones fall to the default and keep their full names.
-                case EffectsRackType.AutomixWide4:
-                case EffectsRackType.AutomixWide8:
-                case EffectsRackType.AutomixWide12:
+                case EffectsRackType.AutoGain4:
+                case EffectsRackType.AutoGain8:
+                case EffectsRackType.AutoGain12:
                     return "Automix";
-                case EffectsRackType.ShortSimpleDelay:
+                case EffectsRackType.ShortBasicDelay:
                     return "Short";
-                case EffectsRackType.LongSimpleDelay:
+                case EffectsRackType.LongBasicDelay:
                     return "Long";
                 case EffectsRackType.AmbisonicsEncoder:
                     return "Encoder";
                 case EffectsRackType.AmbisonicsDecoder:
                     return "Decoder";
-                case EffectsRackType.AmbisonicsDecoderV2:
+                case EffectsRackType.AmbisonicsDecoder2:
                     return "Decoder v2";
                 // Any type without a short form, including single-member families, gets its full
                 // name here, so this method never returns less text than is needed to identify the
