@@ -8,6 +8,8 @@ namespace PRIRORA.NetworkTypes
 {
 	[DataContract]
 	[ProtoContract]
+	[ProtoInclude(100, typeof(ValueEventArgs))]
+	[ProtoInclude(101, typeof(PrepareEventArgs))]
 	public class AssignerArgs : EventArgs, ICloneable
 	{
 		/// <summary>
