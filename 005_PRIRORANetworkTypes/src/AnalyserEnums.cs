@@ -45,6 +45,8 @@ namespace PRIRORA.NetworkTypes
         Fft256K,
         [Description("512k")]
         Fft512K,
+        lg1024 = Fft1K,
+        lg262144 = Fft256K,
     }
 
     /// <summary>

@@ -44,7 +44,10 @@ namespace PRIRORA.NetworkTypes
     Rate176400,
     [Description("192 kHz")]
     [ShortDescription("192k")]
-    Rate192000
+    Rate192000,
+    NotSet = NoSampleRate,
+    SR_48000 = Rate48000,
+    Unknown = NoSampleRate,
   };
 
   /// <summary>
@@ -245,7 +248,11 @@ namespace PRIRORA.NetworkTypes
     PreToneTbInject,
     // Use the Mono monitor path busFeedMode
     [Description("Bus Default")]
-    UseBusDefault
+    UseBusDefault,
+    Default = UseBusDefault,
+    NotSet = NoFeed,
+    Post = PostAll,
+    Pre = PreFader,
   };
 
   /// <summary>

@@ -11,6 +11,7 @@ namespace PRIRORA.NetworkTypes
         [Description("User Label")] UserLabel,
         [Description("I/O Physical Device")] IoPhysicalDevice,
         [Description("I/O Logical Device")] IoLogicalDevice,
-        [Description("Inherited Label")] InheritedLabel
+        [Description("Inherited Label")] InheritedLabel,
+        Default = PathNumber,
     }
 }

@@ -42,6 +42,7 @@ namespace PRIRORA.NetworkTypes
         PflBus1,
         [Description("PFL Bus 2")]
         PflBus2,
+        None = SoloBusNone,
     }
 
     /// <summary>

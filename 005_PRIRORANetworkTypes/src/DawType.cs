@@ -17,6 +17,18 @@ namespace PRIRORA.NetworkTypes
         [Description("Ableton Live")] McuAbletonLive = 4,
         [Description("Studio One")] McuStudioOne = 5,
         [Description("LUNA")] McuLuna = 6,
-        [Description("Pyramix")] McuPyramix = 7
+        [Description("Pyramix")] McuPyramix = 7,
+        Ableton = McuAbletonLive,
+        AbletonLive = McuAbletonLive,
+        Cubase = McuCubase,
+        DawTypeNone = None,
+        HUI = Hui,
+        LogicPro = McuLogicPro,
+        LogicProX = McuLogicPro,
+        Luna = McuLuna,
+        NoDaw = None,
+        Nuendo = McuCubase,
+        Pyramix = McuPyramix,
+        StudioOne = McuStudioOne,
     }
 }

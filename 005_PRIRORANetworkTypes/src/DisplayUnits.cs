@@ -35,5 +35,16 @@ namespace PRIRORA.NetworkTypes
         DistanceCentimeters = DisplayUnitsCentimeters,
         DistanceFeet = DisplayUnitsFeet,
         DistanceFeetAndInches = 16,
+        BPM = DisplayUnitsBpm,
+        Bpm = DisplayUnitsBpm,
+        Centimeters = DisplayUnitsCentimeters,
+        Feet = DisplayUnitsFeet,
+        Frames = DisplayUnitsFrames,
+        Hz = DisplayUnitsHz,
+        Inches = DisplayUnitsInches,
+        Meters = DisplayUnitsMeters,
+        MilliSeconds = DisplayUnitsMilliseconds,
+        Minutes = DisplayUnitsMinutes,
+        Seconds = DisplayUnitsSeconds,
     }
 }

@@ -95,6 +95,13 @@ namespace PRIRORA.NetworkTypes
 
         [System.ComponentModel.Description("PRIRORA UF1")]
         UF1 = 22,
+        EvratixNucleusXTile = NucleusX,
+        EvratixUf1Tile = UF1,
+        NucleusXTile = NucleusX,
+        PluginControllerTile = PluginController,
+        Prirora12Tile = Prirora12,
+        TileTypeUnknown = Unknown,
+        Uf1 = UF1,
     }
 
     /// <summary>
@@ -260,7 +267,9 @@ namespace PRIRORA.NetworkTypes.Enums
         FullMenu,
         Routing,
         Transport,
-        ExtendedFunction
+        ExtendedFunction,
+        ROUTING = Routing,
+        TRANSPORT = Transport,
     }
 
     /// <summary>

@@ -18,6 +18,9 @@ namespace PRIRORA.NetworkTypes
         [Description("Edit Group")]
         EditGroup,   // This data point is shared across a group of paths.
         [Description("Edit All")]
-        EditAll,     // This data point is shared across ALL paths.
+        EditAll,     // This data point is shared across ALL paths.,
+        All = EditAll,
+        Group = EditGroup,
+        Rotating = EditSingle,
     }
 }

@@ -8,5 +8,6 @@ namespace PRIRORA.NetworkTypes
         Xyz,
         Sub,
         UserMeter,
+        LFE = Sub,
     }
 }

@@ -8,6 +8,10 @@ namespace PRIRORA.NetworkTypes
         Generate1KTone = 0,
         GenerateVariableTone = 1,
         GenerateWhiteNoise = 2,
-        GeneratePinkNoise = 3
+        GeneratePinkNoise = 3,
+        PINK_NOISE = GeneratePinkNoise,
+        SINE = Generate1KTone,
+        WHITE_NOISE = GenerateWhiteNoise,
+        WOBBLE = GenerateVariableTone,
     }
 }

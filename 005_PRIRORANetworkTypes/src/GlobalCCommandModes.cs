@@ -41,6 +41,7 @@ namespace PRIRORA.NetworkTypes
     LunaMcu = 8,
     [Description("Pyramix")]
     PyramixMcu = 9,
+    ProToolsHUI = ProToolsHui,
   };
 
   /// <summary>

@@ -33,7 +33,12 @@ namespace PRIRORA.NetworkTypes
     [Description("Plugin Meters")]
     Plugin,
     [Description("USB Audio Device Meters")]
-    UsbAudioDevice
+    UsbAudioDevice,
+    DAW = Daw,
+    DspMeterDomain = Dsp,
+    MeterDomainPlugin = Plugin,
+    MtrDmnPlugin = Plugin,
+    UsbAudio = UsbAudioDevice,
   };
 
 }

@@ -20,7 +20,22 @@ namespace PRIRORA.NetworkTypes
     RCtrl = 16,
     RShift = 32,
     RAlt = 64,
-    RSuper = 128
+    RSuper = 128,
+    LeftAlt = LAlt,
+    LeftCommand = LSuper,
+    LeftControl = LCtrl,
+    LeftGui = LSuper,
+    LeftShift = LShift,
+    ModNone = None,
+    ModifierKeyLeftAlt = LAlt,
+    ModifierKeyLeftControl = LCtrl,
+    ModifierKeyLeftShift = LShift,
+    ModifierKeyRightControl = RCtrl,
+    RightAlt = RAlt,
+    RightCommand = RSuper,
+    RightControl = RCtrl,
+    RightGui = RSuper,
+    RightShift = RShift,
   };
 
   /// <summary>

@@ -21,6 +21,22 @@ namespace PRIRORA.NetworkTypes
     FastFlash = 4,
     Dim = 5,
     Pulse = 6,
-    FastPulse = 7
+    FastPulse = 7,
+    Blinking = Flash,
+    DIM = Dim,
+    Flashing = Flash,
+    LedBlinking = Flash,
+    LedOff = Off,
+    LedOn = On,
+    LedStatusOff = Off,
+    LedStatusUndefined = NotSet,
+    LightOn = On,
+    Lit = On,
+    OFF = Off,
+    OnDim = Dim,
+    OnSteady = On,
+    StatusOff = Off,
+    StatusOn = On,
+    SteadyOn = On,
   };
 }

@@ -18,5 +18,6 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         [Description("2nd")]
         Second,
+        FirstOrder = First,
     }
 }

@@ -311,5 +311,6 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         AudioConfiguration,
         AUTO_SECTION_EXTERNAL_CONTROL,
+        NOT_SET = NotSet,
     }
 }

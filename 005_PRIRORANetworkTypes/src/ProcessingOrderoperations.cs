@@ -48,7 +48,16 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     InputValidUnknown = 0,
     InputInvalid = 1,
-    InputValid = 2
+    InputValid = 2,
+    Invalid = InputInvalid,
+    VALID = InputValid,
+    Valid = InputValid,
+    AlwaysValid = InputValid,
+    InputOk = InputValid,
+    IsValid = InputValid,
+    NotValid = InputInvalid,
+    ValueInvalid = InputInvalid,
+    ValueValid = InputValid,
   };
 
   /// <summary>
@@ -58,7 +67,19 @@ namespace PRIRORA.NetworkTypes
   {
     OutputValidUnknown = 0,
     OutputInvalid = 1,
-    OutputValid = 2
+    OutputValid = 2,
+    INVALID = OutputInvalid,
+    Invalid = OutputInvalid,
+    Valid = OutputValid,
+    AlwaysValid = OutputValid,
+    IsValid = OutputValid,
+    NotValid = OutputInvalid,
+    OutputNotValid = OutputInvalid,
+    OutputOk = OutputValid,
+    UNKNOWN = OutputValidUnknown,
+    ValidValue = OutputValid,
+    ValueInvalid = OutputInvalid,
+    ValueValid = OutputValid,
   };
 
 }

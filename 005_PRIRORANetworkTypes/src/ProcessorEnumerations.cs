@@ -26,6 +26,17 @@ namespace PRIRORA.NetworkTypes
         On,
         [ProtoEnum(Name = "SwitchEventType_Off")]
         Off,
+        None = NotSet,
+        PrePressed = PrePress,
+        Pressed = Press,
+        Released = Release,
+        SwitchEventTypeOff = Off,
+        SwitchEventTypeOn = On,
+        SwitchEventTypePress = Press,
+        SwitchEvent_Press = Press,
+        SwitchEvent_Release = Release,
+        SwitchOff = Off,
+        SwitchOn = On,
     }
 }
 

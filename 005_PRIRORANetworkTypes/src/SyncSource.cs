@@ -20,5 +20,16 @@ namespace PRIRORA.NetworkTypes
         Video,
         [Description("ADAT")]
         Adat,
+        ADAT = Adat,
+        AES = Aes,
+        BliiMadi = MadiOnBlacklight,
+        BliiXLight = Blacklight,
+        DanteExpander = Dante,
+        MADI = Madi,
+        NTSC = VideoNtsc,
+        Ntsc = VideoNtsc,
+        PAL = VideoPal,
+        Pal = VideoPal,
+        SuperClock = Word,
     }
 }

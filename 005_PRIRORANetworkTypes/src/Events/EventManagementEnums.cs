@@ -17,7 +17,9 @@ namespace PRIRORA.NetworkTypes.Events
         [Description("User Key")]
         UserKey = 3,
         [Description("Console Function")]
-        ConsoleFunction = 4
+        ConsoleFunction = 4,
+        DestinationAutomation = AutomationInput,
+        SourceAutomation = AutomationOutput,
     }
 
     /// <summary>
@@ -47,6 +49,13 @@ namespace PRIRORA.NetworkTypes.Events
         PathControl = 8,
         [Description("Fader Function")]
         Fader = 9,
+        Automation = AutomationOutput,
+        ConsoleFunction = Function,
+        FaderClose = FaderStartClose,
+        FaderFunction = Fader,
+        FaderOpen = FaderStartOpen,
+        GpInput = GpiInput,
+        PathControls = PathControl,
     }
 
     public enum EventDestinationType
@@ -67,6 +76,11 @@ namespace PRIRORA.NetworkTypes.Events
         AudioFollowVideo = 6,
         [Description("Fader Function")]
         Fader = 7,
+        AFV = AudioFollowVideo,
+        Automation = AutomationInput,
+        ConsoleFunction = Function,
+        FaderFunction = Fader,
+        GpOutput = GpiOutput,
     }
 
     /// <summary>

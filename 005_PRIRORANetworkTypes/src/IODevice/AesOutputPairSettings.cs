@@ -28,7 +28,8 @@ namespace PRIRORA.NetworkTypes.IODevice
         public enum ClockSelection
         {
             Internal,
-            FromRx
+            FromRx,
+            Input = FromRx,
         };
 
         /// <summary>

@@ -106,6 +106,7 @@ namespace PRIRORA.NetworkTypes.IODevice
     {
         NotApplicable,
         Unsafe,
-        Safe
+        Safe,
+        Ok = Safe,
     }
 }
