@@ -59,6 +59,24 @@ namespace PRIRORA.NetworkTypes
         }
 
 
+        /// <summary>
+        /// A new value message for the entry.
+        /// </summary>
+        public static EnumValueEventArgs<TEnum> GetEnumValueEventArgs(TEnum enumValue)
+        {
+            return new EnumValueEventArgs<TEnum>(enumValue);
+        }
+
+
+        /// <summary>
+        /// A new value message for the entry with this number, as the int constructor builds it.
+        /// </summary>
+        public static EnumValueEventArgs<TEnum> GetEnumValueEventArgs(int enumIntValue)
+        {
+            return new EnumValueEventArgs<TEnum>(enumIntValue);
+        }
+
+
         public EnumValueEventArgs(int enumIntValue)
         {
             try

@@ -118,6 +118,11 @@ namespace PRIRORA.NetworkTypes
         [DataMember(Order = 1), ProtoMember(1)]
         public string TxtValue { get; private set; }
 
+        /// <summary>
+        /// Shared instance holding the empty string; TxtValue has a private setter.
+        /// </summary>
+        public static readonly TextValueEventArgs EmptyString = new TextValueEventArgs(string.Empty);
+
         public TextValueEventArgs()
         {
         }

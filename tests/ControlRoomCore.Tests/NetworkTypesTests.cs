@@ -118,6 +118,15 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void RegularityNamesMarkTheDryVariantOfAChannelType()
+        {
+            Assert.Equal("Ch", AssignerRegularity.PerChan.PathNameLabel());
+            Assert.Equal("*Ch", AssignerRegularity.PerDryChan.PathNameLabel());
+            Assert.Equal("Input Channel", AssignerRegularity.PerChan.FullDisplayName());
+            Assert.Equal("Dry Input Channel", AssignerRegularity.PerDryChan.FullDisplayName());
+        }
+
+        [Fact]
         public void SlaveRegularityShowsTheColourOfItsMaster()
         {
             Assert.Equal(ColourConstants.AuxColour, ColourConstants.GetRegularityColour(AssignerRegularity.PerDspAux));
