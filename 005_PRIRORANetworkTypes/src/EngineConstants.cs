@@ -95,6 +95,13 @@ namespace PRIRORA.NetworkTypes
 
         [System.ComponentModel.Description("PRIRORA UF1")]
         UF1 = 22,
+        EvratixNucleusXTile = NucleusX,
+        EvratixUf1Tile = UF1,
+        NucleusXTile = NucleusX,
+        PluginControllerTile = PluginController,
+        Prirora12Tile = Prirora12,
+        TileTypeUnknown = Unknown,
+        Uf1 = UF1,
     }
 
     /// <summary>
@@ -170,7 +177,8 @@ namespace PRIRORA.NetworkTypes
         [Description("1080p/59.94")]
         Prog1080_60DF = 21,
         [Description("1080p/60")]
-        Prog1080_60 = 22
+        Prog1080_60 = 22,
+        None = 0,
     }
 
     /// <summary>
@@ -192,7 +200,9 @@ namespace PRIRORA.NetworkTypes.Enums
     public enum PathNumberingScheme
     {
         CountFormattedPaths,
-        CountPathLegs
+        CountPathLegs,
+        Default,
+        AutoRenumber,
     }
 
     /// <summary>
@@ -257,7 +267,9 @@ namespace PRIRORA.NetworkTypes.Enums
         FullMenu,
         Routing,
         Transport,
-        ExtendedFunction
+        ExtendedFunction,
+        ROUTING = Routing,
+        TRANSPORT = Transport,
     }
 
     /// <summary>

@@ -51,11 +51,29 @@ namespace PRIRORA.NetworkTypes
         {
             // The name must match exactly one entry. A missing or ambiguous name asserts and then
             // throws ArgumentException.
-            if (!EnumExtensions.TryGetEnumValue(enumValueName, ref m_enumValue))
+            if (!EnumExtensions.TryGetEnumValue(enumValueName, out m_enumValue))
             {
                 PriroraAssert.Assert(false, "EnumValueEventArgs(string) passed name which doesn't have exactly one match in the enum type.");
                 throw new ArgumentException(string.Format("EnumValueEventArgs(string) passed name {0} which doesn't give exactly 1 match for enum type {1}.", enumValueName, typeof(TEnum)));
             }
+        }
+
+
+        /// <summary>
+        /// A new value message for the entry.
+        /// </summary>
+        public static EnumValueEventArgs<TEnum> GetEnumValueEventArgs(TEnum enumValue)
+        {
+            return new EnumValueEventArgs<TEnum>(enumValue);
+        }
+
+
+        /// <summary>
+        /// A new value message for the entry with this number, as the int constructor builds it.
+        /// </summary>
+        public static EnumValueEventArgs<TEnum> GetEnumValueEventArgs(int enumIntValue)
+        {
+            return new EnumValueEventArgs<TEnum>(enumIntValue);
         }
 
 

@@ -6,6 +6,8 @@ namespace PRIRORA.NetworkTypes
         /// Values come from position: Xyz is 0 and Sub is 1.
         /// </summary>
         Xyz,
-        Sub
+        Sub,
+        UserMeter,
+        LFE = Sub,
     }
 }

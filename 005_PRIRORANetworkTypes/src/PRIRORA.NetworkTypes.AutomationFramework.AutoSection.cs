@@ -310,5 +310,7 @@ namespace PRIRORA.NetworkTypes
         /// Adaptive Learning sound correction filter
         /// </summary>
         AudioConfiguration,
+        AUTO_SECTION_EXTERNAL_CONTROL,
+        NOT_SET = NotSet,
     }
 }
