@@ -10,7 +10,7 @@ namespace PRIRORA.ControlRoomCore.Comms
 
     using CmdInterp;
 
-    using LogitonixComms;
+    using DrameTia;
 
     using Severity;
 
@@ -34,7 +34,7 @@ namespace PRIRORA.ControlRoomCore.Comms
 
         private object ActiveConnectionsLock { get; } = new object();
 
-        private LogitonixTcpListener m_tcpListener;
+        private EvratixTcpListener m_tcpListener;
 
         private EndpointBroadcaster m_broadcaster;
 
@@ -132,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.Comms
         /// </summary>
         public void StartBroadcasting()
         {
-            m_tcpListener = new LogitonixTcpListener(
+            m_tcpListener = new EvratixTcpListener(
                 DebugIdentifier,
                 ChooseCommunicationIpAddress(),
                 0,
@@ -230,7 +230,7 @@ namespace PRIRORA.ControlRoomCore.Comms
                             conn.Disconnect(
                                 GetType()
                                     .Name + ".StopBroadcasting: Shutting down.",
-                                ConnectionCloseReason.FurtherAttemptsPointless,
+                                ConnectionCloseReason.WeAreShuttingDown,
                                 true);
                         }));
             }
@@ -275,7 +275,7 @@ namespace PRIRORA.ControlRoomCore.Comms
             {
                 // The receiving side identifies the command only by this hash.
                 conn.SendNewMessage(
-                    EMessageEventType.Command,
+                    EMessageEventType.EMET_CallInvokeFor,
                     HashingJuce.GetJuceHash(commandString),
                     new byte[0]);
             }

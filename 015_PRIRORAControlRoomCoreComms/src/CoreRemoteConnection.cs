@@ -44,17 +44,17 @@ namespace PRIRORA.ControlRoomCore.Comms
         {
             switch (messageType)
             {
-                case EMessageEventType.Command:
+                case EMessageEventType.EMET_CallInvokeFor:
                     InvokeCommand(protobufData);
                     break;
-                case EMessageEventType.RegisterValueChangeNotification:
+                case EMessageEventType.EMET_RegisterForNotifications:
                     RegisterForNotifications(protobufData);
                     break;
-                case EMessageEventType.UnregisterValueChangeNotification:
+                case EMessageEventType.EMET_UnregisterForNotifications:
                     // Unregistering uses only the hash id from the header; the payload is ignored.
                     UnregisterForNotifications(hashId);
                     break;
-                case EMessageEventType.ValueChange:
+                case EMessageEventType.EMET_ValueUpdate:
                     // The hash id names the target property, and the stream still holds the
                     // protobuf value for the manager to read.
                     ProcessLgxPropertyValueChangedMsg(hashId, protobufData);

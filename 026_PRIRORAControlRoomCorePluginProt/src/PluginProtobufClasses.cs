@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using ProtoBuf;
 using System.Runtime.Serialization;
 
-using PRIRORA.ControlRoomCore.Services.UsbDevices;
 using PRIRORA.UtilsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.LogitonixAssignerArgs;

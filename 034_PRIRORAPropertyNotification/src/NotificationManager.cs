@@ -310,7 +310,7 @@ namespace PRIRORA.PropertyNotification
                     // Notify all listed listeners
                     foreach (KeyValuePair<int, ReferenceCountedRemoteConnectionListing> listener in reg.Listeners)
                     {
-                        listener.Value.RemoteConn.SendNewMessage(EMessageEventType.PropertyChanged, lgxProperty.Id, lgxProperty);
+                        listener.Value.RemoteConn.SendNewMessage(EMessageEventType.EMET_ValueUpdate, lgxProperty.Id, lgxProperty);
                     }
                 }
 

@@ -12,8 +12,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.Protobuf.EventArg
         /// These are shared instances. Changing one, for example through ConfigureFromAssignerArgs,
         /// changes it for every user.
         /// </summary>
-        public static readonly PluginAutomationActionEventArgs AutomatedActionStart = new PluginAutomationActionEventArgs { m_automationActionEvent = AutomationActionType.Started};
-        public static readonly PluginAutomationActionEventArgs AutomatedActionEnd = new PluginAutomationActionEventArgs { m_automationActionEvent = AutomationActionType.Ended};
+        public static readonly PluginAutomationActionEventArgs AutomatedActionStart = new PluginAutomationActionEventArgs { m_automationActionEvent = AutomationActionType.AAT_AutomationActionStart};
+        public static readonly PluginAutomationActionEventArgs AutomatedActionEnd = new PluginAutomationActionEventArgs { m_automationActionEvent = AutomationActionType.AAT_AutomationActionEnd};
 
         /// <summary>
         /// The field is private, but it is still serialised because it carries the attribute.
