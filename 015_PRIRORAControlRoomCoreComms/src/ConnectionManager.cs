@@ -12,6 +12,8 @@ namespace PRIRORA.ControlRoomCore.Comms
 
     using DrameTia;
 
+    using NetworkTypes.Constants;
+
     using Severity;
 
     using UtilsLib;
@@ -25,6 +27,11 @@ namespace PRIRORA.ControlRoomCore.Comms
     public abstract class ConnectionManager : IDisposable
     {
         private const int BroadcastIntervalMs = 1000;
+
+        /// <summary>
+        /// The UDP port on which connectors on this machine listen for the endpoint broadcasts.
+        /// </summary>
+        public const ushort GeneralPurposePort = NetworkPortNumbers.UdpControlRoomInternalPluginDiscoveryPort;
 
         /// <summary>
         /// Guarded by ActiveConnectionsLock; callers that act on connections take a snapshot under
