@@ -119,6 +119,9 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerPrirora12AflBus, 1 },
             { AssignerRegularity.PerUf1Tile, 4 },
             { AssignerRegularity.PerPrirora4kBChannelStripPlugin, 64 },
+            // Used by 025: one variable function and its control per name.
+            { AssignerRegularity.variable, 1 },
+            { AssignerRegularity.variableControl, 1 },
         };
 
         /// <summary>

@@ -49,5 +49,17 @@ namespace PRIRORA.NetworkTypes
         Toggle = DisplayUnitsUnknown,
         m = DisplayUnitsMinutes,
         s = DisplayUnitsSeconds,
+        // Used by 025
+        Native = DisplayUnitsUnknown,
+        NoUnits = DisplayUnitsUnknown,
+        Metric1Decimal = DisplayUnitsUnknown,
+        None = DisplayUnitsUnknown,
+        NotSet = DisplayUnitsUnknown,
+        Same = DisplayUnitsUnknown,
+        Text = DisplayUnitsUnknown,
+        Labels = DisplayUnitsUnknown,
+        Boolean = DisplayUnitsUnknown,
+        IntegerUnits = DisplayUnitsUnknown,
+        Relative = DisplayUnitsUnknown,
     }
 }

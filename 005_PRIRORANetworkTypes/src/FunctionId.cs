@@ -44,7 +44,7 @@ namespace PRIRORA.NetworkTypes
         /// <summary>
         /// Interns the name and fixes the 64-bit key once; all fields are readonly.
         /// </summary>
-        public FunctionId(string name, AssignerRegularity regularity, int regular, int index)
+        public FunctionId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
         {
             m_name = string.Intern(name);
             m_regular = regular;

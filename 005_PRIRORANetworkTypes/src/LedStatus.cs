@@ -38,5 +38,8 @@ namespace PRIRORA.NetworkTypes
     StatusOff = Off,
     StatusOn = On,
     SteadyOn = On,
+    // Used by 025
+    Solid = On,
+    OnHigh = On,
   };
 }

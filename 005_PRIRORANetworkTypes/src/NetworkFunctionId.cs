@@ -27,7 +27,7 @@ namespace PRIRORA.NetworkTypes
         /// <summary>
         /// Location defaults to Here and is not part of the 64-bit key.
         /// </summary>
-        public NetworkFunctionId(string name, AssignerRegularity regularity, int regular, int index, AssignerFunctionLocation location = AssignerFunctionLocation.Here)
+        public NetworkFunctionId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0, AssignerFunctionLocation location = AssignerFunctionLocation.Here)
             : base(name, regularity, regular, index)
         {
             m_location = location;
@@ -37,7 +37,7 @@ namespace PRIRORA.NetworkTypes
         /// Copy of functionId with the parts given replaced; a null part keeps functionId's, and a
         /// null location keeps its location when it is a NetworkFunctionId, else Here.
         /// </summary>
-        public NetworkFunctionId(FunctionId functionId, string name, AssignerRegularity? regularity, int? regular, int? index, AssignerFunctionLocation? location)
+        public NetworkFunctionId(FunctionId functionId, string name = null, AssignerRegularity? regularity = null, int? regular = null, int? index = null, AssignerFunctionLocation? location = null)
             : base(functionId, name, regularity, regular, index)
         {
             m_location = location ?? (functionId as NetworkFunctionId)?.Location ?? AssignerFunctionLocation.Here;

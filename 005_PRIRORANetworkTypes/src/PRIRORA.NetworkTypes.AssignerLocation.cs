@@ -94,6 +94,11 @@ namespace PRIRORA.NetworkTypes
         /// Adding a value means taking the next unused number.
         /// </summary>
         UseFunctionAtControlLocation = 17,
+        // Used by 025, 035
+        LocalServer = Here,
+        Global = 18,
+        Remote = 19,
+        Path = 20,
     }
 
     /// <summary>
@@ -150,6 +155,8 @@ namespace PRIRORA.NetworkTypes
 
         AutomationMenu = 9,
 
-        EffectsMenu = 10
+        EffectsMenu = 10,
+        // Used by 025, 035
+        Middle = 11,
     }
 }

@@ -231,5 +231,12 @@ namespace PRIRORA.NetworkTypes
         /// New members go after this one so existing numbers stay the same.
         /// </summary>
         PerPrirora4kBChannelStripPlugin,
+        // Used by 025
+        variable,
+        variableControl,
+        Auto = PerAutomatic,
+        CampusWide = PerAutomatic,
+        Irregular = NotSet,
+        Unassigned = NotSet,
     }
 }

@@ -58,6 +58,16 @@ namespace PRIRORA.NetworkTypes
     NotValid = InputInvalid,
     ValueInvalid = InputInvalid,
     ValueValid = InputValid,
+    // Used by 025
+    ArbitraryNumber = InputValid,
+    NotMapped = InputValid,
+    NoMapping = InputInvalid,
+    Deny = InputInvalid,
+    Disabled = InputInvalid,
+    Ignored = InputInvalid,
+    Inactive = InputInvalid,
+    InputOnly = InputValid,
+    On = InputValid,
   };
 
   /// <summary>
@@ -80,6 +90,18 @@ namespace PRIRORA.NetworkTypes
     ValidValue = OutputValid,
     ValueInvalid = OutputInvalid,
     ValueValid = OutputValid,
+    // Used by 025
+    Positive = OutputValid,
+    NotMapped = OutputValid,
+    NoMapping = OutputInvalid,
+    Allow = OutputValid,
+    Deny = OutputInvalid,
+    Ignored = OutputInvalid,
+    Inactive = OutputInvalid,
+    On = OutputValid,
+    OutputOnly = OutputValid,
+    ValidGreen = OutputValid,
+    Repeat = 3,
   };
 
 }

@@ -35,8 +35,21 @@ namespace PRIRORA.NetworkTypes
         SwitchEventTypePress = Press,
         SwitchEvent_Press = Press,
         SwitchEvent_Release = Release,
-        SwitchOff = Off,
-        SwitchOn = On,
+        SwitchOff = SwitchOffByUser,
+        SwitchOn = SwitchOnByUser,
+        // Used by 025
+        SwitchOnByUser = 6,
+        SwitchOffByUser = 7,
+        HardnessPressed = 8,
+        HardnessReleased = 9,
+        IndeterminatePress = 10,
+        IndeterminateRelease = 11,
+        PressAndReleaseAsOn = 12,
+        Down = Press,
+        Up = Release,
+        Unpressed = Release,
+        OnModeToggle = Press,
+        OffModeToggle = Release,
     }
 }
 

@@ -40,6 +40,8 @@ namespace PRIRORA.NetworkTypes
     ChannelView2 = 23,
     SetupMenu = 24,
     DscopeManager = 25,
-    AppManager = 26
+    AppManager = 26,
+    // Used by 025
+    LocalServer = 27,
   }
 }

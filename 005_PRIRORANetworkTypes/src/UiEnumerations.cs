@@ -11,6 +11,9 @@ namespace PRIRORA.NetworkTypes
     {
         TouchOn,
         TouchOff,
+        // Used by 025
+        Touched = TouchOn,
+        NotTouched = TouchOff,
     }
 
     [Obfuscation( Exclude = true, Feature = "renaming" )]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.NetworkTypes;
 
@@ -12,6 +13,26 @@ namespace PRIRORA.AssignerLib
         private readonly bool m_mapPressInputToOn;
         private readonly bool m_mapPressInputToOnWhenCombinedStateOff;
         private bool m_combinedAndState;
+
+        //-------------------------------------------------------------------
+        public AndSwitchFunction(string name,
+                                 AssignerRegularity regularity,
+                                 int regular,
+                                 int index,
+                                 string[] legends,
+                                 IReadOnlyList<FunctionId> functionIdsToCombine,
+                                 bool mapPressInputToOn = false,
+                                 bool mapPressInputToOnWhenCombinedStateOff = false,
+                                 LedColourType baseColour = LedColourType.Mono,
+                                 bool outputAlwaysValid = false,
+                                 bool[] desiredStates = null,
+                                 bool[] switchContributesToCombinedState = null) :
+             base(name, regularity, regular, index, legends, functionIdsToCombine, outputAlwaysValid, baseColour, desiredStates, switchContributesToCombinedState)
+        {
+            m_mapPressInputToOn = mapPressInputToOn;
+            m_mapPressInputToOnWhenCombinedStateOff = mapPressInputToOnWhenCombinedStateOff;
+            DoInitialUpdate();
+        }
 
         //-------------------------------------------------------------------
         protected override void ControlDisplayed()

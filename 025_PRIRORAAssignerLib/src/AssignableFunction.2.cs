@@ -6,11 +6,8 @@ namespace PRIRORA.AssignerLib
     public enum FunctionEnableState
     {
         Disabled,
-        Enabled
+        Enabled,
+        Disable = Disabled,
+        Enable = Enabled,
     };
-
-    /// <summary>
-    /// Raised with a variable's name and its new value.
-    /// </summary>
-    public delegate void AssignerVariableValueChanged<T>(string name, T value);
 }

@@ -4,11 +4,12 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using PRIRORA.CmdInterp;
-using PRIRORA.CmdInterp.ResultOutput;
+using static PRIRORA.CmdInterp.ResultOutput;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using PRIRORA.AssignerLib.Diagnostics;
+using MsgAssignerArgs = PRIRORA.NetworkTypes.MsgAssignerArgs;
 using static System.Math;
 
 namespace PRIRORA.AssignerLib
@@ -394,7 +395,7 @@ namespace PRIRORA.AssignerLib
         public void AssignById(AssignableControl control, FunctionId functionId,
                                AssignerFunctionLocation functionLocation)
         {
-            AssignById(control, new NetworkFunctionId(functionId, functionLocation: functionLocation));
+            AssignById(control, new NetworkFunctionId(functionId, location: functionLocation));
         }
 
         public void AssignById(ControlId controlId, AssignableFunction function)

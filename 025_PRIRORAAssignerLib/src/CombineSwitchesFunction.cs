@@ -94,12 +94,12 @@ namespace PRIRORA.AssignerLib
                   regular: regular,
                   index: index,
                   displayAs: DisplayAs.Led,
-                  initialDisplayValue: LedValueEventArgs.Off,
-                  inputValidity: InputValidity.Invalid,
-                  outputValidity: outputAlwaysValid ? OutputValidity.Valid : OutputValidity.Invalid,
-                  displayUnit: DisplayUnits.Boolean,
+                  initialValue: LedValueEventArgs.Off,
+                  inputValid: InputValidity.Invalid,
+                  outputValid: outputAlwaysValid ? OutputValidity.Valid : OutputValidity.Invalid,
+                  displayUnits: DisplayUnits.Boolean,
                   baseColour: baseColour,
-                  outputRequired: true)
+                  addFunction: true)
         {
             // A desiredStates array of the wrong length is rejected and left null, so the function
             // falls back to plain on/off checks.

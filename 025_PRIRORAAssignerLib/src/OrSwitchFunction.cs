@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
@@ -22,6 +23,26 @@ namespace PRIRORA.AssignerLib
         private readonly SwitchInputBehaviour m_inputBehaviour;
         private readonly bool m_onlyProcessPressAndOnIfOutputIsOff;
         private bool m_outputState;
+
+        //-------------------------------------------------------------------
+        public OrSwitchFunction(string name,
+                                AssignerRegularity regularity,
+                                int regular,
+                                int index,
+                                string[] legends,
+                                IReadOnlyList<FunctionId> functionIdsToCombine,
+                                SwitchInputBehaviour inputBehaviour = SwitchInputBehaviour.InputToFirstFunction,
+                                LedColourType baseColour = LedColourType.Mono,
+                                bool outputAlwaysValid = false,
+                                bool onlyProcessPressAndOnIfOutputIsOff = false,
+                                bool[] desiredStates = null,
+                                bool[] switchContributesToCombinedState = null) :
+             base(name, regularity, regular, index, legends, functionIdsToCombine, outputAlwaysValid, baseColour, desiredStates, switchContributesToCombinedState)
+        {
+            m_inputBehaviour = inputBehaviour;
+            m_onlyProcessPressAndOnIfOutputIsOff = onlyProcessPressAndOnIfOutputIsOff;
+            DoInitialUpdate();
+        }
 
         //-------------------------------------------------------------------
         protected override void ControlDisplayed()

@@ -122,7 +122,7 @@ public abstract class SelectableItemListAssignerFunction<T> : DisableableAssigne
         }
 
         // update output validity
-        if(SetOutputValidity(selectedItemCanBeFound ? OutputValidity.Valid : OutputValidity.Invalid, doNotSendPrepare: false))
+        if(SetOutputValidity(selectedItemCanBeFound ? OutputValidity.Valid : OutputValidity.Invalid, prepareAgain: true))
         {
             // A second prepare is sent without a display update only when the validity actually
             // changed.

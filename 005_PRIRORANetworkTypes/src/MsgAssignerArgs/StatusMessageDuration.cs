@@ -8,6 +8,8 @@ namespace PRIRORA.NetworkTypes.MsgAssignerArgs
         Persistent,
         Short,
         Standard,
-        Long
+        Long,
+        // Used by 025
+        StatusSticky = Persistent,
     }
 }

@@ -129,9 +129,9 @@ namespace PRIRORA.AssignerLib.Adaptors {
             public MomentaryToLatchSwitchFunction( string functionToCreateName,  AssignerRegularity functionToCreateRegularity, int functionToCreateRegular,
                                                    int functionToCreateIndex,    MomentaryToLatchSwitch adaptor,
                                                    string[] legends )
-                : base( function_to_create_name: functionToCreateName, function_to_create_regularity: functionToCreateRegularity,
-                        function_to_create_regular: functionToCreateRegular, function_to_create_index: functionToCreateIndex, function_to_create_display_as: DisplayAs.SingleColourSwitch,
-                        display: null, functionToCreateInputValidity: InputValidity.Valid, functionToCreateOutputValidity: OutputValidity.Valid ) {
+                : base( name: functionToCreateName, regularity: functionToCreateRegularity,
+                        regular: functionToCreateRegular, index: functionToCreateIndex, displayAs: DisplayAs.SingleColourSwitch,
+                        initialValue: null, inputValid: InputValidity.Valid, outputValid: OutputValidity.Valid ) {
                 m_adaptor = adaptor;
                 AddLegends( legends );
             }

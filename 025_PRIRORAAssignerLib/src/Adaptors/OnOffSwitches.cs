@@ -151,9 +151,9 @@ namespace PRIRORA.AssignerLib.Adaptors {
 
             public OnOffSwitchesFunction( string functionName, AssignerRegularity regularity, int regular, int index, OnOffSwitches adaptor,
                                           string[] legends, LedColourType initialBaseColour, bool isSwitchOn) :
-                base( function_to_create_name: functionName, function_to_create_regularity: regularity,
-                      function_to_create_regular: regular, function_to_create_index: index, function_to_create_display_as: DisplayAs.SingleColourSwitch,
-                      display: null, functionToCreateInputValidity: InputValidity.Valid, functionToCreateOutputValidity: OutputValidity.Valid, functionToCreateBaseColourType: initialBaseColour) {
+                base( name: functionName, regularity: regularity,
+                      regular: regular, index: index, displayAs: DisplayAs.SingleColourSwitch,
+                      initialValue: null, inputValid: InputValidity.Valid, outputValid: OutputValidity.Valid, baseColour: initialBaseColour) {
                 m_adaptor = adaptor;
                 m_isSwitchOnFunction = isSwitchOn;
                 // Placeholder legends are used until Prepare supplies derived ones, and only when
@@ -187,7 +187,7 @@ namespace PRIRORA.AssignerLib.Adaptors {
                     SendToControl( switchValueEventArgs ); //relay unknown switch values unchanged
                 else
                     SendToControl( new SwitchValueEventArgs( switchVal.Value ? SwitchEventType.On : SwitchEventType.Off,
-                                                             originatingSurfaceId: switchValueEventArgs.SurfaceId ) );
+                                                             surfaceId: switchValueEventArgs.SurfaceId ) );
             }
 
             private void SendToControl(SwitchValueEventArgs switchValueEventArgs) {

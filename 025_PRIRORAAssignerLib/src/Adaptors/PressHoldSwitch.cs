@@ -112,9 +112,9 @@ namespace PRIRORA.AssignerLib.Adaptors {
 
             public PressHoldSwitchFunction( string functionName, AssignerRegularity regularity, int regular, int index, PressHoldSwitch adaptor,
                                             string[] legends, int? msHoldDuration ) :
-                base( function_to_create_name: functionName, function_to_create_regularity: regularity, function_to_create_regular: regular,
-                      function_to_create_index: index, function_to_create_display_as: DisplayAs.SingleColourSwitch, display: null,
-                      functionToCreateInputValidity: InputValidity.Valid, functionToCreateOutputValidity: OutputValidity.Valid ) {
+                base( name: functionName, regularity: regularity, regular: regular,
+                      index: index, displayAs: DisplayAs.SingleColourSwitch, initialValue: null,
+                      inputValid: InputValidity.Valid, outputValid: OutputValidity.Valid ) {
                 m_adaptor = adaptor;
                 m_msHoldPressDuration = msHoldDuration ?? DefaultHoldPressDuration;
                 // Created unarmed. It is started only by a Pressed that arrives before the hold
@@ -180,7 +180,7 @@ namespace PRIRORA.AssignerLib.Adaptors {
             private void SwitchHeldTimerCallback( object o ) {
                 try {
                     ThreadManager.AddAndSetDebugName( "SwitchHeldTimerCallback" );
-                    var switchValueEventArgs = new SwitchValueEventArgs(SwitchEventType.Pressed, originatingSurfaceId: m_pendingHoldOriginatingSurfaceId);
+                    var switchValueEventArgs = new SwitchValueEventArgs(SwitchEventType.Pressed, surfaceId: m_pendingHoldOriginatingSurfaceId);
                     //Invoke control function using the value passed to the Function, which doesn't call the control function if values are the same as it remembers the last one we sent
                     SendToControl( switchValueEventArgs );
                 }

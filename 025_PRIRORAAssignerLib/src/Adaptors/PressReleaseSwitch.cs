@@ -70,9 +70,8 @@ namespace PRIRORA.AssignerLib.Adaptors
 
 			public override void Prepare( PrepareEventArgs e )
 			{
-				// The prepare data from the original function is relayed to the adaptor function,
-				// including port info, veto and variable data size.
-				HelperFunctions.PassOnPrepareData( e, m_adaptor.m_pressReleaseSwitchFunction, m_adaptor.PassLegendsThrough, usePortInfo: true, useVeto: true, useVariableDataSize: true );
+				// The prepare data from the original function is relayed to the adaptor function.
+				HelperFunctions.PassOnPrepareData( e, m_adaptor.m_pressReleaseSwitchFunction, m_adaptor.PassLegendsThrough );
 			}
 
 			private readonly PressReleaseSwitch m_adaptor;

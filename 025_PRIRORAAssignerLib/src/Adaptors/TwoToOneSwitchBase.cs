@@ -162,7 +162,7 @@ namespace PRIRORA.AssignerLib.Adaptors
             var relevantPrepareData = m_lastPrepareData[m_curActiveFunctionType];
             if (relevantPrepareData != null)
             {
-                HelperFunctions.PassOnPrepareData(relevantPrepareData, m_combinedSwitchFunction, m_passLegendsThrough, !m_pullColourFrom.HasValue,pullDescription:true, pullLegends: true);
+                HelperFunctions.PassOnPrepareData(relevantPrepareData, m_combinedSwitchFunction, m_passLegendsThrough, !m_pullColourFrom.HasValue);
             }
         }
 

@@ -20,7 +20,7 @@ namespace PRIRORA.AssignerLib.FunctionViewer
             ValueChanged?.Invoke(this, e);
         }
         protected readonly object m_dataLock = new object();
-        protected static readonly SeverityTraceSource s_trace = new SeverityTraceSource(nameof(SettingControl));
+        protected static readonly SeverityTraceSource s_trace = new SeverityTraceSource(nameof(FunctionViewerControl));
 
         public FunctionViewerControl(FunctionId assignerFunctionId, ValueEventArgs defaultValue = null) :
             base(assignerFunctionId.Name + "Control",

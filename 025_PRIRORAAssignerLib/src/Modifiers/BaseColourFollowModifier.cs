@@ -36,7 +36,7 @@ public class BaseColourFollowModifier
         {
             // The followers are not sent a prepare, so the new colour reaches the displays only
             // with their next prepare.
-            colourFollower.SetBaseColour(e.BaseColour, doNotSendPrepare: true);
+            colourFollower.SetBaseColour(e.BaseColour, prepareAgain: false);
         }
     }
 }
