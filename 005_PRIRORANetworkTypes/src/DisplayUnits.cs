@@ -61,5 +61,11 @@ namespace PRIRORA.NetworkTypes
         Boolean = DisplayUnitsUnknown,
         IntegerUnits = DisplayUnitsUnknown,
         Relative = DisplayUnitsUnknown,
+        // Used by 035
+        Samples = DisplayUnitsUnknown,
+        LkfsReplacementForLufsDeprecated = DisplayUnitsAbsoluteLoudnessK,
+        LufsReplacementForLkfsDeprecated = DisplayUnitsAbsoluteLoudnessU,
+        LkDeprecatedLkPlusTenLufs = DisplayUnitsRelativeLoudnessK,
+        LkPlusTenLufsReplacementForLkDeprecated = DisplayUnitsRelativeLoudnessU,
     }
 }

@@ -138,7 +138,9 @@ namespace PRIRORA.NetworkTypes
   public enum NameEditStatus
   {
     Default = 0,
-    User
+    User,
+    // Used by 035
+    EditComplete = User,
   };
 
   /// <summary>

@@ -12,6 +12,10 @@ namespace PRIRORA.NetworkTypes
     Logarithmic = 1,
     Skew = 2,
     SymmetricSkew = 3,
-    SkewedLogarithmic = 4
+    SkewedLogarithmic = 4,
+    // Used by 047
+    Dante = SkewedLogarithmic,
+    ExponentUnipolar = Skew,
+    ExponentBipolar = SymmetricSkew,
   };
 }

@@ -100,7 +100,7 @@ namespace PRIRORA.DisplayUtils
             // option; otherwise such arguments fall through to the later checks.
             if (m_usingChannelNameOption && valueEventArgs is ChannelNameOptionDisplayValueEventArgs)
             {
-                var text = ((ChannelNameOptionDisplayValueEventArgs)valueEventArgs).GetChannelNameOptionDerivedString();
+                var text = ChannelNameOptionPriorityStack.GetChannelNameOptionDerivedString((ChannelNameOptionDisplayValueEventArgs)valueEventArgs);
                 return new NameValueDisplayText(text, text) { FormatComponent = ((ChannelNameOptionDisplayValueEventArgs)valueEventArgs).FormatCompString };
             }
 
@@ -155,7 +155,7 @@ namespace PRIRORA.DisplayUtils
 
             if (valueEventArgs is EffectsRackDspUsageValueEventArgs)
             {
-                return (valueEventArgs as EffectsRackDspUsageValueEventArgs).PercentageDspUsed.PercentDisplayString();
+                return RealValueEventArgsDisplayStringExtension.PercentDisplayString((valueEventArgs as EffectsRackDspUsageValueEventArgs).PercentageDspUsed);
             }
 
             if (valueEventArgs is DawLedRingValueEventArgs)

@@ -14,5 +14,9 @@ namespace PRIRORA.UtilsLib
         AllAlpha,
         Numeric,
         Space,
+        CaseTransitions,
+        Slash,
+        VowelsLast,
+        Abbreviate,
     }
 }

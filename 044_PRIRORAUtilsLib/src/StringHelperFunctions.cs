@@ -127,11 +127,89 @@ namespace PRIRORA.UtilsLib
                     return str.Compact(Numbers, maxLength, 1);
                 case CompactMode.Space:
                     return str.Compact(" ", maxLength, 1);
+                case CompactMode.CaseTransitions:
+                    return str.CompactToCaseTransitions(maxLength);
+                case CompactMode.Slash:
+                    return str.Compact("/", maxLength, 1);
+                case CompactMode.VowelsLast:
+                    return str.CompactVowelsLast(maxLength);
+                case CompactMode.Abbreviate:
+                    return str.CompactWords(maxLength);
                 default:
                     // An unknown mode logs and returns the input unchanged.
                     Console.WriteLine("StringHelperFunctions: bad compact mode!");
                     return str;
             }
+        }
+
+        /// <summary>
+        /// Word breaks become case transitions: a space before a letter is dropped and the letter
+        /// made upper case, from the left, until the string fits. "pan left" gives "panLeft".
+        /// </summary>
+        private static string CompactToCaseTransitions(this string str, int? maxLength)
+        {
+            var chars = new List<char>(str);
+            for (var i = 1; i < chars.Count - 1 && !(chars.Count <= maxLength); )
+            {
+                if (chars[i] == ' ' && char.IsLetter(chars[i + 1]))
+                {
+                    chars.RemoveAt(i);
+                    chars[i] = char.ToUpperInvariant(chars[i]);
+                }
+                else
+                {
+                    ++i;
+                }
+            }
+            return new string(chars.ToArray());
+        }
+
+        /// <summary>
+        /// Vowels are removed from the right-hand end first, never the first character, until the
+        /// string fits. "Channel" with maxLength 6 gives "Channl".
+        /// </summary>
+        private static string CompactVowelsLast(this string str, int? maxLength)
+        {
+            var chars = new List<char>(str);
+            for (var i = chars.Count - 1; i >= 1 && !(chars.Count <= maxLength); --i)
+            {
+                if (AllVowels.IndexOf(chars[i]) >= 0)
+                {
+                    chars.RemoveAt(i);
+                }
+            }
+            return new string(chars.ToArray());
+        }
+
+        /// <summary>
+        /// Words (split at spaces and lower-to-upper case transitions) are shortened from their
+        /// ends, the longest first, keeping at least each word's first character, until the string
+        /// fits. "ChnnlStrp" with maxLength 2 gives "CS".
+        /// </summary>
+        private static string CompactWords(this string str, int? maxLength)
+        {
+            var words = new List<List<char>>();
+            for (var i = 0; i < str.Length; ++i)
+            {
+                var c = str[i];
+                if (words.Count == 0 || c == ' ' || (char.IsUpper(c) && i > 0 && !char.IsUpper(str[i - 1])))
+                {
+                    words.Add(new List<char>());
+                }
+                words[words.Count - 1].Add(c);
+            }
+            var length = str.Length;
+            while (!(length <= maxLength))
+            {
+                var longest = words.OrderByDescending(w => w.Count).First();
+                if (longest.Count <= 1)
+                {
+                    break;
+                }
+                longest.RemoveAt(longest.Count - 1);
+                --length;
+            }
+            return new string(words.SelectMany(w => w).ToArray());
         }
 
         public static string JustUpper(this string str)

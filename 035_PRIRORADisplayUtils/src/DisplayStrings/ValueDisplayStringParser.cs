@@ -109,6 +109,31 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
             return parseSuccess;
         }
 
+        /// <summary>
+        /// Matches the text, ignoring case, against each entry's display name or member name, and
+        /// accepts it only when the entry is one of the prepare data's valid entries.
+        /// </summary>
+        private static bool GetEnumValueEventArgsFromInputString(string inputString, EnumPrepareEventArgs prepareEventArgs, out ValueEventArgs args)
+        {
+            if (string.IsNullOrEmpty(inputString) == false && prepareEventArgs != null)
+            {
+                foreach (var enumValue in Enum.GetValues(prepareEventArgs.EnumType))
+                {
+                    var candidate = (EnumValueEventArgs)Activator.CreateInstance(prepareEventArgs.EnumValueEventArgsType, enumValue);
+                    if ((string.Equals(candidate.EnumValueName, inputString, StringComparison.OrdinalIgnoreCase)
+                         || string.Equals(enumValue.ToString(), inputString, StringComparison.OrdinalIgnoreCase))
+                        && Array.IndexOf(prepareEventArgs.ValidEnumEntryNames, candidate.EnumValueName) >= 0)
+                    {
+                        args = candidate;
+                        return true;
+                    }
+                }
+            }
+
+            args = null;
+            return false;
+        }
+
         private static bool GetSwitchValueEventArgsFromInputString(string inputString, out ValueEventArgs args)
         {
             // Enum names match ignoring case; numeric text also passes Enum.TryParse, even when it

@@ -12,6 +12,8 @@ namespace PRIRORA.TalbeVik.Cryptography
     {
         Universal = 0,
         PerProductPerMachine = 1,
-        PerProductPerUserPerMachine = 2
+        PerProductPerUserPerMachine = 2,
+        CurrentUser = PerProductPerUserPerMachine,
+        LocalMachine = PerProductPerMachine,
     }
 }
