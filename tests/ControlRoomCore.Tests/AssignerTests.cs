@@ -1,0 +1,84 @@
+using System;
+using PRIRORA.AssignerLib;
+using PRIRORA.NetworkTypes;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// The process's one assigner, a LocalAssigner as the program's own assigner is.
+    /// </summary>
+    internal sealed class TestAssigner : LocalAssigner
+    {
+        private static readonly object s_lock = new object();
+
+        private TestAssigner() : base(64, 64)
+        {
+        }
+
+        public static Assigner Instance
+        {
+            get
+            {
+                lock (s_lock)
+                {
+                    return Assigner.TheAssigner ?? new TestAssigner();
+                }
+            }
+        }
+    }
+
+    public class AssignerTests
+    {
+        [Fact]
+        public void AssignById_JoinsTheControlToTheFunction_AndAControlValueReachesTheFunctionWithinItsRange()
+        {
+            var assigner = TestAssigner.Instance;
+            int? received = null;
+            new EventIntAssignerFunction("AssignerTests.Gain", AssignerRegularity.PerConsole, 1, 0, value => received = value,
+                                         minValue: 0, maxValue: 10);
+            var control = new EventAssignerControl(new ControlId("AssignerTests.GainKnob", AssignerRegularity.PerConsole, 1, 0));
+            PrepareEventArgs prepared = null;
+            control.PrepareChanged += (sender, e) => prepared = e;
+
+            assigner.AssignById(control, new FunctionId("AssignerTests.Gain", AssignerRegularity.PerConsole, 1, 0));
+            control.Send(new IntValueEventArgs(7));
+            Assert.Equal(7, received);
+
+            control.Send(new IntValueEventArgs(15));
+            Assert.Equal(10, received);
+
+            var intPrepared = Assert.IsType<IntPrepareEventArgs>(prepared);
+            Assert.Equal(10, intPrepared.TravelMax);
+        }
+
+        [Fact]
+        public void ADisabledFunctionDropsControlInputUntilEnabledAgain()
+        {
+            var assigner = TestAssigner.Instance;
+            int? received = null;
+            var function = new EventIntAssignerFunction("AssignerTests.Enableable", AssignerRegularity.PerConsole, 1, 0, value => received = value);
+            var control = new EventAssignerControl(new ControlId("AssignerTests.EnableableKnob", AssignerRegularity.PerConsole, 1, 0));
+            assigner.AssignById(control, function.Id);
+
+            function.SetEnable(FunctionEnableState.Disabled);
+            control.Send(new IntValueEventArgs(3));
+            Assert.Null(received);
+
+            function.SetEnable(FunctionEnableState.Enabled);
+            control.Send(new IntValueEventArgs(4));
+            Assert.Equal(4, received);
+        }
+
+        [Fact]
+        public void ASecondFunctionWithTheSameIdIsRefused()
+        {
+            var assigner = TestAssigner.Instance;
+            new EventIntAssignerFunction("AssignerTests.Twice", AssignerRegularity.PerConsole, 1, 0, value => { });
+
+            Assert.Throws<InvalidOperationException>(() =>
+                new EventIntAssignerFunction("AssignerTests.Twice", AssignerRegularity.PerConsole, 1, 0, value => { }));
+            Assert.NotNull(((IAssignerInternals)assigner).FindFunctionLocally(new FunctionId("AssignerTests.Twice", AssignerRegularity.PerConsole, 1)));
+        }
+    }
+}
