@@ -9,5 +9,7 @@ namespace PRIRORA.AssignerLib
         Enabled,
         Disable = Disabled,
         Enable = Enabled,
+        FullyDisabled = Disabled,
+        FullyEnabled = Enabled,
     };
 }

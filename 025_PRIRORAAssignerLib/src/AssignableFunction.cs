@@ -35,6 +35,8 @@ namespace PRIRORA.AssignerLib
         {
             CallDisplay,        // Call Prepare and Display
             DontCallDisplay,    // Only call Prepare
+            WaitForUpdate = DontCallDisplay,
+            Defer = DontCallDisplay,
         }
 
         /// <summary>

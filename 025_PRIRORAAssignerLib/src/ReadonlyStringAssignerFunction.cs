@@ -43,4 +43,19 @@ public class ReadonlyStringAssignerFunction : DisableableAssignerFunction
         // wide.
         SendToDisplays(new TextValueEventArgs(newString));
     }
+
+    /// <summary>
+    /// Sends the value to all displays only when it differs from the last value sent.
+    /// </summary>
+    /// <returns>Whether the value changed and was sent.</returns>
+    public bool SetAndGetChangedState(ValueEventArgs newValue)
+    {
+        if (Equals(LastDisplayedValue, newValue))
+        {
+            return false;
+        }
+
+        SendToDisplays(newValue);
+        return true;
+    }
 }

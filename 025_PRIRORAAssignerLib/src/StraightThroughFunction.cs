@@ -80,8 +80,20 @@ namespace PRIRORA.AssignerLib
             }
         }
 
+        /// <summary>
+        /// Replaces the override colour, or with null passes the source's colour through again, and
+        /// prepares the controls anew from the source's last prepare data.
+        /// </summary>
+        public void SetOverrideColour(LedColourType? overrideColour)
+        {
+            m_overrideColour = overrideColour;
+            PrepareData = ProcessPrepareEventArgs(m_receivedPrepareData ?? s_defaultPrepareData);
+            PrepareAllControls(PrepareDisplayAction.DontCallDisplay);
+        }
+
         private void ControlPrepareChanged(object sender, PrepareEventArgs e)
         {
+            m_receivedPrepareData = e;
             PrepareData = ProcessPrepareEventArgs(e);
             // Displays are not called here; values arrive separately through DisplayChanged.
             PrepareAllControls(PrepareDisplayAction.DontCallDisplay);
@@ -159,7 +171,8 @@ namespace PRIRORA.AssignerLib
         private static readonly PrepareEventArgs s_defaultPrepareData = new PrepareEventArgs { InputValid = InputValidity.Invalid, OutputValid = OutputValidity.Valid };
 
         private readonly EventAssignerControl m_control;
-        private readonly LedColourType? m_overrideColour;
+        private LedColourType? m_overrideColour;
+        private PrepareEventArgs m_receivedPrepareData;
         private readonly string[] m_overrideLegends;
         private readonly bool m_preserveBlankLegends;
     }
