@@ -234,9 +234,5 @@ namespace PRIRORA.NetworkTypes
         // Used by 025
         variable,
         variableControl,
-        Auto = PerAutomatic,
-        CampusWide = PerAutomatic,
-        Irregular = NotSet,
-        Unassigned = NotSet,
     }
 }

@@ -84,11 +84,11 @@ namespace PRIRORA.AssignerLib
             NoFunction = new NoAssignerFunction();
             // ReSharper disable once UnusedVariable
             var dummy = 
-            new ReadonlyLedAssignerFunction("LedOff", AssignerRegularity.Irregular, 0, 0, LedStatus.StatusOff);
+            new ReadonlyLedAssignerFunction("LedOff", AssignerRegularity.NotSet, 0, 0, LedStatus.StatusOff);
 
             // ReSharper disable once UnusedVariable
             dummy =
-            new ReadonlyLedAssignerFunction("LedOn", AssignerRegularity.Irregular, 0, 0, LedStatus.StatusOn);
+            new ReadonlyLedAssignerFunction("LedOn", AssignerRegularity.NotSet, 0, 0, LedStatus.StatusOn);
             // Deferred assignments are flushed when initialisation ends. Until that event fires,
             // assignments whose control or function is missing are queued rather than reported as
             // errors.

@@ -14,12 +14,12 @@ namespace PRIRORA.AssignerLib
         const String AutoName = "Automatic";
         public AutoEventAssignerControl(
             string name = AutoName,
-            AssignerRegularity regularity = AssignerRegularity.Auto,
+            AssignerRegularity regularity = AssignerRegularity.PerAutomatic,
             int regular = 0,
             int index = 0)
-            : base(regularity == AssignerRegularity.Auto && string.IsNullOrEmpty(name) ? AutoName : name,
+            : base(regularity == AssignerRegularity.PerAutomatic && string.IsNullOrEmpty(name) ? AutoName : name,
             regularity,
-                regularity == AssignerRegularity.Auto ? Interlocked.Increment(ref s_numAutos) : regular,
+                regularity == AssignerRegularity.PerAutomatic ? Interlocked.Increment(ref s_numAutos) : regular,
             index) { }
     }
 }

@@ -7,6 +7,6 @@ namespace PRIRORA.AssignerLib
         /// <summary>
         /// Regularity Unassigned with regular and index 0.
         /// </summary>
-        public static readonly FunctionId NoFunctionId = new FunctionId("No Function", AssignerRegularity.Unassigned, 0, 0);
+        public static readonly FunctionId NoFunctionId = new FunctionId("No Function", AssignerRegularity.NotSet, 0, 0);
     }
 }

@@ -24,7 +24,7 @@ namespace PRIRORA.AssignerLib.Adaptors
             // With no control supplied, an automatic control is used, so the collection still
             // builds. If no function id is given either, it is never assigned and all switches
             // stay disabled.
-            numEnabledCtrl = numEnabledCtrl ?? new AutoEventAssignerControl("Automatic", AssignerRegularity.CampusWide, 0, 0);
+            numEnabledCtrl = numEnabledCtrl ?? new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic, 0, 0);
             numEnabledCtrl.DisplayChanged += OnNumEnabledCtrlDisplayed;
             if (numEnabledFnId != null)
             {

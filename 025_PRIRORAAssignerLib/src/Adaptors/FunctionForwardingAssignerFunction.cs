@@ -55,7 +55,7 @@ namespace PRIRORA.AssignerLib.Adaptors
             // One listener control is made for each switched function, in the same order, so a
             // selector index picks the listener at that position.
             m_listenerControls = switchedFunctionsIds.Select((assignerFunctionId) =>
-                new AutoEventAssignerControl($"{functionId.Name}.FunctionForwardingControl", AssignerRegularity.CampusWide, 0, 0)
+                new AutoEventAssignerControl($"{functionId.Name}.FunctionForwardingControl", AssignerRegularity.PerAutomatic, 0, 0)
             ).ToArray();
 
             foreach (var controlAndFunctionId in m_listenerControls.Zip(switchedFunctionsIds, (control, function) => new { control, function }))
@@ -67,7 +67,7 @@ namespace PRIRORA.AssignerLib.Adaptors
                 assigner.AssignById(controlAndFunctionId.control, controlAndFunctionId.function);
             }
 
-            var selectorControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.CampusWide, 0, 0);
+            var selectorControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic, 0, 0);
             selectorControl.PrepareChanged += SelectorControl_PrepareChanged;
             selectorControl.DisplayChanged += SelectorControl_DisplayChanged;
             // The selector is assigned last, after all listeners exist, so its first display can
