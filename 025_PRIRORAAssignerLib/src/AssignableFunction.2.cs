@@ -6,11 +6,10 @@ namespace PRIRORA.AssignerLib
     public enum FunctionEnableState
     {
         Disabled,
-        Enabled
+        Enabled,
+        Disable = Disabled,
+        Enable = Enabled,
+        FullyDisabled = Disabled,
+        FullyEnabled = Enabled,
     };
-
-    /// <summary>
-    /// Raised with a variable's name and its new value.
-    /// </summary>
-    public delegate void AssignerVariableValueChanged<T>(string name, T value);
 }

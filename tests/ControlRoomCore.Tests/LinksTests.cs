@@ -199,16 +199,17 @@ namespace ControlRoomCore.Tests
                     Assert.Equal("a", ReceiveProperty<string>(link.Client).Value);
 
                     // One of two registrations undone: changes still arrive.
+                    // The core answers a registration once the messages before it are done.
                     link.Client.Send(EMessageEventType.EMET_UnregisterForNotifications, watchedPath.GetHash(), new byte[0]);
-                    marker.SetValue(1);
-                    Assert.Equal(1, ReceiveProperty<int>(link.Client).Value);
+                    link.Client.Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(markerPath.Path).SerializeThis());
+                    Assert.Equal(0, ReceiveProperty<int>(link.Client).Value);
                     watched.SetValue("b");
                     Assert.Equal((EMessageEventType.EMET_ValueUpdate, watchedPath.GetHash(), "b"), ReceiveProperty<string>(link.Client));
 
                     // Both undone: the next message is the marker's, not the watched property's.
                     link.Client.Send(EMessageEventType.EMET_UnregisterForNotifications, watchedPath.GetHash(), new byte[0]);
-                    marker.SetValue(2);
-                    Assert.Equal(2, ReceiveProperty<int>(link.Client).Value);
+                    link.Client.Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(markerPath.Path).SerializeThis());
+                    Assert.Equal(0, ReceiveProperty<int>(link.Client).Value);
                     watched.SetValue("c");
                     marker.SetValue(3);
                     Assert.Equal((EMessageEventType.EMET_ValueUpdate, markerPath.GetHash(), 3), ReceiveProperty<int>(link.Client));
