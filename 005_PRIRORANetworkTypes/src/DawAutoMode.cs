@@ -8,6 +8,9 @@ namespace PRIRORA.NetworkTypes
         None,
         Read,
         Write,
-        Trim
+        Trim,
+        // Used by 020
+        Touch,
+        Latch,
     }
 }

@@ -30,5 +30,13 @@ namespace PRIRORA.NetworkTypes
         Nuendo = McuCubase,
         Pyramix = McuPyramix,
         StudioOne = McuStudioOne,
+        // Used by 020
+        ProTools = Hui,
+        BridgeLuna = McuLuna,
+        /// <summary>
+        /// Reaper over MCU: the DAW control part has key sequences for it; no layer option selects
+        /// it yet.
+        /// </summary>
+        Reaper = 8,
     }
 }

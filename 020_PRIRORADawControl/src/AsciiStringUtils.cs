@@ -5,6 +5,12 @@ namespace PRIRORA.DawControl
 	public static class AsciiStringUtils
 	{
 		/// <summary>
+		/// The string terminator, and the ASCII digit zero.
+		/// </summary>
+		public const byte NullChar = 0;
+		public const byte ZeroChar = (byte)'0';
+
+		/// <summary>
 		/// Edits the array in place and stops at the first zero byte, leaving any bytes after it as
 		/// they are. A null array throws.
 		/// </summary>

@@ -16,8 +16,8 @@ namespace PRIRORA.DawControl
         {
             // The port number must fall within the channel strip assigner range; an out-of-range
             // value only asserts and is still stored.
-            int min = AssignerRegularityHelper.Min(AssignerRegularity.ChannelStrip);
-            int max = AssignerRegularityHelper.Max(AssignerRegularity.ChannelStrip);
+            int min = AssignerRegularityHelper.Min(AssignerRegularity.PerDawChan);
+            int max = AssignerRegularityHelper.Max(AssignerRegularity.PerDawChan);
             PriroraAssert.Assert(portNum >= min && portNum <= max, $"DawControlActionHandler: You must provide a valid port number. {portNum} is out-of-range.");
 
             m_portNum = portNum;

@@ -256,7 +256,7 @@ namespace PRIRORA.DawControl
                 {
                     // The pause is added only on macOS; null entries are passed to MidiSequence
                     // and stand for no pause.
-                    MidiSequence pluginCompensationSequence = ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOsx ? new MidiSequence(new PriroraMidiTxDelayMessage(10)) : null;
+                    MidiSequence pluginCompensationSequence = TalbeVik.ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS ? new MidiSequence(new PriroraMidiTxDelayMessage(10)) : null;
 
                     ret = switchPressed ?
                         new MidiSequence(
@@ -272,7 +272,7 @@ namespace PRIRORA.DawControl
                 }
                 case DawControlMessage.NextDevice when m_dawType == DawType.Reaper:
                 {
-                    MidiSequence pluginCompensationSequence = ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOsx ? new MidiSequence(new PriroraMidiTxDelayMessage(10)) : null;
+                    MidiSequence pluginCompensationSequence = TalbeVik.ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS ? new MidiSequence(new PriroraMidiTxDelayMessage(10)) : null;
 
                     ret = switchPressed ?
                         new MidiSequence(

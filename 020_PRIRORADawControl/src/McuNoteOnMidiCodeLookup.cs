@@ -81,7 +81,8 @@ namespace PRIRORA.DawControl
         /// </summary>
         private void CreateMidiCodeToControlMessageDictionary()
         {
-            foreach (DawControlMessage message in System.Enum.GetValues(typeof(DawControlMessage)))
+            // Distinct: a value named twice (an alias) is still one message.
+            foreach (DawControlMessage message in System.Linq.Enumerable.Distinct(System.Enum.GetValues<DawControlMessage>()))
             {
                 int codeOfMessage = this.GetMidiCodeForDawControlMessage(message, out bool? tallyExpected);
 

@@ -94,7 +94,7 @@ namespace PRIRORA.DawControl
                     // per channel goes out per 35 ms window.
                     this.m_vPotDeltaAccumulators[ch] = new DeltaAccumulatorAndDelayedSender(
                         ch,
-                        defaultSendDelayInMilliseconds: 35, // upper bound on value change rate that Logic expects
+                        minDeltaIntervalMs: 35, // upper bound on value change rate that Logic expects
                         sendMessageToDawDelegate:
                         this.SendChanVPotMessage);
                 }

@@ -58,6 +58,17 @@ namespace PRIRORA.DawControl
         public const byte McuChannelMetersId = 0x20;
         public const byte McuLcdMetersId = 0x21;
 
+        /// <summary>
+        /// Ids of the messages this side sends in the connection handshake and firmware reply.
+        /// </summary>
+        public static class McuSysExMessageType
+        {
+            public const byte ChallengeQuery = McuConnectionQueryId;
+            public const byte ChallengeResponseOk = McuConnectionConfirmId;
+            public const byte ChallengeResponseFail = McuConnectionErrorId;
+            public const byte DawFirmwareVersion = McuFirmwareReplyId;
+        }
+
 
         public static readonly List<byte> VersionByteList = new List<byte>
         {

@@ -19,5 +19,17 @@ namespace PRIRORA.DawControl
 		/// Send on all ports.
 		/// </summary>
 		SendOnAllPorts,
+
+		/// <summary>
+		/// A modifier key (MCU Shift): sent on its own port and also on the first port, where the
+		/// keys it modifies go.
+		/// </summary>
+		ModifierAlsoOnFirstPort,
+
+		/// <summary>
+		/// The MCU Shift key for Cubase, which McuDawMessagePortBehaviour sets apart from the
+		/// other DAWs.
+		/// </summary>
+		InvertedModifier,
 	}
 }
