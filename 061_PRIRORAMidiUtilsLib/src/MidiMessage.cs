@@ -25,7 +25,6 @@ namespace PRIRORA.MidiUtilsLib
         public const byte SysExStart = 0xF0;
         public const byte QuarterFrame = 0xF1;
         public const byte SongPositionPointer = 0xF2;
-        public const byte SongSelect = 0xF3;
         public const byte TuneRequest = 0xF6;
         public const byte SysExEnd = 0xF7;
 

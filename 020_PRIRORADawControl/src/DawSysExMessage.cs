@@ -1,6 +1,7 @@
 using System.Collections.Generic;
+using PRIRORA.MidiUtilsLib;
 
-namespace PRIRORA.MidiUtilsLib
+namespace PRIRORA.DawControl
 {
     /// <summary>
     /// A system exclusive message for a DAW control protocol: a message id and its payload. The
