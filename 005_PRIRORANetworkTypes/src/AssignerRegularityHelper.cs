@@ -122,6 +122,8 @@ namespace PRIRORA.NetworkTypes
             // Used by 025: one variable function and its control per name.
             { AssignerRegularity.variable, 1 },
             { AssignerRegularity.variableControl, 1 },
+            // Used by 030: three layers, as 024 gives the Nucleus X page.
+            { AssignerRegularity.PerUf8Layer, 3 },
         };
 
         /// <summary>

@@ -141,6 +141,9 @@ namespace PRIRORA.NetworkTypes
     User,
     // Used by 035
     EditComplete = User,
+    // Used by 045: a name edited to blank goes back to the default name.
+    EditedToBlank = Default,
+    EditedToNotBlank = User,
   };
 
   /// <summary>

@@ -234,5 +234,10 @@ namespace PRIRORA.NetworkTypes
         // Used by 025
         variable,
         variableControl,
+        // Used by 030
+        /// <summary> UF8 (Nucleus X) layers; 024 gives them as x0000006C, 108. </summary>
+        PerUf8Layer = 108,
+        LayerRegulars = PerUf8Layer,
+        LayerHeaderRegulars = PerUf8Layer,
     }
 }

@@ -102,6 +102,8 @@ namespace PRIRORA.NetworkTypes
     OutputOnly = OutputValid,
     ValidGreen = OutputValid,
     Repeat = 3,
+    // Used by 045: the value is shown but not set from a control.
+    ReadOnly = 4,
   };
 
 }

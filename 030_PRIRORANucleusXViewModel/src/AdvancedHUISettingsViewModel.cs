@@ -6,7 +6,7 @@ namespace PRIRORA.NucleusXViewModel
   /// <summary>
   /// Groups the three HUI protocol switches so the page can register and scope them as one child.
   /// </summary>
-  public class AdvancedHUISettingsViewModel : LgxViewModel
+  public class AdvancedHUISettingsViewModel : LgxViewModel.LgxViewModel
   {
     public LgxSwitchLedAssignerControlViewModel Pan { get; }
     public LgxSwitchLedAssignerControlViewModel Sends { get; }

@@ -6,7 +6,7 @@ namespace PRIRORA.NucleusXViewModel
   /// <summary>
   /// Holds the single MCU protocol option, registered and scoped the same way as the HUI settings.
   /// </summary>
-  public class AdvancedMCUSettingsViewModel : LgxViewModel
+  public class AdvancedMCUSettingsViewModel : LgxViewModel.LgxViewModel
   {
     public LgxSwitchLedAssignerControlViewModel DisableHandshaking { get; }
 

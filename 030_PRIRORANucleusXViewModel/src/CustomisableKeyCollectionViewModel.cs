@@ -8,7 +8,7 @@ namespace PRIRORA.NucleusXViewModel
   /// A fixed-size set of customisable keys; the count is set once at construction and never
   /// changes.
   /// </summary>
-  public class CustomisableKeyCollectionViewModel : LgxViewModel
+  public class CustomisableKeyCollectionViewModel : LgxViewModel.LgxViewModel
   {
     private readonly CustomisableKeyViewModel[] m_viewKeysViewModel;
     /// <summary>

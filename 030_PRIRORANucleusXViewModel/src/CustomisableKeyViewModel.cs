@@ -8,7 +8,7 @@ namespace PRIRORA.NucleusXViewModel
   /// One customisable key: its names, command and the function type that decides which of them
   /// applies.
   /// </summary>
-  public class CustomisableKeyViewModel : LgxViewModel
+  public class CustomisableKeyViewModel : LgxViewModel.LgxViewModel
   {
     public LgxStringAssignerControlViewModel UserKeyName { get; }
     public LgxStringAssignerControlViewModel CustomName { get; }
@@ -48,17 +48,17 @@ namespace PRIRORA.NucleusXViewModel
     /// </summary>
     public void SetUseDawCommand()
     {
-      FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.DawCommandSoftKey);
+      FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.DawCommand);
     }
 
     public void SetUseKeyCommand()
     {
-      FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.UserDefinedKey);
+      FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.KeyboardCommand);
     }
 
     public void SetUseDefault()
     {
-      FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.Default);
+      FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.NoSelection);
     }
   }
 }

@@ -8,7 +8,7 @@ namespace PRIRORA.NucleusXViewModel
   /// Per-layer header state: name, setup info, targeting options and selection and transport-master
   /// indicators.
   /// </summary>
-  public class LayerHeaderViewModel : LgxViewModel
+  public class LayerHeaderViewModel : LgxViewModel.LgxViewModel
   {
     public LgxStringAssignerControlViewModel LayerName { get; }
     public LgxStringArrayAssignerControlViewModel DawSetupInfo { get; }

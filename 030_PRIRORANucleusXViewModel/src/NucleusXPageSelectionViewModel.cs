@@ -2,7 +2,7 @@ using System.Diagnostics;
 using PRIRORA.LgxProperties;
 using PRIRORA.LgxViewModel;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.EvratixAssignerArgs;
+using PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using PRIRORA.Severity;
 
 namespace PRIRORA.NucleusXViewModel

@@ -10,7 +10,7 @@ namespace PRIRORA.NucleusXViewModel
   /// Root view model of the settings page; builds every child once and binds them to control ids in
   /// LoadInScope.
   /// </summary>
-  public class NucleusXPageViewModel : LgxViewModel
+  public class NucleusXPageViewModel : LgxViewModel.LgxViewModel
   {
     private NucleusXPageSelectionViewModel NucleusXPageSelection { get; }
     /// <summary>
@@ -66,7 +66,7 @@ namespace PRIRORA.NucleusXViewModel
         var bankIndex = AssignerRegularityHelper.ToIndex(AssignerRegularity.LayerRegulars, index);
         // The user-key count per layer follows UserButtonRegulars, while view keys are fixed at 3
         // and foot switches at 2.
-        m_userKeys[bankIndex] = new CustomisableKeyCollectionViewModel(AssignerRegularityHelper.NumRegulars(AssignerRegularity.UserButtonRegulars));
+        m_userKeys[bankIndex] = new CustomisableKeyCollectionViewModel(AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerSoftKey));
         AddChildViewModel(m_userKeys[bankIndex], $"UserKeys[{bankIndex}]");
 
         m_viewKeys[bankIndex] = new CustomisableKeyCollectionViewModel(3);

@@ -6,7 +6,7 @@ namespace PRIRORA.NucleusXViewModel
     /// <summary>
     /// Global plugin-mixer behaviour switches shown on the page.
     /// </summary>
-    public class NucleusXPluginMixerGlobalSettingsViewModel : LgxViewModel
+    public class NucleusXPluginMixerGlobalSettingsViewModel : LgxViewModel.LgxViewModel
     {
         private LgxSwitchLedAssignerControlViewModel NucleusSelectedParameterFollowsPlugin { get; }
 

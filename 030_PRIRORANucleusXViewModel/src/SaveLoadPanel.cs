@@ -11,7 +11,7 @@ namespace PRIRORA.NucleusXViewModel
   /// Profile panel: shows profile name, status and errors, and sends save or reset requests as file
   /// commands.
   /// </summary>
-  public class SaveLoadPanel : LgxViewModel
+  public class SaveLoadPanel : LgxViewModel.LgxViewModel
   {
     public LgxStringAssignerControlViewModel CurrentProfile { get; }
     public LgxStringAssignerControlViewModel ErrorFeedback { get; }
@@ -42,7 +42,7 @@ namespace PRIRORA.NucleusXViewModel
       m_registryName = registryName;
       // With rootVmPath "DataRoot.NucleusXPage" the control id is
       // "DataRoot.NucleusXPage.SaveLoad.FileCommands".
-      m_fileCommandControl = new EventAssignerControl(rootVmPath + ".SaveLoad.FileCommands", AssignerRegularity.FileData);
+      m_fileCommandControl = new EventAssignerControl(rootVmPath + ".SaveLoad.FileCommands", AssignerRegularity.PerConsole);
     }
 
     public void LoadInScope(ControlIdBuilder scope)
@@ -65,7 +65,7 @@ namespace PRIRORA.NucleusXViewModel
     private void PerformResetToDefaults()
     {
       // Reset needs no profile name, so null is sent in its place.
-      m_fileCommandControl.Send(new FileOperationRequestValueEventArgs(new SettingsFileOperationRequest(FileOperation.ResetToDefault, null, m_registryName)));
+      m_fileCommandControl.Send(new FileOperationRequestValueEventArgs(new SettingsFileOperationRequest(FileOperation.Clear, null, m_registryName)));
     }
   }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using PRIRORA.LgxProperties;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.EnumTypes;
-using PRIRORA.NetworkTypes.LCD;
 
 namespace PRIRORA.LgxViewModel
 {

@@ -1,6 +1,5 @@
 using PRIRORA.LgxProperties;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.EnumTypes;
 
 namespace PRIRORA.LgxViewModel
 {

@@ -1,5 +1,4 @@
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.LCD;
 using System;
 
 namespace PRIRORA.LgxViewModel

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.LgxProperties;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.EnumTypes;
 
 namespace PRIRORA.LgxViewModel
 {

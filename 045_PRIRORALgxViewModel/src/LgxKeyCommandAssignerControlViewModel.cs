@@ -5,6 +5,7 @@ using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik;
 using PRIRORA.UtilsLib;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 
 namespace PRIRORA.LgxViewModel
 {
@@ -52,16 +53,16 @@ namespace PRIRORA.LgxViewModel
                 hidKey = HidKeyboardKeyCode.NoError;
                 success = true;
             }
-            else if (keyCommand.MacScanCode != -1 && (keyCommand.PcScanCode == -1 || ProcessUtil.SoftwarePlatform == SoftwarePlatform.Mac))
+            else if (keyCommand.MacScanCode != -1 && (keyCommand.PcScanCode == -1 || ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS))
             {
                 // the Mac key code is used when there is no PC code or when running on Mac
-                success = ScanCodeToHidKeyCode.GetHidKeyCodeFromMacScanCode(keyCommand.MacScanCode, ref hidKey);
+                success = ScanCodeToHidKeyCode.GetHidKeyCodeFromMacScanCode(keyCommand.MacScanCode, out hidKey);
             }
             else
             {
                 // Reached when a PC code exists and either there is no Mac code or the platform is
                 // not Mac.
-                success = ScanCodeToHidKeyCode.GetHidKeyCodeFromPcScanCode(keyCommand.PcScanCode, ref hidKey);
+                success = ScanCodeToHidKeyCode.GetHidKeyCodeFromPcScanCode(keyCommand.PcScanCode, out hidKey);
             }
 
   

@@ -55,8 +55,8 @@ namespace PRIRORA.LgxViewModel
         /// </remarks>
         protected void SetBoolLedState(LedStatus newValue)
         {
-            // Both Dark and the default LedStatus count as off; every other status counts as lit.
-            BoolLedState.SetValue(newValue != LedStatus.Dark && newValue != default(LedStatus));
+            // Both Off and the default LedStatus count as off; every other status counts as lit.
+            BoolLedState.SetValue(newValue != LedStatus.Off && newValue != default(LedStatus));
         }
 
         protected override void HandlePrepare(PrepareEventArgs prepareEventArgs)
@@ -64,8 +64,8 @@ namespace PRIRORA.LgxViewModel
             // An invalid output forces the LED dark so a stale lit state is not left on screen.
             if (prepareEventArgs.OutputValid != OutputValidity.Valid)
             {
-                SetBoolLedState(LedStatus.Dark);
-                Status.SetValue(LedStatus.Dark);
+                SetBoolLedState(LedStatus.Off);
+                Status.SetValue(LedStatus.Off);
             }
         }
 

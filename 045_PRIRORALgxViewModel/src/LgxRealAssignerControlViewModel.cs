@@ -341,7 +341,7 @@ namespace PRIRORA.LgxViewModel
         {
             // The processing-input status follows the touch state, and is also turned off in
             // ElementsUnRegistered and ViewDisconnected so it is never left on.
-            this.Value.SetProcessingInputStatus(touchArgs.TouchValue == TouchEventType.Touch);
+            this.Value.SetProcessingInputStatus(touchArgs.TouchValue == TouchEventType.TouchOn);
 
 
             lock (m_requestSetInServerLock)

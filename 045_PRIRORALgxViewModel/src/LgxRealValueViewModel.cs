@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using DisplayUtils.NumericDisplay;
 using PRIRORA.LgxProperties;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik.Laws;

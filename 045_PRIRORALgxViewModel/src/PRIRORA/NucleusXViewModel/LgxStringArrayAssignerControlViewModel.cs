@@ -2,7 +2,6 @@ using System.Linq;
 using PRIRORA.LgxProperties;
 using PRIRORA.LgxViewModel;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.EnumTypes;
 
 namespace PRIRORA.NucleusXViewModel
 {
