@@ -10,11 +10,12 @@ namespace PRIRORA.LgxViewModel
    public class LgxEnumAssignerControlViewModel<TEnum> : LgxAssignerControlViewModel where TEnum : struct
     {
         #region Construction
-        public LgxEnumAssignerControlViewModel()
+        /// <param name="initialValue">The value EnumValue starts at; null starts it at default(TEnum).</param>
+        public LgxEnumAssignerControlViewModel(TEnum? initialValue = null)
         {
             AddProperty(ValidEnumEntryNames = new LgxPropertyStringArray(), nameof(ValidEnumEntryNames));
             AddProperty(ValidEnumValues = new LgxPropertyEnumArray<TEnum>(), nameof(ValidEnumValues));
-            AddProperty(EnumValue = new LgxProperty<TEnum>(), nameof(EnumValue));
+            AddProperty(EnumValue = new LgxProperty<TEnum>(initialValue.GetValueOrDefault()), nameof(EnumValue));
             // User choices are only sent; EnumValue updates when the remote side echoes a display
             // value.
             EnumValue.RequestSetDelegate += RequestSetValue;
