@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -62,6 +64,27 @@ namespace ControlRoomCore.Tests
         protected internal override void Input(ValueEventArgs e)
         {
             Inputs.Add(e);
+        }
+    }
+
+    /// <summary>
+    /// A real function from 0 to 10 that keeps the values its controls send.
+    /// </summary>
+    internal sealed class RecordingRealFunction : RealAssignerFunction
+    {
+        public RecordingRealFunction(string name)
+            : base(name, AssignerRegularity.PerConsole, 1, 0, DisplayAs.DisplayAsReal, 0, 0, 10)
+        {
+        }
+
+        public BlockingCollection<double> Inputs { get; } = new BlockingCollection<double>();
+
+        protected internal override void Input(ValueEventArgs e)
+        {
+            if (e is RealValueEventArgs real)
+            {
+                Inputs.Add(real.RealValue);
+            }
         }
     }
 
@@ -269,6 +292,45 @@ namespace ControlRoomCore.Tests
                 slots.SetValidity(outputValidity: OutputValidity.Valid);
                 slots.SendToDisplays(new IntListValueEventArgs(new List<int> { 4 }));
                 Assert.Equal(new[] { 4 }, list.IntList.GetValue());
+            }
+            finally
+            {
+                page.Dispose();
+            }
+        }
+        [Fact]
+        public void ARealValueSetFromTheGuiGoesThroughTheLawToTheFunction_AndTheFunctionValueComesBack()
+        {
+            var assigner = TestAssigner.Instance;
+            var level = new RecordingRealFunction("VmReal.Level");
+            var page = new TestPageViewModel("VmRealScope");
+            var fader = new LgxRealAssignerControlViewModel();
+            page.Add(fader, "Level", scope => fader.BuildAssignerControl(scope, "Level"));
+            page.RegisterElements(new VmPath("vmreal"));
+            page.Load();
+            assigner.AssignById(fader.ControlId, level.Id);
+            try
+            {
+                // The prepare gives the range and a law.
+                Assert.Equal(0, fader.Value.Minimum.GetValue());
+                Assert.Equal(10, fader.Value.Maximum.GetValue());
+
+                // A value typed at the GUI is mapped to a control position and back, and sent on
+                // the view models' send queue.
+                SetFromGui("vmreal.Level.Value.InputValue", 4.0);
+                Assert.True(level.Inputs.TryTake(out double sent, TimeSpan.FromSeconds(5)), "No value reached the function");
+                Assert.Equal(4.0, sent, 6);
+
+                // A value beyond the range is clamped through the control position; sent at once
+                // or after the send interval, whichever applies.
+                SetFromGui("vmreal.Level.Value.InputValue", 25.0);
+                Assert.True(level.Inputs.TryTake(out sent, TimeSpan.FromSeconds(5)), "No value reached the function");
+                Assert.Equal(10.0, sent, 6);
+
+                // The function's value comes back to the view model, with its display string.
+                level.SendToDisplays(new RealValueEventArgs(6.5));
+                Assert.Equal(6.5, fader.Value.InputValue.GetValue(), 6);
+                Assert.False(string.IsNullOrEmpty(fader.Value.DisplayString.GetValue()));
             }
             finally
             {
