@@ -25,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         /// <param name="legends">Optional legends to display.</param>
         public UsbAudioDeviceClockSourceAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends = null)
             : base(name, regularity, regular, index,
-                   itemList: null, startIndex:0)
+                   itemList: null, selectedIndex: 0)
         {
             if (legends != null)
             {
@@ -119,8 +119,8 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                 // IndexOf can return -1 here, because it is passed to UpdateSelectedItem without
                 // clamping.
                 var index = m_audioDevice.ClockSources.IndexOf(clockSource);
-                // onlyIfChanged false forces a display refresh even when the index is unchanged.
-                UpdateSelectedItem(itemIndex: index, onlyIfChanged: false);
+                // The display is refreshed even when the index is unchanged.
+                UpdateSelectedItem(index);
             }
             else
             {

@@ -24,8 +24,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         /// <param name="legends">Optional legends to display.</param>
         public UsbAudioDeviceClockSourceValidityAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, BoolValueEventArgs initialValue, string[] legends = null)
             : base(name, regularity, regular, index,
-                   initialValue: initialValue,
-                   passToMixer: null)
+                   initialValue: initialValue)
         {
             if (legends != null)
             {

@@ -23,7 +23,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         /// <param name="legends">Optional legends to display.</param>
         public UsbAudioDeviceSampleRateAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends = null)
             : base(name, regularity, regular, index,
-                   itemList: null, startIndex:0)
+                   itemList: null, selectedIndex: 0)
         {
             if (legends != null)
             {
@@ -81,7 +81,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
             {
                 s_trace.TraceEvent(TraceEventType.Information, $"Audio Device '{m_audioDevice.Product}' Changed sample rate to {currentSampleRate}Hz");
                 var sampleRateIndex = m_audioDevice.SupportedSampleRates.IndexOf(currentSampleRate);
-                UpdateSelectedItem(itemIndex: sampleRateIndex, onlyIfChanged: false);
+                UpdateSelectedItem(sampleRateIndex);
             }
             else
             {

@@ -192,8 +192,8 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                                         OnSampleRateChanged?.Invoke();
                                         break;
                                     
-                                    case ThesyconDriver.TUsbAudioNotifyEvent.NotifyEvent_ClockSourceInvalid:
-                                    case ThesyconDriver.TUsbAudioNotifyEvent.NotifyEvent_ClockSourceValid:
+                                    case ThesyconDriver.TUsbAudioNotifyEvent.NotifyEvent_ClockSourceStatusChanged:
+                                    case ThesyconDriver.TUsbAudioNotifyEvent.NotifyEvent_CurrentClockSourceChanged:
                                     // All three are treated as clock changes; both clock callbacks
                                     // fire, in this order.
                                     case ThesyconDriver.TUsbAudioNotifyEvent.NotifyEvent_AcNodeInterrupt:

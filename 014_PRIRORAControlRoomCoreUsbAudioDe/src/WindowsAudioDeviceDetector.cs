@@ -61,7 +61,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                 var pnpRegistrationResult =
                     ThesyconDriver.TUSBAUDIO_RegisterPnpNotification( m_deviceAddedEvent.SafeWaitHandle,
                         m_deviceRemovedEvent.SafeWaitHandle, IntPtr.Zero, 0u, 0u );
-                if( pnpRegistrationResult != ThesyconDriver.TUsbAudioStatus.USBAUDIO_SUCCESS ) // Driver issue
+                if( pnpRegistrationResult != ThesyconDriver.TUsbAudioStatus.TSTATUS_SUCCESS ) // Driver issue
                 {
                     s_trace.TraceEvent( TraceEventType.Warning, // Driver issue.
                         $"StartDetecting: Failed to register for PnP notifications. TUSBAUDIO_RegisterPnpNotification returned {pnpRegistrationResult}" );
@@ -234,7 +234,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                 {
                     // Enumerate audio devices.
                     var enumDevicesResult = ThesyconDriver.EnumerateDevices();
-                    if( enumDevicesResult != ThesyconDriver.TUsbAudioStatus.USBAUDIO_SUCCESS ) // error enumerating devices driver issues
+                    if( enumDevicesResult != ThesyconDriver.TUsbAudioStatus.TSTATUS_SUCCESS ) // error enumerating devices driver issues
                     {
                         s_trace.TraceEvent( TraceEventType.Warning, "DetectAudioDevices: Failed to enumerate Prirora Audio Devices" );
                     }
@@ -248,7 +248,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                         {
                             var openResult =
                                 ThesyconDriver.OpenDeviceByIndex( uiDevIndex, out IntPtr deviceHandle );
-                            if( openResult != ThesyconDriver.TUsbAudioStatus.USBAUDIO_SUCCESS )
+                            if( openResult != ThesyconDriver.TUsbAudioStatus.TSTATUS_SUCCESS )
                             {
                                 s_trace.TraceEvent( TraceEventType.Warning, $"GetAudioDevices failed to open TUsbAudio {openResult}" );
                             }
