@@ -122,6 +122,28 @@ namespace PRIRORA.NetworkTypes
             // Used by 025: one variable function and its control per name.
             { AssignerRegularity.variable, 1 },
             { AssignerRegularity.variableControl, 1 },
+            // Used by 018. PRIRORA12 audio engine paths: the outputs pair left and right legs
+            // (stereo linking, balance panner); the inputs and talkbacks take a centre panner, so
+            // one leg each; the USB loopback capture is taken as a stereo pair (a guess).
+            { AssignerRegularity.Prirora12AudioEngineInputInput1, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputInput2, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackOne, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackTwo, 1 },
+            { AssignerRegularity.Prirora12AudioEngineDspUsbLoopbackCapture, 2 },
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxX, 2 },
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxY, 2 },
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputMain, 2 },
+            // One per selectable plug-in DAW host (ControlRoomConstants.MaxSelectablePluginDawHosts),
+            // giving the 4 MIDI ports per DAW its callers describe (12 ports / 3).
+            { AssignerRegularity.PluginMixers, 3 },
+            // ControlRoomConstants.MaxNumberOfUsbAudioDeviceMeters: "Maximum supported number of USB Busses".
+            { AssignerRegularity.UsbBusses, 29 },
+            // Channel strip and meter plug-in regularities: as many as the written plug-in
+            // regularities (a guess; no caller shows a count).
+            { AssignerRegularity.AvbBusses, 64 },
+            { AssignerRegularity.WindowsAudioOutputLeg1, 64 },
+            { AssignerRegularity.PluginMixersBus1, 64 },
+            { AssignerRegularity.ReaperResourceRegular, 64 },
         };
 
         /// <summary>

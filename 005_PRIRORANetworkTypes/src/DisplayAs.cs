@@ -289,5 +289,7 @@ namespace PRIRORA.NetworkTypes
         NoScale = 215,
         DisplayUnits = 216,
         NameEntry = 217,
+        // Used by 023
+        UnitsDisplayBlock = 218,
     }
 }

@@ -99,6 +99,10 @@ namespace PRIRORA.NetworkTypes
         Global = 18,
         Remote = 19,
         Path = 20,
+        // Used by 019
+        ControlRoom = 21,
+        TileController = 22,
+        TileManager = 23,
     }
 
     /// <summary>

@@ -234,5 +234,20 @@ namespace PRIRORA.NetworkTypes
         // Used by 025
         variable,
         variableControl,
+        // Used by 018
+        Prirora12AudioEngineInputInput1,
+        Prirora12AudioEngineInputInput2,
+        Prirora12AudioEngineInputVirtualTalkbackOne,
+        Prirora12AudioEngineInputVirtualTalkbackTwo,
+        Prirora12AudioEngineDspUsbLoopbackCapture,
+        Prirora12AudioEngineEngineOutputAuxX,
+        Prirora12AudioEngineEngineOutputAuxY,
+        Prirora12AudioEngineEngineOutputMain,
+        PluginMixers,
+        UsbBusses,
+        AvbBusses,
+        WindowsAudioOutputLeg1,
+        PluginMixersBus1,
+        ReaperResourceRegular,
     }
 }

@@ -20,7 +20,7 @@ namespace PRIRORA.ControlSurfaceInfo
 
       // Setup tile test mode monitor.
       EventAssignerControl testModeSwitches = new EventAssignerControl("TileAssignment Test Mode Monitor",
-                                                                       AssignerRegularity.Special,
+                                                                       AssignerRegularity.NotSet,
                                                                        0, tileId);
       testModeSwitches.DisplayChanged += TestModeChanged;
 
@@ -30,7 +30,7 @@ namespace PRIRORA.ControlSurfaceInfo
                                        ? AssignerFunctionLocation.ControlRoom
                                        : AssignerFunctionLocation.TileController;
 
-      Assigner.TheAssigner.AssignByName(testModeSwitches, "TileTestMode", AssignerRegularity.Special, 0, 0, d3f);
+      Assigner.TheAssigner.AssignByName(testModeSwitches, "TileTestMode", AssignerRegularity.NotSet, 0, 0, d3f);
     }
 
     protected abstract void DoAssignment();

@@ -79,7 +79,7 @@ namespace PRIRORA.ControlSurfaceInfo
     public void MonitorControlSurfaceTiles()
     {
       EventAssignerControl tileInfo = new EventAssignerControl("Tile Information Monitor",
-                                                               AssignerRegularity.Special,
+                                                               AssignerRegularity.NotSet,
                                                                0, 0);
       // Add the tile added catcher.
       tileInfo.DisplayChanged += TileAdded;
@@ -88,7 +88,7 @@ namespace PRIRORA.ControlSurfaceInfo
                                        ? AssignerFunctionLocation.ControlRoom
                                        : AssignerFunctionLocation.TileManager;
 
-      Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", AssignerRegularity.Special, 0, 0, d3f);
+      Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", AssignerRegularity.NotSet, 0, 0, d3f);
     }
 
     /// <summary>

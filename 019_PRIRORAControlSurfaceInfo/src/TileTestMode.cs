@@ -15,10 +15,10 @@ namespace PRIRORA.ControlSurfaceInfo
     public TileTestMode()
     {
       // Starts at Off; TileAssignment instances pick it up through the name "TileTestMode".
-      m_testModeAssignerFunction = new TestModeAssignerFunction("TileTestMode", AssignerRegularity.Special, 0, 0);
+      m_testModeAssignerFunction = new TestModeAssignerFunction("TileTestMode", AssignerRegularity.NotSet, 0, 0);
 
       // The switches are created for their side effects, and no reference to them is kept.
-      CreateTypeSwitches(AssignerRegularity.Special, 0);
+      CreateTypeSwitches(AssignerRegularity.NotSet, 0);
 
       CmdLevel configLevel = new CmdLevel("TEST", "Tile test mode commands");
       configLevel.AddCmd(new Cmd("Off", "Disable Test Mode", TestModeOffCmd));
@@ -36,10 +36,10 @@ namespace PRIRORA.ControlSurfaceInfo
                                       regularity,
                                       regular,
                                       index,
-                                      DisplayAs.TileTestMode,
+                                      DisplayAs.DisplayAsEnum,
                                       new EnumValueEventArgs<TileTestModeType>(TileTestModeType.Off),
-                                      InputValidity.IntStringTileTestMode,
-                                      OutputValidity.EnumTileTestMode,
+                                      InputValidity.InputValid,
+                                      OutputValidity.OutputValid,
                                       DisplayUnits.None,
                                       LedColourType.Off,
                                       true)
@@ -50,7 +50,7 @@ namespace PRIRORA.ControlSurfaceInfo
       /// Values of any other type are traced and dropped, so a wrong input type leaves the mode
       /// unchanged.
       /// </summary>
-      protected override void Input(ValueEventArgs e)
+      protected internal override void Input(ValueEventArgs e)
       {
         EnumValueEventArgs<TileTestModeType> evea = e as EnumValueEventArgs<TileTestModeType>;
         if (evea == null)
@@ -77,7 +77,7 @@ namespace PRIRORA.ControlSurfaceInfo
       new EnumToSwitch<TileTestModeType>("TileTestMode",
                                          regularity, regular, 0,
                                          "TileTestOn", new[] { "Test" },
-                                         TileTestModeType.Test,
+                                         TileTestModeType.Interactive,
                                          null, null,
                                          true, false);
       new EnumToSwitch<TileTestModeType>("TileTestMode",
@@ -115,7 +115,7 @@ namespace PRIRORA.ControlSurfaceInfo
     private void TestModeOnCmd()
     {
       m_testModeAssignerFunction
-        ?.SendToDisplays(new EnumValueEventArgs<TileTestModeType>(TileTestModeType.Test));
+        ?.SendToDisplays(new EnumValueEventArgs<TileTestModeType>(TileTestModeType.Interactive));
     }
 
     private void TestModeSoakCmd()

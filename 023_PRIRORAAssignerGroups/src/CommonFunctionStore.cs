@@ -43,7 +43,7 @@ namespace PRIRORA.AssignerGroups
                     // The function name omits the alternate string, so two entries differing only
                     // in alternate text get functions with equal names.
                     existingDisplayFunction = new DisplayFunction("Display." + displayColour + "." + displayString,
-                        AssignerRegularity.RegularityNoFunction, 0, 0, displayString, altDisplayString, displayColour);
+                        AssignerRegularity.NotSet, 0, 0, displayString, altDisplayString, displayColour);
 
                     s_displayFunctions.Add(displayName, existingDisplayFunction);
                 }
@@ -84,7 +84,7 @@ namespace PRIRORA.AssignerGroups
                 if (!s_integerFunctions.TryGetValue(integerName, out existingIntegerFunction))
                 {
                     existingIntegerFunction =
-                        new ReadonlyIntAssignerFunction("Integer." + displayColour + integerValue, AssignerRegularity.RegularityNoFunction, 0, 0,
+                        new ReadonlyIntAssignerFunction("Integer." + displayColour + integerValue, AssignerRegularity.NotSet, 0, 0,
                             integerValue, displayColour, null);
 
                     s_integerFunctions.Add(integerName, existingIntegerFunction);
@@ -102,7 +102,7 @@ namespace PRIRORA.AssignerGroups
                 if (!s_colourLedFunctions.TryGetValue(displayColour, out existingColourLedFunction))
                 {
                     // The LED is always on; only the colour varies per cached function.
-                    existingColourLedFunction = new ReadonlyLedAssignerFunction("LED." + displayColour, AssignerRegularity.RegularityNoFunction, 0, 0,
+                    existingColourLedFunction = new ReadonlyLedAssignerFunction("LED." + displayColour, AssignerRegularity.NotSet, 0, 0,
                         LedStatus.On,
                         new[] {"LED", "LED." + displayColour}, displayColour);
 

@@ -22,12 +22,12 @@ namespace PRIRORA.AssignerGroups
         /// <summary>
         /// Sent to every real control when the group is set to "no function".
         /// </summary>
-        private static readonly FunctionId s_noFunctionId = new FunctionId("No Function", AssignerRegularity.NeverAssigned, 0, 0);
+        private static readonly FunctionId s_noFunctionId = new FunctionId("No Function", AssignerRegularity.NotSet, 0, 0);
         /// <summary>
         /// Placeholder control compared by reference, so it is skipped when sending assignments
         /// even if another id has the same fields.
         /// </summary>
-        private static readonly ControlId s_dummyControlId = new ControlId("ControlGroup.DummyControlId", AssignerRegularity.NeverAssigned, 0, 0);
+        private static readonly ControlId s_dummyControlId = new ControlId("ControlGroup.DummyControlId", AssignerRegularity.NotSet, 0, 0);
 
         public ControlGroupId Id => m_controlGroupId;
 
@@ -69,7 +69,7 @@ namespace PRIRORA.AssignerGroups
             GroupManager.Instance.AddControlGroup(this);
         }
 
-        public ControlGroup(string name, AssignerRegularity regularity, int regular, int index)
+        public ControlGroup(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
             : this(new ControlGroupId(name, regularity, regular, index))
         { }
 

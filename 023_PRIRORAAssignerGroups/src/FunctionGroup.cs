@@ -18,10 +18,10 @@ namespace PRIRORA.AssignerGroups
   {
     // static members ........
     private static readonly FunctionId s_noFunctionId =
-      new FunctionId("No Function", AssignerRegularity.NotRegular, 0, 0);
+      new FunctionId("No Function", AssignerRegularity.NotSet, 0, 0);
 
     public static readonly FunctionGroupId BlankFunctionGroupId =
-      new FunctionGroupId("BlankFunctionGroup", AssignerRegularity.NotRegular, 0, 0);
+      new FunctionGroupId("BlankFunctionGroup", AssignerRegularity.NotSet, 0, 0);
 
     /// <summary>
     /// Shared by all groups as the blank placeholder. Applying it assigns the no-function id to
@@ -136,7 +136,7 @@ namespace PRIRORA.AssignerGroups
       Singleton<GroupManager>.Instance.AddFunctionGroup(this);
     }
 
-    public FunctionGroup(String name, AssignerRegularity regularity, int regular, int index)
+    public FunctionGroup(String name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
       : this(new FunctionGroupId(name, regularity, regular, index))
     {
       ObjectInvariant();

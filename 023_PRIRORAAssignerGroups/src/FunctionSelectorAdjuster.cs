@@ -62,8 +62,8 @@ namespace PRIRORA.AssignerGroups
       m_listSelectedIndexFunction = new EventScrollAssignerFunction(
         name + ".ScrollSelect", regularity, regular, index,
         DisplayAs.UnitsDisplayBlock, new[] {"Sel", "Select"},
-        new IntValueEventArgs(0), InputValidity.ReqMajor,
-        OutputValidity.ReqMajor, DisplayUnits.DefaultUnits);
+        new IntValueEventArgs(0), InputValidity.InputValid,
+        OutputValidity.OutputValid, DisplayUnits.Default);
       
       m_listSelectedIndexFunction.Scrolled +=
         ListSelectedIndexFunctionOnScrolled;

@@ -60,12 +60,12 @@ namespace PRIRORA.AssignerGroups
     public abstract class GroupBuilder
     {
         public static readonly NetworkFunctionId NoFunctionId = new NetworkFunctionId("No Function",
-            AssignerRegularity.RegularityNoFunction, 0, 0, AssignerFunctionLocation.Unknown);
+            AssignerRegularity.NotSet, 0, 0, AssignerFunctionLocation.Unknown);
 
         public static readonly NetworkFunctionId LedOnId = new NetworkFunctionId("LedOn",
-            AssignerRegularity.RegularityNoFunction, 0, 0, AssignerFunctionLocation.Unknown);
+            AssignerRegularity.NotSet, 0, 0, AssignerFunctionLocation.Unknown);
         public static readonly NetworkFunctionId LedOffId = new NetworkFunctionId("LedOff",
-            AssignerRegularity.RegularityNoFunction, 0, 0,
+            AssignerRegularity.NotSet, 0, 0,
             AssignerFunctionLocation.Unknown);
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace PRIRORA.AssignerGroups
                 {
                     // The group name includes the count, e.g. 3 gives "NoFunctionsGroup3".
                     existingNoFunctionGroup = new FunctionGroup("NoFunctionsGroup" + numNoFunctions,
-                        AssignerRegularity.RegularityNoFunction,0,0);
+                        AssignerRegularity.NotSet,0,0);
                     for (var loop = 0; loop < numNoFunctions; loop++)
                     {
                         existingNoFunctionGroup.AddFunction(NoFunctionId);

@@ -290,19 +290,17 @@ namespace PRIRORA.AssignerGroups
 
         /// <summary>
         /// The return values of the argument getters are ignored; if parsing fails, the defaults
-        /// seen here (Regular for the regularity) or whatever the getter leaves are used, and the
+        /// the getters leave (NotSet for the regularity, 0 for the numbers) are used, and the
         /// lookup then usually fails and is logged.
         /// </summary>
         private void AssignCmd(UserArgumentValues args)
         {
             args.GetValueForArgument("fname", out string functionGroupName);
-            AssignerRegularity functionGroupRegularity = AssignerRegularity.Regular;
-            args.GetEnumValueForArgument("fregularity", ref functionGroupRegularity);
+            args.GetEnumValueForArgument("fregularity", out AssignerRegularity functionGroupRegularity);
             args.GetInt32ValueForArgument("fregular", out int functionGroupRegular);
             args.GetInt32ValueForArgument("findex", out int functionGroupIndex);
             args.GetValueForArgument("cname", out string controlGroupName);
-            AssignerRegularity controlGroupRegularity = AssignerRegularity.Regular;
-            args.GetEnumValueForArgument("cregularity", ref controlGroupRegularity);
+            args.GetEnumValueForArgument("cregularity", out AssignerRegularity controlGroupRegularity);
             args.GetInt32ValueForArgument("cregular", out int controlGroupRegular);
             args.GetInt32ValueForArgument("cindex", out int controlGroupIndex);
             Assign(new ControlGroupId(controlGroupName, controlGroupRegularity, controlGroupRegular, controlGroupIndex),
@@ -316,7 +314,7 @@ namespace PRIRORA.AssignerGroups
             // first failure; in that case nothing is printed.
             AssignerRegularity regularity = default;
             if (args.GetValueForArgument(NameArgumentName, out string name) &&
-                args.GetEnumValueForArgument(RegularityArgumentName, ref regularity) &&
+                args.GetEnumValueForArgument(RegularityArgumentName, out regularity) &&
                 args.GetInt32ValueForArgument(RegularArgumentName, out int regular) &&
                 args.GetInt32ValueForArgument(IndexArgumentName, out int index))
             {
@@ -365,7 +363,7 @@ namespace PRIRORA.AssignerGroups
         {
             AssignerRegularity regularity = default;
             if (args.GetValueForArgument(NameArgumentName, out string name) &&
-                args.GetEnumValueForArgument(RegularityArgumentName, ref regularity) &&
+                args.GetEnumValueForArgument(RegularityArgumentName, out regularity) &&
                 args.GetInt32ValueForArgument(RegularArgumentName, out int regular) &&
                 args.GetInt32ValueForArgument(IndexArgumentName, out int index))
             {
@@ -414,9 +412,9 @@ namespace PRIRORA.AssignerGroups
                 // match, or a null Id.Name, gives no result or throws.
                 filters.Add(controls => controls.Where(c => c.Id.Name.Contains(controlName)));
             }
-            // The ref variable keeps its default if the switch is missing, but a filter is only
+            // The getter leaves the default if the switch is missing, but a filter is only
             // added when the getter reports success.
-            if (args.GetEnumValueForArgument(RegularityArgumentName, ref regularity))
+            if (args.GetEnumValueForArgument(RegularityArgumentName, out regularity))
             {
                 filters.Add(controls => controls.Where(c => c.Id.Regularity == regularity));
             }
@@ -462,7 +460,7 @@ namespace PRIRORA.AssignerGroups
                 // FunctionGroups; the filtering is the same as in ListControlGroups.
                 filters.Add(controls => controls.Where(c => c.Id.Name.Contains(controlName)));
             }
-            if (args.GetEnumValueForArgument(RegularityArgumentName, ref regularity))
+            if (args.GetEnumValueForArgument(RegularityArgumentName, out regularity))
             {
                 filters.Add(controls => controls.Where(c => c.Id.Regularity == regularity));
             }

@@ -59,7 +59,7 @@ namespace PRIRORA.AssignerGroups
         }
         public GroupSelectionFunction(String name, AssignerRegularity regularity, int regular, int index, String[] legends, GroupSelectionFunctionIntercancelSet intercancelSet,
           LedColourType baseColour = LedColourType.Off, Boolean defaultOn = false, Boolean allowSwitchOff = false, LedValueEventArgs  selectedLedValue = null) :
-         base(name, regularity, regular, index, DisplayAs.BasicLedValue, s_deselectedLedValue, InputValidity.Valid, OutputValidity.Valid, DisplayUnits.None, baseColour, true)
+         base(name, regularity, regular, index, DisplayAs.Led, s_deselectedLedValue, InputValidity.Valid, OutputValidity.Valid, DisplayUnits.None, baseColour, true)
         {
             AddLegends(legends);
             m_selectedLedValue = selectedLedValue ?? LedValueEventArgs.On; // use on as default fallback
@@ -81,7 +81,7 @@ namespace PRIRORA.AssignerGroups
         {
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs curSwitchEvent)
             {
@@ -89,7 +89,7 @@ namespace PRIRORA.AssignerGroups
                 // SelectOnSwitchOffFunction, and Released falls through to reselect it.
                 if (m_allowSwitchOff && m_currentlyDisplayingSelected)
                 {
-                    if ((curSwitchEvent.SwitchValue == SwitchEventType.Held) || (curSwitchEvent.SwitchValue == SwitchEventType.On))
+                    if ((curSwitchEvent.SwitchValue == SwitchEventType.Press) || (curSwitchEvent.SwitchValue == SwitchEventType.On))
                     {
                         m_intercancelSet?.SelectOnSwitchOffFunction?.Input(SwitchValueEventArgs.On);
                         return;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.AssignerLib;
-using PRIRORA.AssignerLib.AssignerTypes;
 using PRIRORA.CmdInterp;
 using PRIRORA.NetworkTypes;
 

@@ -23,7 +23,7 @@ namespace PRIRORA.AssignerGroups
         {
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
 
         }
@@ -45,14 +45,14 @@ namespace PRIRORA.AssignerGroups
         }
 
         public LegendFunction(FunctionId functionId, string originalFunctionName, AssignerFunctionLocation originalFunctionLocation)
-            : base(functionId, DisplayAs.DynamicStringList, new StringListValueEventArgs(), InputValidity.ValidForStringListOrSingleString, 
-                OutputValidity.SameAsChildrenOrSelfId, DisplayUnits.SeparateDisplays, LedColourType.Green, 
+            : base(functionId, DisplayAs.StringList, new StringListValueEventArgs(), InputValidity.InputValid, 
+                OutputValidity.OutputValid, DisplayUnits.None, LedColourType.Green, 
                 true)
         {
 
             // The helper control has no regularity of its own; it only exists to receive prepare
             // events from the original function.
-            var helperControl = new AutoEventAssignerControl(functionId.Name + "_HelperCtrl", AssignerRegularity.RegularityNoControl,0,0);
+            var helperControl = new AutoEventAssignerControl(functionId.Name + "_HelperCtrl", AssignerRegularity.NotSet,0,0);
             // The handler is subscribed before assignment so the prepare raised when the control
             // is assigned is not missed.
             helperControl.PrepareChanged += m_HelperControl_PrepareChanged;
@@ -74,7 +74,7 @@ namespace PRIRORA.AssignerGroups
         /// <summary>
         /// Input is ignored; this function only shows legends.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
         
         }
@@ -95,12 +95,12 @@ namespace PRIRORA.AssignerGroups
         public FormattedLegendFunction(string name, AssignerRegularity regularity, int regular, int index, string originalFunctionName,
             AssignerFunctionLocation originalFunctionLocation, string formatString)
             : base(name, regularity, regular, index, DisplayAs.Text, s_emptyStringValue,
-                InputValidity.ValidForStringListOrSingleString, OutputValidity.SameAsChildrenOrSelfId,
-                DisplayUnits.SeparateDisplays, LedColourType.Green, true)
+                InputValidity.InputValid, OutputValidity.OutputValid,
+                DisplayUnits.None, LedColourType.Green, true)
         {
             m_formatString = formatString;
             
-            var helperControl = new AutoEventAssignerControl(name + "_HelperCtrl", AssignerRegularity.RegularityNoControl, 0, 0);
+            var helperControl = new AutoEventAssignerControl(name + "_HelperCtrl", AssignerRegularity.NotSet, 0, 0);
             // Subscribed before assignment so the first prepare is caught.
             helperControl.PrepareChanged += m_helperControl_PrepareChanged;
             AddLegends(s_legends);
@@ -117,7 +117,7 @@ namespace PRIRORA.AssignerGroups
             SendToDisplays(new TextValueEventArgs(formattedLegend));
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
 
         }

@@ -1,5 +1,4 @@
 using PRIRORA.AssignerLib;
-using PRIRORA.AssignerLib.AssignerTypes;
 using System.Linq;
 using PRIRORA.CmdInterp;
 using PRIRORA.NetworkTypes;

@@ -44,16 +44,16 @@ namespace PRIRORA.AssignerGroups
 			var regularRegularityControlRegular = System.Threading.Interlocked.Increment(ref s_instanceCount);
 
 			// A valid event is required to cause a swap - we don't return to the "unassigned" functions set
-			var regularRegularityControl = new DisplayIfValidEventAssignerControl($"RegularityRegularSwapper.{regularityRegularFunctionId.Name}", AssignerRegularity.RegularityRegularity, 0, regularRegularityControlRegular);
+			var regularRegularityControl = new DisplayIfValidEventAssignerControl($"RegularityRegularSwapper.{regularityRegularFunctionId.Name}", AssignerRegularity.NotSet, 0, regularRegularityControlRegular);
 			regularRegularityControl.DisplayIfValidChanged += HandleRegularityRegularChanged;
 			Assigner.TheAssigner.AssignById(regularRegularityControl, regularityRegularFunctionId);
 		}
 
 		private void HandleRegularityRegularChanged(object sender, ValueEventArgs e)
 		{
-			// A null or unsupported value is treated as Invalid regularity, which maps every
+			// A null or unsupported value is treated as the NotSet regularity, which maps every
 			// parent to the blank group rather than skipping the swap.
-			var regularity = AssignerRegularity.Invalid;
+			var regularity = AssignerRegularity.NotSet;
 			var regular = 0;
 			if (e != null)
 			{
@@ -85,7 +85,7 @@ namespace PRIRORA.AssignerGroups
 						var curParentGroupId = m_parentGroupIds[configNum];
 						var curSwapPoint = m_swapPoints[configNum];
 						FunctionGroupId curContainedGroupId;
-						if (regularity == AssignerRegularity.Invalid)
+						if (regularity == AssignerRegularity.NotSet)
 						{
 							curContainedGroupId = FunctionGroup.BlankFunctionGroupId;
 						}
@@ -95,7 +95,7 @@ namespace PRIRORA.AssignerGroups
 							// hold an entry for each parent group id.
 							curContainedGroupId = new FunctionGroupId(m_containedGroupNames[configNum], regularity, regular, m_containedGroupIndices?[configNum] ?? 0);
 							// Only set when the swapper is first built, so the callback runs once
-							// per new pair and never for the Invalid pair.
+							// per new pair and never for the NotSet pair.
 							isNewAssignment = true;    // We need to invoke the preNewAssignmentCallback once for all assignments initially added from this
 						}
 						regularityRegularGroupSwapper.AddGroup(curSwapPoint, curParentGroupId, curContainedGroupId);

@@ -40,7 +40,7 @@ namespace PRIRORA.AssignerGroups
 
         public void AddPlaceholderFunction(int index)
         {
-            AddFunction(PlaceHolderFunctionTag, AssignerRegularity.Irregular, 0, index);
+            AddFunction(PlaceHolderFunctionTag, AssignerRegularity.NotSet, 0, index);
         }
 
         private const String PlaceHolderFunctionTag = "SoftKey()";

@@ -23,7 +23,7 @@ public class ReadonlyStringListAssignerFunction : AssignerFunction
     /// <summary>
     /// This builds a FunctionId from the parts and delegates to the FunctionId constructor.
     /// </summary>
-    public ReadonlyStringListAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, StringListValueEventArgs? initialValue = null, string[]? legends = null)
+    public ReadonlyStringListAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, StringListValueEventArgs? initialValue = null, params string[]? legends)
         : this(new FunctionId(name, regularity, regular, index), initialValue, legends)
     {
     }
