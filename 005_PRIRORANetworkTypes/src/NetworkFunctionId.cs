@@ -112,10 +112,11 @@ namespace PRIRORA.NetworkTypes
 
         static NetworkFunctionId()
         {
-            // Pre-fills a store for every enum value so the lookup in Intern never misses.
+            // Pre-fills a store for every enum value so the lookup in Intern never misses. An alias
+            // (LocalServer = Here) shares its value's store.
             foreach (AssignerFunctionLocation locationValue in Enum.GetValues(typeof(AssignerFunctionLocation)))
             {
-                s_internStore.Add(locationValue, new Dictionary<ulong, NetworkFunctionId>());
+                s_internStore[locationValue] = new Dictionary<ulong, NetworkFunctionId>();
             }
         }
 

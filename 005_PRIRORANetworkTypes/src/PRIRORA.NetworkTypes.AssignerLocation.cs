@@ -100,9 +100,8 @@ namespace PRIRORA.NetworkTypes
         Remote = 19,
         Path = 20,
         // Used by 019
-        ControlRoom = 21,
-        TileController = 22,
-        TileManager = 23,
+        TileController = 21,
+        TileManager = 22,
     }
 
     /// <summary>

@@ -43,7 +43,5 @@ namespace PRIRORA.NetworkTypes
     AppManager = 26,
     // Used by 025
     LocalServer = 27,
-    // Used by 019
-    ControlRoom = 28,
   }
 }

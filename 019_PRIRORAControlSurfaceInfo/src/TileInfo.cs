@@ -24,7 +24,7 @@ namespace PRIRORA.ControlSurfaceInfo
     /// Creating this registers the terminal commands and the test mode singleton, so only one
     /// instance should be made.
     /// </summary>
-    public TileInfo(Action<ServerLocation> foundReturningTileAction)
+    public TileInfo(Action<ServerLocation> foundReturningTileAction = null)
     {
       AddTerminalCommands();
       Singleton<TileTestMode>.Instance.Init();
@@ -85,7 +85,7 @@ namespace PRIRORA.ControlSurfaceInfo
       tileInfo.DisplayChanged += TileAdded;
 
       AssignerFunctionLocation d3f = Options.Options.IsControlRoomCoreFamily
-                                       ? AssignerFunctionLocation.ControlRoom
+                                       ? AssignerFunctionLocation.LocalServer
                                        : AssignerFunctionLocation.TileManager;
 
       Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", AssignerRegularity.NotSet, 0, 0, d3f);
@@ -175,7 +175,7 @@ namespace PRIRORA.ControlSurfaceInfo
             // the control room location.
             if (checkForReturning)
             {
-              m_foundReturningTileAction?.Invoke(ServerLocation.ControlRoom);
+              m_foundReturningTileAction?.Invoke(ServerLocation.LocalServer);
             }
 
             s_trace.TraceEvent(TraceEventType.Information, 0, "TILE CHECKING DONE.");
