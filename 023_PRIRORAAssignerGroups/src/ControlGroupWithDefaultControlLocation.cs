@@ -22,7 +22,7 @@ namespace PRIRORA.AssignerGroups
 
         protected override ControlId GetDefaultControlIdToAdd(string controlName, AssignerRegularity regularity, int regular, int index)
         {
-            // With an Undefined location, plain control ids are made as in the base class.
+            // With an Unknown (unset) location, plain control ids are made as in the base class.
             return m_defaultControlLocation == AssignerControlLocation.Unknown
                 ? base.GetDefaultControlIdToAdd(controlName, regularity, regular, index)
                 : new NetworkControlId(controlName, regularity, regular, index, m_defaultControlLocation);
