@@ -99,6 +99,9 @@ namespace PRIRORA.NetworkTypes
         Global = 18,
         Remote = 19,
         Path = 20,
+        // Used by 019
+        TileController = 21,
+        TileManager = 22,
     }
 
     /// <summary>
