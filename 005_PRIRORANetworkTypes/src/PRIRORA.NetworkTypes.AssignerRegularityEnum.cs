@@ -234,9 +234,24 @@ namespace PRIRORA.NetworkTypes
         // Used by 025
         variable,
         variableControl,
+        // Used by 018
+        Prirora12AudioEngineInputInput1,
+        Prirora12AudioEngineInputInput2,
+        Prirora12AudioEngineInputVirtualTalkbackOne,
+        Prirora12AudioEngineInputVirtualTalkbackTwo,
+        Prirora12AudioEngineDspUsbLoopbackCapture,
+        Prirora12AudioEngineEngineOutputAuxX,
+        Prirora12AudioEngineEngineOutputAuxY,
+        Prirora12AudioEngineEngineOutputMain,
+        PluginMixers,
+        UsbBusses,
+        AvbBusses,
+        WindowsAudioOutputLeg1,
+        PluginMixersBus1,
+        ReaperResourceRegular,
         // Used by 030
-        /// <summary> UF8 (Nucleus X) layers; 024 gives them as x0000006C, 108. </summary>
-        PerUf8Layer = 108,
+        /// <summary> UF8 (Nucleus X) layers; 024 names them x0000006C. </summary>
+        PerUf8Layer,
         LayerRegulars = PerUf8Layer,
         LayerHeaderRegulars = PerUf8Layer,
     }
