@@ -225,7 +225,10 @@ namespace PRIRORA.NetworkTypes
     [Description("Relative")]
     Relative = 0,
     [Description("Absolute")]
-    Absolute
+    Absolute,
+    // Used by 017: input already in the function's scaled range, taken as it is without linking.
+    [Description("Untravelled scaled")]
+    UntravelledScaled
   };
 
   /// <summary>

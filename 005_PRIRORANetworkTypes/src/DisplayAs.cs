@@ -289,5 +289,14 @@ namespace PRIRORA.NetworkTypes
         NoScale = 215,
         DisplayUnits = 216,
         NameEntry = 217,
+        // Used by 017
+        EnumList = DisplayAsEnum,
+        DisplayAsList = DisplayAsRegularityAndRegular,
+        FunctionId = DisplayAsFunctionId,
+        IntHashSet = DisplayAsIntHashSet,
+        DisplayAsNoLed = DisplayAsNothing,
+        DisplayAsPushButton = DisplayAsSwitch,
+        NonRotary = DisplayAsSwitch,
+        DisplayAsTextEntry = DisplayAsString,
     }
 }

@@ -67,5 +67,8 @@ namespace PRIRORA.NetworkTypes
         LufsReplacementForLkfsDeprecated = DisplayUnitsAbsoluteLoudnessU,
         LkDeprecatedLkPlusTenLufs = DisplayUnitsRelativeLoudnessK,
         LkPlusTenLufsReplacementForLkDeprecated = DisplayUnitsRelativeLoudnessU,
+        // Used by 017
+        RealNoUnits = DisplayUnitsUnknown,
+        DisplayUnitsText = DisplayUnitsUnknown,
     }
 }

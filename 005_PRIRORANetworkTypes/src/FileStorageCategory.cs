@@ -12,6 +12,9 @@ namespace PRIRORA.NetworkTypes
         Solo,
         BusRouting,
         Output,
-        Monitor
+        Monitor,
+        // Used by 017: the default category parameters' names in other versions.
+        Passive = Misc,
+        RegularityFolder = Misc,
     }
 }

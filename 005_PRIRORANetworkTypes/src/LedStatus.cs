@@ -41,5 +41,8 @@ namespace PRIRORA.NetworkTypes
     // Used by 025
     Solid = On,
     OnHigh = On,
+    // Used by 017
+    FlashSlow = Flash,
+    LedStatusSolid = On,
   };
 }

@@ -10,7 +10,9 @@ namespace PRIRORA.NetworkTypes
     /// must not be reused or reordered.
     /// </summary>
     DataContractLz4 = 0,
-    ProtocolBuffers = 1
+    ProtocolBuffers = 1,
+    // Used by 017
+    XML = 2
   }
 
   /// <summary>

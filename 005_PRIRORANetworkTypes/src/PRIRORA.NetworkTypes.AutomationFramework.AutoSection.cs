@@ -312,5 +312,8 @@ namespace PRIRORA.NetworkTypes
         AudioConfiguration,
         AUTO_SECTION_EXTERNAL_CONTROL,
         NOT_SET = NotSet,
+        // Used by 017: a function in no automation section.
+        None = NotSet,
+        Ungrouped = NotSet,
     }
 }

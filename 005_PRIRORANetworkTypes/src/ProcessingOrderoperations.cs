@@ -68,6 +68,10 @@ namespace PRIRORA.NetworkTypes
     Inactive = InputInvalid,
     InputOnly = InputValid,
     On = InputValid,
+    // Used by 017: Required/Unrequired name whether the control accepts input.
+    Required = InputValid,
+    Unrequired = InputInvalid,
+    InputValidityAny = InputValid,
   };
 
   /// <summary>
@@ -102,6 +106,8 @@ namespace PRIRORA.NetworkTypes
     OutputOnly = OutputValid,
     ValidGreen = OutputValid,
     Repeat = 3,
+    // Used by 017
+    OutputValidityAny = OutputValid,
   };
 
 }

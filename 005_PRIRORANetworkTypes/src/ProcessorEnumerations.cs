@@ -50,6 +50,9 @@ namespace PRIRORA.NetworkTypes
         Unpressed = Release,
         OnModeToggle = Press,
         OffModeToggle = Release,
+        // Used by 017: a latching switch's change of state; Idle is no event.
+        Toggle = 13,
+        Idle = NotSet,
     }
 }
 

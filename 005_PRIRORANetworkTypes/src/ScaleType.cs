@@ -17,5 +17,9 @@ namespace PRIRORA.NetworkTypes
     Dante = SkewedLogarithmic,
     ExponentUnipolar = Skew,
     ExponentBipolar = SymmetricSkew,
+    // Used by 017
+    ScaleTypeLinear = Linear,
+    // The knob's default scale, linear like every other default scale (RealAssignerFunction, RealPrepareEventArgs).
+    Wide = Linear,
   };
 }

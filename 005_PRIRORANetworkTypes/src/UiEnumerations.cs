@@ -14,6 +14,9 @@ namespace PRIRORA.NetworkTypes
         // Used by 025
         Touched = TouchOn,
         NotTouched = TouchOff,
+        // Used by 017
+        Touch = TouchOn,
+        Release = TouchOff,
     }
 
     [Obfuscation( Exclude = true, Feature = "renaming" )]

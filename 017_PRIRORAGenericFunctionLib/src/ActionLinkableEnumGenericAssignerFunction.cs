@@ -7,7 +7,7 @@ namespace PRIRORA.GenericFunctionLib
 {
     public class ActionLinkableEnumGenericAssignerFunction<TEnum> : EnumGenericAssignerFunction<TEnum>, IActionLinkable where TEnum : struct
     {
-        public ActionLinkableEnumGenericAssignerFunction(FunctionId functionId, string[] legends, EnumGenericFunction<TEnum> genFunc, DisplayAs displayAs = DisplayAs.RadioButton | DisplayAs.Slave)
+        public ActionLinkableEnumGenericAssignerFunction(FunctionId functionId, string[] legends, EnumGenericFunction<TEnum> genFunc, DisplayAs displayAs = DisplayAs.EnumList)
             : base(functionId, legends, genFunc, displayAs)
         {
         }

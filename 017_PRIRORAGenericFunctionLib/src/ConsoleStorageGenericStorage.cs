@@ -7,6 +7,7 @@ namespace PRIRORA.GenericFunctionLib {
    using Severity;
    using TalbeVik;
    using UtilsLib;
+   using ProcessUtil = UtilsLib.ProcessUtil;
 
    /// <summary>
    /// A GenericStorage for locally stored console settings, ie. stored/loaded to local file.

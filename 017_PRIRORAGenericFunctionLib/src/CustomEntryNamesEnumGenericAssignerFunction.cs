@@ -10,13 +10,13 @@ namespace PRIRORA.GenericFunctionLib
     {
         private Dictionary<TEnum, string> m_customEntryNames;
 
-        public CustomEntryNamesEnumGenericAssignerFunction(FunctionId functionId, string[] legends, EnumGenericFunction<TEnum> genFunc, DisplayAs displayAs = DisplayAs.RadioButton | DisplayAs.Slave, Dictionary<TEnum, string> customEntryNames = null)
+        public CustomEntryNamesEnumGenericAssignerFunction(FunctionId functionId, string[] legends, EnumGenericFunction<TEnum> genFunc, DisplayAs displayAs = DisplayAs.EnumList, Dictionary<TEnum, string> customEntryNames = null)
             : base(functionId, legends, genFunc, displayAs)
         {
             m_customEntryNames = customEntryNames;
         }
 
-        public CustomEntryNamesEnumGenericAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends, EnumGenericFunction<TEnum> genFunc, DisplayAs displayAs = DisplayAs.RadioButton | DisplayAs.Slave, Dictionary<TEnum, string> customEntryNames = null)
+        public CustomEntryNamesEnumGenericAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends, EnumGenericFunction<TEnum> genFunc, DisplayAs displayAs = DisplayAs.EnumList, Dictionary<TEnum, string> customEntryNames = null)
             : this(new FunctionId(name, regularity, regular, index), legends, genFunc, displayAs, customEntryNames)
         {
         }

@@ -20,7 +20,7 @@ namespace PRIRORA.GenericFunctionLib
         private static readonly TextValueEventArgs s_encryptedStringTvea = new TextValueEventArgs("<encrypted>");
 
         public EncryptedTextGenericAssignerFunction(FunctionId functionId, string[] legends, EncryptedTextGenericFunction genFunc)
-            : base(functionId, DisplayAs.PushButton | DisplayAs.Set | DisplayAs.Reset | DisplayAs.Password, legends, genFunc)
+            : base(functionId, DisplayAs.EncryptedTextInput, legends, genFunc)
         {
         }
 

@@ -40,7 +40,7 @@ namespace PRIRORA.GenericFunctionLib
                 }
                 catch (CryptographicException ex)
                 {
-                    base.SetValue(new TextValueEventArgs(null), dontIgnoreOnRecallThread, valueOrigin);
+                    base.SetValue(new TextValueEventArgs((string)null), dontIgnoreOnRecallThread, valueOrigin);
                     s_trace.TraceEvent(TraceEventType.Error, "Failed to set value with {0}. Resetting value.", ex);
                 }
             }
@@ -79,7 +79,7 @@ namespace PRIRORA.GenericFunctionLib
                 catch (Exception e)
                 {
                     s_trace.TraceEvent(TraceEventType.Error, "Failed to get CurrentTextValue with {0}", e);
-                    return new TextValueEventArgs(null);
+                    return new TextValueEventArgs((string)null);
                 }
             }
         }

@@ -80,7 +80,7 @@ namespace PRIRORA.GenericFunctionLib
         /// Touch events never reach the generic function. They only update link-group touch state
         /// and may inject automation events, which come back through this method as ordinary input.
         /// </summary>
-        protected override void Input(ValueEventArgs rawVal)
+        protected internal override void Input(ValueEventArgs rawVal)
         {
             var surfaceId = (int?)rawVal.SurfaceId;
 

@@ -3,7 +3,7 @@ using System.Text;
 using PRIRORA.AssignerLib;
 using PRIRORA.CmdInterp;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.UtilsLib;
 using SeverityTraceSource = PRIRORA.Severity.SeverityTraceSource;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 
@@ -32,6 +33,15 @@ namespace PRIRORA.GenericFunctionLib {
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// True when the saved data holds at least one of this scheme's obsolete signatures and at
+        /// least one of the new functions it fills has had no value loaded yet.
+        /// </summary>
+        public bool CheckForValidSignatures(Dictionary<string, ValueEventArgs> orphanMementoSignaturesAndVals, IReadOnlyList<string> unassignedFunctionSignatures) {
+            return ObsoleteMementoDataSignatures.Any(orphanMementoSignaturesAndVals.ContainsKey)
+                && ExpectedNewFunctionSignatures.Any(unassignedFunctionSignatures.Contains);
         }
 
         /// <summary>

@@ -103,11 +103,10 @@ namespace PRIRORA.GenericFunctionLib
             }
             else
             {
-                // The value is outside the new range, so the clamped value is set without output
-                // being applied.
+                // The value is outside the new range, so the clamped value is set.
                 GenericAssignerFunction.PrepareAgainNoDisplay();
                 SetValue(LimitOutputValue(CurrentDisplayValue),
-                    applyOutput: false,
+                    dontIgnoreOnRecallThread: false,
                     FunctionNewValueOrigin.Unknown);                    // Need limited output.
             }
         }

@@ -1,7 +1,7 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.CmdInterp;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using System;
@@ -57,13 +57,13 @@ namespace PRIRORA.GenericFunctionLib
 
         private static void NameCmd(UserArgumentValues args)
         {
-            args.GetValueForArgument("name", ref s_debugName);
+            args.GetValueForArgument("name", out s_debugName);
             ShowDebugSettingsCmd();
         }
 
         private static void RegularityCmd(UserArgumentValues args)
         {
-            args.GetEnumValueForArgument("regularity", ref s_debugRegularity);
+            args.GetEnumValueForArgument("regularity", out s_debugRegularity);
             ShowDebugSettingsCmd();
         }
 
@@ -71,7 +71,7 @@ namespace PRIRORA.GenericFunctionLib
         {
             if (args.ArgumentIsPresent("regular"))
             {
-                args.GetInt32ValueForArgument("regular", ref s_debugRegular);
+                args.GetInt32ValueForArgument("regular", out s_debugRegular);
             }
             else
             {
@@ -86,7 +86,7 @@ namespace PRIRORA.GenericFunctionLib
         {
             if (args.ArgumentIsPresent("index"))
             {
-                args.GetInt32ValueForArgument("index", ref s_debugIndex);
+                args.GetInt32ValueForArgument("index", out s_debugIndex);
             }
             else
             {
@@ -98,7 +98,7 @@ namespace PRIRORA.GenericFunctionLib
         }
 
         private static string s_debugName = "FaderGain";
-        static AssignerRegularity s_debugRegularity = AssignerRegularity.Insert;
+        static AssignerRegularity s_debugRegularity = AssignerRegularity.PerConsole;
         static int s_debugRegular = -1;
         static int s_debugIndex = -1;
 
@@ -494,10 +494,10 @@ namespace PRIRORA.GenericFunctionLib
 
                     m_currentMemento = memento;
                 }
-                else if (storeMode == StoreMode.StoreStoreCurAll || storeMode == StoreMode.StoreNewAll)
+                else if (storeMode == StoreMode.StoreNew || storeMode == StoreMode.StoreNewAll)
                 {
                     // StoreNewAll stores every allowed value, including init values;
-                    // StoreStoreCurAll skips init values.
+                    // StoreNew skips init values.
                     if (val.Equals(GenericFunction.InitValue) == false || storeMode == StoreMode.StoreNewAll)
                     {
                         SnapshotGenericStorageMemento memento;
@@ -718,6 +718,18 @@ namespace PRIRORA.GenericFunctionLib
 
                     PlayoutValue(GenericFunction.InitValue, FunctionNewValueOrigin.SnapshotRecall);
                 }
+            }
+        }
+
+        /// <summary>
+        /// Added to the crossfade as SwitchAt: the recalled value is played once the fade reaches
+        /// its end (1); real values that can be scaled glide instead.
+        /// </summary>
+        public virtual void FirePercentage(double percentage)
+        {
+            if (percentage >= 1)
+            {
+                ((ISnapshottable)this).Fire();
             }
         }
 

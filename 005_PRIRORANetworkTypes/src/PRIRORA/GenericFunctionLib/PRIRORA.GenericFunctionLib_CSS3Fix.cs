@@ -26,6 +26,9 @@ namespace PRIRORA.GenericFunctionLib
         /// <summary>
         /// PRIRORA12 device or template layout.
         /// </summary>
-        Prirora12 =3
+        Prirora12 =3,
+
+        // Used by 017: the file of a regularity with no file registered.
+        UserConsole = 4
     }
 }
