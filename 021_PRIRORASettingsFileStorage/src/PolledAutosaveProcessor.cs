@@ -62,7 +62,7 @@ namespace PRIRORA.SettingsFileStorage
         }
         
 
-        public void SetPendingAndInProgressStates(bool pending, bool? inProgress)
+        public void SetPendingAndInProgressStates(bool pending, bool? inProgress = null)
         {
             lock (m_stateChangeLock)
             {

@@ -9,6 +9,9 @@ namespace PRIRORA.NetworkTypes.FileAssignerArgs.Commands
         BackgroundAutoSave,
         Load,
         RestoreFromMostRecent,
-        Clear
+        Clear,
+        // Used by 021
+        BackgroundSave = BackgroundAutoSave,
+        Restore = RestoreFromMostRecent,
     }
 }
