@@ -298,5 +298,7 @@ namespace PRIRORA.NetworkTypes
         DisplayAsPushButton = DisplayAsSwitch,
         NonRotary = DisplayAsSwitch,
         DisplayAsTextEntry = DisplayAsString,
+        // Used by 037
+        ScrollerDecimal = DisplayAsReal,
     }
 }

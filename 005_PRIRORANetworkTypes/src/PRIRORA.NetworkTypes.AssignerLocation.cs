@@ -99,6 +99,8 @@ namespace PRIRORA.NetworkTypes
         Global = 18,
         Remote = 19,
         Path = 20,
+        // Used by 037: a function held by the client.
+        Client = 21,
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
+using PRIRORA.DisplayUtils;
 
 namespace PRIRORA.MeterSlotsLib
 {
