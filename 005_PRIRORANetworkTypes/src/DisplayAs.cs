@@ -300,5 +300,10 @@ namespace PRIRORA.NetworkTypes
         DisplayAsTextEntry = DisplayAsString,
         // Used by 037
         ScrollerDecimal = DisplayAsReal,
+        // Used by 031
+        PercentageField = DisplayAsPercent,
+        FileEntryList = DisplayAsStringList,
+        InputTime = DisplayAsTime,
+        RealFloat = DisplayAsTime,
     }
 }

@@ -124,7 +124,9 @@ namespace PRIRORA.NetworkTypes
         Off = 0,
         Interactive,
         Soak,
-        WhackAMole
+        WhackAMole,
+        // Used by 031
+        None = Off,
     }
 
     /// <summary>

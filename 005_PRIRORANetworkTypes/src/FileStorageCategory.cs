@@ -16,5 +16,7 @@ namespace PRIRORA.NetworkTypes
         // Used by 017: the default category parameters' names in other versions.
         Passive = Misc,
         RegularityFolder = Misc,
+        // Used by 031: configuration settings.
+        Config,
     }
 }

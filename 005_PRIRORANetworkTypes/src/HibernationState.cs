@@ -10,6 +10,8 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         None = 0,
         Partial = 1,
-        Full = 2
+        Full = 2,
+        // Used by 031
+        Off = None,
     }
 }

@@ -101,6 +101,13 @@ namespace PRIRORA.NetworkTypes
         Path = 20,
         // Used by 037: a function held by the client.
         Client = 21,
+        // Used by 031: ControlRoomCore is one process, so its own functions and those of its
+        // console control system are all here.
+        ControlRoomCore = Here,
+        ConsoleControlSystem = Here,
+        // The core and the NRS of the other product families.
+        Core = 22,
+        Nrs = 23,
     }
 
     /// <summary>

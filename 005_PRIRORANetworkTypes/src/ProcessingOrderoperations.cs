@@ -72,6 +72,8 @@ namespace PRIRORA.NetworkTypes
     Required = InputValid,
     Unrequired = InputInvalid,
     InputValidityAny = InputValid,
+    // Used by 031: a read-only function takes no input.
+    ReadOnly = InputInvalid,
   };
 
   /// <summary>
@@ -108,6 +110,8 @@ namespace PRIRORA.NetworkTypes
     Repeat = 3,
     // Used by 017
     OutputValidityAny = OutputValid,
+    // Used by 031: a read-only function still shows its value.
+    ReadOnly = OutputValid,
   };
 
 }

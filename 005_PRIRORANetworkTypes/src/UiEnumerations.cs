@@ -23,7 +23,11 @@ namespace PRIRORA.NetworkTypes
     public enum TileScreenSaverState
     {
         Off = 0,
-        On
+        On,
+        // Used by 031: Disabled is the state forced while the screen saver is off, ScreenSaver the one
+        // reached after the inactivity time.
+        Disabled = Off,
+        ScreenSaver = On,
     }
 
     [Obfuscation( Exclude = true )]

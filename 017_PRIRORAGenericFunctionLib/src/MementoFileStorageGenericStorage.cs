@@ -42,7 +42,7 @@ namespace PRIRORA.GenericFunctionLib {
 
         public MementoFileStorageGenericStorage(GenericFunction genericFunction,
                                                 FileStorageFileId fileId,
-                                                FileStorageCategory category,
+                                                FileStorageCategory category = FileStorageCategory.RegularityFolder,
                                                 bool clearOnly = false)
             : base(genericFunction) {
             m_storage = s_storageProvider.GetMementoFileStorage(fileId, category);

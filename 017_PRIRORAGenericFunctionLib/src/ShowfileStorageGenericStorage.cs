@@ -17,7 +17,7 @@ namespace PRIRORA.GenericFunctionLib {
         public bool ShowfileClearing { get; private set; }
 
 
-        public ShowfileStorageGenericStorage(GenericFunction genericFunction, GenericStorageProjectItemType storageType) : this(genericFunction, storageType, false, false) {
+        public ShowfileStorageGenericStorage(GenericFunction genericFunction, GenericStorageProjectItemType storageType = GenericStorageProjectItemType.Misc) : this(genericFunction, storageType, false, false) {
         }
 
 

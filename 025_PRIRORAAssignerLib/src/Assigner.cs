@@ -339,7 +339,7 @@ namespace PRIRORA.AssignerLib
         }
 
         public void AssignByName(AssignableControl control, string functionName, AssignerRegularity functionRegularity,
-                                 int functionRegular, int functionIndex)
+                                 int functionRegular = 0, int functionIndex = 0)
         {
             AssignById(control, new FunctionId(functionName, functionRegularity, functionRegular, functionIndex));
         }

@@ -15,8 +15,8 @@ namespace PRIRORA.AssignerLib
         public EventAssignerControl(
             string name,
             AssignerRegularity regularity,
-            int regular,
-            int index)
+            int regular = 0,
+            int index = 0)
             : this (new ControlId(name, regularity, regular, index))
         { }
         

@@ -26,8 +26,8 @@ namespace PRIRORA.RalneRen.Brightness
                     DisplayAs.PercentageField,
                     legends ?? s_defaultLegends,
                     this),
-                storage: new NoGenericStorage(this),
-                grouping: new NoGenericGrouping(this));
+                genericStorage: new NoGenericStorage(this),
+                genericGrouping: new NoGenericGrouping(this));
         }
 
         /// <summary>

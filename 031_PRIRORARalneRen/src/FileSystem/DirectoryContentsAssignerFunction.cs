@@ -7,6 +7,7 @@ using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
+using FileAssignerArgs = PRIRORA.NetworkTypes.FileAssignerArgs;
 
 namespace PRIRORA.RalneRen.FileSystem
 {
@@ -125,7 +126,7 @@ namespace PRIRORA.RalneRen.FileSystem
         /// <summary>
         /// Read-only, so input is ignored.
         /// </summary>
-        protected override void Input(ValueEventArgs e) { }
+        protected internal override void Input(ValueEventArgs e) { }
 
         #region IDisposable Support
         /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 
 
@@ -20,9 +20,9 @@ namespace PRIRORA.RalneRen.Hibernation
             // Control-room core consoles read the state from the console control system. All other
             // consoles read it from the core.
             var location = Options.Options.IsControlRoomCoreFamily ? AssignerFunctionLocation.ConsoleControlSystem : AssignerFunctionLocation.Core;
-            var hibernationStateCtrl = new EventAssignerControl("HibernationStateCtrl", AssignerRegularity.CriticalAlwaysSend);
+            var hibernationStateCtrl = new EventAssignerControl("HibernationStateCtrl", AssignerRegularity.PerConsole);
             hibernationStateCtrl.DisplayChanged += HibernationStateCtrlOnDisplayChanged;
-            Assigner.TheAssigner.AssignByName(hibernationStateCtrl, "InputManager.HibernationState.State", AssignerRegularity.CriticalAlwaysSend, 0, 0, location);
+            Assigner.TheAssigner.AssignByName(hibernationStateCtrl, "InputManager.HibernationState.State", AssignerRegularity.PerConsole, 0, 0, location);
 
             s_trace.TraceEvent(TraceEventType.Information, 0, "Created HibernationApplicator");
         }

@@ -1,6 +1,6 @@
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 
 namespace PRIRORA.RalneRen.Hibernation
 {
@@ -29,7 +29,7 @@ namespace PRIRORA.RalneRen.Hibernation
             // The instance is not kept, so only the work done by its constructor matters.
             new InputTimeFunction(
                 name: "PartialTileHibernationTime",
-                regularity: AssignerRegularity.CriticalAlwaysSend,
+                regularity: AssignerRegularity.PerConsole,
                 regular: 0,
                 index: 0,
                 legends: new[] { "Part", "Partial Hibernation" },
@@ -42,7 +42,7 @@ namespace PRIRORA.RalneRen.Hibernation
             // control-room core family.
             new InputTimeFunction(
                 name: "FullTileHibernationTime",
-                regularity: AssignerRegularity.CriticalAlwaysSend,
+                regularity: AssignerRegularity.PerConsole,
                 regular: 0,
                 index: 0,
                 legends: new[] { "Full", "Full Hibernation" },
@@ -53,7 +53,7 @@ namespace PRIRORA.RalneRen.Hibernation
 
             new HibernateScreensOnTimeoutGenericFunction(
                 name: "HibernateScreensOnTimeout",
-                regularity: AssignerRegularity.CriticalAlwaysSend,
+                regularity: AssignerRegularity.PerConsole,
                 regular: 0,
                 index: 0,
                 fileId: FileStorageFileId.PersistentFile);

@@ -1,5 +1,5 @@
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.RalneRen.InputMonitor;
 using PRIRORA.UtilsLib;
 
@@ -20,13 +20,13 @@ namespace PRIRORA.RalneRen.Hibernation
             // core.
             if (Options.Options.IsControlRoomCoreFamily)
             {
-                RegisterInputTimeFunctionForState(HibernationState.Partial, new NetworkFunctionId("ScreenSaverPartialHibernationTime", AssignerRegularity.CriticalAlwaysSend, 0, 0, AssignerFunctionLocation.ConsoleControlSystem));
-                RegisterInputTimeFunctionForState(HibernationState.Full, new NetworkFunctionId("ScreenSaverTime", AssignerRegularity.CriticalAlwaysSend, 0, 0, AssignerFunctionLocation.ConsoleControlSystem));
+                RegisterInputTimeFunctionForState(HibernationState.Partial, new NetworkFunctionId("ScreenSaverPartialHibernationTime", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.ConsoleControlSystem));
+                RegisterInputTimeFunctionForState(HibernationState.Full, new NetworkFunctionId("ScreenSaverTime", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.ConsoleControlSystem));
             }
             else
             {
-                RegisterInputTimeFunctionForState(HibernationState.Partial, new NetworkFunctionId("PartialTileHibernationTime", AssignerRegularity.CriticalAlwaysSend, 0, 0, AssignerFunctionLocation.Core));
-                RegisterInputTimeFunctionForState(HibernationState.Full, new NetworkFunctionId("FullTileHibernationTime", AssignerRegularity.CriticalAlwaysSend, 0, 0, AssignerFunctionLocation.Core));
+                RegisterInputTimeFunctionForState(HibernationState.Partial, new NetworkFunctionId("PartialTileHibernationTime", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.Core));
+                RegisterInputTimeFunctionForState(HibernationState.Full, new NetworkFunctionId("FullTileHibernationTime", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.Core));
             }
         }
     }

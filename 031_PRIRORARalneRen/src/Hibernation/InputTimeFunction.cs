@@ -1,6 +1,6 @@
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 
 namespace PRIRORA.RalneRen.Hibernation
 {
@@ -33,8 +33,8 @@ namespace PRIRORA.RalneRen.Hibernation
                     DisplayAs.InputTime,
                     legends,
                     this),
-                storage: storage,
-                grouping: new NoGenericGrouping(this));
+                genericStorage: storage,
+                genericGrouping: new NoGenericGrouping(this));
         }
 
         /// <summary>

@@ -11,9 +11,9 @@ namespace PRIRORA.RalneRen.Hibernation
     {
         public ScreensAreHibernatingAssignerFunction(string name, AssignerRegularity regularity, int regular, int index) : base(name, regularity, regular, index, LedValueEventArgs.Off)
         {
-            var shouldHibernateCtrl = new EventAssignerControl("ScreensAreHibernating.ShouldHibernateCtrl", AssignerRegularity.CriticalAlwaysSend);
+            var shouldHibernateCtrl = new EventAssignerControl("ScreensAreHibernating.ShouldHibernateCtrl", AssignerRegularity.PerConsole);
             shouldHibernateCtrl.DisplayChanged += ShouldScreensHibernateCtrl_DisplayChanged;
-            Assigner.TheAssigner.AssignByName(shouldHibernateCtrl, "HibernateScreensOnTimeout", AssignerRegularity.CriticalAlwaysSend);
+            Assigner.TheAssigner.AssignByName(shouldHibernateCtrl, "HibernateScreensOnTimeout", AssignerRegularity.PerConsole);
         }
 
         private void ShouldScreensHibernateCtrl_DisplayChanged(object sender, ValueEventArgs e)

@@ -1,6 +1,6 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.RalneRen.InputMonitor;
 
 namespace PRIRORA.RalneRen.Hibernation
@@ -15,12 +15,12 @@ namespace PRIRORA.RalneRen.Hibernation
         {
             if (Options.Options.IsControlRoomCoreFamily)
             {
-                Assigner.TheAssigner.AssignByName(m_inputManagerEnabledCtrl, "TileScreenSaverEnabled", AssignerRegularity.CriticalAlwaysSend, 0, 0, AssignerFunctionLocation.ConsoleControlSystem);
+                Assigner.TheAssigner.AssignByName(m_inputManagerEnabledCtrl, "TileScreenSaverEnabled", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.ConsoleControlSystem);
             }
             else if (Options.Options.IsBroadcastFamily)
             {
                 // Unlike the other hibernation assignments, this one uses non-critical regularity.
-                Assigner.TheAssigner.AssignByName(m_inputManagerEnabledCtrl, "LedOn", AssignerRegularity.MusterNonCritical, 0, 0, AssignerFunctionLocation.ConsoleControlSystem);
+                Assigner.TheAssigner.AssignByName(m_inputManagerEnabledCtrl, "LedOn", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.ConsoleControlSystem);
             }
         }
     }

@@ -13,7 +13,7 @@ namespace PRIRORA.RalneRen.InputMonitor
     /// <summary>
     /// Manages watching for input monitor state updates and applying the state
     /// </summary>
-    public abstract class InputManager<TEnum> where TEnum : struct
+    public abstract class InputManager<TEnum> where TEnum : struct, Enum
     {
         /// <summary>
         /// Shared by every manager built over the same TEnum, because a static field in a generic
@@ -56,22 +56,22 @@ namespace PRIRORA.RalneRen.InputMonitor
             m_defaultState = defaultState;
             CurrentTEnumState = m_defaultState;
 
-            m_inputManagerEnabledCtrl = new EventAssignerControl("InputManager." + m_monitorTypeString + ".UserEnabled", AssignerRegularity.Boolean, 0, 0);
+            m_inputManagerEnabledCtrl = new EventAssignerControl("InputManager." + m_monitorTypeString + ".UserEnabled", AssignerRegularity.PerConsole, 0, 0);
 
             m_inputManagerEnabledCtrl.DisplayChanged += InputManagerEnabledCtrl_DisplayChanged;
-            m_TEnumStateEnumAssignerFunction = new ReadonlyEnumAssignerFunction<TEnum>("InputManager." + m_monitorTypeString + ".State", AssignerRegularity.Boolean, 0, 0, default(TEnum), null);
+            m_TEnumStateEnumAssignerFunction = new ReadonlyEnumAssignerFunction<TEnum>("InputManager." + m_monitorTypeString + ".State", AssignerRegularity.PerConsole, 0, 0, default(TEnum), null);
 
-            m_inputMonitoringEnabled = new ReadonlyLedAssignerFunction("InputManager." + m_monitorTypeString + ".InputMonitorEnabledLed", AssignerRegularity.Boolean, 0, 0, LedStatus.LightOn, new[] { "InEn", "InpEnb", $"Input {m_monitorTypeString} Enabled" });
+            m_inputMonitoringEnabled = new ReadonlyLedAssignerFunction("InputManager." + m_monitorTypeString + ".InputMonitorEnabledLed", AssignerRegularity.PerConsole, 0, 0, LedStatus.LightOn, new[] { "InEn", "InpEnb", $"Input {m_monitorTypeString} Enabled" });
 
             // The test mode control is bound to a different location depending on the product
             // family. The user enabled control is bound by the derived class.
             var enabledCtrlFunctionLocation = Options.Options.IsControlRoomCoreFamily ? AssignerFunctionLocation.ControlRoomCore : AssignerFunctionLocation.Nrs;
 
-            var testModeCtrl = new EventAssignerControl("InputManager." + m_monitorTypeString + ".TileTestModeMonitor", AssignerRegularity.Boolean, 0, 0);
+            var testModeCtrl = new EventAssignerControl("InputManager." + m_monitorTypeString + ".TileTestModeMonitor", AssignerRegularity.PerConsole, 0, 0);
 
             testModeCtrl.DisplayChanged += TileTestModeCtrlOnDisplayChanged;
 
-            Assigner.TheAssigner.AssignByName(testModeCtrl, "TileTestMode", AssignerRegularity.Boolean, 0, 0, enabledCtrlFunctionLocation);
+            Assigner.TheAssigner.AssignByName(testModeCtrl, "TileTestMode", AssignerRegularity.PerConsole, 0, 0, enabledCtrlFunctionLocation);
 
             // Registers commands under a shared "InputManger" level. The level name is spelled
             // that way and has to stay so for existing command scripts to find it.
@@ -104,7 +104,7 @@ namespace PRIRORA.RalneRen.InputMonitor
         /// </summary>
         public void RegisterInputMonitor(FunctionId inputMonitorFuncId, HibernationSource inputSource, AssignerFunctionLocation functionLocation)
         {
-            var inputMonitorEnabledCtrl = new EventAssignerControl($"InputManager.{m_monitorTypeString}.{inputSource}.InputMonitorCtrl", AssignerRegularity.Boolean, 0, 0);
+            var inputMonitorEnabledCtrl = new EventAssignerControl($"InputManager.{m_monitorTypeString}.{inputSource}.InputMonitorCtrl", AssignerRegularity.PerConsole, 0, 0);
 
             inputMonitorEnabledCtrl.DisplayChanged += (sender, e) => InputMonitorStateChanged(e, inputSource);
 

@@ -48,21 +48,21 @@ namespace PRIRORA.RalneRen.InputMonitor
             // timeout has passed is picked first.
             m_invertedEnumStateList = Enum.GetValues(typeof(TEnum)).Cast<TEnum>().Reverse();
 
-            m_enumStateOutptAssignerFunction = new ReadonlyEnumAssignerFunction<TEnum>($"InputMonitor.{hibernationSource}.{m_monitorTypeString}", AssignerRegularity.Boolean, 0, 0, default(TEnum), null);
+            m_enumStateOutptAssignerFunction = new ReadonlyEnumAssignerFunction<TEnum>($"InputMonitor.{hibernationSource}.{m_monitorTypeString}", AssignerRegularity.PerConsole, 0, 0, default(TEnum), null);
 
-            var inputMonitorEnabledCtrl = new EventAssignerControl("InputMonitor." + m_monitorTypeString, AssignerRegularity.Boolean, 0, 0);
+            var inputMonitorEnabledCtrl = new EventAssignerControl("InputMonitor." + m_monitorTypeString, AssignerRegularity.PerConsole, 0, 0);
 
             inputMonitorEnabledCtrl.DisplayChanged += InputMonitorEnabledCtrl_DisplayChanged;
             // Bound to the manager's enabled LED of the same enum name. A manager has to exist for
             // this monitor to follow its enable setting.
-            Assigner.TheAssigner.AssignByName(inputMonitorEnabledCtrl, "InputManager." + m_monitorTypeString + ".InputMonitorEnabledLed", AssignerRegularity.Boolean, 0, 0, enabledCtrlFunctionLocation);
+            Assigner.TheAssigner.AssignByName(inputMonitorEnabledCtrl, "InputManager." + m_monitorTypeString + ".InputMonitorEnabledLed", AssignerRegularity.PerConsole, 0, 0, enabledCtrlFunctionLocation);
         }
 
         public void RegisterInputTimeFunctionForState(TEnum enumState, NetworkFunctionId networkFunctionId)
         {
             // Any change to the timeout value resets the shared inactivity count, so a new timeout
             // is measured from the moment it changed.
-            var inputTimeControl = new InputTimeControl($"InputMonitor.{m_monitorTypeString}.{enumState}.TimeCtrl", AssignerRegularity.Boolean, 0, 0, m_inactivityCounter.ResetInactivityCount);
+            var inputTimeControl = new InputTimeControl($"InputMonitor.{m_monitorTypeString}.{enumState}.TimeCtrl", AssignerRegularity.PerConsole, 0, 0, m_inactivityCounter.ResetInactivityCount);
             Assigner.TheAssigner.AssignById(inputTimeControl, networkFunctionId, networkFunctionId.Location);
 
             m_enumStateToTimeControl[enumState] = inputTimeControl;

@@ -1,5 +1,6 @@
 using Options;
 using PRIRORA.AssignerLib;
+using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.RalneRen.Hibernation;
 using PRIRORA.RalneRen.InputMonitor;
@@ -23,16 +24,16 @@ namespace PRIRORA.RalneRen.ScreenSaver
         {
             PriroraAssert.Assert(Options.Options.SupportsTileScreenSaver, "Creating TileScreenSaver time function when TileScreenSaver is not enabled");
 
-            var timeFunction = new InputTimeFunction("ScreenSaverTime", AssignerRegularity.Boolean, 0, 0, new[] { "ScrT", "Scr Svr Time", "Screen Saver Time" }, FileStorageFileId.SystemPlusCentral, 
+            var timeFunction = new InputTimeFunction("ScreenSaverTime", AssignerRegularity.PerConsole, 0, 0, new[] { "ScrT", "Scr Svr Time", "Screen Saver Time" }, FileStorageFileId.SystemPlusCentral, 
                 new RealValueEventArgs(DefaultTileScreenSaverTimeMs), MinTileScreenSaverTimeMs, MaxTileScreenSaverTimeMs);
 
             // The function is registered with the assigner when it is constructed, so no reference
             // needs to be kept. Its initial value is the unshifted default until the first update
             // arrives.
-            new ReadonlyRelativeTimeFunction("ScreenSaverPartialHibernationTime", AssignerRegularity.Boolean, 0, 0, timeFunction.GenericAssignerFunction.Id,
+            new ReadonlyRelativeTimeFunction("ScreenSaverPartialHibernationTime", AssignerRegularity.PerConsole, 0, 0, timeFunction.GenericAssignerFunction.Id,
                 new[] { "SPHT", "Scr Svr Par Hib Time", "Screen Saver Partial Hibernation Time" }, DefaultTileScreenSaverTimeMs, DefaultTimeOffsetMs, 0, MaxTileScreenSaverTimeMs + DefaultTimeOffsetMs);
 
-            new InputManagerEnabledFunction("TileScreenSaverEnabled", AssignerRegularity.Boolean, 0, 0, new[] {"TScr", "TileScrSvr", "Tile Screen Saver Enabled"},
+            new InputManagerEnabledFunction("TileScreenSaverEnabled", AssignerRegularity.PerConsole, 0, 0, new[] {"TScr", "TileScrSvr", "Tile Screen Saver Enabled"},
                 FileStorageFileId.SystemPlusCentral);
         }
     }

@@ -10,7 +10,7 @@ namespace PRIRORA.RalneRen.ScreenSaver
         {
             // Only ScreenSaver has a timeout. Every other state is reached only as the
             // default(TEnum) fallback.
-            RegisterInputTimeFunctionForState(TileScreenSaverState.ScreenSaver, new NetworkFunctionId("ScreenSaverTime", AssignerRegularity.Boolean, 0, 0, AssignerFunctionLocation.ControlRoomCore));
+            RegisterInputTimeFunctionForState(TileScreenSaverState.ScreenSaver, new NetworkFunctionId("ScreenSaverTime", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.ControlRoomCore));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace PRIRORA.RalneRen.TileScreenSaver
         {          
             // Binds the user enable control to the stored TileScreenSaverEnabled switch on the
             // control room core.
-            Assigner.TheAssigner.AssignByName(m_inputManagerEnabledCtrl, "TileScreenSaverEnabled", AssignerRegularity.Boolean, 0, 0, AssignerFunctionLocation.ControlRoomCore);
+            Assigner.TheAssigner.AssignByName(m_inputManagerEnabledCtrl, "TileScreenSaverEnabled", AssignerRegularity.PerConsole, 0, 0, AssignerFunctionLocation.ControlRoomCore);
         }
     }
 }

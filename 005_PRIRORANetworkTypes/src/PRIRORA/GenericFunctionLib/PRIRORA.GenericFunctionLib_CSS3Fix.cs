@@ -29,6 +29,10 @@ namespace PRIRORA.GenericFunctionLib
         Prirora12 =3,
 
         // Used by 017: the file of a regularity with no file registered.
-        UserConsole = 4
+        UserConsole = 4,
+
+        // Used by 031: the hibernation times, and the screen saver settings of the whole system.
+        PersistentFile = 5,
+        SystemPlusCentral = 6
     }
 }
