@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using ProtoBuf;
 
@@ -14,6 +16,7 @@ namespace PRIRORA.NetworkTypes
     /// to another type; a new subtype takes the next free tag.
     /// </remarks>
     [DataContract]
+    [KnownType(nameof(GetKnownTypes))]
     [ProtoContract]
     [ProtoInclude(100, typeof(global::PRIRORA.NetworkTypes.AccessControlArgs.AccessControlLevelEventArgs))]
     [ProtoInclude(101, typeof(global::PRIRORA.NetworkTypes.AccessControlArgs.AccessLevelDescriptorsEventArgs))]
@@ -318,6 +321,25 @@ namespace PRIRORA.NetworkTypes
     [ProtoInclude(400, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeDelay>))]
     public class ValueEventArgs : AssignerArgs
     {
+        /// <summary>
+        /// Named by the KnownType attribute: DataContract serialization (settings and storage
+        /// files, where a value is declared as ValueEventArgs) learns the subtypes from the same
+        /// ProtoInclude tree that protobuf uses.
+        /// </summary>
+        public static IEnumerable<Type> GetKnownTypes()
+        {
+            return s_knownTypes.Value;
+        }
+
+        private static readonly Lazy<Type[]> s_knownTypes = new Lazy<Type[]>(() => IncludedSubtypes(typeof(ValueEventArgs)).ToArray());
+
+        private static IEnumerable<Type> IncludedSubtypes(Type type)
+        {
+            return type.GetCustomAttributes(typeof(ProtoIncludeAttribute), false)
+                       .Cast<ProtoIncludeAttribute>()
+                       .SelectMany(include => new[] { include.KnownType }.Concat(IncludedSubtypes(include.KnownType)));
+        }
+
         /// <summary>
         /// The value as a user reads it; empty when the type has no readable value. Subclasses
         /// override it.

@@ -26,7 +26,7 @@ namespace PRIRORA.SettingsFileStorage
         public override void ClientNeedToSaveChanged(object sender, EventArgs e)
         {
             s_trace.TraceEvent(TraceEventType.Verbose,
-                $"ClientNeedToSaveChanged called for {(sender as Client.StorageClient).Name()} flag = {m_needToSave}");
+                $"ClientNeedToSaveChanged called for {sender} flag = {m_needToSave}");
             // The flag suppresses further queueing until ResetNeedToSave is called, so repeated
             // change events queue only one save.
             if (m_needToSave != true)

@@ -1,0 +1,261 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using PRIRORA.AssignerLib;
+using PRIRORA.GenericFunctionLib;
+using PRIRORA.NetworkTypes;
+using PRIRORA.NetworkTypes.FileAssignerArgs.Commands;
+using PRIRORA.RalneRen.Hibernation;
+using PRIRORA.SettingsFileStorage;
+using PRIRORA.SettingsFileStorage.Client;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// The memento a settings client saves: function signatures and their values, as 038's
+    /// GenericFunctionStorageMemento holds them (switch to it when 038 is in the build).
+    /// </summary>
+    [DataContract]
+    public sealed class TestFunctionValuesMemento : ClientMemento
+    {
+        public TestFunctionValuesMemento(FileStorageCategory category, Dictionary<string, ValueEventArgs> values)
+        {
+            CategoryName = category.ToString();
+            Values = values;
+        }
+
+        [DataMember]
+        public Dictionary<string, ValueEventArgs> Values { get; private set; }
+    }
+
+    /// <summary>
+    /// One memento file storage of 017 as a client of 021's storage, as 038's MementoFileStorageClient.
+    /// </summary>
+    internal sealed class TestMementoFileStorageClient : StorageClient
+    {
+        public TestMementoFileStorageClient(FileStorageFileId fileId, FileStorageCategory category)
+        {
+            FileId = fileId;
+            Category = category;
+            FileStorage = new MementoFileStorage(fileId, category);
+            FileStorage.ValueChanged += (sender, e) => OnDataChanged(sender);
+        }
+
+        public MementoFileStorage FileStorage { get; }
+        public override Type ClientMementoType => typeof(TestFunctionValuesMemento);
+        public override bool DataChanges => FileStorage.ValuesChanged;
+        public override ClientMemento GetSaveMemento() => new TestFunctionValuesMemento(Category, FileStorage.GetValuesForMemento());
+
+        public override void SetLoadMemento(ClientMemento memento, int mementoVersion, int currentFileVersion)
+        {
+            FileStorage.ApplyLoadDataFromMemento(((TestFunctionValuesMemento)memento).Values, mementoVersion, currentFileVersion);
+        }
+
+        public override void ClearMemento() => FileStorage.ClearData();
+        public override string Name() => $"{FileId}.{Category}";
+        public override void ResetDataChanged() { }
+    }
+
+    /// <summary>
+    /// The process's memento file storage provider (it can be set once). A restart of the program
+    /// starts with no storages, so functions made after Restart register with new ones.
+    /// </summary>
+    internal sealed class TestMementoFileStorageProvider : IMementoFileStorageProvider
+    {
+        private static readonly object s_lock = new object();
+        private static TestMementoFileStorageProvider s_instance;
+        private readonly Dictionary<string, TestMementoFileStorageClient> m_clients = new Dictionary<string, TestMementoFileStorageClient>();
+
+        public static TestMementoFileStorageProvider Instance
+        {
+            get
+            {
+                lock (s_lock)
+                {
+                    if (s_instance == null)
+                    {
+                        s_instance = new TestMementoFileStorageProvider();
+                        MementoFileStorageGenericStorage.SetMementoFileStorageProvider(s_instance);
+                    }
+                    return s_instance;
+                }
+            }
+        }
+
+        public MementoFileStorage GetMementoFileStorage(FileStorageFileId fileId, FileStorageCategory category)
+        {
+            lock (m_clients)
+            {
+                string name = $"{fileId}.{category}";
+                if (!m_clients.TryGetValue(name, out var client))
+                {
+                    client = new TestMementoFileStorageClient(fileId, category);
+                    m_clients.Add(name, client);
+                }
+                return client.FileStorage;
+            }
+        }
+
+        public IReadOnlyList<StorageClient> ClientsOf(FileStorageFileId fileId)
+        {
+            lock (m_clients)
+            {
+                return m_clients.Values.Where(c => c.FileId == fileId).ToList();
+            }
+        }
+
+        public void Restart()
+        {
+            lock (m_clients)
+            {
+                m_clients.Clear();
+            }
+        }
+    }
+
+    /// <summary>
+    /// One start of the program's hibernation settings: the storage controller, the functions
+    /// HibernationFunctions makes (kept in the persistent file) and one registry over a folder.
+    /// Dispose ends that start, taking its functions out of the assigner.
+    /// </summary>
+    internal sealed class HibernationSettingsLifetime : IDisposable
+    {
+        public static readonly string[] FunctionNames = { "PartialTileHibernationTime", "FullTileHibernationTime", "HibernateScreensOnTimeout" };
+        private readonly BlockingCollection<FileOperationResultEventArgs> m_results = new BlockingCollection<FileOperationResultEventArgs>();
+        private readonly string m_registryName;
+
+        public HibernationSettingsLifetime(string rootDir, int fileVersion = 1)
+        {
+            _ = TestAssigner.Instance;
+            var provider = TestMementoFileStorageProvider.Instance;
+            provider.Restart();
+            StorageController.BeginInit();
+            HibernationFunctions.MakeFunctions();
+
+            m_registryName = "HibernationSettings." + Path.GetFileName(rootDir) + "." + fileVersion;
+            var controller = StorageController.TheInstance;
+            controller.CreateNewStorageClientRegistry(m_registryName, "Hibernation", rootDir, fileVersion, m_results.Add);
+            foreach (var client in provider.ClientsOf(FileStorageFileId.PersistentFile))
+            {
+                controller.RegisterStorageClient(m_registryName, client, AutosaveType.EventTriggered);
+            }
+            controller.FinishInit(m_registryName);
+        }
+
+        public FileOperationResultEventArgs Run(FileOperation operation, string path)
+        {
+            Assert.NotNull(StorageController.TheInstance.QueueFileStorageOperation(m_registryName, path, operation));
+            while (true)
+            {
+                Assert.True(m_results.TryTake(out var result, TimeSpan.FromSeconds(10)), $"{operation} did not complete");
+                if (result.Operation == operation && result.Path == path)
+                {
+                    return result;
+                }
+            }
+        }
+
+        public GenericFunction Function(string name)
+        {
+            var function = ((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally(name, AssignerRegularity.PerConsole, 0, 0);
+            return ((GenericAssignerFunction)function).GenericFunction;
+        }
+
+        public void Dispose()
+        {
+            foreach (var name in FunctionNames)
+            {
+                Assigner.TheAssigner.DeregisterFunction(Function(name).GenericAssignerFunction);
+            }
+        }
+    }
+
+    public class SettingsFileStorageTests : IDisposable
+    {
+        private readonly string m_root = Directory.CreateTempSubdirectory("SettingsFileStorageTests").FullName;
+
+        public void Dispose()
+        {
+            Directory.Delete(m_root, true);
+        }
+
+        private static double Real(GenericFunction function) => ((RealValueEventArgs)function.CurrentUngroupedValue).RealValue;
+        private static bool Bool(GenericFunction function) => ((BoolValueEventArgs)function.CurrentUngroupedValue).BoolValue;
+
+        [Fact]
+        public void HibernationSettingsSavedToAFileAreReadBackIntoTheirFunctionsAfterARestart()
+        {
+            string userFile = Path.Combine(m_root, "Hibernation settings.xml");
+            using (var product = new HibernationSettingsLifetime(m_root))
+            {
+                // No file yet: nothing is restored and a first autosave of the defaults is written.
+                var restored = product.Run(FileOperation.RestoreFromMostRecent, userFile);
+                Assert.True(restored.CompletedOk, restored.ErrorMessage);
+                Assert.Equal(string.Empty, restored.ResultPathInfo);
+                Assert.True(File.Exists(Path.Combine(m_root, "AutoSave", "Hibernation.xml")));
+
+                product.Function("PartialTileHibernationTime").SetValue(new RealValueEventArgs(120000));
+                product.Function("FullTileHibernationTime").SetValue(new RealValueEventArgs(900000));
+                product.Function("HibernateScreensOnTimeout").SetValue(BoolValueEventArgs.True);
+
+                var saved = product.Run(FileOperation.Save, userFile);
+                Assert.True(saved.CompletedOk, saved.ErrorMessage);
+                Assert.True(File.Exists(userFile));
+            }
+
+            using (var product = new HibernationSettingsLifetime(m_root))
+            {
+                Assert.Equal(600000, Real(product.Function("PartialTileHibernationTime")));
+
+                var restored = product.Run(FileOperation.RestoreFromMostRecent, userFile);
+
+                Assert.True(restored.CompletedOk, restored.ErrorMessage);
+                Assert.Equal(userFile, restored.ResultPathInfo);
+                Assert.Equal(120000, Real(product.Function("PartialTileHibernationTime")));
+                Assert.Equal(900000, Real(product.Function("FullTileHibernationTime")));
+                Assert.True(Bool(product.Function("HibernateScreensOnTimeout")));
+            }
+        }
+
+        [Fact]
+        public void LoadingAMissingFileReportsItAndLeavesTheFunctionsAtTheirDefaults()
+        {
+            string missingFile = Path.Combine(m_root, "never saved.xml");
+            using (var product = new HibernationSettingsLifetime(m_root))
+            {
+                product.Function("FullTileHibernationTime").SetValue(new RealValueEventArgs(900000));
+
+                var loaded = product.Run(FileOperation.Load, missingFile);
+
+                Assert.False(loaded.CompletedOk);
+                Assert.Equal("Could not find the file " + missingFile, loaded.ErrorMessage);
+                Assert.Equal(1800000, Real(product.Function("FullTileHibernationTime")));
+            }
+        }
+
+        [Fact]
+        public void AFileFromANewerVersionIsNotLoadedAndTheValuesStay()
+        {
+            string userFile = Path.Combine(m_root, "newer.xml");
+            using (var product = new HibernationSettingsLifetime(m_root, fileVersion: 2))
+            {
+                product.Function("PartialTileHibernationTime").SetValue(new RealValueEventArgs(120000));
+                Assert.True(product.Run(FileOperation.Save, userFile).CompletedOk);
+            }
+
+            using (var product = new HibernationSettingsLifetime(m_root, fileVersion: 1))
+            {
+                product.Function("PartialTileHibernationTime").SetValue(new RealValueEventArgs(300000));
+
+                var loaded = product.Run(FileOperation.Load, userFile);
+
+                Assert.Equal("Cannot read the saved data as its version cannot be read or is too new.", loaded.ErrorMessage);
+                Assert.Equal(300000, Real(product.Function("PartialTileHibernationTime")));
+            }
+        }
+    }
+}
