@@ -112,10 +112,11 @@ namespace PRIRORA.NetworkTypes
 
         static NetworkFunctionId()
         {
-            // Pre-fills a store for every enum value so the lookup in Intern never misses.
+            // Pre-fills a store for every enum value so the lookup in Intern never misses. Names
+            // that alias another location share its store.
             foreach (AssignerFunctionLocation locationValue in Enum.GetValues(typeof(AssignerFunctionLocation)))
             {
-                s_internStore.Add(locationValue, new Dictionary<ulong, NetworkFunctionId>());
+                s_internStore.TryAdd(locationValue, new Dictionary<ulong, NetworkFunctionId>());
             }
         }
 
