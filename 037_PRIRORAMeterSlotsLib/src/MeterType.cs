@@ -5,6 +5,12 @@ namespace PRIRORA.MeterSlotsLib {
         Linear,
         Logarithmic,
         NumberOfLitSegments,
+        // Names callers in 016, 022 and 028 use: fractions of full scale are linear, dBFS
+        // logarithmic, and the DAW's meters come as counts of lit segments.
+        SignalFormatLin = Linear,
+        Fraction = Linear,
+        DecibelsFullScale = Logarithmic,
+        Digital = NumberOfLitSegments,
     }
 
     /// <summary>

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using System.Linq;
+using PRIRORA.GenericFunctionLib;
+using PRIRORA.NetworkTypes;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    public class GenericFunctionTests
+    {
+        /// <summary>
+        /// A function renamed between versions: a value saved under the old name goes to the new.
+        /// </summary>
+        private sealed class RenameScheme : MigrationScheme
+        {
+            public RenameScheme(string oldSignature, string newSignature)
+            {
+                ObsoleteMementoDataSignatures = new[] { oldSignature };
+                ExpectedNewFunctionSignatures = new[] { newSignature };
+                LowestMementoVersion = 0;
+                HighestMementoVersion = 1;
+            }
+
+            public override string Name => "RenameScheme";
+
+            public override List<SignatureAndValue> MigrateData(Dictionary<string, ValueEventArgs> orphanMementoSignaturesAndVals, IReadOnlyList<string> unassignedFunctionSignatures)
+            {
+                return ObsoleteMementoDataSignatures.Zip(ExpectedNewFunctionSignatures,
+                    (oldSignature, newSignature) => new SignatureAndValue(newSignature, orphanMementoSignaturesAndVals[oldSignature])).ToList();
+            }
+        }
+
+        private static (SwitchBoolGenericFunction, MementoFileStorage, string) RenamedSwitch(string name)
+        {
+            _ = TestAssigner.Instance;
+            var provider = TestMementoFileStorageProvider.Instance;
+            // A program start: the storage learns its functions' signatures at its first load.
+            provider.Restart();
+            var function = new SwitchBoolGenericFunction(name, AssignerRegularity.PerConsole, 0, 0, new[] { "Sw" },
+                storageClass: GenericFunctionStorageClass.MementoFileStorage);
+            // A regularity with no file of its own is kept in the user console file.
+            var storage = provider.GetMementoFileStorage(FileStorageFileId.UserConsole, FileStorageCategory.Passive);
+            string oldSignature = new FunctionId(name + ".Old", AssignerRegularity.PerConsole, 0, 0).SignatureString();
+            storage.RegisterMigrationScheme(new RenameScheme(oldSignature, function.GenericAssignerFunction.Id.SignatureString()));
+            return (function, storage, oldSignature);
+        }
+
+        [Fact]
+        public void AValueSavedUnderAnObsoleteSignatureIsMigratedIntoTheRenamedFunction()
+        {
+            var (function, storage, oldSignature) = RenamedSwitch("GenericFunctionTests.Migrated");
+
+            storage.ApplyLoadDataFromMemento(new Dictionary<string, ValueEventArgs> { { oldSignature, BoolValueEventArgs.True } }, 1, 2);
+
+            Assert.True(function.LocallyOnWithoutGrouping);
+            Assert.False(storage.ValuesChanged);
+        }
+
+        [Fact]
+        public void AFileVersionOutsideTheSchemesRangeIsNotMigrated()
+        {
+            var (function, storage, oldSignature) = RenamedSwitch("GenericFunctionTests.NotMigrated");
+
+            storage.ApplyLoadDataFromMemento(new Dictionary<string, ValueEventArgs> { { oldSignature, BoolValueEventArgs.True } }, 2, 2);
+
+            Assert.False(function.LocallyOnWithoutGrouping);
+        }
+    }
+}
