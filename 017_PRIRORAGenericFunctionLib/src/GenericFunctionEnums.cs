@@ -27,7 +27,10 @@ namespace PRIRORA.GenericFunctionLib {
     /// </summary>
     FactorRealSnapshotStorage,
     MementoFileStorage,
-    ClearOnlyMementoFileStorage
+    ClearOnlyMementoFileStorage,
+    // Names callers in other parts use.
+    MementoFile = MementoFileStorage,
+    Volatile = NoStorage
   }
 
   public enum GenericFunctionGroupingClass {
@@ -45,7 +48,17 @@ namespace PRIRORA.GenericFunctionLib {
 
   public enum GenericGroupingPurpose {
     Normal = 0,
-    FormatLocked = 1
+    FormatLocked = 1,
+    // Names callers in 033 use: each builds its format-locked grouping for one of these, and
+    // its ordinary grouping for the others.
+    FormatLocking = FormatLocked,
+    Format = FormatLocked,
+    FormatInstance = FormatLocked,
+    FunctionRecreation = FormatLocked,
+    GroupingAwareFormatting = FormatLocked,
+    SnapshotRecall = FormatLocked,
+    Preset = Normal,
+    GenericFunction = Normal
   }
 
   public interface IHasReplaceableGenericGrouping {
@@ -54,6 +67,9 @@ namespace PRIRORA.GenericFunctionLib {
 
   public enum GenericStorageProjectItemType {
     Misc,
+    // Names callers in 013 and 041 use for the ordinary kind.
+    Normal = Misc,
+    Unknown = Misc,
     MuteGroup,
     Fader,
     Meter,
@@ -343,7 +359,11 @@ namespace PRIRORA.GenericFunctionLib {
     /// </summary>
     Unknown,
     SnapshotRecall,
-    DynamicAutomationPlayback
+    DynamicAutomationPlayback,
+    // Origins callers in 013 and 036 name: a value from the unit itself, and one set by the user.
+    Local,
+    User,
+    Other = Unknown
   }
 
   public interface IAutomatedEntity {

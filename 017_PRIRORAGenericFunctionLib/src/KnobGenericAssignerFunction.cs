@@ -281,7 +281,9 @@ namespace PRIRORA.GenericFunctionLib
             Auto = 0,
             Factor = 1,
             Offset = 2,
-            Locked = 3
+            Locked = 3,
+            // Used by 036
+            Standard = Auto
         }
 
         /// <summary>

@@ -33,6 +33,14 @@ namespace PRIRORA.GenericFunctionLib
 
         // Used by 031: the hibernation times, and the screen saver settings of the whole system.
         PersistentFile = 5,
-        SystemPlusCentral = 6
+        SystemPlusCentral = 6,
+
+        // Used by 038 and 040: each device's generic functions file.
+        Nucleus = NucleusX,
+        NucleusGenericFunctions = NucleusX,
+        PluginControllerGenericFunctions = PluginController,
+        Prirora12GenericFunctions = Prirora12,
+        MidiCcGenericFunctions = 7,
+        Uf1GenericFunctions = 8
     }
 }
