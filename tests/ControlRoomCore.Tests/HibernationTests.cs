@@ -18,6 +18,19 @@ namespace ControlRoomCore.Tests
             return state;
         }
 
+        /// <summary>
+        /// Takes the named functions out of the assigner, so the program's own can be made later
+        /// in this process.
+        /// </summary>
+        private static void Deregister(params string[] names)
+        {
+            foreach (var name in names)
+            {
+                var function = ((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally(name, AssignerRegularity.PerConsole, 0, 0);
+                Assigner.TheAssigner.DeregisterFunction((AssignerFunction)function);
+            }
+        }
+
         [Fact]
         public void TheHibernationInputMonitorHibernatesAfterTheInactivityTimesAndWakesOnInput()
         {
@@ -47,6 +60,8 @@ namespace ControlRoomCore.Tests
 
             inactivity.ResetInactivityCount();
             Assert.Equal(HibernationState.None, Next(states, HibernationState.None));
+
+            Deregister("ScreenSaverTime", "ScreenSaverPartialHibernationTime", "InputMonitor.Touch.HibernationState");
         }
 
         private sealed class RecordingHibernator : IHibernates
@@ -79,6 +94,8 @@ namespace ControlRoomCore.Tests
 
             tiles.SendEnumValueToDisplays(HibernationState.None);
             Assert.Equal(HibernationState.None, surface.Last);
+
+            Deregister("InputManager.HibernationState.State", "InputManager.HibernationState.InputMonitorEnabledLed");
         }
     }
 }
