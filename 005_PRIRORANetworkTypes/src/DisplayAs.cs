@@ -291,5 +291,21 @@ namespace PRIRORA.NetworkTypes
         NameEntry = 217,
         // Used by 023
         UnitsDisplayBlock = 218,
+        // Used by 017
+        EnumList = DisplayAsEnum,
+        DisplayAsList = DisplayAsRegularityAndRegular,
+        FunctionId = DisplayAsFunctionId,
+        IntHashSet = DisplayAsIntHashSet,
+        DisplayAsNoLed = DisplayAsNothing,
+        DisplayAsPushButton = DisplayAsSwitch,
+        NonRotary = DisplayAsSwitch,
+        DisplayAsTextEntry = DisplayAsString,
+        // Used by 037
+        ScrollerDecimal = DisplayAsReal,
+        // Used by 031
+        PercentageField = DisplayAsPercent,
+        FileEntryList = DisplayAsStringList,
+        InputTime = DisplayAsTime,
+        RealFloat = DisplayAsTime,
     }
 }

@@ -12,6 +12,11 @@ namespace PRIRORA.NetworkTypes
         Solo,
         BusRouting,
         Output,
-        Monitor
+        Monitor,
+        // Used by 017: the default category parameters' names in other versions.
+        Passive = Misc,
+        RegularityFolder = Misc,
+        // Used by 031: configuration settings.
+        Config,
     }
 }

@@ -102,6 +102,15 @@ namespace PRIRORA.NetworkTypes
         // Used by 019
         TileController = 21,
         TileManager = 22,
+        // Used by 037: a function held by the client.
+        Client = 23,
+        // Used by 031: ControlRoomCore is one process, so its own functions and those of its
+        // console control system are all here.
+        ControlRoomCore = Here,
+        ConsoleControlSystem = Here,
+        // The core and the NRS of the other product families.
+        Core = 24,
+        Nrs = 25,
     }
 
     /// <summary>

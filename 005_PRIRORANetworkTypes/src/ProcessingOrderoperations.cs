@@ -68,6 +68,12 @@ namespace PRIRORA.NetworkTypes
     Inactive = InputInvalid,
     InputOnly = InputValid,
     On = InputValid,
+    // Used by 017: Required/Unrequired name whether the control accepts input.
+    Required = InputValid,
+    Unrequired = InputInvalid,
+    InputValidityAny = InputValid,
+    // Used by 031: a read-only function takes no input.
+    ReadOnly = InputInvalid,
   };
 
   /// <summary>
@@ -104,6 +110,8 @@ namespace PRIRORA.NetworkTypes
     Repeat = 3,
     // Used by 045: the value is shown but not set from a control.
     ReadOnly = 4,
+    // Used by 017
+    OutputValidityAny = OutputValid,
   };
 
 }

@@ -14,13 +14,20 @@ namespace PRIRORA.NetworkTypes
         // Used by 025
         Touched = TouchOn,
         NotTouched = TouchOff,
+        // Used by 017
+        Touch = TouchOn,
+        Release = TouchOff,
     }
 
     [Obfuscation( Exclude = true, Feature = "renaming" )]
     public enum TileScreenSaverState
     {
         Off = 0,
-        On
+        On,
+        // Used by 031: Disabled is the state forced while the screen saver is off, ScreenSaver the one
+        // reached after the inactivity time.
+        Disabled = Off,
+        ScreenSaver = On,
     }
 
     [Obfuscation( Exclude = true )]

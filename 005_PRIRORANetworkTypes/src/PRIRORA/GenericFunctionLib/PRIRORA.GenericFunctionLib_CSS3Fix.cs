@@ -26,6 +26,21 @@ namespace PRIRORA.GenericFunctionLib
         /// <summary>
         /// PRIRORA12 device or template layout.
         /// </summary>
-        Prirora12 =3
+        Prirora12 =3,
+
+        // Used by 017: the file of a regularity with no file registered.
+        UserConsole = 4,
+
+        // Used by 031: the hibernation times, and the screen saver settings of the whole system.
+        PersistentFile = 5,
+        SystemPlusCentral = 6,
+
+        // Used by 038 and 040: each device's generic functions file.
+        Nucleus = NucleusX,
+        NucleusGenericFunctions = NucleusX,
+        PluginControllerGenericFunctions = PluginController,
+        Prirora12GenericFunctions = Prirora12,
+        MidiCcGenericFunctions = 7,
+        Uf1GenericFunctions = 8
     }
 }
