@@ -30,7 +30,9 @@ namespace PRIRORA.GenericFunctionLib {
     ClearOnlyMementoFileStorage,
     // Names callers in other parts use.
     MementoFile = MementoFileStorage,
-    Volatile = NoStorage
+    Volatile = NoStorage,
+    // Used by 013: its coefficient switches keep no value, so they start cleared each time.
+    FixedClearAtStartup = NoStorage
   }
 
   public enum GenericFunctionGroupingClass {

@@ -7,7 +7,6 @@ using PRIRORA.Severity;
 using PRIRORA.SimpleControlProtocol.DspCoefficients;
 using PRIRORA.SimpleControlProtocol.DspManagement;
 using PRIRORA.UtilsLib;
-using TalbeVik = PRIRORA.UtilsLib.PriroraAssert;
 
 namespace PRIRORA.SimpleControlProtocol.Assigner
 {
@@ -22,14 +21,14 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
         private readonly IReadOnlyList<BoolDspCoefficient> m_dspCoefficients;
         private PrepareEventArgs m_lastPrepareData;
 
-        public BoolCoefficientAssignerControl(DspItemNumber dspCoefficientNumber, string controlName, AssignerRegularity controlRegularity, int controlRegular, int controlIndex)
+        public BoolCoefficientAssignerControl(DspItemNumber dspCoefficientNumber, string controlName, AssignerRegularity controlRegularity, int controlRegular, int controlIndex = 0)
             : this(dspCoefficientNumber, new ControlId(controlName, controlRegularity, controlRegular, controlIndex))
         { }
 
         public BoolCoefficientAssignerControl(DspItemNumber dspCoefficientNumber, ControlId controlId)
             : base(controlId)
         {
-            TalbeVik.Assert(dspCoefficientNumber != null);
+            PriroraAssert.Assert(dspCoefficientNumber != null);
             if (dspCoefficientNumber == null || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(dspCoefficientNumber, controlId.Regularity, controlId.Regular, out m_dspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find coefficients for {dspCoefficientNumber} with ControlId {controlId}");

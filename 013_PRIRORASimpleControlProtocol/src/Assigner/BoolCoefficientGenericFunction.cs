@@ -27,7 +27,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             DspItemNumber dspCoefficientNumber,
             BoolValueEventArgs initValue,
             GenericFunctionStorageClass storageClass = GenericFunctionStorageClass.FixedClearAtStartup)
-            : base(initValue, assign: false)
+            : base(initValue)
         {
             SetFunctions(
                 new SwitchGenericAssignerFunction(name, regularity, regular, index, legends, this),

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using System.Threading;
 using PRIRORA.AssignerLib;
@@ -29,7 +30,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             : base(initValue, true)
         {
             SetFunctions(
-                new SwitchGenericAssignerFunction(functionId, legends, this),
+                new SwitchGenericAssignerFunction(functionId, legends?.ToArray(), this),
                 GenericFunctionResources.MakeGenericStorage(storageClass, this, functionId.Regularity),
                 new NoGenericGrouping(this));
 

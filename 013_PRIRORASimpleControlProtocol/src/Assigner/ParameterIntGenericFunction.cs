@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.GenericFunctionLib;
@@ -29,14 +30,14 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             DefaultMinOutputLevel, DefaultMaxOutputLevel)
         {
             SetFunctions(
-                new KnobGenericAssignerFunction(functionId, DisplayAs.DD_DECIMAL, legends,
+                new KnobGenericAssignerFunction(functionId, DisplayAs.DisplayAsIntReal, legends?.ToArray(),
                     this,
                     false, ScaleType.Linear, double.NaN, double.NaN, 1.0,
-                    DisplayUnits.nothing),
+                    DisplayUnits.None),
                 GenericFunctionResources.MakeGenericStorage(storageClass, this, functionId.Regularity,
                     GenericStorageProjectItemType.Normal,
-                    FileStorageCategory.NotInFile,
-                    AutoSection.Others),
+                    FileStorageCategory.Misc,
+                    AutoSection.NotSet),
                 new NoGenericGrouping(this));
 
             // Stays invalid until the DSP reports a value, so the knob is not treated as live
@@ -55,7 +56,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
         private void ParameterOnNewValueFromDsp(object sender, IntDspParameter.IntDspParameterEventArgs e)
         {
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "ParameterOnNewValueFromDsp: {0} Got new value [{1}].",
-                Id, e);
+                GenericAssignerFunction.Id, e);
             // Records the thread that delivers DSP values. UpdateHardware uses it to skip echoing
             // a value back while it is being applied.
             m_dspThreadId = Thread.CurrentThread.ManagedThreadId;
@@ -84,7 +85,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             var intValue = CurrentIntValue;
 
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "UpdateHardware: {0} Sends new value [{1}] to the DSP.",
-                Id, intValue);
+                GenericAssignerFunction.Id, intValue);
             m_parameter.SendParameter(intValue);
         }
 
@@ -100,7 +101,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             else if (m_onConnectionFlow == OnConnectionDataFlow.RequestValueFromDsp)
             {
                 s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "DspHasConnected: {0} Requests current value from the DSP.",
-                    Id);
+                    GenericAssignerFunction.Id);
                 m_parameter.RequestValueFromDsp();
             }
         }

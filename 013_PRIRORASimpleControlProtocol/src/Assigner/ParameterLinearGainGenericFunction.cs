@@ -33,14 +33,14 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             // Always true here, so all values held by the knob are in dB.
             m_convertLinearGainTodB = true;
             SetFunctions(
-                new KnobGenericAssignerFunction(functionId, DisplayAs.DD_DECIBEL, legends,
+                new KnobGenericAssignerFunction(functionId, DisplayAs.DisplayAsGain, legends?.ToArray(),
                     this,
                     false, ScaleType.Linear, double.NaN, double.NaN, 1.0,
-                    DisplayUnits.nothing),
+                    DisplayUnits.None),
                 GenericFunctionResources.MakeGenericStorage(storageClass, this, functionId.Regularity,
                     GenericStorageProjectItemType.Normal,
-                    FileStorageCategory.NotInFile,
-                    AutoSection.Others),
+                    FileStorageCategory.Misc,
+                    AutoSection.NotSet),
                 new NoGenericGrouping(this));
 
             GenericAssignerFunction.SetValidity(false);
@@ -75,7 +75,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
         private void ParameterOnNewValueFromDsp(object sender, LinearGainDspParameter.LinearGainDspParameterEventArgs e)
         {
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "ParameterOnNewValueFromDsp: {0} Got new value [{1}].",
-                Id, e);
+                GenericAssignerFunction.Id, e);
             m_dspThreadId = Thread.CurrentThread.ManagedThreadId;
 
             var currentValue = m_convertLinearGainTodB ? LinearGainTodB(e.Value) : e.Value;
@@ -105,7 +105,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             }
 
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "UpdateHardware: {0} Sends new value [{1}] to the DSP.",
-                Id, CurrentRealValue.RealValue);
+                GenericAssignerFunction.Id, CurrentRealValue.RealValue);
 
             // Converted back to linear just before sending. For example, a knob at -20 dB sends
             // 0.1.
@@ -122,7 +122,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             else if (m_onConnectionFlow == OnConnectionDataFlow.RequestValueFromDsp)
             {
                 s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "DspHasConnected: {0} Requests current value from the DSP.",
-                    Id);
+                    GenericAssignerFunction.Id);
                 m_parameter.RequestValueFromDsp();
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using PRIRORA.AssignerLib;
@@ -25,14 +26,39 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
 
         public event EventHandler ParameterChanged;
 
+        /// <summary>
+        /// Built by DspParameterStore. Starts at the enum's default entry and invalid until the DSP
+        /// reports a value, as the other parameter functions do.
+        /// </summary>
+        public ParameterSelectionGenericFunction(SelectionDspParameter parameter, FunctionId functionId, IReadOnlyList<string> legends,
+            GenericFunctionStorageClass storageClass, OnConnectionDataFlow onConnectionFlow,
+            Func<ushort, TEnum?> ushortToEnumConvertor, Func<TEnum, ushort?> enumToUshortConvertor)
+            : base(EnumValueEventArgs<TEnum>.GetEnumValueEventArgs(default(TEnum)))
+        {
+            m_ushortToEnumConvertor = ushortToEnumConvertor;
+            m_enumToUshortConvertor = enumToUshortConvertor;
+            SetFunctions(
+                new EnumGenericAssignerFunction<TEnum>(functionId, legends?.ToArray(), this),
+                GenericFunctionResources.MakeGenericStorage(storageClass, this, functionId.Regularity),
+                new NoGenericGrouping(this));
+
+            GenericAssignerFunction.SetValidity(false);
+            GenericAssignerFunction.SetValidity(InputValidity.Invalid, OutputValidity.Invalid);
+
+            m_parameter = parameter;
+            m_onConnectionFlow = onConnectionFlow;
+            // Subscribed before syncing, so a reply to a value request is not missed.
+            m_parameter.NewValueFromDsp += ParameterOnNewValueFromDsp;
+            SynchroniseDspValue();
+        }
+
         private void ParameterOnNewValueFromDsp(object sender, SelectionDspParameter.SelectionDspParameterEventArgs e)
         {
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "ParameterOnNewValueFromDsp: {0} Got new value [{1}].",
-                Id, e);
+                GenericAssignerFunction.Id, e);
             m_dspThreadId = Thread.CurrentThread.ManagedThreadId;
 
-            // Nothing in the shown code assigns the convertor fields, and they are called without
-            // a null check.
+            // The convertors come from the constructor and are called without a null check.
             var enumValue = m_ushortToEnumConvertor(e.Value);
             // An unrecognised code is logged and leaves the current value unchanged, but validity
             // is still updated below.
@@ -45,7 +71,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             {
                 var enumParameter = EnumValueEventArgs<TEnum>.GetEnumValueEventArgs(enumValue.Value);
                 s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "ParameterOnNewValueFromDsp: {0} SetValue to [{1}].",
-                    Id, enumParameter);
+                    GenericAssignerFunction.Id, enumParameter);
 
                 SetValue(enumParameter, false, FunctionNewValueOrigin.Other);
             }
@@ -65,7 +91,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             }
 
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "UpdateHardware: {0} Has new value [{1}] to send to the DSP.",
-                Id, CurrentEnumValue.EnumValue);
+                GenericAssignerFunction.Id, CurrentEnumValue.EnumValue);
 
             var enumValue = CurrentEnumValue.EnumValue;
             var value = m_enumToUshortConvertor(enumValue);
@@ -73,7 +99,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             if (value != null)
             {
                 s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "UpdateHardware: {0} Sends new value [{1}] to the DSP.",
-                    Id, value);
+                    GenericAssignerFunction.Id, value);
                 m_parameter.SendParameter(value.Value);
             }
             else
@@ -92,7 +118,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             else if (m_onConnectionFlow == OnConnectionDataFlow.RequestValueFromDsp)
             {
                 s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "DspHasConnected: {0} Requests current value from the DSP.",
-                    Id);
+                    GenericAssignerFunction.Id);
                 m_parameter.RequestValueFromDsp();
             }
         }

@@ -32,7 +32,7 @@ namespace PRIRORA.SimpleControlProtocol.DspManagement
    /// </summary>
    public class DspCoefficientManager<TCoeff, TCoeffEnum> : DspCoefficientManager
       where TCoeff : DspItemNumber<TCoeffEnum>
-      where TCoeffEnum : Enum
+      where TCoeffEnum : struct, Enum
    {
       #region Data
       /// <summary>

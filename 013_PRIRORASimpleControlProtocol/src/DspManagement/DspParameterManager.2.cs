@@ -14,9 +14,9 @@ namespace PRIRORA.SimpleControlProtocol.DspManagement
     /// Generic manager that ties the parameter enum TParamEnum to its item number type TParam, and
     /// turns base-typed DspItemNumber arguments back into TParam.
     /// </summary>
-    public class DspParameterManager<TParam, TParamEnum> : DspParameterManager
+    public partial class DspParameterManager<TParam, TParamEnum> : DspParameterManager
         where TParam : DspItemNumber<TParamEnum>
-        where TParamEnum : Enum
+        where TParamEnum : struct, Enum
     {
         #region Fields
 

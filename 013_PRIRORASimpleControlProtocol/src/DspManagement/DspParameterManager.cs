@@ -10,7 +10,7 @@ namespace PRIRORA.SimpleControlProtocol.DspManagement
     /// Creates parameter functions for one unit; instances are registered in DspManagerStore by
     /// item-number type and unit number.
     /// </summary>
-    public abstract class DspParameterManager
+    public abstract partial class DspParameterManager
     {
         /// <summary>
         /// Receives a single index that DspManagerStore has already checked against the item

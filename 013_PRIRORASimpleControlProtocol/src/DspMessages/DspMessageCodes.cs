@@ -23,6 +23,17 @@ namespace PRIRORA.SimpleControlProtocol.DspMessages
         REQUEST_DSP_VERSION = 14,
         DSP_VERSION_INFORMATION = 15,
         PARAM_UPDATE_INT = 16,
-        PARAM_VALUE_INT = 17
+        PARAM_VALUE_INT = 17,
+        // Codes DspMessageCodesHelper sizes that no message here sends or reads yet.
+        RESET = 18,
+        RESEND_COEFFICIENT = 19,
+        RESEND_METER_VALUES = 20,
+        RESEND_ALL_PARAMETERS = 21,
+        COEFFICIENT_UPDATE_INTEGER = 22,
+        COEFFICIENT_UPDATE_RAMPING_LINEAR_GAIN = 23,
+        COEFFICIENT_UPDATE_GAIN_LINK = 24,
+        COEFFICIENT_UPDATE_GAIN_SAMPLE = 25,
+        METER_VALUE_TABLE_CONFIGURATION = 26,
+        METER_VALUE_TABLE_12BIT = 27
     }
 }

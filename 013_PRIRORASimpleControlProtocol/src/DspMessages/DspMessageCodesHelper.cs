@@ -36,6 +36,11 @@ namespace PRIRORA.SimpleControlProtocol.DspMessages
          { DspMessageCodes.DSP_VERSION_INFORMATION, 6},
          { DspMessageCodes.METER_VALUE_TABLE_CONFIGURATION, 10},
          { DspMessageCodes.METER_VALUE_TABLE_12BIT, 24},
+         // The parameter value replies: code, number and index, then the fields their messages read.
+         { DspMessageCodes.PARAM_VALUE_BOOL, 9},
+         { DspMessageCodes.PARAM_VALUE_SELECTION, 10},
+         { DspMessageCodes.PARAM_VALUE_LINEAR_GAIN, 24},
+         { DspMessageCodes.PARAM_VALUE_INT, 24},
       };
 
 
@@ -61,6 +66,11 @@ namespace PRIRORA.SimpleControlProtocol.DspMessages
          { DspMessageCodes.DSP_VERSION_INFORMATION, 6},
          { DspMessageCodes.METER_VALUE_TABLE_CONFIGURATION, 10},
          { DspMessageCodes.METER_VALUE_TABLE_12BIT, 24},
+         // The parameter value replies: code, number and index, then the fields their messages read.
+         { DspMessageCodes.PARAM_VALUE_BOOL, 9},
+         { DspMessageCodes.PARAM_VALUE_SELECTION, 10},
+         { DspMessageCodes.PARAM_VALUE_LINEAR_GAIN, 24},
+         { DspMessageCodes.PARAM_VALUE_INT, 24},
       };
 
 
