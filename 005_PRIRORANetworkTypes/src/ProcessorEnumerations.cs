@@ -53,6 +53,8 @@ namespace PRIRORA.NetworkTypes
         // Used by 017: a latching switch's change of state; Idle is no event.
         Toggle = 13,
         Idle = NotSet,
+        // Used by 028: the end of a run of rapid clicks, which clears like a press.
+        RapidClickComplete = 14,
     }
 }
 

@@ -16,6 +16,10 @@ namespace PRIRORA.ControlRoomCore.Plugin.Protobuf
                     return GuiMeterGroup.GMG_Prirora4kBChannelStripPlugin;
                 case PluginType.EPT_NativeBusComp:
                     return GuiMeterGroup.GMG_NativeBusCompPlugin;
+                case PluginType.EPT_Meter:
+                    return GuiMeterGroup.GMG_PriroraMeterPlugin;
+                case PluginType.EPT_4k_E:
+                    return GuiMeterGroup.GMG_Prirora4kEChannelStripPlugin;
                 default:
                     // Asserts only in debug builds; release builds fall through and still return
                     // GMG_Unknown.

@@ -52,6 +52,24 @@ namespace PRIRORA.ControlRoomCore.Plugin.Protobuf {
         NumChannelStripMeterTypes
     } 
 
+    /// <summary>
+    /// The meter plugin's meter types, the DataType numbers of its PluginMeterDataMessage. Written
+    /// for 028's PluginDataManager, which registers one meter type per entry in this order.
+    /// </summary>
+    public enum MeterPluginMeterType {
+        MeterPluginMeterTypeMeterALevel,
+        MeterPluginMeterTypeMeterBLevel,
+        MeterPluginMeterTypeMeterSLevel,
+        MeterPluginMeterTypeMeterMLevel,
+        MeterPluginMeterTypeMeterCorr,
+        MeterPluginMeterTypeMeterBal,
+        MeterPluginMeterTypeCorrelationValue,
+        MeterPluginMeterTypeBalanceValue,
+        MeterPluginMeterTypeRtaPlot,
+        MeterPluginMeterTypeRtaPeakPlot,
+        MeterPluginMeterTypeLissajousPlot
+    }
+
     public enum ChannelStripRoutingType {
        ChannelStripRoutingType_1a,
        ChannelStripRoutingType_1b,

@@ -29,10 +29,10 @@ namespace PRIRORA.ControlRoomCore.Metering
             IReadOnlyCollection<MeterEntry> meterEntries,
             UsbAudioDeviceMeterPeakHoldManager meterPeakHoldManager)
             : base(functionId,
-                DisplayAs.Trigger,
+                DisplayAs.DisplayAsSwitch,
                 null,
-                InputValidity.ControlSwitch,
-                OutputValidity.NoOutput,
+                InputValidity.InputValid,
+                OutputValidity.OutputInvalid,
                 DisplayUnits.None,
                 LedColourType.NoIndicator,
                 true)
@@ -45,7 +45,7 @@ namespace PRIRORA.ControlRoomCore.Metering
         /// Only a press or a completed rapid click clears; releases and other switch events are
         /// ignored, so one press clears once.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchValueEventArgs
                 && (switchValueEventArgs.SwitchValue == SwitchEventType.Press ||

@@ -30,7 +30,7 @@ namespace PRIRORA.ControlRoomCore.Metering
         /// Clears whatever entries the last meter prepare reported; before any prepare the list is
         /// empty and nothing is cleared.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Unlike the other clear buttons, every input event clears, releases included, so one
             // physical press may clear more than once.

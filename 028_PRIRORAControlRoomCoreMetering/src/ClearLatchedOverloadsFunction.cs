@@ -19,10 +19,10 @@ namespace PRIRORA.ControlRoomCore.Metering
         /// <param name="functionId"></param>
         public ClearLatchedOverloadsFunction(FunctionId functionId)
             : base(functionId,
-                DisplayAs.Trigger,
+                DisplayAs.DisplayAsSwitch,
                 LedValueEventArgs.Off,
-                InputValidity.ControlSwitch,
-                OutputValidity.NoOutput,
+                InputValidity.InputValid,
+                OutputValidity.OutputInvalid,
                 DisplayUnits.None,
                 LedColourType.NoIndicator)
         {
@@ -50,7 +50,7 @@ namespace PRIRORA.ControlRoomCore.Metering
             SendToDisplays(isOverloaded ? LedValueEventArgs.On : LedValueEventArgs.Off);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchValueEventArgs
                 && (switchValueEventArgs.SwitchValue == SwitchEventType.Press ||

@@ -24,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Metering
             m_latchedOverloadsManager = overloadsManager;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchValueEventArgs
                 && (switchValueEventArgs.SwitchValue == SwitchEventType.Press ||

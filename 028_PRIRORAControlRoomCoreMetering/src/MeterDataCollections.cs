@@ -617,7 +617,7 @@ namespace PRIRORA.ControlRoomCore.Metering
         {
             var data = new MeterValuesBatchData
             {
-                MeterGroup = GuiMeterUtils.GuiMeterGroupFromPluginType(m_pluginType),
+                MeterGroup = GuiMeterGroupExtensions.GuiMeterGroupFromPluginType(m_pluginType),
                 MeterDataType = m_meterDataType,
                 MaxValueCount = NumberOfDataPointsPerEntry,
                 ChunkOffset = 0,

@@ -24,10 +24,10 @@ namespace PRIRORA.ControlRoomCore.Metering
         /// </summary>
         protected MeterEntryListenerAssignerFunction(FunctionId functionId, string meterFunctionName)
             : base(functionId,
-                DisplayAs.Trigger,
+                DisplayAs.DisplayAsSwitch,
                 LedValueEventArgs.Off,
-                InputValidity.ControlSwitch,
-                OutputValidity.NoOutput,
+                InputValidity.InputValid,
+                OutputValidity.OutputInvalid,
                 DisplayUnits.None,
                 LedColourType.NoIndicator,
                 true)
@@ -35,7 +35,7 @@ namespace PRIRORA.ControlRoomCore.Metering
             // automatically register for peak hold updates on audio fader channels (each channel has a meter)
             AutoEventAssignerControl ctrl = new AutoEventAssignerControl(
                 "Automatic",
-                AssignerRegularity.MeterSlots,
+                AssignerRegularity.PerConsole,
                 0,
                 0);
             ctrl.PrepareChanged += Ctrl_PrepareChanged;

@@ -98,7 +98,7 @@ namespace PRIRORA.ControlRoomCore.Metering
             int dataArrayLength = m_meterValuesCache.MeteringProfile.MaxLegs * numberOfSlots;
             MeterValuesBatchData bd = new MeterValuesBatchData
             {
-                MeterGroup = GuiMeterUtils.GuiMeterGroupFromMeterDomainAndMeterType(m_meterValuesCache.Domain, (short)meterType),
+                MeterGroup = UsbAudioDeviceMeterUtils.GuiMeterGroupFromMeterDomainAndMeterType(m_meterValuesCache.Domain, (short)meterType),
                 MeterDataType = meterType,
                 MaxValueCount = m_meterValuesCache.MeteringProfile.MaxLegs,
                 ChunkSize = dataArrayLength,

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.NetworkTypes;
 using PRIRORA.MeterSlotsLib;
-using PRIRORA.EvratixComms;
+using PRIRORA.DrameTia;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.ControlRoomCore.Metering
@@ -37,28 +37,28 @@ namespace PRIRORA.ControlRoomCore.Metering
         {
             // Bus comp
             {
-                var busCompData = new PluginDataStore(PluginType.PluginTypeBusComp);
+                var busCompData = new PluginDataStore(PluginType.EPT_NativeBusComp);
                 // A 20 ms interval is 50 sends a second, so a frequency of 1 here means every
                 // frame at 50Hz.
-                var busCompSendTimer = new UdpMeterDataSendTimer(GuiMeterUtils.GuiMeterGroupFromPluginType(PluginType.PluginTypeBusComp), busCompData, BusCompTimerUpdateMs); // 50Hz
+                var busCompSendTimer = new UdpMeterDataSendTimer(GuiMeterGroupExtensions.GuiMeterGroupFromPluginType(PluginType.EPT_NativeBusComp), busCompData, BusCompTimerUpdateMs); // 50Hz
                 UdpMeterDataSendTimerStore.Instance.AddSendTimer(busCompSendTimer);
                 // The envelope starts at 0.0 rather than negative infinity, unlike the level
                 // meters below.
-                busCompData.AddMeterType((int)BusCompMeterType.BusCompMeterTypeEnvelope, MaxNumBusCompChannels, 0.0f, false, true, 1 /* Every UDP frame (50Hz) */);
-                m_pluginData.Add(PluginType.PluginTypeBusComp, busCompData);
+                busCompData.AddMeterType((int)BusCompMeterType.BusCompMeterType_GainReduction, MaxNumBusCompChannels, 0.0f, false, true, 1 /* Every UDP frame (50Hz) */);
+                m_pluginData.Add(PluginType.EPT_NativeBusComp, busCompData);
             }
 
             // Channel strip plugins
-            foreach (PluginType pluginType in new[]{ PluginType.PluginTypeChannelStripPerChannel, PluginType.PluginTypeChannelStripPhase, PluginType.PluginTypeChannelStripUsbAudio })
+            foreach (PluginType pluginType in new[]{ PluginType.EPT_NativeChannelStrip, PluginType.EPT_4k_B, PluginType.EPT_4k_E })
             {
                 var pluginData = new PluginDataStore(pluginType);
                 // A 50 ms interval gives 20 sends a second for each channel strip kind.
-                var sendTimer = new UdpMeterDataSendTimer(GuiMeterUtils.GuiMeterGroupFromPluginType(pluginType), pluginData, ChannelStripTimerUpdateMs); // 20Hz
+                var sendTimer = new UdpMeterDataSendTimer(GuiMeterGroupExtensions.GuiMeterGroupFromPluginType(pluginType), pluginData, ChannelStripTimerUpdateMs); // 20Hz
                 UdpMeterDataSendTimerStore.Instance.AddSendTimer(sendTimer);
 
-                // The upper bound is exclusive, so every channel strip meter type numbered below
-                // Balance is registered and Balance itself is not.
-                for (int mType = 0; mType < (int)ChannelStripMeterType.ChannelStripMeterTypeBalance; ++mType)
+                // The upper bound is exclusive, so every channel strip meter type is registered and
+                // the count itself is not.
+                for (int mType = 0; mType < (int)ChannelStripMeterType.NumChannelStripMeterTypes; ++mType)
                 {
                     pluginData.AddMeterType(mType, MaxNumChannelStripDataEntries, float.NegativeInfinity, false, true, 1 /* Every UDP frame (20Hz) */);
                 }
@@ -70,7 +70,7 @@ namespace PRIRORA.ControlRoomCore.Metering
 
             // Meter Plugin
             {
-                var meterPluginData = new PluginDataStore(PluginType.PluginTypeMeterPlugin);
+                var meterPluginData = new PluginDataStore(PluginType.EPT_Meter);
 
                 meterPluginData.AddMeterType((int)MeterPluginMeterType.MeterPluginMeterTypeMeterALevel, MaxNumMeterPluginMeterEntries, float.NegativeInfinity, false, true, 1 /* Every UDP frame (50Hz) */);
                 meterPluginData.AddMeterType((int)MeterPluginMeterType.MeterPluginMeterTypeMeterBLevel, MaxNumMeterPluginMeterEntries, float.NegativeInfinity, false, true, 1 /* Every UDP frame (50Hz) */);
@@ -92,10 +92,10 @@ namespace PRIRORA.ControlRoomCore.Metering
                 // centre point.
                 meterPluginData.AddMeterType((int)MeterPluginMeterType.MeterPluginMeterTypeLissajousPlot, MaxNumMeterPluginLissajousPlotEntries, 0.0f, true, false, 1 /* Every UDP frame (50Hz) */);
 
-                var sendTimer = new UdpMeterDataSendTimer(GuiMeterUtils.GuiMeterGroupFromPluginType(PluginType.PluginTypeMeterPlugin), meterPluginData, MeterPluginTimerMeterUpdateMs); // 50Hz
+                var sendTimer = new UdpMeterDataSendTimer(GuiMeterGroupExtensions.GuiMeterGroupFromPluginType(PluginType.EPT_Meter), meterPluginData, MeterPluginTimerMeterUpdateMs); // 50Hz
                 UdpMeterDataSendTimerStore.Instance.AddSendTimer(sendTimer);
 
-                m_pluginData.Add(PluginType.PluginTypeMeterPlugin, meterPluginData);
+                m_pluginData.Add(PluginType.EPT_Meter, meterPluginData);
             }
             
             // Registration comes last so the meter slots never query this store before every

@@ -3,7 +3,7 @@ using System.Linq;
 using System.IO;
 using ProtoBuf;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
-using PRIRORA.EvratixComms;
+using PRIRORA.DrameTia;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.ControlRoomCore.Metering

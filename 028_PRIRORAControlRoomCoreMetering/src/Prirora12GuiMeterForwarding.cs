@@ -19,7 +19,7 @@ namespace PRIRORA.ControlRoomCore.Metering
         public void InitForwarding()
         {
             //Init the forwarding udp meter timer by calling base method
-            InitGuiMeterForwarding(GuiMeterGroup.Prirora1, new []{0});
+            InitGuiMeterForwarding(GuiMeterGroup.GMG_Prirora12UsbAudioDevice, new []{0});
         }
         /// <summary>
         /// The instance is created on the first read of Instance, not when the type loads.

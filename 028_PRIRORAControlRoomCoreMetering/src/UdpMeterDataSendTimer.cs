@@ -5,7 +5,7 @@ using System.Threading;
 using System.Diagnostics;
 using ProtoBuf;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
-using PRIRORA.EvratixComms;
+using PRIRORA.DrameTia;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using Timer = System.Threading.Timer;
@@ -22,7 +22,7 @@ namespace PRIRORA.ControlRoomCore.Metering
 
         public const int DefaultMeterSendIntervalMs = 100;
         private readonly Timer m_refreshTimer;
-        private readonly long m_metersDestinationHash = Hashing.HashingJuce.GetJuceHash("meters");
+        private readonly long m_metersDestinationHash = UtilsLib.Hashing.HashingJuce.GetJuceHash("meters");
         private IUdpMeterDataSource m_source;
 
         public GuiMeterGroup Group { get; }
@@ -128,7 +128,7 @@ namespace PRIRORA.ControlRoomCore.Metering
         {
             foreach (var listener in m_listeners)
             {
-                listener.SendUdpMessage(EMessageEventType.kMessageEventGui, m_metersDestinationHash, data);
+                listener.SendUdpMessage(EMessageEventType.EMET_DataStream, m_metersDestinationHash, data);
             }
         }
 

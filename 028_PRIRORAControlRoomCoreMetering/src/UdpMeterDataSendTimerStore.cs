@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PRIRORA.CmdInterp;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
-using PRIRORA.EvratixComms;
+using PRIRORA.DrameTia;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.ControlRoomCore.Metering

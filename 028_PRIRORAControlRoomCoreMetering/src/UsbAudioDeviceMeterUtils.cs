@@ -117,11 +117,11 @@ namespace PRIRORA.ControlRoomCore.Metering
         }
 
         public static GuiMeterGroup GuiMeterGroupFromMeterDomainAndMeterType(MeterDomain domain, short meterType) {
-            if (domain == MeterDomain.UsbAudioInputDevice) {
+            if (domain == MeterDomain.UsbAudioDevice) {
                 // Only meter type 0 is mapped for the USB audio domain; anything else asserts and
                 // returns the zero group.
                 if (meterType == 0)
-                    return GuiMeterGroup.USBAudio;
+                    return GuiMeterGroup.GMG_Prirora12UsbAudioDevice;
                 
                 PriroraAssert.Assert(false, "Unknown USB Audio meter type " + meterType.ToString());
                 return 0;

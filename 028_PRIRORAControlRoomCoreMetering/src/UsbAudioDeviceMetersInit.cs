@@ -47,11 +47,11 @@ namespace PRIRORA.ControlRoomCore.Metering
             // The function id includes the device type, so each device type gets its own clear-all
             // command.
             var clearOverloadsFunction = new ClearLatchedOverloadsFunction(
-                new FunctionId($"{deviceType}.ClearAllOverloads", AssignerRegularity.System, 0, 0));
+                new FunctionId($"{deviceType}.ClearAllOverloads", AssignerRegularity.PerConsole, 0, 0));
 
             // Created for its registration side effect only; the instance is not kept here.
             new AllPeakHoldsClearAssignerFunction(
-                new FunctionId($"{deviceType}.ClearAllPeaks", AssignerRegularity.System, 0, 0),
+                new FunctionId($"{deviceType}.ClearAllPeaks", AssignerRegularity.PerConsole, 0, 0),
                 deviceEntries,
                 UsbAudioDeviceMeterPeakHoldManager.Instance);
 
@@ -82,6 +82,16 @@ namespace PRIRORA.ControlRoomCore.Metering
         }
 
         /// <summary>
+        /// The program's PRIRORA 12 meter settings step: the static settings functions, then the
+        /// device's meter entries and the controls that track those functions.
+        /// </summary>
+        public static void InitPrirora12MeterSettings()
+        {
+            InitPrirora12StaticMeterSettings();
+            InitPrirora12DynamicMeterSettings();
+        }
+
+        /// <summary>
         /// Inits the static peak hold settings for prirora12
         /// Note - these are not yoked so dont need to require a restart
         /// </summary>
@@ -90,12 +100,12 @@ namespace PRIRORA.ControlRoomCore.Metering
             //Set the default peak hold, overload hold and ballistics for the device
 
             //Create peak hold duration
-            new MeterSettingRealGenericFunction("Prirora12MeterPeakHoldDuration", 0, AssignerRegularity.System, 0,
+            new MeterSettingRealGenericFunction("Prirora12MeterPeakHoldDuration", 0, AssignerRegularity.PerConsole, 0,
                 new[] { "PkH", "Peak Hold Duration" }, 3d, 0d,
                 1e12, double.NaN, 10d);
 
             //Create overload hold duration function
-            new MeterSettingRealGenericFunction("Prirora12MeterOverloadHoldDuration", 0, AssignerRegularity.System, 0,
+            new MeterSettingRealGenericFunction("Prirora12MeterOverloadHoldDuration", 0, AssignerRegularity.PerConsole, 0,
                 new[] { "OvH", "Overload Hold Duration" }, 1e12, 1e12,
                 1e12, double.NaN, double.NaN);
         }
@@ -118,11 +128,11 @@ namespace PRIRORA.ControlRoomCore.Metering
             // controls will track a function that does not exist.
             var peakHoldCtrl =
                 new FunctionViewerControl(
-                    (FunctionId)new NetworkFunctionId("Prirora12MeterPeakHoldDuration", AssignerRegularity.System, 0, 0,AssignerFunctionLocation.Network), null);
+                    (FunctionId)new NetworkFunctionId("Prirora12MeterPeakHoldDuration", AssignerRegularity.PerConsole, 0, 0,AssignerFunctionLocation.AudioServer), null);
             
             var overloadCtrl =
                 new FunctionViewerControl(
-                    (FunctionId)new NetworkFunctionId("Prirora12MeterOverloadHoldDuration", AssignerRegularity.System, 0, 0,AssignerFunctionLocation.Network), null);
+                    (FunctionId)new NetworkFunctionId("Prirora12MeterOverloadHoldDuration", AssignerRegularity.PerConsole, 0, 0,AssignerFunctionLocation.AudioServer), null);
 
             //Register these controls with the meter settings to track changes and forward these commands to the cgw
             Singleton<MeterSettings>.Instance.RegisterPeakHoldAndOverloadDurationControls(peakHoldCtrl, overloadCtrl, MeterDomain.UsbAudioDevice, 0);

@@ -14,5 +14,16 @@ namespace PRIRORA.MeterSlotsLib {
 
         MeterValuesCache.MeterSlotContents? GetRawPeakOverloadValue(MeterEntry meterEntry);
         bool GetMeterOverload(MeterEntry meterEntry);
+
+        /// <summary>
+        /// Only stores that keep an overload infinite hold (028's plugin data) answer this; the
+        /// others hold none.
+        /// </summary>
+        bool GetMeterOverloadInfiniteHold(MeterEntry meterEntry) => false;
+
+        void GetMeterOverloads(MeterEntry meterEntry, out bool overload, out bool overloadInfiniteHold) {
+            overload = GetMeterOverload(meterEntry);
+            overloadInfiniteHold = GetMeterOverloadInfiniteHold(meterEntry);
+        }
     }
 }

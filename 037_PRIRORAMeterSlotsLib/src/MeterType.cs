@@ -14,6 +14,21 @@ namespace PRIRORA.MeterSlotsLib {
     }
 
     /// <summary>
+    /// Meter type numbers as meter entries carry them (short). 028's USB audio device keeps its
+    /// normalised levels in type 0, the one type its metering profile has.
+    /// </summary>
+    public static class MeterType {
+        public const short MinimumLevelNormalised = 0;
+    }
+
+    /// <summary>
+    /// Layout versions of a device's meter slots; a version-1 profile holds one meter type.
+    /// </summary>
+    public enum SlotVersion {
+        Version1 = 1,
+    }
+
+    /// <summary>
     /// Bit flags, so values combine; SlotVal | Overload is 5.
     /// </summary>
     [Flags]

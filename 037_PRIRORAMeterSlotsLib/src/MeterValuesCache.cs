@@ -98,11 +98,13 @@ namespace PRIRORA.MeterSlotsLib {
             public double Level { get; }
             public double Peak { get; }
             public bool IsOverload { get; }
+            public bool IsOverloadInfiniteHold { get; }
 
-            public MeterSlotContents(double level, double peak, bool isOverload) {
+            public MeterSlotContents(double level, double peak, bool isOverload, bool isOverloadInfiniteHold = false) {
                 Level = level;
                 Peak = peak;
                 IsOverload = isOverload;
+                IsOverloadInfiniteHold = isOverloadInfiniteHold;
             }
         }
 
