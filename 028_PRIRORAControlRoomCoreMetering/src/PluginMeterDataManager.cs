@@ -27,7 +27,7 @@ namespace PRIRORA.ControlRoomCore.Metering {
         /// </summary>
         const int MaxNumChannelStripDataEntries = 2;
 
-        private const MeterDomain PluginMeterDomain = MeterDomain.Plugin;
+        private const MeterDomain PluginMeterDomain = MeterDomain.ControlRoomPlugin;
 
         /// <summary>
         /// Filled only by InitialiseMeterDataStores; every read indexes this dictionary directly,
