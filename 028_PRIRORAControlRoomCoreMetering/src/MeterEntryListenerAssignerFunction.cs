@@ -33,9 +33,11 @@ namespace PRIRORA.ControlRoomCore.Metering
                 true)
         {
             // automatically register for peak hold updates on audio fader channels (each channel has a meter)
+            // The automatic regularity numbers each such control apart, so the assign by id below
+            // finds this control and not another listener's.
             AutoEventAssignerControl ctrl = new AutoEventAssignerControl(
                 "Automatic",
-                AssignerRegularity.PerConsole,
+                AssignerRegularity.PerAutomatic,
                 0,
                 0);
             ctrl.PrepareChanged += Ctrl_PrepareChanged;
