@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Metering;
+using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums;
@@ -160,6 +161,40 @@ namespace ControlRoomCore.Tests
 
             Assert.False(Prirora12Metering.Contents(20).IsOverload);
             Assert.Equal(LedValueEventArgs.Off, shown);
+        }
+
+        private static readonly Lazy<PluginDataManager> s_pluginData = new Lazy<PluginDataManager>(() =>
+        {
+            // As the program's plug-in controller init step does.
+            PluginDataManager.Instance.InitialiseMeterDataStores();
+            return PluginDataManager.Instance;
+        });
+
+        [Fact]
+        public void AMeterPluginsLevelsLandInItsSlot_AndReadBackThroughThePluginMeterDomain()
+        {
+            var pluginData = s_pluginData.Value;
+            pluginData.AddOrResetSlotId(PluginType.EPT_Meter, 2);
+
+            pluginData.NewData(PluginType.EPT_Meter, 2, new PluginMeterDataMessage
+            {
+                PluginType = PluginType.EPT_Meter,
+                DataType = (int)MeterPluginMeterType.MeterPluginMeterTypeMeterALevel,
+                CurrentMeterValues = new[] { -12f, -6f },
+                PeakValues = new[] { -3f, -2f },
+                OverloadValues = new[] { false, true },
+                OverloadInfHoldValues = new[] { false, true },
+            });
+
+            var rightLeg = PluginMeterUtils.GetMeterEntryFromPluginSlotInfo(PluginType.EPT_Meter, (int)MeterPluginMeterType.MeterPluginMeterTypeMeterALevel, 2, 1);
+            var contents = MeterSlots.GetRawPeakOverloadValue(rightLeg).Value;
+            Assert.Equal(SignalFormat.DecibelsFullScale, MeterSlots.GetSignalFormat(rightLeg));
+            Assert.Equal(-6, contents.Level);
+            Assert.Equal(-2, contents.Peak);
+            Assert.True(contents.IsOverload);
+            Assert.True(contents.IsOverloadInfiniteHold);
+            // A slot the meter plugin never added reads as the meter type's default.
+            Assert.Equal(float.NegativeInfinity, pluginData.ReadProcessedMeterValue(PluginType.EPT_Meter, (int)MeterPluginMeterType.MeterPluginMeterTypeMeterALevel, 3, 0));
         }
 
         [Fact]
