@@ -84,8 +84,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 
             switch (messageType)
             {
-                case EMessageEventType.MeterData:
-                case EMessageEventType.MeterDataSampleCentric:
+                case EMessageEventType.EMET_DataStream:
                 {
                     GetHashIdAndPayloadFromMessage(remoteMessage, messageLength, msgIndex, out var hashId, out var protobufData);
                     // If the plugin instance is not yet created, the meter data is discarded, but
@@ -128,12 +127,12 @@ namespace PRIRORA.ControlRoomCore.Plugin
         {
             switch (messageType)
             {
-                case EMessageEventType.ClientCapabilities:
+                case EMessageEventType.EMET_ClientCapabilities:
                     // We're expecting a config message, so log it and create the interface
                     ProcessClientCapabilitiesMsg(protobufData);
                     break;
 
-                case EMessageEventType.RegisterFunction:
+                case EMessageEventType.EMET_RegisterForPluginEventArg:
                 {
                     // The field is copied to a local once so that the null check and the call use
                     // the same instance.
@@ -147,7 +146,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
                 }
                 break;
 
-                case EMessageEventType.PrepareEventArgs:
+                case EMessageEventType.EMET_PrepareArgsUpdate:
                 {
                     var pluginInstance = m_pluginInstance;
                     if (pluginInstance == null)
@@ -159,7 +158,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
                 }
                 break;
 
-                case EMessageEventType.ValueEventArgs:
+                case EMessageEventType.EMET_ValueArgsUpdate:
                 {
                     var pluginInstance = m_pluginInstance;
                     if (pluginInstance == null)
@@ -249,7 +248,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
                 m_serverConfigMessage.Regular = (int)regular;
             }
             // Send notification of the client config message event
-            SendNewMessage(EMessageEventType.CoreConfig, s_systemMessageHash, m_serverConfigMessage.SerialiseThis());
+            SendNewMessage(EMessageEventType.EMET_ServerConfigMessage, s_systemMessageHash, m_serverConfigMessage.SerialiseThis());
         }
 
         public override void Show(string preamble)

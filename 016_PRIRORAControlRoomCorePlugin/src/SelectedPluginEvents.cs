@@ -13,7 +13,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 		/// displays.
 		/// </summary>
 		public SelectedPluginRegularityRegularAssignerFunction(FunctionId functionId, string[] legends = null) :
-			base(functionId, DisplayAs.SelectedPluginIndex, RegularityRegularValueEventArgs.NotSet, InputValidity.SelectedPluginIndex, OutputValidity.SelectedPluginIndex, DisplayUnits.SelectArg, LedColourType.Normal, noDelay: true)
+			base(functionId, DisplayAs.DisplayAsRegularityAndRegular, RegularityRegularValueEventArgs.NotSet, InputValidity.InputValid, OutputValidity.OutputValid, DisplayUnits.DisplayUnitsUnknown, LedColourType.Normal, noDelay: true)
 		{
 			if (legends != null) 
 				AddLegends(legends);
@@ -25,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 		/// </summary>
 		public RegularityRegularValueEventArgs PluginRegularityRegularArgs => LastDisplayedValue as RegularityRegularValueEventArgs ?? RegularityRegularValueEventArgs.NotSet;
 
-		protected override void Input(ValueEventArgs e)
+		protected internal override void Input(ValueEventArgs e)
 		{
 			// Only selection values are echoed to the displays. Any other argument type is an
 			// assertion failure.

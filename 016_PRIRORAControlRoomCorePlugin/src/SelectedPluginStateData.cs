@@ -63,7 +63,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 					PluginSideSelectionState.SendToDisplays(senderFunction.LastDisplayedValue);
 				}
 
-				var selectionOrigin = isPluginSideFunction ? SelectionOrigin.PluginSide : SelectionOrigin.CoreSide;
+				var selectionOrigin = isPluginSideFunction ? SelectionOrigin.DawPlugin : SelectionOrigin.StripControls;
 				PluginIsSelectedChange?.Invoke(this,
 					new PluginSelectionChangeEventArgs(senderFunction.Regularity, senderFunction.Regular, true, selectionOrigin));
 			}

@@ -24,6 +24,11 @@ namespace PRIRORA.AssignerLib
         #region Instance data
 
         private readonly int? m_minNumSteps;
+        /// <summary>
+        /// Scales encoder deltas on the real function (its TravelMultiplier); 1 leaves them as
+        /// they are.
+        /// </summary>
+        private readonly double m_customDeltaOffsetScaling;
         private List<TEnum> m_validEnumValues;
         private readonly object m_valueRangeLock = new object();
         private const double MinRealValue = 0.0D;
@@ -51,9 +56,10 @@ namespace PRIRORA.AssignerLib
                     realFunctionName, minNumSteps)
         {
         }
-        public EnumToReal(FunctionId enumFunctionId, string realFunctionName, int? minNumSteps = null)
+        public EnumToReal(FunctionId enumFunctionId, string realFunctionName, int? minNumSteps = null, double customDeltaOffsetScaling = 1.0)
         {
             m_minNumSteps = minNumSteps;
+            m_customDeltaOffsetScaling = customDeltaOffsetScaling;
 
             m_validEnumValues = new List<TEnum>();
             // The range must exist before the controls are created, since events may map values as
@@ -359,6 +365,7 @@ namespace PRIRORA.AssignerLib
                     // Travel and scale are the same, so a knob position is the index directly.
                     realPrepareArgs.TravelMin = realPrepareArgs.ScaledMin = MinRealValue;
                     realPrepareArgs.TravelMax = realPrepareArgs.ScaledMax = m_adaptor.m_maxRealValue;
+                    realPrepareArgs.TravelMultiplier = m_adaptor.m_customDeltaOffsetScaling;
                 }
 
                 base.CollatePrepareData();

@@ -4,13 +4,12 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using PRIRORA.AssignerLib;
-using PRIRORA.Constants;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf.EventArg;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Utils;
 using PRIRORA.UtilsLib;
 using ProtoBuf;
-using PRIRORA.EvratixComms;
+using PRIRORA.DrameTia;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib.Hashing;
 
@@ -169,7 +168,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                 // Gesture messages use their own hash id and are handled before the parameter id
                 // check, so they are never treated as values. Only BeginGesture is forwarded.
                 PluginGestureValueEventArgs gestureEventArgs = Serializer.Deserialize<PluginGestureValueEventArgs>(memStream);
-                if (gestureEventArgs.GestureEvent == GestureEventType.BeginGesture)
+                if (gestureEventArgs.GestureEvent == GestureEventType.GET_GestureBeginEvent)
                 {
                     s_queue.Enqueue(new PluginGestureBeginData(this));
                 }
@@ -256,7 +255,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
         /// Input is ignored until the plugin has marked input as Valid. Touch events only update
         /// adjustment state and are never sent to the plugin.
         /// </summary>
-        protected sealed override void Input(ValueEventArgs e)
+        protected internal sealed override void Input(ValueEventArgs e)
         {
             if ((PrepareData != null) &&
                 (PrepareData.InputValid == InputValidity.Valid))
@@ -417,7 +416,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
 
                     if (conn.Connected)
                     {
-                        bool rc = conn.SendNewMessage(EMessageEventType.CxAvWidgetMessage, sendTo, bytes);
+                        bool rc = conn.SendNewMessage(EMessageEventType.EMET_ValueArgsUpdate, sendTo, bytes);
                         if (!rc)
                         {
                             s_trace.TraceEvent(TraceEventType.Error, 0, string.Format("SendToPlugin: Failed for [{0}]", Id));

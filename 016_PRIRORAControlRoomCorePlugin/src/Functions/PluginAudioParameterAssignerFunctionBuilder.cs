@@ -44,7 +44,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                 {
                     // A switch gets no companion objects. Unlike most other types, it has no
                     // Reset. switch.
-                    case PluginAssignerFunctionType.Switch:
+                    case PluginAssignerFunctionType.PAFT_SwitchLed:
                         function = new PluginSwitchLedAssignerFunction(functionId);
 
                         // Legacy clear latch function removed - this is now handled internally (errors are cleared on next revert or next selection change - a legacy reset will only do the first part)
@@ -57,7 +57,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // discarded. They are keyed only by function.Id plus a name prefix such as
                     // "Reset.", so two functions that share a name would also share companion
                     // names.
-                    case PluginAssignerFunctionType.Real:
+                    case PluginAssignerFunctionType.PAFT_RealValue:
                         function = new PluginRealAssignerFunction(functionId);
 
                         // Plus legacy clear latch function
@@ -67,7 +67,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Text needs no coupling.
-                    case PluginAssignerFunctionType.Text:
+                    case PluginAssignerFunctionType.PAFT_Text:
                         function = new PluginTextAssignerFunction(functionId);
 
                         // Done
@@ -77,7 +77,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // the default step scaling, not the tenth-of-travel scaling used by the meter
                     // lists further down. Changing them to the custom scaling would alter how far
                     // each knob turn moves.
-                    case PluginAssignerFunctionType.BusCompAttack:
+                    case PluginAssignerFunctionType.PAFT_BusCompAttack:
                         function = new PluginEnumFromRealAssignerFunction<PluginBusCompAttack>(functionId, PluginProtobufTypeUtils.GetValidPluginBusCompAttackEntries());
 
                         // Configure real for this enum
@@ -91,7 +91,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
 
                     // Same pattern as attack: a list choice, a knob with default scaling, and a
                     // reset.
-                    case PluginAssignerFunctionType.BusCompRelease:
+                    case PluginAssignerFunctionType.PAFT_BusCompRelease:
                         function = new PluginEnumFromRealAssignerFunction<PluginBusCompRelease>(functionId, PluginProtobufTypeUtils.GetValidPluginBusCompReleaseEntries());
 
                         // Configure real for this enum
@@ -105,7 +105,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
 
                     // Same pattern as attack: a list choice, a knob with default scaling, and a
                     // reset.
-                    case PluginAssignerFunctionType.BusCompRatio:
+                    case PluginAssignerFunctionType.PAFT_BusCompRatio:
                         function = new PluginEnumFromRealAssignerFunction<PluginBusCompRatio>(functionId, PluginProtobufTypeUtils.GetValidPluginBusCompRatioEntries());
 
                         // Configure real for this enum
@@ -119,7 +119,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
 
                     // The 4k compressor ratio follows the bus compressor pattern with its own list
                     // of valid entries.
-                    case PluginAssignerFunctionType.FourKBCompRatio:
+                    case PluginAssignerFunctionType.PAFT_4kBCompRatio:
                         function = new PluginEnumFromRealAssignerFunction<Plugin4kBCompRatio>(functionId, PluginProtobufTypeUtils.GetValidPlugin4kBCompRatioEntries());
 
                         // Configure real for this enum
@@ -132,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same pattern as the 4k ratio.
-                    case PluginAssignerFunctionType.FourKBCompRelease:
+                    case PluginAssignerFunctionType.PAFT_4kBCompRelease:
                         function = new PluginEnumFromRealAssignerFunction<Plugin4kBCompRelease>(functionId, PluginProtobufTypeUtils.GetValidPlugin4kBCompReleaseEntries());
 
                         // Configure real for this enum
@@ -145,7 +145,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // The 4k gate release follows the same pattern as the compressor list choices.
-                    case PluginAssignerFunctionType.FourKBGateRelease:
+                    case PluginAssignerFunctionType.PAFT_4kBGateRelease:
                         function = new PluginEnumFromRealAssignerFunction<Plugin4kBGateRelease>(functionId, PluginProtobufTypeUtils.GetValidPlugin4kBGateReleaseEntries());
 
                         // Configure real for this enum
@@ -160,7 +160,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // Routing type is the only list choice built with no knob coupling and no
                     // reset. It can only be changed through the function itself, and it has no
                     // Real. or Reset. companion.
-                    case PluginAssignerFunctionType.ChannelStripRoutingType:
+                    case PluginAssignerFunctionType.PAFT_ChannelStripRouting:
                         function = new PluginEnumFromRealAssignerFunction<ChannelStripRoutingType>(functionId, PluginProtobufTypeUtils.GetValidPluginChannelStripRoutingTypeEntries());
 
                         // No legacy clear latch function or Real coupling
@@ -171,7 +171,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // knob moves EnumEncoderTravelFractionPerStep of its travel, so a full turn
                     // covers about ten entries instead of the default scaling. For example, with
                     // 0.1 per step, four steps of the knob move four entries down the list.
-                    case PluginAssignerFunctionType.MeterPluginAnalogueMetersMode:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginAnalogueMetersMode:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginAnalogueMetersMode>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginAnalogueMetersModeEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -184,7 +184,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginAnalogueMetersVUOffset:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginAnalogueMetersVUOffset:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginAnalogueMetersVUOffset>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginAnalogueMetersVUOffsetEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -197,7 +197,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginAnalogueMetersPeakHold:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginAnalogueMetersPeakHold:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginAnalogueMetersPeakHold>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginAnalogueMetersPeakHoldEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -210,7 +210,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginAnalogueMetersDualFormat:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginAnalogueMetersDualFormat:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginAnalogueMetersDualFormat>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginAnalogueMetersDualFormatEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -223,7 +223,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginDigitalMetersPeakHold:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginDigitalMetersPeakHold:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginDigitalMetersPeakHold>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginDigitalMetersPeakHoldEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -236,7 +236,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginDigitalMetersType:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginDigitalMetersType:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginDigitalMetersType>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginDigitalMetersTypeEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -249,7 +249,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginLissajousFadeTime:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginLissajousFadeTime:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginLissajousFadeTime>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginLissajousFadeTimeEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -262,7 +262,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaPeakHold:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRtaPeakHold:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaPeakHold>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaPeakHoldEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -275,7 +275,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaSource:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRtaSource:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaSource>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaSourceEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -288,7 +288,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaWeighting:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRtaWeighting:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaWeighting>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaWeightingEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -301,7 +301,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaAveraging:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRtaAveraging:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaAveraging>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaAveragingEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -314,7 +314,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaScaleTop:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRtaScaleTop:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaScaleTop>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaScaleTopEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -327,7 +327,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaScaleBottom:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRtaScaleBottom:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaScaleBottom>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaScaleBottomEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -340,7 +340,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPluginRtaSelectedBand:
+                    case PluginAssignerFunctionType.PAFT_MeterPluginRTASelectedBand:
                         function = new PluginEnumFromRealAssignerFunction<MeterPluginRtaSelectedBand>(functionId, PluginProtobufTypeUtils.GetValidMeterPluginRtaSelectedBandEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -353,7 +353,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Same meter pattern: tenth-of-travel knob plus reset.
-                    case PluginAssignerFunctionType.MeterPlugin360View:
+                    case PluginAssignerFunctionType.PAFT_MeterPlugin360View:
                         function = new PluginEnumFromRealAssignerFunction<MeterPlugin360View>(functionId, PluginProtobufTypeUtils.GetValidMeterPlugin360ViewEntries());
 
                         // Custom mode for the discrete real coupling to reduce the step change to about 10% of the spin range
@@ -366,21 +366,21 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Plain integer values need no coupling and no reset.
-                    case PluginAssignerFunctionType.Int:
+                    case PluginAssignerFunctionType.PAFT_IntValue:
                         function = new PluginIntAssignerFunction(functionId);
 
                         // Done
                         break;
 
                     // Same as Int: no coupling and no reset.
-                    case PluginAssignerFunctionType.Int64:
+                    case PluginAssignerFunctionType.PAFT_Int64Value:
                         function = new PluginInt64AssignerFunction(functionId);
 
                         // Done
                         break;
 
                     // Preset lists get no companions.
-                    case PluginAssignerFunctionType.PresetList:
+                    case PluginAssignerFunctionType.PAFT_PresetList:
                         function = new PluginPresetListAssignerFunction(functionId);
 
                         // Done
@@ -389,7 +389,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // Scroll pairs with a switch named "Next." that feeds a delta of 1 for each
                     // press. The switch only ever steps forward, so a backward step would need a
                     // second coupling.
-                    case PluginAssignerFunctionType.Scroll:
+                    case PluginAssignerFunctionType.PAFT_ScrollValue:
                         function = new PluginScrollAssignerFunction(functionId);
 
                         // Plus direction button coupling to deltas
@@ -399,13 +399,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                         break;
 
                     // Meter configuration gets no companions.
-                    case PluginAssignerFunctionType.MeterConfig:
+                    case PluginAssignerFunctionType.PAFT_MeterConfiguration:
                         function = new PluginMeterConfigAssignerFunction(functionId);
 
                         // Done
                         break;
                     // Curve data gets no companions.
-                    case PluginAssignerFunctionType.CurveData:
+                    case PluginAssignerFunctionType.PAFT_CurveData:
                         function = new PluginCurveDataAssignerFunction(functionId);
 
                         // Done
@@ -414,11 +414,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // mode. Its switch, knob and reset companions are all created from the same
                     // function Id, each under a different name. The order is switch, then real,
                     // then reset.
-                    case PluginAssignerFunctionType.FourKEEqColour:
+                    case PluginAssignerFunctionType.PAFT_4kEEqColour:
                         function = new PluginEnumFromRealAssignerFunction<Plugin4kEEqColour>(functionId, PluginProtobufTypeUtils.GetValid4kEEqColours());
 
-                        // Configure switch for this enum (with legacy LED hints to show "scrolling causes auditioning")
-                        new EnumToSwitch<Plugin4kEEqColour>(function.Id, $"{function.Id.Name}.Switch", customLegendMode: EnumToSwitch<Plugin4kEEqColour>.LegendMode.LegacyHints);
+                        // Configure switch for this enum (the legacy LED hints legend mode, to show "scrolling causes auditioning", is not in EnumToSwitch)
+                        new EnumToSwitch<Plugin4kEEqColour>(function.Id, $"{function.Id.Name}.Switch");
 
                         // Configure real for this enum
                         new EnumToReal<Plugin4kEEqColour>(function.Id, $"Real.{function.Id.Name}", customDeltaOffsetScaling: EnumEncoderTravelFractionPerStep);
@@ -431,7 +431,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
 
                     // Width mode gets a switch with the default legend mode, plus the same
                     // tenth-of-travel knob and the reset companion that the meter lists use.
-                    case PluginAssignerFunctionType.ChanStripsWidthMode:
+                    case PluginAssignerFunctionType.PAFT_ChanStripsWidthMode:
                         function = new PluginEnumFromRealAssignerFunction<ChanStripsWidthMode>(functionId, PluginProtobufTypeUtils.GetValidChannelStripWidthModeEntries());
 
                         // Configure switch for this enum

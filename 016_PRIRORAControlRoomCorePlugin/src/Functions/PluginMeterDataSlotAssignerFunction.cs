@@ -13,13 +13,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
         public int AssignedMeterDataSlot { get; }
 
         protected PluginMeterDataSlotAssignerFunction(string name, AssignerRegularity regularity,
-            int regular, int index, DisplayAs displayAs = DisplayAs.Unknown, OutputValidity outputValid = OutputValidity.Always) 
-            : base(name, regularity, regular, index, displayAs, null, InputValidity.Always, outputValid)
+            int regular, int index, DisplayAs displayAs = DisplayAs.DisplayAsUnknown, OutputValidity outputValid = OutputValidity.OutputValid) 
+            : base(name, regularity, regular, index, displayAs, null, InputValidity.InputValid, outputValid)
         {
             AssignedMeterDataSlot = regular;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             PriroraAssert.Assert(false,"PluginMeterDataSlotAssignerFunction received unexpected input.");
         }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums;
+using PRIRORA.NetworkTypes.Enums.DawControl;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 
@@ -70,7 +71,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                 if (!plugin.Equals(newPlugin))
                 {
                     // ignore incompletely specified plugins
-                    var correctHost = plugin.Host == DawControl.PluginHost.Metering ? plugin.TrackName != null : true;
+                    var correctHost = plugin.Host == PluginHost.Metering ? plugin.TrackName != null : true;
                     if (correctHost && plugin.InitialisedForDisplaying && !plugin.HasInvalidData)
                     {
                         if (PluginProxyEx.UniqueIdPositionAndGroupIdMatches(plugin, newPlugin))
@@ -168,7 +169,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             if (sender is DawPluginProxy proxy)
             {
                 // Ordering can only switch from manual to host-driven here, never back.
-                if (PluginOrdering == OrderingScheme.Manually && proxy.Ordering == OrderingScheme.AutomaticByDaw)
+                if (PluginOrdering == OrderingScheme.ManualByGui && proxy.Ordering == OrderingScheme.AutomaticByDaw)
                 {
                     ConnectedPluginStore.s_trace.TraceEvent(
                         TraceEventType.Information,
@@ -186,7 +187,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                 daw.OrderingChanged -= ProxyOnOrderingSchemeChanged;
                 // Under manual ordering the remaining positioned plugins are cached with the
                 // deleted one so it can later be restored near its neighbours.
-                if (PluginOrdering == OrderingScheme.Manually)
+                if (PluginOrdering == OrderingScheme.ManualByGui)
                 {
                     var positionedPlugins = GetDisplayablePlugins().Where(p => p.DisplayPosition > 0)
                         .OrderBy(p => p.DisplayPosition).ToList();

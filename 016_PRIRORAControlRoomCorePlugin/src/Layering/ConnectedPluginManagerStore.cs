@@ -34,7 +34,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 // One such function is made per host, but it is only handed to the ChannelStrip
                 // entry. Every other plugin type receives null in its place.
-                ReadonlyBoolAssignerFunction supportsPluginWrapperConfigFunc = new ReadonlyBoolAssignerFunction("CurrentPluginsSupportVst3Extensions", AssignerRegularity.Local, hostRegular);
+                ReadonlyBoolAssignerFunction supportsPluginWrapperConfigFunc = new ReadonlyBoolAssignerFunction("CurrentPluginsSupportVst3Extensions", AssignerRegularity.PerControlledDaw, hostRegular);
 
                 foreach (HostedPluginType pluginType in HostedPluginTypeEx.ValidHostedPluginTypes)
                 {
@@ -42,13 +42,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
                     //  Make functions for this host/pluginType pair.
                     ReadonlyPluginInformationListAssignerFunction pluginInformationListFunc =
-                        new ReadonlyPluginInformationListAssignerFunction(new FunctionId($"ConnectedPluginManager.{pluginType}", AssignerRegularity.Local, hostRegular));
+                        new ReadonlyPluginInformationListAssignerFunction(new FunctionId($"ConnectedPluginManager.{pluginType}", AssignerRegularity.PerControlledDaw, hostRegular));
 
                     PluginSlotManipulatorAssignerFunction controlFunc =
-                        new PluginSlotManipulatorAssignerFunction(new FunctionId($"PluginSlotManipulator.{pluginType}", AssignerRegularity.Local, hostRegular));
+                        new PluginSlotManipulatorAssignerFunction(new FunctionId($"PluginSlotManipulator.{pluginType}", AssignerRegularity.PerControlledDaw, hostRegular));
 
                     ReadonlyStringAssignerFunction pluginFilenameFuncForMismatch =
-                        new ReadonlyStringAssignerFunction($"PluginWrapperMismatch.{pluginType}", AssignerRegularity.Local, hostRegular);
+                        new ReadonlyStringAssignerFunction($"PluginWrapperMismatch.{pluginType}", AssignerRegularity.PerControlledDaw, hostRegular);
 
                     // Add throws on a duplicate key, so ValidHostedPluginTypes and
                     // PluginDawHostRegulars must not repeat values.
@@ -114,7 +114,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             // A regularity that maps to Unknown returns null without a warning. Only a known type
             // with no manager is traced.
             var pluginType = HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(pluginRegularity);
-            if (pluginType != HostedPluginType.Unknown)
+            if (pluginType != HostedPluginType.NotSet)
             {
                 var hostAndPlugin = new HostAndPlugin(host.Regular, pluginType);
 

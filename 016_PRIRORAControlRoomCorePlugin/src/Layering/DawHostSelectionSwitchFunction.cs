@@ -19,11 +19,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         public DawHostSelectionSwitchFunction(FunctionId functionId, SelectedDawHostRegularFunction selectedDawHostRegularFunction) :
             base(
                 functionId,
-                DisplayAs.Analogue,
+                DisplayAs.DisplayAsSwitch,
                 LedValueEventArgs.Off,
-                InputValidity.Control,
-                OutputValidity.Control,
-                DisplayUnits.State,
+                InputValidity.InputValid,
+                OutputValidity.OutputValid,
+                DisplayUnits.DisplayUnitsUnknown,
                 LedColourType.State)
         {
             // Starts fully disabled until SetFunctionEnableState turns it on.
@@ -64,12 +64,12 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             }
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchArgs)
             {
                 // Held also selects, so a held switch resends the selection.
-                if (switchArgs.SwitchValue == SwitchEventType.Pressed || switchArgs.SwitchValue == SwitchEventType.Held)
+                if (switchArgs.SwitchValue == SwitchEventType.Press || switchArgs.SwitchValue == SwitchEventType.Held)
                 {
                     m_selectedDawHostRegularFunction.SendValue(Regular);
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using PRIRORA.ControlRoomCore.Comms.DawTrackIndex;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums.DawControl;
 using PRIRORA.NetworkTypes.LogitonixAssignerArgs;
@@ -375,7 +374,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
                 // Fix to GH-1144 (Protools cannot change L/R mono-mono group order)
                 if (intValueEventArgs != null
                     && !IsUnsolicitedParameterChange(e)
-                    && Ordering == OrderingScheme.Automatic
+                    && Ordering == OrderingScheme.ManualByGui
                     && intValueEventArgs.IntValue > 0) {
                     SetDisplayPosition(intValueEventArgs.IntValue);
                 }
@@ -402,14 +401,14 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         /// Only Automatic-ordered plugins can be flagged; DAW-ordered ones are left alone.
         /// </summary>
         public void MarkAsDuplicate() {
-            if (Ordering == OrderingScheme.Automatic) {
+            if (Ordering == OrderingScheme.ManualByGui) {
                 s_trace.TraceEvent(TraceEventType.Information, $"MarkAsDuplicate for {PluginRegularAndRegularity}");
                 m_isDuplicate = true;
             }
         }
 
         public void MarkAsInvalidSessionData() {
-            if (Ordering == OrderingScheme.Automatic) {
+            if (Ordering == OrderingScheme.ManualByGui) {
                 s_trace.TraceEvent(TraceEventType.Information, $"MarkAsInvalidSessionData for {PluginRegularAndRegularity}");
                 m_hasInvalidSessionData = true;
             }
@@ -423,7 +422,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         public void ResetInvalidDataFlags() {
             // Flags are cleared only under Automatic ordering, the same scheme that can set them.
             // Flags held in deleted data are untouched.
-            if (Ordering == OrderingScheme.Automatic) {
+            if (Ordering == OrderingScheme.ManualByGui) {
                 m_isDuplicate = false;
                 m_hasInvalidSessionData = false;
             }
@@ -435,7 +434,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         /// </summary>
         private void CheckAndUpdateOrderingScheme(int trackIndexValue) {
             if (Ordering != OrderingScheme.AutomaticByDaw) {
-                OrderingScheme newScheme = trackIndexValue > 0 ? OrderingScheme.AutomaticByDaw : OrderingScheme.Automatic;
+                OrderingScheme newScheme = trackIndexValue > 0 ? OrderingScheme.AutomaticByDaw : OrderingScheme.ManualByGui;
                 if (newScheme != Ordering) {
                     Ordering = newScheme;
                     OrderingChanged?.Invoke(this, EventArgs.Empty);
@@ -465,7 +464,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
                 displayName = DisplayPosition > 0 ? $"Track {DisplayPosition}" : "----";
             }
             // External process plugins (hosted in Pro Tools for example) should use it's own Wrapper name, not the host track name.
-            if (Host == PluginHost.NativeAaxProHost && InstantiationData.WrapperType == PluginWrapperType.HostedWrapped) {
+            if (Host == PluginHost.ProTools && InstantiationData.WrapperType == PluginWrapperType.HostAax) {
                 // A hosted wrapper under the native AAX host keeps a non-empty host name over the
                 // generated one.
                 if (!string.IsNullOrEmpty(TrackName)) {
@@ -484,9 +483,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         public bool HostDoesNotSendTrackNames() {
             // True for AU3 app extension wrappers, and for hosted wrappers under any host other
             // than AUHostV2.
-            return InstantiationData.WrapperType == PluginWrapperType.NativeAu3Appex
-                   || (InstantiationData.Host != PluginHost.AUHostV2 &&
-                       InstantiationData.WrapperType == PluginWrapperType.HostedWrapped);
+            return InstantiationData.WrapperType == PluginWrapperType.HostAu
+                   || (InstantiationData.Host != PluginHost.LogicPro &&
+                       InstantiationData.WrapperType == PluginWrapperType.HostAax);
         }
 
         /// <summary>

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.Enums.DawControl.PluginCommsCommands;
 using PRIRORA.Severity;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering
 {

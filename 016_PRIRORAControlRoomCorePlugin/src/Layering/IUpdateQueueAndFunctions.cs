@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PRIRORA.NetworkTypes;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering
 {

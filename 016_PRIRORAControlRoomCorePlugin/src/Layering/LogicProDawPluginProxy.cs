@@ -1,4 +1,3 @@
-using PRIRORA.ControlRoomCore.Comms.DawTrackIndex;
 using PRIRORA.NetworkTypes;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering {

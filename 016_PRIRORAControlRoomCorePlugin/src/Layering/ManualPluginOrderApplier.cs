@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering
 {

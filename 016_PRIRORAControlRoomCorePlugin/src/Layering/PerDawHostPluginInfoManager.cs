@@ -37,7 +37,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// Publishes the sorted list of active host regulars, and PluginDawHostSelection listens to
         /// it to choose and enable hosts.
         /// </summary>
-        private readonly ReadonlyIntListAssignerFunction m_activeHostsListFunction = new ReadonlyIntListAssignerFunction("ActivePluginDawHostRegulars", AssignerRegularity.AppInstance1, 0, 0, new List<int>());
+        private readonly ReadonlyIntListAssignerFunction m_activeHostsListFunction = new ReadonlyIntListAssignerFunction("ActivePluginDawHostRegulars", AssignerRegularity.NotSet, 0, 0, new List<int>());
         
         private PerDawHostPluginInfoManager()
         {
@@ -112,7 +112,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 RegularAndRegularity regularAndRegularity = regularityRegularValueEventArgs.RegularAndRegularity;
                 // A NotSet id cannot be looked up in any host, so it is only logged.
-                if (regularAndRegularity.Equals(RegularAndRegularity.NotSet))
+                if (regularAndRegularity.Equals(RegularAndRegularity.Empty))
                 {
                     s_trace.TraceEvent(TraceEventType.Error, 0, $"OnPluginInstanceConnectionComplete: Invalid plugin Regular/Regularity:[{regularityRegularValueEventArgs}]");
                     return;
@@ -137,7 +137,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             lock (m_lock)
             {
                 RegularAndRegularity regularAndRegularity = pluginDisconnectingEventArgs.RegularAndRegularity;
-                if (regularAndRegularity.Equals(RegularAndRegularity.NotSet))
+                if (regularAndRegularity.Equals(RegularAndRegularity.Empty))
                 {
                     s_trace.TraceEvent(TraceEventType.Error, 0, $"OnPluginInstanceDisconnecting: Invalid plugin Regular/Regularity:[{pluginDisconnectingEventArgs}]");
                     return;
@@ -206,7 +206,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             int hostRegular = InvalidDawHostRegular;
             HostedPluginType pluginType = HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(args.Regularity);
             PerDawHostPluginInfo specificHost = m_hostInfos.Values.FirstOrDefault(host => host.HostType == args.Host && host.ExpectedPluginTypes.Contains(pluginType));
-            PerDawHostPluginInfo anyHost      = m_hostInfos.Values.FirstOrDefault(host => host.HostType == PluginHost.AnyHost && host.ExpectedPluginTypes.Contains(pluginType));
+            PerDawHostPluginInfo anyHost      = m_hostInfos.Values.FirstOrDefault(host => host.HostType == PluginHost.GenericDawHost && host.ExpectedPluginTypes.Contains(pluginType));
             if (specificHost != null)
             {
                 hostRegular = specificHost.Regular;

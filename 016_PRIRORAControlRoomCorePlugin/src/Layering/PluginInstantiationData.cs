@@ -81,11 +81,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
     public class PluginMoveData : PluginUpdateData
     {
         /// <summary>
-        /// A move names no single plugin, so the base gets RegularAndRegularity.NotSet. Source and
+        /// A move names no single plugin, so the base gets RegularAndRegularity.Empty. Source and
         /// Dest are positions, not plugin identities.
         /// </summary>
         public PluginMoveData(int source, int dest):
-            base(RegularAndRegularity.NotSet)
+            base(RegularAndRegularity.Empty)
         {
             Source = source;
             Dest = dest;
@@ -109,7 +109,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// <summary>
         /// Acts purely as a marker: the type itself is the request, so no plugin identity is set.
         /// </summary>
-        public NumberAllPluginsByInstantiationTimeData() : base(RegularAndRegularity.NotSet) { }
+        public NumberAllPluginsByInstantiationTimeData() : base(RegularAndRegularity.Empty) { }
         public override string ToString()
         {
             return "NumberAllPluginsByInstantiationTimeData";
@@ -125,7 +125,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// <summary>
         /// CheckCancelled starts false and can only be changed by the sender after construction.
         /// </summary>
-        public CheckPluginsData() : base(RegularAndRegularity.NotSet) { }
+        public CheckPluginsData() : base(RegularAndRegularity.Empty) { }
         public override string ToString()
         {
             return $"CheckPluginsData CheckCancelled {CheckCancelled}";

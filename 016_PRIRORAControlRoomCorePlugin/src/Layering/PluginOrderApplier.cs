@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering
 {

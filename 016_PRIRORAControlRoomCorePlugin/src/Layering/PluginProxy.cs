@@ -192,7 +192,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             switch (CurInitStatus)
             {
-                case PluginInitStatus.Uninitialised:
+                case PluginInitStatus.NewlyConnected:
                     SetInitStatus(PluginInitStatus.Initialising);
                     break;
 

@@ -40,7 +40,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 // The first value not answering a send is unsolicited; after that, other values
                 // count as subsequent.
-                LastRxStatus = LastRxStatus == RxValueStatus.NoValueReceived ? RxValueStatus.UnsolicitedValue : RxValueStatus.SubsequentValue;
+                LastRxStatus = LastRxStatus == RxValueStatus.Unset ? RxValueStatus.UnsolicitedValue : RxValueStatus.SubsequentValue;
             }
 
             s_trace.TraceEvent(TraceEventType.Information, 0, $"ReceiveCurValueFromPlugin {m_proxy.PluginRegular} called for {Param} with {oldVal}->{CurPluginValue} Status {LastRxStatus} LastSendValue {LastSendValue}");

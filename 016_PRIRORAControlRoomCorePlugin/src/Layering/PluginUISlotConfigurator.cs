@@ -12,6 +12,7 @@ using PRIRORA.UtilsLib;
 using PluginInstanceValueEventArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs.PluginInstanceValueEventArgs;
 using PRIRORA.ControlRoomCore.Plugin.Comms;
 using PRIRORA.ControlRoomCore.Constants;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering
 {
@@ -32,9 +33,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                     HostAndPlugin hostAndPlugin = new HostAndPlugin(hostRegular, hostedPluginType);
                     // The function name holds the plugin type and the host regular, so each host
                     // and type pair gets distinct slot list and manipulator IDs.
-                    FunctionId slotListFunctionId = new FunctionId($"ConnectedPluginManager.{hostedPluginType}", AssignerRegularity.ROHost, hostRegular);
+                    FunctionId slotListFunctionId = new FunctionId($"ConnectedPluginManager.{hostedPluginType}", AssignerRegularity.PerControlledDaw, hostRegular);
                     ReadonlyPluginInformationListAssignerFunction slotFun = new ReadonlyPluginInformationListAssignerFunction(slotListFunctionId);
-                    FunctionId slotManipulatorFunctionId = new FunctionId($"PluginSlotManipulator.{hostedPluginType}", AssignerRegularity.ROHost, hostRegular);
+                    FunctionId slotManipulatorFunctionId = new FunctionId($"PluginSlotManipulator.{hostedPluginType}", AssignerRegularity.PerControlledDaw, hostRegular);
                     PluginSlotManipulatorAssignerFunction manipFun = new PluginSlotManipulatorAssignerFunction(slotManipulatorFunctionId);
                     m_perHostAndPluginFunctions.Add(hostAndPlugin, new ConfigAndInfoFunctions(slotFun, manipFun));
                 }
@@ -95,7 +96,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             HostedPluginType hostedPluginType = HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(pluginRegularity);
             // Regularities that map to no known plugin type return null without a warning.
-            if (hostedPluginType != HostedPluginType.Unknown)
+            if (hostedPluginType != HostedPluginType.NotSet)
             {
                 HostAndPlugin hostAndPlugin = new HostAndPlugin(host.Regular, hostedPluginType);
                 if (m_perHostAndPluginManagers.TryGetValue(hostAndPlugin, out ConnectedPluginManager manager))

@@ -80,13 +80,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 // The scan stops at the first out-of-date control, so at most one flag is set per
                 // pass.
-                if (ctrl.Status == PluginVersionStatus.CoreOutOfDate)
+                if (ctrl.Status == PluginVersionStatus.CoreBehindPlugin)
                 {
                     coreOutOfDate = true;
                     break;
                 }
                 
-                if (ctrl.Status == PluginVersionStatus.PluginOutOfDate)
+                if (ctrl.Status == PluginVersionStatus.PluginBehindCore)
                 {
                     pluginOutOfDate = true;
                     break;

@@ -7,6 +7,7 @@ using PRIRORA.DrameTia;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums.DawControl;
 using PRIRORA.Severity;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.Layering
 {
@@ -49,7 +50,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             // Bus compressor hosts are capped at the number of compressor slots; all others are
             // unlimited.
             m_maxPluginsToShow = HostInfo.PluginType == HostedPluginType.BusCompressor
-                                     ? AssignerRegularityHelper.NumRegulars(AssignerRegularity.CompressorSlot_64_RegularPlugins)
+                                     ? AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerPluginMixerBusCompSlot)
                                      : DefaultMaxToShow;
 
             PluginStore.PluginOrderingChanged += OnPluginOrderingSchemeChanged;
@@ -134,7 +135,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
             // In manual ordering the gap left by the removed plugin is closed; other schemes
             // compute positions themselves.
-            if (PluginStore.PluginOrdering == OrderingScheme.Manual)
+            if (PluginStore.PluginOrdering == OrderingScheme.ManualByGui)
             {
                 OrderApplier.RenumberPluginsAfterDeletion(e.Proxy);
             }
@@ -262,7 +263,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         protected void CheckSessionDataOfPlugin(DawPluginProxy proxy)
         {
             // Restored and duplicate checks only matter when positions are kept by the user.
-            if (PluginStore.PluginOrdering == OrderingScheme.Manual)
+            if (PluginStore.PluginOrdering == OrderingScheme.ManualByGui)
             {
                 s_trace.TraceEvent(TraceEventType.Verbose, 0,
                                    $"CheckSessionDataOfPlugin {DebugPrefix} called with plugin {proxy}");
@@ -364,13 +365,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                                $"OnPluginOrderingSchemeChanged {HostInfo} setting to {PluginStore.PluginOrdering}");
 
             // Only traced; the ordering scheme is still applied below.
-            if ((Host == PluginHost.Avid_ProTools) && (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw))
+            if ((Host == PluginHost.ProTools) && (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw))
                 s_trace.TraceEvent(TraceEventType.Error,
                                    $"{nameof(OnPluginOrderingSchemeChanged)}: invalid ordering scheme \"{PluginStore.PluginOrdering}\" for Pro Tools!");
 
             // Slot manipulation inputs are disabled while the host itself decides the order.
             UpdateQueueAndFunctions.SetSlotManipulationFunctionInputValidity(
-                (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw) ? InputValidity.OutOfRange : InputValidity.InRange);
+                (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw) ? InputValidity.InputInvalid : InputValidity.InputValid);
         }
 
         protected void SetPluginInformationList(List<LogitonixAssignerArgs.PluginInformation> list)

@@ -12,10 +12,10 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// One shared empty default with host None is used for the initial value and as the
         /// fallback list.
         /// </summary>
-        private static readonly PluginInformationListValueEventArgs s_defaultEmptyValue = new PluginInformationListValueEventArgs(new List<PluginInformation>(), PluginHost.None); 
+        private static readonly PluginInformationListValueEventArgs s_defaultEmptyValue = new PluginInformationListValueEventArgs(new List<PluginInformation>(), PluginHost.NotSet); 
        
-        public ReadonlyPluginInformationListAssignerFunction(FunctionId functionId) : base(functionId, DisplayAs.Error, s_defaultEmptyValue,
-            InputValidity.Display, OutputValidity.Control, DisplayUnits.State, LedColourType.State, true)
+        public ReadonlyPluginInformationListAssignerFunction(FunctionId functionId) : base(functionId, DisplayAs.DisplayAsNothing, s_defaultEmptyValue,
+            InputValidity.InputInvalid, OutputValidity.OutputValid, DisplayUnits.DisplayUnitsUnknown, LedColourType.State, true)
         {
         }
 
@@ -34,7 +34,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// <summary>
         /// Input is display-only; incoming values are ignored on purpose.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
            
         }

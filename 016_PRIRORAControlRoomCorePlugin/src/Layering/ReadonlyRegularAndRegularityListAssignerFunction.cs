@@ -14,7 +14,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
     public class ReadonlyRegularAndRegularityListAssignerFunction : AssignerFunction {
         public ReadonlyRegularAndRegularityListAssignerFunction(FunctionId functionId)
             : base(functionId,
-                DisplayAs.NotSet, s_defaultEmptyValue, InputValidity.Ignore, OutputValidity.OriginatingDisplayOnly,
+                DisplayAs.DisplayAsUnknown, s_defaultEmptyValue, InputValidity.InputInvalid, OutputValidity.OutputValid,
                 DisplayUnits.NotSet) {
         }
 
@@ -47,10 +47,10 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         }
 
         /// <summary>
-        /// Input is ignored by design (InputValidity.Ignore), so display input never changes the
+        /// Input is ignored by design (InputValidity.InputInvalid), so display input never changes the
         /// list.
         /// </summary>
-        protected override void Input(ValueEventArgs e) {
+        protected internal override void Input(ValueEventArgs e) {
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         Unset,
         InitialPluginValue,
         UnsolicitedValue,
-        PendingRequestCompleted
+        PendingRequestCompleted,
+        SubsequentValue,
     }
 }

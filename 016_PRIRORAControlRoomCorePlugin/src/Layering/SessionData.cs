@@ -92,7 +92,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             m_timer = new Timer(Callback);
         }
 
-        public void CacheSessionData(SessionData data, PRIRORA.NetworkTypes.Enums.DawControl.PluginDawHost host, HostedPluginType pluginType)
+        public void CacheSessionData(SessionData data, PRIRORA.NetworkTypes.Enums.DawControl.PluginHost host, HostedPluginType pluginType)
         {
             lock (m_lock)
             {
@@ -111,7 +111,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             }
         }
 
-        public SessionData GetAnyRecentlyCachedSessionData(PRIRORA.NetworkTypes.Enums.DawControl.PluginDawHost host, HostedPluginType pluginType, int sessionId, int numPlugins)
+        public SessionData GetAnyRecentlyCachedSessionData(PRIRORA.NetworkTypes.Enums.DawControl.PluginHost host, HostedPluginType pluginType, int sessionId, int numPlugins)
         {
             lock (m_lock)
             {
@@ -149,7 +149,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             }
         }
 
-        private string GetSessionDataKey(PRIRORA.NetworkTypes.Enums.DawControl.PluginDawHost host, HostedPluginType pluginType)
+        private string GetSessionDataKey(PRIRORA.NetworkTypes.Enums.DawControl.PluginHost host, HostedPluginType pluginType)
         {
             // Key text such as "<host>.<pluginType>", built from the enum names.
             return string.Format("{0}.{1}", host, pluginType);

@@ -41,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
         public event EventHandler UsingDawTrackOrderingChanged;
 
-        public SessionDataManager(bool dawTrackOrderingAvailable, PluginDawHost dawHostType,
+        public SessionDataManager(bool dawTrackOrderingAvailable, PluginHost dawHostType,
             HostedPluginType pluginType, int dawHostRegular)
         {
             m_dawTrackOrderingAvailable = dawTrackOrderingAvailable;
@@ -61,7 +61,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         internal string DebugPrefix { get; }
 
         internal Mode CurMode => m_sessionData.CurMode;
-        internal PluginDawHost Host { get; }
+        internal PluginHost Host { get; }
 
         internal IReadOnlyCollection<PluginProxy> AllPlugins => PluginsByRegularRegularity.Values;
 
@@ -169,7 +169,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             // This handles the case where a multi-mono session is rebuilt but there was a duplicate track name
             // (Ident) present. All plugins will be present, but the duplicate(s) will be tagged as such.
-            if (Host == PluginDawHost.ProTools)
+            if (Host == PluginHost.ProTools)
             {
                 PluginProxy duplicatePlugin = GetPreExistingDuplicate(newPlugin);
 

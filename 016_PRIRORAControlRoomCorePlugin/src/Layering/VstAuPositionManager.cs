@@ -27,7 +27,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             // Renumbering applies only to manual ordering. With DAW ordering the host's track
             // order decides.
-            if (PluginStore.PluginOrdering == OrderingScheme.Manual)
+            if (PluginStore.PluginOrdering == OrderingScheme.ManualByGui)
             {
                 OrderApplier.RenumberPluginsByInstantiationTime();
                 UpdatePluginList();
@@ -57,7 +57,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (var plugin  in PluginStore.ConnectedPlugins)
             {
-                if (plugin.Ordering == OrderingScheme.Manual)
+                if (plugin.Ordering == OrderingScheme.ManualByGui)
                 {
                     plugin.SyncDisplayPositionToPlugin();
                 }
@@ -91,7 +91,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
         protected override bool PluginListUpdateNeededFromCheckPlugins()
         {
-            if (PluginStore.PluginOrdering == OrderingScheme.Manual)
+            if (PluginStore.PluginOrdering == OrderingScheme.ManualByGui)
             {
                 // The || short-circuits, so at most one of these steps runs per call. The rest
                 // wait for later watchdog passes.

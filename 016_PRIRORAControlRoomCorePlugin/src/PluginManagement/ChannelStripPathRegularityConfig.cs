@@ -16,8 +16,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 
         public static bool HasSaturation(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip
-                || regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
+            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin
+                || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
         }
 
         /// <summary>
@@ -26,18 +26,18 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasFastAttack(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStrip
-                || regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
+            return regularity == AssignerRegularity.PerNativeChannelStripPlugin
+                || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
         }
 
         public static bool HasGateHold(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStrip;
+            return regularity == AssignerRegularity.PerNativeChannelStripPlugin;
         }
 
         public static bool HasCompPeak(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStrip;
+            return regularity == AssignerRegularity.PerNativeChannelStripPlugin;
         }
 
         /// <summary>
@@ -45,18 +45,18 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasCompFastAttack(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStrip
-                || regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
+            return regularity == AssignerRegularity.PerNativeChannelStripPlugin
+                || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
         }
 
         public static bool HasEqE(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStrip;
+            return regularity == AssignerRegularity.PerNativeChannelStripPlugin;
         }
 
         public static bool HasEqBrownBlackOrange(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
+            return regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
         }
 
         /// <summary>
@@ -65,17 +65,17 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasDiscreteCompRatio(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip;
+            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin;
         }
 
         public static bool HasDiscreteCompRelease(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip;
+            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin;
         }
 
         public static bool HasDiscreteGateRelease(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip;
+            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin;
         }
 
         /// <summary>
@@ -87,15 +87,15 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             switch(regularity)
             {
-                case AssignerRegularity.PerPrirora4000ChannelStrip:
+                case AssignerRegularity.PerPrirora4kBChannelStripPlugin:
                 {
                     return "PerPrirora4kBChannelStripPlugin";
                 }
 
-                case AssignerRegularity.PerNativeChannelStrip:
+                case AssignerRegularity.PerNativeChannelStripPlugin:
                     return "PerNativeChannelStripPlugin";
 
-                case AssignerRegularity.PerPrirora4000EChannelStrip:
+                case AssignerRegularity.PerPrirora4kEChannelStripPlugin:
                 {
                     return "PerPrirora4kEChannelStripPlugin";
                 }
@@ -112,7 +112,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasAnalogueVca(this AssignerRegularity regularity)
         {
-            return (regularity == AssignerRegularity.PerPrirora4000ChannelStrip || regularity == AssignerRegularity.PerPrirora4000EChannelStrip);
+            return (regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin);
         }
     }
 }

@@ -1,9 +1,6 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Plugin.Controls;
 using PRIRORA.ControlRoomCore.Plugin.Functions;
-using PRIRORA.ControlRoomCore.Plugin.PluginManagement.DownstreamCommands;
-using PRIRORA.ControlRoomCore.Plugin.PluginManagement.DownstreamCommands.Base;
-using PRIRORA.ControlRoomCore.Plugin.PluginManagement.UpstreamCommands;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.Diagnostics;
 using PRIRORA.NetworkTypes;

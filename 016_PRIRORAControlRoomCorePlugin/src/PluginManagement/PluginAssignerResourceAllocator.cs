@@ -37,7 +37,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         private readonly Dictionary<RegularAndRegularity, PluginAssignerResourcePool> m_allPluginAssignerResources = new Dictionary<RegularAndRegularity, PluginAssignerResourcePool>();
         
         /// <summary>
-        /// Returns the key of the pool now bound to the connection, or RegularAndRegularity.NotSet
+        /// Returns the key of the pool now bound to the connection, or RegularAndRegularity.Empty
         /// when the plugin type has no regularity or the connection is null.
         /// </summary>
         public RegularAndRegularity AllocatePluginAssignerResourcePool( PluginRemoteConnection connection, PluginType pluginType )
@@ -46,7 +46,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
             if( pluginRegularity == AssignerRegularity.NotSet || connection == null )
             {
                 s_trace.TraceEvent( System.Diagnostics.TraceEventType.Error, 0, "Cannot find a resource pool for this plugin {0}, connection={1}", pluginType, connection );
-                return RegularAndRegularity.NotSet;
+                return RegularAndRegularity.Empty;
             }
 
             PluginAssignerResourcePool pluginAssignerResourcePool;

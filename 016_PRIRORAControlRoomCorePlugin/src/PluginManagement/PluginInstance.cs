@@ -5,20 +5,21 @@ using PRIRORA.ControlRoomCore.Plugin.Comms;
 using PRIRORA.ControlRoomCore.Plugin.Functions;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.Diagnostics;
-using PRIRORA.EvratixComms;
+using PRIRORA.DrameTia;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums.DawControl;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Hashing;
-using PRIRORA.Utils.ExtensionMethods;
+using JetBrains.Annotations;
+using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
-using PRIRORA.Utils.LgxViewModel.LgxVmInterface;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 {
@@ -98,7 +99,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
             
             // When the allocator returns NotSet, Connection stays null, no functions or view
             // models are made, and creationCallback is never invoked.
-            if (PluginRegularAndRegularity.Equals( RegularAndRegularity.NotSet ))
+            if (PluginRegularAndRegularity.Equals( RegularAndRegularity.Empty ))
             {
                 // We can't look up a regularity if the assigner resource allocator did not have a valid slot
             }
@@ -134,7 +135,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 
 
                 // 2. Signal the calling thread now it is safe to call Plugin assigner functions.
-                creationCallback( new EvratixAssignerArgs.PluginInstanceValueEventArgs( Regularity, Regular, HostType, InstantiationTime, WrapperType, PluginCodeVersion ) );
+                creationCallback( new LogitonixAssignerArgs.PluginInstanceValueEventArgs( Regularity, Regular, HostType, InstantiationTime, WrapperType, PluginCodeVersion ) );
             }
         }
 
@@ -291,7 +292,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
             }
             var request = Serializer.Deserialize<PluginAssignerFunctionRequest>( stream );
 
-            if ( request.AssignerFunctionType == PluginAssignerFunctionType.EndOfFunctions )
+            if ( request.AssignerFunctionType == PluginAssignerFunctionType.PAFT_EndOfFunctions )
             {
                 // No more functions will be configured by the plugin.
                 m_hasFinishedCreatingFunctions = true;
@@ -411,7 +412,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 
         #region Nested Types
 
-        public delegate void       PluginInstanceCreation( EvratixAssignerArgs.PluginInstanceValueEventArgs instanceValueEventArgs );
+        public delegate void       PluginInstanceCreation( LogitonixAssignerArgs.PluginInstanceValueEventArgs instanceValueEventArgs );
         public delegate void       OnEndOfFunctionCreation( RegularityRegularValueEventArgs regularityRegularValueEventArgs );
         public delegate void       PluginDisconnecting( PluginDisconnectingEventArgs pluginDisconnectingEventArgs );
 

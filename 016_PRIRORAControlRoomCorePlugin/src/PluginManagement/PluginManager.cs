@@ -9,6 +9,7 @@ using PRIRORA.Diagnostics;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums.DawControl;
 using PRIRORA.Severity;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 #endregion //USINGS
 
@@ -27,7 +28,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// Static events are raised with a null sender. Subscribers must detach themselves, because
         /// the events outlive any instance.
         /// </summary>
-        public static event EventHandler<EvratixAssignerArgs.PluginInstanceValueEventArgs> PluginInstanceCreated;
+        public static event EventHandler<LogitonixAssignerArgs.PluginInstanceValueEventArgs> PluginInstanceCreated;
         public static event EventHandler<RegularityRegularValueEventArgs> PluginInstanceFunctionsCreated;
         public static event EventHandler<PluginDisconnectingEventArgs> PluginInstanceDisconnecting;
 
@@ -66,7 +67,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         #endregion //Public Methods
 
         #region Event Handling - Pass on to subscribers
-        private static void OnPluginInstanceCreated(EvratixAssignerArgs.PluginInstanceValueEventArgs e)
+        private static void OnPluginInstanceCreated(LogitonixAssignerArgs.PluginInstanceValueEventArgs e)
         {
             // A subscriber's exception is logged and then rethrown to the plugin instance that
             // invoked the callback.
@@ -89,7 +90,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             // One shared DAW-level selector chooses, for every instance, whether the DAW or the
             // plugin value is forwarded.
-            FunctionId hostTrackSelectedRadioFnId = new FunctionId( "PanAndFaderLevelSetToPlugins", AssignerRegularity.DAW_AssigningUs, 0, 0 );
+            FunctionId hostTrackSelectedRadioFnId = new FunctionId( "PanAndFaderLevelSetToPlugins", AssignerRegularity.NotSet, 0, 0 );
 
             // Builds each pan and fader forwarder twice: once plain and once with a "Reset."
             // prefix.
@@ -161,23 +162,23 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             PluginInstance pi = null;
 
-            if ( configMessage.Daw != PluginHost.PluginHostNotSet )
+            if ( configMessage.Daw != PluginHost.NotSet )
             {
-                if ( configMessage.PluginType == PluginType.PriroraChannelstrip )
+                if ( configMessage.PluginType == PluginType.EPT_NativeChannelStrip )
                 {
                     // Both channel strip kinds use the extended end-of-functions handler. Bus
                     // compressor and meter use the plain one.
                     pi = new NativeChannelStripPluginInstance( connection, configMessage, OnPluginInstanceCreated, OnChannelStripPluginInstanceFunctionsCreated,OnPluginInstanceDisconnecting );
                 }
-                else if ( configMessage.PluginType == PluginType.PriroraBusCompressorV1 )
+                else if ( configMessage.PluginType == PluginType.EPT_NativeBusComp )
                 {
                     pi = new NativeBusCompPluginInstance( connection, configMessage, OnPluginInstanceCreated, OnPluginInstanceFunctionsCreated,OnPluginInstanceDisconnecting );
                 }
-                else if ( configMessage.PluginType == PluginType.AAX4kChannelstrip || configMessage.PluginType == PluginType.VST3Channelstrip4k )
+                else if ( configMessage.PluginType == PluginType.EPT_4k_B || configMessage.PluginType == PluginType.EPT_4k_E )
                 {
                     pi = new Prirora4kChannelStripPluginInstance( connection, configMessage, OnPluginInstanceCreated, OnChannelStripPluginInstanceFunctionsCreated,OnPluginInstanceDisconnecting );
                 }
-                else if ( configMessage.PluginType == PluginType.AAX4kMetering ) 
+                else if ( configMessage.PluginType == PluginType.EPT_Meter ) 
                 {
                     pi = new PriroraMeterPluginInstance( connection, configMessage, OnPluginInstanceCreated, OnPluginInstanceFunctionsCreated,OnPluginInstanceDisconnecting );
                 }

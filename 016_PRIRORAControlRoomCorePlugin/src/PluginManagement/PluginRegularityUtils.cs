@@ -18,11 +18,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource( nameof(PluginRegularityUtils) );
         private static readonly Dictionary<PluginType, AssignerRegularity> s_regularityFromPluginType = new Dictionary<PluginType, AssignerRegularity>
         {
-            { PluginType.PriroraChannelstrip, AssignerRegularity.PriroraChannelStrip },
-            { PluginType.PriroraBusCompressorV1, AssignerRegularity.BusComp },
-            { PluginType.AAX4kChannelstrip, AssignerRegularity.BusComp4k },
-            { PluginType.VST3Channelstrip4k, AssignerRegularity.VST3Channelstrip4k },
-            { PluginType.AAX4kMetering, AssignerRegularity.PriroraMeter }
+            { PluginType.EPT_NativeChannelStrip, AssignerRegularity.PerNativeChannelStripPlugin },
+            { PluginType.EPT_NativeBusComp, AssignerRegularity.PerNativeBusCompPlugin },
+            { PluginType.EPT_4k_B, AssignerRegularity.PerPrirora4kBChannelStripPlugin },
+            { PluginType.EPT_4k_E, AssignerRegularity.PerPrirora4kEChannelStripPlugin },
+            { PluginType.EPT_Meter, AssignerRegularity.PerPriroraMeterPlugin }
         };
 
         private static readonly Dictionary<AssignerRegularity, PluginType> s_pluginTypeFromRegularity = new Dictionary<AssignerRegularity, PluginType>();
@@ -56,7 +56,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
             s_trace.TraceEvent( TraceEventType.Error, 0, "Unexpected plugin type " + type );
             // Falls back to DAW_Generic, a regularity that is not in the table, rather than
             // throwing.
-            return AssignerRegularity.DAW_Generic;
+            return AssignerRegularity.NotSet;
         }
 
         public static PluginType GetPluginTypeForRegularity(this AssignerRegularity regularity)

@@ -1,6 +1,5 @@
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Utils.LgxViewModel.LgxVmInterface;
 
 namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 {
@@ -14,7 +13,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             // The base constructor may have left the slot NotSet. The switch is only created when
             // a slot was reserved.
-            if (PluginRegularAndRegularity != RegularAndRegularity.NotSet)
+            if (PluginRegularAndRegularity != RegularAndRegularity.Empty)
             {
                 PluginAssignerResourceAllocator.Instance.CreateLgxSwitchLedAssignerControlViewModel( "MeterData", $"IsMeterDataEnabled[{Regular}]", PluginRegularAndRegularity );
 

@@ -39,16 +39,16 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
             }
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchValue)
             {
                 // Only presses at the controlling host change state. A local press turns the LED
                 // on and a remote press turns it off; other switch events are ignored.
-                if (switchValue.SwitchValue == SwitchEventType.PressedLocalAtControllingHost ||
+                if (switchValue.SwitchValue == SwitchEventType.Press ||
                     switchValue.SwitchValue == SwitchEventType.PressedRemoteAtControllingHost)
                 {
-                    SendToDisplays(switchValue.SwitchValue == SwitchEventType.PressedLocalAtControllingHost ? LedValueEventArgs.On : LedValueEventArgs.Off);
+                    SendToDisplays(switchValue.SwitchValue == SwitchEventType.Press ? LedValueEventArgs.On : LedValueEventArgs.Off);
                     IsSelectedChanged?.Invoke(this, EventArgs.Empty);
                 }
             }

@@ -30,11 +30,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
             }
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchValue)
             {
-                if (switchValue.SwitchValue == SwitchEventType.PressedLocalAtNotControllingHost || switchValue.SwitchValue == SwitchEventType.PressedLocalAtControllingHost)
+                if (switchValue.SwitchValue == SwitchEventType.PressedLocalAtNotControllingHost || switchValue.SwitchValue == SwitchEventType.Press)
                 {
                     // Pressing an already selected plugin neither resends On nor raises
                     // IsNowSelected.

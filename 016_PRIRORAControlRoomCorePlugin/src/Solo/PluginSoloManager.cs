@@ -23,9 +23,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Solo
         private static readonly HashSet<AssignerRegularity> s_soloablePluginRegularities =
                 new HashSet<AssignerRegularity>
                 {
-                        AssignerRegularity.ProTools,
-                        AssignerRegularity.VST3,
-                        AssignerRegularity.AAX
+                        AssignerRegularity.PerNativeChannelStripPlugin,
+                        AssignerRegularity.PerPrirora4kBChannelStripPlugin,
+                        AssignerRegularity.PerPrirora4kEChannelStripPlugin
                 };
 
         /// <summary>
@@ -37,11 +37,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Solo
 
         public static void BuildSoloManagers()
         {
-            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PriroraPlugin))
+            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))
             {
                 // add host side PluginSoloManager for single plugin editor mode
-                s_allPluginSoloManagers.Add(new RegularAndRegularity(AssignerRegularity.PriroraPlugin, regular),
-                                            new PluginSoloManager(AssignerRegularity.PriroraPlugin, regular));
+                s_allPluginSoloManagers.Add(new RegularAndRegularity(AssignerRegularity.PerControlledDaw, regular),
+                                            new PluginSoloManager(AssignerRegularity.PerControlledDaw, regular));
             }
         }
 

@@ -6,6 +6,7 @@ using PRIRORA.AssignerGroups;
 using PRIRORA.ControlRoomCore.Plugin.Comms;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement.MeterData
 {
@@ -37,11 +38,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement.MeterData
       // instance only hears its own type's list.
       var currentPluginList =
         new FunctionId(string.Format("CurrentDawHostRegularAndRegularityList.{0}", pluginType),
-          AssignerRegularity.Host);
+          AssignerRegularity.NotSet);
 
       var fnCurrentListCtrl = new EventAssignerControl(
         string.Format("MeterDataEnables.{0}.Ctrl", pluginType),
-        AssignerRegularity.Host);
+        AssignerRegularity.NotSet);
 
       fnCurrentListCtrl.DisplayChanged += CurrentPluginListDisplayChanged;
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Net;
 using PRIRORA.ControlRoomCore.Plugin;
 using PRIRORA.Diagnostics;
+using PRIRORA.DrameTia;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.ControlRoomCore.Comms
@@ -31,7 +32,7 @@ namespace PRIRORA.ControlRoomCore.Comms
         /// The supported features list is not used here; every accepted socket becomes a plugin
         /// connection tagged "Plugin".
         /// </summary>
-        protected override LogitonixComms.RemoteConnection CreateNewRemoteConnection(List<string> supportedFeatures, System.Net.Sockets.Socket connection)
+        protected override RemoteConnection CreateNewRemoteConnection(List<string> supportedFeatures, System.Net.Sockets.Socket connection)
         {
             return new PluginRemoteConnection("Plugin", ChooseCommunicationIpAddress(), connection);
         }
