@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace PRIRORA.NetworkTypes
 {
@@ -11,8 +12,9 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     /// <remarks>
     /// Each regularity owns one contiguous range of regulars, Min to Max. Regulars are 1-based,
-    /// except NotSet, whose only regular is 0. A Dsp regularity is the slave of the regularity of
-    /// the same path type (PerDspChan of PerChan and so on) and has the same range.
+    /// except NotSet and PerConsole, whose only regular is 0 (console-wide functions are made with
+    /// regular 0). A Dsp regularity is the slave of the regularity of the same path type (PerDspChan
+    /// of PerChan and so on) and has the same range.
     /// </remarks>
     public static class AssignerRegularityHelper
     {
@@ -29,6 +31,14 @@ namespace PRIRORA.NetworkTypes
         }
 
         /// <summary>
+        /// DAWs controlled at once: 12 DAW MIDI ports, 4 to a DAW (LayerToVirtualMidiPortMapper), and
+        /// a layer is the DAW of the same number (SelectLayer1IfValid to SelectLayer3IfValid).
+        /// </summary>
+        private const int NumDaws = 3;
+
+        private const int NumNucleusXTiles = 8;
+
+        /// <summary>
         /// Number of regulars of each master regularity; every range starts at 1. PerRack and
         /// PerRackSlot follow EffectsRackMap (rack slots interleaved over the racks), the MIDI and
         /// DAW counts follow Sizes.
@@ -39,7 +49,6 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerBay, 4 },
             { AssignerRegularity.PerSurface, 4 },
             { AssignerRegularity.PerProxy, 4 },
-            { AssignerRegularity.PerConsole, 1 },
             { AssignerRegularity.PerChan, 64 },
             { AssignerRegularity.PerAux, 24 },
             { AssignerRegularity.PerStem, 16 },
@@ -88,7 +97,7 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerLocalAutomatedSurface, 1 },
             { AssignerRegularity.PerRemoteAutomatedSurface, 4 },
             { AssignerRegularity.PerTacoBank, 8 },
-            { AssignerRegularity.PerControlledDaw, 4 },
+            { AssignerRegularity.PerControlledDaw, NumDaws },
             { AssignerRegularity.PerDawControlMidiPort, 12 },
             { AssignerRegularity.PerDawChan, 12 * Constants.Sizes.NumDawChannelsPerMidiPort },
             { AssignerRegularity.PerMeterBridgeScreen, 5 },
@@ -98,8 +107,8 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerTalkbackGroup, 8 },
             { AssignerRegularity.PerOscDevice, 8 },
             { AssignerRegularity.PerOscControlPath, 64 },
-            { AssignerRegularity.PerDawLayer, 8 },
-            { AssignerRegularity.PerNucleusXTile, 8 },
+            { AssignerRegularity.PerDawLayer, NumDaws },
+            { AssignerRegularity.PerNucleusXTile, NumNucleusXTiles },
             { AssignerRegularity.PerSoftKey, 8 },
             { AssignerRegularity.PerSoftKeyBank, 8 },
             { AssignerRegularity.PerPluginControllerTile, 4 },
@@ -109,16 +118,67 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerPluginMixerBusCompSlot, 8 },
             { AssignerRegularity.PerPluginMixerBusCompThumbnailSlot, 8 },
             { AssignerRegularity.PerPrirora12Unit, 1 },
-            { AssignerRegularity.PerPrirora12AnalogueInput, 2 },
-            { AssignerRegularity.PerPrirora12DigitalInput, 2 },
-            { AssignerRegularity.PerPrirora12PlaybackReturn, 2 },
+            { AssignerRegularity.PerPrirora12AnalogueInput, 4 },
+            { AssignerRegularity.PerPrirora12DigitalInput, 8 },
+            { AssignerRegularity.PerPrirora12PlaybackReturn, 8 },
             { AssignerRegularity.PerPrirora12TalkbackChan, 2 },
-            { AssignerRegularity.PerPrirora12MonitorOut, 2 },
+            { AssignerRegularity.PerPrirora12MonitorOut, 4 },
             { AssignerRegularity.PerPrirora12LineOut, 2 },
             { AssignerRegularity.PerPrirora12HeadphoneOut, 2 },
             { AssignerRegularity.PerPrirora12AflBus, 1 },
             { AssignerRegularity.PerUf1Tile, 4 },
             { AssignerRegularity.PerPrirora4kBChannelStripPlugin, 64 },
+
+            // Regularities the later parts use. Counts marked (guess) have no caller that shows them.
+            { AssignerRegularity.UfLayer, 3 },
+            { AssignerRegularity.PerUf8Layer, 3 },
+            { AssignerRegularity.PerTileStripRegularity, Constants.Sizes.NumStripsPerNucleusXTile * NumNucleusXTiles },
+            { AssignerRegularity.PerPrirora4kEChannelStripPlugin, 64 },  // (guess)
+            { AssignerRegularity.PerPriroraMeterPlugin, 64 },  // (guess)
+            { AssignerRegularity.UsbBusses, 29 },
+            { AssignerRegularity.WindowsAudioOutputLeg1, 1 },  // (guess)
+            { AssignerRegularity.PluginMixersBus1, 1 },  // (guess)
+            { AssignerRegularity.AvbBusses, 1 },  // (guess)
+            { AssignerRegularity.ReaperResourceRegular, 1 },  // (guess)
+            { AssignerRegularity.MonitorBus, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputInput1, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineInputInput2, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackOne, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackTwo, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxX, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxY, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputMain, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AudioEngineDspUsbLoopbackCapture, 1 },  // (guess)
+            { AssignerRegularity.Prirora12Monitor, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MonitorBuses, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MonitorInputs, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MonitorTalkbackInputs, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MonitorBusRouting, 1 },  // (guess)
+            { AssignerRegularity.Prirora12WordClockInput, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MainInput, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MainTalkbackInput, 1 },  // (guess)
+            { AssignerRegularity.Prirora12SurroundIo, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AltsAndTb, 1 },  // (guess)
+            { AssignerRegularity.Prirora12MainOutput, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AesSource, 1 },  // (guess)
+            { AssignerRegularity.Prirora12TalkbackFromInput, 1 },  // (guess)
+            { AssignerRegularity.Prirora12TalkbackFromClient, 1 },  // (guess)
+            { AssignerRegularity.Prirora12TalkbackFromMics, 1 },  // (guess)
+            { AssignerRegularity.Prirora12Meter, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AdatIn, 1 },  // (guess)
+            { AssignerRegularity.Prirora12CentreSection, 1 },  // (guess)
+            { AssignerRegularity.Prirora12Dsp, 1 },  // (guess)
+            { AssignerRegularity.LocalisePcLeft, 1 },  // (guess)
+            { AssignerRegularity.LocalisePcRight, 1 },  // (guess)
+            { AssignerRegularity.MacVirtualMidiInputAssignerRegular, Constants.Sizes.NumIpMidiPorts },  // (guess)
+            { AssignerRegularity.PerMeterPluginSlot, 8 },  // (guess)
+            { AssignerRegularity.PerProjectPluginSlot, 64 },  // (guess)
+            { AssignerRegularity.Eighths_Of_Input_Signals, 8 },  // (guess)
+            { AssignerRegularity.Uf1ScreenSwitches, 4 },  // (guess)
+            { AssignerRegularity.MidiEndpoint, Constants.Sizes.NumIpMidiPorts },  // (guess)
+            { AssignerRegularity.TestMode, 1 },  // (guess)
+            { AssignerRegularity.PluginVPotAutomationControl, 1 },  // (guess)
+            { AssignerRegularity.Virtual, 1 },  // (guess)
         };
 
         /// <summary>
@@ -149,13 +209,27 @@ namespace PRIRORA.NetworkTypes
 
         private static readonly Dictionary<AssignerRegularity, RegularRange> s_ranges = BuildRanges();
 
+        /// <summary>
+        /// The first name declared for each value. The later names are other parts' names for the
+        /// same value, and Enum.ToString may return any of them.
+        /// </summary>
+        private static readonly Dictionary<AssignerRegularity, string> s_names =
+            typeof(AssignerRegularity).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .OrderBy(field => field.MetadataToken)
+                .GroupBy(field => (AssignerRegularity)field.GetValue(null))
+                .ToDictionary(group => group.Key, group => group.First().Name);
+
         private static readonly Dictionary<AssignerRegularity, string> s_labels =
             Enum.GetValues(typeof(AssignerRegularity)).Cast<AssignerRegularity>().Distinct()
                 .ToDictionary(regularity => regularity, MakeLabel);
 
         private static Dictionary<AssignerRegularity, RegularRange> BuildRanges()
         {
-            var ranges = new Dictionary<AssignerRegularity, RegularRange> { { AssignerRegularity.NotSet, new RegularRange(0, 0) } };
+            var ranges = new Dictionary<AssignerRegularity, RegularRange>
+            {
+                { AssignerRegularity.NotSet, new RegularRange(0, 0) },
+                { AssignerRegularity.PerConsole, new RegularRange(0, 0) },
+            };
             foreach (var entry in s_numRegulars)
             {
                 ranges[entry.Key] = new RegularRange(1, entry.Value);
@@ -175,7 +249,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         private static string MakeLabel(AssignerRegularity regularity)
         {
-            var name = regularity.ToString();
+            var name = HashName(regularity);
             return name.StartsWith("Per", StringComparison.Ordinal) && name.Length > 3 ? name.Substring(3) : name;
         }
 
@@ -220,7 +294,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         public static bool AnyValidRegulars(this AssignerRegularity regularity)
         {
-            return s_ranges.TryGetValue(regularity, out var range) && range.Max >= 1;
+            return regularity != AssignerRegularity.NotSet && s_ranges.ContainsKey(regularity);
         }
 
         public static bool IsRegularValid(this AssignerRegularity regularity, int regular)
@@ -252,11 +326,11 @@ namespace PRIRORA.NetworkTypes
 
         /// <summary>
         /// The name that goes into id hashes. It is the member name, so a hash does not change when
-        /// the enum is renumbered.
+        /// the enum is renumbered; for a value with several names it is the first one declared.
         /// </summary>
         public static string HashName(this AssignerRegularity regularity)
         {
-            return regularity.ToString();
+            return s_names.TryGetValue(regularity, out var name) ? name : regularity.ToString();
         }
 
         public static bool IsSlaveRegularity(this AssignerRegularity regularity)

@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using PRIRORA.NetworkTypes;
+using PRIRORA.NetworkTypes.Constants;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// The names the later parts use for 005's enums: other names of written members must be the
+    /// same value, new members keep the numbers their callers give them, and the rules over the
+    /// values (regular counts, names, descriptions) stay those of the written members.
+    /// </summary>
+    public class NetworkTypesVocabularyTests
+    {
+        private static string Describe(AssignerRegularity regularity)
+        {
+            switch (regularity)
+            {
+                case AssignerRegularity.PerDawChan: return "DAW channel";
+                case AssignerRegularity.PerConsole: return "console";
+                default: return "other";
+            }
+        }
+
+        [Fact]
+        public void OtherNameOfARegularityIsHandledWhereTheWrittenNameIs()
+        {
+            Assert.Equal("DAW channel", Describe(AssignerRegularity.RegPerDawChan));
+            Assert.Equal("DAW channel", Describe(AssignerRegularity.DawChannelRegular));
+            Assert.Equal("console", Describe(AssignerRegularity.T_005_GlobalRegular));
+            Assert.Equal(new FunctionId("Play", AssignerRegularity.PerConsole, 0, 0).HashU64,
+                new FunctionId("Play", AssignerRegularity.RegularFunction, 0, 0).HashU64);
+        }
+
+        [Fact]
+        public void WrittenRegularitiesKeepTheirNamesInHashesAndLabels()
+        {
+            var firstNames = typeof(AssignerRegularity).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .OrderBy(field => field.MetadataToken)
+                .GroupBy(field => (AssignerRegularity)field.GetValue(null))
+                .Select(group => group.First());
+
+            Assert.All(firstNames, field => Assert.Equal(field.Name, ((AssignerRegularity)field.GetValue(null)).HashName()));
+            Assert.Equal("Console", AssignerRegularity.Global.Label());
+            Assert.Equal("DawChan", AssignerRegularity.DawChannel.Label());
+        }
+
+        [Fact]
+        public void NumberedCallerNamesKeepTheirNumbers()
+        {
+            Assert.Equal(0x55, (int)AssignerRegularity.x00000055);
+            Assert.Equal(0x67, (int)AssignerRegularity.x00000067);
+            Assert.Equal(0x6B, (int)AssignerRegularity.x0000006B);
+            Assert.Equal(0x6C, (int)AssignerRegularity.x0000006C);
+            Assert.Equal(110, (int)AssignerRegularity.Regular110);
+            Assert.Equal(113, (int)AssignerRegularity.Regular113);
+            Assert.Equal(AssignerRegularity.PerNucleusXTile, AssignerRegularity.Regular85);
+            Assert.Equal(AssignerRegularity.PerUf1Tile, AssignerRegularity.T_103_TileRegular);
+        }
+
+        [Fact]
+        public void ConsoleWideFunctionsUseRegularZero()
+        {
+            Assert.True(AssignerRegularity.PerConsole.IsRegularValid(0));
+            Assert.Equal(new[] { 0 }, AssignerRegularity.Both.AllRegulars().ToArray());
+            Assert.True(AssignerRegularity.PerConsole.AnyValidRegulars());
+            Assert.False(AssignerRegularity.NeverAssigned.AnyValidRegulars());
+        }
+
+        [Fact]
+        public void DawRegularitiesAreSizedByThePortsEachDawUses()
+        {
+            // LayerToVirtualMidiPortMapper: 4 ports to a DAW, 8 channels to a port, layer n is DAW n.
+            int numPorts = AssignerRegularity.PerDawControlMidiPort.NumRegulars();
+            int numDaws = AssignerRegularity.PluginMixers.NumRegulars();
+
+            Assert.Equal(12, numPorts);
+            Assert.Equal(4, numPorts / numDaws);
+            Assert.Equal(numPorts * Sizes.NumDawChannelsPerMidiPort, AssignerRegularity.RegPerDawChan.NumRegulars());
+            Assert.Equal(numDaws, AssignerRegularity.RegLayerMaster.NumRegulars());
+            Assert.Equal(numDaws, AssignerRegularity.RegLayer.NumRegulars());
+            Assert.Equal(Sizes.NumStripsPerNucleusXTile * AssignerRegularity.RegNucleusXSourceTile.NumRegulars(),
+                AssignerRegularity.RegPerNucleusStrip.NumRegulars());
+        }
+    }
+}
