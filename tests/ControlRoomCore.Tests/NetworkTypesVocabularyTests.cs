@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
 using Xunit;
@@ -83,6 +84,37 @@ namespace ControlRoomCore.Tests
             Assert.Equal(numDaws, AssignerRegularity.RegLayer.NumRegulars());
             Assert.Equal(Sizes.NumStripsPerNucleusXTile * AssignerRegularity.RegNucleusXSourceTile.NumRegulars(),
                 AssignerRegularity.RegPerNucleusStrip.NumRegulars());
+        }
+
+        [Fact]
+        public void WrittenDisplayKindsKeepTheirNumbersAndNewKindsFollowThem()
+        {
+            var firstNames = typeof(DisplayAs).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .OrderBy(field => field.MetadataToken)
+                .GroupBy(field => (DisplayAs)field.GetValue(null))
+                .Select(group => group.First());
+
+            Assert.All(firstNames, field => Assert.Equal(field.Name.StartsWith("DisplayAs", StringComparison.Ordinal),
+                (byte)(DisplayAs)field.GetValue(null) <= (byte)DisplayAs.DisplayAsSelectableStringList));
+            Assert.Equal(149, (int)DisplayAs.DisplayAsSelectableStringList);
+        }
+
+        [Fact]
+        public void PanOfTheWrittenKindGetsItsLettersWhateverNameMadeIt()
+        {
+            Assert.Equal("L", DisplayAs.DisplayAsPanLeftRight.ValueLabel(-1));
+            Assert.Equal("R", DisplayAs.TwoChannelPan.ValueLabel(1));
+            Assert.Equal("T", DisplayAs.DisplayAsPanBottomTop.ValueLabel(1));
+            Assert.Null(DisplayAs.DisplayAsGain.ValueLabel(0));
+        }
+
+        [Fact]
+        public void GainWithoutANullValueIsNullAtZeroDb()
+        {
+            var prepare = new RealPrepareEventArgs { DisplayAs = DisplayAs.Location, ScaledMin = -100, ScaledMax = 10 };
+
+            Assert.True(DisplayNullValue.RealValueIsAtNullPoint(prepare, new RealValueEventArgs(0.01)));
+            Assert.False(DisplayNullValue.RealValueIsAtNullPoint(prepare, new RealValueEventArgs(-3)));
         }
     }
 }
