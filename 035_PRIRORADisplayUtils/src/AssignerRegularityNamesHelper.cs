@@ -1,6 +1,7 @@
 using System ;
 using System.Collections.Generic ;
 using System.Diagnostics ;
+using System.Linq ;
 using PRIRORA.NetworkTypes ;
 using PRIRORA.Severity ;
 using PRIRORA.UtilsLib ;
@@ -136,7 +137,8 @@ namespace PRIRORA.DisplayUtils
     {
       Dictionary<string, AssignerRegularity?> regularityByDisplayName = new Dictionary<string, AssignerRegularity?>() ;
 
-      foreach ( AssignerRegularity regularity in (AssignerRegularity[])Enum.GetValues(typeof( AssignerRegularity )) )
+      // Distinct: a value with several names is listed once per name.
+      foreach ( AssignerRegularity regularity in ( (AssignerRegularity[])Enum.GetValues(typeof( AssignerRegularity )) ).Distinct() )
       {
         if ( regularity.AnyValidRegulars() )
         {
@@ -211,7 +213,7 @@ namespace PRIRORA.DisplayUtils
     {
       if ( ! s_displayNameByKey.ContainsKey( regularity ) )
       {
-        return regularity.ToString() ;
+        return regularity.HashName() ;
       }
 
       return s_displayNameByKey[regularity] ;

@@ -4,6 +4,7 @@ using System.Reflection;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
+using PRIRORA.UtilsLib;
 using Xunit;
 
 namespace ControlRoomCore.Tests
@@ -115,6 +116,23 @@ namespace ControlRoomCore.Tests
 
             Assert.True(DisplayNullValue.RealValueIsAtNullPoint(prepare, new RealValueEventArgs(0.01)));
             Assert.False(DisplayNullValue.RealValueIsAtNullPoint(prepare, new RealValueEventArgs(-3)));
+        }
+
+        [Fact]
+        public void RegularityDisplayNamesFindTheRegularityOnceWhateverItsNames()
+        {
+            Assert.Equal(AssignerRegularity.PerDawChan, "DAW Channel".GetRegularity());
+            Assert.Equal(AssignerRegularity.PerConsole, "Console".GetRegularity());
+            Assert.Equal("PerUf8Layer", AssignerRegularity.Huge.FullDisplayName());
+        }
+
+        [Fact]
+        public void LayerOptionKeepsItsLabelWhateverNameMadeIt()
+        {
+            Assert.All(new[] { LayerOption.CubaseMcu, LayerOption.CubaseNuendo, LayerOption.MCU_Cubase },
+                option => Assert.Equal("Cubase", option.ToDescription()));
+            Assert.Equal("Pro Tools", LayerOption.Hui.ToDescription());
+            Assert.Equal("REAPER", LayerOption.ReaperMcu.ToDescription());
         }
     }
 }
