@@ -49,5 +49,44 @@ namespace PRIRORA.NetworkTypes
         Toggle = DisplayUnitsUnknown,
         m = DisplayUnitsMinutes,
         s = DisplayUnitsSeconds,
+
+        // Names the later parts (013 to 047) use. Units that need no conversion are Unknown, the
+        // value 035 shows as it is; Samples is new.
+
+        /// <summary> Delay in samples (035 DelayDisplayString). </summary>
+        Samples = 17,
+
+        LkfsReplacementForLufsDeprecated = DisplayUnitsAbsoluteLoudnessK,
+        LufsReplacementForLkfsDeprecated = DisplayUnitsAbsoluteLoudnessU,
+        LkDeprecatedLkPlusTenLufs = DisplayUnitsRelativeLoudnessK,
+        LkPlusTenLufsReplacementForLkDeprecated = DisplayUnitsRelativeLoudnessU,
+        None = DisplayUnitsUnknown,
+        NoUnits = DisplayUnitsUnknown,
+        DisplayUnitsText = DisplayUnitsUnknown,
+        RealNoUnits = DisplayUnitsUnknown,
+        NotSet = DisplayUnitsUnknown,
+        State = DisplayUnitsUnknown,
+        Labels = DisplayUnitsUnknown,
+        Text = DisplayUnitsUnknown,
+        nothing = DisplayUnitsUnknown,
+        SeparateDisplays = DisplayUnitsUnknown,
+        Boolean = DisplayUnitsUnknown,
+        SelectArg = DisplayUnitsUnknown,
+        Plain = DisplayUnitsUnknown,
+        Normalised = DisplayUnitsUnknown,
+        Not = DisplayUnitsUnknown,
+        Integer = DisplayUnitsUnknown,
+        Leds = DisplayUnitsUnknown,
+        DefaultUnits = DisplayUnitsUnknown,
+        IntegerUnits = DisplayUnitsUnknown,
+        Same = DisplayUnitsUnknown,
+        Native = DisplayUnitsUnknown,
+        Metric1Decimal = DisplayUnitsUnknown,
+        Relative = DisplayUnitsUnknown,
+        EmphasisBars = DisplayUnitsUnknown,
+        Decimals = DisplayUnitsUnknown,
+        Points = DisplayUnitsUnknown,
+        Step = DisplayUnitsUnknown,
+        Decibels = DisplayUnitsUnknown,
     }
 }

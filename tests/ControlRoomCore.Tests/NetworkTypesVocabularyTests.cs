@@ -134,5 +134,14 @@ namespace ControlRoomCore.Tests
             Assert.Equal("Pro Tools", LayerOption.Hui.ToDescription());
             Assert.Equal("REAPER", LayerOption.ReaperMcu.ToDescription());
         }
+
+        [Fact]
+        public void UnitlessFunctionsShowTheirValueUnconverted()
+        {
+            Assert.True(DisplayAs.DisplayAsGain.GetDisplayValue(-3.5, DisplayUnits.NoUnits, out double shown));
+            Assert.Equal(-3.5, shown);
+            Assert.True(DisplayAs.Time.GetDisplayValue(1500, DisplayUnits.Seconds, out double seconds));
+            Assert.Equal(1.5, seconds, 6);
+        }
     }
 }
