@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using PRIRORA.DisplayUtils;
+using PRIRORA.DisplayUtils.DisplayStrings;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
 using PRIRORA.UtilsLib;
