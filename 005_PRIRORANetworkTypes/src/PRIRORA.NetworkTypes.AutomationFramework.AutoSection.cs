@@ -312,5 +312,27 @@ namespace PRIRORA.NetworkTypes
         AudioConfiguration,
         AUTO_SECTION_EXTERNAL_CONTROL,
         NOT_SET = NotSet,
+
+        // Names the later parts (013 to 041) use for written sections; section25, section59,
+        // section5, section2 and Auto4 carry the numbers of Metering, Monitor, Labels, Format and Input.
+
+        section25 = Metering,
+        section59 = Monitor,
+        FixedFunction = Monitor,
+        section5 = Labels,
+        section2 = Format,
+        Auto2 = Format,
+        Auto4 = Input,
+        None = NotSet,
+        Unknown = NotSet,
+        Ungrouped = NotSet,
+        Others = NotSet,
+        Routing = BusRouting,
+        DirectFeed = OutputRouting,
+        Negative = Output,
+        Settings = BusSettings,
+        Monitoring = Solo,
+        Master = DspMasterBusRouting,
+        TestAndSetup = AudioConfiguration,
     }
 }
