@@ -35,8 +35,55 @@ namespace PRIRORA.NetworkTypes
         SwitchEventTypePress = Press,
         SwitchEvent_Press = Press,
         SwitchEvent_Release = Release,
-        SwitchOff = Off,
-        SwitchOn = On,
+
+        // Names the later parts (016 to 041) use. Other names of a written event are the same value;
+        // the new events take 6 on. SwitchOn and SwitchOff are commands, kept apart from the hardware
+        // On and Off because 025 handles both in one switch.
+
+        /// <summary> Switch held down past the hold time. </summary>
+        Held = 6,
+        /// <summary> Two presses in quick succession. </summary>
+        DoubleClick = 7,
+        /// <summary> Release not yet known to be one (025 ToggleSwitchFunction). </summary>
+        IndeterminateRelease = 8,
+        /// <summary> Press made on another host, seen at the controlling host (016). </summary>
+        PressedRemoteAtControllingHost = 9,
+        /// <summary> Press made here while another host controls (016). </summary>
+        PressedLocalAtNotControllingHost = 10,
+        /// <summary> Switch set on by a command, apart from the hardware On (025 EnumToSwitch, FuncToResetSwitch). </summary>
+        SwitchOn = 11,
+        /// <summary> Switch set off by a command, apart from the hardware Off. </summary>
+        SwitchOff = 12,
+        /// <summary> Press that carries a hardness, apart from Pressed (025 RealToSwitch). </summary>
+        HardnessPressed = 13,
+        /// <summary> Release after a hardness press. </summary>
+        HardnessReleased = 14,
+
+        Activated = Press,
+        DownTouched = Press,
+        PressedLocalAtControllingHost = Press,
+        Push = Press,
+        ValueChanged = Press,
+        SwitchEvent_Focus = Press,
+        Toggled = Press,
+        Toggle = Press,
+        Deactivated = Release,
+        Unpressed = Release,
+        UpTouched = Release,
+        IndeterminatePress = PrePress,
+        SwitchOnByUser = SwitchOn,
+        SetSwitch = On,
+        Down = On,
+        PressAndReleaseAsOn = On,
+        OnModeToggle = On,
+        SwitchOffByUser = SwitchOff,
+        ClearSwitch = Off,
+        Up = Off,
+        OffModeToggle = Off,
+        Idle = NotSet,
+        Hold = Held,
+        LongPress = Held,
+        RapidClickComplete = DoubleClick,
     }
 }
 

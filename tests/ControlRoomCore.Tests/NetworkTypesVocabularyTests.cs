@@ -144,5 +144,18 @@ namespace ControlRoomCore.Tests
             Assert.True(DisplayAs.Time.GetDisplayValue(1500, DisplayUnits.Seconds, out double seconds));
             Assert.Equal(1.5, seconds, 6);
         }
+
+        [Fact]
+        public void NamesThatCallersHandleAsSeparateCasesStaySeparateValues()
+        {
+            // Each pair is two case labels of one switch in a later part (025, 035); equal values would
+            // not compile there.
+            Assert.NotEqual(SwitchEventType.Off, SwitchEventType.SwitchOff);
+            Assert.NotEqual(SwitchEventType.Pressed, SwitchEventType.HardnessPressed);
+            Assert.NotEqual(DisplayAs.CenterPan, DisplayAs.LeftRightPan);
+            Assert.NotEqual(DisplayAs.Azimuth, DisplayAs.Elevation);
+            Assert.NotEqual(AssignerRegularity.LayerBTestPage, AssignerRegularity.LayerFSends);
+            Assert.Equal(SwitchEventType.Press, SwitchEventType.Activated);
+        }
     }
 }
