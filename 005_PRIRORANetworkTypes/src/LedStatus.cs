@@ -24,7 +24,7 @@ namespace PRIRORA.NetworkTypes
     FastPulse = 7,
     Blinking = Flash,
     DIM = Dim,
-    Flashing = Flash,
+    Flashing = Pulse,
     LedBlinking = Flash,
     LedOff = Off,
     LedOn = On,
@@ -38,5 +38,32 @@ namespace PRIRORA.NetworkTypes
     StatusOff = Off,
     StatusOn = On,
     SteadyOn = On,
+
+    // Names the later parts (007 to 045) use for the written states. In 029 Blink is Flash and
+    // Flashing is Pulse (TileLed sends them as flash and pulse), so Flashing names Pulse.
+
+    AllDark = Off,
+    Dark = Off,
+    Unlit = Off,
+    BYPASS = Off,
+    Colour0 = Off,
+    AlwaysOn = On,
+    OnDefault = On,
+    Steady = On,
+    Solid = On,
+    LedStatusSolid = On,
+    Illuminated = On,
+    FullOn = On,
+    OneLit = On,
+    LED_ON_BRIGHT = On,
+    OnHigh = On,
+    Overprint = On,
+    NoFlash = On,
+    Blink = Flash,
+    FlashSlow = Flash,
+    FlashingOn = Flash,
+    BlinkFast = FastFlash,
+    FlashingFast = FastPulse,
+    AlternateUsable = Dim,
   };
 }
