@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
 using ProtoBuf;
@@ -112,8 +113,9 @@ namespace PRIRORA.NetworkTypes
 
         static NetworkFunctionId()
         {
-            // Pre-fills a store for every enum value so the lookup in Intern never misses.
-            foreach (AssignerFunctionLocation locationValue in Enum.GetValues(typeof(AssignerFunctionLocation)))
+            // Pre-fills a store for every enum value so the lookup in Intern never misses. A value
+            // with several names is listed once per name, hence Distinct.
+            foreach (AssignerFunctionLocation locationValue in Enum.GetValues(typeof(AssignerFunctionLocation)).Cast<AssignerFunctionLocation>().Distinct())
             {
                 s_internStore.Add(locationValue, new Dictionary<ulong, NetworkFunctionId>());
             }

@@ -94,6 +94,37 @@ namespace PRIRORA.NetworkTypes
         /// Adding a value means taking the next unused number.
         /// </summary>
         UseFunctionAtControlLocation = 17,
+
+        // Names the later parts (001 to 041) use. Functions of this program are Here; those of the
+        // audio server or the surfaces of other families are AudioServer and ControlSurface.
+
+        SingleLocalAssigner = Here,
+        LocalServer = Here,
+        LocalOnly = Here,
+        Application = Here,
+        ControlRoomCore = Here,
+        Core = Here,
+        ControlRoom = Here,
+        AssignerFunction = Here,
+        DestInternal = Here,
+        AfterFunctionDisplay = Here,
+        LayerOptionSelect = Here,
+        ScriptSystem = Here,
+        CompactGroupDiscrete = Here,
+        WavesPro = Here,
+        Global = Here,
+        Client = Here,
+        Remote = Here,
+        Surface = Here,
+        RotaryButton = Here,
+        Local = Here,
+        Nrs = AudioServer,
+        DSP = AudioServer,
+        Network = AudioServer,
+        ConsoleControlSystem = AudioServer,
+        Path = AudioServer,
+        TileManager = ControlSurface,
+        TileController = ControlSurface,
     }
 
     /// <summary>
@@ -150,6 +181,13 @@ namespace PRIRORA.NetworkTypes
 
         AutomationMenu = 9,
 
-        EffectsMenu = 10
+        EffectsMenu = 10,
+
+        // Names the later parts (001, 023, 025, 041) use.
+
+        Middle = Here,
+        AssignedGlobal = Here,
+        Local = Here,
+        Undefined = Unknown,
     }
 }

@@ -157,5 +157,15 @@ namespace ControlRoomCore.Tests
             Assert.NotEqual(AssignerRegularity.LayerBTestPage, AssignerRegularity.LayerFSends);
             Assert.Equal(SwitchEventType.Press, SwitchEventType.Activated);
         }
+
+        [Fact]
+        public void FunctionIdsOfThisProgramInternAtOneLocationWhateverItsName()
+        {
+            var local = new NetworkFunctionId("TileScreenSaverEnabled", AssignerRegularity.Boolean, 0, 0, AssignerFunctionLocation.LocalServer);
+            var here = new NetworkFunctionId("TileScreenSaverEnabled", AssignerRegularity.PerConsole, 0, 0);
+
+            Assert.Same(local.Intern(), here.Intern());
+            Assert.Equal(AssignerFunctionLocation.Here, local.Location);
+        }
     }
 }
