@@ -30,5 +30,19 @@ namespace PRIRORA.NetworkTypes
         Nuendo = McuCubase,
         Pyramix = McuPyramix,
         StudioOne = McuStudioOne,
+
+        // Names the later parts (020, 022, 036) use. Reaper is new; DawTypeProTools2024 marks the
+        // last DAW type (036 TransportSelector takes the types up to it as DAWs).
+
+        /// <summary> REAPER over MCU (020 McuMidiSequenceBuilder). </summary>
+        [Description("REAPER")]
+        Reaper = 8,
+
+        [Description("Pro Tools")] ProTools = Hui,
+        [Description("LUNA")] BridgeLuna = McuLuna,
+        [Description("None")] NotUsed = None,
+        [Description("None")] NOT_MULTIPLEXED = None,
+        [Description("None")] Generic = None,
+        [Description("REAPER")] DawTypeProTools2024 = Reaper,
     }
 }

@@ -12,7 +12,8 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         private static readonly HashSet<DawType> s_mcuDawTypes = new HashSet<DawType>()
         {
-            DawType.McuLogicPro, DawType.McuCubase, DawType.McuAbletonLive, DawType.McuStudioOne, DawType.McuLuna, DawType.McuPyramix
+            DawType.McuLogicPro, DawType.McuCubase, DawType.McuAbletonLive, DawType.McuStudioOne, DawType.McuLuna, DawType.McuPyramix,
+            DawType.Reaper
         };
 
         /// <summary>
@@ -29,12 +30,16 @@ namespace PRIRORA.NetworkTypes
                 , {DawType.McuStudioOne, LayerOption.StudioOneMcu}
                 , {DawType.McuLuna, LayerOption.LunaMcu}
                 , {DawType.McuPyramix, LayerOption.PyramixMcu}
+                , {DawType.Reaper, LayerOption.Reaper}
                 , {DawType.None, LayerOption.None}
             };
 
 
+        /// <summary>
+        /// Distinct: a value with several names is listed once per name.
+        /// </summary>
         private static readonly IEnumerable<DawType> s_allDawTypes = Enum.GetValues( typeof(DawType) )
-                                                                         .OfType<DawType>();
+                                                                         .OfType<DawType>().Distinct();
 
 
         private static IReadOnlyList<DawType> AllValidDawTypes => s_allDawTypes.Where( t => !t.Equals( DawType.None ) ).ToList();

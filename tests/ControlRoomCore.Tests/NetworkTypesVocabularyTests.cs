@@ -167,5 +167,14 @@ namespace ControlRoomCore.Tests
             Assert.Same(local.Intern(), here.Intern());
             Assert.Equal(AssignerFunctionLocation.Here, local.Location);
         }
+
+        [Fact]
+        public void ReaperIsAnMcuDawWithItsOwnLayerOption()
+        {
+            Assert.True(DawType.Reaper.IsMcuProtocolBased());
+            Assert.Equal(LayerOption.ReaperMcu, DawTypeEx.GetLayerOptionFromDawType(DawType.Reaper));
+            Assert.Equal("LUNA", DawType.BridgeLuna.ToDescription());
+            Assert.Equal(LayerOption.CubaseMcu, DawTypeEx.GetLayerOptionFromDawType(DawType.Nuendo));
+        }
     }
 }
