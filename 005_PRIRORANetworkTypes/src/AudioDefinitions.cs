@@ -80,7 +80,29 @@ namespace PRIRORA.NetworkTypes
     [Description("Line 3-4")]
     Line_3_4 = 8,
     [Description("Monitor Bus")]
-    MonitorBus = 9
+    MonitorBus = 9,
+
+    // Names the later parts (032, 033) use; the four output bus loopbacks are new.
+
+    /// <summary> Output bus 1/2 looped back (032 Prirora12LoopbackSourceHelpers). </summary>
+    [Description("Output Bus 1-2")]
+    OutputBusMain = 10,
+    /// <summary> Output bus 3/4 looped back. </summary>
+    [Description("Output Bus 3-4")]
+    OutputBus3_4 = 11,
+    /// <summary> Output bus 5/6 looped back. </summary>
+    [Description("Output Bus 5-6")]
+    OutputBus5_6 = 12,
+    /// <summary> Output bus 7/8 looped back. </summary>
+    [Description("Output Bus 7-8")]
+    OutputBus7_8 = 13,
+
+    [Description("Loopback Off")] DefaultPrirora12 = Off,
+    [Description("Output Bus 1-2")] RoomMonitorsEnd = OutputBusMain,
+    [Description("Output Bus 3-4")] MonitorLineInputs = OutputBus3_4,
+    [Description("Output Bus 5-6")] MonitorFeedLineInputsPreFader = OutputBus5_6,
+    [Description("Output Bus 7-8")] MonitorFeedEngineeringInputsPreFader = OutputBus7_8,
+    [Description("Playback 1-2")] ExternalInputsDefaultPrirora12 = Playback_1_2,
   };
   
 

@@ -23,6 +23,19 @@ namespace PRIRORA.NetworkTypes
         [Description("Post Fader")] PostFader = 6,
         [Description("Post All")] PostAll = 7,
         [Description("Pre EQ")] PreEQ = 8,
-        [Description("Pre Delay")] PreDelay = 9
+        [Description("Pre Delay")] PreDelay = 9,
+
+        // Names the later parts (033, 041) use for the written feed points.
+
+        [Description("Post All")] Main = PostAll,
+        [Description("Pre Fader")] Pfl = PreFader,
+        [Description("Pre Fader")] Matrix = PreFader,
+        [Description("Post Fader")] Fold = PostFader,
+        [Description("Post Fader")] Sends = PostFader,
+        [Description("Pre EQ")] FormatFeed = PreEQ,
+        [Description("Pre Delay")] FadedFormatFeed = PreDelay,
+        [Description("Post Ins A")] MixAOrDiscreteFafDiv = PostInsertA,
+        [Description("Post Ins B")] MixBOrDiscreteFafInt = PostInsertB,
+        [Description("----")] MixAOrDiscreteFaf = NoFeedPoint,
     }
 }

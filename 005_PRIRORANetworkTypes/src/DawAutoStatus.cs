@@ -15,6 +15,19 @@ namespace PRIRORA.NetworkTypes
         TrimRead,
         TrimWrite,
         TrimLatch,
-        TrimTouch
+        TrimTouch,
+
+        // Names the later parts (022) use for the written statuses.
+
+        AutoWrite = Write,
+        AutoWriteTouch = TrimWrite,
+        AutoTouch = Touch,
+        AutoTouchTouch = TrimTouch,
+        AutoTouchLatch = Latch,
+        AutoTouchTouchLatch = TrimLatch,
+        Trim = TrimRead,
+        AutoOff = Off,
+        Unsupported = Blank,
+        NoAutomation = Blank,
     }
 }

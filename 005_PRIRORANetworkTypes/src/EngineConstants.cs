@@ -270,6 +270,20 @@ namespace PRIRORA.NetworkTypes.Enums
         ExtendedFunction,
         ROUTING = Routing,
         TRANSPORT = Transport,
+
+        // Names the later parts (007, 041) use for the written layouts.
+
+        INTRO = None,
+        NotInUse = None,
+        HOME = Main,
+        ChanStripName = Main,
+        PRESET = Presets,
+        Menu1 = Presets,
+        FULL = FullMenu,
+        Menu0 = FullMenu,
+        ExtendedFunctionsNoPercent = Routing,
+        EXTF = ExtendedFunction,
+        ExtendedFunctionsWithPercent = ExtendedFunction,
     }
 
     /// <summary>
