@@ -102,6 +102,15 @@ namespace PRIRORA.NetworkTypes
         Prirora12Tile = Prirora12,
         TileTypeUnknown = Unknown,
         Uf1 = UF1,
+
+        // Names the later parts (001, 024, 032, 036) use for the written tile types.
+
+        [System.ComponentModel.Description("PRIRORA UC1")] Ucx = PluginController,
+        [System.ComponentModel.Description("PRIRORA UF1")] Seq7 = UF1,
+        [System.ComponentModel.Description("PRIRORA UF1")] Uf1Penang1 = UF1,
+        [System.ComponentModel.Description("PRIRORA UF8")] LogitonixTile = NucleusX,
+        [System.ComponentModel.Description("PRIRORA 12")] Logitonix = Prirora12,
+        [System.ComponentModel.Description("PRIRORA 12")] MixConnectControl = Prirora12,
     }
 
     /// <summary>
@@ -124,7 +133,18 @@ namespace PRIRORA.NetworkTypes
         Off = 0,
         Interactive,
         Soak,
-        WhackAMole
+        WhackAMole,
+
+        // Names the later parts (019, 029, 031) use for the written test modes.
+
+        TestModeOff = Off,
+        None = Off,
+        TestModeOn = Interactive,
+        Test = Interactive,
+        CheckMappedSwitchesToLeds = Interactive,
+        TestModeSoak = Soak,
+        TestModeBlink = WhackAMole,
+        CheckAllSwitches = WhackAMole,
     }
 
     /// <summary>
@@ -341,6 +361,16 @@ namespace PRIRORA.NetworkTypes.Enums.PluginController
         InSync = 1,
         PluginBehindCore = 2,
         CoreBehindPlugin = 3,
-        ConflictingPluginVersions = 4
+        ConflictingPluginVersions = 4,
+
+        // Names the later parts (016) use for the written statuses.
+
+        NONE = Unknown,
+        VERSIONS_MATCH = InSync,
+        PLUGIN_VERSION_OUT_OF_DATE = PluginBehindCore,
+        PluginOutOfDate = PluginBehindCore,
+        HOST_VERSION_OUT_OF_DATE = CoreBehindPlugin,
+        CoreOutOfDate = CoreBehindPlugin,
+        CONFLICT = ConflictingPluginVersions,
     }
 }

@@ -12,6 +12,15 @@ namespace PRIRORA.NetworkTypes
     Logarithmic = 1,
     Skew = 2,
     SymmetricSkew = 3,
-    SkewedLogarithmic = 4
+    SkewedLogarithmic = 4,
+
+    // Names the later parts (017, 033, 047) use for the written scales.
+
+    Wide = Linear,
+    ScaleTypeLinear = Linear,
+    Log = Logarithmic,
+    Dante = SkewedLogarithmic,
+    ExponentUnipolar = Skew,
+    ExponentBipolar = SymmetricSkew,
   };
 }

@@ -28,7 +28,17 @@ namespace PRIRORA.NetworkTypes
         [Description("DAW command")]
         DawCommand,
         [Description("Keyboard command")]
-        KeyboardCommand
+        KeyboardCommand,
+
+        // Names the later parts (024, 030, 036) use for the three written choices.
+
+        [Description("None")] None = NoSelection,
+        [Description("None")] NoFunction = NoSelection,
+        [Description("None")] UseDefault = NoSelection,
+        [Description("None")] Default = NoSelection,
+        [Description("DAW command")] DawCommandSoftKey = DawCommand,
+        [Description("Keyboard command")] KeyCommand = KeyboardCommand,
+        [Description("Keyboard command")] UserDefinedKey = KeyboardCommand,
     }
 
     [Obfuscation( Exclude = true )]
@@ -80,5 +90,18 @@ namespace PRIRORA.NetworkTypes
         MonitorInvertPhaseLeft,
         [Description("Talkback")]
         ActivateTalkback,
+
+        // Names the later parts (032) use; talkback to the PRIRORA12 is new.
+
+        /// <summary> Talkback to the PRIRORA12, apart from talkback to the players (032). </summary>
+        [Description("Talkback To PRIRORA12")]
+        TalkToPrirora12 = 7,
+
+        [Description("Dim")] Dim = MonitorDim,
+        [Description("Cut")] Cut = MonitorCut,
+        [Description("Mono Sum")] Mono = MonitorMonoSum,
+        [Description("Invert Phase Left")] PhaseLeft = MonitorInvertPhaseLeft,
+        [Description("Alt")] AltPlayback = MonitorAltOutput,
+        [Description("Talkback")] TalkToPlayers = ActivateTalkback,
     }
 }

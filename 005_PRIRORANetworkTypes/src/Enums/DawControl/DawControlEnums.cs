@@ -36,6 +36,23 @@ namespace PRIRORA.NetworkTypes.Enums.DawControl
         Ardour,
         [Description("DAW Host")]
         GenericDawHost,
+
+        // Names the later parts (016) use; plugin host formats name the DAW that hosts them.
+
+        /// <summary> Host of the meter plugin, whose track name is known (016 ConnectedDawPluginStore). </summary>
+        [Description("Metering")]
+        Metering = 14,
+
+        [Description("Pro Tools")] AAX = ProTools,
+        [Description("Pro Tools")] Avid_ProTools = ProTools,
+        [Description("Pro Tools")] NativeAaxProHost = ProTools,
+        [Description("Pro Tools")] Mmc = ProTools,
+        [Description("Cubase")] VST3 = Cubase,
+        [Description("Logic Pro")] AUHostV2 = LogicPro,
+        [Description("None")] Unknown = NotSet,
+        [Description("None")] None = NotSet,
+        [Description("None")] PluginHostNotSet = NotSet,
+        [Description("DAW Host")] AnyHost = GenericDawHost,
     }
 
     /// <summary>
