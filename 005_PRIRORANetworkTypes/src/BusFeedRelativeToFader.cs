@@ -7,6 +7,13 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         Unknown,
         BeforeFader,
-        AfterFader
+        AfterFader,
+
+        // Names the later parts (033) use for the written positions.
+
+        FedByFmt = BeforeFader,
+        FedByPostFader = AfterFader,
+        PostFader = AfterFader,
+        NotFed = Unknown,
     }
 }

@@ -225,6 +225,18 @@ namespace PRIRORA.NetworkTypes
     [Description("Plugin Mixer")]
     [ProtoBuf.ProtoEnum(Name = "LayeringTarget_PluginMixer")]
     PluginMixer = 4,
+
+    // Names the later parts (036, 038) use; the control room target is the plugin mixer.
+
+    /// <summary> Target that settings migration gives options in the current zone (038). </summary>
+    [Description("Universal DAW")]
+    [ProtoBuf.ProtoEnum(Name = "LayeringTarget_UniversalDaw")]
+    UniversalDaw = 5,
+
+    [Description("Plugin Mixer")] ControlRoom = PluginMixer,
+    [Description("Plugin Mixer")] ProTools = PluginMixer,
+    [Description("None")] NucleusXOnly = None,
+    [Description("None")] GlobalNone = None,
   };
 
   /// <summary>

@@ -11,7 +11,16 @@ namespace PRIRORA.NetworkTypes
     /// Zero is off, so an unset value shows no overload.
     /// </summary>
     NoOverloadDisplay = 0,
-    OverloadDisplay = 1
+    OverloadDisplay = 1,
+
+    // Names the later parts (029, 041) use. 041 combines OverloadFlag with the new auto-reset flag.
+
+    /// <summary> Flag: a peak overload resets itself; callers combine it with OverloadFlag. </summary>
+    AutoResetPeakOverloadFlag = 2,
+
+    None = NoOverloadDisplay,
+    OverloadFlag = OverloadDisplay,
+    PeakTilDismissed = OverloadDisplay,
   };
 
   /// <summary>
@@ -39,6 +48,13 @@ namespace PRIRORA.NetworkTypes
     MeterDomainPlugin = Plugin,
     MtrDmnPlugin = Plugin,
     UsbAudio = UsbAudioDevice,
+
+    // Names the later parts (022, 028, 033) use for the written domains.
+
+    [Description("Plugin Meters")] ControlRoomPlugin = Plugin,
+    [Description("USB Audio Device Meters")] UsbAudioInputDevice = UsbAudioDevice,
+    [Description("Dsp Meters")] ControlRoom = Dsp,
+    [Description("Daw Control Meters")] Device = Daw,
   };
 
 }

@@ -138,7 +138,14 @@ namespace PRIRORA.NetworkTypes
   public enum NameEditStatus
   {
     Default = 0,
-    User
+    User,
+
+    // Names the later parts (033, 035, 045) use for the written states.
+
+    Disabled = Default,
+    EditedToBlank = Default,
+    EditedToNotBlank = User,
+    EditComplete = User,
   };
 
   /// <summary>
@@ -167,7 +174,17 @@ namespace PRIRORA.NetworkTypes
     PostPre,
     Mute,
     Text,
-    SubModeSpecific
+    SubModeSpecific,
+
+    // Names the later parts (007, 041) use; the user colour text mode is new.
+
+    /// <summary> Zone text in the user colour on every strip (LCDTopZoneTextUserColour). </summary>
+    ZoneTextUserColourModeForAll = 5,
+
+    ZoneText = Text,
+    PostPreIndication = PostPre,
+    MuteIndication = Mute,
+    LowBarChart = Off,
   };
 
   /// <summary>
@@ -180,7 +197,15 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     Normal = 0,
     ChannelMode,
-    PluginMode
+    PluginMode,
+
+    // Names the later parts (007, 041) use; the fader layout is new.
+
+    /// <summary> Fader layout (LCDHuiLayoutSubModeFader). </summary>
+    FaderMode = 3,
+
+    NormalMode = Normal,
+    Sip1 = Normal,
   };
 
   /// <summary>
@@ -193,7 +218,16 @@ namespace PRIRORA.NetworkTypes
     /// Zero places the meter on the left by default.
     /// </summary>
     MeterOnLeft = 0,
-    MeterOnRight
+    MeterOnRight,
+
+    // Names the later parts (007, 041) use; the fader layout is new.
+
+    /// <summary> Fader layout (LCDMcuLayoutSubModeFader). </summary>
+    FaderMode = 2,
+
+    MeterOverBase = MeterOnLeft,
+    Sip1 = MeterOnLeft,
+    MeterBeforeBase = MeterOnRight,
   };
 
   /// <summary>

@@ -10,6 +10,13 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         None = 0,
         Partial = 1,
-        Full = 2
+        Full = 2,
+
+        // Names the later parts (001, 031) use for the written states.
+
+        Off = None,
+        FullyAwake = None,
+        PartialHibernate = Partial,
+        FullHibernate = Full,
     }
 }

@@ -65,9 +65,9 @@ namespace PRIRORA.NetworkTypes
         public static IReadOnlyCollection<LayeringTarget> AllDawTargets => s_dawTargets.ToList();
 
         /// <summary>
-        /// Covers every enum member, including ones that are not DAW targets.
+        /// Covers every enum value once, including ones that are not DAW targets.
         /// </summary>
         public static IReadOnlyList<LayeringTarget> AllTargets
-            => Enum.GetValues( typeof(LayeringTarget) ).OfType<LayeringTarget>().ToArray();
+            => Enum.GetValues( typeof(LayeringTarget) ).OfType<LayeringTarget>().Distinct().ToArray();
     }
 }

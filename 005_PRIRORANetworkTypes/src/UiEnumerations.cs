@@ -11,13 +11,27 @@ namespace PRIRORA.NetworkTypes
     {
         TouchOn,
         TouchOff,
+
+        // Names the later parts (016, 017, 025, 045) use for the written events.
+
+        Touch = TouchOn,
+        Touched = TouchOn,
+        Release = TouchOff,
+        NotTouched = TouchOff,
     }
 
     [Obfuscation( Exclude = true, Feature = "renaming" )]
     public enum TileScreenSaverState
     {
         Off = 0,
-        On
+        On,
+
+        // Names the later parts (007, 031) use for the written states.
+
+        Active = On,
+        SCREEN_SAVER_ACTIVE = On,
+        ScreenSaver = On,
+        Disabled = Off,
     }
 
     [Obfuscation( Exclude = true )]

@@ -176,5 +176,21 @@ namespace ControlRoomCore.Tests
             Assert.Equal("LUNA", DawType.BridgeLuna.ToDescription());
             Assert.Equal(LayerOption.CubaseMcu, DawTypeEx.GetLayerOptionFromDawType(DawType.Nuendo));
         }
+
+        [Fact]
+        public void SwitchEventsOfEitherVocabularySurviveTheWire()
+        {
+            foreach (var sent in new[] { SwitchEventType.Activated, SwitchEventType.LongPress, SwitchEventType.SwitchOff })
+            {
+                using (var stream = new System.IO.MemoryStream())
+                {
+                    ProtoBuf.Serializer.Serialize<ValueEventArgs>(stream, new SwitchValueEventArgs(sent, 3));
+                    stream.Position = 0;
+                    var received = Assert.IsType<SwitchValueEventArgs>(ProtoBuf.Serializer.Deserialize<ValueEventArgs>(stream));
+
+                    Assert.Equal(sent, received.SwitchValue);
+                }
+            }
+        }
     }
 }

@@ -9,6 +9,14 @@ namespace PRIRORA.NetworkTypes.FileAssignerArgs.Commands
         BackgroundAutoSave,
         Load,
         RestoreFromMostRecent,
-        Clear
+        Clear,
+
+        // Names the later parts (021, 030, 038) use for the written operations.
+
+        Restore = RestoreFromMostRecent,
+        RestoreFromAutoSave = RestoreFromMostRecent,
+        BackgroundSave = BackgroundAutoSave,
+        AutoSave = BackgroundAutoSave,
+        ResetToDefault = Clear,
     }
 }
