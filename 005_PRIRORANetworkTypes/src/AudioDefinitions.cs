@@ -188,7 +188,15 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     BalancedMono = 0,
     UnbalancedMono = 1,
-    UnbalancedMultiLeg = 2
+    UnbalancedMultiLeg = 2,
+
+    // Names the later parts (032, 033) use; balanced stereo is new.
+
+    /// <summary> Balanced stereo output (033 ConfigurableOutputModeSection). </summary>
+    BalancedStereo = 3,
+
+    Unbalanced = UnbalancedMultiLeg,
+    Stereo = BalancedStereo,
   };
 
   /// <summary>
@@ -247,7 +255,13 @@ namespace PRIRORA.NetworkTypes
     [Description("Relative")]
     Relative = 0,
     [Description("Absolute")]
-    Absolute
+    Absolute,
+
+    // Names the later parts (017) use.
+
+    /// <summary> Scaled value outside the travel (017 KnobGenericAssignerFunction). </summary>
+    [Description("Untravelled Scaled")]
+    UntravelledScaled = 2,
   };
 
   /// <summary>

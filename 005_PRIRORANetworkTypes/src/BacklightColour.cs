@@ -12,6 +12,10 @@ namespace PRIRORA.NetworkTypes
         Blue = 0x04,
         Cyan = 0x05,
         Magenta = 0x06,
-        Yellow = 0x07
+        Yellow = 0x07,
+
+        // Names the later parts (029) use.
+
+        STANDARD_GRADE = White,
     }
 }

@@ -12,6 +12,10 @@ namespace PRIRORA.NetworkTypes
         [ProtoEnum(Name = "ConfiguredDawInstance_None")] None,
         [Description("DAW 1")] Daw1,
         [Description("DAW 2")] Daw2,
-        [Description("DAW 3")] Daw3
+        [Description("DAW 3")] Daw3,
+
+        // Names the later parts (036) use.
+
+        Invalid = None,
     }
 }

@@ -8,6 +8,15 @@ namespace PRIRORA.NetworkTypes
         None,
         Read,
         Write,
-        Trim
+        Trim,
+
+        // Names the later parts (007, 020, 022) use; touch and latch are new.
+
+        /// <summary> Touch automation (020 HUI auto mode). </summary>
+        Touch = 4,
+        /// <summary> Latch automation (020 HUI auto mode). </summary>
+        Latch = 5,
+
+        Off = None,
     }
 }

@@ -211,7 +211,13 @@ namespace PRIRORA.NetworkTypes
         DownloadAvailable,
         Downloading,
         InstallerReady,
-        Installing
+        Installing,
+
+        // Names the later parts (024) use for the written states.
+
+        Current = UpToDate,
+        Available = DownloadAvailable,
+        Ready = InstallerReady,
     }
 }
 

@@ -9,5 +9,10 @@ namespace PRIRORA.NetworkTypes
         Sub,
         UserMeter,
         LFE = Sub,
+
+        // Names the later parts (041) use.
+
+        /// <summary> Component named by its value, as the plugin meter legs M, L, R (041). </summary>
+        FormatAsValue = 3,
     }
 }

@@ -239,6 +239,10 @@ namespace PRIRORA.NetworkTypes
     /// ChannelStrip is the default at zero.
     /// </summary>
     ChannelStrip = 0,
-    BusComp
+    BusComp,
+
+    // Names the later parts (007) use.
+
+    AdjustableWidth = ChannelStrip,
   };
 }

@@ -13,6 +13,12 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         [Description("Standard")] Standard = 0,
         [Description("High Sensitivity")] HighSensitivity = 1,
-        [Description("High Impedance")] HighImpedance = 2
+        [Description("High Impedance")] HighImpedance = 2,
+
+        // Names the later parts (033) use for the three written modes.
+
+        [Description("Standard")] Mode0_10dB = Standard,
+        [Description("High Sensitivity")] Mode0_20dB = HighSensitivity,
+        [Description("High Impedance")] Mode0_40dB = HighImpedance,
     }
 }

@@ -10,5 +10,9 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         Tile = 0,
         Touch = 1,
+
+        // Names the later parts (040) use.
+
+        Local = Tile,
     }
 }

@@ -10,7 +10,11 @@ namespace PRIRORA.NetworkTypes
     /// must not be reused or reordered.
     /// </summary>
     DataContractLz4 = 0,
-    ProtocolBuffers = 1
+    ProtocolBuffers = 1,
+
+    // Names the later parts (017) use.
+
+    XML = DataContractLz4,
   }
 
   /// <summary>

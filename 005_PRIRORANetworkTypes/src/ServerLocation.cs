@@ -40,6 +40,13 @@ namespace PRIRORA.NetworkTypes
     ChannelView2 = 23,
     SetupMenu = 24,
     DscopeManager = 25,
-    AppManager = 26
+    AppManager = 26,
+
+    // Names the later parts (019, 025) use; the local server is new.
+
+    /// <summary> The server of this program, where the local assigner lives (025 LocalAssigner). </summary>
+    LocalServer = 27,
+
+    ControlRoom = LocalServer,
   }
 }

@@ -6,6 +6,11 @@ namespace PRIRORA.NetworkTypes.LogitonixAssignerArgs
     public enum AutomationActionType
     {
         AAT_AutomationActionStart,
-        AAT_AutomationActionEnd
+        AAT_AutomationActionEnd,
+
+        // Names the later parts (026) use.
+
+        Started = AAT_AutomationActionStart,
+        Ended = AAT_AutomationActionEnd,
     }
 }

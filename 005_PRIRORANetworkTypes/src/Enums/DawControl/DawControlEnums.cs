@@ -63,6 +63,13 @@ namespace PRIRORA.NetworkTypes.Enums.DawControl
         Unknown = 0,
         Mono,
         Stereo,
+
+        // Formats the later parts (016) use.
+
+        /// <summary> Mono output taken from a 6-bus host (016 SessionDataManager). </summary>
+        MonoFrom6Bus = 3,
+        /// <summary> Wrapper hosting no plugin (016). </summary>
+        HostedNoPlugin = 4,
     }
 
     /// <summary>
@@ -80,5 +87,11 @@ namespace PRIRORA.NetworkTypes.Enums.DawControl
         HostAax,
         [Description("AU")]
         HostAu,
+
+        // Names the later parts (016) use for the written wrapper types.
+
+        [Description("AAX")] HostedWrapped = HostAax,
+        [Description("AU")] NativeAu3Appex = HostAu,
+        [Description("VST 3")] Vst3 = HostVst3,
     }
 }

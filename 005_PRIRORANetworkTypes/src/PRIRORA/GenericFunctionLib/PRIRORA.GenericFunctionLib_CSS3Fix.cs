@@ -26,6 +26,31 @@ namespace PRIRORA.GenericFunctionLib
         /// <summary>
         /// PRIRORA12 device or template layout.
         /// </summary>
-        Prirora12 =3
+        Prirora12 =3,
+
+        // Names the later parts (017 to 041) use. The five product files of 038 ControlRoomSettings
+        // are UF8, UC1, PRIRORA12 and the new UF1 and MIDI CC files; other names are Unknown.
+
+        /// <summary> UF1 settings file (038 ControlRoomSettings: "Uf1ProfilesSettings", "UF1 Settings"). </summary>
+        Uf1GenericFunctions = 4,
+        /// <summary> MIDI CC settings file (038 ControlRoomSettings: "MidiCcProfileSettings", "MidiCc Settings"). </summary>
+        MidiCcGenericFunctions = 5,
+
+        NucleusGenericFunctions = NucleusX,
+        LayoutsAndTilesConfigFile = NucleusX,
+        Nucleus = NucleusX,
+        PluginControllerGenericFunctions = PluginController,
+        SerialisableParams = PluginController,
+        ControlRoomState = PluginController,
+        Prirora12GenericFunctions = Prirora12,
+        PRIRORA12GUI_StateTable = Prirora12,
+        DesignParameters = Prirora12,
+        UF1FunctionsFile = Uf1GenericFunctions,
+        State = MidiCcGenericFunctions,
+        General = Unknown,
+        DawFaderSelectChanRangeState = Unknown,
+        PersistentFile = Unknown,
+        SystemPlusCentral = Unknown,
+        UserConsole = Unknown,
     }
 }
