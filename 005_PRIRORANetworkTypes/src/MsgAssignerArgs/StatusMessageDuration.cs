@@ -8,6 +8,10 @@ namespace PRIRORA.NetworkTypes.MsgAssignerArgs
         Persistent,
         Short,
         Standard,
-        Long
+        Long,
+
+        // Name the later parts (025) use: a sticky message persists.
+
+        StatusSticky = Persistent,
     }
 }
