@@ -370,6 +370,7 @@ namespace PRIRORA.NetworkTypes
         NoText = DisplayAsString,
         Standard1 = DisplayAsString,
         Horizontal6BitAltScriber = DisplayAsString,
+        File = DisplayAsString,
         DisplayAsTextEntry = DisplayAsString,
         Text = DisplayAsPathLabel,
         NameField = DisplayAsPathLabel,

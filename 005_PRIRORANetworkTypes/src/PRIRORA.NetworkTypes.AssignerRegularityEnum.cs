@@ -500,6 +500,8 @@ namespace PRIRORA.NetworkTypes
         Insert = PerConsole,
         GlobalEuphonixStatus = PerConsole,
         NotRegular = PerConsole,
+        GlobalPort = PerConsole,
+        ApplicationFunction = PerConsole,
 
         NeverAssigned = NotSet,
         Unassigned = NotSet,
@@ -594,7 +596,6 @@ namespace PRIRORA.NetworkTypes
         TileRegularityLower = UfLayer,
         Session = UfLayer,
         Uf1Master = UfLayer,
-        Layers = UfLayer,
 
         x0000006C = PerUf8Layer,
         Huge = PerUf8Layer,
@@ -615,6 +616,7 @@ namespace PRIRORA.NetworkTypes
         PerNoNotificationIn8Layers = PerUf8Layer,
         ControlSurfaceLayers = PerUf8Layer,
         SingleNonRelative = PerUf8Layer,
+        Layers = PerUf8Layer,
         Layering = PerUf8Layer,
 
         DawLayer = PerDawLayer,
@@ -693,6 +695,7 @@ namespace PRIRORA.NetworkTypes
         DawRegularityLower = PerDawControlMidiPort,
         ControlRoomMidi = PerDawControlMidiPort,
         PerTileJoystickUf = PerDawControlMidiPort,
+        DawControlMidiPortPerLayer = PerDawControlMidiPort,
         Machine = PerDawControlMidiPort,
         Centre = PerDawControlMidiPort,
 
@@ -714,6 +717,7 @@ namespace PRIRORA.NetworkTypes
         CurrentDawFirstChannelType = PerDawChan,
         FirstSelectedChannelAndLayer = PerDawChan,
         TestPage = PerDawChan,
+        DawControlMidiPortPerChanDaw = PerDawChan,
 
         x00000056 = PerSoftKey,
         SoftKey = PerSoftKey,
