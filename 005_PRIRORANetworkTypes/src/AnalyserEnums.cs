@@ -45,8 +45,8 @@ namespace PRIRORA.NetworkTypes
         Fft256K,
         [Description("512k")]
         Fft512K,
-        lg1024 = Fft1K,
-        lg262144 = Fft256K,
+        [Description("1k")] lg1024 = Fft1K,
+        [Description("256k")] lg262144 = Fft256K,
     }
 
     /// <summary>

@@ -45,9 +45,9 @@ namespace PRIRORA.NetworkTypes
     [Description("192 kHz")]
     [ShortDescription("192k")]
     Rate192000,
-    NotSet = NoSampleRate,
-    SR_48000 = Rate48000,
-    Unknown = NoSampleRate,
+    [Description("n/a")] NotSet = NoSampleRate,
+    [Description("48 kHz")] [ShortDescription("48k")] SR_48000 = Rate48000,
+    [Description("n/a")] Unknown = NoSampleRate,
   };
 
   /// <summary>
@@ -285,10 +285,10 @@ namespace PRIRORA.NetworkTypes
     // Use the Mono monitor path busFeedMode
     [Description("Bus Default")]
     UseBusDefault,
-    Default = UseBusDefault,
-    NotSet = NoFeed,
-    Post = PostAll,
-    Pre = PreFader,
+    [Description("Bus Default")] Default = UseBusDefault,
+    [Description("None")] NotSet = NoFeed,
+    [Description("Post All")] Post = PostAll,
+    [Description("Pre Fader")] Pre = PreFader,
   };
 
   /// <summary>

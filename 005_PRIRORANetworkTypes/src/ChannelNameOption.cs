@@ -12,6 +12,6 @@ namespace PRIRORA.NetworkTypes
         [Description("I/O Physical Device")] IoPhysicalDevice,
         [Description("I/O Logical Device")] IoLogicalDevice,
         [Description("Inherited Label")] InheritedLabel,
-        Default = PathNumber,
+        [Description("Path Number")] Default = PathNumber,
     }
 }

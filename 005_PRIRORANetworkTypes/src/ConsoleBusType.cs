@@ -42,7 +42,7 @@ namespace PRIRORA.NetworkTypes
         PflBus1,
         [Description("PFL Bus 2")]
         PflBus2,
-        None = SoloBusNone,
+        [Description("None")] None = SoloBusNone,
     }
 
     /// <summary>

@@ -95,13 +95,13 @@ namespace PRIRORA.NetworkTypes
 
         [System.ComponentModel.Description("PRIRORA UF1")]
         UF1 = 22,
-        EvratixNucleusXTile = NucleusX,
-        EvratixUf1Tile = UF1,
-        NucleusXTile = NucleusX,
-        PluginControllerTile = PluginController,
-        Prirora12Tile = Prirora12,
-        TileTypeUnknown = Unknown,
-        Uf1 = UF1,
+        [System.ComponentModel.Description("PRIRORA UF8")] EvratixNucleusXTile = NucleusX,
+        [System.ComponentModel.Description("PRIRORA UF1")] EvratixUf1Tile = UF1,
+        [System.ComponentModel.Description("PRIRORA UF8")] NucleusXTile = NucleusX,
+        [System.ComponentModel.Description("PRIRORA UC1")] PluginControllerTile = PluginController,
+        [System.ComponentModel.Description("PRIRORA 12")] Prirora12Tile = Prirora12,
+        [System.ComponentModel.Description("Unknown Tile")] TileTypeUnknown = Unknown,
+        [System.ComponentModel.Description("PRIRORA UF1")] Uf1 = UF1,
 
         // Names the later parts (001, 024, 032, 036) use for the written tile types.
 

@@ -19,8 +19,8 @@ namespace PRIRORA.NetworkTypes
         EditGroup,   // This data point is shared across a group of paths.
         [Description("Edit All")]
         EditAll,     // This data point is shared across ALL paths.,
-        All = EditAll,
-        Group = EditGroup,
-        Rotating = EditSingle,
+        [Description("Edit All")] All = EditAll,
+        [Description("Edit Group")] Group = EditGroup,
+        [Description("Edit Single")] Rotating = EditSingle,
     }
 }

@@ -43,11 +43,11 @@ namespace PRIRORA.NetworkTypes
     Plugin,
     [Description("USB Audio Device Meters")]
     UsbAudioDevice,
-    DAW = Daw,
-    DspMeterDomain = Dsp,
-    MeterDomainPlugin = Plugin,
-    MtrDmnPlugin = Plugin,
-    UsbAudio = UsbAudioDevice,
+    [Description("Daw Control Meters")] DAW = Daw,
+    [Description("Dsp Meters")] DspMeterDomain = Dsp,
+    [Description("Plugin Meters")] MeterDomainPlugin = Plugin,
+    [Description("Plugin Meters")] MtrDmnPlugin = Plugin,
+    [Description("USB Audio Device Meters")] UsbAudio = UsbAudioDevice,
 
     // Names the later parts (022, 028, 033) use for the written domains.
 

@@ -18,6 +18,6 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         [Description("2nd")]
         Second,
-        FirstOrder = First,
+        [Description("1st")] FirstOrder = First,
     }
 }

@@ -20,7 +20,7 @@ namespace PRIRORA.NetworkTypes
         Video,
         [Description("ADAT")]
         Adat,
-        ADAT = Adat,
+        [Description("ADAT")] ADAT = Adat,
         AES = Aes,
         BliiMadi = MadiOnBlacklight,
         BliiXLight = Blacklight,

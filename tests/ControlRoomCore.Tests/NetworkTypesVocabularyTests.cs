@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using PRIRORA.DisplayUtils;
+using PRIRORA.DisplayUtils.DisplayNames;
 using PRIRORA.DisplayUtils.DisplayStrings;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
@@ -191,6 +192,39 @@ namespace ControlRoomCore.Tests
                     Assert.Equal(sent, received.SwitchValue);
                 }
             }
+        }
+
+        [Fact]
+        public void EveryValueKeepsTheDescriptionOfItsWrittenNameWhateverNameToStringGives()
+        {
+            var enums = typeof(AssignerRegularity).Assembly.GetTypes()
+                .Where(type => type.IsEnum && type.Namespace != null && type.Namespace.StartsWith("PRIRORA.NetworkTypes", StringComparison.Ordinal));
+
+            foreach (var enumType in enums)
+            {
+                var firstFields = enumType.GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .OrderBy(field => field.MetadataToken)
+                    .GroupBy(field => field.GetValue(null))
+                    .Select(group => group.First());
+
+                foreach (var field in firstFields)
+                {
+                    var written = field.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>();
+                    if (written != null)
+                    {
+                        Assert.Equal(written.Description, ((Enum)field.GetValue(null)).ToDescription());
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void SampleRateNamesAreReadBothWaysDespiteTheOtherNamesOfARate()
+        {
+            string shown = SampleRate.SR_48000.ToDisplayName();
+
+            Assert.Equal(SampleRate.Rate48000.ToDescription(), shown);
+            Assert.Equal(SampleRate.Rate48000, shown.ToSampleRate());
         }
     }
 }

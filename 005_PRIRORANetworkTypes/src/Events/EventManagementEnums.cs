@@ -18,8 +18,8 @@ namespace PRIRORA.NetworkTypes.Events
         UserKey = 3,
         [Description("Console Function")]
         ConsoleFunction = 4,
-        DestinationAutomation = AutomationInput,
-        SourceAutomation = AutomationOutput,
+        [Description("Automation Input")] DestinationAutomation = AutomationInput,
+        [Description("Automation Output")] SourceAutomation = AutomationOutput,
     }
 
     /// <summary>
@@ -49,13 +49,13 @@ namespace PRIRORA.NetworkTypes.Events
         PathControl = 8,
         [Description("Fader Function")]
         Fader = 9,
-        Automation = AutomationOutput,
-        ConsoleFunction = Function,
-        FaderClose = FaderStartClose,
-        FaderFunction = Fader,
-        FaderOpen = FaderStartOpen,
-        GpInput = GpiInput,
-        PathControls = PathControl,
+        [Description("Automation Output")] Automation = AutomationOutput,
+        [Description("Console Function")] ConsoleFunction = Function,
+        [Description("Fader Close")] FaderClose = FaderStartClose,
+        [Description("Fader Function")] FaderFunction = Fader,
+        [Description("Fader Open")] FaderOpen = FaderStartOpen,
+        [Description("GP Input")] GpInput = GpiInput,
+        [Description("Path Control")] PathControls = PathControl,
     }
 
     public enum EventDestinationType
@@ -76,11 +76,11 @@ namespace PRIRORA.NetworkTypes.Events
         AudioFollowVideo = 6,
         [Description("Fader Function")]
         Fader = 7,
-        AFV = AudioFollowVideo,
-        Automation = AutomationInput,
-        ConsoleFunction = Function,
-        FaderFunction = Fader,
-        GpOutput = GpiOutput,
+        [Description("AFV")] AFV = AudioFollowVideo,
+        [Description("Automation Input")] Automation = AutomationInput,
+        [Description("Console Function")] ConsoleFunction = Function,
+        [Description("Fader Function")] FaderFunction = Fader,
+        [Description("GP Output")] GpOutput = GpiOutput,
     }
 
     /// <summary>

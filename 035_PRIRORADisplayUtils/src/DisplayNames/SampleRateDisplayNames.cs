@@ -19,7 +19,8 @@ namespace PRIRORA.DisplayUtils.DisplayNames
         static SampleRateDisplayNames()
         {
             s_displayNames = new Dictionary<SampleRate, string>();
-            foreach (var sampleRate in (SampleRate[])Enum.GetValues(typeof(SampleRate)))
+            // Distinct: a value with several names is listed once per name.
+            foreach (var sampleRate in ((SampleRate[])Enum.GetValues(typeof(SampleRate))).Distinct())
             {
                 s_displayNames.Add(sampleRate, sampleRate.ToDescription());
             }
