@@ -24,8 +24,9 @@ namespace PRIRORA.NetworkTypes
 
         public TEnum[] ValidEnumEntries
         {
-            // When the subset is null, every call builds a fresh array of all enum values.
-            get => m_validEnumEntries ?? Enum.GetValues(typeof(TEnum)).Cast<TEnum>().ToArray();
+            // When the subset is null, every call builds a fresh array of all enum values,
+            // each value once although the enum may give it several names.
+            get => m_validEnumEntries ?? Enum.GetValues(typeof(TEnum)).Cast<TEnum>().Distinct().ToArray();
             // Stores a copy so later changes to the caller's array do not alter the payload.
             set => m_validEnumEntries = value == null ? null : (TEnum[])value.Clone();
         }

@@ -226,5 +226,14 @@ namespace ControlRoomCore.Tests
             Assert.Equal(SampleRate.Rate48000.ToDescription(), shown);
             Assert.Equal(SampleRate.Rate48000, shown.ToSampleRate());
         }
+
+        [Fact]
+        public void AnUnrestrictedChoiceOffersEachValueOnce()
+        {
+            var choice = new EnumPrepareEventArgs<LayerOption>();
+
+            Assert.Equal(choice.ValidEnumEntries.Distinct().Count(), choice.ValidEnumEntries.Length);
+            Assert.Equal(choice.ValidEnumEntries.Length, choice.ValidEnumEntryNames.Length);
+        }
     }
 }
