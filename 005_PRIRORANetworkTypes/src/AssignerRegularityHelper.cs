@@ -136,19 +136,24 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerPrirora4kEChannelStripPlugin, 64 },  // (guess)
             { AssignerRegularity.PerPriroraMeterPlugin, 64 },  // (guess)
             { AssignerRegularity.UsbBusses, 29 },
-            { AssignerRegularity.WindowsAudioOutputLeg1, 1 },  // (guess)
-            { AssignerRegularity.PluginMixersBus1, 1 },  // (guess)
-            { AssignerRegularity.AvbBusses, 1 },  // (guess)
-            { AssignerRegularity.ReaperResourceRegular, 1 },  // (guess)
+            // Channel strip and meter plug-in targets (018): as many as the written plug-in
+            // regularities.
+            { AssignerRegularity.WindowsAudioOutputLeg1, 64 },  // (guess)
+            { AssignerRegularity.PluginMixersBus1, 64 },  // (guess)
+            { AssignerRegularity.AvbBusses, 64 },  // (guess)
+            { AssignerRegularity.ReaperResourceRegular, 64 },  // (guess)
             { AssignerRegularity.MonitorBus, 1 },
-            { AssignerRegularity.Prirora12AudioEngineInputInput1, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineInputInput2, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackOne, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackTwo, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxX, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxY, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineEngineOutputMain, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AudioEngineDspUsbLoopbackCapture, 1 },  // (guess)
+            // PRIRORA12 audio engine paths (018): the outputs pair left and right legs (stereo
+            // linking, balance panner); the inputs and talkbacks take a centre panner, so one leg
+            // each; the USB loopback capture is taken as a stereo pair (a guess).
+            { AssignerRegularity.Prirora12AudioEngineInputInput1, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputInput2, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackOne, 1 },
+            { AssignerRegularity.Prirora12AudioEngineInputVirtualTalkbackTwo, 1 },
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxX, 2 },
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputAuxY, 2 },
+            { AssignerRegularity.Prirora12AudioEngineEngineOutputMain, 2 },
+            { AssignerRegularity.Prirora12AudioEngineDspUsbLoopbackCapture, 2 },  // (guess)
             { AssignerRegularity.Prirora12Monitor, 1 },  // (guess)
             { AssignerRegularity.Prirora12MonitorBuses, 1 },  // (guess)
             { AssignerRegularity.Prirora12MonitorInputs, 1 },  // (guess)
@@ -179,6 +184,9 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.TestMode, 1 },  // (guess)
             { AssignerRegularity.PluginVPotAutomationControl, 1 },  // (guess)
             { AssignerRegularity.Virtual, 1 },  // (guess)
+            // 025 AssignerVariable: one variable function and its control per name.
+            { AssignerRegularity.variable, 1 },
+            { AssignerRegularity.variableControl, 1 },
         };
 
         /// <summary>

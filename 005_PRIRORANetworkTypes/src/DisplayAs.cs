@@ -170,35 +170,38 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         DisplayAsSelectableStringList = 149,
         // Names the later parts (010 to 047) use. Most name a written kind and are the same value;
-        // the rest are new kinds from 175 on (FreqFilter 155 and Nanoseconds 165 keep the numbers
-        // they were first given). 150 to 174 held earlier guesses and are left unused.
+        // the rest are new kinds. Numbers 150 to 218 were given out while the parts came in; the new
+        // kinds keep the number first given to their name, and numbers given to names that turned
+        // out to name written kinds are left unused (Velocity and EncoderPlusFlag take two of them).
 
         /// <summary> Filter frequency whose /1000 scaling the caller applies (035 FunctionToDisplayFactor). </summary>
         FreqFilter = 155,
         /// <summary> Whole number where 1 reads "None" (035 MicProximity / parse). </summary>
         Nanoseconds = 165,
-        /// <summary> Phase in % (047). </summary>
-        Phase = 175,
-        /// <summary> Velocity in m/s (047, 035). </summary>
-        Velocity = 176,
-        /// <summary> Elevation angle, kept apart from Azimuth (035 switch). </summary>
-        Elevation = 177,
-        /// <summary> 3D position number without units (035). </summary>
-        Position3D = 178,
-        /// <summary> Plugin attack/decay in ms/20dB (035). </summary>
-        PluginAttackDecaySeconds = 179,
-        /// <summary> Multiplier shown as "1.50 x" (035). </summary>
-        SigFigValue = 180,
-        /// <summary> Real shown unscaled, as its raw string (035 ValueDisplayStringGenerator). </summary>
-        NoScale = 181,
-        /// <summary> Real that is shown but never parsed back (035 ValueDisplayStringParser). </summary>
-        DisplayUnits = 182,
         /// <summary> Shows its value rather than its legends (025 LegendOrLabelEventAssignerControl). </summary>
-        Legend = 183,
+        Legend = 175,
+        /// <summary> Velocity in m/s (047), apart from Speed in semitones. </summary>
+        Velocity = 176,
         /// <summary> Test encoder with a flag (029). </summary>
-        EncoderPlusFlag = 184,
+        EncoderPlusFlag = 177,
         /// <summary> Network adapter connection status list (025). </summary>
-        Launcher = 185,
+        Launcher = 178,
+        /// <summary> Named only in 025 EnumToReal's Roller | Meter | Text, which is no one kind. </summary>
+        Roller = 183,
+        /// <summary> Phase in % (047). </summary>
+        Phase = 186,
+        /// <summary> 3D position number without units (035). </summary>
+        Position3D = 205,
+        /// <summary> Plugin attack/decay in ms/20dB (035). </summary>
+        PluginAttackDecaySeconds = 207,
+        /// <summary> Elevation angle, kept apart from Azimuth (035 switch). </summary>
+        Elevation = 211,
+        /// <summary> Multiplier shown as "1.50 x" (035). </summary>
+        SigFigValue = 214,
+        /// <summary> Real shown unscaled, as its raw string (035 ValueDisplayStringGenerator). </summary>
+        NoScale = 215,
+        /// <summary> Real that is shown but never parsed back (035 ValueDisplayStringParser). </summary>
+        DisplayUnits = 216,
 
         Freq = DisplayAsFreq,
         Hz = DisplayAsFreq,
@@ -367,7 +370,7 @@ namespace PRIRORA.NetworkTypes
         IsString = DisplayAsString,
         NameEntry = DisplayAsString,
         StringDisplayMode = DisplayAsString,
-        NoText = DisplayAsString,
+        NoText = DisplayAsNothing,
         Standard1 = DisplayAsString,
         Horizontal6BitAltScriber = DisplayAsString,
         File = DisplayAsString,

@@ -12,9 +12,10 @@ namespace PRIRORA.NetworkTypes
     DataContractLz4 = 0,
     ProtocolBuffers = 1,
 
-    // Names the later parts (017) use.
+    // Names the later parts (017) use: XML is a scheme of its own; 017 names it and then asks
+    // for data contract lz4, as XML serialization cannot take its generic items.
 
-    XML = DataContractLz4,
+    XML = 2
   }
 
   /// <summary>

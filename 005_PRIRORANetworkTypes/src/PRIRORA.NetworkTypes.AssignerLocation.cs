@@ -95,15 +95,34 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         UseFunctionAtControlLocation = 17,
 
-        // Names the later parts (001 to 041) use. Functions of this program are Here; those of the
-        // audio server or the surfaces of other families are AudioServer and ControlSurface.
+        // Names the later parts (001 to 041) use. Functions of this program are Here (ControlRoomCore
+        // is one process, so its console control system is here too); the numbered names are new
+        // locations that callers keep apart (025 AssignerVariable tests for Remote; 019, 031 and 035
+        // name the tile manager, tile controller, core and NRS of the other product families).
+
+        /// <summary> Where a routing target lives by default (025 LatchToCancellableMomentarySwitch). </summary>
+        Global = 18,
+        /// <summary> A function made by whoever asks for it (025 AssignerVariable). </summary>
+        Remote = 19,
+        /// <summary> Path labels (035 PathLabelsMonitor). </summary>
+        Path = 20,
+        /// <summary> Tile controller of the other product families (019 TileAssignment). </summary>
+        TileController = 21,
+        /// <summary> Tile manager of the other product families (019 TileInfo). </summary>
+        TileManager = 22,
+        /// <summary> A function held by the client (037 TempestMeterSettingsControls). </summary>
+        Client = 23,
+        /// <summary> The core of the other product families (031). </summary>
+        Core = 24,
+        /// <summary> The NRS of the other product families (031). </summary>
+        Nrs = 25,
 
         SingleLocalAssigner = Here,
         LocalServer = Here,
         LocalOnly = Here,
         Application = Here,
         ControlRoomCore = Here,
-        Core = Here,
+        ConsoleControlSystem = Here,
         ControlRoom = Here,
         AssignerFunction = Here,
         DestInternal = Here,
@@ -112,19 +131,11 @@ namespace PRIRORA.NetworkTypes
         ScriptSystem = Here,
         CompactGroupDiscrete = Here,
         WavesPro = Here,
-        Global = Here,
-        Client = Here,
-        Remote = Here,
         Surface = Here,
         RotaryButton = Here,
         Local = Here,
-        Nrs = AudioServer,
         DSP = AudioServer,
         Network = AudioServer,
-        ConsoleControlSystem = AudioServer,
-        Path = AudioServer,
-        TileManager = ControlSurface,
-        TileController = ControlSurface,
     }
 
     /// <summary>
@@ -183,9 +194,9 @@ namespace PRIRORA.NetworkTypes
 
         EffectsMenu = 10,
 
-        // Names the later parts (001, 023, 025, 041) use.
+        // Names the later parts (001, 023, 025, 041) use. Middle, 025 NetworkControlId's default, is new.
 
-        Middle = Here,
+        Middle = 11,
         AssignedGlobal = Here,
         Local = Here,
         Undefined = Unknown,

@@ -383,6 +383,12 @@ namespace PRIRORA.NetworkTypes
         /// <summary> 041 PluginFunctionGroup virtual (encoded) regulars. </summary>
         Virtual = 158,
 
+        /// <summary> 025 AssignerVariable: the function of a variable. </summary>
+        variable = 159,
+
+        /// <summary> 025 AssignerVariable: the control of a variable. </summary>
+        variableControl = 160,
+
         // Other names for the regularities above and the written ones.
 
         Both = PerConsole,
@@ -436,8 +442,6 @@ namespace PRIRORA.NetworkTypes
         FullyFlexible = PerConsole,
         CampusWide = PerConsole,
         Automatic = PerConsole,
-        variable = PerConsole,
-        variableControl = PerConsole,
         Unspecified = PerConsole,
         UniqueMacVirtualMidiAssignerRegular = PerConsole,
         SimpleControlProtocol = PerConsole,

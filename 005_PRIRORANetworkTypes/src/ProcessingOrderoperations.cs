@@ -88,9 +88,11 @@ namespace PRIRORA.NetworkTypes
     ReceiveOnly = InputValid,
     ContinuousValue = InputValid,
     PrepareRequired = InputValid,
+    // 025's functions take input unmapped by default; 017's placeholder accepts any input.
+    NotMapped = InputValid,
+    InputValidityAny = InputValid,
     Disabled = InputInvalid,
     Disable = InputInvalid,
-    NotMapped = InputInvalid,
     NoMapping = InputInvalid,
     Ignored = InputInvalid,
     Ignore = InputInvalid,
@@ -105,7 +107,6 @@ namespace PRIRORA.NetworkTypes
     GainNotAdjustable = InputInvalid,
     Deny = InputInvalid,
     Unprepared = InputInvalid,
-    InputValidityAny = InputInvalid,
     ValidNoHardwareFeedback = InputValidUnknown,
   };
 
@@ -130,8 +131,13 @@ namespace PRIRORA.NetworkTypes
     ValueInvalid = OutputInvalid,
     ValueValid = OutputValid,
 
-    // Names the later parts (007 to 045) use for the three states: those that show a value are
-    // OutputValid, those that show none OutputInvalid.
+    // Names the later parts (007 to 045) use: those that show a value are OutputValid, those that
+    // show none OutputInvalid. Repeat and ReadOnly are new states that callers test for.
+
+    /// <summary> A repeat of the last output (025 RealToDeltaSwitch turns only other outputs into steps). </summary>
+    Repeat = 3,
+    /// <summary> The value is shown but not set from a control (045 list view models, 041 LCD switch adaptor, 031 directory contents). </summary>
+    ReadOnly = 4,
 
     Always = OutputValid,
     Allow = OutputValid,
@@ -156,14 +162,14 @@ namespace PRIRORA.NetworkTypes
     Discrete = OutputValid,
     ReqMajor = OutputValid,
     ValidGreen = OutputValid,
-    Repeat = OutputValid,
     EnumTileTestMode = OutputValid,
     PrepareRequired = OutputValid,
     Absolute = OutputValid,
     GainNotAdjustable = OutputValid,
     ReadPlaceholder = OutputValid,
-    NotMapped = OutputInvalid,
-    ReadOnly = OutputInvalid,
+    // 025's functions show their output unmapped by default; 017's placeholder allows any output.
+    NotMapped = OutputValid,
+    OutputValidityAny = OutputValid,
     NoOutput = OutputInvalid,
     Unprepared = OutputInvalid,
     OutputDisconnected = OutputInvalid,
@@ -173,7 +179,6 @@ namespace PRIRORA.NetworkTypes
     NoMapping = OutputInvalid,
     Ignored = OutputInvalid,
     Immutable = OutputInvalid,
-    OutputValidityAny = OutputInvalid,
   };
 
 }

@@ -37,49 +37,53 @@ namespace PRIRORA.NetworkTypes
         SwitchEvent_Release = Release,
 
         // Names the later parts (016 to 041) use. Other names of a written event are the same value;
-        // the new events take 6 on. SwitchOn and SwitchOff are commands, kept apart from the hardware
-        // On and Off because 025 handles both in one switch.
+        // the new events take 6 on. SwitchOnByUser and SwitchOffByUser are commands, kept apart from
+        // the hardware On and Off because 025 handles both in one switch. Down and Up are the press
+        // and release of a latching switch (025 InvertSwitch forwards them as they are, unlike On
+        // and Off).
 
-        /// <summary> Switch held down past the hold time. </summary>
-        Held = 6,
-        /// <summary> Two presses in quick succession. </summary>
-        DoubleClick = 7,
-        /// <summary> Release not yet known to be one (025 ToggleSwitchFunction). </summary>
-        IndeterminateRelease = 8,
-        /// <summary> Press made on another host, seen at the controlling host (016). </summary>
-        PressedRemoteAtControllingHost = 9,
-        /// <summary> Press made here while another host controls (016). </summary>
-        PressedLocalAtNotControllingHost = 10,
         /// <summary> Switch set on by a command, apart from the hardware On (025 EnumToSwitch, FuncToResetSwitch). </summary>
-        SwitchOn = 11,
+        SwitchOnByUser = 6,
         /// <summary> Switch set off by a command, apart from the hardware Off. </summary>
-        SwitchOff = 12,
+        SwitchOffByUser = 7,
         /// <summary> Press that carries a hardness, apart from Pressed (025 RealToSwitch). </summary>
-        HardnessPressed = 13,
+        HardnessPressed = 8,
         /// <summary> Release after a hardness press. </summary>
-        HardnessReleased = 14,
+        HardnessReleased = 9,
+        /// <summary> Press not known to be one: a toggle goes on, a trigger fires without its LED (025). </summary>
+        IndeterminatePress = 10,
+        /// <summary> Release not known to be one: a toggle goes off (025 ToggleSwitchFunction). </summary>
+        IndeterminateRelease = 11,
+        /// <summary> A latching switch's change of state, taken as a press by triggers (017, 041). </summary>
+        Toggle = 13,
+        /// <summary> Switch held down past the hold time. </summary>
+        Held = 14,
+        /// <summary> Two presses in quick succession. </summary>
+        DoubleClick = 15,
+        /// <summary> Press made on another host, seen at the controlling host (016). </summary>
+        PressedRemoteAtControllingHost = 16,
+        /// <summary> Press made here while another host controls (016). </summary>
+        PressedLocalAtNotControllingHost = 17,
 
+        SwitchOn = SwitchOnByUser,
+        SwitchOff = SwitchOffByUser,
         Activated = Press,
         DownTouched = Press,
         PressedLocalAtControllingHost = Press,
         Push = Press,
         ValueChanged = Press,
         SwitchEvent_Focus = Press,
-        Toggled = Press,
-        Toggle = Press,
+        Down = Press,
+        OnModeToggle = Press,
+        Toggled = Toggle,
         Deactivated = Release,
         Unpressed = Release,
         UpTouched = Release,
-        IndeterminatePress = PrePress,
-        SwitchOnByUser = SwitchOn,
+        Up = Release,
+        OffModeToggle = Release,
         SetSwitch = On,
-        Down = On,
         PressAndReleaseAsOn = On,
-        OnModeToggle = On,
-        SwitchOffByUser = SwitchOff,
         ClearSwitch = Off,
-        Up = Off,
-        OffModeToggle = Off,
         Idle = NotSet,
         Hold = Held,
         LongPress = Held,

@@ -10,7 +10,9 @@ namespace PRIRORA.ControlRoomCore.Comms
 
     using CmdInterp;
 
-    using LogitonixComms;
+    using DrameTia;
+
+    using NetworkTypes.Constants;
 
     using Severity;
 
@@ -27,6 +29,11 @@ namespace PRIRORA.ControlRoomCore.Comms
         private const int BroadcastIntervalMs = 1000;
 
         /// <summary>
+        /// The UDP port on which connectors on this machine listen for the endpoint broadcasts.
+        /// </summary>
+        public const ushort GeneralPurposePort = NetworkPortNumbers.UdpControlRoomInternalPluginDiscoveryPort;
+
+        /// <summary>
         /// Guarded by ActiveConnectionsLock; callers that act on connections take a snapshot under
         /// the lock and work outside it.
         /// </summary>
@@ -34,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.Comms
 
         private object ActiveConnectionsLock { get; } = new object();
 
-        private LogitonixTcpListener m_tcpListener;
+        private EvratixTcpListener m_tcpListener;
 
         private EndpointBroadcaster m_broadcaster;
 
@@ -132,7 +139,7 @@ namespace PRIRORA.ControlRoomCore.Comms
         /// </summary>
         public void StartBroadcasting()
         {
-            m_tcpListener = new LogitonixTcpListener(
+            m_tcpListener = new EvratixTcpListener(
                 DebugIdentifier,
                 ChooseCommunicationIpAddress(),
                 0,
@@ -230,7 +237,7 @@ namespace PRIRORA.ControlRoomCore.Comms
                             conn.Disconnect(
                                 GetType()
                                     .Name + ".StopBroadcasting: Shutting down.",
-                                ConnectionCloseReason.FurtherAttemptsPointless,
+                                ConnectionCloseReason.WeAreShuttingDown,
                                 true);
                         }));
             }
@@ -275,7 +282,7 @@ namespace PRIRORA.ControlRoomCore.Comms
             {
                 // The receiving side identifies the command only by this hash.
                 conn.SendNewMessage(
-                    EMessageEventType.Command,
+                    EMessageEventType.EMET_CallInvokeFor,
                     HashingJuce.GetJuceHash(commandString),
                     new byte[0]);
             }

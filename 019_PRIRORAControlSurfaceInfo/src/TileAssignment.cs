@@ -20,17 +20,17 @@ namespace PRIRORA.ControlSurfaceInfo
 
       // Setup tile test mode monitor.
       EventAssignerControl testModeSwitches = new EventAssignerControl("TileAssignment Test Mode Monitor",
-                                                                       AssignerRegularity.Special,
+                                                                       AssignerRegularity.NotSet,
                                                                        0, tileId);
       testModeSwitches.DisplayChanged += TestModeChanged;
 
       // Control room core builds take the test mode from the control room; other builds take it
       // from the tile controller.
       AssignerFunctionLocation d3f = (Options.Options.IsControlRoomCoreFamily)
-                                       ? AssignerFunctionLocation.ControlRoom
+                                       ? AssignerFunctionLocation.LocalServer
                                        : AssignerFunctionLocation.TileController;
 
-      Assigner.TheAssigner.AssignByName(testModeSwitches, "TileTestMode", AssignerRegularity.Special, 0, 0, d3f);
+      Assigner.TheAssigner.AssignByName(testModeSwitches, "TileTestMode", AssignerRegularity.NotSet, 0, 0, d3f);
     }
 
     protected abstract void DoAssignment();

@@ -4,11 +4,12 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using PRIRORA.CmdInterp;
-using PRIRORA.CmdInterp.ResultOutput;
+using static PRIRORA.CmdInterp.ResultOutput;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using PRIRORA.AssignerLib.Diagnostics;
+using MsgAssignerArgs = PRIRORA.NetworkTypes.MsgAssignerArgs;
 using static System.Math;
 
 namespace PRIRORA.AssignerLib
@@ -83,11 +84,11 @@ namespace PRIRORA.AssignerLib
             NoFunction = new NoAssignerFunction();
             // ReSharper disable once UnusedVariable
             var dummy = 
-            new ReadonlyLedAssignerFunction("LedOff", AssignerRegularity.Irregular, 0, 0, LedStatus.StatusOff);
+            new ReadonlyLedAssignerFunction("LedOff", AssignerRegularity.NotSet, 0, 0, LedStatus.StatusOff);
 
             // ReSharper disable once UnusedVariable
             dummy =
-            new ReadonlyLedAssignerFunction("LedOn", AssignerRegularity.Irregular, 0, 0, LedStatus.StatusOn);
+            new ReadonlyLedAssignerFunction("LedOn", AssignerRegularity.NotSet, 0, 0, LedStatus.StatusOn);
             // Deferred assignments are flushed when initialisation ends. Until that event fires,
             // assignments whose control or function is missing are queued rather than reported as
             // errors.
@@ -338,7 +339,7 @@ namespace PRIRORA.AssignerLib
         }
 
         public void AssignByName(AssignableControl control, string functionName, AssignerRegularity functionRegularity,
-                                 int functionRegular, int functionIndex)
+                                 int functionRegular = 0, int functionIndex = 0)
         {
             AssignById(control, new FunctionId(functionName, functionRegularity, functionRegular, functionIndex));
         }
@@ -394,7 +395,7 @@ namespace PRIRORA.AssignerLib
         public void AssignById(AssignableControl control, FunctionId functionId,
                                AssignerFunctionLocation functionLocation)
         {
-            AssignById(control, new NetworkFunctionId(functionId, functionLocation: functionLocation));
+            AssignById(control, new NetworkFunctionId(functionId, location: functionLocation));
         }
 
         public void AssignById(ControlId controlId, AssignableFunction function)

@@ -28,13 +28,21 @@ namespace PRIRORA.GenericFunctionLib
         /// </summary>
         Prirora12 =3,
 
-        // Names the later parts (017 to 041) use. The five product files of 038 ControlRoomSettings
-        // are UF8, UC1, PRIRORA12 and the new UF1 and MIDI CC files; other names are Unknown.
+        // Names the later parts (017 to 041) use. UserConsole, PersistentFile and SystemPlusCentral
+        // are files of the console and system settings (017's default file, 031's hibernation and
+        // screen saver settings); the five product files of 038 ControlRoomSettings are NucleusX,
+        // PluginController, PRIRORA12 and the new MIDI CC and UF1 files; other names are Unknown.
 
-        /// <summary> UF1 settings file (038 ControlRoomSettings: "Uf1ProfilesSettings", "UF1 Settings"). </summary>
-        Uf1GenericFunctions = 4,
+        /// <summary> File of a regularity with no file registered (017 MementoFileStorageFileIdMap). </summary>
+        UserConsole = 4,
+        /// <summary> Hibernation settings (031 HibernationFunctions). </summary>
+        PersistentFile = 5,
+        /// <summary> Screen saver settings of the whole system (031 TileScreenSaverFunctions). </summary>
+        SystemPlusCentral = 6,
         /// <summary> MIDI CC settings file (038 ControlRoomSettings: "MidiCcProfileSettings", "MidiCc Settings"). </summary>
-        MidiCcGenericFunctions = 5,
+        MidiCcGenericFunctions = 7,
+        /// <summary> UF1 settings file (038 ControlRoomSettings: "Uf1ProfilesSettings", "UF1 Settings"). </summary>
+        Uf1GenericFunctions = 8,
 
         NucleusGenericFunctions = NucleusX,
         LayoutsAndTilesConfigFile = NucleusX,
@@ -49,8 +57,5 @@ namespace PRIRORA.GenericFunctionLib
         State = MidiCcGenericFunctions,
         General = Unknown,
         DawFaderSelectChanRangeState = Unknown,
-        PersistentFile = Unknown,
-        SystemPlusCentral = Unknown,
-        UserConsole = Unknown,
     }
 }
