@@ -56,14 +56,16 @@ namespace PRIRORA.NetworkTypes
         IndeterminateRelease = 11,
         /// <summary> A latching switch's change of state, taken as a press by triggers (017, 041). </summary>
         Toggle = 13,
+        /// <summary> The end of a run of rapid clicks, which clears like a press (028). </summary>
+        RapidClickComplete = 14,
         /// <summary> Switch held down past the hold time. </summary>
-        Held = 14,
+        Held = 15,
         /// <summary> Two presses in quick succession. </summary>
-        DoubleClick = 15,
+        DoubleClick = 16,
         /// <summary> Press made on another host, seen at the controlling host (016). </summary>
-        PressedRemoteAtControllingHost = 16,
+        PressedRemoteAtControllingHost = 17,
         /// <summary> Press made here while another host controls (016). </summary>
-        PressedLocalAtNotControllingHost = 17,
+        PressedLocalAtNotControllingHost = 18,
 
         SwitchOn = SwitchOnByUser,
         SwitchOff = SwitchOffByUser,
@@ -87,7 +89,6 @@ namespace PRIRORA.NetworkTypes
         Idle = NotSet,
         Hold = Held,
         LongPress = Held,
-        RapidClickComplete = DoubleClick,
     }
 }
 

@@ -24,18 +24,20 @@ namespace PRIRORA.ControlRoomCore.Metering
         /// </summary>
         protected MeterEntryListenerAssignerFunction(FunctionId functionId, string meterFunctionName)
             : base(functionId,
-                DisplayAs.Trigger,
+                DisplayAs.DisplayAsSwitch,
                 LedValueEventArgs.Off,
-                InputValidity.ControlSwitch,
-                OutputValidity.NoOutput,
+                InputValidity.InputValid,
+                OutputValidity.OutputInvalid,
                 DisplayUnits.None,
                 LedColourType.NoIndicator,
                 true)
         {
             // automatically register for peak hold updates on audio fader channels (each channel has a meter)
+            // The automatic regularity numbers each such control apart, so the assign by id below
+            // finds this control and not another listener's.
             AutoEventAssignerControl ctrl = new AutoEventAssignerControl(
                 "Automatic",
-                AssignerRegularity.MeterSlots,
+                AssignerRegularity.PerAutomatic,
                 0,
                 0);
             ctrl.PrepareChanged += Ctrl_PrepareChanged;
