@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using PRIRORA.DisplayUtils;
 using PRIRORA.DisplayUtils.DisplayNames;
@@ -234,6 +236,58 @@ namespace ControlRoomCore.Tests
 
             Assert.Equal(choice.ValidEnumEntries.Distinct().Count(), choice.ValidEnumEntries.Length);
             Assert.Equal(choice.ValidEnumEntries.Length, choice.ValidEnumEntryNames.Length);
+        }
+
+        /// <summary>
+        /// Parts add names to these enums side by side, and C# quietly makes a member that takes a
+        /// number already in use a second name of that value (an explicit number, or an implicit
+        /// one after a line like Name = Other). So every member not declared as another name
+        /// (Name = OtherName) must have a number of its own.
+        /// </summary>
+        [Fact]
+        public void EveryMemberNotDeclaredAsAnotherNameHasANumberOfItsOwn()
+        {
+            string root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "ControlRoomCore.csproj")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+                Assert.NotNull(root);
+            }
+
+            var enumTypes = typeof(AssignerRegularity).Assembly.GetTypes().Where(type => type.IsEnum).ToLookup(type => type.Name);
+            var sources = new[] { "005_PRIRORANetworkTypes", "035_PRIRORADisplayUtils" }
+                .SelectMany(part => Directory.GetFiles(Path.Combine(root, part, "src"), "*.cs", SearchOption.AllDirectories));
+            var clashes = new System.Collections.Generic.List<string>();
+            int checkedEnums = 0;
+
+            foreach (string file in sources)
+            {
+                string code = Regex.Replace(File.ReadAllText(file), @"/\*.*?\*/|//[^\n]*|""(?:\\.|[^""\\])*""", "", RegexOptions.Singleline);
+                foreach (Match declaration in Regex.Matches(code, @"\benum\s+(\w+)\s*(?::\s*\w+)?\s*\{([^}]*)\}"))
+                {
+                    string body = Regex.Replace(declaration.Groups[2].Value, @"\[[^\]]*\]", "");
+                    string[] ownNumbers = body.Split(',')
+                        .Select(member => member.Trim())
+                        .Where(member => member.Length > 0 && !Regex.IsMatch(member, @"^\w+\s*=\s*[A-Za-z_]\w*$"))
+                        .Select(member => member.Split('=')[0].Trim())
+                        .ToArray();
+                    Type enumType = enumTypes[declaration.Groups[1].Value]
+                        .FirstOrDefault(type => ownNumbers.All(name => type.GetField(name) != null));
+                    if (enumType == null)
+                    {
+                        continue;
+                    }
+
+                    ++checkedEnums;
+                    foreach (var shared in ownNumbers.GroupBy(name => Convert.ToInt64(enumType.GetField(name).GetValue(null))).Where(group => group.Count() > 1))
+                    {
+                        clashes.Add(enumType.Name + ": " + string.Join(", ", shared) + " = " + shared.Key);
+                    }
+                }
+            }
+
+            Assert.True(checkedEnums > 250, checkedEnums + " enums checked");
+            Assert.Empty(clashes);
         }
     }
 }
