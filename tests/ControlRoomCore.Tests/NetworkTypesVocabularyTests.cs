@@ -159,6 +159,11 @@ namespace ControlRoomCore.Tests
             Assert.NotEqual(DisplayAs.Azimuth, DisplayAs.Elevation);
             Assert.NotEqual(AssignerRegularity.LayerBTestPage, AssignerRegularity.LayerFSends);
             Assert.Equal(SwitchEventType.Press, SwitchEventType.Activated);
+
+            // 025 InvertSwitch turns On into Off and back but forwards a latching switch's Down and
+            // Up as they are, and LatchToMomentarySwitch follows an Up with an Off.
+            Assert.Equal(SwitchEventType.Press, SwitchEventType.Down);
+            Assert.NotEqual(SwitchEventType.Off, SwitchEventType.Up);
         }
 
         [Fact]
