@@ -45,9 +45,9 @@ namespace PRIRORA.NetworkTypes
     [Description("192 kHz")]
     [ShortDescription("192k")]
     Rate192000,
-    NotSet = NoSampleRate,
-    SR_48000 = Rate48000,
-    Unknown = NoSampleRate,
+    [Description("n/a")] NotSet = NoSampleRate,
+    [Description("48 kHz")] [ShortDescription("48k")] SR_48000 = Rate48000,
+    [Description("n/a")] Unknown = NoSampleRate,
   };
 
   /// <summary>
@@ -80,7 +80,29 @@ namespace PRIRORA.NetworkTypes
     [Description("Line 3-4")]
     Line_3_4 = 8,
     [Description("Monitor Bus")]
-    MonitorBus = 9
+    MonitorBus = 9,
+
+    // Names the later parts (032, 033) use; the four output bus loopbacks are new.
+
+    /// <summary> Output bus 1/2 looped back (032 Prirora12LoopbackSourceHelpers). </summary>
+    [Description("Output Bus 1-2")]
+    OutputBusMain = 10,
+    /// <summary> Output bus 3/4 looped back. </summary>
+    [Description("Output Bus 3-4")]
+    OutputBus3_4 = 11,
+    /// <summary> Output bus 5/6 looped back. </summary>
+    [Description("Output Bus 5-6")]
+    OutputBus5_6 = 12,
+    /// <summary> Output bus 7/8 looped back. </summary>
+    [Description("Output Bus 7-8")]
+    OutputBus7_8 = 13,
+
+    [Description("Loopback Off")] DefaultPrirora12 = Off,
+    [Description("Output Bus 1-2")] RoomMonitorsEnd = OutputBusMain,
+    [Description("Output Bus 3-4")] MonitorLineInputs = OutputBus3_4,
+    [Description("Output Bus 5-6")] MonitorFeedLineInputsPreFader = OutputBus5_6,
+    [Description("Output Bus 7-8")] MonitorFeedEngineeringInputsPreFader = OutputBus7_8,
+    [Description("Playback 1-2")] ExternalInputsDefaultPrirora12 = Playback_1_2,
   };
   
 
@@ -166,7 +188,15 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     BalancedMono = 0,
     UnbalancedMono = 1,
-    UnbalancedMultiLeg = 2
+    UnbalancedMultiLeg = 2,
+
+    // Names the later parts (032, 033) use; balanced stereo is new.
+
+    /// <summary> Balanced stereo output (033 ConfigurableOutputModeSection). </summary>
+    BalancedStereo = 3,
+
+    Unbalanced = UnbalancedMultiLeg,
+    Stereo = BalancedStereo,
   };
 
   /// <summary>
@@ -226,9 +256,12 @@ namespace PRIRORA.NetworkTypes
     Relative = 0,
     [Description("Absolute")]
     Absolute,
-    // Used by 017: input already in the function's scaled range, taken as it is without linking.
-    [Description("Untravelled scaled")]
-    UntravelledScaled
+
+    // Names the later parts (017) use.
+
+    /// <summary> Scaled value outside the travel (017 KnobGenericAssignerFunction). </summary>
+    [Description("Untravelled Scaled")]
+    UntravelledScaled = 2,
   };
 
   /// <summary>
@@ -252,10 +285,10 @@ namespace PRIRORA.NetworkTypes
     // Use the Mono monitor path busFeedMode
     [Description("Bus Default")]
     UseBusDefault,
-    Default = UseBusDefault,
-    NotSet = NoFeed,
-    Post = PostAll,
-    Pre = PreFader,
+    [Description("Bus Default")] Default = UseBusDefault,
+    [Description("None")] NotSet = NoFeed,
+    [Description("Post All")] Post = PostAll,
+    [Description("Pre Fader")] Pre = PreFader,
   };
 
   /// <summary>

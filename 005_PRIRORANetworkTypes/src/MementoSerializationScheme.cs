@@ -11,7 +11,10 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     DataContractLz4 = 0,
     ProtocolBuffers = 1,
-    // Used by 017
+
+    // Names the later parts (017) use: XML is a scheme of its own; 017 names it and then asks
+    // for data contract lz4, as XML serialization cannot take its generic items.
+
     XML = 2
   }
 

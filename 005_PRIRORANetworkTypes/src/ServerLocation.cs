@@ -41,7 +41,12 @@ namespace PRIRORA.NetworkTypes
     SetupMenu = 24,
     DscopeManager = 25,
     AppManager = 26,
-    // Used by 025
+
+    // Names the later parts (019, 025) use; the local server is new.
+
+    /// <summary> The server of this program, where the local assigner lives (025 LocalAssigner). </summary>
     LocalServer = 27,
+
+    ControlRoom = LocalServer,
   }
 }

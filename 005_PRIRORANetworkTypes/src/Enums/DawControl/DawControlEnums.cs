@@ -36,6 +36,23 @@ namespace PRIRORA.NetworkTypes.Enums.DawControl
         Ardour,
         [Description("DAW Host")]
         GenericDawHost,
+
+        // Names the later parts (016) use; plugin host formats name the DAW that hosts them.
+
+        /// <summary> Host of the meter plugin, whose track name is known (016 ConnectedDawPluginStore). </summary>
+        [Description("Metering")]
+        Metering = 14,
+
+        [Description("Pro Tools")] AAX = ProTools,
+        [Description("Pro Tools")] Avid_ProTools = ProTools,
+        [Description("Pro Tools")] NativeAaxProHost = ProTools,
+        [Description("Pro Tools")] Mmc = ProTools,
+        [Description("Cubase")] VST3 = Cubase,
+        [Description("Logic Pro")] AUHostV2 = LogicPro,
+        [Description("None")] Unknown = NotSet,
+        [Description("None")] None = NotSet,
+        [Description("None")] PluginHostNotSet = NotSet,
+        [Description("DAW Host")] AnyHost = GenericDawHost,
     }
 
     /// <summary>
@@ -46,6 +63,13 @@ namespace PRIRORA.NetworkTypes.Enums.DawControl
         Unknown = 0,
         Mono,
         Stereo,
+
+        // Formats the later parts (016) use.
+
+        /// <summary> Mono output taken from a 6-bus host (016 SessionDataManager). </summary>
+        MonoFrom6Bus = 3,
+        /// <summary> Wrapper hosting no plugin (016). </summary>
+        HostedNoPlugin = 4,
     }
 
     /// <summary>
@@ -63,5 +87,11 @@ namespace PRIRORA.NetworkTypes.Enums.DawControl
         HostAax,
         [Description("AU")]
         HostAu,
+
+        // Names the later parts (016) use for the written wrapper types.
+
+        [Description("AAX")] HostedWrapped = HostAax,
+        [Description("AU")] NativeAu3Appex = HostAu,
+        [Description("VST 3")] Vst3 = HostVst3,
     }
 }
