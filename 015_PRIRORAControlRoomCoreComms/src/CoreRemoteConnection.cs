@@ -24,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Comms
             string instanceName,
             Socket connection,
             bool useHeartbeatTimer,
-            bool timeOutIfWeDontReceiveHeartbeats,
+            bool timeOutIfWeDontReceiveHeartbeats = false,
             List<string> supportedFeatures = null)
         : base(instanceName, connection, useHeartbeatTimer, timeOutIfWeDontReceiveHeartbeats, supportedFeatures)
         {

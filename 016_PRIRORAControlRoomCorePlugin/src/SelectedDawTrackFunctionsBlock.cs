@@ -95,7 +95,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
                     //  selection with an empty set (by clicking on an empty track header) is allowed on the AAX side but we ust ignore
                     //  it - if in fact we do de-select all DAW track plugins just because we clicked on an empty track header that
                     //  likely deleted a track is going to crash Pro Tools - so we just disallow it.
-                    if (m_isPluginSide && (m_pluginHost == PluginHost.ProTools || m_pluginHost == PluginHost.Cubase))
+                    if (m_isPluginSide && (m_pluginHost == PluginHost.AAX || m_pluginHost == PluginHost.VST3))
                     {
                         s_trace.TraceEvent(TraceEventType.Verbose,
                             $"ApplyNewDawTrackSelectionStates {m_debugStr} {m_pluginHost}: setting [{item.Key.Regularity} {item.Key.Regular}] from {item.Value.IsSelected} to {turnOn}");

@@ -106,9 +106,8 @@ namespace PRIRORA.ControlRoomCore.Plugin
 			{
 				if (pluginSelInfo != null)
 				{
-					s_trace.TraceInformationForProduct($"Vst3RequestSetSelectionFunctionLed called with " +
-						$"{m_pluginInfoTracker.GetPluginInformation(pluginSelInfo.RegularityRegularValue).GetNameAndPosStr()} {pluginSelInfo.RegularityRegularValue} {dawTrackSelectOn}",
-						(int) TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"Vst3RequestSetSelectionFunctionLed called with " +
+						$"{m_pluginInfoTracker.GetPluginInformation(pluginSelInfo.RegularityRegularValue).GetNameAndPosStr()} {pluginSelInfo.RegularityRegularValue} {dawTrackSelectOn}");
 
 					// A repeat "off" request for a plugin already queued is dropped. A repeat "on"
 					// request is queued again, so it becomes the latest.
@@ -124,7 +123,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 				}
 				else
 				{
-					s_trace.TraceWarning($"Vst3RequestSetSelectionFunctionLed: null plugin selection data was passed.");
+					s_trace.TraceEvent(TraceEventType.Warning, $"Vst3RequestSetSelectionFunctionLed: null plugin selection data was passed.");
 				}
 			}
 		}
@@ -133,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 		{
 			lock (m_lock)
 			{
-				s_trace.TraceInformationForProduct("CancelAnyPendingVst3Selections called for " + IdStr, (int) TraceEventType.Verbose);
+				s_trace.TraceEvent(TraceEventType.Verbose, "CancelAnyPendingVst3Selections called for " + IdStr);
 				m_selectionRequestsFromVst3Tracks.Clear();
 				// Stops the timer as well. If the callback is already running, it sees an empty
 				// list and does nothing.
@@ -149,25 +148,21 @@ namespace PRIRORA.ControlRoomCore.Plugin
 				// and ignored.
 				if (!SelectionFunctionRegularities.Contains(functions.KeyInfo.Regularity))
 				{
-					s_trace.TraceErrorForProduct(
-						$"AddPluginSelectionFunctions unexpected regularity {functions.KeyInfo.Regularity}");
+					s_trace.TraceEvent(TraceEventType.Error, $"AddPluginSelectionFunctions unexpected regularity {functions.KeyInfo.Regularity}");
 					return;
 				}
 
 				if (m_pluginIsSelectedFunctionData.TryGetValue(functions.KeyInfo,
 					out SelectedPluginStateData existingFunction))
 				{
-					s_trace.TraceErrorForProduct(
-						$"AddPluginSelectionFunctions cannot add duplicate function {functions.KeyInfo}");
+					s_trace.TraceEvent(TraceEventType.Error, $"AddPluginSelectionFunctions cannot add duplicate function {functions.KeyInfo}");
 					return;
 				}
 
 				var newSelectedFunction =
 					new SelectedPluginStateData(functions.PluginSideSelectedFunc, functions.CoreSideSelectedFunc);
 
-				s_trace.TraceInformationForProduct(
-					$"AddPluginSelectionFunctions adding \"{functions.KeyInfo}\" with initial state {newSelectedFunction.GetCombinedIsSelectedState()}",
-					(int)TraceEventType.Verbose);
+				s_trace.TraceEvent(TraceEventType.Verbose, $"AddPluginSelectionFunctions adding \"{functions.KeyInfo}\" with initial state {newSelectedFunction.GetCombinedIsSelectedState()}");
 
 				m_pluginIsSelectedFunctionData.Add(functions.KeyInfo, newSelectedFunction);
 
@@ -196,8 +191,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 				var key = new RegularityRegularValueEventArgs(regularity, regular);
 				if (m_pluginIsSelectedFunctionData.TryGetValue(key, out var function))
 				{
-					s_trace.TraceInformationForProduct($"RemovePluginSelectionFunctions removing functions for {key}",
-						(int) TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"RemovePluginSelectionFunctions removing functions for {key}");
 					function.PluginIsSelectedChange -= OnPluginFunctionIsNowSelected;
 					// De-select removed plugins so that they don't disrupt setting group new(/first) selection via the control below
 					function.SetState(false);
@@ -212,7 +206,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 				}
 				else
 				{
-					s_trace.TraceErrorForProduct($"RemovePluginSelectionFunction cannot find the function for {key}");
+					s_trace.TraceEvent(TraceEventType.Error, $"RemovePluginSelectionFunction cannot find the function for {key}");
 				}
 			}
 		}
@@ -233,7 +227,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 				ThreadManager.AddAndSetDebugName("SelectionRequestsTimerCallback " + IdStr);
 				lock (m_lock)
 				{
-					s_trace.TraceInformationForProduct($"SelectionRequestsTimerCallback {IdStr} called with {m_selectionRequestsFromVst3Tracks.Count} pending requests.", (int) TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"SelectionRequestsTimerCallback {IdStr} called with {m_selectionRequestsFromVst3Tracks.Count} pending requests.");
 					if (s_trace.Switch.ShouldTrace(TraceEventType.Verbose))
 					{
 						s_trace.TraceEvent(TraceEventType.Verbose, $"TimerCallback Current Sel: {m_pluginInfoTracker.GetPluginInformation(m_currentSelectionValue).GetNameAndPosStr()} {m_currentSelectionValue.RegularAndRegularity}");
@@ -247,7 +241,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 					// fired.
 					if (m_selectionRequestsFromVst3Tracks.Count == 0)
 					{
-						s_trace.TraceInformationForProduct($"SelectionRequestsTimerCallback {IdStr} ran, but all requests were cancelled.", (int)TraceEventType.Verbose);
+						s_trace.TraceEvent(TraceEventType.Verbose, $"SelectionRequestsTimerCallback {IdStr} ran, but all requests were cancelled.");
 					}
 					else if (m_selectionRequestsFromVst3Tracks.Count == 1)
 					{
@@ -265,7 +259,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 			}
 			catch (Exception e)
 			{
-				s_trace.TraceInformationForProduct($"SelectionRequestsTimerCallback {IdStr} failed with {e}", (int) TraceEventType.Error);
+				s_trace.TraceEvent(TraceEventType.Error, $"SelectionRequestsTimerCallback {IdStr} failed with {e}");
 				// The exception is rethrown only when unhandled exceptions are set to terminate
 				// the process. Otherwise the timer thread survives and only a log entry is
 				// written.
@@ -360,14 +354,14 @@ namespace PRIRORA.ControlRoomCore.Plugin
 			{
 				if (m_pluginIsSelectedFunctionData.TryGetValue(newSelArg, out var function))
 				{
-					s_trace.TraceInformationForProduct($"SetSelectionFunctionLedState called for {newSelArg} {m_pluginInfoTracker.GetPluginInformation(newSelArg).GetNameAndPosStr()}", (int) TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"SetSelectionFunctionLedState called for {newSelArg} {m_pluginInfoTracker.GetPluginInformation(newSelArg).GetNameAndPosStr()}");
 
 					function.SetState(true);
 					UpdateSelectedPluginFunctionValueViaControl(newSelArg);
 				}
 				else
 				{
-					s_trace.TraceInformationForProduct($"SetSelectionFunctionLedState called with unknown regularity/regular {newSelArg}", (int)TraceEventType.Error);
+					s_trace.TraceEvent(TraceEventType.Error, $"SetSelectionFunctionLedState called with unknown regularity/regular {newSelArg}");
 				}
 			}
 		}
@@ -378,7 +372,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 			{
 				if (sender is SelectedPluginStateData slpf)
 				{
-					s_trace.TraceInformationForProduct($"SelectedPluginFunctionOnSelectedChanged called by {slpf.DebugInfo} with state {slpf.GetCombinedIsSelectedState()} source {e.Origin}", (int)TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"SelectedPluginFunctionOnSelectedChanged called by {slpf.DebugInfo} with state {slpf.GetCombinedIsSelectedState()} source {e.Origin}");
 
 					// A selection coming from either side is forwarded to the control, which then
 					// deselects all the others.
@@ -399,7 +393,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 				bool selectionChangeFromControl = false;
 				lock (m_lock)
 				{
-					s_trace.TraceInformationForProduct($"SelectedPluginCtrlOnDisplayChanged called with cur='{m_currentSelectionValue.RegularAndRegularity}' new='{newValue.RegularAndRegularity}'", (int) TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"SelectedPluginCtrlOnDisplayChanged called with cur='{m_currentSelectionValue.RegularAndRegularity}' new='{newValue.RegularAndRegularity}'");
 					// Turn off selection for all functions.
 					foreach (var kv in m_pluginIsSelectedFunctionData)
 					{
@@ -435,7 +429,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
 
 				if (selectionChangeFromControl)
 				{
-					s_trace.TraceInformationForProduct($"SelectedPluginCtrlOnDisplayChanged selectionChangeFromControl == true", (int) TraceEventType.Verbose);
+					s_trace.TraceEvent(TraceEventType.Verbose, $"SelectedPluginCtrlOnDisplayChanged selectionChangeFromControl == true");
 					PluginFunctionSelected?.Invoke(this, new PluginSelectionChangeEventArgs(newValue.Regularity, newValue.Regular, true, SelectionOrigin.Assigner));
 				}
 			}

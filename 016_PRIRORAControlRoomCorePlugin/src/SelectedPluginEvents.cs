@@ -9,11 +9,11 @@ namespace PRIRORA.ControlRoomCore.Plugin
 	public class SelectedPluginRegularityRegularAssignerFunction : AssignerFunction
 	{
 		/// <summary>
-		/// The noDelay flag is passed so that selection changes are not delayed in reaching the
-		/// displays.
+		/// Selection changes reach the displays at once: this assigner sends to displays without
+		/// delay, so there is no delay to turn off.
 		/// </summary>
 		public SelectedPluginRegularityRegularAssignerFunction(FunctionId functionId, string[] legends = null) :
-			base(functionId, DisplayAs.DisplayAsRegularityAndRegular, RegularityRegularValueEventArgs.NotSet, InputValidity.InputValid, OutputValidity.OutputValid, DisplayUnits.DisplayUnitsUnknown, LedColourType.Normal, noDelay: true)
+			base(functionId, DisplayAs.SelectedPluginIndex, RegularityRegularValueEventArgs.NotSet, InputValidity.SelectedPluginIndex, OutputValidity.SelectedPluginIndex, DisplayUnits.SelectArg, LedColourType.Normal)
 		{
 			if (legends != null) 
 				AddLegends(legends);

@@ -38,7 +38,7 @@ namespace PRIRORA.ControlRoomCore.Plugin
             m_pluginInfoTracker = infoTracker;
             // The block is identified by the hosted plugin type and host regular with sub-index 0,
             // so each host/type pair gets its own selection block.
-            var blockRegularity  = new FunctionId($"SelectedPlugin.{hostedPluginType}", AssignerRegularity.PerControlledDaw, dawHostRegular, 0);
+            var blockRegularity  = new FunctionId($"SelectedPlugin.{hostedPluginType}", AssignerRegularity.PriroraPlugin, dawHostRegular, 0);
             var selectedFunction = new SelectedPluginRegularityRegularAssignerFunction(blockRegularity, null);
 
             m_selectedPluginBlock = new SelectedPluginBlock(blockRegularity, m_hostedPluginType, m_pluginInfoTracker);

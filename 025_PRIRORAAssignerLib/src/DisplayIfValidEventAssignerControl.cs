@@ -21,8 +21,8 @@ namespace PRIRORA.AssignerLib
         public DisplayIfValidEventAssignerControl(
             string name,
             AssignerRegularity regularity,
-            int regular,
-            int index)
+            int regular = 0,
+            int index = 0)
             : this(new ControlId(name, regularity, regular, index))
         { }
 

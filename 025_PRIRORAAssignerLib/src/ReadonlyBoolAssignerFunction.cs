@@ -21,9 +21,9 @@ public class ReadonlyBoolAssignerFunction: DisableableAssignerFunction
   public ReadonlyBoolAssignerFunction(
     string name,
     AssignerRegularity regularity,
-    int regular,
-    int index,
-    BoolValueEventArgs initialValue,
+    int regular = 0,
+    int index = 0,
+    BoolValueEventArgs initialValue = null,
     string[] legends = null)
       : base(name,
           regularity,

@@ -38,7 +38,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
         public ControlId ArgbColourControlId { get; }
         
         public ArgbToLedColourTypeAssignerFunction(FunctionId argbColourFunctionId, FunctionId ledColourTypeFunctionId) 
-            : base(ledColourTypeFunctionId.Name, ledColourTypeFunctionId.Regularity, ledColourTypeFunctionId.Regular, ledColourTypeFunctionId.Index, EnumValueEventArgs<LedColourType>.GetEnumValueEventArgs(LedColourType.Unused))
+            : base(ledColourTypeFunctionId.Name, ledColourTypeFunctionId.Regularity, ledColourTypeFunctionId.Regular, ledColourTypeFunctionId.Index, LedColourType.Unused)
         {
             DisplayIfValidEventAssignerControl argbColourAssignerControl = new DisplayIfValidEventAssignerControl(
                 $"{argbColourFunctionId}.ToLedColourTypeAdapterControl",argbColourFunctionId.Regularity, argbColourFunctionId.Regular, argbColourFunctionId.Index);

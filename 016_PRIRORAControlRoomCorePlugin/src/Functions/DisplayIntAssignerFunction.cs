@@ -11,7 +11,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
     {
         public DisplayIntAssignerFunction(string name, AssignerRegularity regularity, int regular, int index,
                                           IntValueEventArgs initVal = null)
-            : base(name, regularity, regular, index, DisplayAs.DisplayAsInt, initVal, int.MinValue, int.MaxValue,
+            : base(name, regularity, regular, index, DisplayAs.SingleLineText, initVal, int.MinValue, int.MaxValue,
                    InputValidity.Valid, OutputValidity.Valid)
         {
         }

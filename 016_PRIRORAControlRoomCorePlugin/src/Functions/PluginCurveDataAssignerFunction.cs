@@ -12,7 +12,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
     /// </summary>
     internal class PluginCurveDataAssignerFunction : AudioParameterAssignerFunction
     {
-        protected override DisplayAs DefaultDisplayAs => DisplayAs.DisplayAsEQGraph;
+        protected override DisplayAs DefaultDisplayAs => DisplayAs.EqCurve;
         public PluginCurveDataAssignerFunction(FunctionId functionId) : base(functionId)
         {
         }

@@ -41,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
             enumPrepareEventArgs.OutputValid = prepareEventArgs.OutputValid;
             enumPrepareEventArgs.Legends = prepareEventArgs.Legends;
             enumPrepareEventArgs.DisplayUnits = prepareEventArgs.DisplayUnits;
-            enumPrepareEventArgs.DisplayAs = DisplayAs.DisplayAsEnum;
+            enumPrepareEventArgs.DisplayAs = DisplayAs.EnumFromReal;
             enumPrepareEventArgs.ValidEnumEntries = m_validEnumEntries;
 
             return enumPrepareEventArgs;

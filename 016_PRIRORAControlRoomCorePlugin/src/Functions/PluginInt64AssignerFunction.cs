@@ -11,7 +11,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
     /// </summary>
     public class PluginInt64AssignerFunction : AudioParameterAssignerFunction
     {
-        protected override DisplayAs DefaultDisplayAs => DisplayAs.DisplayAsInt64;
+        protected override DisplayAs DefaultDisplayAs => DisplayAs.Int64;
         public PluginInt64AssignerFunction(FunctionId functionId) : base(functionId)
         {
         }

@@ -11,7 +11,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
     /// </summary>
     public class PluginIntAssignerFunction : AudioParameterAssignerFunction
     {
-        protected override DisplayAs DefaultDisplayAs => DisplayAs.DisplayAsInt;
+        protected override DisplayAs DefaultDisplayAs => DisplayAs.Integer;
 
         public PluginIntAssignerFunction(FunctionId functionId) : base(functionId)
         {

@@ -13,8 +13,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
         public int AssignedMeterDataSlot { get; }
 
         protected PluginMeterDataSlotAssignerFunction(string name, AssignerRegularity regularity,
-            int regular, int index, DisplayAs displayAs = DisplayAs.DisplayAsUnknown, OutputValidity outputValid = OutputValidity.OutputValid) 
-            : base(name, regularity, regular, index, displayAs, null, InputValidity.InputValid, outputValid)
+            int regular, int index, DisplayAs displayAs = DisplayAs.Unknown, OutputValidity outputValid = OutputValidity.Always) 
+            : base(name, regularity, regular, index, displayAs, null, InputValidity.Always, outputValid)
         {
             AssignedMeterDataSlot = regular;
         }

@@ -16,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
         /// Set on each Prepare decode and stays 0 until the first Prepare arrives.
         /// </summary>
         protected float DefaultValue;
-        protected override DisplayAs DefaultDisplayAs => DisplayAs.DisplayAsReal;
+        protected override DisplayAs DefaultDisplayAs => DisplayAs.Float;
         public PluginRealAssignerFunction(FunctionId functionId) : base(functionId)
         {
         }

@@ -186,7 +186,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
     {
       // Any wrapper other than Vst3 turns extensions off; any other argument type, including a
       // null or non-enum value, turns them on.
-      if (args is EnumValueEventArgs<PluginWrapperType> eventArgs && eventArgs.EnumValue != PluginWrapperType.HostVst3)
+      if (args is EnumValueEventArgs<PluginWrapperType> eventArgs && eventArgs.EnumValue != PluginWrapperType.Vst3)
       {
         m_configAndInfoFunctions.Vst3ExtensionsEnabledFunc?.SendValue(false);
       }
@@ -211,13 +211,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
     {
       m_configAndInfoFunctions.SlotManipulatorFunc.SlotChangeRequested -= SlotManipulatorAssignerFunctionOnSlotChangeRequested;
       // Stops further slot changes being accepted after the handler is gone.
-      m_configAndInfoFunctions.SlotManipulatorFunc.SetInputValidity(InputValidity.InputInvalid, true);
+      m_configAndInfoFunctions.SlotManipulatorFunc.SetInputValidity(InputValidity.None, true);
     }
 
     public void ClearSlotListFunctionValue()
     {
       // Unknown host goes with the empty list, as there is no plugin to describe.
-      m_configAndInfoFunctions.SlotListFunc.SendNewInformationList(new List<LogitonixAssignerArgs.PluginInformation>(), PluginHost.NotSet);
+      m_configAndInfoFunctions.SlotListFunc.SendNewInformationList(new List<LogitonixAssignerArgs.PluginInformation>(), PluginHost.Unknown);
     }
 
     protected virtual void Dispose(bool canDisposeManagedResources)

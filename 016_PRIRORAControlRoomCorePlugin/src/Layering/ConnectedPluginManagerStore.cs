@@ -34,7 +34,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 // One such function is made per host, but it is only handed to the ChannelStrip
                 // entry. Every other plugin type receives null in its place.
-                ReadonlyBoolAssignerFunction supportsPluginWrapperConfigFunc = new ReadonlyBoolAssignerFunction("CurrentPluginsSupportVst3Extensions", AssignerRegularity.PerControlledDaw, hostRegular);
+                ReadonlyBoolAssignerFunction supportsPluginWrapperConfigFunc = new ReadonlyBoolAssignerFunction("CurrentPluginsSupportVst3Extensions", AssignerRegularity.Local, hostRegular);
 
                 foreach (HostedPluginType pluginType in HostedPluginTypeEx.ValidHostedPluginTypes)
                 {
@@ -42,13 +42,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
                     //  Make functions for this host/pluginType pair.
                     ReadonlyPluginInformationListAssignerFunction pluginInformationListFunc =
-                        new ReadonlyPluginInformationListAssignerFunction(new FunctionId($"ConnectedPluginManager.{pluginType}", AssignerRegularity.PerControlledDaw, hostRegular));
+                        new ReadonlyPluginInformationListAssignerFunction(new FunctionId($"ConnectedPluginManager.{pluginType}", AssignerRegularity.Local, hostRegular));
 
                     PluginSlotManipulatorAssignerFunction controlFunc =
-                        new PluginSlotManipulatorAssignerFunction(new FunctionId($"PluginSlotManipulator.{pluginType}", AssignerRegularity.PerControlledDaw, hostRegular));
+                        new PluginSlotManipulatorAssignerFunction(new FunctionId($"PluginSlotManipulator.{pluginType}", AssignerRegularity.Local, hostRegular));
 
                     ReadonlyStringAssignerFunction pluginFilenameFuncForMismatch =
-                        new ReadonlyStringAssignerFunction($"PluginWrapperMismatch.{pluginType}", AssignerRegularity.PerControlledDaw, hostRegular);
+                        new ReadonlyStringAssignerFunction($"PluginWrapperMismatch.{pluginType}", AssignerRegularity.Local, hostRegular);
 
                     // Add throws on a duplicate key, so ValidHostedPluginTypes and
                     // PluginDawHostRegulars must not repeat values.

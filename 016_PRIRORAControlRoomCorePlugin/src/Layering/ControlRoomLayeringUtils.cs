@@ -90,10 +90,10 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             Regular = regular;
             ExpectedPluginTypes = expectedPluginTypes;
             HostType = PluginHost.NotSet;
-            m_pluginRegularsAndRegularitiesFunction = new ReadonlyRegularAndRegularityListAssignerFunction(new FunctionId("DawRegularAndRegularityList", AssignerRegularity.PerControlledDaw, regular, 0));
-            m_groupInfoFunction = new ReadonlyStringAssignerFunction("HostInfoString", AssignerRegularity.PerControlledDaw, Regular, 0, string.Empty, null);
-            m_groupActiveFunction = new ReadonlyLedAssignerFunction("HostActive", AssignerRegularity.PerControlledDaw, Regular, 0, LedStatus.Off, null, LedColourType.NotSet);
-            m_invalidPluginsConnectedWarningTextFunction = new ReadonlyStringAssignerFunction("HostInvalidPluginMixWarningText", AssignerRegularity.PerControlledDaw, Regular, 0, string.Empty, null);
+            m_pluginRegularsAndRegularitiesFunction = new ReadonlyRegularAndRegularityListAssignerFunction(new FunctionId("DawRegularAndRegularityList", AssignerRegularity.AllRegulars, regular, 0));
+            m_groupInfoFunction = new ReadonlyStringAssignerFunction("HostInfoString", AssignerRegularity.AllRegulars, Regular, 0, string.Empty, null);
+            m_groupActiveFunction = new ReadonlyLedAssignerFunction("HostActive", AssignerRegularity.AllRegulars, Regular, 0, LedStatus.Off, null, LedColourType.NotSet);
+            m_invalidPluginsConnectedWarningTextFunction = new ReadonlyStringAssignerFunction("HostInvalidPluginMixWarningText", AssignerRegularity.AllRegulars, Regular, 0, string.Empty, null);
             // Must run after ExpectedPluginTypes is assigned, since it reads that property.
             m_expectedPluginRegularities = GetExpectedPluginRegularitiesCollection();
             m_pluginVersionChecker = new PluginVersionChecker(regular, m_expectedPluginRegularities);

@@ -19,11 +19,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         public DawHostSelectionSwitchFunction(FunctionId functionId, SelectedDawHostRegularFunction selectedDawHostRegularFunction) :
             base(
                 functionId,
-                DisplayAs.DisplayAsSwitch,
+                DisplayAs.Analogue,
                 LedValueEventArgs.Off,
-                InputValidity.InputValid,
-                OutputValidity.OutputValid,
-                DisplayUnits.DisplayUnitsUnknown,
+                InputValidity.Control,
+                OutputValidity.Control,
+                DisplayUnits.State,
                 LedColourType.State)
         {
             // Starts fully disabled until SetFunctionEnableState turns it on.
@@ -69,7 +69,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             if (e is SwitchValueEventArgs switchArgs)
             {
                 // Held also selects, so a held switch resends the selection.
-                if (switchArgs.SwitchValue == SwitchEventType.Press || switchArgs.SwitchValue == SwitchEventType.Held)
+                if (switchArgs.SwitchValue == SwitchEventType.Pressed || switchArgs.SwitchValue == SwitchEventType.Held)
                 {
                     m_selectedDawHostRegularFunction.SendValue(Regular);
                 }

@@ -464,7 +464,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
                 displayName = DisplayPosition > 0 ? $"Track {DisplayPosition}" : "----";
             }
             // External process plugins (hosted in Pro Tools for example) should use it's own Wrapper name, not the host track name.
-            if (Host == PluginHost.ProTools && InstantiationData.WrapperType == PluginWrapperType.HostAax) {
+            if (Host == PluginHost.NativeAaxProHost && InstantiationData.WrapperType == PluginWrapperType.HostedWrapped) {
                 // A hosted wrapper under the native AAX host keeps a non-empty host name over the
                 // generated one.
                 if (!string.IsNullOrEmpty(TrackName)) {
@@ -483,9 +483,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         public bool HostDoesNotSendTrackNames() {
             // True for AU3 app extension wrappers, and for hosted wrappers under any host other
             // than AUHostV2.
-            return InstantiationData.WrapperType == PluginWrapperType.HostAu
-                   || (InstantiationData.Host != PluginHost.LogicPro &&
-                       InstantiationData.WrapperType == PluginWrapperType.HostAax);
+            return InstantiationData.WrapperType == PluginWrapperType.NativeAu3Appex
+                   || (InstantiationData.Host != PluginHost.AUHostV2 &&
+                       InstantiationData.WrapperType == PluginWrapperType.HostedWrapped);
         }
 
         /// <summary>

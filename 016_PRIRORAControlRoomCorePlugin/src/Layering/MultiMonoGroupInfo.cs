@@ -241,7 +241,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
         private bool ValidateNewPlugin(MultiMonoDawPluginProxy proxy)
         {
-            if (proxy.Host != PluginHost.ProTools)
+            if (proxy.Host != PluginHost.Mmc)
             {
                 s_trace.TraceEvent(TraceEventType.Error, 0,
                     $"ValidateNewPlugin: Cannot add plugin from host {proxy.Host}");

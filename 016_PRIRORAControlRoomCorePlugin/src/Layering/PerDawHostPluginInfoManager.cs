@@ -37,7 +37,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// Publishes the sorted list of active host regulars, and PluginDawHostSelection listens to
         /// it to choose and enable hosts.
         /// </summary>
-        private readonly ReadonlyIntListAssignerFunction m_activeHostsListFunction = new ReadonlyIntListAssignerFunction("ActivePluginDawHostRegulars", AssignerRegularity.NotSet, 0, 0, new List<int>());
+        private readonly ReadonlyIntListAssignerFunction m_activeHostsListFunction = new ReadonlyIntListAssignerFunction("ActivePluginDawHostRegulars", AssignerRegularity.AppInstance1, 0, 0, new List<int>());
         
         private PerDawHostPluginInfoManager()
         {
@@ -206,7 +206,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             int hostRegular = InvalidDawHostRegular;
             HostedPluginType pluginType = HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(args.Regularity);
             PerDawHostPluginInfo specificHost = m_hostInfos.Values.FirstOrDefault(host => host.HostType == args.Host && host.ExpectedPluginTypes.Contains(pluginType));
-            PerDawHostPluginInfo anyHost      = m_hostInfos.Values.FirstOrDefault(host => host.HostType == PluginHost.GenericDawHost && host.ExpectedPluginTypes.Contains(pluginType));
+            PerDawHostPluginInfo anyHost      = m_hostInfos.Values.FirstOrDefault(host => host.HostType == PluginHost.AnyHost && host.ExpectedPluginTypes.Contains(pluginType));
             if (specificHost != null)
             {
                 hostRegular = specificHost.Regular;

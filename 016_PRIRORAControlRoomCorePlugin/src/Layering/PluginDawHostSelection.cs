@@ -25,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// The selected host number is 1-based. IntValueEventArgsToIndex turns it into a 0-based
         /// index into the per-host FunctionId arrays.
         /// </summary>
-        private readonly SelectedDawHostRegularFunction m_selectedDawHostRegularFunction = new SelectedDawHostRegularFunction("CurrentSelectedDawHostNumber", AssignerRegularity.NotSet, 0, 0, 1, AssignerRegularityHelper.Max(AssignerRegularity.PerControlledDaw));
+        private readonly SelectedDawHostRegularFunction m_selectedDawHostRegularFunction = new SelectedDawHostRegularFunction("CurrentSelectedDawHostNumber", AssignerRegularity.AppInstance1, 0, 0, 1, AssignerRegularityHelper.Max(AssignerRegularity.PluginMain));
         private IReadOnlyList<int> m_currentActiveDawHostRegulars = new List<int>();
 
 
@@ -39,14 +39,14 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             CreateFunctionForwardingAssignerFunctions();
             foreach (int regular in ControlRoomConstants.PluginDawHostRegulars)
             {
-                m_dawHostSwitchFunctions[regular] = new DawHostSelectionSwitchFunction(new FunctionId("PluginDawHostSelect", AssignerRegularity.PerControlledDaw, regular), m_selectedDawHostRegularFunction);   
+                m_dawHostSwitchFunctions[regular] = new DawHostSelectionSwitchFunction(new FunctionId("PluginDawHostSelect", AssignerRegularity.PluginMain, regular), m_selectedDawHostRegularFunction);   
             }
 
-            AutoEventAssignerControl validHostRegularsControlCtrl = new AutoEventAssignerControl("Automatic", AssignerRegularity.NotSet);
+            AutoEventAssignerControl validHostRegularsControlCtrl = new AutoEventAssignerControl("Automatic", AssignerRegularity.AppInstance0);
             validHostRegularsControlCtrl.DisplayChanged += ValidHostRegularsControlCtrlOnDisplayChanged;
             // Subscribes to the active-hosts list that PerDawHostPluginInfoManager publishes under
             // the same id and regularity.
-            Assigner.TheAssigner.AssignById(validHostRegularsControlCtrl, new FunctionId("ActivePluginDawHostRegulars", AssignerRegularity.NotSet));
+            Assigner.TheAssigner.AssignById(validHostRegularsControlCtrl, new FunctionId("ActivePluginDawHostRegulars", AssignerRegularity.AppInstance1));
             var dawHostSelectionVersionStatusAggregator = new PluginVersionStatusAggregator();
         }
 
@@ -141,7 +141,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// </summary>
         public FunctionForwardingAssignerFunction<IntValueEventArgs> MakeSelectedDawHostForwardingFunction(string funcName, FunctionId[] functionArray)
         {
-            return new FunctionForwardingAssignerFunction<IntValueEventArgs>(new FunctionId(funcName, AssignerRegularity.NotSet), SelectedDawHostFnId, AssignerFunctionLocation.Here, IntValueEventArgsToIndex, AssignerFunctionLocation.Here, functionArray);
+            return new FunctionForwardingAssignerFunction<IntValueEventArgs>(new FunctionId(funcName, AssignerRegularity.AppInstance1), SelectedDawHostFnId, AssignerFunctionLocation.AfterFunctionDisplay, IntValueEventArgsToIndex, AssignerFunctionLocation.AfterFunctionDisplay, functionArray);
         }
 
         private IEnumerable<FunctionId> GetSoloClearFunctionIdsForChannelStripPlugin()
@@ -149,7 +149,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             foreach (int hostRegular in ControlRoomConstants.PluginDawHostRegulars)
             {
                 // want to use the same function ID as the per-plugin SoloClear function so the UI can just look at the Current a function directly
-                FunctionId fnId = new FunctionId("SoloClear", AssignerRegularity.PerControlledDaw, hostRegular);
+                FunctionId fnId = new FunctionId("SoloClear", AssignerRegularity.PluginMain, hostRegular);
                 yield return fnId;
             }
         }
@@ -158,7 +158,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (int hostRegular in ControlRoomConstants.PluginDawHostRegulars)
             {
-                yield return new FunctionId("CurrentPluginsSupportVst3Extensions", AssignerRegularity.PerControlledDaw, hostRegular);
+                yield return new FunctionId("CurrentPluginsSupportVst3Extensions", AssignerRegularity.PluginMain, hostRegular);
             }
         }
 
@@ -166,7 +166,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (int hostRegular in ControlRoomConstants.PluginDawHostRegulars)
             {
-                yield return new FunctionId("HostInvalidPluginMixWarningText", AssignerRegularity.PerControlledDaw, hostRegular);
+                yield return new FunctionId("HostInvalidPluginMixWarningText", AssignerRegularity.PluginMain, hostRegular);
             }
         }
 
@@ -174,7 +174,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (int hostRegular in ControlRoomConstants.PluginDawHostRegulars)
             {
-                yield return new FunctionId(selFuncName, AssignerRegularity.PerControlledDaw, hostRegular);
+                yield return new FunctionId(selFuncName, AssignerRegularity.PluginMain, hostRegular);
             }
         }
 
@@ -182,7 +182,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (int hostRegular in ControlRoomConstants.PluginDawHostRegulars)
             {
-                yield return new FunctionId($"PluginVersionStatus.{pluginRegularity}", AssignerRegularity.PerControlledDaw, hostRegular);
+                yield return new FunctionId($"PluginVersionStatus.{pluginRegularity}", AssignerRegularity.PluginMain, hostRegular);
             }
         }
 

@@ -36,7 +36,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// Zero or negative session or unique ids never match, even when they are equal, so two
         /// unset plugins are not treated as the same instance.
         /// </summary>
-        public static bool UniqueIdAndSessionIdMatches(DawPluginProxy plugin1, DawPluginProxy plugin2)
+        public static bool UniqueIdAndSessionIdMatches(this DawPluginProxy plugin1, DawPluginProxy plugin2)
         {
             return plugin1.SessionId > 0 && plugin2.SessionId > 0 &&
                    plugin1.PluginUniqueId > 0 && plugin2.PluginUniqueId > 0 &&
@@ -154,7 +154,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// either side. For example, with position 2 the lower siblings are items 0 and 1 reversed,
         /// so offset 0 is item 1.
         /// </summary>
-        public static bool GetRestoredPluginPositionMatchesFromSiblingIds(DawPluginProxy restoredPlugin, IReadOnlyCollection<DawPluginProxy> searchCollection, int position, int neighbourOffset)
+        public static bool GetRestoredPluginPositionMatchesFromSiblingIds(this DawPluginProxy restoredPlugin, IReadOnlyCollection<DawPluginProxy> searchCollection, int position, int neighbourOffset)
         {
             var hasNonZeroUniqueIds = searchCollection.PluginsHaveNonZeroUniqueIds();
             // A position equal to Count is allowed; then there are no upper siblings and only the

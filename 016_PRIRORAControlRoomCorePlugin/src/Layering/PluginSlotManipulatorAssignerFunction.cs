@@ -13,8 +13,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
     {
         public event EventHandler<ValueEventArgs> SlotChangeRequested;
 
-        public PluginSlotManipulatorAssignerFunction(FunctionId functionId) : base(functionId, DisplayAs.DisplayAsNothing, null,
-            InputValidity.InputValid, OutputValidity.OutputValid, DisplayUnits.DisplayUnitsUnknown, LedColourType.State, true)
+        public PluginSlotManipulatorAssignerFunction(FunctionId functionId) : base(functionId, DisplayAs.Error, null,
+            InputValidity.Control, OutputValidity.Display, DisplayUnits.State, LedColourType.State, true)
         {
         }
 

@@ -33,9 +33,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                     HostAndPlugin hostAndPlugin = new HostAndPlugin(hostRegular, hostedPluginType);
                     // The function name holds the plugin type and the host regular, so each host
                     // and type pair gets distinct slot list and manipulator IDs.
-                    FunctionId slotListFunctionId = new FunctionId($"ConnectedPluginManager.{hostedPluginType}", AssignerRegularity.PerControlledDaw, hostRegular);
+                    FunctionId slotListFunctionId = new FunctionId($"ConnectedPluginManager.{hostedPluginType}", AssignerRegularity.ROHost, hostRegular);
                     ReadonlyPluginInformationListAssignerFunction slotFun = new ReadonlyPluginInformationListAssignerFunction(slotListFunctionId);
-                    FunctionId slotManipulatorFunctionId = new FunctionId($"PluginSlotManipulator.{hostedPluginType}", AssignerRegularity.PerControlledDaw, hostRegular);
+                    FunctionId slotManipulatorFunctionId = new FunctionId($"PluginSlotManipulator.{hostedPluginType}", AssignerRegularity.ROHost, hostRegular);
                     PluginSlotManipulatorAssignerFunction manipFun = new PluginSlotManipulatorAssignerFunction(slotManipulatorFunctionId);
                     m_perHostAndPluginFunctions.Add(hostAndPlugin, new ConfigAndInfoFunctions(slotFun, manipFun));
                 }

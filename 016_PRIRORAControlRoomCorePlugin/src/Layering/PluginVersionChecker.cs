@@ -21,8 +21,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (AssignerRegularity pluginRegularity in expectedPluginRegularities)
             {
-                m_versionStatusFunctions.Add(pluginRegularity, new PluginVersionStatusEnumAssignerFunction($"PluginVersionStatus.{pluginRegularity}", AssignerRegularity.PerControlledDaw, regular, 0, PluginVersionStatus.Unknown, new[]{ "Plugin Version" }));
-                m_curVersionStatusForRegularity.Add(pluginRegularity, PluginVersionStatus.Unknown);
+                m_versionStatusFunctions.Add(pluginRegularity, new PluginVersionStatusEnumAssignerFunction($"PluginVersionStatus.{pluginRegularity}", AssignerRegularity.PluginMain, regular, 0, PluginVersionStatus.NONE, new[]{ "Plugin Version" }));
+                m_curVersionStatusForRegularity.Add(pluginRegularity, PluginVersionStatus.NONE);
             }
         }
 
@@ -34,7 +34,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         {
             foreach (AssignerRegularity pluginRegularity in m_curVersionStatusForRegularity.Keys)
             {
-                m_curVersionStatusForRegularity[pluginRegularity] = PluginVersionStatus.Unknown;
+                m_curVersionStatusForRegularity[pluginRegularity] = PluginVersionStatus.NONE;
             }
 
             foreach (PluginInstanceAndFunctionCreatedStatus plugin in plugins)
@@ -49,7 +49,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                     // OUT_OF_DATE gives CONFLICT, and any later difference keeps it at CONFLICT.
                     if (lastVersionStatus != newVersionStatus)
                     {
-                        if (lastVersionStatus == PluginVersionStatus.Unknown)
+                        if (lastVersionStatus == PluginVersionStatus.NONE)
                         {
                             s_trace.TraceEvent(TraceEventType.Verbose, 0, $"PluginRegularitiesChanged: Setting version status {newVersionStatus} for {regularity}");
                             m_curVersionStatusForRegularity[regularity] = newVersionStatus;
@@ -57,7 +57,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                         else
                         {
                             s_trace.TraceEvent(TraceEventType.Warning, 0, $"PluginRegularitiesChanged: version for {plugin.Instance} is {newVersionStatus}, but last version status was {lastVersionStatus}, setting conflicting version status");
-                            m_curVersionStatusForRegularity[regularity] = PluginVersionStatus.ConflictingPluginVersions;
+                            m_curVersionStatusForRegularity[regularity] = PluginVersionStatus.CONFLICT;
                         }
                     }
                 }

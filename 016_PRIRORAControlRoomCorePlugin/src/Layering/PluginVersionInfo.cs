@@ -18,11 +18,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
         private static readonly Dictionary<AssignerRegularity, int> s_codeVersionInfo = new Dictionary<AssignerRegularity, int>
         {
-            { AssignerRegularity.PerNativeChannelStripPlugin, ExpectedNativeChannelStripCodeVersion },
-            { AssignerRegularity.PerNativeBusCompPlugin, ExpectedNativeBusCompressorCodeVersion },
-            { AssignerRegularity.PerPrirora4kBChannelStripPlugin, ExpectedPrirora4kBCodeVersion },
-            { AssignerRegularity.PerPrirora4kEChannelStripPlugin, ExpectedPrirora4kECodeVersion },
-            { AssignerRegularity.PerPriroraMeterPlugin, ExpectedPriroraMeterCodeVersion }
+            { AssignerRegularity.PluginMain1, ExpectedNativeChannelStripCodeVersion },
+            { AssignerRegularity.PluginMain2, ExpectedNativeBusCompressorCodeVersion },
+            { AssignerRegularity.PluginMain3, ExpectedPrirora4kBCodeVersion },
+            { AssignerRegularity.PluginMain4, ExpectedPrirora4kECodeVersion },
+            { AssignerRegularity.PluginMain5, ExpectedPriroraMeterCodeVersion }
         };
 
         /// <summary>
@@ -36,16 +36,16 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 if (expectedVersion > pluginVersion)
                 {
-                    return PluginVersionStatus.PluginBehindCore;
+                    return PluginVersionStatus.PLUGIN_VERSION_OUT_OF_DATE;
                 }
 
                 if (pluginVersion > expectedVersion)
                 {
-                    return PluginVersionStatus.CoreBehindPlugin;
+                    return PluginVersionStatus.HOST_VERSION_OUT_OF_DATE;
                 }
-                return PluginVersionStatus.InSync;
+                return PluginVersionStatus.VERSIONS_MATCH;
             }
-            return PluginVersionStatus.Unknown;
+            return PluginVersionStatus.NONE;
         }
     }
 }

@@ -50,20 +50,20 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
         public PluginVersionStatusAggregator()
         {
-            m_pluginsAreOutOfDateStatusFunction = new ReadonlyBoolAssignerFunction("PluginsOutOfDate", AssignerConstants.RegularityAdmin, 0, 0, BoolValueEventArgs.False, new string[] { "Plugins Out of Date" });
-            m_coreIsOutOfDateStatusFunction= new ReadonlyBoolAssignerFunction("CoreOutOfDate", AssignerConstants.RegularityAdmin, 0, 0, BoolValueEventArgs.False, new string[] { "Core Out of Date" });
+            m_pluginsAreOutOfDateStatusFunction = new ReadonlyBoolAssignerFunction("PluginsOutOfDate", AssignerRegularity.PerConsole, 0, 0, BoolValueEventArgs.False, new string[] { "Plugins Out of Date" });
+            m_coreIsOutOfDateStatusFunction= new ReadonlyBoolAssignerFunction("CoreOutOfDate", AssignerRegularity.PerConsole, 0, 0, BoolValueEventArgs.False, new string[] { "Core Out of Date" });
             
             foreach (AssignerRegularity regularity in HostedPluginTypeEx.GetAllExpectedRegularities())
             {
                 // There is one of these for each regularity.  So its name needs to be unique.
                 string fName = string.Format("PluginVersionStatus.{0}", regularity);
 
-                StatusAssignerControl ctrl = new StatusAssignerControl(new ControlId(fName, AssignerConstants.RegularityAdmin, 0, 0));
+                StatusAssignerControl ctrl = new StatusAssignerControl(new ControlId(fName, AssignerRegularity.PerConsole, 0, 0));
                 ctrl.StatusChanged += CtrlOnStatusChanged;
                 m_controls.Add(ctrl);
                 // Binding each control to the function of the same name is what makes its status
                 // updates arrive here.
-                Assigner.TheAssigner.AssignById(ctrl.Id, new FunctionId(fName, AssignerConstants.RegularityAdmin, 0, 0));
+                Assigner.TheAssigner.AssignById(ctrl.Id, new FunctionId(fName, AssignerRegularity.PerConsole, 0, 0));
             }
         }
 
@@ -80,13 +80,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 // The scan stops at the first out-of-date control, so at most one flag is set per
                 // pass.
-                if (ctrl.Status == PluginVersionStatus.CoreBehindPlugin)
+                if (ctrl.Status == PluginVersionStatus.CoreOutOfDate)
                 {
                     coreOutOfDate = true;
                     break;
                 }
                 
-                if (ctrl.Status == PluginVersionStatus.PluginBehindCore)
+                if (ctrl.Status == PluginVersionStatus.PluginOutOfDate)
                 {
                     pluginOutOfDate = true;
                     break;

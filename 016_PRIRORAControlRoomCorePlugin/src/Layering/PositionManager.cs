@@ -50,7 +50,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             // Bus compressor hosts are capped at the number of compressor slots; all others are
             // unlimited.
             m_maxPluginsToShow = HostInfo.PluginType == HostedPluginType.BusCompressor
-                                     ? AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerPluginMixerBusCompSlot)
+                                     ? AssignerRegularityHelper.NumRegulars(AssignerRegularity.CompressorSlot_64_RegularPlugins)
                                      : DefaultMaxToShow;
 
             PluginStore.PluginOrderingChanged += OnPluginOrderingSchemeChanged;
@@ -365,13 +365,13 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                                $"OnPluginOrderingSchemeChanged {HostInfo} setting to {PluginStore.PluginOrdering}");
 
             // Only traced; the ordering scheme is still applied below.
-            if ((Host == PluginHost.ProTools) && (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw))
+            if ((Host == PluginHost.Avid_ProTools) && (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw))
                 s_trace.TraceEvent(TraceEventType.Error,
                                    $"{nameof(OnPluginOrderingSchemeChanged)}: invalid ordering scheme \"{PluginStore.PluginOrdering}\" for Pro Tools!");
 
             // Slot manipulation inputs are disabled while the host itself decides the order.
             UpdateQueueAndFunctions.SetSlotManipulationFunctionInputValidity(
-                (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw) ? InputValidity.InputInvalid : InputValidity.InputValid);
+                (PluginStore.PluginOrdering == OrderingScheme.AutomaticByDaw) ? InputValidity.OutOfRange : InputValidity.InRange);
         }
 
         protected void SetPluginInformationList(List<LogitonixAssignerArgs.PluginInformation> list)

@@ -12,10 +12,10 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
         /// One shared empty default with host None is used for the initial value and as the
         /// fallback list.
         /// </summary>
-        private static readonly PluginInformationListValueEventArgs s_defaultEmptyValue = new PluginInformationListValueEventArgs(new List<PluginInformation>(), PluginHost.NotSet); 
+        private static readonly PluginInformationListValueEventArgs s_defaultEmptyValue = new PluginInformationListValueEventArgs(new List<PluginInformation>(), PluginHost.None); 
        
-        public ReadonlyPluginInformationListAssignerFunction(FunctionId functionId) : base(functionId, DisplayAs.DisplayAsNothing, s_defaultEmptyValue,
-            InputValidity.InputInvalid, OutputValidity.OutputValid, DisplayUnits.DisplayUnitsUnknown, LedColourType.State, true)
+        public ReadonlyPluginInformationListAssignerFunction(FunctionId functionId) : base(functionId, DisplayAs.Error, s_defaultEmptyValue,
+            InputValidity.Display, OutputValidity.Control, DisplayUnits.State, LedColourType.State, true)
         {
         }
 

@@ -14,7 +14,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
     public class ReadonlyRegularAndRegularityListAssignerFunction : AssignerFunction {
         public ReadonlyRegularAndRegularityListAssignerFunction(FunctionId functionId)
             : base(functionId,
-                DisplayAs.DisplayAsUnknown, s_defaultEmptyValue, InputValidity.InputInvalid, OutputValidity.OutputValid,
+                DisplayAs.NotSet, s_defaultEmptyValue, InputValidity.Ignore, OutputValidity.OriginatingDisplayOnly,
                 DisplayUnits.NotSet) {
         }
 
@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         }
 
         /// <summary>
-        /// Input is ignored by design (InputValidity.InputInvalid), so display input never changes the
+        /// Input is ignored by design (InputValidity.Ignore), so display input never changes the
         /// list.
         /// </summary>
         protected internal override void Input(ValueEventArgs e) {

@@ -26,16 +26,16 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
             string[] legends = null)
             : base(name, regularity, regular, index,
                   DisplayAs.Scroll, new IntValueEventArgs(initialValue),
-                  InputValidity.InputValid, OutputValidity.OutputValid,
+                  InputValidity.Accept, OutputValidity.OriginatingDisplayOnly,
                   DisplayUnits.NotSet, baseColour) {
 
             m_currentSelectedDawHostIndex = initialValue;
             m_currentlyHighlightedDawHostIndex = initialValue;
-            m_dawHostSelectionMode = new ReadonlyLedAssignerFunction("DawHostModeSelectMode", AssignerRegularity.NotSet, 0, 0, LedStatus.Off, null);
+            m_dawHostSelectionMode = new ReadonlyLedAssignerFunction("DawHostModeSelectMode", AssignerRegularity.Index00, 0, 0, LedStatus.Off, null);
 
             // The index button actions the switching
             var selectSwitchFunction = new EventTriggerSwitchAssignerFunction("PressToSelectDawHost",
-                                                                              AssignerRegularity.NotSet, 0, 0,
+                                                                              AssignerRegularity.Index00, 0, 0,
                                                                               null, TrySelectDawHost);
             
 
@@ -44,7 +44,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
             // One highlight LED per host, on regular i + 1, so list slot i belongs to host i + 1.
             for (int i = 0; i < maxValue; i++) {
                 m_highlightedDawHostFunctions.Add(new ReadonlyLedAssignerFunction("HighlightedDawHost", 
-                                                  AssignerRegularity.PerControlledDaw, i + 1, 0,
+                                                  AssignerRegularity.AllRegulars, i + 1, 0,
                                                   LedStatus.Off, null, LedColourType.NotSet));
             }
             // Lights the LED of the starting host; an initialValue of 0 would index -1 and throw.

@@ -16,8 +16,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 
         public static bool HasSaturation(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin
-                || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
+            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip
+                || regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
         }
 
         /// <summary>
@@ -26,18 +26,18 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasFastAttack(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStripPlugin
-                || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
+            return regularity == AssignerRegularity.PerNativeChannelStrip
+                || regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
         }
 
         public static bool HasGateHold(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStripPlugin;
+            return regularity == AssignerRegularity.PerNativeChannelStrip;
         }
 
         public static bool HasCompPeak(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStripPlugin;
+            return regularity == AssignerRegularity.PerNativeChannelStrip;
         }
 
         /// <summary>
@@ -45,18 +45,18 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasCompFastAttack(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStripPlugin
-                || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
+            return regularity == AssignerRegularity.PerNativeChannelStrip
+                || regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
         }
 
         public static bool HasEqE(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerNativeChannelStripPlugin;
+            return regularity == AssignerRegularity.PerNativeChannelStrip;
         }
 
         public static bool HasEqBrownBlackOrange(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin;
+            return regularity == AssignerRegularity.PerPrirora4000EChannelStrip;
         }
 
         /// <summary>
@@ -65,17 +65,17 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasDiscreteCompRatio(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin;
+            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip;
         }
 
         public static bool HasDiscreteCompRelease(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin;
+            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip;
         }
 
         public static bool HasDiscreteGateRelease(this AssignerRegularity regularity)
         {
-            return regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin;
+            return regularity == AssignerRegularity.PerPrirora4000ChannelStrip;
         }
 
         /// <summary>
@@ -87,15 +87,15 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             switch(regularity)
             {
-                case AssignerRegularity.PerPrirora4kBChannelStripPlugin:
+                case AssignerRegularity.PerPrirora4000ChannelStrip:
                 {
                     return "PerPrirora4kBChannelStripPlugin";
                 }
 
-                case AssignerRegularity.PerNativeChannelStripPlugin:
+                case AssignerRegularity.PerNativeChannelStrip:
                     return "PerNativeChannelStripPlugin";
 
-                case AssignerRegularity.PerPrirora4kEChannelStripPlugin:
+                case AssignerRegularity.PerPrirora4000EChannelStrip:
                 {
                     return "PerPrirora4kEChannelStripPlugin";
                 }
@@ -112,7 +112,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         public static bool HasAnalogueVca(this AssignerRegularity regularity)
         {
-            return (regularity == AssignerRegularity.PerPrirora4kBChannelStripPlugin || regularity == AssignerRegularity.PerPrirora4kEChannelStripPlugin);
+            return (regularity == AssignerRegularity.PerPrirora4000ChannelStrip || regularity == AssignerRegularity.PerPrirora4000EChannelStrip);
         }
     }
 }

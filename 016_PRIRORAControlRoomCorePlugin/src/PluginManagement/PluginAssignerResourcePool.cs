@@ -249,7 +249,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 			lock (m_lock)
 			{
 				TextValueEventArgs initVal = TextValueEventArgs.EmptyString;
-				return FindOrRegisterFunction<ReadonlyStringAssignerFunction>(functionId, initVal, () => new ReadonlyStringAssignerFunction(functionId.Name, functionId.Regularity, functionId.Regular, functionId.Index, initVal));
+				return FindOrRegisterFunction<ReadonlyStringAssignerFunction>(functionId, initVal, () => new ReadonlyStringAssignerFunction(functionId.Name, functionId.Regularity, functionId.Regular, functionId.Index, initVal.TxtValue));
 			}
 		}
 
@@ -270,7 +270,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 				// this forwarding function.
 				return FindOrRegisterFunction<FunctionForwardingAssignerFunction<LedValueEventArgs>>(forwardingFunctionId, null,
 					() => new FunctionForwardingAssignerFunction<LedValueEventArgs>(
-						forwardingFunctionId, selectorFunctionId, AssignerFunctionLocation.Here, curLedValue => curLedValue.LedStatus == LedStatus.On ? 0 : 1, AssignerFunctionLocation.Here, 
+						forwardingFunctionId, selectorFunctionId, AssignerFunctionLocation.DestInternal, curLedValue => curLedValue.LedStatus == LedStatus.Illuminated ? 0 : 1, AssignerFunctionLocation.DestInternal, 
 						ledOffFunctionId, ledOnFunctionId));
 			}
 		}

@@ -90,7 +90,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             // One shared DAW-level selector chooses, for every instance, whether the DAW or the
             // plugin value is forwarded.
-            FunctionId hostTrackSelectedRadioFnId = new FunctionId( "PanAndFaderLevelSetToPlugins", AssignerRegularity.NotSet, 0, 0 );
+            FunctionId hostTrackSelectedRadioFnId = new FunctionId( "PanAndFaderLevelSetToPlugins", AssignerRegularity.DAW_AssigningUs, 0, 0 );
 
             // Builds each pan and fader forwarder twice: once plain and once with a "Reset."
             // prefix.
@@ -162,7 +162,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         {
             PluginInstance pi = null;
 
-            if ( configMessage.Daw != PluginHost.NotSet )
+            if ( configMessage.Daw != PluginHost.PluginHostNotSet )
             {
                 if ( configMessage.PluginType == PluginType.EPT_NativeChannelStrip )
                 {

@@ -18,11 +18,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource( nameof(PluginRegularityUtils) );
         private static readonly Dictionary<PluginType, AssignerRegularity> s_regularityFromPluginType = new Dictionary<PluginType, AssignerRegularity>
         {
-            { PluginType.EPT_NativeChannelStrip, AssignerRegularity.PerNativeChannelStripPlugin },
-            { PluginType.EPT_NativeBusComp, AssignerRegularity.PerNativeBusCompPlugin },
-            { PluginType.EPT_4k_B, AssignerRegularity.PerPrirora4kBChannelStripPlugin },
-            { PluginType.EPT_4k_E, AssignerRegularity.PerPrirora4kEChannelStripPlugin },
-            { PluginType.EPT_Meter, AssignerRegularity.PerPriroraMeterPlugin }
+            { PluginType.EPT_NativeChannelStrip, AssignerRegularity.PriroraChannelStrip },
+            { PluginType.EPT_NativeBusComp, AssignerRegularity.BusComp },
+            { PluginType.EPT_4k_B, AssignerRegularity.BusComp4k },
+            { PluginType.EPT_4k_E, AssignerRegularity.VST3Channelstrip4k },
+            { PluginType.EPT_Meter, AssignerRegularity.PriroraMeter }
         };
 
         private static readonly Dictionary<AssignerRegularity, PluginType> s_pluginTypeFromRegularity = new Dictionary<AssignerRegularity, PluginType>();
@@ -56,7 +56,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
             s_trace.TraceEvent( TraceEventType.Error, 0, "Unexpected plugin type " + type );
             // Falls back to DAW_Generic, a regularity that is not in the table, rather than
             // throwing.
-            return AssignerRegularity.NotSet;
+            return AssignerRegularity.DAW_Generic;
         }
 
         public static PluginType GetPluginTypeForRegularity(this AssignerRegularity regularity)

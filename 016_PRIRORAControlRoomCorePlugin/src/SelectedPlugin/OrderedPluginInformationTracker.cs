@@ -31,11 +31,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
             m_infoStr = $"{hostedPluginType}.{dawHostRegular}";
             // The list arrives as display values on this control, so the function id must match
             // the one the plugin manager publishes for this host and type.
-            var autoEventAssignerControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.NotSet, 0);
+            var autoEventAssignerControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.OrderedPluginsTrackers, 0);
             autoEventAssignerControl.DisplayChanged += OrderedPluginInfoOnDisplayChanged;
             Assigner.TheAssigner.AssignById(
                 autoEventAssignerControl.Id,
-                new FunctionId($"{nameof(ConnectedPluginManager)}.{hostedPluginType}", AssignerRegularity.PerControlledDaw, dawHostRegular, 0)
+                new FunctionId($"{nameof(ConnectedPluginManager)}.{hostedPluginType}", AssignerRegularity.OrderedPluginsFunctions, dawHostRegular, 0)
             );
         }
 

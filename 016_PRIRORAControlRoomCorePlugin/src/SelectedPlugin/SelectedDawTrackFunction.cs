@@ -45,10 +45,10 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
             {
                 // Only presses at the controlling host change state. A local press turns the LED
                 // on and a remote press turns it off; other switch events are ignored.
-                if (switchValue.SwitchValue == SwitchEventType.Press ||
+                if (switchValue.SwitchValue == SwitchEventType.PressedLocalAtControllingHost ||
                     switchValue.SwitchValue == SwitchEventType.PressedRemoteAtControllingHost)
                 {
-                    SendToDisplays(switchValue.SwitchValue == SwitchEventType.Press ? LedValueEventArgs.On : LedValueEventArgs.Off);
+                    SendToDisplays(switchValue.SwitchValue == SwitchEventType.PressedLocalAtControllingHost ? LedValueEventArgs.On : LedValueEventArgs.Off);
                     IsSelectedChanged?.Invoke(this, EventArgs.Empty);
                 }
             }

@@ -34,7 +34,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
         {
             if (e is SwitchValueEventArgs switchValue)
             {
-                if (switchValue.SwitchValue == SwitchEventType.PressedLocalAtNotControllingHost || switchValue.SwitchValue == SwitchEventType.Press)
+                if (switchValue.SwitchValue == SwitchEventType.PressedLocalAtNotControllingHost || switchValue.SwitchValue == SwitchEventType.PressedLocalAtControllingHost)
                 {
                     // Pressing an already selected plugin neither resends On nor raises
                     // IsNowSelected.

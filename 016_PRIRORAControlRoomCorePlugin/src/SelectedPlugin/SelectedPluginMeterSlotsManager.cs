@@ -33,8 +33,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
 
         public void Init()
         {
-            var displayIfValidControl = new DisplayIfValidEventAssignerControl($"{nameof(SelectedPluginMeterSlotsManager)}{m_hostedPluginType}PluginControl", AssignerRegularity.NotSet);
-            var functionId = new FunctionId($"{nameof(SelectedPlugin)}.{m_hostedPluginType}", AssignerRegularity.NotSet);
+            var displayIfValidControl = new DisplayIfValidEventAssignerControl($"{nameof(SelectedPluginMeterSlotsManager)}{m_hostedPluginType}PluginControl", AssignerRegularity.ConnectedPluginNoHostedPluginIsSelected);
+            var functionId = new FunctionId($"{nameof(SelectedPlugin)}.{m_hostedPluginType}", AssignerRegularity.OrderedPluginsControllingDaw);
             displayIfValidControl.DisplayIfValidChanged += SelectedPluginControl_DisplayIfValidChanged;
             Assigner.TheAssigner.AssignById(displayIfValidControl.Id, functionId);
         }

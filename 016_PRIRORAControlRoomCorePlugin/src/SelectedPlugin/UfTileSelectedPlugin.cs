@@ -20,14 +20,14 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
         public UfTileSelectedPlugin(string selPluginFuncName, string selPluginIndexFuncName, int dawHostIndex, OrderedPluginInformationTracker pluginInfoTracker)
         {
             // Create the output function that will update when the displayed plugin should change
-            m_selectedPluginInstanceFunction = new SelectedPluginRegularityRegularAssignerFunction(new FunctionId(selPluginFuncName, AssignerRegularity.PerControlledDaw, dawHostIndex));
+            m_selectedPluginInstanceFunction = new SelectedPluginRegularityRegularAssignerFunction(new FunctionId(selPluginFuncName, AssignerRegularity.OrderedPluginsFunctions, dawHostIndex));
             m_pluginInfoTracker = pluginInfoTracker;
 
             // Create an additional output which will capture the index of the currently displayed plugin
-            m_curSelectedIndexInOrderedPluginsFunction = new ReadonlyIntAssignerFunction(selPluginIndexFuncName, AssignerRegularity.PerControlledDaw, dawHostIndex, 0, NoSelPluginIndexValue);
+            m_curSelectedIndexInOrderedPluginsFunction = new ReadonlyIntAssignerFunction(selPluginIndexFuncName, AssignerRegularity.OrderedPluginsFunctions, dawHostIndex, 0, NoSelPluginIndexValue);
 
             // Create a control to receive messages and convert to a regular (because there's no native plugin rr in this project)
-            var autoHideControl = new EventAssignerControl(selPluginFuncName + ".Ctrl", AssignerRegularity.PerControlledDaw, dawHostIndex);
+            var autoHideControl = new EventAssignerControl(selPluginFuncName + ".Ctrl", AssignerRegularity.OrderedPluginsFunctions, dawHostIndex);
             autoHideControl.DisplayChanged += CurSelectedPluginCtrlDisplayChanged;
             Assigner.TheAssigner.AssignById(autoHideControl, m_selectedPluginInstanceFunction.Id);
 

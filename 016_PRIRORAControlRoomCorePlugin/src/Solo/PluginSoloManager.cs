@@ -37,11 +37,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.Solo
 
         public static void BuildSoloManagers()
         {
-            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))
+            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PriroraPlugin))
             {
                 // add host side PluginSoloManager for single plugin editor mode
-                s_allPluginSoloManagers.Add(new RegularAndRegularity(AssignerRegularity.PerControlledDaw, regular),
-                                            new PluginSoloManager(AssignerRegularity.PerControlledDaw, regular));
+                s_allPluginSoloManagers.Add(new RegularAndRegularity(AssignerRegularity.PriroraPlugin, regular),
+                                            new PluginSoloManager(AssignerRegularity.PriroraPlugin, regular));
             }
         }
 

@@ -38,11 +38,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement.MeterData
       // instance only hears its own type's list.
       var currentPluginList =
         new FunctionId(string.Format("CurrentDawHostRegularAndRegularityList.{0}", pluginType),
-          AssignerRegularity.NotSet);
+          AssignerRegularity.Host);
 
       var fnCurrentListCtrl = new EventAssignerControl(
         string.Format("MeterDataEnables.{0}.Ctrl", pluginType),
-        AssignerRegularity.NotSet);
+        AssignerRegularity.Host);
 
       fnCurrentListCtrl.DisplayChanged += CurrentPluginListDisplayChanged;
 
