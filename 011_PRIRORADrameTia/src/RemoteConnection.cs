@@ -541,12 +541,19 @@ namespace PRIRORA.DrameTia
 
 		public void Disconnect( string reason, ConnectionCloseReason closeReason, bool sendDisconnectRequest )
 		{
-			if( !m_disconnecting )
+			// The receive thread, the heartbeat timer and the owner can all disconnect at once;
+			// only the first call closes the connection.
+			bool alreadyDisconnecting;
+			lock( m_disconnectLock )
+			{
+				alreadyDisconnecting = m_disconnecting;
+				m_disconnecting = true;
+			}
+			if( !alreadyDisconnecting )
 			{
 				s_trace.TraceEvent( TraceEventType.Information, 0, $"{InstanceName}: Disconnect: Called because \"{reason}\" close reason [{closeReason}]" );
 				s_trace.TraceEvent( TraceEventType.Information, 0, $"{InstanceName}: Disconnect: Last Heartbeat Arrived: {EnvironmentEx.TickCount64 - m_lastHeartbeatReceivedTicks}ms ago. Heartbeat Gap Data: {( m_receivedHeartbeatData != null ? m_receivedHeartbeatData.ToString() : "No heartbeats received." )}" );
 				s_trace.TraceEvent( TraceEventType.Information, 0, $"{InstanceName}: Disconnect: Last Heartbeat Sent: {EnvironmentEx.TickCount64 - m_lastHeartbeatSentTicks}ms ago. (Stop Heartbeat: {StopHeartbeat}) Heartbeat Gap Data: {( m_sentHeartbeatData != null ? m_sentHeartbeatData.ToString() : "No heartbeats sent." )}" );
-				m_disconnecting = true;
 
 				OnConnectionClosing( new ConnectionCloserReasonEventArgs( closeReason ) );
 
@@ -806,6 +813,7 @@ namespace PRIRORA.DrameTia
 
 		// This flag stops >multiple< disconnects from happening
 		bool m_disconnecting;
+		readonly object m_disconnectLock = new object();
 
 		protected static readonly SeverityTraceSource s_trace = new SeverityTraceSource( "RemoteConnection", SourceLevels.Information );
 

@@ -130,9 +130,9 @@ namespace PRIRORA.ControlRoomCore.Constants
         /// Regularities which allow the channel strip plugin to operate on an object.
         /// </summary>
         public static IReadOnlyCollection<AssignerRegularity> ValidChannelStripPluginRegularities { get; } = new HashSet<AssignerRegularity> {
-            AssignerRegularity.WindowsAudioOutputLeg1,
-            AssignerRegularity.PluginMixersBus1,
-            AssignerRegularity.AvbBusses,
+            AssignerRegularity.PerNativeChannelStripPlugin,
+            AssignerRegularity.PerPrirora4kBChannelStripPlugin,
+            AssignerRegularity.PerPrirora4kEChannelStripPlugin,
         };
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace PRIRORA.ControlRoomCore.Constants
         public static IReadOnlyCollection<AssignerRegularity> ValidBusCompPluginRegularities { get; } =
             new HashSet<AssignerRegularity>
             {
-                AssignerRegularity.UsbBusses
+                AssignerRegularity.PerNativeBusCompPlugin
             };
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace PRIRORA.ControlRoomCore.Constants
         public static IReadOnlyCollection<AssignerRegularity> ValidMeterPluginRegularities { get; } =
             new HashSet<AssignerRegularity>
             {
-                AssignerRegularity.ReaperResourceRegular,
+                AssignerRegularity.PerPriroraMeterPlugin,
             };
 
         /// <summary>

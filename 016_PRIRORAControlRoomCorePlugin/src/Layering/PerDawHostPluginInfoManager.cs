@@ -206,7 +206,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             int hostRegular = InvalidDawHostRegular;
             HostedPluginType pluginType = HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(args.Regularity);
             PerDawHostPluginInfo specificHost = m_hostInfos.Values.FirstOrDefault(host => host.HostType == args.Host && host.ExpectedPluginTypes.Contains(pluginType));
-            PerDawHostPluginInfo anyHost      = m_hostInfos.Values.FirstOrDefault(host => host.HostType == PluginHost.AnyHost && host.ExpectedPluginTypes.Contains(pluginType));
+            PerDawHostPluginInfo anyHost      = m_hostInfos.Values.FirstOrDefault(host => host.HostType == PluginHost.NotSet && host.ExpectedPluginTypes.Contains(pluginType));
             if (specificHost != null)
             {
                 hostRegular = specificHost.Regular;

@@ -42,7 +42,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                 m_dawHostSwitchFunctions[regular] = new DawHostSelectionSwitchFunction(new FunctionId("PluginDawHostSelect", AssignerRegularity.PluginMain, regular), m_selectedDawHostRegularFunction);   
             }
 
-            AutoEventAssignerControl validHostRegularsControlCtrl = new AutoEventAssignerControl("Automatic", AssignerRegularity.AppInstance0);
+            AutoEventAssignerControl validHostRegularsControlCtrl = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic);
             validHostRegularsControlCtrl.DisplayChanged += ValidHostRegularsControlCtrlOnDisplayChanged;
             // Subscribes to the active-hosts list that PerDawHostPluginInfoManager publishes under
             // the same id and regularity.

@@ -31,7 +31,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.SelectedPlugin
             m_infoStr = $"{hostedPluginType}.{dawHostRegular}";
             // The list arrives as display values on this control, so the function id must match
             // the one the plugin manager publishes for this host and type.
-            var autoEventAssignerControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.OrderedPluginsTrackers, 0);
+            var autoEventAssignerControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic, 0);
             autoEventAssignerControl.DisplayChanged += OrderedPluginInfoOnDisplayChanged;
             Assigner.TheAssigner.AssignById(
                 autoEventAssignerControl.Id,
