@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using PRIRORA.AssignerLib;
-using PRIRORA.ControlRoomCore.Comms;
 using PRIRORA.ControlRoomCore.Metering;
 using PRIRORA.ControlRoomCore.Plugin.Comms;
 using PRIRORA.ControlRoomCore.Plugin.Layering;
@@ -21,6 +20,8 @@ using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
 using PRIRORA.NetworkTypes.Enums.DawControl;
 using PRIRORA.UtilsLib;
+using PRIRORA.UtilsLib.Hashing;
+using PRIRORA.ControlRoomCore.Plugin.Protobuf.EventArg;
 using ProtoBuf;
 using Xunit;
 using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
@@ -45,6 +46,10 @@ namespace ControlRoomCore.Tests
             // The plug-in meter stores: the metering tests hold the process's one init of them.
             var meterStores = (Lazy<PluginDataManager>)typeof(MeteringTests).GetField("s_pluginData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             _ = meterStores.Value;
+
+            // The switch choosing the DAW's or the plug-ins' pan and fader levels, which every
+            // channel strip's forwarding functions select with: no part of the tree makes it yet.
+            new ToggleSwitchFunction("PanAndFaderLevelSetToPlugins", AssignerRegularity.PerConsole, 0, 0);
 
             PerDawHostPluginInfoManager.Init();
             Singleton<SelectedPlugin>.Instance.Init();
@@ -87,9 +92,9 @@ namespace ControlRoomCore.Tests
     }
 
     /// <summary>
-    /// A plug-in as 026's protocol has one talk to the core: it hears the core's announcement on
-    /// the plug-in discovery port, connects and logs on, then announces itself with its
-    /// configuration, registers its functions and sends its meters over UDP.
+    /// A plug-in as 026's protocol has one talk to the core: it connects to the port the core's
+    /// discovery announcement names and logs on, then announces itself with its configuration,
+    /// registers its functions, sends their values and sends its meters over UDP.
     /// </summary>
     internal sealed class TestPlugin : IDisposable
     {
@@ -121,6 +126,53 @@ namespace ControlRoomCore.Tests
         {
             m_link.Send(EMessageEventType.EMET_RegisterForPluginEventArg, 0,
                 ToBytes(new PluginAssignerFunctionRequest { AssignerFunctionIdentifier = name, AssignerFunctionType = type }));
+        }
+
+        /// <summary>
+        /// Registers the track parameters a plug-in reports to the layering (version 1 set: the
+        /// DAW's track index and name, its GUI slot, session and identity), ends its functions and
+        /// sends their values, as a plug-in on a DAW track does once it is loaded.
+        /// </summary>
+        public void ReportTrack(int trackIndex, string trackName)
+        {
+            string[] intParameters = { "HostTrackIndex", "GuiSlotIndex", "SessionDataId", "PluginIdent", "GroupSense" };
+            foreach (string name in intParameters)
+            {
+                RegisterFunction(name, PluginAssignerFunctionType.PAFT_IntValue);
+            }
+            RegisterFunction("HostTrackName", PluginAssignerFunctionType.PAFT_Text);
+            RegisterFunction(string.Empty, PluginAssignerFunctionType.PAFT_EndOfFunctions);
+
+            SendInt("HostTrackIndex", trackIndex);
+            SendInt("GuiSlotIndex", -1);
+            SendInt("SessionDataId", 0);
+            SendInt("PluginIdent", 0);
+            SendInt("GroupSense", 0);
+            SendText("HostTrackName", trackName);
+        }
+
+        public void SendInt(string name, int value)
+        {
+            long function = HashingJuce.GetJuceHash(name);
+            m_link.Send(EMessageEventType.EMET_PrepareArgsUpdate, function, ToBytes(new PluginIntPrepareEventArgs
+            {
+                PrepareEventArgs = new PluginPrepareEventArgs { InputValid = InputValidity.InputValid, OutputValid = OutputValidity.OutputValid, DisplayAs = DisplayAs.DisplayAsInt },
+                TravelMin = int.MinValue,
+                TravelMax = int.MaxValue,
+            }));
+            var bridge = new PluginIntValueEventArgs();
+            bridge.ConfigureFromAssignerArgs(new IntValueEventArgs(value));
+            m_link.Send(EMessageEventType.EMET_ValueArgsUpdate, function, ToBytes(bridge));
+        }
+
+        public void SendText(string name, string value)
+        {
+            long function = HashingJuce.GetJuceHash(name);
+            m_link.Send(EMessageEventType.EMET_PrepareArgsUpdate, function, ToBytes(
+                new PluginPrepareEventArgs { InputValid = InputValidity.InputValid, OutputValid = OutputValidity.OutputValid, DisplayAs = DisplayAs.DisplayAsString }));
+            var bridge = new PluginTextValueEventArgs();
+            bridge.ConfigureFromAssignerArgs(new TextValueEventArgs(value));
+            m_link.Send(EMessageEventType.EMET_ValueArgsUpdate, function, ToBytes(bridge));
         }
 
         public void Invoke(string path)
@@ -340,6 +392,53 @@ namespace ControlRoomCore.Tests
                 // With no host left the selection goes back to the first host.
                 PluginMixer.WaitFor<IntValueEventArgs>(selected, e => e.IntValue == 1);
             }
+        }
+
+        [Fact]
+        public void TheSelectedPluginFollowsThePluginWhoseSelectButtonIsPressed()
+        {
+            using (var discovery = new Discovery())
+            using (var first = new TestPlugin(discovery.Port))
+            using (var second = new TestPlugin(discovery.Port))
+            {
+                var selected = PluginMixer.Watch(new FunctionId("SelectedPlugin.ChannelStrip", AssignerRegularity.PerControlledDaw, 1), out _);
+                var listed = PluginMixer.Watch(new FunctionId("ConnectedPluginManager.ChannelStrip", AssignerRegularity.PerControlledDaw, 1), out _);
+
+                first.Announce(PluginType.EPT_NativeChannelStrip, PluginHost.Cubase, PluginWrapperType.HostVst3);
+                var firstConfig = first.NextServerConfig();
+                first.ReportTrack(3, "Drums");
+                // The first plug-in listed on the host takes the selection.
+                PluginMixer.WaitFor<RegularityRegularValueEventArgs>(selected, e => e.Regular == firstConfig.Regular);
+                var firstSelectLed = PluginMixer.Watch(new FunctionId("IsSelectedByPlugin", AssignerRegularity.PerNativeChannelStripPlugin, firstConfig.Regular), out _);
+                PluginMixer.WaitFor<LedValueEventArgs>(firstSelectLed, e => e.LedStatus == LedStatus.On);
+
+                second.Announce(PluginType.EPT_NativeChannelStrip, PluginHost.Cubase, PluginWrapperType.HostVst3);
+                var secondConfig = second.NextServerConfig();
+                second.ReportTrack(5, "Bass");
+                PluginMixer.WaitFor<LogitonixAssignerArgs.PluginInformationListValueEventArgs>(listed, e => e.PluginInfoList.Count == 2);
+
+                // The second plug-in's select button, pressed in its window: its view model's
+                // action, invoked over its link under the scope the core gave it.
+                second.Invoke($"{secondConfig.LgxVmRootScopeName}.Selects.IsSelected[{secondConfig.Regular}].SendPressRelease");
+
+                var now = PluginMixer.WaitFor<RegularityRegularValueEventArgs>(selected, e => e.Regular != firstConfig.Regular);
+                Assert.Equal(new RegularAndRegularity(AssignerRegularity.PerNativeChannelStripPlugin, secondConfig.Regular), now.RegularAndRegularity);
+                // Only one plug-in is selected at a time.
+                PluginMixer.WaitFor<LedValueEventArgs>(firstSelectLed, e => e.LedStatus == LedStatus.Off);
+            }
+        }
+
+        [Fact]
+        public void FunctionsOfOneNameAndRegularOnTwoPluginRegularitiesAreTwoFunctions()
+        {
+            // Every plug-in instance has a MeterDataSlot; bus compressor 1 and channel strip 1 both
+            // hold one. A DAW host's SoloClear and channel strip 1's SoloClear are two functions too.
+            Assert.NotEqual(new FunctionId("MeterDataSlot", AssignerRegularity.PerNativeBusCompPlugin, 1).HashU64,
+                new FunctionId("MeterDataSlot", AssignerRegularity.PerNativeChannelStripPlugin, 1).HashU64);
+            Assert.NotEqual(new FunctionId("SoloClear", AssignerRegularity.PerControlledDaw, 1).HashU64,
+                new FunctionId("SoloClear", AssignerRegularity.PerNativeChannelStripPlugin, 1).HashU64);
+            Assert.NotEqual(new ControlId("Automatic", AssignerRegularity.PerAutomatic, 1).HashU64,
+                new ControlId("Automatic", AssignerRegularity.PerConsole, 1).HashU64);
         }
     }
 }
