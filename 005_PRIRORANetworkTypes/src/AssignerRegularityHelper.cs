@@ -227,9 +227,6 @@ namespace PRIRORA.NetworkTypes
                 .GroupBy(field => (AssignerRegularity)field.GetValue(null))
                 .ToDictionary(group => group.Key, group => group.First().Name);
 
-        private static readonly Dictionary<AssignerRegularity, string> s_hashKeys =
-            s_names.ToDictionary(entry => entry.Key, entry => MakeHashKey(entry.Value));
-
         private static readonly Dictionary<AssignerRegularity, string> s_labels =
             Enum.GetValues(typeof(AssignerRegularity)).Cast<AssignerRegularity>().Distinct()
                 .ToDictionary(regularity => regularity, MakeLabel);
@@ -342,27 +339,6 @@ namespace PRIRORA.NetworkTypes
         public static string HashName(this AssignerRegularity regularity)
         {
             return s_names.TryGetValue(regularity, out var name) ? name : regularity.ToString();
-        }
-
-        /// <summary>
-        /// The regularity as the id hashes take it. JenkinsHash64 reads only the first two
-        /// characters of it, and most hash names begin "Per", so those two characters carry a
-        /// 32-bit hash of the hash name.
-        /// </summary>
-        public static string HashKey(this AssignerRegularity regularity)
-        {
-            return s_hashKeys.TryGetValue(regularity, out var key) ? key : MakeHashKey(regularity.HashName());
-        }
-
-        private static string MakeHashKey(string hashName)
-        {
-            // FNV-1a over the name's characters.
-            uint hash = 2166136261;
-            foreach (char c in hashName)
-            {
-                hash = (hash ^ c) * 16777619;
-            }
-            return new string(new[] { (char)(hash & 0xFFFF), (char)(hash >> 16) });
         }
 
         public static bool IsSlaveRegularity(this AssignerRegularity regularity)

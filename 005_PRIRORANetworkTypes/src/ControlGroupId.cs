@@ -83,7 +83,7 @@ namespace PRIRORA.NetworkTypes
 
         public static ulong GetHashCodeU64(string name, AssignerRegularity regularity, int regular, int index)
         {
-            return UtilsLib.Hashing.JenkinsHash64.Calculate(name, AssignerRegularityHelper.HashKey(regularity), regular, index);
+            return UtilsLib.Hashing.JenkinsHash64.Calculate(name, AssignerRegularityHelper.HashName(regularity), regular, index);
         }
 
         /// <summary>

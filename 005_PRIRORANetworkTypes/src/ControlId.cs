@@ -91,7 +91,7 @@ namespace PRIRORA.NetworkTypes
 
         public static ulong GetHashCodeU64(string name, int regular, AssignerRegularity regularity, int index)
         {
-            return UtilsLib.Hashing.JenkinsHash64.Calculate(name, AssignerRegularityHelper.HashKey(regularity), regular, index);
+            return UtilsLib.Hashing.JenkinsHash64.Calculate(name, AssignerRegularityHelper.HashName(regularity), regular, index);
         }
 
         /// <summary>
