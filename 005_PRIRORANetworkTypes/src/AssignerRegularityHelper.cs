@@ -146,6 +146,9 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.ReaperResourceRegular, 64 },
             // Used by 030: three layers, as 024 gives the Nucleus X page.
             { AssignerRegularity.PerUf8Layer, 3 },
+            // Used by 024: UF1 layers as many as the UF8's (a guess); meter plugin slots (a guess).
+            { AssignerRegularity.UfLayer, 3 },
+            { AssignerRegularity.PerMeterPluginSlot, 8 },
         };
 
         /// <summary>

@@ -254,5 +254,10 @@ namespace PRIRORA.NetworkTypes
         PerUf8Layer,
         LayerRegulars = PerUf8Layer,
         LayerHeaderRegulars = PerUf8Layer,
+        // Used by 024
+        /// <summary> UF1 layers (the UF1 page's layer headers). </summary>
+        UfLayer,
+        /// <summary> The plugin mixer's meter plugin slots. </summary>
+        PerMeterPluginSlot,
     }
 }

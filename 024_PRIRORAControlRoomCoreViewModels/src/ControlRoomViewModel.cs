@@ -30,8 +30,8 @@ namespace PRIRORA.ControlRoomCore.ViewModels
             // Both user-function pages size their MIDI CC slots as the sum of every control-type
             // quantity in the MIDI CC dictionary, so adding a type or changing a count resizes
             // both pages.
-            AddChildViewModel(NucleusXPage = new UfPageViewModel(3, 0, MidiCcInformation.MidiCcControlTypeAndQuantitiesDict.Values.Sum(), 8, AssignerRegularity.x0000006C, AssignerRegularity.x00000055, AssignerRegularity.x00000056), nameof(NucleusXPage));
-            AddChildViewModel(Uf1Page = new UfPageViewModel(0, 6, MidiCcInformation.MidiCcControlTypeAndQuantitiesDict.Values.Sum(), 8, AssignerRegularity.x0000006B, AssignerRegularity.x00000067, AssignerRegularity.x00000056), nameof(Uf1Page));
+            AddChildViewModel(NucleusXPage = new UfPageViewModel(3, 0, MidiCcInformation.MidiCcControlTypeAndQuantitiesDict.Values.Sum(), 8, AssignerRegularity.PerUf8Layer, AssignerRegularity.PerNucleusXTile, AssignerRegularity.PerSoftKey), nameof(NucleusXPage));
+            AddChildViewModel(Uf1Page = new UfPageViewModel(0, 6, MidiCcInformation.MidiCcControlTypeAndQuantitiesDict.Values.Sum(), 8, AssignerRegularity.UfLayer, AssignerRegularity.PerUf1Tile, AssignerRegularity.PerSoftKey), nameof(Uf1Page));
             AddChildViewModel(PluginMixer = new PluginMixer.PluginMixerViewModel(), nameof(PluginMixer));
             AddChildViewModel(Prirora12Page = new PRIRORA12.Prirora12PageViewModel(), nameof(Prirora12Page));
         }
@@ -42,7 +42,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels
 
             // All pages hang under a single "DataRoot" scope; every control path built below
             // starts from this root.
-            var scope = new AssignerLib.Helpers.ControlIdBuilder(null, AssignerRegularity.x00000003);
+            var scope = new AssignerLib.Helpers.ControlIdBuilder(null, AssignerRegularity.PerConsole);
             scope = scope.AppendName("DataRoot");
 
             HomePage.LoadInScope(scope.AppendName(nameof(HomePage)));

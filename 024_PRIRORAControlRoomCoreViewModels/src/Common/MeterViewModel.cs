@@ -55,7 +55,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.Common
             {
                 MeterEntry meterEntry = meterPrepareEventArgs.SourceInfoList.First().MeterEntry;
                 var meterSlots = new int[numMeterSources];
-                GuiMeterGroup meterGroup = GuiMeterUtils.GuiMeterGroupFromMeterDomainAndMeterType(meterEntry.DomainId,
+                GuiMeterGroup meterGroup = UsbAudioDeviceMeterUtils.GuiMeterGroupFromMeterDomainAndMeterType(meterEntry.DomainId,
                     meterEntry.MeterType);
                 var meterDataType = meterEntry.MeterType;
 

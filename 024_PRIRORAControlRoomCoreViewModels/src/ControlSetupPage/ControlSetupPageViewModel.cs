@@ -18,16 +18,16 @@ namespace PRIRORA.ControlRoomCore.ViewModels.ControlSetupPage
         public LgxEnumAssignerControlViewModel<ConfiguredDawInstance> MidiCcTransportSetup { get; }
         public LgxEnumAssignerControlViewModel<TileObjectDisplayMode> TileTimecodeDisplayMode { get; }
         public LgxEnumAssignerControlViewModel<GlobalBrightnessType> GlobalBrightnessType { get; }
-        private static readonly int s_numRegulars = AssignerRegularityHelper.NumRegulars(AssignerRegularity.Dawctrl203);
+        private static readonly int s_numRegulars = AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerControlledDaw);
 
         public ControlSetupPageViewModel()
         {
             m_dawLabelHeadings = new LgxStringAssignerControlViewModel[s_numRegulars];
             m_dawConfigurationSelections = new LgxEnumAssignerControlViewModel<DawType>[s_numRegulars];
             AddChildViewModel(OpenAppOnControlSetupTab = new LgxSwitchLedAssignerControlViewModel(), "OpenAppOnControlSetupTab");
-            foreach (int regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Dawctrl203))
+            foreach (int regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))
             {
-                int i = AssignerRegularityHelper.ToIndex(AssignerRegularity.Dawctrl203, regular);
+                int i = AssignerRegularityHelper.ToIndex(AssignerRegularity.PerControlledDaw, regular);
                 var labelHeading = m_dawLabelHeadings[i] = new LgxStringAssignerControlViewModel();
                 AddChildViewModel(labelHeading, $"DawLabelHeading[{i}]");
                 var selection = m_dawConfigurationSelections[i] = new LgxEnumAssignerControlViewModel<DawType>();
@@ -45,9 +45,9 @@ namespace PRIRORA.ControlRoomCore.ViewModels.ControlSetupPage
         public void LoadInScope(ControlIdBuilder scope)
         {
             OpenAppOnControlSetupTab.BuildAssignerControl(scope, "OpenAppOnControlSetupTab");
-            foreach (int regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Dawctrl203))
+            foreach (int regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))
             {
-                int i = AssignerRegularityHelper.ToIndex(AssignerRegularity.Dawctrl203, regular);
+                int i = AssignerRegularityHelper.ToIndex(AssignerRegularity.PerControlledDaw, regular);
                 m_dawLabelHeadings[i].BuildAssignerControl(scope, $"DawLabelHeading[{i}]");
                 m_dawConfigurationSelections[i].BuildAssignerControl(scope, $"DawConfigurationSelection[{i}]");
             }

@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             try
             {
                 var licenceTextFolderPath =
-                    Path.Combine(ProcessUtil.ExecutableDirectory, LicenceTextsFolder, LicenceZipName);
+                    Path.Combine(UtilsLib.ProcessUtil.ExecutableDirectory, LicenceTextsFolder, LicenceZipName);
 
                 var userProvidedFileName = newValue;
 

@@ -74,21 +74,21 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
 
             // Each helper control is created and then assigned by name, so its DisplayChanged
             // handler is already attached before the assigner can deliver a value.
-            AutoEventAssignerControl tileInfoHelperCtrl = new AutoEventAssignerControl("HomePageTileInfoHelperCtrl", AssignerRegularity.Regular09, 0, 0);
+            AutoEventAssignerControl tileInfoHelperCtrl = new AutoEventAssignerControl("HomePageTileInfoHelperCtrl", AssignerRegularity.NotSet, 0, 0);
             tileInfoHelperCtrl.DisplayChanged += TileInformationControlDisplayChanged;
-            Assigner.TheAssigner.AssignByName(tileInfoHelperCtrl, "Tile Information", AssignerRegularity.Regular07, 0, 0);
+            Assigner.TheAssigner.AssignByName(tileInfoHelperCtrl, "Tile Information", AssignerRegularity.NotSet, 0, 0);
 
-            AutoEventAssignerControl firmwareVersionHelperCtrl = new AutoEventAssignerControl("HomePageFirmwareVersionHelperCtrl", AssignerRegularity.Regular09, 0, 0);
+            AutoEventAssignerControl firmwareVersionHelperCtrl = new AutoEventAssignerControl("HomePageFirmwareVersionHelperCtrl", AssignerRegularity.NotSet, 0, 0);
             firmwareVersionHelperCtrl.DisplayChanged += FirmwareVersionControlDisplayChangedEventHandler;
-            Assigner.TheAssigner.AssignByName(firmwareVersionHelperCtrl, "TileFirmwareVersionData", AssignerRegularity.Regular09, 0, 0);
+            Assigner.TheAssigner.AssignByName(firmwareVersionHelperCtrl, "TileFirmwareVersionData", AssignerRegularity.NotSet, 0, 0);
 
-            AutoEventAssignerControl coreOoDCtrl = new AutoEventAssignerControl("CoreOutOfDate", AssignerRegularity.Regular09, 0, 0);
+            AutoEventAssignerControl coreOoDCtrl = new AutoEventAssignerControl("CoreOutOfDate", AssignerRegularity.NotSet, 0, 0);
             coreOoDCtrl.DisplayChanged += CoreOutOfDateCtrlOnDisplayChanged;
-            Assigner.TheAssigner.AssignByName(coreOoDCtrl, "CoreOutOfDate", AssignerRegularity.Regular09, 0, 0);
+            Assigner.TheAssigner.AssignByName(coreOoDCtrl, "CoreOutOfDate", AssignerRegularity.NotSet, 0, 0);
 
-            AutoEventAssignerControl pluginOoDCtrl = new AutoEventAssignerControl("PluginsOutOfDate", AssignerRegularity.Regular09, 0, 0);
+            AutoEventAssignerControl pluginOoDCtrl = new AutoEventAssignerControl("PluginsOutOfDate", AssignerRegularity.NotSet, 0, 0);
             pluginOoDCtrl.DisplayChanged += PluginsOutOfDateCtrlOnDisplayChanged;
-            Assigner.TheAssigner.AssignByName(pluginOoDCtrl, "PluginsOutOfDate", AssignerRegularity.Regular09, 0, 0);
+            Assigner.TheAssigner.AssignByName(pluginOoDCtrl, "PluginsOutOfDate", AssignerRegularity.NotSet, 0, 0);
 
             // Losing the local GUI cancels any tile identification in progress so a tile is not
             // left identifying.
@@ -203,9 +203,9 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                                     }
                                     break;
 
-                                case TileType.Ucx:
+                                case TileType.PluginController:
                                 case TileType.Prirora12:
-                                case TileType.Seq7:
+                                case TileType.UF1:
                                     // Ucx, Prirora12 and Seq7 share one unordered list; Seq7 also
                                     // counts toward NumUf1Devices and Prirora12 sets the
                                     // connected flag.
@@ -220,7 +220,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                                     {
                                         prirora12Connected = true;
                                     }
-                                    if (tileListValueEventArgs.TileList[i].TileType == TileType.Seq7)
+                                    if (tileListValueEventArgs.TileList[i].TileType == TileType.UF1)
                                     {
                                         numUf1Tiles++;
                                     }
@@ -239,10 +239,10 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                     // Capped to the number of regulars available for device status, so the
                     // published count can be lower than the entries in m_nucleusXDevices; e.g. 10
                     // tiles with 8 regulars publishes 8.
-                    numNucleusXTiles = Math.Min(numNucleusXTiles, DeviceStatusAssignerRegularity.Regular.NumRegulars());
+                    numNucleusXTiles = Math.Min(numNucleusXTiles, AssignerRegularity.PerNucleusXTile.NumRegulars());
                     m_numNucleusXDevices.SetValue(numNucleusXTiles);
 
-                    numUf1Tiles = Math.Min(numUf1Tiles, Uf1AssignerRegularity.Regular.NumRegulars());
+                    numUf1Tiles = Math.Min(numUf1Tiles, AssignerRegularity.PerUf1Tile.NumRegulars());
                     m_numUf1Devices.SetValue(numUf1Tiles);
                     m_isPrirora12Connected.SetValue(prirora12Connected);
                     m_numUnorderedDevices.SetValue(numUnorderedTiles);
@@ -445,8 +445,8 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             {
                 if (canDisposeManagedResources)
                 {
-                    m_nucleusXDevices.DisposeAll();
-                    m_unorderedDevices.DisposeAll();
+                    foreach (var device in m_nucleusXDevices) device.Dispose();
+                    foreach (var device in m_unorderedDevices) device.Dispose();
                 }
             }
 

@@ -41,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             AddAction(StartDownloadingInstaller, "StartDownloadingInstaller");
             AddAction(StartInstaller, "StartInstaller");
 
-            m_updaterState.SetValue(UpdaterState.Current);
+            m_updaterState.SetValue(UpdaterState.UpToDate);
             m_currentVersion.SetValue(UtilsLib.ProcessUtil.AssemblyVersion.ToString());
 
             CheckForNewInstaller();
@@ -57,17 +57,17 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             lock (s_cmdLock)
             {
                 var level = Singleton<Interp>.Instance.FindOrAddLevel("VersionUpdater", "Version Updater diagnostics");
-                if (level.FindCmd("ShowCurrentVersion") == null)
+                if (level.Find("ShowCurrentVersion") == null)
                 {
                     level.AddCmd(new Cmd("ShowCurrentVersion", "Shows the version the software thinks it is.", ShowCurrentVersionCmd));
                     level.AddCmd(new Cmd("SetCurrentVersion", string.Format("<{0}> Sets the version the software thinks it is.", SetCurrentVersionArgName), SetCurrentVersionCmd,
                         new Argument[] { new MandatoryArgument(SetCurrentVersionArgName, "The version to set.")}));
                     level.AddCmd(new Cmd("ShowCurrentState", "Shows the state the version updater is in.", ShowCurrentStateCmd));
-                    level.AddCmd(new Cmd("ShowAvailableDownload", string.Format("Shows the file available to be downloaded. Only valid in the {0} state.", UpdaterState.Available), ShowAvailableDownloadCmd));
-                    level.AddCmd(new Cmd("ShowReadyInstaller", string.Format("Shows the installer ready to be started. Only valid in the {0} state.", UpdaterState.Ready), ShowReadyInstallerCmd));
+                    level.AddCmd(new Cmd("ShowAvailableDownload", string.Format("Shows the file available to be downloaded. Only valid in the {0} state.", UpdaterState.DownloadAvailable), ShowAvailableDownloadCmd));
+                    level.AddCmd(new Cmd("ShowReadyInstaller", string.Format("Shows the installer ready to be started. Only valid in the {0} state.", UpdaterState.InstallerReady), ShowReadyInstallerCmd));
                     level.AddCmd(new Cmd("CheckForUpdate", "Checks for an available update. Only possible in a stable state.", CheckForUpdateCmd));
-                    level.AddCmd(new Cmd("DownloadInstaller", string.Format("Download the available installer. Only possible in the {0} state.", UpdaterState.Available), StartDownloadingInstallerCmd));
-                    level.AddCmd(new Cmd("StartInstaller", string.Format("Start the ready installer. Only possible in the {0} state.", UpdaterState.Ready), StartInstallerCmd));
+                    level.AddCmd(new Cmd("DownloadInstaller", string.Format("Download the available installer. Only possible in the {0} state.", UpdaterState.DownloadAvailable), StartDownloadingInstallerCmd));
+                    level.AddCmd(new Cmd("StartInstaller", string.Format("Start the ready installer. Only possible in the {0} state.", UpdaterState.InstallerReady), StartInstallerCmd));
                 }
             }
         }
@@ -97,7 +97,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
 
         private void ShowAvailableDownloadCmd()
         {
-            if (m_updaterState.GetValue() == UpdaterState.Available)
+            if (m_updaterState.GetValue() == UpdaterState.DownloadAvailable)
             {
                 Console.WriteLine("Download available: {0}", m_targetInstallerName);
             }
@@ -109,7 +109,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
 
         private void ShowReadyInstallerCmd()
         {
-            if (m_updaterState.GetValue() == UpdaterState.Ready)
+            if (m_updaterState.GetValue() == UpdaterState.InstallerReady)
             {
                 Console.WriteLine("Ready installer: {0}", GetDownloadedFilePath());
             }
@@ -130,14 +130,14 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             else
             {
                 Console.WriteLine("Checking for update with current version {0}", m_currentVersion.GetValue());
-                m_updaterState.SetValue(UpdaterState.Current);
+                m_updaterState.SetValue(UpdaterState.UpToDate);
                 CheckForNewInstaller();
             }
         }
 
         private void StartDownloadingInstallerCmd()
         {
-            if (m_updaterState.GetValue() == UpdaterState.Available)
+            if (m_updaterState.GetValue() == UpdaterState.DownloadAvailable)
             {
                 StartDownloadingInstaller();
             }
@@ -149,7 +149,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
 
         private void StartInstallerCmd()
         {
-            if (m_updaterState.GetValue() == UpdaterState.Ready)
+            if (m_updaterState.GetValue() == UpdaterState.InstallerReady)
             {
                 StartInstaller();
             }
@@ -161,12 +161,14 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
 
         private void CheckForNewInstaller()
         {
-            if (m_updaterState.GetValue() == UpdaterState.Current)
+            if (m_updaterState.GetValue() == UpdaterState.UpToDate)
             {
                 try
                 {
-                    if (TalbeVik.ProcessUtil.SoftwarePlatform == TalbeVik.SoftwarePlatform.ControlRoom ||
-                        TalbeVik.ProcessUtil.SoftwarePlatform == TalbeVik.SoftwarePlatform.ControlRoomBeta)
+                    // ControlRoom and ControlRoomBeta are not members of this SoftwarePlatform (047), so
+                    // the platform is compared by its name.
+                    if (TalbeVik.ProcessUtil.SoftwarePlatformString == "ControlRoom" ||
+                        TalbeVik.ProcessUtil.SoftwarePlatformString == "ControlRoomBeta")
                     {
                         TalbeVik.SoftwareUpdate.SoftwareUpdateDownloader.Instance.CheckForUpdateFileAsync(
                             new SoftwareData(TalbeVik.ProcessUtil.SoftwarePlatformString, "ControlRoomCore", m_currentVersion.GetValue(), ProductUserGuidSystem.ProductUserGuid), 
@@ -188,26 +190,26 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                 if (!IsPlainFileName(e.UpdateFileName))
                 {
                     s_trace.TraceEvent(TraceEventType.Error, 0, "Update check returned an invalid installer name: {0}", e.UpdateFileName);
-                    m_updaterState.SetValue(UpdaterState.Current);
+                    m_updaterState.SetValue(UpdaterState.UpToDate);
                     return;
                 }
                 m_targetInstallerName = e.UpdateFileName;
                 if (File.Exists(GetDownloadedFilePath()))
                 {
-                    m_updaterState.SetValue(UpdaterState.Ready);
+                    m_updaterState.SetValue(UpdaterState.InstallerReady);
                 }
                 else
                 {
-                    m_updaterState.SetValue(UpdaterState.Available);
+                    m_updaterState.SetValue(UpdaterState.DownloadAvailable);
                 }
             }
             else if (e.HttpStatusCode == HttpStatusCode.NoContent)
             {
-                m_updaterState.SetValue(UpdaterState.Current);
+                m_updaterState.SetValue(UpdaterState.UpToDate);
             }
             else
             {
-                m_updaterState.SetValue(UpdaterState.Current);
+                m_updaterState.SetValue(UpdaterState.UpToDate);
             }
         }
 
@@ -226,13 +228,13 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                 catch (Exception e)
                 {
                     s_trace.TraceEvent(TraceEventType.Error, 0, "Error attempting to download a new installer: {0}", e.Message);
-                    m_updaterState.SetValue(UpdaterState.Current);
+                    m_updaterState.SetValue(UpdaterState.UpToDate);
                 }
             }
             else
             {
                 s_trace.TraceEvent(TraceEventType.Error, "Error starting to download a new installer: no target installer name", m_targetInstallerName);
-                m_updaterState.SetValue(UpdaterState.Current);
+                m_updaterState.SetValue(UpdaterState.UpToDate);
                 CheckForNewInstaller();
             }
         }
@@ -254,12 +256,12 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                 var stream = File.Create(GetDownloadedFilePath());
                 stream.Write(byteData, 0, byteData.Length);
                 stream.Close();
-                m_updaterState.SetValue(UpdaterState.Ready);
+                m_updaterState.SetValue(UpdaterState.InstallerReady);
             }
             else
             {
                 s_trace.TraceEvent(TraceEventType.Error, 0, "Error downloading installer {0}: {1}", m_targetInstallerName, e.ErrorString);
-                m_updaterState.SetValue(UpdaterState.Current);
+                m_updaterState.SetValue(UpdaterState.UpToDate);
                 ClearDownloadsFolder();
             }
         }
@@ -283,7 +285,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                         m_installProcess.Dispose();
                         m_installProcess = null;
                         s_trace.TraceEvent(TraceEventType.Error, 0, "Error attempting to run installer {0}", GetDownloadedFilePath());
-                        m_updaterState.SetValue(UpdaterState.Ready);
+                        m_updaterState.SetValue(UpdaterState.InstallerReady);
                     }
                 }
                 catch (Exception e)
@@ -291,13 +293,13 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
                     m_installProcess?.Dispose();
                     m_installProcess = null;
                     s_trace.TraceEvent(TraceEventType.Error, 0, "Error attempting to run installer {0}: {1}", GetDownloadedFilePath(), e.Message);
-                    m_updaterState.SetValue(UpdaterState.Ready);
+                    m_updaterState.SetValue(UpdaterState.InstallerReady);
                 }
             }
             else
             {
                 s_trace.TraceEvent(TraceEventType.Error, 0, "Installer could not be found: {0}", GetDownloadedFilePath());
-                m_updaterState.SetValue(UpdaterState.Current);
+                m_updaterState.SetValue(UpdaterState.UpToDate);
                 CheckForNewInstaller();
             }
         }
@@ -307,7 +309,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             m_installProcess?.Dispose();
             m_installProcess = null;
             s_trace.TraceEvent(TraceEventType.Error, 0, "Installer {0} exited without closing us.", GetDownloadedFilePath());
-            m_updaterState.SetValue(UpdaterState.Ready);
+            m_updaterState.SetValue(UpdaterState.InstallerReady);
         }
 
         private static bool IsPlainFileName(string name)

@@ -49,8 +49,8 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
 
 		private bool DetermineShowPanOnOff()
 		{
-			// The pan switch is shown for every validity except LineDoesNotHaveOutput.
-			return (Line4Mute.OutputValid.GetValue() != OutputValidity.LineDoesNotHaveOutput);
+			// The pan switch is shown for every validity except OutputInvalid (the line has no output).
+			return (Line4Mute.OutputValid.GetValue() != OutputValidity.OutputInvalid);
 		}
 
 		private void MuteOutputValidChangedEventHandler(object sender, EventArgs e)

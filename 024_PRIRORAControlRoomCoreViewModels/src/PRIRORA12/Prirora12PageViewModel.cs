@@ -16,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
     /// in the constructor and later bound to its control address in LoadInScope under the same
     /// name, so a rename has to change both places.
     /// </summary>
-    public class Prirora12PageViewModel : LgxViewModel
+    public class Prirora12PageViewModel : LgxViewModel.LgxViewModel
     {
         /// <summary>
         /// Resolution handed to the dim level and alternate speaker trim controls. The page and
@@ -49,7 +49,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
                 // Strips are built per regularity. Each array is sized by NumRegulars and filled
                 // at ToIndex(number), so every slot is filled only if ToIndex maps AllRegulars
                 // onto 0..NumRegulars-1 exactly once.
-                AssignerRegularity regularity = AssignerRegularity.Analogue;
+                AssignerRegularity regularity = AssignerRegularity.PerPrirora12AnalogueInput;
                 string regularityName = regularity.ToString();
                 m_analogueStrips = new Prirora12StripViewModel[regularity.NumRegulars()];
                 foreach (var number in regularity.AllRegulars())
@@ -57,14 +57,14 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
                     var index = regularity.ToIndex(number);
                     m_analogueStrips[index] = new Prirora12StripViewModel();
                     // Child name is the regularity name plus the array index, for example
-                    // "Talkback[0]". LoadAllInScope builds the same text from the loop index, so
+                    // "PerPrirora12TalkbackChan[0]". LoadAllInScope builds the same text from the loop index, so
                     // both sides must keep using the index rather than the regular number.
                     AddChildViewModel(m_analogueStrips[index], $"{regularityName}[{index}]");
                 }
 
-                // Talkback strips are built after analogue strips but before Line_3_4 strips.
+                // Talkback strips are built after analogue strips but before digital strips.
                 // LoadInScope binds them in the same order, not in field declaration order.
-                regularity = AssignerRegularity.Talkback;
+                regularity = AssignerRegularity.PerPrirora12TalkbackChan;
                 regularityName = regularity.ToString();
                 m_talkbackStrips = new Prirora12StripViewModel[regularity.NumRegulars()];
                 foreach (var number in regularity.AllRegulars())
@@ -74,9 +74,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
                     AddChildViewModel(m_talkbackStrips[index], $"{regularityName}[{index}]");
                 }
 
-                // The digital strip array is keyed by the Line_3_4 regularity, so its children are
-                // named "Line_3_4[i]" and not after the field.
-                regularity = AssignerRegularity.Line_3_4;
+                regularity = AssignerRegularity.PerPrirora12DigitalInput;
                 regularityName = regularity.ToString();
                 m_digitalStrips = new Prirora12StripViewModel[regularity.NumRegulars()];
                 foreach (var number in regularity.AllRegulars())
@@ -86,7 +84,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
                     AddChildViewModel(m_digitalStrips[index], $"{regularityName}[{index}]");
                 }
 
-                regularity = AssignerRegularity.PlaybackReturns;
+                regularity = AssignerRegularity.PerPrirora12PlaybackReturn;
                 regularityName = regularity.ToString();
                 m_playbackReturnStrips = new Prirora12StripViewModel[regularity.NumRegulars()];
                 foreach (var number in regularity.AllRegulars())
@@ -164,10 +162,10 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
 
             // Each array is passed with the regularity it was built from. A mismatched pair would
             // bind strips under another regularity's addresses.
-            LoadAllInScope(scope, m_analogueStrips, AssignerRegularity.Analogue);
-            LoadAllInScope(scope, m_talkbackStrips, AssignerRegularity.Talkback);
-            LoadAllInScope(scope, m_digitalStrips, AssignerRegularity.Line_3_4);
-            LoadAllInScope(scope, m_playbackReturnStrips, AssignerRegularity.PlaybackReturns);
+            LoadAllInScope(scope, m_analogueStrips, AssignerRegularity.PerPrirora12AnalogueInput);
+            LoadAllInScope(scope, m_talkbackStrips, AssignerRegularity.PerPrirora12TalkbackChan);
+            LoadAllInScope(scope, m_digitalStrips, AssignerRegularity.PerPrirora12DigitalInput);
+            LoadAllInScope(scope, m_playbackReturnStrips, AssignerRegularity.PerPrirora12PlaybackReturn);
 
             MasterSection.LoadInScope(scope.AppendName(nameof(MasterSection)));
             SaveLoad.LoadInScope(scope.AppendName(nameof(SaveLoad)));

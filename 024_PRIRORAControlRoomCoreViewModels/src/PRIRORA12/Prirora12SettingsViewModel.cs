@@ -9,7 +9,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
     /// per-headphone output options. Every control is registered and bound under its own property
     /// name directly in the given scope.
     /// </summary>
-    public class Prirora12SettingsViewModel : LgxViewModel
+    public class Prirora12SettingsViewModel : LgxViewModel.LgxViewModel
     {
         public Prirora12SettingsViewModel()
         {

@@ -7,7 +7,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
     /// One input or return strip. The page holds an array of these for each regularity, so every
     /// strip has the same set of controls under its own indexed scope.
     /// </summary>
-    public class Prirora12StripViewModel : LgxViewModel
+    public class Prirora12StripViewModel : LgxViewModel.LgxViewModel
     {
         /// <summary>
         /// Shared by the three pan controls and also by Fader, so changing it alters fader

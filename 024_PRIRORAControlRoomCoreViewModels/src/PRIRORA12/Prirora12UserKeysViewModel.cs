@@ -7,7 +7,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
     /// <summary>
     /// Three user keys, each with a switch and an assignment enum, named by zero-based index.
     /// </summary>
-    public class Prirora12UserKeysViewModel : LgxViewModel
+    public class Prirora12UserKeysViewModel : LgxViewModel.LgxViewModel
     {
         /// <summary>
         /// Sets the length of both arrays. The constructor and LoadInScope both loop up to this

@@ -7,7 +7,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PRIRORA12
     /// Switches for which group of strips is shown: analogue, digital, playback returns or aux
     /// masters. Nothing here makes the choices exclusive.
     /// </summary>
-    public class Prirora12ViewStateViewModel : LgxViewModel
+    public class Prirora12ViewStateViewModel : LgxViewModel.LgxViewModel
     {
         public Prirora12ViewStateViewModel()
         {

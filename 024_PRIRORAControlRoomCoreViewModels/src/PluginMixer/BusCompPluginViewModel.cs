@@ -8,7 +8,7 @@ using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.PropertyNotification;
 using PRIRORA.UtilsLib;
 using PRIRORA.AssignerLib.Helpers;
-using PRIRORA.Assigner;
+using PRIRORA.AssignerLib;
 
 namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
 {
@@ -120,7 +120,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// <summary>
         /// the selected bus comp is shared amongst all tracks, so there is currently only one selectedBusCompSlot entry.
         /// </summary>
-        private static readonly int s_selectedBusCompSlotRegular = AssignerRegularityHelper.Min(AssignerRegularity.BusCompSlot);
+        private static readonly int s_selectedBusCompSlotRegular = AssignerRegularityHelper.Min(AssignerRegularity.PerPluginMixerBusCompSlot);
 
         private LgxProperty<int> NumBusCompThumbnailSlots { get; }
         private readonly object m_viewModelsLock = new object();
@@ -131,7 +131,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
             // The single selected slot takes the lowest BusCompSlot regular, and both its view
             // model and its scope are built from that same value so they address the same slot.
             BusCompSlot = new BusCompSlotViewModel("BusCompSlot", ParentPath, s_selectedBusCompSlotRegular, ControlRoomConstants.ValidBusCompPluginRegularities);
-            var busCompSlotScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.BusCompSlot,
+            var busCompSlotScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.PerPluginMixerBusCompSlot,
                 s_selectedBusCompSlotRegular);
             // Plugin view models are built in the slot's own scope before any terminal command can
             // reach the slot.
@@ -140,21 +140,21 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
             // One array entry per thumbnail regularity, indexed through ToIndex rather than by the
             // regular itself, so the array size and the index mapping both come from
             // AssignerRegularityHelper and must stay in step.
-            m_busCompThumbnailSlots = new BusCompThumbnailSlotViewModel[AssignerRegularityHelper.NumRegulars(AssignerRegularity.BusCompThumbnailSlot)];
-            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.BusCompThumbnailSlot))
+            m_busCompThumbnailSlots = new BusCompThumbnailSlotViewModel[AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot)];
+            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot))
             {
                 var vm = new BusCompThumbnailSlotViewModel("BusCompThumbnailSlot", ParentPath, regular, ControlRoomConstants.ValidBusCompPluginRegularities);
-                var busCompScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.BusCompThumbnailSlot, regular);
+                var busCompScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.PerPluginMixerBusCompThumbnailSlot, regular);
                 vm.BuildPluginViewModels(busCompScope);
                 // Regulars need not start at zero; ToIndex maps each one onto a position in the
                 // array, so the loop fills every entry exactly once.
-                var index = AssignerRegularityHelper.ToIndex(AssignerRegularity.BusCompThumbnailSlot, regular);
+                var index = AssignerRegularityHelper.ToIndex(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot, regular);
                 m_busCompThumbnailSlots[index] = vm;
             }
 
             // The slot count is published as a notifying property so that clients can size their
             // thumbnail list to match the array built above.
-            NumBusCompThumbnailSlots = new LgxProperty<int>(AssignerRegularityHelper.NumRegulars(AssignerRegularity.BusCompThumbnailSlot));
+            NumBusCompThumbnailSlots = new LgxProperty<int>(AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot));
             m_numBusCompThumbnailSlotsVmPath = ParentPath.Extend(nameof(NumBusCompThumbnailSlots));
             Singleton<NotificationManager>.Instance.RegisterProperty(NumBusCompThumbnailSlots, m_numBusCompThumbnailSlotsVmPath);
 

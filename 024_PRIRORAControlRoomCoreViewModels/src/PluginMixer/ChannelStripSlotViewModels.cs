@@ -43,7 +43,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// </summary>
         private void CreateUpdateChannelStripSlots(List<AssignerRegularity> pluginTypeSlotOrder)
         {
-            int minSlot = AssignerRegularityHelper.Min(AssignerRegularity.ChannelStrip);
+            int minSlot = AssignerRegularityHelper.Min(AssignerRegularity.PerPluginMixerChannelStripSlot);
 
             var numChannelStripSlots = 0;
 

@@ -33,7 +33,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
 
             if (args.GetInt32ValueForArgument("sourceSlot", out int sourceSlotRegular))
             {
-                if (AssignerRegularityHelper.IsRegularValid(AssignerRegularity.ChannelStrip, sourceSlotRegular))
+                if (AssignerRegularityHelper.IsRegularValid(AssignerRegularity.PerPluginMixerChannelStripSlot, sourceSlotRegular))
                 {
                     bValidSource = true;
                 }
@@ -41,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
 
             if (args.GetInt32ValueForArgument("destSlot", out int destSlotRegular))
             {
-                if (AssignerRegularityHelper.IsRegularValid(AssignerRegularity.ChannelStrip, destSlotRegular))
+                if (AssignerRegularityHelper.IsRegularValid(AssignerRegularity.PerPluginMixerChannelStripSlot, destSlotRegular))
                 {
                     bValidDest = true;
                 }

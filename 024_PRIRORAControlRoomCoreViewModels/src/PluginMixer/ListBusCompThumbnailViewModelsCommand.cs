@@ -38,11 +38,11 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
                 {
                     // The range check runs under the lock, and the index is then asserted to lie
                     // within the array.
-                    if (AssignerRegularityHelper.IsRegularValid(AssignerRegularity.BusCompThumbnail, slotRegular))
+                    if (AssignerRegularityHelper.IsRegularValid(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot, slotRegular))
                     {
                         // Converts the slot regular to its zero-based array position within the
                         // bus comp thumbnail range.
-                        int slotIndex = AssignerRegularityHelper.ToIndex(AssignerRegularity.BusCompThumbnail, slotRegular);
+                        int slotIndex = AssignerRegularityHelper.ToIndex(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot, slotRegular);
 
                         PriroraAssert.Assert(slotIndex >= 0 && slotIndex < m_busCompThumbnailSlots.Length,
                             "Valid slotIndex from slotRegular not valid with m_busCompThumbnailSlots array bounds.");

@@ -30,7 +30,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
 
             // Plugin control IDs are scoped by the meter regular, unlike channel strips, which use
             // the parent scope directly.
-            var meterPluginSlotParentScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.MeterPlugin, s_selectedMeterPluginSlotRegular);
+            var meterPluginSlotParentScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.PerMeterPluginSlot, s_selectedMeterPluginSlotRegular);
 
             SelectedMeterPluginSlot.BuildPluginViewModels(meterPluginSlotParentScope);
         }
@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// <summary>
         /// The lowest valid meter plugin regular, fixed once for the type.
         /// </summary>
-        private static readonly int s_selectedMeterPluginSlotRegular = AssignerRegularityHelper.Min(AssignerRegularity.MeterPlugin);
+        private static readonly int s_selectedMeterPluginSlotRegular = AssignerRegularityHelper.Min(AssignerRegularity.PerMeterPluginSlot);
 
         private readonly VmPath m_numMeterPluginSlotsVmPath;
 
@@ -60,7 +60,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// </summary>
         private void CreateUpdateMeterPluginSlots(List<AssignerRegularity> pluginTypeSlotOrder)
         {
-            int minSlot = AssignerRegularityHelper.Min(AssignerRegularity.MeterPlugin);
+            int minSlot = AssignerRegularityHelper.Min(AssignerRegularity.PerMeterPluginSlot);
 
             var numMeterPluginSlots = 0;
 
@@ -85,7 +85,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
                     MeterPluginSlotViewModel newMeterPluginSlotViewModel = new MeterPluginSlotViewModel("MeterPluginSlot", ParentPath, iSlot, ControlRoomConstants.ValidMeterPluginRegularities);
                     // Each new slot gets its own control-ID scope from its regular, so plugins in
                     // different slots do not share IDs.
-                    var meterPluginSlotParentScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.MeterPlugin, iSlot);
+                    var meterPluginSlotParentScope = new ControlIdBuilder(ParentScope.Name, AssignerRegularity.PerMeterPluginSlot, iSlot);
                     newMeterPluginSlotViewModel.BuildPluginViewModels(meterPluginSlotParentScope);
 
                     lock (m_viewModelsLock)

@@ -36,10 +36,10 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
 
 
         /// <summary>
-        /// The base class is given AssignerRegularity.Consume; the child registrations that follow
+        /// The base class is given AssignerRegularity.PerNativeBusCompPlugin; the child registrations that follow
         /// run after the base constructor has finished.
         /// </summary>
-        public NativeBusCompPluginViewModel() : base(AssignerRegularity.Consume)
+        public NativeBusCompPluginViewModel() : base(AssignerRegularity.PerNativeBusCompPlugin)
         {
             // Each child is registered under nameof its property, so renaming a property changes
             // the registered name as well.

@@ -1,5 +1,4 @@
 using PRIRORA.AssignerLib.Helpers;
-using PRIRORA.ControlRoomCore.ViewModels.MeterPanel;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using static PRIRORA.LgxViewModel.LgxAssignerControlBuilderViewModel;
 using PRIRORA.LgxViewModel;
@@ -106,10 +105,10 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// <summary>
         /// Every control and meter configuration is created exactly once here and stored in a
         /// get-only property. The instances therefore never change for the life of the view model,
-        /// and bindings can hold onto them. AssignerRegularity.NativeChannelStrip is passed to the
+        /// and bindings can hold onto them. AssignerRegularity.PerNativeChannelStripPlugin is passed to the
         /// base class; the members below are the set exposed for that value.
         /// </summary>
-        public NativeChannelStripPluginViewModel() : base(AssignerRegularity.NativeChannelStrip)
+        public NativeChannelStripPluginViewModel() : base(AssignerRegularity.PerNativeChannelStripPlugin)
         {
             // Each property is assigned inside the AddChildViewModel call. The instance that is
             // registered as a child is then the same one the property returns and that LoadInScope

@@ -214,10 +214,10 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
       // Scroll functions use fixed ids such as "ScrollUp" rather than the property name. The
       // terminal scroll commands send "DataRoot.PluginMixer.Scroll{direction}", so these names and
       // those commands must stay matched.
-      ScrollUpFunction.BuildAssignerFunction(scope, "ScrollUp", DisplayAs.ButtonFunction, new[] {"ScrU, Scroll Up"});
-      ScrollDownFunction.BuildAssignerFunction(scope, "ScrollDown", DisplayAs.ButtonFunction, new[] {"ScrD, Scroll Down"});
-      ScrollRightFunction.BuildAssignerFunction(scope, "ScrollRight", DisplayAs.ButtonFunction, new[] {"ScrR, Scroll Right"});
-      ScrollLeftFunction.BuildAssignerFunction(scope, "ScrollLeft", DisplayAs.ButtonFunction, new[] {"ScrL, Scroll Left"});
+      ScrollUpFunction.BuildAssignerFunction(scope, "ScrollUp", DisplayAs.DisplayAsPushButton, new[] {"ScrU, Scroll Up"});
+      ScrollDownFunction.BuildAssignerFunction(scope, "ScrollDown", DisplayAs.DisplayAsPushButton, new[] {"ScrD, Scroll Down"});
+      ScrollRightFunction.BuildAssignerFunction(scope, "ScrollRight", DisplayAs.DisplayAsPushButton, new[] {"ScrR, Scroll Right"});
+      ScrollLeftFunction.BuildAssignerFunction(scope, "ScrollLeft", DisplayAs.DisplayAsPushButton, new[] {"ScrL, Scroll Left"});
 
       SelectNextMeterPlugin.BuildAssignerControl(scope, nameof(SelectNextMeterPlugin));
       SelectPrevMeterPlugin.BuildAssignerControl(scope, nameof(SelectPrevMeterPlugin));

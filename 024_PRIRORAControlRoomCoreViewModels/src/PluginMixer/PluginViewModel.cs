@@ -17,10 +17,10 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
     /// <summary>
     /// Protected, so this class can only be created through a subclass.
     /// </summary>
-    protected PluginViewModel()
+    protected PluginViewModel(AssignerRegularity pluginType = AssignerRegularity.NotSet)
     {
-      // PluginType starts as AssignerRegularity.No.
-      AddChildViewModel(PluginType = new LgxEnumAssignerControlViewModel<AssignerRegularity>(AssignerRegularity.No), nameof(PluginType));
+      // PluginType starts as the subclass's plugin type, NotSet when none is given.
+      AddChildViewModel(PluginType = new LgxEnumAssignerControlViewModel<AssignerRegularity>(pluginType), nameof(PluginType));
     }
 
     // Moved out of constructor, as uses virtual method.

@@ -32,7 +32,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         public SelectControlledDawViewModels()
         {
             m_selectSwitchAndNameViewModelsByRegular = new Dictionary<int, SwitchAndName>();
-            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.VstHostRemotePlugins))
+            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))
             {
                 var selectSwitchViewModel = new LgxSwitchLedAssignerControlViewModel();
                 var selectSwitchNameViewModel = new LgxStringAssignerControlViewModel();
@@ -56,11 +56,11 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// </summary>
         public void LoadInScope(ControlIdBuilder scope)
         {
-            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.VstHostRemotePlugins))
+            foreach (var regular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))
             {
                 // Each regular gets its own scope so switch and name controls for different
                 // regulars get distinct control ids.
-                var subScope = new ControlIdBuilder(scope.Name, AssignerRegularity.VstHostRemotePlugins, regular);
+                var subScope = new ControlIdBuilder(scope.Name, AssignerRegularity.PerControlledDaw, regular);
                 ((LgxAssignerControlBuilderViewModel) m_selectSwitchAndNameViewModelsByRegular[regular]
                     .Switch)
                     .BuildAssignerControl(subScope, SwitchControlName);
@@ -80,7 +80,7 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         /// </summary>
         public List<LgxAssignerControlViewModel> GetLgxAssignerControlViewModels()
         {
-            return m_selectSwitchAndNameViewModelsByRegular.Values.Select((ledVm => ledVm.Switch)).ToList();
+            return m_selectSwitchAndNameViewModelsByRegular.Values.Select((ledVm => (LgxAssignerControlViewModel)ledVm.Switch)).ToList();
         }
         
         private class SwitchAndName

@@ -17,8 +17,8 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
         {
             ParentPath = new VmPath(parentPath);
 
-            // Scope regularity is always ChannelSetup.
-            ParentScope = new ControlIdBuilder(parentPath, AssignerRegularity.ChannelSetup);
+            // Scope regularity is always the channel strip slot regularity.
+            ParentScope = new ControlIdBuilder(parentPath, AssignerRegularity.PerPluginMixerChannelStripSlot);
         }
     }
 }

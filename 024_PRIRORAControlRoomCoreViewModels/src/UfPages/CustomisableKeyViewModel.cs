@@ -61,12 +61,12 @@ namespace PRIRORA.ControlRoomCore.ViewModels.UfPages
 
         public void SetUseKeyCommand()
         {
-            FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.KeyCommand);
+            FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.KeyboardCommand);
         }
 
         public void SetUseDefault()
         {
-            FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.UseDefault);
+            FunctionTypeSelection.RequestSetValue(SoftKeyFunctionType.NoSelection);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using PRIRORA.AssignerLib.Helpers;
 using PRIRORA.LgxViewModel;
+using LgxStringArrayAssignerControlViewModel = PRIRORA.NucleusXViewModel.LgxStringArrayAssignerControlViewModel;
 using PRIRORA.NetworkTypes;
 
 namespace PRIRORA.ControlRoomCore.ViewModels.UfPages

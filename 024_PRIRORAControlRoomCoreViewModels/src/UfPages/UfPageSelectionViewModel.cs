@@ -1,6 +1,6 @@
 using System.Runtime.CompilerServices;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.EvratixAssignerArgs;
+using PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using PRIRORA.AssignerLib.Helpers;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.LgxViewModel;

@@ -2,6 +2,7 @@ using PRIRORA.AssignerLib.Helpers;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.ViewModels.Common;
 using PRIRORA.LgxViewModel;
+using LgxStringArrayAssignerControlViewModel = PRIRORA.NucleusXViewModel.LgxStringArrayAssignerControlViewModel;
 using PRIRORA.NetworkTypes;
 using System;
 

@@ -14,7 +14,7 @@ public class ControlIdBuilder
     public int Regular { get; set; }
     public int Index { get; set; }
 
-    public ControlIdBuilder(string name, AssignerRegularity regularity, int regular, int index)
+    public ControlIdBuilder(string name, AssignerRegularity regularity, int regular = 0, int index = 0)
     {
         Name = name;
         Regularity = regularity;
