@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Collections.Generic;
 using PRIRORA.LgxViewModel;
 using PRIRORA.NetworkTypes;
@@ -153,7 +154,8 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
             }
 
             // The slot count is published as a notifying property so that clients can size their
-            // thumbnail list to match the array built above.
+            // thumbnail list to match the array built above, until a slot order gives the number in
+            // use (HandlePluginSlotOrderChanged).
             NumBusCompThumbnailSlots = new LgxProperty<int>(AssignerRegularityHelper.NumRegulars(AssignerRegularity.PerPluginMixerBusCompThumbnailSlot));
             m_numBusCompThumbnailSlotsVmPath = ParentPath.Extend(nameof(NumBusCompThumbnailSlots));
             Singleton<NotificationManager>.Instance.RegisterProperty(NumBusCompThumbnailSlots, m_numBusCompThumbnailSlotsVmPath);
@@ -162,6 +164,34 @@ namespace PRIRORA.ControlRoomCore.ViewModels.PluginMixer
             // property and its path, which must all be set by this point.
             AddTerminalCommands();
         }
+
+        /// <summary>
+        /// The host's bus compressors fill the thumbnail slots in order; the count published is the
+        /// number of slots in use, at most the number of thumbnail slots.
+        /// </summary>
+        public void HandlePluginSlotOrderChanged(List<AssignerRegularity> pluginTypeSlotOrder)
+        {
+            int numSlotsInUse = System.Math.Min(pluginTypeSlotOrder.Count, m_busCompThumbnailSlots.Length);
+            if (NumBusCompThumbnailSlots.GetValue() != numSlotsInUse)
+            {
+                ((BaseLgxProperty)NumBusCompThumbnailSlots).SetValue(numSlotsInUse, TransmitOverNetwork.Always);
+                s_trace.TraceEvent(TraceEventType.Verbose, 0, $"{nameof(NumBusCompThumbnailSlots)} changed to {numSlotsInUse}");
+            }
+        }
+
+        /// <summary>
+        /// Shows the plugin type of the selected bus compressor in the selected slot; NotSet when
+        /// none is selected.
+        /// </summary>
+        public void HandleSelectedBusCompChanged(AssignerRegularity pluginType)
+        {
+            foreach (var pluginViewModel in BusCompSlot.GetAllPluginViewModels())
+            {
+                pluginViewModel.PluginType.EnumValue.SetValue(pluginType);
+            }
+        }
+
+        private static readonly SeverityTraceSource s_trace = new SeverityTraceSource(nameof(BusCompSlotViewModels), System.Diagnostics.SourceLevels.Information);
 
         private void AddTerminalCommands()
         {
