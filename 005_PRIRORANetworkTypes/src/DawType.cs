@@ -18,25 +18,31 @@ namespace PRIRORA.NetworkTypes
         [Description("Studio One")] McuStudioOne = 5,
         [Description("LUNA")] McuLuna = 6,
         [Description("Pyramix")] McuPyramix = 7,
-        Ableton = McuAbletonLive,
-        AbletonLive = McuAbletonLive,
-        Cubase = McuCubase,
-        DawTypeNone = None,
-        HUI = Hui,
-        LogicPro = McuLogicPro,
-        LogicProX = McuLogicPro,
-        Luna = McuLuna,
-        NoDaw = None,
-        Nuendo = McuCubase,
-        Pyramix = McuPyramix,
-        StudioOne = McuStudioOne,
-        // Used by 020
-        ProTools = Hui,
-        BridgeLuna = McuLuna,
-        /// <summary>
-        /// Reaper over MCU: the DAW control part has key sequences for it; no layer option selects
-        /// it yet.
-        /// </summary>
+        [Description("Ableton Live")] Ableton = McuAbletonLive,
+        [Description("Ableton Live")] AbletonLive = McuAbletonLive,
+        [Description("Cubase")] Cubase = McuCubase,
+        [Description("None")] DawTypeNone = None,
+        [Description("Pro Tools")] HUI = Hui,
+        [Description("Logic Pro")] LogicPro = McuLogicPro,
+        [Description("Logic Pro")] LogicProX = McuLogicPro,
+        [Description("LUNA")] Luna = McuLuna,
+        [Description("None")] NoDaw = None,
+        [Description("Cubase")] Nuendo = McuCubase,
+        [Description("Pyramix")] Pyramix = McuPyramix,
+        [Description("Studio One")] StudioOne = McuStudioOne,
+
+        // Names the later parts (020, 022, 036) use. Reaper is new; DawTypeProTools2024 marks the
+        // last DAW type (036 TransportSelector takes the types up to it as DAWs).
+
+        /// <summary> REAPER over MCU (020 McuMidiSequenceBuilder). </summary>
+        [Description("REAPER")]
         Reaper = 8,
+
+        [Description("Pro Tools")] ProTools = Hui,
+        [Description("LUNA")] BridgeLuna = McuLuna,
+        [Description("None")] NotUsed = None,
+        [Description("None")] NOT_MULTIPLEXED = None,
+        [Description("None")] Generic = None,
+        [Description("REAPER")] DawTypeProTools2024 = Reaper,
     }
 }

@@ -95,13 +95,22 @@ namespace PRIRORA.NetworkTypes
 
         [System.ComponentModel.Description("PRIRORA UF1")]
         UF1 = 22,
-        EvratixNucleusXTile = NucleusX,
-        EvratixUf1Tile = UF1,
-        NucleusXTile = NucleusX,
-        PluginControllerTile = PluginController,
-        Prirora12Tile = Prirora12,
-        TileTypeUnknown = Unknown,
-        Uf1 = UF1,
+        [System.ComponentModel.Description("PRIRORA UF8")] EvratixNucleusXTile = NucleusX,
+        [System.ComponentModel.Description("PRIRORA UF1")] EvratixUf1Tile = UF1,
+        [System.ComponentModel.Description("PRIRORA UF8")] NucleusXTile = NucleusX,
+        [System.ComponentModel.Description("PRIRORA UC1")] PluginControllerTile = PluginController,
+        [System.ComponentModel.Description("PRIRORA 12")] Prirora12Tile = Prirora12,
+        [System.ComponentModel.Description("Unknown Tile")] TileTypeUnknown = Unknown,
+        [System.ComponentModel.Description("PRIRORA UF1")] Uf1 = UF1,
+
+        // Names the later parts (001, 024, 032, 036) use for the written tile types.
+
+        [System.ComponentModel.Description("PRIRORA UC1")] Ucx = PluginController,
+        [System.ComponentModel.Description("PRIRORA UF1")] Seq7 = UF1,
+        [System.ComponentModel.Description("PRIRORA UF1")] Uf1Penang1 = UF1,
+        [System.ComponentModel.Description("PRIRORA UF8")] LogitonixTile = NucleusX,
+        [System.ComponentModel.Description("PRIRORA 12")] Logitonix = Prirora12,
+        [System.ComponentModel.Description("PRIRORA 12")] MixConnectControl = Prirora12,
     }
 
     /// <summary>
@@ -125,8 +134,17 @@ namespace PRIRORA.NetworkTypes
         Interactive,
         Soak,
         WhackAMole,
-        // Used by 031
+
+        // Names the later parts (019, 029, 031) use for the written test modes.
+
+        TestModeOff = Off,
         None = Off,
+        TestModeOn = Interactive,
+        Test = Interactive,
+        CheckMappedSwitchesToLeds = Interactive,
+        TestModeSoak = Soak,
+        TestModeBlink = WhackAMole,
+        CheckAllSwitches = WhackAMole,
     }
 
     /// <summary>
@@ -193,7 +211,13 @@ namespace PRIRORA.NetworkTypes
         DownloadAvailable,
         Downloading,
         InstallerReady,
-        Installing
+        Installing,
+
+        // Names the later parts (024) use for the written states.
+
+        Current = UpToDate,
+        Available = DownloadAvailable,
+        Ready = InstallerReady,
     }
 }
 
@@ -272,6 +296,20 @@ namespace PRIRORA.NetworkTypes.Enums
         ExtendedFunction,
         ROUTING = Routing,
         TRANSPORT = Transport,
+
+        // Names the later parts (007, 041) use for the written layouts.
+
+        INTRO = None,
+        NotInUse = None,
+        HOME = Main,
+        ChanStripName = Main,
+        PRESET = Presets,
+        Menu1 = Presets,
+        FULL = FullMenu,
+        Menu0 = FullMenu,
+        ExtendedFunctionsNoPercent = Routing,
+        EXTF = ExtendedFunction,
+        ExtendedFunctionsWithPercent = ExtendedFunction,
     }
 
     /// <summary>
@@ -329,6 +367,16 @@ namespace PRIRORA.NetworkTypes.Enums.PluginController
         InSync = 1,
         PluginBehindCore = 2,
         CoreBehindPlugin = 3,
-        ConflictingPluginVersions = 4
+        ConflictingPluginVersions = 4,
+
+        // Names the later parts (016) use for the written statuses.
+
+        NONE = Unknown,
+        VERSIONS_MATCH = InSync,
+        PLUGIN_VERSION_OUT_OF_DATE = PluginBehindCore,
+        PluginOutOfDate = PluginBehindCore,
+        HOST_VERSION_OUT_OF_DATE = CoreBehindPlugin,
+        CoreOutOfDate = CoreBehindPlugin,
+        CONFLICT = ConflictingPluginVersions,
     }
 }

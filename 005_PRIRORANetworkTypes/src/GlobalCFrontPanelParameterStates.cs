@@ -139,11 +139,13 @@ namespace PRIRORA.NetworkTypes
   {
     Default = 0,
     User,
-    // Used by 035
-    EditComplete = User,
-    // Used by 045: a name edited to blank goes back to the default name.
+
+    // Names the later parts (033, 035, 045) use for the written states.
+
+    Disabled = Default,
     EditedToBlank = Default,
     EditedToNotBlank = User,
+    EditComplete = User,
   };
 
   /// <summary>
@@ -172,7 +174,17 @@ namespace PRIRORA.NetworkTypes
     PostPre,
     Mute,
     Text,
-    SubModeSpecific
+    SubModeSpecific,
+
+    // Names the later parts (007, 041) use; the user colour text mode is new.
+
+    /// <summary> Zone text in the user colour on every strip (LCDTopZoneTextUserColour). </summary>
+    ZoneTextUserColourModeForAll = 5,
+
+    ZoneText = Text,
+    PostPreIndication = PostPre,
+    MuteIndication = Mute,
+    LowBarChart = Off,
   };
 
   /// <summary>
@@ -185,7 +197,15 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     Normal = 0,
     ChannelMode,
-    PluginMode
+    PluginMode,
+
+    // Names the later parts (007, 041) use; the fader layout is new.
+
+    /// <summary> Fader layout (LCDHuiLayoutSubModeFader). </summary>
+    FaderMode = 3,
+
+    NormalMode = Normal,
+    Sip1 = Normal,
   };
 
   /// <summary>
@@ -198,7 +218,16 @@ namespace PRIRORA.NetworkTypes
     /// Zero places the meter on the left by default.
     /// </summary>
     MeterOnLeft = 0,
-    MeterOnRight
+    MeterOnRight,
+
+    // Names the later parts (007, 041) use; the fader layout is new.
+
+    /// <summary> Fader layout (LCDMcuLayoutSubModeFader). </summary>
+    FaderMode = 2,
+
+    MeterOverBase = MeterOnLeft,
+    Sip1 = MeterOnLeft,
+    MeterBeforeBase = MeterOnRight,
   };
 
   /// <summary>
@@ -210,6 +239,10 @@ namespace PRIRORA.NetworkTypes
     /// ChannelStrip is the default at zero.
     /// </summary>
     ChannelStrip = 0,
-    BusComp
+    BusComp,
+
+    // Names the later parts (007) use.
+
+    AdjustableWidth = ChannelStrip,
   };
 }

@@ -11,7 +11,12 @@ namespace PRIRORA.NetworkTypes
         None = 0,
         Partial = 1,
         Full = 2,
-        // Used by 031
+
+        // Names the later parts (001, 031) use for the written states.
+
         Off = None,
+        FullyAwake = None,
+        PartialHibernate = Partial,
+        FullHibernate = Full,
     }
 }

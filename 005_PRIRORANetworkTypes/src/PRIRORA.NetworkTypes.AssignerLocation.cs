@@ -94,23 +94,48 @@ namespace PRIRORA.NetworkTypes
         /// Adding a value means taking the next unused number.
         /// </summary>
         UseFunctionAtControlLocation = 17,
-        // Used by 025, 035
-        LocalServer = Here,
+
+        // Names the later parts (001 to 041) use. Functions of this program are Here (ControlRoomCore
+        // is one process, so its console control system is here too); the numbered names are new
+        // locations that callers keep apart (025 AssignerVariable tests for Remote; 019, 031 and 035
+        // name the tile manager, tile controller, core and NRS of the other product families).
+
+        /// <summary> Where a routing target lives by default (025 LatchToCancellableMomentarySwitch). </summary>
         Global = 18,
+        /// <summary> A function made by whoever asks for it (025 AssignerVariable). </summary>
         Remote = 19,
+        /// <summary> Path labels (035 PathLabelsMonitor). </summary>
         Path = 20,
-        // Used by 019
+        /// <summary> Tile controller of the other product families (019 TileAssignment). </summary>
         TileController = 21,
+        /// <summary> Tile manager of the other product families (019 TileInfo). </summary>
         TileManager = 22,
-        // Used by 037: a function held by the client.
+        /// <summary> A function held by the client (037 TempestMeterSettingsControls). </summary>
         Client = 23,
-        // Used by 031: ControlRoomCore is one process, so its own functions and those of its
-        // console control system are all here.
+        /// <summary> The core of the other product families (031). </summary>
+        Core = 24,
+        /// <summary> The NRS of the other product families (031). </summary>
+        Nrs = 25,
+
+        SingleLocalAssigner = Here,
+        LocalServer = Here,
+        LocalOnly = Here,
+        Application = Here,
         ControlRoomCore = Here,
         ConsoleControlSystem = Here,
-        // The core and the NRS of the other product families.
-        Core = 24,
-        Nrs = 25,
+        ControlRoom = Here,
+        AssignerFunction = Here,
+        DestInternal = Here,
+        AfterFunctionDisplay = Here,
+        LayerOptionSelect = Here,
+        ScriptSystem = Here,
+        CompactGroupDiscrete = Here,
+        WavesPro = Here,
+        Surface = Here,
+        RotaryButton = Here,
+        Local = Here,
+        DSP = AudioServer,
+        Network = AudioServer,
     }
 
     /// <summary>
@@ -168,7 +193,12 @@ namespace PRIRORA.NetworkTypes
         AutomationMenu = 9,
 
         EffectsMenu = 10,
-        // Used by 025, 035
+
+        // Names the later parts (001, 023, 025, 041) use. Middle, 025 NetworkControlId's default, is new.
+
         Middle = 11,
+        AssignedGlobal = Here,
+        Local = Here,
+        Undefined = Unknown,
     }
 }

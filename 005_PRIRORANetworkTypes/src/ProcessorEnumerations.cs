@@ -35,26 +35,60 @@ namespace PRIRORA.NetworkTypes
         SwitchEventTypePress = Press,
         SwitchEvent_Press = Press,
         SwitchEvent_Release = Release,
-        SwitchOff = SwitchOffByUser,
-        SwitchOn = SwitchOnByUser,
-        // Used by 025
+
+        // Names the later parts (016 to 041) use. Other names of a written event are the same value;
+        // the new events take 6 on. SwitchOnByUser and SwitchOffByUser are commands, kept apart from
+        // the hardware On and Off because 025 handles both in one switch. Down and Up are the press
+        // and release of a latching switch (025 InvertSwitch forwards them as they are, unlike On
+        // and Off).
+
+        /// <summary> Switch set on by a command, apart from the hardware On (025 EnumToSwitch, FuncToResetSwitch). </summary>
         SwitchOnByUser = 6,
+        /// <summary> Switch set off by a command, apart from the hardware Off. </summary>
         SwitchOffByUser = 7,
+        /// <summary> Press that carries a hardness, apart from Pressed (025 RealToSwitch). </summary>
         HardnessPressed = 8,
+        /// <summary> Release after a hardness press. </summary>
         HardnessReleased = 9,
+        /// <summary> Press not known to be one: a toggle goes on, a trigger fires without its LED (025). </summary>
         IndeterminatePress = 10,
+        /// <summary> Release not known to be one: a toggle goes off (025 ToggleSwitchFunction). </summary>
         IndeterminateRelease = 11,
-        PressAndReleaseAsOn = 12,
-        Down = Press,
-        Up = Release,
-        Unpressed = Release,
-        OnModeToggle = Press,
-        OffModeToggle = Release,
-        // Used by 017: a latching switch's change of state; Idle is no event.
+        /// <summary> A latching switch's change of state, taken as a press by triggers (017, 041). </summary>
         Toggle = 13,
-        Idle = NotSet,
-        // Used by 028: the end of a run of rapid clicks, which clears like a press.
+        /// <summary> The end of a run of rapid clicks, which clears like a press (028). </summary>
         RapidClickComplete = 14,
+        /// <summary> Switch held down past the hold time. </summary>
+        Held = 15,
+        /// <summary> Two presses in quick succession. </summary>
+        DoubleClick = 16,
+        /// <summary> Press made on another host, seen at the controlling host (016). </summary>
+        PressedRemoteAtControllingHost = 17,
+        /// <summary> Press made here while another host controls (016). </summary>
+        PressedLocalAtNotControllingHost = 18,
+
+        SwitchOn = SwitchOnByUser,
+        SwitchOff = SwitchOffByUser,
+        Activated = Press,
+        DownTouched = Press,
+        PressedLocalAtControllingHost = Press,
+        Push = Press,
+        ValueChanged = Press,
+        SwitchEvent_Focus = Press,
+        Down = Press,
+        OnModeToggle = Press,
+        Toggled = Toggle,
+        Deactivated = Release,
+        Unpressed = Release,
+        UpTouched = Release,
+        Up = Release,
+        OffModeToggle = Release,
+        SetSwitch = On,
+        PressAndReleaseAsOn = On,
+        ClearSwitch = Off,
+        Idle = NotSet,
+        Hold = Held,
+        LongPress = Held,
     }
 }
 

@@ -13,13 +13,14 @@ namespace PRIRORA.NetworkTypes
     Skew = 2,
     SymmetricSkew = 3,
     SkewedLogarithmic = 4,
-    // Used by 047
+
+    // Names the later parts (017, 033, 047) use for the written scales.
+
+    Wide = Linear,
+    ScaleTypeLinear = Linear,
+    Log = Logarithmic,
     Dante = SkewedLogarithmic,
     ExponentUnipolar = Skew,
     ExponentBipolar = SymmetricSkew,
-    // Used by 017
-    ScaleTypeLinear = Linear,
-    // The knob's default scale, linear like every other default scale (RealAssignerFunction, RealPrepareEventArgs).
-    Wide = Linear,
   };
 }

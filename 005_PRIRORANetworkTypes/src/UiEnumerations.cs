@@ -11,12 +11,13 @@ namespace PRIRORA.NetworkTypes
     {
         TouchOn,
         TouchOff,
-        // Used by 025
-        Touched = TouchOn,
-        NotTouched = TouchOff,
-        // Used by 017
+
+        // Names the later parts (016, 017, 025, 045) use for the written events.
+
         Touch = TouchOn,
+        Touched = TouchOn,
         Release = TouchOff,
+        NotTouched = TouchOff,
     }
 
     [Obfuscation( Exclude = true, Feature = "renaming" )]
@@ -24,10 +25,13 @@ namespace PRIRORA.NetworkTypes
     {
         Off = 0,
         On,
-        // Used by 031: Disabled is the state forced while the screen saver is off, ScreenSaver the one
-        // reached after the inactivity time.
-        Disabled = Off,
+
+        // Names the later parts (007, 031) use for the written states.
+
+        Active = On,
+        SCREEN_SAVER_ACTIVE = On,
         ScreenSaver = On,
+        Disabled = Off,
     }
 
     [Obfuscation( Exclude = true )]
@@ -38,7 +42,17 @@ namespace PRIRORA.NetworkTypes
         [Description("DAW command")]
         DawCommand,
         [Description("Keyboard command")]
-        KeyboardCommand
+        KeyboardCommand,
+
+        // Names the later parts (024, 030, 036) use for the three written choices.
+
+        [Description("None")] None = NoSelection,
+        [Description("None")] NoFunction = NoSelection,
+        [Description("None")] UseDefault = NoSelection,
+        [Description("None")] Default = NoSelection,
+        [Description("DAW command")] DawCommandSoftKey = DawCommand,
+        [Description("Keyboard command")] KeyCommand = KeyboardCommand,
+        [Description("Keyboard command")] UserDefinedKey = KeyboardCommand,
     }
 
     [Obfuscation( Exclude = true )]
@@ -90,5 +104,18 @@ namespace PRIRORA.NetworkTypes
         MonitorInvertPhaseLeft,
         [Description("Talkback")]
         ActivateTalkback,
+
+        // Names the later parts (032) use; talkback to the PRIRORA12 is new.
+
+        /// <summary> Talkback to the PRIRORA12, apart from talkback to the players (032). </summary>
+        [Description("Talkback To PRIRORA12")]
+        TalkToPrirora12 = 7,
+
+        [Description("Dim")] Dim = MonitorDim,
+        [Description("Cut")] Cut = MonitorCut,
+        [Description("Mono Sum")] Mono = MonitorMonoSum,
+        [Description("Invert Phase Left")] PhaseLeft = MonitorInvertPhaseLeft,
+        [Description("Alt")] AltPlayback = MonitorAltOutput,
+        [Description("Talkback")] TalkToPlayers = ActivateTalkback,
     }
 }

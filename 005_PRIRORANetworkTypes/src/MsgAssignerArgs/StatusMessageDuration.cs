@@ -9,7 +9,9 @@ namespace PRIRORA.NetworkTypes.MsgAssignerArgs
         Short,
         Standard,
         Long,
-        // Used by 025
+
+        // Name the later parts (025) use: a sticky message persists.
+
         StatusSticky = Persistent,
     }
 }

@@ -10,8 +10,13 @@ namespace PRIRORA.NetworkTypes.FileAssignerArgs.Commands
         Load,
         RestoreFromMostRecent,
         Clear,
-        // Used by 021
-        BackgroundSave = BackgroundAutoSave,
+
+        // Names the later parts (021, 030, 038) use for the written operations.
+
         Restore = RestoreFromMostRecent,
+        RestoreFromAutoSave = RestoreFromMostRecent,
+        BackgroundSave = BackgroundAutoSave,
+        AutoSave = BackgroundAutoSave,
+        ResetToDefault = Clear,
     }
 }
