@@ -263,6 +263,42 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void FirmwareVersionsAreReportedForTheConnectedDevicesBySerial_AndReappliedToANewDeviceList()
+        {
+            _ = s_tileInformation.Value;
+            var versions = new GuiBoundFunction(new FunctionId("VmTree.TileFirmwareVersionData", AssignerRegularity.NotSet, 0, 0));
+            Assigner.TheAssigner.AssignById(new ControlId("HomePageFirmwareVersionHelperCtrl", AssignerRegularity.NotSet, 0, 0), versions.Id);
+            using (var gui = new Gui())
+            {
+                SendTiles(Tile(0x41, TileType.NucleusX, "UF8-F"), Tile(0x42, TileType.UF1, "UF1-G"));
+                gui.Watch<LgxProperty<bool>>("DataRoot.HomePage.UnorderedDevices[0].FirmwareUpdateAvailable");
+
+                versions.SendToDisplays(new VersionListValueEventArgs(
+                    new VersionData("UF1", "1.2", "1.3", VersionData.UpdateRequiredMessage, true, deviceSerial: "UF1-G"),
+                    new VersionData("UF8", "2.0", "2.0", VersionData.UpToDateMessage, false, deviceSerial: "UF8-F"),
+                    new VersionData("UF8", "1.0", "2.0", VersionData.UpdateRequiredMessage, true, deviceSerial: "UF8-NOT-CONNECTED")));
+
+                Assert.True(gui.Next<LgxProperty<bool>>("DataRoot.HomePage.UnorderedDevices[0].FirmwareUpdateAvailable").GetValue());
+                Assert.Equal("firmware v1.3", gui.Watch<LgxProperty<string>>("DataRoot.HomePage.UnorderedDevices[0].NextFirmwareVersion").GetValue());
+                Assert.False(gui.Watch<LgxProperty<bool>>("DataRoot.HomePage.NucleusXDevices[0].FirmwareUpdateAvailable").GetValue());
+                Assert.True(gui.Watch<LgxProperty<bool>>("DataRoot.HomePage.IsTileFirmwareUpdateRequired").GetValue());
+
+                // Devices are numbered in the order of the version list, only those connected.
+                string report = gui.Watch<LgxProperty<string>>("DataRoot.HomePage.SystemLogInformation").GetValue();
+                Assert.Contains("Device 1\nType: PRIRORA UF1\nSerial: UF1-G\nCurrent Firmware: 1.2\nAvailable Firmware: 1.3\n", report);
+                Assert.Contains("Device 2\nType: ", report);
+                Assert.DoesNotContain("Device 3", report);
+                Assert.DoesNotContain("UF8-NOT-CONNECTED", report);
+
+                // A new tile list makes new devices; the last versions are applied to them.
+                SendTiles(Tile(0x42, TileType.UF1, "UF1-G"));
+                Assert.Equal("UF1-G", gui.Watch<LgxProperty<string>>("DataRoot.HomePage.UnorderedDevices[0].SerialNumber").GetValue());
+                Assert.True(gui.Watch<LgxProperty<bool>>("DataRoot.HomePage.UnorderedDevices[0].FirmwareUpdateAvailable").GetValue());
+                Assert.DoesNotContain("Device 2", gui.Watch<LgxProperty<string>>("DataRoot.HomePage.SystemLogInformation").GetValue());
+            }
+        }
+
+        [Fact]
         public void ASoftKeysFunctionTypeIsChosenByTheGuiAndShownUnderItsViewName()
         {
             var functionType = new GuiBoundFunction(new FunctionId("VmTree.SoftKeyFunctionType", AssignerRegularity.NotSet, 0, 0));

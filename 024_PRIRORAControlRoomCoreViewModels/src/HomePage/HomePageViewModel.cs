@@ -82,13 +82,13 @@ namespace PRIRORA.ControlRoomCore.ViewModels.HomePage
             firmwareVersionHelperCtrl.DisplayChanged += FirmwareVersionControlDisplayChangedEventHandler;
             Assigner.TheAssigner.AssignByName(firmwareVersionHelperCtrl, "TileFirmwareVersionData", AssignerRegularity.NotSet, 0, 0);
 
-            AutoEventAssignerControl coreOoDCtrl = new AutoEventAssignerControl("CoreOutOfDate", AssignerRegularity.NotSet, 0, 0);
+            AutoEventAssignerControl coreOoDCtrl = new AutoEventAssignerControl("CoreOutOfDate", AssignerRegularity.PerConsole, 0, 0);
             coreOoDCtrl.DisplayChanged += CoreOutOfDateCtrlOnDisplayChanged;
-            Assigner.TheAssigner.AssignByName(coreOoDCtrl, "CoreOutOfDate", AssignerRegularity.NotSet, 0, 0);
+            Assigner.TheAssigner.AssignByName(coreOoDCtrl, "CoreOutOfDate", AssignerRegularity.PerConsole, 0, 0);
 
-            AutoEventAssignerControl pluginOoDCtrl = new AutoEventAssignerControl("PluginsOutOfDate", AssignerRegularity.NotSet, 0, 0);
+            AutoEventAssignerControl pluginOoDCtrl = new AutoEventAssignerControl("PluginsOutOfDate", AssignerRegularity.PerConsole, 0, 0);
             pluginOoDCtrl.DisplayChanged += PluginsOutOfDateCtrlOnDisplayChanged;
-            Assigner.TheAssigner.AssignByName(pluginOoDCtrl, "PluginsOutOfDate", AssignerRegularity.NotSet, 0, 0);
+            Assigner.TheAssigner.AssignByName(pluginOoDCtrl, "PluginsOutOfDate", AssignerRegularity.PerConsole, 0, 0);
 
             // Losing the local GUI cancels any tile identification in progress so a tile is not
             // left identifying.
