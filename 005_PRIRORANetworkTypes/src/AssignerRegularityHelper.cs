@@ -88,7 +88,7 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerLocalAutomatedSurface, 1 },
             { AssignerRegularity.PerRemoteAutomatedSurface, 4 },
             { AssignerRegularity.PerTacoBank, 8 },
-            { AssignerRegularity.PerControlledDaw, 4 },
+            { AssignerRegularity.PerControlledDaw, 3 },  // the 12 DAW control ports, four to a DAW (022)
             { AssignerRegularity.PerDawControlMidiPort, 12 },
             { AssignerRegularity.PerDawChan, 12 * Constants.Sizes.NumDawChannelsPerMidiPort },
             { AssignerRegularity.PerMeterBridgeScreen, 5 },
@@ -98,7 +98,7 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerTalkbackGroup, 8 },
             { AssignerRegularity.PerOscDevice, 8 },
             { AssignerRegularity.PerOscControlPath, 64 },
-            { AssignerRegularity.PerDawLayer, 8 },
+            { AssignerRegularity.PerDawLayer, 3 },  // one layer to a DAW (022)
             { AssignerRegularity.PerNucleusXTile, 8 },
             { AssignerRegularity.PerSoftKey, 8 },
             { AssignerRegularity.PerSoftKeyBank, 8 },
@@ -146,6 +146,10 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.ReaperResourceRegular, 64 },
             // Used by 030: three layers, as 024 gives the Nucleus X page.
             { AssignerRegularity.PerUf8Layer, 3 },
+            // Used by 022: a DAW owns NumMidiPortsPerDaw of the 12 DAW control ports, so there are
+            // three DAWs, each with its layer on the UF8 and on the UF1.
+            { AssignerRegularity.UfLayer, 3 },
+            { AssignerRegularity.PluginVPotAutomationControl, 3 },
         };
 
         /// <summary>

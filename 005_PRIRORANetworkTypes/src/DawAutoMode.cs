@@ -12,5 +12,7 @@ namespace PRIRORA.NetworkTypes
         // Used by 020
         Touch,
         Latch,
+        // Used by 022
+        Off = None,
     }
 }

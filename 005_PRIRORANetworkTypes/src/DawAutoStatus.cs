@@ -15,6 +15,18 @@ namespace PRIRORA.NetworkTypes
         TrimRead,
         TrimWrite,
         TrimLatch,
-        TrimTouch
+        TrimTouch,
+        // Used by 022: the status labels the DAW shows on a HUI scribble ("Wrt", "TWrt", "Tch",
+        // "TTch", "Ltch", "TLch", "TRd", "Off"; none for an unsupported channel).
+        NoAutomation = Blank,
+        AutoWrite = Write,
+        AutoWriteTouch = TrimWrite,
+        AutoTouch = Touch,
+        AutoTouchTouch = TrimTouch,
+        AutoTouchLatch = Latch,
+        AutoTouchTouchLatch = TrimLatch,
+        Trim = TrimRead,
+        AutoOff = Off,
+        Unsupported = Blank,
     }
 }

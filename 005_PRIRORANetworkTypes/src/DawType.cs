@@ -38,5 +38,8 @@ namespace PRIRORA.NetworkTypes
         /// it yet.
         /// </summary>
         Reaper = 8,
+        // Used by 022: a port with no DAW protocol.
+        [Description("None")]
+        Generic = None,
     }
 }

@@ -307,5 +307,11 @@ namespace PRIRORA.NetworkTypes
         FileEntryList = DisplayAsStringList,
         InputTime = DisplayAsTime,
         RealFloat = DisplayAsTime,
+        // Used by 022
+        Horizontal6BitAltScriber = DisplayAsString,
+        Standard1 = DisplayAsString,
+        InputOnly = DisplayAsSwitch,
+        ContinuousValue = DisplayAsIntList,
+        File = DisplayAsString,
     }
 }

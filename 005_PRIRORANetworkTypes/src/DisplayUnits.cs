@@ -70,5 +70,9 @@ namespace PRIRORA.NetworkTypes
         // Used by 017
         RealNoUnits = DisplayUnitsUnknown,
         DisplayUnitsText = DisplayUnitsUnknown,
+        // Used by 022
+        Leds = DisplayUnitsUnknown,
+        Not = DisplayUnitsUnknown,
+        Integer = DisplayUnitsUnknown,
     }
 }

@@ -18,5 +18,8 @@ namespace PRIRORA.NetworkTypes
         RegularityFolder = Misc,
         // Used by 031: configuration settings.
         Config,
+        // Used by 022
+        GlobalStore = Misc,
+        Console = Misc,
     }
 }

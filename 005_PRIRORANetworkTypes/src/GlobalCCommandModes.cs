@@ -42,6 +42,29 @@ namespace PRIRORA.NetworkTypes
     [Description("Pyramix")]
     PyramixMcu = 9,
     ProToolsHUI = ProToolsHui,
+    // Used by 022. Mixbus and REAPER over MCU are new options. The other names are another
+    // version's: its Pro Tools MCU option takes the Logic MCU strip switch table (with the zero
+    // mode, which 022 keys on Zero) and so is Logic Pro here; the rest of its names have no option
+    // of their own and stand for the remaining MCU options, each of which takes the generic MCU
+    // table.
+    [Description("Mixbus")]
+    Mixbus = 10,
+    [Description("REAPER")]
+    Reaper = 11,
+    [Description("Mixbus")] MixbusMcu = Mixbus,
+    [Description("REAPER")] ReaperMcu = Reaper,
+    [Description("Pro Tools")] ProTools = ProToolsHui,
+    [Description("Pro Tools")] Hui = ProToolsHui,
+    [Description("Logic Pro")] LogicPro = LogicProMcu,
+    [Description("Logic Pro")] ProtoolsMcu = LogicProMcu,
+    [Description("Logic Pro")] Zero = LogicProMcu,
+    [Description("Cubase")] CubaseLiveMcu = CubaseMcu,
+    [Description("Ableton Live")] LogicMcu = AbletonLiveMcu,
+    [Description("Studio One")] LogicHui = StudioOneMcu,
+    [Description("LUNA")] CubaseOldMcu = LunaMcu,
+    [Description("Pyramix")] CubaseOldHui = PyramixMcu,
+    [Description("Mixbus")] LogicCubaseOldHui = Mixbus,
+    [Description("REAPER")] CubaseNewMcu = Reaper,
   };
 
   /// <summary>

@@ -39,6 +39,8 @@ namespace PRIRORA.NetworkTypes
     MeterDomainPlugin = Plugin,
     MtrDmnPlugin = Plugin,
     UsbAudio = UsbAudioDevice,
+    // Used by 022: the DAW meters of the DAW control ports.
+    [Description("Daw Control Meters")] Device = Daw,
   };
 
 }

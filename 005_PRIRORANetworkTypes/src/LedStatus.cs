@@ -44,5 +44,9 @@ namespace PRIRORA.NetworkTypes
     // Used by 017
     FlashSlow = Flash,
     LedStatusSolid = On,
+    // Used by 022
+    Unlit = Off,
+    OneLit = On,
+    AllDark = Off,
   };
 }

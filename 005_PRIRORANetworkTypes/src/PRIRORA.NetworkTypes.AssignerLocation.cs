@@ -111,6 +111,10 @@ namespace PRIRORA.NetworkTypes
         // The core and the NRS of the other product families.
         Core = 24,
         Nrs = 25,
+        // Used by 022: functions held by this process's own assigner.
+        SingleLocalAssigner = Here,
+        RotaryButton = Here,
+        Surface = Here,
     }
 
     /// <summary>

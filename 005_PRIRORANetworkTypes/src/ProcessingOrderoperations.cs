@@ -74,6 +74,11 @@ namespace PRIRORA.NetworkTypes
     InputValidityAny = InputValid,
     // Used by 031: a read-only function takes no input.
     ReadOnly = InputInvalid,
+    // Used by 022
+    Get = InputValid,
+    InputConnected = InputValid,
+    InputDisconnected = InputInvalid,
+    ContinuousValue = InputValid,
   };
 
   /// <summary>
@@ -112,6 +117,11 @@ namespace PRIRORA.NetworkTypes
     ReadOnly = 4,
     // Used by 017
     OutputValidityAny = OutputValid,
+    // Used by 022
+    Discrete = OutputValid,
+    OutputConnected = OutputValid,
+    OutputDisconnected = OutputInvalid,
+    ContinuousValue = OutputValid,
   };
 
 }

@@ -53,6 +53,8 @@ namespace PRIRORA.NetworkTypes
         // Used by 017: a latching switch's change of state; Idle is no event.
         Toggle = 13,
         Idle = NotSet,
+        // Used by 022: a switch held down (a long press).
+        Hold = 14,
     }
 }
 

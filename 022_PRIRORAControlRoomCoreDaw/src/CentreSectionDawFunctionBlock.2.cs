@@ -1,7 +1,6 @@
-using PRIRORA.ControlRoomCore.Assigner;
+using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw.Init;
-using PRIRORA.ControlRoomCore.DawControl;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using PRIRORA.DawControl;
 using PRIRORA.NetworkTypes;

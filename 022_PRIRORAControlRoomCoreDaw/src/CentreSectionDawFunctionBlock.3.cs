@@ -13,6 +13,12 @@ namespace PRIRORA.ControlRoomCore.Daw
         : PerPortDawAssignerFunctionBlock
     {
         /// <summary>
+        /// The timecode and the centre labels are text the DAW sends.
+        /// </summary>
+        private const DisplayAs DefaultTimecodeDisplayForm = DisplayAs.DisplayAsString;
+        private const DisplayAs DefaultCentreLabelDisplayForm = DisplayAs.DisplayAsString;
+
+        /// <summary>
         /// Every function here gets the same regularity and regular value, so within this block the
         /// name string alone must tell one FunctionId from another.
         /// </summary>
@@ -151,7 +157,7 @@ namespace PRIRORA.ControlRoomCore.Daw
             // It needs the Ids of both, which is why those two were kept in locals, so it has to
             // come after both are stored. The new instance is not kept or stored here, unlike
             // every other function in this block.
-            new TwoToOneSwitch(new NetworkFunctionId(mixWindow.Id), new NetworkFunctionId(editWindow.Id), new FunctionId("ToggleEditMixWindow", regularity, regular), toggleWindowLegends);
+            new TwoToOneSwitch(new NetworkFunctionId(mixWindow.Id), new NetworkFunctionId(editWindow.Id), new FunctionId("ToggleEditMixWindow", regularity, regular), new NetworkFunctionId(editWindow.Id), toggleWindowLegends);
         }
     }
 }

@@ -1,11 +1,6 @@
 using PRIRORA.DawControl;
 using PRIRORA.NetworkTypes;
 using PRIRORA.AssignerLib;
-using PRIRORA.AssignerLib.AssignableFunctionTypes;
-using PRIRORA.AssignerLib.Devices;
-using PRIRORA.AssignerLib.Devices.AssignerPorts;
-using PRIRORA.AssignerLib.FunctionIdGeneration;
-using PRIRORA.AssignerLib.FunctionsBlocks;
 using PRIRORA.DawControlAssigner;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using PRIRORA.ControlRoomCore.Constants;

@@ -294,7 +294,7 @@ namespace PRIRORA.ControlRoomCore.Daw
             // registered as a transport function here; it is not passed to StoreAssignerFunction
             // in this method.
             var combinedSwitchFunction = new TwoToOneSwitch(new NetworkFunctionId(stopFunction.Id), new NetworkFunctionId(playFunction.Id),
-                new FunctionId("ToggleStopPlay", regularity, regular), s_stopPlayLegends);
+                new FunctionId("ToggleStopPlay", regularity, regular), new NetworkFunctionId(playFunction.Id), s_stopPlayLegends);
 
             Singleton<DawTransportFunctionsRegister>.Instance.RegisterTransportFunctionId(
                 combinedSwitchFunction.CombinedSwitchFunction.Id);

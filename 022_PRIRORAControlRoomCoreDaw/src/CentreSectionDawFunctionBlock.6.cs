@@ -1,18 +1,10 @@
 using PRIRORA.AssignerLib;
-using PRIRORA.CommandInterpreter;
 using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
-using PRIRORA.DawControlAssigner.DawRuleTreeLib;
-using PRIRORA.DawControlAssigner.DawRuleTreeLib.Vu3;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.DawPorts;
 using PRIRORA.NetworkTypes.Enums;
-using PRIRORA.NetworkTypes.Meter;
 using PRIRORA.UtilsLib;
-using PRIRORA.VirtualMidiPorts;
 using PRIRORA.ControlRoomCore.Daw.Init;
-using PriroraMeters;
-using PriroraMidiUtils;
 
 namespace PRIRORA.ControlRoomCore.Daw
 {

@@ -4,7 +4,6 @@ using PRIRORA.NetworkTypes;
 using PRIRORA.ControlRoomCore.Daw.Init;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using static PRIRORA.DawControl.DawControlMessage;
-using PRIRORA.ControlRoomCore.Assignment;
 
 namespace PRIRORA.ControlRoomCore.Daw
 {

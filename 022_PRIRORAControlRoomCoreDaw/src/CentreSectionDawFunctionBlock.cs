@@ -360,18 +360,15 @@ namespace PRIRORA.ControlRoomCore.Daw
             );
 
             // Function which indicates whether any of send A - send E functions are on.
-            var anySendFunction = new OrSwitchFunction("AnySendSelected", regularity, regular, legends: s_anySendLegends,
-                                            onTargets:
+            var anySendFunction = new OrSwitchFunction("AnySendSelected", regularity, regular, 0, s_anySendLegends,
                                             (new[] { sendAFunction, sendBFunction, sendCFunction, sendDFunction, sendEFunction }).Select(curSendFunction => new NetworkFunctionId(curSendFunction.Id)).ToArray());
-            // The invert mask pairs with onTargets by position, so reordering either array changes
-            // the meaning: the first two inputs (any send selected, CsMute) are inverted and the
-            // third (CsDefault) is not. Adding or removing a target needs a matching mask entry.
-            // The result is not latched, so it follows its inputs live.
-            new AndSwitchFunction("SendMuteMode", regularity, regular,
-                legends: s_sendMutedLegends,
-                onTargets: (new[] { anySendFunction.Id, csMuteFunction.Id, csDefaultFunction.Id }).Select(curFunctionId => new NetworkFunctionId(curFunctionId)).ToArray(),
-                useLatching: false,
-                inputInvertMask: new[] { true, true, false });
+            // The desired states pair with the combined functions by position, so reordering
+            // either array changes the meaning: the first two inputs (any send selected, CsMute)
+            // count when off and the third (CsDefault) when on. Adding or removing a function
+            // needs a matching state. The result is not latched, so it follows its inputs live.
+            new AndSwitchFunction("SendMuteMode", regularity, regular, 0, s_sendMutedLegends,
+                (new[] { anySendFunction.Id, csMuteFunction.Id, csDefaultFunction.Id }).Select(curFunctionId => new NetworkFunctionId(curFunctionId)).ToArray(),
+                desiredStates: new[] { false, false, true });
         }
     }
 }

@@ -1,6 +1,7 @@
 using PRIRORA.AssignerLib.Adaptors;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.NetworkTypes;
+using PRIRORA.NetworkTypes.Constants;
 
 namespace PRIRORA.ControlRoomCore.Daw
 {
@@ -13,7 +14,7 @@ namespace PRIRORA.ControlRoomCore.Daw
     public CombinedFunctionSwitchesBlock(int port)
     {
       // Strip numbers are one-based, from 1 up to NumChansPerPortForDaw inclusive.
-      for (int stripNumberWithinPort = 1; stripNumberWithinPort <= ControlRoomConstants.NumChansPerPortForDaw; stripNumberWithinPort++)
+      for (int stripNumberWithinPort = 1; stripNumberWithinPort <= Sizes.NumDawChannelsPerMidiPort; stripNumberWithinPort++)
       {
         int dawChanRegular =
           RegularityUtils.GetPerDawChanRegularFromPortAndStripNumber(port, stripNumberWithinPort);

@@ -106,7 +106,7 @@ namespace PRIRORA.ControlRoomCore.Daw
         {
             // Slot count is NumMidiPorts * 2 * 8: two sides for each of 8 channels per port. With
             // 4 ports that is 64 slots.
-            var profile = new MeteringProfile(MeterDomain.Device, NumDawMeterTypes, (Constants.Sizes.NumMidiPorts * 2) * 8, 1)
+            var profile = new MeteringProfile(MeterDomain.Device, NumDawMeterTypes, (NetworkTypes.Constants.Sizes.NumMidiPorts * 2) * 8, 1)
             {
                 SignalFormat = SignalFormat.Digital
             };

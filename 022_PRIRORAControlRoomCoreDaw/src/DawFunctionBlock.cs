@@ -5,7 +5,6 @@ using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.AssignerLib.Adaptors;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
-using PRIRORA.DawControlAssigner.DawSupport;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
@@ -146,12 +145,12 @@ namespace PRIRORA.ControlRoomCore.Daw
         new FunctionForwardingAssignerFunction<RealValueEventArgs>(
           portWithinLayerFuncId,
           transportMasterLayerFuncId, 
-          locationsFilter:AssignerFunctionLocation.RotaryButton,
-          eventArgsToActiveLocalIdFunc: curValueArgs => curValueArgs.RealValueAsInt == 0
+          selectorFunctionLocation:AssignerFunctionLocation.RotaryButton,
+          valueEventArgsToIndex: curValueArgs => curValueArgs.RealValueAsInt == 0
             ? 0
             : curValueArgs.RealValueAsInt - AssignerRegularityHelper.Min(layerRegularity) + 1,
-          destinationLocation:AssignerFunctionLocation.RotaryButton,
-          functionIdsToForwardSwitchesFrom: masterXToPortFuncIds
+          switchedFunctionsLocation:AssignerFunctionLocation.RotaryButton,
+          switchedFunctionsIds: masterXToPortFuncIds
         );
 
         m_transportMasterPortFunctionIds.Add(portWithinLayerFuncId);
@@ -162,10 +161,10 @@ namespace PRIRORA.ControlRoomCore.Daw
         new FunctionId(funcPrefix + "." + perPortTransportFunctionId.Name, perPortTransportFunctionId.Regularity,
           perPortTransportFunctionId.Regular, perPortTransportFunctionId.Index),
         transportMasterLayerFuncId, 
-        locationsFilter:AssignerFunctionLocation.RotaryButton,
-        eventArgsToActiveLocalIdFunc: curValueArgs => curValueArgs.RealValueAsInt == 0 ? 0 : 1,
-        destinationLocation:AssignerFunctionLocation.RotaryButton,
-        functionIdsToForwardSwitchesFrom: new[]
+        selectorFunctionLocation:AssignerFunctionLocation.RotaryButton,
+        valueEventArgsToIndex: curValueArgs => curValueArgs.RealValueAsInt == 0 ? 0 : 1,
+        switchedFunctionsLocation:AssignerFunctionLocation.RotaryButton,
+        switchedFunctionsIds: new[]
         {
           perPortTransportFunctionId, 
           portWithinLayerFuncId

@@ -1,12 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using PRIRORA.ControlRoomCore.Daw.Init;
-using PRIRORA.DawControl.Assigner;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.Channels;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.CombinedFunctions;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.Common;
-using PRIRORA.MeterSlots;
+using PRIRORA.DawControlAssigner;
+using PRIRORA.DawControlAssigner.DawAssignerFunctions;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 using PRIRORA.VirtualMidi;

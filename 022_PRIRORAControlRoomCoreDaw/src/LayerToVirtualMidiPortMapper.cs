@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PRIRORA.MidiUtils;
+using PRIRORA.MidiUtilsLib;
 using PRIRORA.NetworkTypes;
+using PRIRORA.NetworkTypes.Constants;
 using PRIRORA.Utils;
 using PRIRORA.UtilsLib;
 using PRIRORA.ControlRoomCore.Constants;
@@ -60,7 +61,7 @@ namespace PRIRORA.ControlRoomCore.Daw
       PriroraAssert.Assert(AssignerRegularityHelper.IsRegularValid(AssignerRegularity.RegVirtualMidiPort, portRegular), "GetFirstDawChanForPort: Regular it not valid.");
       // E.g. with 4 ports per DAW and 8 channels per port, port 6 gives 1 * 32 + 1 = 33, the first
       // channel of DAW 2.
-      return (int)Math.Floor(((double)(portRegular - 1) / (double)s_numMidiPortsPerDaw)) * (s_numMidiPortsPerDaw * ControlRoomConstants.NumChansPerPortForDaw) + 1;
+      return (int)Math.Floor(((double)(portRegular - 1) / (double)s_numMidiPortsPerDaw)) * (s_numMidiPortsPerDaw * Sizes.NumDawChannelsPerMidiPort) + 1;
     }
   }
 }

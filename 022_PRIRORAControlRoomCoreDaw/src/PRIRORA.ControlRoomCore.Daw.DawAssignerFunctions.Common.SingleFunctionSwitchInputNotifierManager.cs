@@ -1,5 +1,4 @@
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.Common;
+using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 

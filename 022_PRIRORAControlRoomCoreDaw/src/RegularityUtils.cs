@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.NetworkTypes;
+using PRIRORA.NetworkTypes.Constants;
 
 namespace PRIRORA.ControlRoomCore.Daw
 {
@@ -15,17 +16,17 @@ namespace PRIRORA.ControlRoomCore.Daw
     public static int GetPerDawChanRegularFromPortAndStripNumber(int dawPortRegular,
       int stripNumberWithinPort)
     {
-      var numDawChannelsPerDawVirtualMidiPort = ControlRoomConstants.NumChansPerPortForDaw;
+      var numDawChannelsPerDawVirtualMidiPort = Sizes.NumDawChannelsPerMidiPort;
       var start = AssignerRegularityHelper.Min(AssignerRegularity.RegVirtualMidiPort);
       var perDawChanRegularMin = AssignerRegularityHelper.Min(AssignerRegularity.RegPerDawChan);
       var perDawChanRegular = (dawPortRegular-start) * numDawChannelsPerDawVirtualMidiPort + perDawChanRegularMin + (stripNumberWithinPort - 1);
       return perDawChanRegular;
     }
 
-    public static IEnumerable<int> GetPerDawChanRegularsForDawControlMidiPort(int dawPortRegular)
+    public static IEnumerable<int> GetPerDawChanRegularsForDawControlMidiPort(this int dawPortRegular)
     {
       return Enumerable.Range(
-        GetPerDawChanRegularFromPortAndStripNumber(dawPortRegular, 1), ControlRoomConstants.NumChansPerPortForDaw);
+        GetPerDawChanRegularFromPortAndStripNumber(dawPortRegular, 1), Sizes.NumDawChannelsPerMidiPort);
     }
 
     /// <summary>
@@ -35,8 +36,8 @@ namespace PRIRORA.ControlRoomCore.Daw
     public static int GetLayerRegularForDawChannel(int channelRegular)
     {
       var regularZeroBased = channelRegular - 1;
-      var dawRegularZeroBased = (ControlRoomConstants.NumChansPerPortForDaw + regularZeroBased) /
-                                ControlRoomConstants.NumChansPerPortForDaw;
+      var dawRegularZeroBased = (Sizes.NumDawChannelsPerMidiPort + regularZeroBased) /
+                                Sizes.NumDawChannelsPerMidiPort;
       var layerRegularZeroBased = (ControlRoomConstants.NumMidiPortsPerDaw + (dawRegularZeroBased - 1)) /
                                   ControlRoomConstants.NumMidiPortsPerDaw;
       return layerRegularZeroBased;

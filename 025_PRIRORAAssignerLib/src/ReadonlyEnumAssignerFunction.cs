@@ -23,8 +23,8 @@ public class ReadonlyEnumAssignerFunction<TEnum>: EnumAssignerFunction<TEnum>
     string name,
     AssignerRegularity regularity,
     int regular,
-    int index,
-    TEnum initialValue,
+    int index = 0,
+    TEnum initialValue = default,
     string[] legends = null)
       : base(name, regularity, regular, index, initialValue)
   {

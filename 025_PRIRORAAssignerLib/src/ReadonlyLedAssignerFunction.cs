@@ -93,7 +93,7 @@ public class ReadonlyLedAssignerFunction: DisableableAssignerFunction
       string name,
       AssignerRegularity regularity,
       int regular,
-      int index,
+      int index = 0,
       LedStatus initialValue = LedStatus.Off,
       string[] legends = null,
       LedColourType baseColour = LedColourType.Unlit)

@@ -15,7 +15,7 @@ public class ReadonlyStringAssignerFunction : DisableableAssignerFunction
     /// <param name="regular">Which regular to use.</param>
     /// <param name="index">The index of this instance of the function.</param>
     /// <param name="initialString">The initial string to set on the node.</param>
-    public ReadonlyStringAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string initialString, string[]? legends = null)
+    public ReadonlyStringAssignerFunction(string name, AssignerRegularity regularity, int regular, int index = 0, string initialString = "", string[]? legends = null)
         : base(name, regularity, regular, index, DisplayAs.EightCharString, new TextValueEventArgs(initialString), inputValid: InputValidity.Disabled, outputValid: OutputValidity.Valid)
     {
         // A null legends argument means no legends are added.

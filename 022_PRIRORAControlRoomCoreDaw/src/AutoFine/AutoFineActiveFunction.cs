@@ -17,7 +17,7 @@ namespace PRIRORA.ControlRoomCore.Daw.AutoFine
             // Switch input, global file storage and no grouping make up this function's behaviour.
             SetFunctions(
                 new SwitchGenericAssignerFunction(name, regularity, regular, index,
-                    legends: legends, parentFunction: this),
+                    legends: legends, genFunc: this),
                 new MementoFileStorageGenericStorage(this, storageFieldId,
                     FileStorageCategory.GlobalStore),
                 new NoGenericGrouping(this));

@@ -12,12 +12,12 @@ namespace PRIRORA.ControlRoomCore.Daw.FineMode
         private int m_numberOfPresses;
         public event EventHandler IsPressedChanged;
         public PressSwitchAssignerFunction(string name, AssignerRegularity regularity,
-            int regular, int index)
-            : base(name, regularity, regular, index)
+            int regular, int index = 0)
+            : base(name, regularity, regular, index, DisplayAs.Switch)
         {
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs swEvent)
             {

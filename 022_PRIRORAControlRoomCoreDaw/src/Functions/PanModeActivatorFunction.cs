@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.Daw.Functions
             }
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // While in a pan mode the input is dropped and does not reach the base function.
             if (!m_currentSelectAssignMode.IsPan())

@@ -26,7 +26,7 @@ namespace PRIRORA.ControlRoomCore.Daw.Functions
         public VirtualDawAutoOffFunction(string functionName, AssignerRegularity regularity, int regular,
             int index, string[] legends, FunctionId autoReadFunctionId,
             FunctionId doublePressAutoReadFunctionId, params FunctionId[] otherAutoModeFunctionIds)
-            : base(functionName, regularity, regular, index, baseColour: LedColourType.None)
+            : base(functionName, regularity, regular, index, DisplayAs.Switch, baseColour: LedColourType.None)
         {
             AddLegends(legends);
             PriroraAssert.Assert(autoReadFunctionId != null);
@@ -86,7 +86,7 @@ namespace PRIRORA.ControlRoomCore.Daw.Functions
             }
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchEvent)
             {

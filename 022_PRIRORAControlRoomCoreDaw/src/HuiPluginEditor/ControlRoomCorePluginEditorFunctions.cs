@@ -1,6 +1,7 @@
 using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw.ScribbleLocations;
+using PRIRORA.DawControlAssigner.HuiPluginEditor;
 using PRIRORA.NetworkTypes;
 
 namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor

@@ -46,7 +46,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                                                                          functionRegularity,
                                                                          functionRegular,
                                                                          0,
-                                                                         TextValueEventArgs.EmptyString));
+                                                                         string.Empty));
             }
         }
 

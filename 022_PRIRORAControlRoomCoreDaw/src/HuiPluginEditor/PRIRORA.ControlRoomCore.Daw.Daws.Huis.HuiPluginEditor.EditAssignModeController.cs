@@ -1,6 +1,6 @@
 using System;
 using PRIRORA.AssignerLib;
-using PRIRORA.MeterSlots;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using static PRIRORA.AssignerLib.Assigner;

@@ -153,7 +153,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                     0,
                     new[] { string.Format("Slot Access {0}", i) },
                     action,
-                    autoSetLED: LedStatus.Off);
+                    initialStatus: LedStatus.Off);
                 function.SetBaseColour(LedColourType.Orange, true);
 
                 m_slotAccessFunctions.Add(i,
@@ -221,7 +221,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                         // InsertOneToFour slot 3.
                         InsertsPage page = slotIndex == NumPluginSlots
                             ? InsertsPage.InsertFive
-                            : InsertsPage.InsertOneToFour;
+                            : InsertsPage.InsertsOneToFour;
 
                         int slot = slotIndex == NumPluginSlots
                             ? 1

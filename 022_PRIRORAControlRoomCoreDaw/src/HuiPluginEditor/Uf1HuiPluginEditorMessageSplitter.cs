@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PRIRORA.AssignerLib;
+using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles;
 using PRIRORA.DawControlAssigner.HuiPluginEditor.Scribbles;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;

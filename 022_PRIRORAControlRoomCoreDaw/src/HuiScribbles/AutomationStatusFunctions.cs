@@ -61,7 +61,8 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiScribbles
                     name: "DawAutoStatus",
                     regularity: AssignerRegularity.PerDawChanRegular,
                     regular: perDawChanRegular,
-                    defaultValue: DawAutoStatus.NoAutomation);
+                    index: 0,
+                    initialValue: DawAutoStatus.NoAutomation);
             }
 
         }

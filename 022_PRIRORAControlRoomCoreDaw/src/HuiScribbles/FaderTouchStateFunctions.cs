@@ -70,7 +70,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiScribbles
 
             public bool IsPressed { get; private set; }
 
-            protected override void Input(NetworkTypes.ValueEventArgs e)
+            protected internal override void Input(NetworkTypes.ValueEventArgs e)
             {
                 var switchValue = e as NetworkTypes.SwitchValueEventArgs;
                 if (switchValue != null)

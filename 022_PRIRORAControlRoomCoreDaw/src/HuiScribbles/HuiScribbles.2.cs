@@ -39,7 +39,11 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiScribbles
         TrackName,
         NameValue,
         TempNameValue,
-        AutoModeName
+        AutoModeName,
+        /// <summary>
+        /// Another version's name for the destination flip labels go to.
+        /// </summary>
+        ExternalInputNamePrimary = NameValue,
     }
 
     public enum SelectAssignMode

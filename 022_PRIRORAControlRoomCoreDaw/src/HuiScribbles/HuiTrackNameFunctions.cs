@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiScribbles
             foreach (var regular in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(m_portRegular))
             {
                 m_labelFunctions[regular] = new ReadonlyStringAssignerFunction(scribbleFuncName, NetworkTypes.AssignerRegularity.ControlRoom, regular);
-                m_trackActiveFunctions[regular] = new ReadonlyLedAssignerFunction(activeFuncName, NetworkTypes.AssignerRegularity.ControlRoom, regular, NetworkTypes.LedStatus.Off);
+                m_trackActiveFunctions[regular] = new ReadonlyLedAssignerFunction(activeFuncName, NetworkTypes.AssignerRegularity.ControlRoom, regular, 0, NetworkTypes.LedStatus.Off);
             }
         }
     }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PRIRORA.AssignerLib;
-using PRIRORA.MeterSlots;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 

@@ -93,7 +93,7 @@ namespace PRIRORA.ControlRoomCore.Daw.McuScribbles
                 );
 
                 var cubaseLabelControl = new DisplayIfValidEventAssignerControl(
-                    id: new ControlId(squishedLabelFunctionName + ".CubaseLabelStringControl", AssignerRegularity.PerDawChanRegular, regular, 0));
+                    controlId: new ControlId(squishedLabelFunctionName + ".CubaseLabelStringControl", AssignerRegularity.PerDawChanRegular, regular, 0));
 
                 cubaseLabelControl.DisplayIfValidChanged += DawLabelChanged;
                 cubaseLabelControl.PrepareChanged += DawLabelPrepared;
@@ -109,7 +109,7 @@ namespace PRIRORA.ControlRoomCore.Daw.McuScribbles
                 m_enabled = false;
 
                 var enableControl = new DisplayIfValidEventAssignerControl(
-                    id: new ControlId(squishedLabelFunctionName + ".CubaseLabelEnableControl", AssignerRegularity.PerPortRegular, port, 0));
+                    controlId: new ControlId(squishedLabelFunctionName + ".CubaseLabelEnableControl", AssignerRegularity.PerPortRegular, port, 0));
 
                 enableControl.DisplayIfValidChanged += EnableChanged;
 
@@ -145,8 +145,8 @@ namespace PRIRORA.ControlRoomCore.Daw.McuScribbles
                 var index = control.Id.Regular - m_firstDawChan;
                 PriroraAssert.Assert(index >= 0 && index < NumLabels);
                 var function = m_adaptedLabelStringFunctions[index];
-                function.SetBaseColour(e.BaseColour, prepareStable: false);
-                function.SetOutputValidity(e.OutputValid, prepareStable: false);
+                function.SetBaseColour(e.BaseColour, prepareAgain: false);
+                function.SetOutputValidity(e.OutputValid, prepareAgain: false);
                 function.PrepareAgain();
             }
             else

@@ -16,7 +16,7 @@ public class SelectionController
 	private SelectionController(int dawLayerIndex)
 	{
 		new SelectionModeManager(dawLayerIndex);
-		new AggregateSelectedDawChannelsFunction("LayerSelectedDawChannels", AssignerRegularity.DawLayer, dawLayerIndex);
+		new AggregateSelectedDawChannelsFunction("LayerSelectedDawChannels", dawLayerIndex);
 
 		// Selection state and automation switch sync are kept per port, while selection mode and
 		// fader zero mode are per layer.

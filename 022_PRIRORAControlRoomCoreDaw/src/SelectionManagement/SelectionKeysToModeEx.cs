@@ -146,7 +146,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement
     /// <summary>
     /// Only enum-typed values reach the displays; other event args are ignored.
     /// </summary>
-    protected override void Input(ValueEventArgs e)
+    protected internal override void Input(ValueEventArgs e)
     {
       var enumArgs = e as EnumValueEventArgs<SelectionMode>;
       if (enumArgs != null)

@@ -103,7 +103,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement
             SetOutputValidity(anyOverlap ? OutputValidity.OutputConnected : OutputValidity.OutputDisconnected, true);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Non-switch input is ignored; any switch value other than On counts as a release.
             if (e is SwitchValueEventArgs se)

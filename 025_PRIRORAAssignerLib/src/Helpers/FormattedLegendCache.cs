@@ -15,7 +15,7 @@ public class FormattedLegendCache
     private readonly Dictionary<Parameters, string[]> m_cachedLegends = new();
     private readonly string[] m_templateFormatStrings;
 
-    public FormattedLegendCache(string[] templateFormatStrings)
+    public FormattedLegendCache(params string[] templateFormatStrings)
     {
         m_templateFormatStrings = templateFormatStrings;
     }

@@ -19,7 +19,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
         public const int LcdScribbleLen = 19;
 
         private const string DialogOnScreenMsg = "Pro Tools has a dialog onscreen!";
-        private const string PressAnInsertMsg = "Press a channel strip's INSERT switch";
+        internal const string PressAnInsertMsg = "Press a channel strip's INSERT switch";
         private const string MustBeCtrllerOneMsg = "HUI must be MIDI Controller #1";
         private const string FixedOrVelSenseModeMsg = "Plug-In controls are now in";
 

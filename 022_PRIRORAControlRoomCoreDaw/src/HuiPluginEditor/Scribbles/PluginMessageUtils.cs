@@ -88,6 +88,16 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
         }
 
         /// <summary>
+        /// Whether a message (as formatted for the LCDs, or as the DAW sent it) is the DAW asking
+        /// for a channel strip's INSERT switch to be pressed.
+        /// </summary>
+        public static bool IsInsertSelectMessage(string message)
+        {
+            var words = message.Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+            return string.Join(" ", words).StartsWith(HuiPluginConstants.PressAnInsertMsg, System.StringComparison.Ordinal);
+        }
+
+        /// <summary>
         /// A null message would throw here. Messages outside the partial set are treated as
         /// upper-only.
         /// </summary>

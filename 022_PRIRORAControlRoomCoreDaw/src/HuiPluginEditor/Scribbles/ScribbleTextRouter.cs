@@ -514,6 +514,10 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
     public enum EditAssignMode
     {
         Insert, // effects/plugins
-        Param
+        Param,
+        /// <summary>
+        /// The DAW's Insert/Param key lit: the parameters of the insert being edited.
+        /// </summary>
+        Assign = Param,
     }
 }

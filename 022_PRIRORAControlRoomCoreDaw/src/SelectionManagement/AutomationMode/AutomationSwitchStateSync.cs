@@ -33,7 +33,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement.AutomationMode
 
         private void OnSelectedChannelListChanged(object sender, IntListValueEventArgs e)
         {
-            s_trace.TraceVerbose(
+            s_trace.TraceEvent(TraceEventType.Verbose, 0,
                 "OnSelectedChannelListChanged to \"{0}\" for port {1}",
                 m_selectedChannelList.CurrentlySelectedChannels.AsString(),
                 m_portRegular);

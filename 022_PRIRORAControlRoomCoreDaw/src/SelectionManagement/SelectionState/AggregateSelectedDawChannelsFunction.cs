@@ -88,7 +88,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement.SelectionState
                 {
                     // The list from the event replaces the old one rather than being merged with
                     // it.
-                    CurrentSelection = selectedRegularsArgs.IntListValueAsList;
+                    CurrentSelection = selectedRegularsArgs.IntListValue;
                     CurrentSelectionChanged?.Invoke(this, EventArgs.Empty);
                 }
             }

@@ -17,7 +17,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement.SelectionState
         /// <summary>
         /// Receives a channel number as an int and forwards it as a select press for that channel.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is IntValueEventArgs selectionArgs)
             {

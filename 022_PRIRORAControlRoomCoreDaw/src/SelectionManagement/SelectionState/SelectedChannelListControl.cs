@@ -11,7 +11,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement.SelectionState
 
         private IntListValueEventArgs m_currentSelectedChanList = new IntListValueEventArgs(); // initalise to empty list
 
-        public SelectedChannelListControl(string name, AssignerRegularity regularity, int regular, int index) : base(name, regularity, regular, index)
+        public SelectedChannelListControl(string name, AssignerRegularity regularity, int regular, int index = 0) : base(name, regularity, regular, index)
         {
             DisplayChanged += OnDisplayChanged;
             PrepareChanged += OnPrepareChanged;
