@@ -301,18 +301,19 @@ namespace PRIRORA.NetworkTypes
         Layer = PerUf8Layer,
         RegLayer = UfLayer,
         LayerBTestPage = UfLayer,
+        // 022's names for the automatic controls, which AutoEventAssignerControl numbers itself.
+        Automatic = PerAutomatic,
+        DawLayerMidiPort = PerAutomatic,
+        Neutral = PerAutomatic,
+        FullyFlexible = PerAutomatic,
+        Dynamic = PerAutomatic,
+        LayerToPanning = PerAutomatic,
+        Bidirectional16BitIndex = PerAutomatic,
         // 022's other names.
         RegNucleusXSourceTile = PerNucleusXTile,
         RegPerNucleusStrip = PerStrip,
         WholeConsole = PerConsole,
-        DawLayerMidiPort = PerConsole,
-        Neutral = PerConsole,
-        FullyFlexible = PerConsole,
-        Dynamic = PerConsole,
-        Automatic = PerConsole,
         Private = PerConsole,
-        Bidirectional16BitIndex = PerConsole,
-        LayerToPanning = PerConsole,
         NotMapped = NotSet,
     }
 }

@@ -15,12 +15,11 @@ public static class TwoToOneSwitchCreator
 	                                                                   AssignerRegularity regularity,
 	                                                                   int regular)
 	{
-		// On and combined functions are negative and off is positive, so the combined switch reads
-		// as on when the on input is active.
-		var onIsNegative = TwoToOneSwitchBase.FunctionType.Negative;
-		var offIsNegative = TwoToOneSwitchBase.FunctionType.Positive;
-		var combinedIsNegative = TwoToOneSwitchBase.FunctionType.Negative;
-		var combinedWasNegativeSentToDisplays = TwoToOneSwitchBase.FunctionType.Positive;
+		// Input and legends come from the on function; output and colour from the off function.
+		var onIsNegative = TwoToOneSwitchBase.FunctionType.OnFunction;
+		var offIsNegative = TwoToOneSwitchBase.FunctionType.OffFunction;
+		var combinedIsNegative = TwoToOneSwitchBase.FunctionType.OnFunction;
+		var combinedWasNegativeSentToDisplays = TwoToOneSwitchBase.FunctionType.OffFunction;
 
 		// The off function id is passed first and the on id second, so swapping them would invert
 		// the switch.
@@ -47,10 +46,10 @@ public static class TwoToOneSwitchCreator
 		FunctionId offFunctionId,
 		FunctionId combinedSwitchId)
 	{
-		var onIsNegative = TwoToOneSwitchBase.FunctionType.Negative;
-		var offIsNegative = TwoToOneSwitchBase.FunctionType.Positive;
-		var combinedIsNegative = TwoToOneSwitchBase.FunctionType.Negative;
-		var combinedWasNegativeSentToDisplays = TwoToOneSwitchBase.FunctionType.Positive;
+		var onIsNegative = TwoToOneSwitchBase.FunctionType.OnFunction;
+		var offIsNegative = TwoToOneSwitchBase.FunctionType.OffFunction;
+		var combinedIsNegative = TwoToOneSwitchBase.FunctionType.OnFunction;
+		var combinedWasNegativeSentToDisplays = TwoToOneSwitchBase.FunctionType.OffFunction;
 
 		// The constructor takes the off id before the on id, matching the name-based overload.
 		var result =

@@ -16,10 +16,6 @@ namespace PRIRORA.AssignerLib.Adaptors
         {
             OffFunction,
             OnFunction,
-            // Used by 022: its locked two-to-one switches take input from, and the legends of,
-            // the on ("negative") function and output, and colour, from the off ("positive") one.
-            Negative = OnFunction,
-            Positive = OffFunction,
         }
 
         private static readonly string[] s_defaultLegends = {"----",};
