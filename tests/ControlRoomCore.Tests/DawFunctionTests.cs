@@ -295,6 +295,52 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void SurfaceEncoderTurns_GoToTheHuiVPot_AndTheSlowVPotSendsATenthOfThem()
+        {
+            DawTestRig rig = DawTestRig.Instance;
+            int strip3 = Strip(HuiPort, 3);
+            var vPot = new EncoderDawAssignerFunction(new FunctionId("VPot", ChanRegularity, strip3),
+                DawCommandLegends.LookUpLegends(DawControlMessage.ImHuiPan), DawControlMessage.ImHuiPan);
+            var slowVPot = new EncoderDawAssignerFunction(new FunctionId("VPot.Slow", ChanRegularity, strip3),
+                DawCommandLegends.LookUpLegends(DawControlMessage.ImHuiPan), DawControlMessage.ImHuiPan,
+                ouputBehaviour: null, inputBehaviour: null, outputMultiply: 0.1);
+            var knob = new Surface("VPot", vPot.Id);
+            var slowKnob = new Surface("SlowVPot", slowVPot.Id);
+            rig.TakeSent(HuiPort);
+
+            // Two detents right (four counts each): V-Pot controller 0x40 + channel 2, two steps up.
+            knob.Control.Send(new DeltaValueEventArgs(8, 96, 4));
+            Assert.Equal(new byte[] { 0xB0, 0x42, 0x42 }, rig.TakeSent(HuiPort));
+
+            // A tenth of four turns of ten counts left makes one step (four counts), sent when it is
+            // whole.
+            for (int turn = 1; turn <= 4; turn++)
+            {
+                slowKnob.Control.Send(new DeltaValueEventArgs(-10, 96, 1));
+                Assert.Equal(turn == 4 ? new byte[] { 0xB0, 0x42, 0x01 } : new byte[0], rig.TakeSent(HuiPort));
+            }
+        }
+
+        [Fact]
+        public void AnMcuMeterFromTheDaw_IsShownOnItsStripsMeter_WhichHasItsStripsMeterSlots()
+        {
+            DawTestRig rig = McuStrips();
+            var meter = new MeterDawAssignerFunction(new FunctionId("Meter", ChanRegularity, Strip(McuPort, 4)), new[] { "Mtr" });
+            var display = new Surface("Meter", meter.Id);
+
+            // Channel pressure: strip 4 (channel 3) at level 5, then its overload.
+            rig.FromDaw(McuPort, 0xD0, 0x35);
+            rig.FromDaw(McuPort, 0xD0, 0x3E);
+
+            var shown = display.Shown.OfType<DawStereoMeterValueEventArgs>().ToList();
+            Assert.Contains(shown, m => m.LeftMeterLevel == 5 && m.RightMeterLevel == 0);
+            Assert.Contains(shown, m => m.LeftOverloadActive && !m.RightOverloadActive);
+            // Two slots to a strip, eight strips to a port: strip 4 of port 9 has slots 134 and 135.
+            Assert.Equal(134, meter.LeftMeterSlotInfo.SlotIndex);
+            Assert.Equal(135, meter.RightMeterSlotInfo.SlotIndex);
+        }
+
+        [Fact]
         public void GivingAPortToAnotherDawType_ResetsWhatItsFunctionsShow()
         {
             DawTestRig rig = DawTestRig.Instance;

@@ -8,22 +8,29 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
 {
     /// <summary>
     /// A DAW encoder (V-Pot, jog wheel, scroll): turns of the surface encoder go to the DAW as
-    /// step counts, and the ring position the DAW sends back is shown on the encoder's ring.
+    /// deltas in the encoder's counts, of which the HUI and MCU protocols send a quarter as steps,
+    /// and the ring position the DAW sends back is shown on the encoder's ring. Counts that do not
+    /// make a whole step yet are kept for the next turn.
     /// </summary>
     public class EncoderDawAssignerFunction : DawAssignerFunction
     {
-        private readonly object m_stepsLock = new object();
-        private readonly DawControlMessage m_dawControlMessage;
-        private readonly double m_stepsPerDetent;
         /// <summary>
-        /// The part of a step a slowed encoder has turned but not yet sent.
+        /// The counts of one DAW step.
         /// </summary>
-        private double m_unsentSteps;
+        protected const int DawStepDelta = 4;
 
-        /// <param name="ouputBehaviour">Overrides the protocol's choice of ports for the steps.</param>
+        private readonly object m_deltaLock = new object();
+        private readonly DawControlMessage m_dawControlMessage;
+        private readonly double m_deltaScale;
+        /// <summary>
+        /// The counts turned but not yet sent.
+        /// </summary>
+        private double m_unsentDelta;
+
+        /// <param name="ouputBehaviour">Overrides the protocol's choice of ports for the deltas.</param>
         /// <param name="inputBehaviour">Overrides the protocol's choice of ports for the ring.</param>
-        /// <param name="outputMultiply">Scales the steps sent: 0.1 sends a tenth of the turn.</param>
-        /// <param name="resolution">DAW steps per detent of the surface encoder.</param>
+        /// <param name="outputMultiply">Scales the deltas sent: 0.1 sends a tenth of the turn.</param>
+        /// <param name="resolution">Multiplies the deltas sent: 2 turns the DAW twice as fast.</param>
         public EncoderDawAssignerFunction(FunctionId functionId, IReadOnlyList<string> legends, DawControlMessage dawControlMessage,
                                           OutgoingMessagePortBehaviour? ouputBehaviour = null, IncomingMessagePortBehaviour? inputBehaviour = null,
                                           double outputMultiply = 1.0, int resolution = 1)
@@ -31,35 +38,35 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
                    outputBehaviour: ouputBehaviour, inputBehaviour: inputBehaviour)
         {
             m_dawControlMessage = dawControlMessage;
-            m_stepsPerDetent = outputMultiply * resolution;
+            m_deltaScale = outputMultiply * resolution;
         }
 
         protected DawControlMessage DawControlMessage => m_dawControlMessage;
 
         protected internal override void Input(ValueEventArgs e)
         {
-            if (e is DeltaValueEventArgs delta && delta.MinDeltaValue > 0)
+            if (e is DeltaValueEventArgs delta)
             {
-                int steps;
-                lock (m_stepsLock)
+                int deltaToSend;
+                lock (m_deltaLock)
                 {
-                    m_unsentSteps += (double)delta.DeltaValue / delta.MinDeltaValue * m_stepsPerDetent;
-                    steps = (int)Math.Truncate(m_unsentSteps);
-                    m_unsentSteps -= steps;
+                    m_unsentDelta += delta.DeltaValue * m_deltaScale;
+                    deltaToSend = (int)Math.Truncate(m_unsentDelta / DawStepDelta) * DawStepDelta;
+                    m_unsentDelta -= deltaToSend;
                 }
-                if (steps != 0)
+                if (deltaToSend != 0)
                 {
-                    SendSteps(steps);
+                    SendDelta(deltaToSend);
                 }
             }
         }
 
         /// <summary>
-        /// Sends a turn of the given number of steps, negative to the left.
+        /// Sends a turn, negative to the left.
         /// </summary>
-        protected virtual void SendSteps(int steps)
+        protected virtual void SendDelta(int delta)
         {
-            SendToDaw(m_dawControlMessage, new IntDawControlValue(steps));
+            SendToDaw(m_dawControlMessage, new IntDawControlValue(delta));
         }
 
         protected override void ProcessDawInput(DawControlMessage dawControlMessage, DawControlValue valueToProcess)
@@ -78,8 +85,7 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
     }
 
     /// <summary>
-    /// An encoder whose DAW takes one step at a time: a turn of several steps is sent as that many
-    /// single steps.
+    /// An encoder whose DAW takes one step at a time: a turn is sent as single steps.
     /// </summary>
     public class SteppedEncoderDawAssignerFunction : EncoderDawAssignerFunction
     {
@@ -88,9 +94,10 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
         {
         }
 
-        protected override void SendSteps(int steps)
+        protected override void SendDelta(int delta)
         {
-            var step = new IntDawControlValue(Math.Sign(steps));
+            int steps = delta / DawStepDelta;
+            var step = new IntDawControlValue(Math.Sign(steps) * DawStepDelta);
             for (int i = 0; i < Math.Abs(steps); i++)
             {
                 SendToDaw(DawControlMessage, step);
