@@ -38,7 +38,7 @@ public static class DawLayerFunctionCreator
 
 			foreach (int portRegular in virtualMidiPortRange.AllPortsInRange)
 			{
-				CreateFunctionsForPort(portRegular);
+				CreateFunctionsForPort(portRegular, portRegular == virtualMidiPortRange.First);
 			}
 		}
 
@@ -46,13 +46,13 @@ public static class DawLayerFunctionCreator
 		s_keyboardCommands = new KeyboardCommandDawFunctionBlock();
 	}
 
-	private static void CreateFunctionsForPort(int portIndex)
+	private static void CreateFunctionsForPort(int portIndex, bool isFirstPortOfDaw)
 	{
 		s_channelDawFunctions.Add(new ChannelsDawFunctionBlock(portIndex));
 
 		s_combinedFunctionSwitches.Add(new CombinedFunctionSwitchesBlock(portIndex));
 
-		s_centreSections.Add(new CentreSectionDawFunctionBlock(portIndex));
+		s_centreSections.Add(new CentreSectionDawFunctionBlock(portIndex, isFirstPortOfDaw));
 	}
 
 	private static bool s_doneInit;

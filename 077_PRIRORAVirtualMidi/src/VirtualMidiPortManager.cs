@@ -4,7 +4,8 @@ using PRIRORA.UtilsLib;
 namespace PRIRORA.VirtualMidi
 {
     /// <summary>
-    /// Holds the program's virtual MIDI ports by number.
+    /// Holds the program's virtual MIDI ports by number. The ports are made at the program's start
+    /// for the platform it runs on (040's Virtual MIDI step); until then there are none.
     /// </summary>
     public class VirtualMidiPortManager : Singleton<VirtualMidiPortManager>
     {

@@ -21,7 +21,7 @@ namespace PRIRORA.ControlRoomCore.Daw.Init
             m_defaultFunctionColour = LedColourType.LedOff;
 	        // Up and Down use Right Control on Mac and Left Alt elsewhere. Left and Right send the
 	        // [ and ] keys with Left Control on Mac and Left Shift elsewhere.
-	        var isMac = ProcessUtil.SoftwarePlatform == SoftwarePlatform.Mac;
+	        var isMac = ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS;
 
 	        // The function is constructed with LedOff, and StoreAssignerFunction then overrides
 	        // its base colour to LedRed.
