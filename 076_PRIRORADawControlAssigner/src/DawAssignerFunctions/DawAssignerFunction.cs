@@ -42,9 +42,8 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
                                       bool showSentValueIfTallyUnknown = false,
                                       OutgoingMessagePortBehaviour? outputBehaviour = null,
                                       IncomingMessagePortBehaviour? inputBehaviour = null,
-                                      InputValidity inputValid = InputValidity.Valid,
-                                      DisplayUnits displayUnits = DisplayUnits.Native)
-            : base(functionId, displayAs, defaultValue, inputValid, OutputValidity.Valid, displayUnits)
+                                      InputValidity inputValid = InputValidity.Valid)
+            : base(functionId, displayAs, defaultValue, inputValid, OutputValidity.Valid)
         {
             DefaultValue = defaultValue;
             m_showSentValueWithoutTally = showSentValueWithoutTally;
