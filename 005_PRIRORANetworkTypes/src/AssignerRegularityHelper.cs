@@ -258,7 +258,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         private static string MakeLabel(AssignerRegularity regularity)
         {
-            var name = HashName(regularity);
+            var name = FirstName(regularity);
             return name.StartsWith("Per", StringComparison.Ordinal) && name.Length > 3 ? name.Substring(3) : name;
         }
 
@@ -334,10 +334,19 @@ namespace PRIRORA.NetworkTypes
         }
 
         /// <summary>
-        /// The name that goes into id hashes. It is the member name, so a hash does not change when
-        /// the enum is renumbered; for a value with several names it is the first one declared.
+        /// The name that goes into id hashes. The id hash reads only its first two characters, so
+        /// they are the value in two hex digits, one code per value whatever name made it; the
+        /// first name declared follows, for display ("6C PerUf8Layer").
         /// </summary>
         public static string HashName(this AssignerRegularity regularity)
+        {
+            return ((int)regularity).ToString("X2") + " " + FirstName(regularity);
+        }
+
+        /// <summary>
+        /// For a value with several names, the first one declared.
+        /// </summary>
+        private static string FirstName(AssignerRegularity regularity)
         {
             return s_names.TryGetValue(regularity, out var name) ? name : regularity.ToString();
         }

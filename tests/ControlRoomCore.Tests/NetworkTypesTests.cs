@@ -74,7 +74,19 @@ namespace ControlRoomCore.Tests
             Assert.Equal(0, regularity.ToIndex(1));
             Assert.Equal(3, regularity.ToIndex(4));
             Assert.Equal("Rack", regularity.Label());
-            Assert.Equal("PerRack", regularity.HashName());
+            Assert.Equal(((int)regularity).ToString("X2") + " PerRack", regularity.HashName());
+        }
+
+        [Fact]
+        public void SameNameRegularAndIndexInTwoRegularitiesAreTwoIds()
+        {
+            // The id hash reads only the first two characters of the regularity's hash name, and
+            // most regularity names start "Pe": a DAW channel's RecReady against the centre
+            // RecReady of port 5, and HuiFineMode's trigger on the UF1 and on the UF8 layer.
+            Assert.NotEqual(new FunctionId("RecReady", AssignerRegularity.PerDawChan, 5).HashU64,
+                new FunctionId("RecReady", AssignerRegularity.PerDawControlMidiPort, 5).HashU64);
+            Assert.NotEqual(new ControlId("TriggerFineMode", AssignerRegularity.UfLayer, 1).HashU64,
+                new ControlId("TriggerFineMode", AssignerRegularity.PerUf8Layer, 1).HashU64);
         }
 
         [Fact]

@@ -48,7 +48,10 @@ namespace ControlRoomCore.Tests
                 .GroupBy(field => (AssignerRegularity)field.GetValue(null))
                 .Select(group => group.First());
 
-            Assert.All(firstNames, field => Assert.Equal(field.Name, ((AssignerRegularity)field.GetValue(null)).HashName()));
+            Assert.All(firstNames, field => Assert.Equal(((int)field.GetValue(null)).ToString("X2") + " " + field.Name,
+                ((AssignerRegularity)field.GetValue(null)).HashName()));
+            // The id hash reads two characters: each value needs its own pair.
+            Assert.Equal(firstNames.Count(), firstNames.Select(field => ((AssignerRegularity)field.GetValue(null)).HashName().Substring(0, 2)).Distinct().Count());
             Assert.Equal("Console", AssignerRegularity.Global.Label());
             Assert.Equal("DawChan", AssignerRegularity.DawChannel.Label());
         }
@@ -127,7 +130,7 @@ namespace ControlRoomCore.Tests
         {
             Assert.Equal(AssignerRegularity.PerDawChan, "DAW Channel".GetRegularity());
             Assert.Equal(AssignerRegularity.PerConsole, "Console".GetRegularity());
-            Assert.Equal("PerUf8Layer", AssignerRegularity.Huge.FullDisplayName());
+            Assert.Equal("6C PerUf8Layer", AssignerRegularity.Huge.FullDisplayName());
         }
 
         [Fact]
