@@ -85,7 +85,10 @@ namespace PRIRORA.NetworkTypes
     [Description("Pro Tools")] LayerOptionSend = ProToolsHui,
     [Description("Logic Pro")] LogicPro = LogicProMcu,
     [Description("Logic Pro")] LogicProX = LogicProMcu,
-    [Description("Logic Pro")] LogicHui = LogicProMcu,
+    // 022 SelectionModeManager gives ProtoolsMcu the Logic MCU modes, with the zero mode that
+    // McuLogicProFaderZeroMode turns on for Zero; its LogicHui takes another DAW's table, so it
+    // names a remaining MCU option.
+    [Description("Logic Pro")] ProtoolsMcu = LogicProMcu,
     [Description("Logic Pro")] NuendoNucleus2 = LogicProMcu,
     [Description("Logic Pro")] Zero = LogicProMcu,
     [Description("Logic Pro")] Hc = LogicProMcu,
@@ -172,7 +175,7 @@ namespace PRIRORA.NetworkTypes
     [Description("Pyramix")] Loopback = PyramixMcu,
     [Description("Pyramix")] LayerOptionMarker = PyramixMcu,
     [Description("Pyramix")] ProQDaw = PyramixMcu,
-    [Description("Pyramix")] ProtoolsMcu = PyramixMcu,
+    [Description("Pyramix")] LogicHui = PyramixMcu,
     [Description("Mixbus")] MixbusTrackman = Mixbus,
     [Description("Mixbus")] MixbusMcu = Mixbus,
     [Description("Mixbus")] MixerEffectSplit = Mixbus,
