@@ -437,11 +437,7 @@ namespace PRIRORA.NetworkTypes
         Eight = PerConsole,
         KeyListener = PerConsole,
         GlobalParams = PerConsole,
-        DawLayerMidiPort = PerConsole,
-        Neutral = PerConsole,
-        FullyFlexible = PerConsole,
         CampusWide = PerConsole,
-        Automatic = PerConsole,
         Unspecified = PerConsole,
         UniqueMacVirtualMidiAssignerRegular = PerConsole,
         SimpleControlProtocol = PerConsole,
@@ -460,14 +456,12 @@ namespace PRIRORA.NetworkTypes
         Module = PerConsole,
         MeterSlots = PerConsole,
         MasterStripFollowsDawSelectionState = PerConsole,
-        LayerToPanning = PerConsole,
         GuiGlobal = PerConsole,
         DiscreteInfo = PerConsole,
         DAW_AssigningUs = PerConsole,
         DAW = PerConsole,
         Control = PerConsole,
         ControlBank = PerConsole,
-        Bidirectional16BitIndex = PerConsole,
         AssignerSingleton = PerConsole,
         AssignerInternalSafe = PerConsole,
         AssignerConfig = PerConsole,
@@ -483,7 +477,6 @@ namespace PRIRORA.NetworkTypes
         PowerOf2 = PerConsole,
         NucleusXLayerSelection = PerConsole,
         AppInstance0 = PerConsole,
-        Dynamic = PerConsole,
         LayerOptionSelection = PerConsole,
         TileInfo = PerConsole,
         Undefined = PerConsole,
@@ -517,6 +510,15 @@ namespace PRIRORA.NetworkTypes
         RegularityRegularity = NotSet,
 
         Auto = PerAutomatic,
+        // 022 makes its automatic controls under these names: AutoEventAssignerControl numbers
+        // only the controls of PerAutomatic, so under another value they would share one id.
+        DawLayerMidiPort = PerAutomatic,
+        Neutral = PerAutomatic,
+        FullyFlexible = PerAutomatic,
+        Automatic = PerAutomatic,
+        LayerToPanning = PerAutomatic,
+        Bidirectional16BitIndex = PerAutomatic,
+        Dynamic = PerAutomatic,
 
         x00000003 = PerSurface,
 
@@ -573,7 +575,6 @@ namespace PRIRORA.NetworkTypes
 
         Regular110 = PerTileStripRegularity,
         PerStripUf = PerTileStripRegularity,
-        ControlRoom = PerTileStripRegularity,
         SubRegular = PerTileStripRegularity,
         Device = PerTileStripRegularity,
         RegPerNucleusStrip = PerTileStripRegularity,
@@ -587,7 +588,6 @@ namespace PRIRORA.NetworkTypes
 
         x0000006B = UfLayer,
         T_107_LayerRegular = UfLayer,
-        Layer = UfLayer,
         Plugins = UfLayer,
         P7 = UfLayer,
         P9 = UfLayer,
@@ -598,7 +598,6 @@ namespace PRIRORA.NetworkTypes
         LayerBTestPage = UfLayer,
         ProductLayerUf1 = UfLayer,
         TileRegularityLower = UfLayer,
-        Session = UfLayer,
         Uf1Master = UfLayer,
 
         x0000006C = PerUf8Layer,
@@ -622,6 +621,9 @@ namespace PRIRORA.NetworkTypes
         SingleNonRelative = PerUf8Layer,
         Layers = PerUf8Layer,
         Layering = PerUf8Layer,
+        // 022 SelectionModeManager: its layer is a RegLayerMaster regular, grouped with
+        // SelectionSwitchesSelectionModeControl (SingleNonRelative).
+        Layer = PerUf8Layer,
 
         DawLayer = PerDawLayer,
         NucleusXPerDawLayer = PerDawLayer,
@@ -702,6 +704,9 @@ namespace PRIRORA.NetworkTypes
         DawControlMidiPortPerLayer = PerDawControlMidiPort,
         Machine = PerDawControlMidiPort,
         Centre = PerDawControlMidiPort,
+        // 022 HuiScribbles: Flip.InputNotify of each port, made under Centre.
+        Session = PerDawControlMidiPort,
+        HuiParameterModeManageSelectedTrackIsPluginControl = PerDawControlMidiPort,
 
         DawChannel = PerDawChan,
         Channel = PerDawChan,
@@ -722,6 +727,9 @@ namespace PRIRORA.NetworkTypes
         FirstSelectedChannelAndLayer = PerDawChan,
         TestPage = PerDawChan,
         DawControlMidiPortPerChanDaw = PerDawChan,
+        // 022: per DAW channel functions (HuiTrackName, AutoSw, DawSel) that its other names make.
+        ControlRoom = PerDawChan,
+        ChannelStrip = PerDawChan,
 
         x00000056 = PerSoftKey,
         SoftKey = PerSoftKey,
@@ -777,7 +785,6 @@ namespace PRIRORA.NetworkTypes
         PluginMetering = PerPriroraMeterPlugin,
         MeterPlugin = PerPriroraMeterPlugin,
 
-        ChannelStrip = PerPluginMixerChannelStripSlot,
         ChannelStripSlot = PerPluginMixerChannelStripSlot,
         CompressorSlot_64_RegularPlugins = PerPluginMixerChannelStripSlot,
 

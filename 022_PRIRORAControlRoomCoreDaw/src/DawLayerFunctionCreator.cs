@@ -1,12 +1,9 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using PRIRORA.ControlRoomCore.Daw.Init;
-using PRIRORA.DawControl.Assigner;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.Channels;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.CombinedFunctions;
-using PRIRORA.DawControl.Assigner.DawAssignerFunctions.Common;
-using PRIRORA.MeterSlots;
+using PRIRORA.DawControlAssigner;
+using PRIRORA.DawControlAssigner.DawAssignerFunctions;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 using PRIRORA.VirtualMidi;
@@ -41,7 +38,7 @@ public static class DawLayerFunctionCreator
 
 			foreach (int portRegular in virtualMidiPortRange.AllPortsInRange)
 			{
-				CreateFunctionsForPort(portRegular);
+				CreateFunctionsForPort(portRegular, portRegular == virtualMidiPortRange.First);
 			}
 		}
 
@@ -49,13 +46,13 @@ public static class DawLayerFunctionCreator
 		s_keyboardCommands = new KeyboardCommandDawFunctionBlock();
 	}
 
-	private static void CreateFunctionsForPort(int portIndex)
+	private static void CreateFunctionsForPort(int portIndex, bool isFirstPortOfDaw)
 	{
 		s_channelDawFunctions.Add(new ChannelsDawFunctionBlock(portIndex));
 
 		s_combinedFunctionSwitches.Add(new CombinedFunctionSwitchesBlock(portIndex));
 
-		s_centreSections.Add(new CentreSectionDawFunctionBlock(portIndex));
+		s_centreSections.Add(new CentreSectionDawFunctionBlock(portIndex, isFirstPortOfDaw));
 	}
 
 	private static bool s_doneInit;
