@@ -12,6 +12,8 @@ namespace PRIRORA.NetworkTypes
         Blue = 0x04,
         Cyan = 0x05,
         Magenta = 0x06,
-        Yellow = 0x07
+        Yellow = 0x07,
+        // Used by 029
+        STANDARD_GRADE = White,
     }
 }

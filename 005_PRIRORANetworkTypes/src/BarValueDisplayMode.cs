@@ -12,6 +12,23 @@ namespace PRIRORA.NetworkTypes
         BarFromRight = 4,
         SpreadFromCentre = 5,
         InvertibleSpreadFromCentre = 6,
-        Bitfield = 7
+        Bitfield = 7,
+        // Used by 007 and 029
+        AllOff = Off,
+        Value = Off,
+        Pinpoint = SingleDot,
+        CentreFixedSolid = BarFromCentre,
+        LeftFixedSolid = BarFromLeft,
+        LeftFixedSliderOnly = BarFromRight,
+        CentreFixedSpread = SpreadFromCentre,
+        LeftFixedSpread = InvertibleSpreadFromCentre,
+        Segments = Bitfield,
+        DawLedPanBarFillsWholeRing = InvertibleSpreadFromCentre,
+        DawLedBitfield = Bitfield,
+        DawLedSingleLed = SingleDot,
+        DawLedPanBar = BarFromCentre,
+        DawLedIncreasingBar = BarFromLeft,
+        DawLedDecreasingBar = BarFromRight,
+        DawLedStatusLedsOn = SpreadFromCentre,
     }
 }

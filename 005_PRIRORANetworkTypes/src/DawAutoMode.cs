@@ -12,5 +12,7 @@ namespace PRIRORA.NetworkTypes
         // Used by 020
         Touch,
         Latch,
+        // Used by 007
+        Off = None,
     }
 }

@@ -307,5 +307,22 @@ namespace PRIRORA.NetworkTypes
         FileEntryList = DisplayAsStringList,
         InputTime = DisplayAsTime,
         RealFloat = DisplayAsTime,
+        // Used by 029 and 010: EncoderPlusFlag is the test encoder with its flag, new
+        Boolean = DisplayAsBool,
+        Custom = DisplayAsTileList,
+        FIRMWARE_VERSION_LIST = DisplayAsVersionData,
+        PROGRESS_POPUP = DisplayAsUpdateProgress,
+        FixedTwoDecimalPlaces = DisplayAsReal,
+        MasterAudioMeter = DisplayAsMeterTest,
+        MeterSegments = DisplayAsMeterTest,
+        ReductionMeter = DisplayAsMeterTest,
+        MeterHeadroom = DisplayAsMeter,
+        Normal = DisplayAsUnknown,
+        NormalEnum = DisplayAsInt,
+        NormalIndicatorOnOff = DisplayAsSwitch,
+        PercentageValue = DisplayAsPercent,
+        TotalValue = DisplayAsInt,
+        UniformRgb = DisplayAsSwitch,
+        EncoderPlusFlag = 219,
     }
 }

@@ -127,6 +127,13 @@ namespace PRIRORA.NetworkTypes
         WhackAMole,
         // Used by 031
         None = Off,
+        // Used by 029
+        TestModeOff = Off,
+        TestModeOn = Interactive,
+        TestModeSoak = Soak,
+        TestModeBlink = WhackAMole,
+        CheckMappedSwitchesToLeds = Interactive,
+        CheckAllSwitches = WhackAMole,
     }
 
     /// <summary>
@@ -272,6 +279,12 @@ namespace PRIRORA.NetworkTypes.Enums
         ExtendedFunction,
         ROUTING = Routing,
         TRANSPORT = Transport,
+        // Used by 007
+        INTRO = None,
+        HOME = Main,
+        PRESET = Presets,
+        FULL = FullMenu,
+        EXTF = ExtendedFunction,
     }
 
     /// <summary>

@@ -42,6 +42,10 @@ namespace PRIRORA.NetworkTypes
     [Description("Pyramix")]
     PyramixMcu = 9,
     ProToolsHUI = ProToolsHui,
+    // Used by 007: ClickActive is the UF8 display's state before any layer arrives
+    Clear = None,
+    DawLayoutPlugin = PluginMixer,
+    ClickActive = 15,
   };
 
   /// <summary>

@@ -11,7 +11,9 @@ namespace PRIRORA.NetworkTypes
     /// Zero is off, so an unset value shows no overload.
     /// </summary>
     NoOverloadDisplay = 0,
-    OverloadDisplay = 1
+    OverloadDisplay = 1,
+    // Used by 029
+    PeakTilDismissed = OverloadDisplay,
   };
 
   /// <summary>

@@ -172,7 +172,9 @@ namespace PRIRORA.NetworkTypes
     PostPre,
     Mute,
     Text,
-    SubModeSpecific
+    SubModeSpecific,
+    // Used by 007
+    LowBarChart = Off,
   };
 
   /// <summary>
@@ -185,7 +187,9 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     Normal = 0,
     ChannelMode,
-    PluginMode
+    PluginMode,
+    // Used by 007
+    Sip1 = Normal,
   };
 
   /// <summary>
@@ -198,7 +202,9 @@ namespace PRIRORA.NetworkTypes
     /// Zero places the meter on the left by default.
     /// </summary>
     MeterOnLeft = 0,
-    MeterOnRight
+    MeterOnRight,
+    // Used by 007
+    Sip1 = MeterOnLeft,
   };
 
   /// <summary>
@@ -210,6 +216,8 @@ namespace PRIRORA.NetworkTypes
     /// ChannelStrip is the default at zero.
     /// </summary>
     ChannelStrip = 0,
-    BusComp
+    BusComp,
+    // Used by 007
+    AdjustableWidth = ChannelStrip,
   };
 }

@@ -24,7 +24,7 @@ namespace PRIRORA.NetworkTypes
     FastPulse = 7,
     Blinking = Flash,
     DIM = Dim,
-    Flashing = Flash,
+    Flashing = Pulse,
     LedBlinking = Flash,
     LedOff = Off,
     LedOn = On,
@@ -44,5 +44,12 @@ namespace PRIRORA.NetworkTypes
     // Used by 017
     FlashSlow = Flash,
     LedStatusSolid = On,
+    // Used by 029 (Blink is Flash; Flashing, above, is Pulse as TileLed sends it)
+    BYPASS = Off,
+    Colour0 = Off,
+    Steady = On,
+    Blink = Flash,
+    BlinkFast = FastFlash,
+    FlashingFast = FastPulse,
   };
 }

@@ -17,5 +17,7 @@ namespace PRIRORA.NetworkTypes
     BarText, // dynamic bar graph no text, main LED only
     Text,    // text labelling only, main LED off
     AutoStatus, // Glance at panel - clear status
+    // Used by 007
+    LowString = Text,
   };
 }

@@ -74,6 +74,9 @@ namespace PRIRORA.NetworkTypes
     InputValidityAny = InputValid,
     // Used by 031: a read-only function takes no input.
     ReadOnly = InputInvalid,
+    // Used by 029
+    PrepareRequired = InputValid,
+    Unprepared = InputInvalid,
   };
 
   /// <summary>
@@ -112,6 +115,10 @@ namespace PRIRORA.NetworkTypes
     ReadOnly = 4,
     // Used by 017
     OutputValidityAny = OutputValid,
+    // Used by 007 and 029
+    True = OutputValid,
+    PrepareRequired = OutputValid,
+    Unprepared = OutputInvalid,
   };
 
 }

@@ -53,6 +53,12 @@ namespace PRIRORA.NetworkTypes
         // Used by 017: a latching switch's change of state; Idle is no event.
         Toggle = 13,
         Idle = NotSet,
+        // Used by 029: LongPress and DoubleClick are new events of the test switches
+        Activated = Press,
+        Deactivated = Release,
+        Push = Press,
+        LongPress = 14,
+        DoubleClick = 15,
     }
 }
 

@@ -28,6 +28,9 @@ namespace PRIRORA.NetworkTypes
         // reached after the inactivity time.
         Disabled = Off,
         ScreenSaver = On,
+        // Used by 007
+        Active = On,
+        SCREEN_SAVER_ACTIVE = On,
     }
 
     [Obfuscation( Exclude = true )]

@@ -22,7 +22,7 @@ namespace PRIRORA.AssignerLib
             string name,
             AssignerRegularity regularity,
             int regular,
-            int index)
+            int index = 0)
             : this(new ControlId(name, regularity, regular, index))
         { }
 

@@ -41,7 +41,7 @@ namespace PRIRORA.AssignerLib
             m_maxLegendLength = maxLegendLength;
         }
         public LegendOrLabelEventAssignerControl(
-            string name, AssignerRegularity regularity, int regular, int index, int? maxLegendLength = null)
+            string name, AssignerRegularity regularity, int regular, int index = 0, int? maxLegendLength = null)
             : this(new ControlId(name, regularity, regular, index), maxLegendLength)
         { }
 

@@ -11,13 +11,12 @@ using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.DeviceManagement.IO.Screen;
 using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using PRIRORA.RalneRen.Hibernation;
 using PRIRORA.ValdaRio;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
-using TileInformationAssignerFunction = PRIRORA.DisplayUtils.TileInformationAssignerFunction;
 
 #endregion
 
@@ -36,7 +35,7 @@ namespace PRIRORA.DeviceManagement
         /// <summary>
         /// Sends the list of tile information to displays, and only when it changes.
         /// </summary>
-        private readonly TileInformationAssignerFunction m_tileInfoFunction = new TileInformationAssignerFunction("Tile Information", AssignerRegularity.ONCHANGE, 0, 0);
+        private readonly TileInformationAssignerFunction m_tileInfoFunction = new TileInformationAssignerFunction("Tile Information", AssignerRegularity.NotSet, 0, 0);
 
         // Surface tiles.
         private readonly object m_tilesLockObj = new object();
@@ -378,6 +377,14 @@ namespace PRIRORA.DeviceManagement
             }
 
             DisplayCalibrationStateChanged( isOn );
+        }
+
+        /// <summary>
+        /// Keeps the physical ranges a tile's fader calibration found, by tile serial, so the tile
+        /// can use them again when it reconnects. The base keeps none.
+        /// </summary>
+        public virtual void StoreFaderCalibrationForTile(string tileSerial, List<IO.Faders.FaderController> faderControllers)
+        {
         }
 
         protected virtual void DisplayCalibrationStateChanged( bool isOn )
@@ -784,12 +791,12 @@ namespace PRIRORA.DeviceManagement
         internal sealed class UpdateListFunction : AssignerFunction
         {
             internal UpdateListFunction()
-                : base("TileFirmwareVersionData", AssignerRegularity.ONCHANGE, 0, 0,
+                : base("TileFirmwareVersionData", AssignerRegularity.NotSet, 0, 0,
                     DisplayAs.FIRMWARE_VERSION_LIST)
             {
             }
 
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
             }
         }
@@ -967,7 +974,7 @@ namespace PRIRORA.DeviceManagement
             private readonly PriroraDeviceManager m_tileManager;
 
             public DoUpdateFirmwareFunction(PriroraDeviceManager tileManager)
-                : base("TileFirmwareUpdate", AssignerRegularity.ONCHANGE, 0, 0, DisplayAs.PROGRESS_POPUP)
+                : base("TileFirmwareUpdate", AssignerRegularity.NotSet, 0, 0, DisplayAs.PROGRESS_POPUP)
             {
                 m_tileManager = tileManager;
             }
@@ -983,7 +990,7 @@ namespace PRIRORA.DeviceManagement
             /// Only an int list is acted on, and its first element is the tile ID. Any other
             /// argument type is ignored.
             /// </summary>
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
                 var integerList = e as IntListValueEventArgs;
 
@@ -1151,7 +1158,7 @@ namespace PRIRORA.DeviceManagement
             /// </summary>
             internal void SendFlash(byte code)
             {
-                var tileMsg = TxMessage.Allocate((byte)Msg.TILE_SET_FLASH_HIGHLIGHT);
+                var tileMsg = TxMessage.Allocate((byte)MessageCodes.USB_DO_FLASH);
                 tileMsg.AddByte(code);
                 tileMsg.End();
                 Connection.Send(tileMsg);

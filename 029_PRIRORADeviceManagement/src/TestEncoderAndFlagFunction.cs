@@ -85,7 +85,7 @@ namespace PRIRORA.DeviceManagement
             SendToDisplays(new RealValueEventArgs(initialPosition));
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             {
                 var value = e as RealValueEventArgs;

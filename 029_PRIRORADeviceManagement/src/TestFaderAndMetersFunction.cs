@@ -19,7 +19,7 @@ namespace PRIRORA.DeviceManagement
             {
             }
 
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
                 TileTestFunction.s_trace.TraceEvent(
                     System.Diagnostics.TraceEventType.Error,
@@ -95,7 +95,7 @@ namespace PRIRORA.DeviceManagement
             m_faderPercentageFunction = new ReadonlyRealAssignerFunction(name + ".Percentage", regularity, regular, index, DisplayAs.PercentageValue, 0, 0, 100, new[] { "Test", "TestFaderPercent"});
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Soak mode is driven by the timer instead of by input, so fader and touch events are
             // dropped.
@@ -324,7 +324,7 @@ namespace PRIRORA.DeviceManagement
             // ReSharper disable once UnusedVariable
             SoakModeFaderMoveCount function = new SoakModeFaderMoveCount(
                 "SoakModeFaderMoveCount",
-                AssignerRegularity.Network,
+                AssignerRegularity.NotSet,
                 0,
                 0);
         }

@@ -27,7 +27,7 @@ namespace PRIRORA.DeviceManagement
             m_soakTimer = new Timer(SoakTimerCallback);
             // Timer is created stopped; it only runs in soak mode.
             m_soakTimer.Change(-1, -1);
-            EventAssignerControl control = new EventAssignerControl("TileTestModeMonitor", AssignerRegularity.Network, 0, 0);
+            EventAssignerControl control = new EventAssignerControl("TileTestModeMonitor", AssignerRegularity.NotSet, 0, 0);
             control.DisplayChanged += TestModeChanged;
         }
 

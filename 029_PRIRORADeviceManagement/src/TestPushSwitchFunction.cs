@@ -31,7 +31,7 @@ namespace PRIRORA.DeviceManagement
             SendArgs(m_on);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             SwitchValueEventArgs value = e as SwitchValueEventArgs;
             if (value == null)

@@ -54,7 +54,7 @@ namespace PRIRORA.DeviceManagement
 			}
 		}
 
-		protected override void Input(ValueEventArgs e)
+		protected internal override void Input(ValueEventArgs e)
 		{
 			var args = e as SwitchValueEventArgs;
 			if (args is null)

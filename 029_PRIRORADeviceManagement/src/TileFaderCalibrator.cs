@@ -6,6 +6,7 @@ using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.Severity;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.DeviceManagement
 {
@@ -204,7 +205,7 @@ namespace PRIRORA.DeviceManagement
 
         private void StartFaderTouchCalibration()
         {
-            TxMessage msg = TxMessage.Allocate((byte)MessageType.StartFaderTouchCalibration);
+            TxMessage msg = TxMessage.Allocate((byte)MessageCodes.USB_START_FADER_TOUCH_CALIBRATION);
             msg.End();
 
             m_priroraDevice.QueueForSend("StartFaderTouchCalibration", msg, false);

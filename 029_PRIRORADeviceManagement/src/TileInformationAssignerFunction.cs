@@ -23,7 +23,7 @@ namespace PRIRORA.DeviceManagement
 				DisplayAs.Custom)
 		{ }
 
-		protected override void Input(ValueEventArgs e)
+		protected internal override void Input(ValueEventArgs e)
 		{
 			// Any input routed here is treated as an error rather than ignored.
 			throw new NotSupportedException();

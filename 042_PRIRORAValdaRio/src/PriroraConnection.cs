@@ -399,6 +399,32 @@ namespace PRIRORA.ValdaRio
             }
         }
 
+        /// <summary>
+        /// Sends several messages as one transfer, their frames back to back.
+        /// </summary>
+        /// <returns>True if all the data was sent; otherwise false.</returns>
+        public bool SendMessages(IReadOnlyList<TxMessage> txMessages)
+        {
+            var bytes = new List<byte>();
+            foreach (var txMessage in txMessages)
+            {
+                for (int i = 0; i < txMessage.Length; i++)
+                {
+                    bytes.Add(txMessage.Buffer[i]);
+                }
+            }
+
+            lock (m_writeLock)
+            {
+                if (!this.ConnectionOpen)
+                {
+                    s_trace.TraceEvent(TraceEventType.Error, 0, "Cannot send messages via unopened device " + DeviceCommunication.Identifier + ".");
+                    return false;
+                }
+                return SendBytes(bytes.ToArray(), (uint)bytes.Count);
+            }
+        }
+
         private bool SendBytes(byte[] bytes, uint numBytes)
         {
             try

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.DeviceManagement;
-using PriroraTempest;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.EvratixDisplay
 {
@@ -119,7 +119,7 @@ namespace PRIRORA.EvratixDisplay
                 // divide baseAddress by 2 because the pixel data is in 16 bit colour
                 UInt32 baseAddress = offset + imagePointer / 2;
 
-                TxMessage message = TxMessage.Allocate(Display.CmdBlockWrite);
+                TxMessage message = TxMessage.Allocate(MessageCodes.USB_SEND_16BIT_RGB_BMP_BLOCK);
                 message.AddUInt(baseAddress);
 
                 for(int i = 0; i < length; ++i, ++imagePointer, --remainingLength)
@@ -152,9 +152,9 @@ namespace PRIRORA.EvratixDisplay
 
         private void DrawBitmaptoDisplay(Byte x, Byte y, Byte screenIndex, LgxStoredImage lgxStoredImage)
         {
-            TxMessage message = TxMessage.Allocate(Display.CmdNoContent);
+            TxMessage message = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
 
-            message.AddByte((Byte) Display.ECommand.DrawImageToFrameBuffer);
+            message.AddByte((Byte) NcGraphicsMessages.DRAW_BITMAP_16BIT_SD);
             message.AddByte(screenIndex);
             message.AddByte(x);
             message.AddByte((Byte)(x + lgxStoredImage.Image.Width - 1));
@@ -175,9 +175,9 @@ namespace PRIRORA.EvratixDisplay
         {
             for (Byte i = 0; i < 4; ++i)
             {
-                TxMessage message = TxMessage.Allocate(Display.CmdNoContent);
+                TxMessage message = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
 
-                message.AddByte((Byte)Display.ECommand.DrawImageToFrameBuffer);
+                message.AddByte((Byte)NcGraphicsMessages.DRAW_BITMAP_16BIT_SD);
                 message.AddByte(i);
                 message.AddByte(0x00);
                 message.AddByte(0x7f);

@@ -1,4 +1,3 @@
-using PRIRORA.Common;
 using NetworkTypes = PRIRORA.NetworkTypes;
 
 namespace PRIRORA.EvratixDisplay

@@ -1,4 +1,3 @@
-using PRIRORA.Common;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 
 namespace PRIRORA.EvratixDisplay
@@ -7,7 +6,8 @@ namespace PRIRORA.EvratixDisplay
     {
         /// <summary>
         /// Returns the processing order to draw, and through the out flag reports whether the
-        /// routing type is a stereo variant. Each mono/stereo pair maps to the same order.
+        /// routing type is a stereo variant. Each mono/stereo pair maps to the same order: routing
+        /// type N a (mono) and N b (stereo) draw the Nth order of NcUc1GraphicsRoutingOrder.
         /// </summary>
         public static NcUc1GraphicsRoutingOrder ToNcUc1GraphicsRoutingOrder(this ChannelStripRoutingType routingType, out bool externalSidechain)
         {
@@ -15,48 +15,47 @@ namespace PRIRORA.EvratixDisplay
 
             switch (routingType)
             {
-                case ChannelStripRoutingType.FiltersEqDynamicsStereo:
-                case ChannelStripRoutingType.FiltersEqDynamicsMono:
+                case ChannelStripRoutingType.ChannelStripRoutingType_1b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_1a:
                     routingOrder = NcUc1GraphicsRoutingOrder.Filters_Eq_Dynamics;
                     break;
-                case ChannelStripRoutingType.EqFiltersDynamicsStereo:
-                case ChannelStripRoutingType.EqFiltersDynamicsMono:
+                case ChannelStripRoutingType.ChannelStripRoutingType_2b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_2a:
                     routingOrder = NcUc1GraphicsRoutingOrder.Eq_Filters_Dynamics;
                     break;
-                case ChannelStripRoutingType.DynamicsEqFiltersStereo:
-                case ChannelStripRoutingType.DynamicsEqFiltersMono:
+                case ChannelStripRoutingType.ChannelStripRoutingType_3b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_3a:
                     routingOrder = NcUc1GraphicsRoutingOrder.Dynamics_Eq_Filters;
                     break;
-                case ChannelStripRoutingType.FiltersDynamicsEqStereo:
-                case ChannelStripRoutingType.FiltersDynamicsEqMono:
+                case ChannelStripRoutingType.ChannelStripRoutingType_4b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_4a:
                     routingOrder = NcUc1GraphicsRoutingOrder.Filters_Dynamics_Eq;
                     break;
-                case ChannelStripRoutingType.FiltersSideChainDynamicsEqMono:
-                case ChannelStripRoutingType.FiltersSideChainDynamicsEqStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_5a:
+                case ChannelStripRoutingType.ChannelStripRoutingType_5b:
                     routingOrder = NcUc1GraphicsRoutingOrder.FiltersSideChain_Dynamics_Eq;
                     break;
-                case ChannelStripRoutingType.FiltersEqSideChainDynamicsMono:
-                case ChannelStripRoutingType.FiltersEqSideChainDynamicsStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_6a:
+                case ChannelStripRoutingType.ChannelStripRoutingType_6b:
                     routingOrder = NcUc1GraphicsRoutingOrder.Filters_EqSideChain_Dynamics;
                     break;
-                case ChannelStripRoutingType.EqFiltersSideChainDynamicsMono:
-                case ChannelStripRoutingType.EqFiltersSideChainDynamicsStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_7a:
+                case ChannelStripRoutingType.ChannelStripRoutingType_7b:
                     routingOrder = NcUc1GraphicsRoutingOrder.Eq_FiltersSideChain_Dynamics;
                     break;
-                case ChannelStripRoutingType.EqSideChainFiltersSideChainDynamicsMono:
-                case ChannelStripRoutingType.EqSideChainFiltersSideChainDynamicsStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_8a:
+                case ChannelStripRoutingType.ChannelStripRoutingType_8b:
                     routingOrder = NcUc1GraphicsRoutingOrder.EqSideChain_FiltersSideChain_Dynamics;
                     break;
-                case ChannelStripRoutingType.FiltersDynamicsEqSideChainMono:
-                case ChannelStripRoutingType.FiltersDynamicsEqSideChainStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_9a:
+                case ChannelStripRoutingType.ChannelStripRoutingType_9b:
                     routingOrder = NcUc1GraphicsRoutingOrder.Filters_Dynamics_EqSideChain;
                     break;
-                case ChannelStripRoutingType.DynamicsFiltersEqSideChainMono:
-                case ChannelStripRoutingType.DynamicsFiltersEqSideChainStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_10a:
+                case ChannelStripRoutingType.ChannelStripRoutingType_10b:
                     routingOrder = NcUc1GraphicsRoutingOrder.Dynamics_Filters_EqSideChain;
                     break;
-                case ChannelStripRoutingType.EqForDraw:
-                // EqForDraw and any unlisted routing type draw no order.
+                // Any unlisted routing type draws no order.
                 default:
                     routingOrder = NcUc1GraphicsRoutingOrder.None;
                     break;
@@ -67,16 +66,16 @@ namespace PRIRORA.EvratixDisplay
             // new Stereo routing type is added, it must be added to both switches.
             switch (routingType)
             {
-                case ChannelStripRoutingType.FiltersEqDynamicsStereo:
-                case ChannelStripRoutingType.EqFiltersDynamicsStereo:
-                case ChannelStripRoutingType.DynamicsEqFiltersStereo:
-                case ChannelStripRoutingType.FiltersDynamicsEqStereo:
-                case ChannelStripRoutingType.FiltersSideChainDynamicsEqStereo:
-                case ChannelStripRoutingType.FiltersEqSideChainDynamicsStereo:
-                case ChannelStripRoutingType.EqFiltersSideChainDynamicsStereo:
-                case ChannelStripRoutingType.EqSideChainFiltersSideChainDynamicsStereo:
-                case ChannelStripRoutingType.FiltersDynamicsEqSideChainStereo:
-                case ChannelStripRoutingType.DynamicsFiltersEqSideChainStereo:
+                case ChannelStripRoutingType.ChannelStripRoutingType_1b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_2b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_3b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_4b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_5b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_6b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_7b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_8b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_9b:
+                case ChannelStripRoutingType.ChannelStripRoutingType_10b:
                     externalSidechain = true;
                     break;
                 default:

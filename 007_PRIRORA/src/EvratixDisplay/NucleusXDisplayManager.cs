@@ -12,10 +12,13 @@ using System.Diagnostics;
 using System.Threading;
 using PRIRORA.NetworkTypes;
 using PRIRORA.EvratixDisplay.DisplayControls;
+using PRIRORA.LogitonixDisplay;
+using PRIRORA.LogitonixDisplay.DisplayControls;
 using Enum=System.Enum;
 using Convert=System.Convert;
 using Char=System.Char;
 using PRIRORA.AssignerLib;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.EvratixDisplay
 {
@@ -66,8 +69,8 @@ namespace PRIRORA.EvratixDisplay
         private bool m_disposed;
 
         // LCD Top Switch Assignments
-        private readonly CyrefenControlDisplayer[] m_topSwitchStateDisplayers =
-            Enumerable.Repeat((CyrefenControlDisplayer)null, NumScreens).ToArray();
+        private readonly LgxControlDisplayer[] m_topSwitchStateDisplayers =
+            Enumerable.Repeat((LgxControlDisplayer)null, NumScreens).ToArray();
 
         // LCD Low zone parameters
         private readonly ILaw[] m_barValueLaws = new ILaw[NumScreens];
@@ -339,72 +342,72 @@ namespace PRIRORA.EvratixDisplay
             m_updateInfo.Init();
 
             var ctrl = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.TestModeActive",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.TestModeActive",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl.DisplayIfValidChanged += TestModeActiveCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl);
 
             var ctrl02 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.ScreenSaverActive",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.ScreenSaverActive",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl02.DisplayIfValidChanged += ScreenSaverActiveCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl02);
 
             var ctrl03 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.LayerOption",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.LayerOption",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl03.DisplayIfValidChanged += LayerOptionCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl03);
 
             var ctrl04 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.TopMode",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.TopMode",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl04.DisplayIfValidChanged += TopModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl04);
 
             var ctrl05 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.HuiLayoutSubMode",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.HuiLayoutSubMode",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl05.DisplayIfValidChanged += HuiLayoutSubModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl05);
 
             var ctrl06 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.McuLayoutSubMode",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.McuLayoutSubMode",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl06.DisplayIfValidChanged += McuLayoutSubModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl06);
 
             var ctrl07 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.PluginLayoutSubMode",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.PluginLayoutSubMode",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl07.DisplayIfValidChanged += PluginLayoutSubModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl07);
 
             var ctrl08 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.DawDisconnected",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.DawDisconnected",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl08.DisplayIfValidChanged += DawDisconnectedCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl08);
 
             var ctrl09 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.IdentifyTile",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.IdentifyTile",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl09.DisplayIfValidChanged += IdentifyCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl09);
 
             var ctrl10 = new DisplayIfValidEventAssignerControl(
-                controlName: "Evratix.DisplayTile.Display.DimWhenMidZoneHighlightOff",
-                assignerRegularity: AssignerRegularity.NucleusX,
-                assignerRegularIndex: nucleusXRegular);
+                name: "Evratix.DisplayTile.Display.DimWhenMidZoneHighlightOff",
+                regularity: AssignerRegularity.PerNucleusXTile,
+                regular: nucleusXRegular);
             ctrl10.DisplayIfValidChanged += DimWhenMidZoneHighlightOffCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl10);
 
@@ -417,71 +420,71 @@ namespace PRIRORA.EvratixDisplay
                 var stripIndexForHandler = stripIndex;
                 var screenRegular = GetStripRegular(stripIndex, nucleusXRegular);
                 var ctrl30 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.PreOrPost",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.PreOrPost",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl30.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("PrePost", e, stripIndexForHandler, info => ref info.m_prePost);
                 priroraDevice.AddControl(ctrl30);
 
                 var ctrl31 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.TopMute",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.TopMute",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl31.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("TopMute", e, stripIndexForHandler, info => ref info.m_topMute);
                 priroraDevice.AddControl(ctrl31);
 
                 // The top string select bit comes from this displayer, which is exposed to other
                 // code, rather than from an assigner control.
-                var switchStateDisplayer = new CyrefenControlDisplayer();
+                var switchStateDisplayer = new LgxControlDisplayer();
                 m_topSwitchStateDisplayers[stripIndexForHandler] = switchStateDisplayer;
                 switchStateDisplayer.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("TopStrSel", e, stripIndexForHandler, info => ref info.m_topStrSel);
 
                 var ctrl33 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.MidZoneHighlighted",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.MidZoneHighlighted",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl33.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("MidZoneHighlighted", e, stripIndexForHandler, info => ref info.m_midZoneHighlighted);
                 priroraDevice.AddControl(ctrl33);
 
                 var ctrl34 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.Rec",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.Rec",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl34.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("Rec", e, stripIndexForHandler, info => ref info.m_rec);
                 priroraDevice.AddControl(ctrl34);
 
                 var ctrl35 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.TopZoneOn",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.TopZoneOn",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl35.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("TopZoneOn", e, stripIndexForHandler, info => ref info.m_topZoneOn);
                 priroraDevice.AddControl(ctrl35);
 
                 var ctrl36 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.MidZoneOn",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.MidZoneOn",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl36.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("MidZoneOn", e, stripIndexForHandler, info => ref info.m_midZoneOn);
                 priroraDevice.AddControl(ctrl36);
 
                 var ctrl37 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.AutoMode",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.AutoMode",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl37.DisplayIfValidChanged += (sender, e) => AutoModeUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(ctrl37);
 
                 var ctrl38 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.AutoStatus",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.AutoStatus",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl38.DisplayIfValidChanged += (sender, e) => AutoStatusUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(ctrl38);
 
@@ -495,12 +498,12 @@ namespace PRIRORA.EvratixDisplay
                     HuiMcuMeterValueUpdated, stripIndexForHandler, 1, false, true, false, null); // right only
 
                 var ctrl39 = new SignalMeterAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.HuiMcuMeter",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    index: screenRegular,
-                    instance: 0,
-                    metersRangeInfo: new IHasMeterRangeInfo[] {s_huiMcuMeterInfo, s_huiMcuMeterInfo},
-                    tileMeterDrivers: new TileMeterDriver[] {huiMcuMeterDriver0, huiMcuMeterDriver1});
+                    name: "Evratix.DisplayTile.Strip.Display.HuiMcuMeter",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    index: 0,
+                    meterRangeInfos: new IHasMeterRangeInfo[] {s_huiMcuMeterInfo, s_huiMcuMeterInfo},
+                    meterDrivers: new TileMeterDriver[] {huiMcuMeterDriver0, huiMcuMeterDriver1});
                 priroraDevice.AddControl(ctrl39);
 
                 // byte.MaxValue goes in the last driver argument on both signal legs, as the
@@ -511,12 +514,12 @@ namespace PRIRORA.EvratixDisplay
                     SignalMeterUpdated, stripIndexForHandler, 1, false, true, false, byte.MaxValue); // inhibit downward sweep
 
                 var ctrl40 = new SignalMeterAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.PluginSignalMeter",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    index: screenRegular,
-                    instance: 0,
-                    metersRangeInfo: new IHasMeterRangeInfo[] { s_signalMeterInfo, s_signalMeterInfo },
-                    tileMeterDrivers: new TileMeterDriver[] { signalMeterDriver0, signalMeterDriver1 });
+                    name: "Evratix.DisplayTile.Strip.Display.PluginSignalMeter",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    index: 0,
+                    meterRangeInfos: new IHasMeterRangeInfo[] { s_signalMeterInfo, s_signalMeterInfo },
+                    meterDrivers: new TileMeterDriver[] { signalMeterDriver0, signalMeterDriver1 });
                 priroraDevice.AddControl(ctrl40);
 
                 var dynamicsMeterDriver0 = new QuanoViaSegmentedTileMeterDriver(
@@ -527,12 +530,12 @@ namespace PRIRORA.EvratixDisplay
                     true, false, false, null);
 
                 var dynControl = new CompMeterAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.ChanStripCompMeter",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    index: screenRegular,
-                    instance: 0,
-                    metersRangeInfo: s_channelDynamicsMeterInfo,
-                    tileMeterDriver: dynamicsMeterDriver0);
+                    name: "Evratix.DisplayTile.Strip.Display.ChanStripCompMeter",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    index: 0,
+                    meterRangeInfo: s_channelDynamicsMeterInfo,
+                    meterDriver: dynamicsMeterDriver0);
                 priroraDevice.AddControl(dynControl);
   
                 var gateMeterDriver0 = new QuanoViaSegmentedTileMeterDriver(s_channelDynamicsMeterInfo.Segments,
@@ -542,97 +545,97 @@ namespace PRIRORA.EvratixDisplay
                                                 true, false, false, null);
 
                 var gateControl = new GateMeterAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.ChanStripGateMeter",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    index: screenRegular,
-                    instance: 0,
-                    metersRangeInfo: s_channelDynamicsMeterInfo,
-                    tileMeterDriver: gateMeterDriver0);
+                    name: "Evratix.DisplayTile.Strip.Display.ChanStripGateMeter",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    index: 0,
+                    meterRangeInfo: s_channelDynamicsMeterInfo,
+                    meterDriver: gateMeterDriver0);
                 priroraDevice.AddControl(gateControl);
                 
                 // This uses stripIndex and not the captured copy. It is passed as a value at
                 // construction, so the later change to the loop variable does not affect it.
                 var compMeterDriver0 = new QuanoViaPercentageTileMeterDriver(
-                    minValue: BusCompMeterMinLevel,
-                    maxValue: BusCompMeterMaxLevel,
-                    meterUpdateDelegate: BusCompMeterUpdated,
-                    index: stripIndex,
+                    zeroPercentLevel: BusCompMeterMinLevel,
+                    hundredPercentLevel: BusCompMeterMaxLevel,
+                    meterDisplayCallback: BusCompMeterUpdated,
+                    stripIndex: stripIndex,
                     leg: 0);
 
                 // The percentage driver also provides the range information, because this meter is
                 // scaled by percentage and not by segments.
                 var ctrl46 = new CompMeterAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.BusCompMeter",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    index: screenRegular,
-                    instance: 0,
-                    metersRangeInfo: compMeterDriver0,
-                    tileMeterDriver: compMeterDriver0);
+                    name: "Evratix.DisplayTile.Strip.Display.BusCompMeter",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    index: 0,
+                    meterRangeInfo: compMeterDriver0,
+                    meterDriver: compMeterDriver0);
                 priroraDevice.AddControl(ctrl46);
 
                 var ctrl48 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.LowZoneMode",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.LowZoneMode",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl48.DisplayIfValidChanged += (x, e) => LowZoneModeUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(ctrl48);
 
                 // Bar values need prepare data, which carries the law and display mode, before the
                 // values can be scaled, so this control listens to both events.
                 var barValueCtrl = new EventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.LowBarValue",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.LowBarValue",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 barValueCtrl.PrepareChanged += (sender, e) => LowBarValuePrepared(e, stripIndexForHandler);
                 barValueCtrl.DisplayChanged += (sender, e) => LowBarValueUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(barValueCtrl);
 
                 var ctrl52 = new LegendOrLabelEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.TopString",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular,
-                    maxStringLength: TopStringMaxLength);
+                    name: "Evratix.DisplayTile.Strip.Display.TopString",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    maxLegendLength: TopStringMaxLength);
                 ctrl52.LegendOrLabelChanged +=
                     (x, e) => UpdateStringArrayValue("TopString", e, stripIndexForHandler, info => ref info.m_topStringValues);
                 priroraDevice.AddControl(ctrl52);
 
                 var ctrl53 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.TrackName",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.TrackName",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl53.DisplayIfValidChanged +=
                     (x, e) => UpdateStringArrayValue("TrackName", e, stripIndexForHandler, info => ref info.m_trackNameValues);
                 priroraDevice.AddControl(ctrl53);
 
-                var ctrl54 = new CyrefenLabelControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.FaderGainString",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular,
-                    assemblePrefix: true);
+                var ctrl54 = new LgxLabelControl(
+                    name: "Evratix.DisplayTile.Strip.Display.FaderGainString",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular,
+                    splitOutDbUnits: true);
                 ctrl54.TextValueUpdated += (x, e) => UpdateStringArrayValue("FaderGainString", e, stripIndexForHandler, info => ref info.m_faderGainStringValues);
                 ctrl54.DbFlagUpdated += (x, e) => UpdateBitfieldValue("FaderGainDbFlag", e, stripIndexForHandler, info => ref info.m_dbLabelOn);
                 priroraDevice.AddControl(ctrl54);
 
                 var ctrl57 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.LowString",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.LowString",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 // Low string accepts text only. Channel slot also accepts integer args, turned
                 // into display text.
                 ctrl57.DisplayIfValidChanged += (x, e) => UpdateStringArrayValue("LowString", e, stripIndexForHandler, info => ref info.m_lowStringValues, false);
                 priroraDevice.AddControl(ctrl57);
 
                 var ctrl58 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.ChanSlot",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.ChanSlot",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl58.DisplayIfValidChanged += (x, e) => UpdateStringArrayValue("ChanSlotString", e, stripIndexForHandler, info => ref info.m_chanSlotStringValues, true);
                 priroraDevice.AddControl(ctrl58);
 
                 var ctrl59 = new DisplayIfValidEventAssignerControl(
-                    controlName: "Evratix.DisplayTile.Strip.Display.ChannelTypeText",
-                    assignerRegularity: AssignerRegularity.ChannelStrip,
-                    assignerRegularIndex: screenRegular);
+                    name: "Evratix.DisplayTile.Strip.Display.ChannelTypeText",
+                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    regular: screenRegular);
                 ctrl59.DisplayIfValidChanged += (x, e) => UpdateStringArrayValue("ChannelTypeText", e, stripIndexForHandler, info => ref info.m_chanTypeStringValues);
                     priroraDevice.AddControl(ctrl59);
             }
@@ -664,11 +667,11 @@ namespace PRIRORA.EvratixDisplay
         }
 
         /// <summary>
-        /// Obtain a CyrefenControlDisplayer corresponding to the Top Switch Controls of a particular strip
+        /// Obtain a LgxControlDisplayer corresponding to the Top Switch Controls of a particular strip
         /// </summary>
         /// <param name="strip">The physical strip (0-7) as it appears on NucleusX</param>
-        /// <returns>The CyrefenControlDisplayer instance, or null if the index is invalid</returns>
-        public CyrefenControlDisplayer GetTopSwitchStateDisplayer(int strip)
+        /// <returns>The LgxControlDisplayer instance, or null if the index is invalid</returns>
+        public LgxControlDisplayer GetTopSwitchStateDisplayer(int strip)
         {
             if ((strip < 0) || (strip >= m_topSwitchStateDisplayers.Length))
             {
@@ -713,9 +716,9 @@ namespace PRIRORA.EvratixDisplay
         {
             PriroraAssert.Assert(stripIndex >= 0);
             PriroraAssert.Assert(stripIndex < NumScreens);
-            return (nucleusXRegular - AssignerRegularityHelper.Min(AssignerRegularity.NucleusX)) * NumScreens
+            return (nucleusXRegular - AssignerRegularityHelper.Min(AssignerRegularity.PerNucleusXTile)) * NumScreens
                    + stripIndex
-                   + AssignerRegularityHelper.Min(AssignerRegularity.ChannelStrip);
+                   + AssignerRegularityHelper.Min(AssignerRegularity.PerPluginMixerChannelStripSlot);
         }
 
         /// <summary>
@@ -2046,17 +2049,17 @@ namespace PRIRORA.EvratixDisplay
             else if (layerOption == LayerOption.ClickActive)
             {
                 layoutMode = NcUf8GraphicsLayoutMode.Message;
-                subMode = (byte) NcUf8GraphicsLayoutModeMessage.ViaMode;
+                subMode = (byte) NcGraphicsMessageLayoutSubMode.WaitingForConfig;
             }
             else if (layerOption == LayerOption.Clear)
             {
                 layoutMode = NcUf8GraphicsLayoutMode.Message;
-                subMode = (byte) NcUf8GraphicsLayoutModeMessage.Clear;
+                subMode = (byte) NcGraphicsMessageLayoutSubMode.LayerSetToNone;
             }
             else if (dawDisconnected)
             {
                 layoutMode = NcUf8GraphicsLayoutMode.Message;
-                subMode = (byte) NcUf8GraphicsLayoutModeMessage.DawDisconnected;
+                subMode = (byte) NcGraphicsMessageLayoutSubMode.WaitingForDaw;
             }
             else if (LayerOptionEx.IsHuiBased(layerOption))
             {
@@ -2080,12 +2083,12 @@ namespace PRIRORA.EvratixDisplay
                 subMode = 0;
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.Layout);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_LAYOUT_MODE);
             txMsg.AddByte((byte)layoutMode);
             txMsg.AddByte(subMode);
             txMsg.End();
-            m_priroraDevice.QueueForSend($"GraphicsObject {nameof(NucleusXDisplayMessageType.Layout)}", txMsg);
+            m_priroraDevice.QueueForSend($"GraphicsObject {nameof(NcUf8GraphicsObject.GOBJ_LAYOUT_MODE)}", txMsg);
         }
 
         public void SendGraphicsTopMode(NcGraphicsTopMode topMode)
@@ -2096,11 +2099,11 @@ namespace PRIRORA.EvratixDisplay
                 "Updating Topmode to {0}",
                 topMode);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.TopMode);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TOP_MODE);
             txMsg.AddByte((byte)topMode);
             txMsg.End();
-            m_priroraDevice.QueueForSend($"GraphicsObject {nameof(NucleusXDisplayMessageType.TopMode)}", txMsg);
+            m_priroraDevice.QueueForSend($"GraphicsObject {nameof(NcUf8GraphicsObject.GOBJ_TOP_MODE)}", txMsg);
         }
 
         public void SendGraphicsTopPrePost(byte prePostBitmask)
@@ -2111,8 +2114,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating Top pre/post bitmask to {0}",
                 prePostBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.TopPreOrPost);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TOP_PRE_POST);
             txMsg.AddByte(prePostBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_TOP_PRE_POST", txMsg);
@@ -2126,8 +2129,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating Top mute bitmask to {0}",
                 topMuteBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.TopMute);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TOP_MUTE);
             txMsg.AddByte(topMuteBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_TOP_MUTE", txMsg);
@@ -2141,8 +2144,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating Top string sel bitmask to {0}",
                 topStrSelBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.TopStrSel);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TOP_STR_SEL);
             txMsg.AddByte(topStrSelBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_TOP_STR_SEL", txMsg);
@@ -2159,8 +2162,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating Mid zone active state to {0}",
                 midZoneHighlightedBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.MidZoneActive);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_MID_ZONE_ACTIVE);
             txMsg.AddByte(midZoneHighlightedBitmask);
             txMsg.AddByte(dimWhenMidZoneHighlightOff ? (byte)1 : (byte)0);
             txMsg.End();
@@ -2175,8 +2178,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating Rec to {0}",
                 recBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.Rec);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_REC);
             txMsg.AddByte(recBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_REC", txMsg);
@@ -2190,8 +2193,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating TopZoneOn to {0}",
                 topZoneOnBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.TopZoneOn);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TOP_ZONE_ON);
             txMsg.AddByte(topZoneOnBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_TOP_ZONE_ON", txMsg);
@@ -2205,8 +2208,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating MidZoneOn to {0}",
                 midZoneOnBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.MidZoneOn);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_MID_ZONE_ON);
             txMsg.AddByte(midZoneOnBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_MID_ZONE_ON", txMsg);
@@ -2220,8 +2223,8 @@ namespace PRIRORA.EvratixDisplay
                 "Updating dBLabelOn to {0}",
                 dbLabelOnBitmask);
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.DbLabelOn);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_DB_LABEL_ON);
             txMsg.AddByte(dbLabelOnBitmask);
             txMsg.End();
             m_priroraDevice.QueueForSend("GraphicsObject GOBJ_DB_LABEL_ON", txMsg);
@@ -2232,8 +2235,8 @@ namespace PRIRORA.EvratixDisplay
         /// </summary>
         public void SendAutoModeValues(NcGraphicsAutoMode[] autoModeValues)
         {
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetAutoMode);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_AUTO_MODE);
             foreach (var m in autoModeValues)
             {
                 txMsg.AddByte((byte)m);
@@ -2244,8 +2247,8 @@ namespace PRIRORA.EvratixDisplay
 
         public void SendAutoStatusValues(NcGraphicsAutoStatus[] autoStatusValues)
         {
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetAutoStatus);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_AUTO_STATUS);
             foreach (var m in autoStatusValues)
             {
                 txMsg.AddByte((byte)m);
@@ -2261,8 +2264,8 @@ namespace PRIRORA.EvratixDisplay
         {
             PriroraAssert.Assert(meterValues.Length == (NumScreens * 2), "Invalid number of meter values");
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.MeterData);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_METER_DATA);
             foreach (var meterValue in meterValues)
             {
                 txMsg.AddByte(meterValue);
@@ -2275,8 +2278,8 @@ namespace PRIRORA.EvratixDisplay
         {
             PriroraAssert.Assert(meterPeaks.Length == (NumScreens * 2), "Invalid number of meter peak values");
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.MeterPeak);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_METER_PEAK);
             foreach (var meterPeak in meterPeaks)
             {
                 txMsg.AddByte(meterPeak);
@@ -2289,8 +2292,8 @@ namespace PRIRORA.EvratixDisplay
         {
             PriroraAssert.Assert(meterValues.Length == NumScreens, "Invalid number of comp meter values");
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.CompMeterData);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_COMP_METER_DATA);
             foreach (var meterValue in meterValues)
             {
                 txMsg.AddByte(meterValue);
@@ -2303,8 +2306,8 @@ namespace PRIRORA.EvratixDisplay
         {
             PriroraAssert.Assert(meterValues.Length == NumScreens, "Invalid number of gate meter values");
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.GateMeterData);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_GATE_METER_DATA);
             foreach (var meterValue in meterValues)
             {
                 txMsg.AddByte(meterValue);
@@ -2328,8 +2331,8 @@ namespace PRIRORA.EvratixDisplay
                     lowZoneModes[stripIndex].ToNcUf8GraphicsLowZoneMode(barDisplayModes[stripIndex]);
             }
             
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetLowZoneMode);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_LOW_ZONE_MODE);
             foreach (var m in cumulativeLowZoneModes)
             {
                 txMsg.AddByte((byte)m);
@@ -2345,8 +2348,8 @@ namespace PRIRORA.EvratixDisplay
         {
             PriroraAssert.Assert(lowBarValues.Length == NumScreens, "Invalid number of low bar values");
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetLowBarValue);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_LOWBAR_DATA);
             foreach (var p in lowBarValues)
             {
                 txMsg.AddUShort(p);
@@ -2369,8 +2372,8 @@ namespace PRIRORA.EvratixDisplay
                 text = text.Truncate(TopStringMaxLength);
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetTopString);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TOP_STRING);
             txMsg.AddByte(screenIndex);
             foreach (Char c in text.ToCharArray())
             {
@@ -2393,8 +2396,8 @@ namespace PRIRORA.EvratixDisplay
                 trackName = trackName.Truncate(TrackNameMaxLength);
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetTrackName);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_TRK_NAME);
             txMsg.AddByte(screenIndex);
             foreach (Char c in trackName.ToCharArray())
             {
@@ -2417,8 +2420,8 @@ namespace PRIRORA.EvratixDisplay
                 faderGainText = faderGainText.Truncate(FaderGainStringMaxLength);
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetFaderDb);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_FADER_DB);
             txMsg.AddByte(screenIndex);
             foreach (var c in faderGainText.ToCharArray())
             {
@@ -2441,8 +2444,8 @@ namespace PRIRORA.EvratixDisplay
                 lowZoneText = lowZoneText.Truncate(LowStringMaxLength);
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetLowStr);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_LOW_STR);
             txMsg.AddByte(screenIndex);
             foreach (Char c in lowZoneText.ToCharArray())
             {
@@ -2465,8 +2468,8 @@ namespace PRIRORA.EvratixDisplay
                 chanSlotString = chanSlotString.Truncate(ChanSlotStringMaxLength);
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetChanSlot);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_CHAN_SLOT_STR);
             txMsg.AddByte(screenIndex);
             foreach (char c in chanSlotString.ToCharArray())
             {
@@ -2489,8 +2492,8 @@ namespace PRIRORA.EvratixDisplay
                 chanTypeString = chanTypeString.Truncate(ChannelTypeStringMaxLength);
             }
 
-            var txMsg = TxMessage.Allocate((byte)AssignerGroup.NucleusXGraphicsSubProtocol);
-            txMsg.AddByte((byte)NucleusXDisplayMessageType.SetChanType);
+            var txMsg = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
+            txMsg.AddByte((byte)NcUf8GraphicsObject.GOBJ_CHAN_TYPE_STR);
             txMsg.AddByte(screenIndex);
             foreach (char c in chanTypeString.ToCharArray())
             {

@@ -1,14 +1,12 @@
 using System;
 using System.Diagnostics;
 using PRIRORA.DeviceManagement;
-using PriroraTempest;
-using TalbeVik;
-using PRIRORA.Common;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.EvratixDisplay
 {
@@ -53,8 +51,8 @@ namespace PRIRORA.EvratixDisplay
 
         public void SetGraphicObject(Byte objectId, Boolean enabled)
         {
-            TxMessage message = TxMessage.Allocate(Display.CmdNoContent);
-            message.AddByte((Byte)Display.ECommand.SetGraphicObject);
+            TxMessage message = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
+            message.AddByte((Byte)NcGraphicsMessages.SET_GRAPHIC_OBJECT_PARAMETERS);
             message.AddByte(objectId);
             message.AddByte(enabled ? (Byte)1 : (Byte)0);
             message.End();
@@ -112,8 +110,8 @@ namespace PRIRORA.EvratixDisplay
         /// </summary>
         public void DrawBox(Byte x, Byte y, Byte width, Byte height, ushort lgxColour, String msgKey)
         {
-            TxMessage message = TxMessage.Allocate(Display.CmdNoContent);
-            message.AddByte((Byte)Display.ECommand.DrawRectToFrameBuffer);
+            TxMessage message = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
+            message.AddByte((Byte)NcGraphicsMessages.DRAW_BOX_SD);
             message.AddByte(m_DisplayIndex);
             message.AddByte(x); // x1
             message.AddByte((Byte)(x + width - 1)); // x2
@@ -140,8 +138,8 @@ namespace PRIRORA.EvratixDisplay
             // turn rather than sharing one queue slot.
             String messageKey = string.Format("SetColour{0}{1}{2}", m_DisplayIndex, colour, EnvironmentEx.TickCount64);
 
-            TxMessage message = TxMessage.Allocate(Display.CmdNoContent);
-            message.AddByte((Byte)Display.ECommand.SetScreenColorToFrameBuffer);
+            TxMessage message = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
+            message.AddByte((Byte)NcGraphicsMessages.SET_COLOUR_16BIT_DEPTH);
             message.AddByte(m_DisplayIndex);
             message.AddUShort(colour);
             message.End();
@@ -159,8 +157,8 @@ namespace PRIRORA.EvratixDisplay
             // The key includes the tick count so that each text draw is queued separately.
             String messageKey = String.Format("DrawText{0}{1}", m_DisplayIndex, EnvironmentEx.TickCount64);
 
-            TxMessage message = TxMessage.Allocate(Display.CmdNoContent);
-            message.AddByte((Byte)Display.ECommand.DrawTextToFrameBuffer);
+            TxMessage message = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
+            message.AddByte((Byte)NcGraphicsMessages.DRAW_TEXT_SD);
             message.AddByte(m_DisplayIndex);
             message.AddByte((Byte)font);
             message.AddByte(x);

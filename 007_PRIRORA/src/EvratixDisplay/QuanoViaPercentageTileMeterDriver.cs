@@ -1,6 +1,6 @@
 using System;
 using PRIRORA.DeviceManagement;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Ranges;
 

@@ -4,6 +4,7 @@ namespace PRIRORA.LogitonixDisplay
 	using System.Diagnostics;
 	using Severity;
 	using NetworkTypes;
+	using EvratixDisplay;
 
 	public static class NcUf8GraphicsLowZoneModeHelpers
 	{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using PRIRORA.AssignerLib;
-using PRIRORA.AssignerLib.TestExplorer;
 using PRIRORA.DeviceManagement.IO;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.NetworkTypes;

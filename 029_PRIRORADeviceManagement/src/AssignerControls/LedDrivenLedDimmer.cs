@@ -19,8 +19,11 @@ namespace PRIRORA.DeviceManagement.AssignerControls
         public double BrightnessFraction { get; private set; } = 1;
         public event EventHandler BrightnessFractionChanged;
 
-        public LedDrivenLedDimmer(string controlName, AssignerRegularity controlRegularity, int controlRegular, int controlIndex,
-                                  double brightnessFraction)
+        /// <summary>
+        /// Without a fraction the dimmer takes 0.2, the dim factor the tiles give their dimmers.
+        /// </summary>
+        public LedDrivenLedDimmer(string controlName, AssignerRegularity controlRegularity, int controlRegular, int controlIndex = 0,
+                                  double brightnessFraction = 0.2)
         {
             m_brightnessFractionWhenDimming = brightnessFraction;
             var ledDrivenDimmer = new DisplayIfValidEventAssignerControl(controlName, controlRegularity, controlRegular, controlIndex);

@@ -94,7 +94,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
 
             foreach (TileMeterDriver curMeterDriver in m_meterDrivers)
             {
-                curMeterDriver.ConfigureForUpdateMode(ManualMeterDisplayMode ? TileMeterDriver.TileMeterUpdateMode.Manual : TileMeterDriver.TileMeterUpdateMode.OpenGL);
+                curMeterDriver.ConfigureForUpdateMode(ManualMeterDisplayMode ? TileMeterDriver.TileMeterUpdateMode.Sporadic : TileMeterDriver.TileMeterUpdateMode.Continuous);
                 switch (e.DisplayAs)
                 {
                     case DisplayAs.ReductionMeter:

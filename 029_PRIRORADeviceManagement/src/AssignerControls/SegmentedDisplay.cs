@@ -88,7 +88,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
         {
             // The law is rebuilt on every prepare so test mode maps the current parameter range
             // onto 0 to the total segment count.
-            m_testModeLaw = LawBuilder.MakeMeALaw(e, P1: m_numTotalSegments);
+            m_testModeLaw = LawBuilder.MakeMeALaw(e, maxControlPosition: m_numTotalSegments);
             // Stays false until the first prepare arrives, so values sent before that are dropped.
             m_isOutputValid = e.OutputValid != OutputValidity.Invalid;
 

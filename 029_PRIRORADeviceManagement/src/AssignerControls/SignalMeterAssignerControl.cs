@@ -20,7 +20,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
         /// step uses the whole time since the Stopwatch epoch and reaches the target at once.
         /// </summary>
         private long m_lastUpdate;
-        private const MeterDisplayType DisplayType = MeterDisplayType.HorizontalBar;
+        private const MeterDisplayType DisplayType = MeterDisplayType.SignalSmall;
 
         /// <summary>
         /// One entry per meter leg, parallel to the meter drivers, so index ii in UpdateLevel
@@ -260,8 +260,8 @@ namespace PRIRORA.DeviceManagement.AssignerControls
                     m_lastUpdate = timeStamp;
 
                     var rising = level >= levelInfo.dBLevel;
-                    var rate = rising ? MeterTableScale.GetScaledDeltaDb(true, levelInfo.dBLevel, MeterDisplayType.HorizontalBar) 
-                                      : MeterTableScale.GetScaledDeltaDb(false, levelInfo.dBLevel, MeterDisplayType.HorizontalBar);
+                    var rate = rising ? MeterTableScale.GetScaledDeltaDb(true, levelInfo.dBLevel, MeterDisplayType.SignalSmall) 
+                                      : MeterTableScale.GetScaledDeltaDb(false, levelInfo.dBLevel, MeterDisplayType.SignalSmall);
                     // The table gives a dB rate scaled by the level, so it is multiplied by
                     // elapsed seconds; e.g. a rate of 20 over 0.05 s gives a 1 dB step.
                     rate *= secondsSinceLastUpdate;

@@ -16,7 +16,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
             string name,
             AssignerRegularity regularity,
             int regular,
-            int index,
+            int index = 0,
             bool splitOutDbUnits = false,
             int? desiredMaxChars = null
         ) : base(name, regularity, regular, index)
@@ -55,7 +55,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
             // after a valid prepare.
             if (this.m_prepareArgs.OutputValid == OutputValidity.Valid)
             {
-                DisplayStrings.ValueDisplayText valueDisplayText = this.m_valueDisplayStringGenerator.BuildValueDisplayString(args, this.m_prepareArgs, this.m_desiredMaxChars, null, false);
+                DisplayUtils.DisplayStrings.ValueDisplayText valueDisplayText = this.m_valueDisplayStringGenerator.BuildValueDisplayString(args, this.m_prepareArgs, this.m_desiredMaxChars, null, false);
                 bool useValueTextOnly = false;
                 if (this.m_splitOutDbUnits)
                 {

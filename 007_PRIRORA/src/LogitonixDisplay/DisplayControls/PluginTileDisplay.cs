@@ -4,6 +4,7 @@ using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.DisplayUtils.DisplayStrings;
+using PRIRORA.EvratixDisplay;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums;
 using PRIRORA.Severity;
@@ -17,6 +18,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.LogitonixDisplay.DisplayControls
 {
@@ -85,7 +87,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
                 m_confirmFlag = false;
                 m_chanStripSelectActive = false;
                 m_busCompSelectActive = false;
-                m_routingOrder = ChannelStripRoutingType.ChannelStripRoutingTypeNone;
+                m_routingOrder = ChannelStripRoutingType.Invalid;
                 m_transportStopActive = false;
                 m_transportPlayActive = false;
                 m_chanTypeString = string.Empty;
@@ -227,96 +229,96 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
             m_updateInfo = new UpdateInfo();
             m_updateInfo.Init();
 
-            var testModeActiveCtrl = new EventAssignerControl("Logitonix.Pic.Screen.TestModeActive", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var testModeActiveCtrl = new EventAssignerControl("Logitonix.Pic.Screen.TestModeActive", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             testModeActiveCtrl.DisplayChanged += TestModeActiveCtrl_DisplayChanged;
             m_priroraDevice.AddControl(testModeActiveCtrl);
 
-            var horizontalFilterCrossover = new EventAssignerControl("Logitonix.Pic.Screen.Test.DisplayBackSwitch", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var horizontalFilterCrossover = new EventAssignerControl("Logitonix.Pic.Screen.Test.DisplayBackSwitch", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             horizontalFilterCrossover.DisplayChanged += (_, e) => UpdateLedColourTypeFromLedArgs("TestDisplayBackSwitch", e, m_defaultInfo.m_backSwitch, ref m_currentInfo.m_backSwitch, ref m_updateInfo.m_backSwitch);
             m_priroraDevice.AddControl(horizontalFilterCrossover);
 
-            var verticalFilterCrossover = new EventAssignerControl("Logitonix.Pic.Screen.Test.DisplayConfirmSwitch", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var verticalFilterCrossover = new EventAssignerControl("Logitonix.Pic.Screen.Test.DisplayConfirmSwitch", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             verticalFilterCrossover.DisplayChanged += (_, e) => UpdateLedColourTypeFromLedArgs("TestDisplayConfirmSwitch", e, m_defaultInfo.m_confirmSwitch, ref m_currentInfo.m_confirmSwitch, ref m_updateInfo.m_confirmSwitch);
             m_priroraDevice.AddControl(verticalFilterCrossover);
 
-            var screenSaverActiveCtrl = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.ScreenSaverActive", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var screenSaverActiveCtrl = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.ScreenSaverActive", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             screenSaverActiveCtrl.DisplayIfValidChanged += ScreenSaverActiveCtrl_DisplayChanged;
             m_priroraDevice.AddControl(screenSaverActiveCtrl);
 
-            var graphicsMode = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.GraphicsMode", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var graphicsMode = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.GraphicsMode", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             graphicsMode.DisplayIfValidChanged += GraphicsModeCtrl_DisplayChanged;
             m_priroraDevice.AddControl(graphicsMode);
 
-            var topString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.TopString", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var topString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.TopString", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             topString.DisplayIfValidChanged += (_, e) => UpdateStringFromTextArgs("TopString", e, m_defaultInfo.m_topStringValue, ref m_currentInfo.m_topStringValue, ref m_updateInfo.m_topStringValue);
             m_priroraDevice.AddControl(topString);
 
-            var chanMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChanMenuStrings", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var chanMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChanMenuStrings", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             chanMenuStrings.DisplayIfValidChanged += (_, e) => UpdateReadOnlyStringListFromStringListValueEventArgs("ChanMenuStrings", e, m_defaultInfo.m_chanMenuStrings, ref m_currentInfo.m_chanMenuStrings, ref m_updateInfo.m_chanMenuStrings);
             m_priroraDevice.AddControl(chanMenuStrings);
 
-            var chanValueString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChanValueText", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var chanValueString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChanValueText", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             chanValueString.DisplayIfValidChanged += (_, e) => UpdateStringFromTextArgs("ChanValueText", e, m_defaultInfo.m_chanValueString, ref m_currentInfo.m_chanValueString, ref m_updateInfo.m_chanValueString);
             m_priroraDevice.AddControl(chanValueString);
 
-            var compMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.CompMenuStrings", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var compMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.CompMenuStrings", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             compMenuStrings.DisplayIfValidChanged += (_, e) => UpdateReadOnlyStringListFromStringListValueEventArgs("CompMenuStrings", e, m_defaultInfo.m_compMenuStrings, ref m_currentInfo.m_compMenuStrings, ref m_updateInfo.m_compMenuStrings);
             m_priroraDevice.AddControl(compMenuStrings);
 
-            var compValueString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.CompValueText", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var compValueString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.CompValueText", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             compValueString.DisplayIfValidChanged += (_, e) => UpdateStringFromTextArgs("CompValueText", e, m_defaultInfo.m_compValueString, ref m_currentInfo.m_compValueString, ref m_updateInfo.m_compValueString);
             m_priroraDevice.AddControl(compValueString);
 
-            var fullMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.FullMenuStrings", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var fullMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.FullMenuStrings", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             fullMenuStrings.DisplayIfValidChanged += (_, e) => UpdateReadOnlyStringListFromStringListValueEventArgs("FullMenuStrings", e, m_defaultInfo.m_fullMenuStrings, ref m_currentInfo.m_fullMenuStrings, ref m_updateInfo.m_fullMenuStrings);
             m_priroraDevice.AddControl(fullMenuStrings);
 
-            var presetMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.PresetMenuStrings", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var presetMenuStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.PresetMenuStrings", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             presetMenuStrings.DisplayIfValidChanged += (_, e) => UpdateReadOnlyStringListFromStringListValueEventArgs("PresetMenuStrings", e, m_defaultInfo.m_presetMenuStrings, ref m_currentInfo.m_presetMenuStrings, ref m_updateInfo.m_presetMenuStrings);
             m_priroraDevice.AddControl(presetMenuStrings);
 
-            var returnString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ReturnText", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var returnString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ReturnText", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             returnString.DisplayIfValidChanged += (sender, e) => UpdateStringFromTextArgs("ReturnText", e, m_defaultInfo.m_returnString, ref m_currentInfo.m_returnString, ref m_updateInfo.m_returnString);
             m_priroraDevice.AddControl(returnString);
 
-            var scrollbarPositionCtrl = new EventAssignerControl("Logitonix.Pic.Screen.Display.ScrollPercentage", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var scrollbarPositionCtrl = new EventAssignerControl("Logitonix.Pic.Screen.Display.ScrollPercentage", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             scrollbarPositionCtrl.PrepareChanged += (_, e) => UpdateLawFromPrepareArgs(e, ref m_scrollBarLaw, ScrollbarMaxPercentage);
             scrollbarPositionCtrl.DisplayChanged += (_, e) => UpdateByteFromLawRealArgs("ScrollPercentage", e, m_scrollBarLaw, m_defaultInfo.m_scrollbarPercentage, ref m_currentInfo.m_scrollbarPercentage, ref m_updateInfo.m_scrollbarPercentage);
             m_priroraDevice.AddControl(scrollbarPositionCtrl);
 
-            var confirmFlag = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ConfirmFlag", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var confirmFlag = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ConfirmFlag", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             confirmFlag.DisplayIfValidChanged += (_, e) => UpdateBoolFromLedOrBoolArgs("ConfirmFlag", e, m_defaultInfo.m_confirmFlag, ref m_currentInfo.m_confirmFlag, ref m_updateInfo.m_confirmFlag);
             m_priroraDevice.AddControl(confirmFlag);
 
-            var chanStripSelectActive = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChanStripSelectActiveFlag", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var chanStripSelectActive = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChanStripSelectActiveFlag", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             chanStripSelectActive.DisplayIfValidChanged += (_, e) => UpdateBoolFromLedOrBoolArgs("ChanStripSelectFlag", e, m_defaultInfo.m_chanStripSelectActive, ref m_currentInfo.m_chanStripSelectActive, ref m_updateInfo.m_chanStripSelectActive);
             m_priroraDevice.AddControl(chanStripSelectActive);
 
-            var busCompSelectActive = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.BusCompSelectActiveFlag", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var busCompSelectActive = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.BusCompSelectActiveFlag", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             busCompSelectActive.DisplayIfValidChanged += (_, e) => UpdateBoolFromLedOrBoolArgs("BusCompSelectFlag", e, m_defaultInfo.m_busCompSelectActive, ref m_currentInfo.m_busCompSelectActive, ref m_updateInfo.m_busCompSelectActive);
             m_priroraDevice.AddControl(busCompSelectActive);
 
-            var routingOrderControl = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.RoutingOrder", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var routingOrderControl = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.RoutingOrder", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             routingOrderControl.DisplayIfValidChanged += RoutingOrderCtrl_DisplayChanged;
             m_priroraDevice.AddControl(routingOrderControl);
 
-            var stopActiveFlag = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.TransportStopActiveFlag", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var stopActiveFlag = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.TransportStopActiveFlag", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             stopActiveFlag.DisplayIfValidChanged += (_, e) => UpdateBoolFromLedOrBoolArgs("StopActiveFlag", e, m_defaultInfo.m_transportStopActive, ref m_currentInfo.m_transportStopActive, ref m_updateInfo.m_transportStopActive);
             m_priroraDevice.AddControl(stopActiveFlag);
 
-            var playActiveFlag = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.TransportPlayActiveFlag", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var playActiveFlag = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.TransportPlayActiveFlag", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             playActiveFlag.DisplayIfValidChanged += (_, e) => UpdateBoolFromLedOrBoolArgs("PlayActiveFlag", e, m_defaultInfo.m_transportPlayActive, ref m_currentInfo.m_transportPlayActive, ref m_updateInfo.m_transportPlayActive);
             m_priroraDevice.AddControl(playActiveFlag);
 
-            var chanTypeString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChannelTypeText", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var chanTypeString = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ChannelTypeText", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             chanTypeString.DisplayIfValidChanged += (sender, e) => UpdateStringFromTextArgs("ChannelTypeText", e, m_defaultInfo.m_chanTypeString, ref m_currentInfo.m_chanTypeString, ref m_updateInfo.m_chanTypeString);
             m_priroraDevice.AddControl(chanTypeString);
 
-            var extFunctionsListStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ExtendedFunctionsStrings", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro);
+            var extFunctionsListStrings = new DisplayIfValidEventAssignerControl("Logitonix.Pic.Screen.Display.ExtendedFunctionsStrings", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro);
             extFunctionsListStrings.DisplayIfValidChanged += (_, e) => UpdateReadOnlyStringListFromStringListValueEventArgs("ExtendedFunctionsStrings", e, m_defaultInfo.m_extendedFunctionStrings, ref m_currentInfo.m_extendedFunctionStrings, ref m_updateInfo.m_extendedFunctionStrings);
             m_priroraDevice.AddControl(extFunctionsListStrings);
 
-            var extendedFunctionsOverallLedRingDimmer = new LedDrivenLedDimmer("Logitonix.Pic.Screen.ExtendedFunctionsLedRingDimmer", AssignerRegularity.Constant, /* from pro */ 1);
+            var extendedFunctionsOverallLedRingDimmer = new LedDrivenLedDimmer("Logitonix.Pic.Screen.ExtendedFunctionsLedRingDimmer", AssignerRegularity.PerConsole, /* from pro */ 1);
             extendedFunctionsOverallLedRingDimmer.BrightnessFractionChanged += ExtendedFunctionsOverallLedRingDimmerChanged;
 
             var extendedFunctionsLedRingLeds = new List<ILed>(ExtendedFunctionsNumLedRingLeds);
@@ -326,13 +328,13 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
             }
             var extendedFunctionsLedRingDisplay = new LedRingDisplay(extendedFunctionsLedRingLeds, s_ledRingLedBrightnessPercentages);
 
-            var extendedFunctionsUnitsAndValueDimmer = new LedDrivenLedDimmer("Logitonix.Pic.Screen.ExtendedFunctionsUnitsAndValueDimmer", AssignerRegularity.Constant, /* from pro */ 1);
+            var extendedFunctionsUnitsAndValueDimmer = new LedDrivenLedDimmer("Logitonix.Pic.Screen.ExtendedFunctionsUnitsAndValueDimmer", AssignerRegularity.PerConsole, /* from pro */ 1);
             extendedFunctionsUnitsAndValueDimmer.BrightnessFractionChanged += ExtendedFunctionsUnitsAndValueDimmerChanged;
 
             var extendedFunctionsUnitsAndValue = new LgxControlLegendOrValueDisplayer();
             extendedFunctionsUnitsAndValue.DisplayIfValidChanged += ExtendedFunctionsUnitsAndValueChanged;
 
-            var extendedFunctionsPositionControl = new DisplayPositionAssignerControl("Logitonix.Pic.Screen.ExtendedFunctionsPositionControl", AssignerRegularity.Constant, (int)AssignerTypes.EventAssignerDirection.FromPro,
+            var extendedFunctionsPositionControl = new DisplayPositionAssignerControl("Logitonix.Pic.Screen.ExtendedFunctionsPositionControl", AssignerRegularity.PerConsole, (int)AssignerTypes.EventAssignerDirection.FromPro, 0,
                                                                                         new List<IDisplayer>() { extendedFunctionsLedRingDisplay },
                                                                                         new List<IDisplaysLegendOrValue>() { extendedFunctionsUnitsAndValue });
             m_priroraDevice.AddControl(extendedFunctionsPositionControl);
@@ -780,7 +782,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
 
             if (e is StringListValueEventArgs stringListValueArgs)
             {
-                stringListValue = stringListValueArgs.StringListValue ?? Array.Empty<string>();
+                stringListValue = (IReadOnlyList<string>)stringListValueArgs.StringListValue ?? Array.Empty<string>();
             }
             else if (e == null)
             {
@@ -1237,7 +1239,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
 
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Updating Layout mode {0} {1}", mode, layoutModeSwitch);
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_LAYOUT_MODE);
             message.AddByte((byte)mode);
             message.AddByte(layoutModeSwitch);
@@ -1310,7 +1312,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Sending scroll percentage {0}", scrollPercentage);
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_SCROLLBAR_POS);
             message.AddByte(scrollPercentage);
             message.End();
@@ -1324,7 +1326,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Sending confirm flag {0}", showConfirmFlag);
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_CONFIRM_FLAG);
             message.AddByte((byte)(showConfirmFlag ? 1 : 0));
             message.End();
@@ -1338,7 +1340,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Sending routing order {0}", routingMode);
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_ROUTING_ORDER);
             message.AddByte((byte)((byte)routingMode | (externalSidechain ? 0x80 : 0x00)));
             message.End();
@@ -1352,7 +1354,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Sending transport key states stop: {0}, play: {1}", stopKeyActive, playKeyActive);
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_TRSPT_KEY_STATE);
 
             NcUc1TransportKeyState transportKeyState = 0;
@@ -1400,7 +1402,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
         /// </summary>
         private void SendGraphicsExtendedFunctionsLedPalette(NcUc1ExtendedFunctionsLedPalette palette)
         {
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_EXTF_LED_PALETTE);
             message.AddByte((byte)palette);
             message.End();
@@ -1414,9 +1416,9 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
         {
             if (s_trace.Switch.ShouldTrace((TraceEventType.Verbose)))
             {
-                s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Sending LED brightnesses [{updateInfoExtendedFunctionLedArrayBrightnesses.AsString(useParenthesesInsteadOfSquareBrackets: false, includePrefix: false, joinStringUsedBetweenElements: " ")}]");
+                s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Sending LED brightnesses [{updateInfoExtendedFunctionLedArrayBrightnesses.AsString(separator: " ")}]");
             }
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)NcUc1GraphicsObject.GOBJ_EXTF_LED_ARRAY);
             byte brightnessByte = 0;
             SetBrightnessInByte(ref brightnessByte, 0, updateInfoExtendedFunctionLedArrayBrightnesses[0]);
@@ -1458,7 +1460,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
                 text = text.Truncate(maxLength);
             }
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)graphicsObject);
 
             foreach (char character in text)
@@ -1477,7 +1479,7 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
             PriroraAssert.Assert(textArray != null, "SendGraphicsObjectStringList textArray was null");
             PriroraAssert.Assert(textArray.Count == numStrings, "SendGraphicsObjectStringList unexpected number of strings");
 
-            TxMessage message = TxMessage.Allocate((byte)NcUc1MCSubSysId.NC_UC1_MC_SUB_SYS_ID_GRAPHIC);
+            TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES);
             message.AddByte((byte)graphicsObject);
 
             for (int i = 0; i < numStrings; i++)

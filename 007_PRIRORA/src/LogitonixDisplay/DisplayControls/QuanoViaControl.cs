@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 
 using PRIRORA.DeviceManagement;
+using PRIRORA.EvratixDisplay;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik.Laws;

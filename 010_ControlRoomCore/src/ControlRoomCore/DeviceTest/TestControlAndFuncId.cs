@@ -175,7 +175,7 @@ namespace ControlRoomCore.DeviceTest
             /// The control is non-regular itself; the function it drives is chosen through
             /// assignment.
             /// </summary>
-            public TestCommandControl(string name) : base(name, AssignerRegularity.NonRegular)
+            public TestCommandControl(string name) : base(name, AssignerRegularity.NotSet)
             {
                 // The value is cached before the event is raised, so handlers that read DisplayVal
                 // already see the new value.

@@ -1,6 +1,7 @@
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.TempestSerialProtocol;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.DeviceManagement.IO.Leds
 {
@@ -41,8 +42,8 @@ namespace PRIRORA.DeviceManagement.IO.Leds
 
 		protected void SendLedValueToTile(byte ledValue)
 		{
-			TxMessage message = TxMessage.Allocate((byte)TileInMessage.SetMonoLedsMessage);
-			message.AddByte((byte)TileMonoLedMessageType.SetMonoLedValue);
+			TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
+			message.AddByte((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED);
 			message.AddUShort((ushort)m_num);
 			message.AddByte(ledValue);
 			message.End();
@@ -53,8 +54,8 @@ namespace PRIRORA.DeviceManagement.IO.Leds
 
 		protected void SendMainBrightnessToTile(byte brightness)
 		{
-			TxMessage message = TxMessage.Allocate((byte)TileInMessage.SetMonoLedsMessage);
-			message.AddByte((byte)TileMonoLedMessageType.SetMonoLedMainLevel);
+			TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
+			message.AddByte((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED_MAIN_LEVEL);
 			message.AddUShort((ushort)m_num);
 			message.AddByte(brightness);
 			message.End();
@@ -63,8 +64,8 @@ namespace PRIRORA.DeviceManagement.IO.Leds
 
 		protected void SendAltBrightnessToTile(byte brightness)
 		{
-			TxMessage message = TxMessage.Allocate((byte)TileInMessage.SetMonoLedsMessage);
-			message.AddByte((byte)TileMonoLedMessageType.SetMonoLedAltLevel);
+			TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
+			message.AddByte((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED_ALT_LEVEL);
 			message.AddUShort((ushort)m_num);
 			message.AddByte(brightness);
 			message.End();

@@ -16,21 +16,21 @@ namespace PRIRORA.ControlRoomCore.DeviceTest
         /// </summary>
         protected override void CreateTestControls()
         {
-            foreach (int aio in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.AIO))
+            foreach (int aio in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.PerPrirora12AnalogueInput))
             {
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PhantomPower", NetworkTypes.AssignerRegularity.AIO, aio, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PhantomPower", NetworkTypes.AssignerRegularity.PerPrirora12AnalogueInput, aio, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
             }
-            foreach (int psAndBrown in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.PSAndBrownout))
+            foreach (int psAndBrown in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.PerPrirora12Unit))
             {
                 // Control names are "function.regularity.regular", so the three functions per
                 // regular register without clashing with each other.
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PowerRailControl", NetworkTypes.AssignerRegularity.PSAndBrownout, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("Plus48vTrip", NetworkTypes.AssignerRegularity.PSAndBrownout, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("BrownoutTest", NetworkTypes.AssignerRegularity.PSAndBrownout, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PowerRailControl", NetworkTypes.AssignerRegularity.PerPrirora12Unit, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("Plus48vTrip", NetworkTypes.AssignerRegularity.PerPrirora12Unit, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("BrownoutTest", NetworkTypes.AssignerRegularity.PerPrirora12Unit, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
             }
-            foreach (int talkback in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.Talkback))
+            foreach (int talkback in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.PerPrirora12TalkbackChan))
             {
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("Talkback", NetworkTypes.AssignerRegularity.Talkback, talkback, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("Talkback", NetworkTypes.AssignerRegularity.PerPrirora12TalkbackChan, talkback, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
             }
         }
     }
