@@ -146,6 +146,8 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.ReaperResourceRegular, 64 },
             // Used by 030: three layers, as 024 gives the Nucleus X page.
             { AssignerRegularity.PerUf8Layer, 3 },
+            // Used by 010: the one PRIRORA 12 unit's test functions sit at regular 1.
+            { AssignerRegularity.TestMode, 1 },
         };
 
         /// <summary>

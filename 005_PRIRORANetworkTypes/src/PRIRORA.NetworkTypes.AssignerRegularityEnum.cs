@@ -254,5 +254,8 @@ namespace PRIRORA.NetworkTypes
         PerUf8Layer,
         LayerRegulars = PerUf8Layer,
         LayerHeaderRegulars = PerUf8Layer,
+        // Used by 010
+        /// <summary> The PRIRORA 12's power supply and brownout test functions (040 makes them at regular 1). </summary>
+        TestMode,
     }
 }

@@ -20,13 +20,13 @@ namespace PRIRORA.ControlRoomCore.DeviceTest
             {
                 RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PhantomPower", NetworkTypes.AssignerRegularity.PerPrirora12AnalogueInput, aio, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
             }
-            foreach (int psAndBrown in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.PerPrirora12Unit))
+            foreach (int psAndBrown in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.TestMode))
             {
                 // Control names are "function.regularity.regular", so the three functions per
                 // regular register without clashing with each other.
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PowerRailControl", NetworkTypes.AssignerRegularity.PerPrirora12Unit, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("Plus48vTrip", NetworkTypes.AssignerRegularity.PerPrirora12Unit, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
-                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("BrownoutTest", NetworkTypes.AssignerRegularity.PerPrirora12Unit, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("PowerRailControl", NetworkTypes.AssignerRegularity.TestMode, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("Plus48vTrip", NetworkTypes.AssignerRegularity.TestMode, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
+                RegisterTestControlAndFuncId(new global::ControlRoomCore.DeviceTest.TestControlAndFuncId("BrownoutTest", NetworkTypes.AssignerRegularity.TestMode, psAndBrown, global::ControlRoomCore.DeviceTest.TestControlMode.ReadWrite));
             }
             foreach (int talkback in NetworkTypes.AssignerRegularityHelper.AllRegulars(NetworkTypes.AssignerRegularity.PerPrirora12TalkbackChan))
             {
