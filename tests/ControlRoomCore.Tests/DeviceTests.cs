@@ -265,3 +265,51 @@ namespace ControlRoomCore.Tests
         }
     }
 }
+
+namespace ControlRoomCore.Tests
+{
+    using global::ControlRoomCore.DeviceTest;
+    using PRIRORA.CmdInterp;
+    using PRIRORA.ControlRoomCore.DeviceTest;
+    using PRIRORA.UtilsLib;
+
+    /// <summary>
+    /// 010's device test commands as the program registers them for the PRIRORA 12.
+    /// </summary>
+    public class DeviceTestCommandsTests
+    {
+        [Fact]
+        public void EnablingTheDeviceTestJoinsItsControlsToTheUnitsFunctions_AndSetSendsAValueOnlyWhileEnabled()
+        {
+            _ = TestAssigner.Instance;
+            int? received = null;
+            var talkback = new EventIntAssignerFunction("Talkback", AssignerRegularity.PerPrirora12TalkbackChan, 2, 0, value => received = value,
+                                                        minValue: 0, maxValue: 10);
+            try
+            {
+                Singleton<DeviceTestCommandsManager>.Instance.AddDeviceTestCommands(new Prirora12DeviceTestCommands());
+                Interp.Instance.Execute("/");
+                Interp.Instance.Execute("DeviceTest Enable PRIRORA12");
+                Interp.Instance.Execute("/");
+                Interp.Instance.Execute("DeviceTest PRIRORA12 Set Talkback.PerPrirora12TalkbackChan.2 7");
+                Assert.Equal(7, received);
+
+                // A value past the function's range is refused, not held to it.
+                Interp.Instance.Execute("/");
+                Interp.Instance.Execute("DeviceTest PRIRORA12 Set Talkback.PerPrirora12TalkbackChan.2 12");
+                Assert.Equal(7, received);
+
+                Interp.Instance.Execute("/");
+                Interp.Instance.Execute("DeviceTest Disable");
+                Interp.Instance.Execute("/");
+                Interp.Instance.Execute("DeviceTest PRIRORA12 Set Talkback.PerPrirora12TalkbackChan.2 3");
+                Assert.Equal(7, received);
+            }
+            finally
+            {
+                Interp.Instance.Execute("/");
+                Assigner.TheAssigner.DeregisterFunction(talkback);
+            }
+        }
+    }
+}
