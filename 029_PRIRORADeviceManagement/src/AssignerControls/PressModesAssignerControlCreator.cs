@@ -30,7 +30,11 @@ namespace PRIRORA.DeviceManagement.AssignerControls
         {
             ShortDelay = 600,
             MediumDelay = 900,
-            LongDelay = 1200
+            LongDelay = 1200,
+            // The names the tiles (001, 039) use: no delay, half a second, and the medium delay.
+            None = 0,
+            Ms500 = 500,
+            Medium = MediumDelay
         }
 
         /// <summary>
@@ -44,7 +48,11 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             PressHold = 1,
             DoubleTap = 2,
             TripleTap = 4,
-            DoubleTapHold = 8
+            DoubleTapHold = 8,
+            // The names the tiles (001, 039) use for a plain press and for press-and-hold.
+            None = SinglePress,
+            Momentary = SinglePress,
+            PressAndHold = PressHold
         }
 
         /// <summary>

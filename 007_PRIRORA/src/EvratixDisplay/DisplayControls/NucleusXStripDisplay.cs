@@ -88,6 +88,12 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                     lock (m_updateInfoLock)
                     {
                         currentInfo.Copy(m_updateInfo);
+                        // Forgetting what was drawn makes this pass draw everything again.
+                        if (m_resendLatestValues)
+                        {
+                            m_resendLatestValues = false;
+                            oldInfo = null;
+                        }
                     }
 
                     if (currentInfo.m_testModeActive)
@@ -183,6 +189,18 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         }
 
         /// <summary>
+        /// Draws the latest values again, as after the tile reconnects.
+        /// </summary>
+        public void ResendLatestValues()
+        {
+            lock (m_updateInfoLock)
+            {
+                m_resendLatestValues = true;
+            }
+            Update();
+        }
+
+        /// <summary>
         /// Runs on the event-handler side. It publishes the current state under the lock, then
         /// wakes the draw thread. The copy happens before Set, so the thread never wakes to stale
         /// data.
@@ -238,6 +256,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
         private UpdateInfo m_currentInfo;
         private readonly object m_updateInfoLock = new object();
         private readonly AutoResetEvent m_doUpdateResetEvent = new AutoResetEvent(false);
+        private bool m_resendLatestValues;
 
         struct UpdateInfo
         {
