@@ -13,7 +13,9 @@ namespace PRIRORA.NetworkTypes
         Cyan = 0x05,
         Magenta = 0x06,
         Yellow = 0x07,
-        // Used by 029
+
+        // Names the later parts (029) use.
+
         STANDARD_GRADE = White,
     }
 }

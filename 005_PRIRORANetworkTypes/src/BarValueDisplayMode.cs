@@ -13,22 +13,24 @@ namespace PRIRORA.NetworkTypes
         SpreadFromCentre = 5,
         InvertibleSpreadFromCentre = 6,
         Bitfield = 7,
-        // Used by 007 and 029
+
+        // Names the later parts (007, 029) use: each of their eight bar modes is one written mode.
+
         AllOff = Off,
         Value = Off,
-        Pinpoint = SingleDot,
-        CentreFixedSolid = BarFromCentre,
-        LeftFixedSolid = BarFromLeft,
-        LeftFixedSliderOnly = BarFromRight,
-        CentreFixedSpread = SpreadFromCentre,
-        LeftFixedSpread = InvertibleSpreadFromCentre,
-        Segments = Bitfield,
-        DawLedPanBarFillsWholeRing = InvertibleSpreadFromCentre,
-        DawLedBitfield = Bitfield,
         DawLedSingleLed = SingleDot,
+        Pinpoint = SingleDot,
         DawLedPanBar = BarFromCentre,
+        CentreFixedSolid = BarFromCentre,
         DawLedIncreasingBar = BarFromLeft,
+        LeftFixedSolid = BarFromLeft,
         DawLedDecreasingBar = BarFromRight,
+        LeftFixedSliderOnly = BarFromRight,
         DawLedStatusLedsOn = SpreadFromCentre,
+        CentreFixedSpread = SpreadFromCentre,
+        DawLedPanBarFillsWholeRing = InvertibleSpreadFromCentre,
+        LeftFixedSpread = InvertibleSpreadFromCentre,
+        DawLedBitfield = Bitfield,
+        Segments = Bitfield,
     }
 }

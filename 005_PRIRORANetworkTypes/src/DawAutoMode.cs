@@ -9,10 +9,14 @@ namespace PRIRORA.NetworkTypes
         Read,
         Write,
         Trim,
-        // Used by 020
-        Touch,
-        Latch,
-        // Used by 007
+
+        // Names the later parts (007, 020, 022) use; touch and latch are new.
+
+        /// <summary> Touch automation (020 HUI auto mode). </summary>
+        Touch = 4,
+        /// <summary> Latch automation (020 HUI auto mode). </summary>
+        Latch = 5,
+
         Off = None,
     }
 }

@@ -41,11 +41,153 @@ namespace PRIRORA.NetworkTypes
     LunaMcu = 8,
     [Description("Pyramix")]
     PyramixMcu = 9,
-    ProToolsHUI = ProToolsHui,
-    // Used by 007: ClickActive is the UF8 display's state before any layer arrives
+    [Description("Pro Tools")] ProToolsHUI = ProToolsHui,
+
+    // Names the later parts (007, 022, 036 to 041) use. Most are other names of the written
+    // options and carry their descriptions, so a label read through any name is the written one.
+    // New options take 10 on.
+
+    /// <summary> Mixbus over MCU (036 default soft keys, 022 assignable DAW commands). </summary>
+    [Description("Mixbus")]
+    Mixbus = 10,
+    /// <summary> REAPER over MCU (036 default soft keys, 022 assignable DAW commands). </summary>
+    [Description("REAPER")]
+    Reaper = 11,
+    /// <summary> MIDI CC layer of the UF1 and UF8 (039 tile assignments). </summary>
+    [Description("MIDI CC")]
+    MidiCc = 12,
+    /// <summary> User banks option of the UF8 layer header (041 NucleusXConfigGroups). </summary>
+    [Description("User Banks")]
+    UserBanks = 13,
+    /// <summary> Option that settings migration moves to the universal DAW target (038). </summary>
+    [Description("In Current Zone")]
+    InCurrentZone = 14,
+
+    Off = None,
+    NotSet = None,
+    NoLayer = None,
     Clear = None,
-    DawLayoutPlugin = PluginMixer,
-    ClickActive = 15,
+    PluginParam = None,
+    LayerOptionGlobal = None,
+    [Description("Pro Tools")] Hui = ProToolsHui,
+    [Description("Pro Tools")] HUI = ProToolsHui,
+    [Description("Pro Tools")] ProTools = ProToolsHui,
+    [Description("Pro Tools")] ProToolsHUIDi = ProToolsHui,
+    [Description("Pro Tools")] MCUProTools = ProToolsHui,
+    [Description("Pro Tools")] HUImc = ProToolsHui,
+    [Description("Pro Tools")] HuiMcuAssigner = ProToolsHui,
+    [Description("Pro Tools")] Uf1 = ProToolsHui,
+    [Description("Pro Tools")] Fader = ProToolsHui,
+    [Description("Pro Tools")] OneToEight = ProToolsHui,
+    [Description("Pro Tools")] Layer1 = ProToolsHui,
+    [Description("Pro Tools")] LayerSelect = ProToolsHui,
+    [Description("Pro Tools")] DawHardware = ProToolsHui,
+    [Description("Pro Tools")] LayerOptionSend = ProToolsHui,
+    [Description("Logic Pro")] LogicPro = LogicProMcu,
+    [Description("Logic Pro")] LogicProX = LogicProMcu,
+    // 022 SelectionModeManager gives ProtoolsMcu the Logic MCU modes, with the zero mode that
+    // McuLogicProFaderZeroMode turns on for Zero; its LogicHui takes another DAW's table, so it
+    // names a remaining MCU option.
+    [Description("Logic Pro")] ProtoolsMcu = LogicProMcu,
+    [Description("Logic Pro")] NuendoNucleus2 = LogicProMcu,
+    [Description("Logic Pro")] Zero = LogicProMcu,
+    [Description("Logic Pro")] Hc = LogicProMcu,
+    [Description("Logic Pro")] Faders = LogicProMcu,
+    [Description("Logic Pro")] Layer2 = LogicProMcu,
+    [Description("Logic Pro")] LayerFader = LogicProMcu,
+    [Description("Logic Pro")] Command8 = LogicProMcu,
+    [Description("Logic Pro")] Fb3 = LogicProMcu,
+    [Description("Logic Pro")] Bus3 = LogicProMcu,
+    [Description("Logic Pro")] LayerOptionInst = LogicProMcu,
+    [Description("Logic Pro")] MCU = LogicProMcu,
+    [Description("Cubase")] CubaseNuendo = CubaseMcu,
+    [Description("Cubase")] Nuendo = CubaseMcu,
+    [Description("Cubase")] Cubase = CubaseMcu,
+    [Description("Cubase")] CubaseSwap = CubaseMcu,
+    [Description("Cubase")] CubaseModMcu = CubaseMcu,
+    [Description("Cubase")] CubaseMcuLowerPageRemoved = CubaseMcu,
+    [Description("Cubase")] CubaseMcuUpperPageRemoved = CubaseMcu,
+    [Description("Cubase")] MCU_Cubase = CubaseMcu,
+    [Description("Cubase")] MCU_Cubase_SecondSurface = CubaseMcu,
+    [Description("Cubase")] CUBASEmc = CubaseMcu,
+    [Description("Cubase")] CubaseMackieMcu = CubaseMcu,
+    [Description("Cubase")] CubaseLiveMcu = CubaseMcu,
+    [Description("Cubase")] CubaseNucleus2 = CubaseMcu,
+    [Description("Cubase")] ControllerPlus = CubaseMcu,
+    [Description("Cubase")] PluginAsCubase = CubaseMcu,
+    [Description("Cubase")] TcMix = CubaseMcu,
+    [Description("Cubase")] FlexMaster = CubaseMcu,
+    [Description("Cubase")] Layer3 = CubaseMcu,
+    [Description("Cubase")] LayerPan = CubaseMcu,
+    [Description("Cubase")] Custom = CubaseMcu,
+    [Description("Cubase")] StandardBusFilterAid = CubaseMcu,
+    [Description("Cubase")] Bus4 = CubaseMcu,
+    [Description("Cubase")] LayerOptionEQ = CubaseMcu,
+    [Description("Ableton Live")] AbletonLive = AbletonLiveMcu,
+    [Description("Ableton Live")] AbletonLive10 = AbletonLiveMcu,
+    [Description("Ableton Live")] ProtoolsNucleus2 = AbletonLiveMcu,
+    [Description("Ableton Live")] ControllerMinus = AbletonLiveMcu,
+    [Description("Ableton Live")] Cl = AbletonLiveMcu,
+    [Description("Ableton Live")] MCU_Clip = AbletonLiveMcu,
+    [Description("Ableton Live")] VCA = AbletonLiveMcu,
+    [Description("Ableton Live")] StandardBusMixEngine = AbletonLiveMcu,
+    [Description("Ableton Live")] IoLoopback = AbletonLiveMcu,
+    [Description("Ableton Live")] LayerOptionTrack = AbletonLiveMcu,
+    [Description("Ableton Live")] Pan = AbletonLiveMcu,
+    [Description("Ableton Live")] CubaseOldHui = AbletonLiveMcu,
+    [Description("Ableton Live")] FlipWithMaster = AbletonLiveMcu,
+    [Description("Studio One")] StudioOne = StudioOneMcu,
+    [Description("Studio One")] McuAsUF8 = StudioOneMcu,
+    [Description("Studio One")] Mackie = StudioOneMcu,
+    [Description("Studio One")] RCP = StudioOneMcu,
+    [Description("Studio One")] A = StudioOneMcu,
+    [Description("Studio One")] Sil1 = StudioOneMcu,
+    [Description("Studio One")] PlayBack = StudioOneMcu,
+    [Description("Studio One")] LayerOptionStrip = StudioOneMcu,
+    [Description("Studio One")] Send = StudioOneMcu,
+    [Description("Studio One")] LogicCubaseOldHui = StudioOneMcu,
+    [Description("Unknown")] FaderPack = Unknown,
+    [Description("Unknown")] Bridge = Unknown,
+    [Description("Unknown")] ClickActive = Unknown,
+    [Description("Plug-in Mixer")] Plugin = PluginMixer,
+    [Description("Plug-in Mixer")] Uf1PluginMixer = PluginMixer,
+    [Description("Plug-in Mixer")] ControlRoom = PluginMixer,
+    [Description("Plug-in Mixer")] McuNucleus2 = PluginMixer,
+    [Description("Plug-in Mixer")] EightFaderDualMode = PluginMixer,
+    [Description("Plug-in Mixer")] LayerOption1 = PluginMixer,
+    [Description("Plug-in Mixer")] DawLayoutPlugin = PluginMixer,
+    [Description("Plug-in Mixer")] PluginFaders = PluginMixer,
+    [Description("LUNA")] Luna = LunaMcu,
+    [Description("LUNA")] LunaICon = LunaMcu,
+    [Description("LUNA")] PushAsUf8 = LunaMcu,
+    [Description("LUNA")] MixerEffect = LunaMcu,
+    [Description("LUNA")] B = LunaMcu,
+    [Description("LUNA")] Sil2 = LunaMcu,
+    [Description("LUNA")] SideChain = LunaMcu,
+    [Description("LUNA")] LayerOptionGroup = LunaMcu,
+    [Description("LUNA")] Tools = LunaMcu,
+    [Description("LUNA")] CubaseNewMcu = LunaMcu,
+    [Description("Pyramix")] Pyramix = PyramixMcu,
+    [Description("Pyramix")] PyramixPentaLink = PyramixMcu,
+    [Description("Pyramix")] LiveAsUf8 = PyramixMcu,
+    [Description("Pyramix")] MixerEffectStereo = PyramixMcu,
+    [Description("Pyramix")] UfFxWide = PyramixMcu,
+    [Description("Pyramix")] Loopback = PyramixMcu,
+    [Description("Pyramix")] LayerOptionMarker = PyramixMcu,
+    [Description("Pyramix")] ProQDaw = PyramixMcu,
+    [Description("Pyramix")] LogicHui = PyramixMcu,
+    [Description("Mixbus")] MixbusTrackman = Mixbus,
+    [Description("Mixbus")] MixbusMcu = Mixbus,
+    [Description("Mixbus")] MixerEffectSplit = Mixbus,
+    [Description("Mixbus")] UfFxMono = Mixbus,
+    [Description("Mixbus")] Bus2 = Mixbus,
+    [Description("Mixbus")] LayerOptionNudge = Mixbus,
+    [Description("Mixbus")] LogicMcu = Mixbus,
+    [Description("REAPER")] ReaperMcu = Reaper,
+    [Description("REAPER")] System = Reaper,
+    [Description("REAPER")] LayerOptionSoloClear = Reaper,
+    [Description("REAPER")] CubaseOldMcu = Reaper,
+    [Description("MIDI CC")] LayerOption2 = MidiCc,
   };
 
   /// <summary>
@@ -86,6 +228,18 @@ namespace PRIRORA.NetworkTypes
     [Description("Plugin Mixer")]
     [ProtoBuf.ProtoEnum(Name = "LayeringTarget_PluginMixer")]
     PluginMixer = 4,
+
+    // Names the later parts (036, 038) use; the control room target is the plugin mixer.
+
+    /// <summary> Target that settings migration gives options in the current zone (038). </summary>
+    [Description("Universal DAW")]
+    [ProtoBuf.ProtoEnum(Name = "LayeringTarget_UniversalDaw")]
+    UniversalDaw = 5,
+
+    [Description("Plugin Mixer")] ControlRoom = PluginMixer,
+    [Description("Plugin Mixer")] ProTools = PluginMixer,
+    [Description("None")] NucleusXOnly = None,
+    [Description("None")] GlobalNone = None,
   };
 
   /// <summary>

@@ -139,11 +139,13 @@ namespace PRIRORA.NetworkTypes
   {
     Default = 0,
     User,
-    // Used by 035
-    EditComplete = User,
-    // Used by 045: a name edited to blank goes back to the default name.
+
+    // Names the later parts (033, 035, 045) use for the written states.
+
+    Disabled = Default,
     EditedToBlank = Default,
     EditedToNotBlank = User,
+    EditComplete = User,
   };
 
   /// <summary>
@@ -173,7 +175,15 @@ namespace PRIRORA.NetworkTypes
     Mute,
     Text,
     SubModeSpecific,
-    // Used by 007
+
+    // Names the later parts (007, 041) use; the user colour text mode is new.
+
+    /// <summary> Zone text in the user colour on every strip (LCDTopZoneTextUserColour). </summary>
+    ZoneTextUserColourModeForAll = 5,
+
+    ZoneText = Text,
+    PostPreIndication = PostPre,
+    MuteIndication = Mute,
     LowBarChart = Off,
   };
 
@@ -188,7 +198,13 @@ namespace PRIRORA.NetworkTypes
     Normal = 0,
     ChannelMode,
     PluginMode,
-    // Used by 007
+
+    // Names the later parts (007, 041) use; the fader layout is new.
+
+    /// <summary> Fader layout (LCDHuiLayoutSubModeFader). </summary>
+    FaderMode = 3,
+
+    NormalMode = Normal,
     Sip1 = Normal,
   };
 
@@ -203,8 +219,15 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     MeterOnLeft = 0,
     MeterOnRight,
-    // Used by 007
+
+    // Names the later parts (007, 041) use; the fader layout is new.
+
+    /// <summary> Fader layout (LCDMcuLayoutSubModeFader). </summary>
+    FaderMode = 2,
+
+    MeterOverBase = MeterOnLeft,
     Sip1 = MeterOnLeft,
+    MeterBeforeBase = MeterOnRight,
   };
 
   /// <summary>
@@ -217,7 +240,9 @@ namespace PRIRORA.NetworkTypes
     /// </summary>
     ChannelStrip = 0,
     BusComp,
-    // Used by 007
+
+    // Names the later parts (007) use.
+
     AdjustableWidth = ChannelStrip,
   };
 }

@@ -58,25 +58,56 @@ namespace PRIRORA.NetworkTypes
     NotValid = InputInvalid,
     ValueInvalid = InputInvalid,
     ValueValid = InputValid,
-    // Used by 025
+
+    // Names the later parts (010 to 045) use for the three states: those that take input are
+    // InputValid, those that refuse it InputInvalid.
+
     ArbitraryNumber = InputValid,
-    NotMapped = InputValid,
-    NoMapping = InputInvalid,
-    Deny = InputInvalid,
-    Disabled = InputInvalid,
-    Ignored = InputInvalid,
-    Inactive = InputInvalid,
-    InputOnly = InputValid,
-    On = InputValid,
-    // Used by 017: Required/Unrequired name whether the control accepts input.
     Required = InputValid,
-    Unrequired = InputInvalid,
-    InputValidityAny = InputValid,
-    // Used by 031: a read-only function takes no input.
-    ReadOnly = InputInvalid,
-    // Used by 029
+    InputConnected = InputValid,
+    InRange = InputValid,
+    Accept = InputValid,
+    Validate = InputValid,
+    Control = InputValid,
+    ControlSwitch = InputValid,
+    ValidForStringListOrSingleString = InputValid,
+    ActivateOnly = InputValid,
+    ValueOnly = InputValid,
+    AllValidValues = InputValid,
+    InputValid_SwitchEvent = InputValid,
+    InputValidityCanBeNoneAndInputValueChangesAreReported = InputValid,
+    Absolute = InputValid,
+    Both = InputValid,
+    SelectedPluginIndex = InputValid,
+    IntStringTileTestMode = InputValid,
+    ReqMajor = InputValid,
+    On = InputValid,
+    InputOnly = InputValid,
+    Get = InputValid,
+    Always = InputValid,
+    ReceiveOnly = InputValid,
+    ContinuousValue = InputValid,
     PrepareRequired = InputValid,
+    // 025's functions take input unmapped by default; 017's placeholder accepts any input.
+    NotMapped = InputValid,
+    InputValidityAny = InputValid,
+    Disabled = InputInvalid,
+    Disable = InputInvalid,
+    NoMapping = InputInvalid,
+    Ignored = InputInvalid,
+    Ignore = InputInvalid,
+    Unrequired = InputInvalid,
+    Inactive = InputInvalid,
+    InputDisconnected = InputInvalid,
+    OutOfRange = InputInvalid,
+    None = InputInvalid,
+    Display = InputInvalid,
+    ReadOnly = InputInvalid,
+    Immutable = InputInvalid,
+    GainNotAdjustable = InputInvalid,
+    Deny = InputInvalid,
     Unprepared = InputInvalid,
+    ValidNoHardwareFeedback = InputValidUnknown,
   };
 
   /// <summary>
@@ -99,26 +130,55 @@ namespace PRIRORA.NetworkTypes
     ValidValue = OutputValid,
     ValueInvalid = OutputInvalid,
     ValueValid = OutputValid,
-    // Used by 025
-    Positive = OutputValid,
-    NotMapped = OutputValid,
-    NoMapping = OutputInvalid,
+
+    // Names the later parts (007 to 045) use: those that show a value are OutputValid, those that
+    // show none OutputInvalid. Repeat and ReadOnly are new states that callers test for.
+
+    /// <summary> A repeat of the last output (025 RealToDeltaSwitch turns only other outputs into steps). </summary>
+    Repeat = 3,
+    /// <summary> The value is shown but not set from a control (045 list view models, 041 LCD switch adaptor, 031 directory contents). </summary>
+    ReadOnly = 4,
+
+    Always = OutputValid,
     Allow = OutputValid,
-    Deny = OutputInvalid,
-    Ignored = OutputInvalid,
-    Inactive = OutputInvalid,
     On = OutputValid,
     OutputOnly = OutputValid,
-    ValidGreen = OutputValid,
-    Repeat = 3,
-    // Used by 045: the value is shown but not set from a control.
-    ReadOnly = 4,
-    // Used by 017
-    OutputValidityAny = OutputValid,
-    // Used by 007 and 029
+    Positive = OutputValid,
+    OriginatingDisplayOnly = OutputValid,
+    Display = OutputValid,
+    Control = OutputValid,
+    SameAsChildrenOrSelfId = OutputValid,
+    SendToAllInClass = OutputValid,
     True = OutputValid,
+    SelectedPluginIndex = OutputValid,
+    Validate = OutputValid,
+    NoInternalEcho = OutputValid,
+    ValueOnly = OutputValid,
+    OutputValidityCanBeNone = OutputValid,
+    OutputValid_Led = OutputValid,
+    AllValidValues = OutputValid,
+    OutputConnected = OutputValid,
+    ContinuousValue = OutputValid,
+    Discrete = OutputValid,
+    ReqMajor = OutputValid,
+    ValidGreen = OutputValid,
+    EnumTileTestMode = OutputValid,
     PrepareRequired = OutputValid,
+    Absolute = OutputValid,
+    GainNotAdjustable = OutputValid,
+    ReadPlaceholder = OutputValid,
+    // 025's functions show their output unmapped by default; 017's placeholder allows any output.
+    NotMapped = OutputValid,
+    OutputValidityAny = OutputValid,
+    NoOutput = OutputInvalid,
     Unprepared = OutputInvalid,
+    OutputDisconnected = OutputInvalid,
+    LineDoesNotHaveOutput = OutputInvalid,
+    Inactive = OutputInvalid,
+    Deny = OutputInvalid,
+    NoMapping = OutputInvalid,
+    Ignored = OutputInvalid,
+    Immutable = OutputInvalid,
   };
 
 }

@@ -285,24 +285,26 @@ namespace ControlRoomCore.Tests
             int? received = null;
             var talkback = new EventIntAssignerFunction("Talkback", AssignerRegularity.PerPrirora12TalkbackChan, 2, 0, value => received = value,
                                                         minValue: 0, maxValue: 10);
+            // Controls are named "function.regularity.regular", the regularity as it prints.
+            string control = $"Talkback.{AssignerRegularity.PerPrirora12TalkbackChan}.2";
             try
             {
                 Singleton<DeviceTestCommandsManager>.Instance.AddDeviceTestCommands(new Prirora12DeviceTestCommands());
                 Interp.Instance.Execute("/");
                 Interp.Instance.Execute("DeviceTest Enable PRIRORA12");
                 Interp.Instance.Execute("/");
-                Interp.Instance.Execute("DeviceTest PRIRORA12 Set Talkback.PerPrirora12TalkbackChan.2 7");
+                Interp.Instance.Execute($"DeviceTest PRIRORA12 Set {control} 7");
                 Assert.Equal(7, received);
 
                 // A value past the function's range is refused, not held to it.
                 Interp.Instance.Execute("/");
-                Interp.Instance.Execute("DeviceTest PRIRORA12 Set Talkback.PerPrirora12TalkbackChan.2 12");
+                Interp.Instance.Execute($"DeviceTest PRIRORA12 Set {control} 12");
                 Assert.Equal(7, received);
 
                 Interp.Instance.Execute("/");
                 Interp.Instance.Execute("DeviceTest Disable");
                 Interp.Instance.Execute("/");
-                Interp.Instance.Execute("DeviceTest PRIRORA12 Set Talkback.PerPrirora12TalkbackChan.2 3");
+                Interp.Instance.Execute($"DeviceTest PRIRORA12 Set {control} 3");
                 Assert.Equal(7, received);
             }
             finally

@@ -28,19 +28,34 @@ namespace PRIRORA.GenericFunctionLib
         /// </summary>
         Prirora12 =3,
 
-        // Used by 017: the file of a regularity with no file registered.
+        // Names the later parts (017 to 041) use. UserConsole, PersistentFile and SystemPlusCentral
+        // are files of the console and system settings (017's default file, 031's hibernation and
+        // screen saver settings); the five product files of 038 ControlRoomSettings are NucleusX,
+        // PluginController, PRIRORA12 and the new MIDI CC and UF1 files; other names are Unknown.
+
+        /// <summary> File of a regularity with no file registered (017 MementoFileStorageFileIdMap). </summary>
         UserConsole = 4,
-
-        // Used by 031: the hibernation times, and the screen saver settings of the whole system.
+        /// <summary> Hibernation settings (031 HibernationFunctions). </summary>
         PersistentFile = 5,
+        /// <summary> Screen saver settings of the whole system (031 TileScreenSaverFunctions). </summary>
         SystemPlusCentral = 6,
-
-        // Used by 038 and 040: each device's generic functions file.
-        Nucleus = NucleusX,
-        NucleusGenericFunctions = NucleusX,
-        PluginControllerGenericFunctions = PluginController,
-        Prirora12GenericFunctions = Prirora12,
+        /// <summary> MIDI CC settings file (038 ControlRoomSettings: "MidiCcProfileSettings", "MidiCc Settings"). </summary>
         MidiCcGenericFunctions = 7,
-        Uf1GenericFunctions = 8
+        /// <summary> UF1 settings file (038 ControlRoomSettings: "Uf1ProfilesSettings", "UF1 Settings"). </summary>
+        Uf1GenericFunctions = 8,
+
+        NucleusGenericFunctions = NucleusX,
+        LayoutsAndTilesConfigFile = NucleusX,
+        Nucleus = NucleusX,
+        PluginControllerGenericFunctions = PluginController,
+        SerialisableParams = PluginController,
+        ControlRoomState = PluginController,
+        Prirora12GenericFunctions = Prirora12,
+        PRIRORA12GUI_StateTable = Prirora12,
+        DesignParameters = Prirora12,
+        UF1FunctionsFile = Uf1GenericFunctions,
+        State = MidiCcGenericFunctions,
+        General = Unknown,
+        DawFaderSelectChanRangeState = Unknown,
     }
 }
