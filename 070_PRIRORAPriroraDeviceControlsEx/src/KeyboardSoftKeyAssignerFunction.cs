@@ -12,8 +12,23 @@ namespace PRIRORA.PriroraDeviceControlsEx
     {
         private IReadOnlyList<HidKeyCommand> m_keySequence;
 
+        /// <summary>
+        /// A soft key whose sequence is given later through SetKeySequence.
+        /// </summary>
         public KeyboardSoftKeyAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends,
-            IReadOnlyList<HidKeyCommand> keySequence = null, LedColourType baseColour = LedColourType.Off)
+            LedColourType baseColour = LedColourType.Off)
+            : this(name, regularity, regular, index, legends, (IReadOnlyList<HidKeyCommand>)null, baseColour)
+        {
+        }
+
+        public KeyboardSoftKeyAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends,
+            HidKeyCommand keyCommand, LedColourType baseColour = LedColourType.Off)
+            : this(name, regularity, regular, index, legends, new[] { keyCommand }, baseColour)
+        {
+        }
+
+        public KeyboardSoftKeyAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends,
+            IReadOnlyList<HidKeyCommand> keySequence, LedColourType baseColour = LedColourType.Off)
             : base(name, regularity, regular, index, LedStatus.On, LedStatus.Off, null, baseColour, legends)
         {
             m_keySequence = keySequence ?? new List<HidKeyCommand>();
