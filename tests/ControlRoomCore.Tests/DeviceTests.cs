@@ -315,3 +315,51 @@ namespace ControlRoomCore.Tests
         }
     }
 }
+
+namespace ControlRoomCore.Tests
+{
+    using System.Collections.Concurrent;
+    using PRIRORA.PriroraDeviceControlsEx;
+
+    /// <summary>
+    /// 070's keyboard emulation: a soft key types its key sequence through whichever tile the
+    /// tile manager picks.
+    /// </summary>
+    public class DeviceKeyboardEmulationTests
+    {
+        private sealed class RecordingKeyboard : IManagesKeyboardEmulation
+        {
+            public readonly BlockingCollection<(PriroraDeviceKeyboardState State, int? TileId)> Typed =
+                new BlockingCollection<(PriroraDeviceKeyboardState State, int? TileId)>();
+
+            public void SendKeyStateToDevice(PriroraDeviceKeyboardState keyState, int? tileId) => Typed.Add((keyState, tileId));
+        }
+
+        [Fact]
+        public void PressingAKeyboardSoftKeyHoldsAndReleasesEachKeyOfItsSequence_AndLightsItsLedWhileHeld()
+        {
+            _ = TestAssigner.Instance;
+            var keyboard = new RecordingKeyboard();
+            _ = new KeyboardEmulationManager(keyboard);
+            var softKey = new KeyboardSoftKeyAssignerFunction("DeviceKeyboardEmulationTests.Key", AssignerRegularity.PerConsole, 5, 0, new[] { "Save" },
+                new HidKeyCommand(HidKeyboardModifierKeys.LCtrl, HidKeyboardKeyCode.S), LedColourType.Red);
+            var button = new EventAssignerControl("DeviceKeyboardEmulationTests.Button", AssignerRegularity.PerConsole, 5, 0);
+            var leds = new ConcurrentQueue<LedStatus>();
+            button.DisplayChanged += (sender, e) => leds.Enqueue(((LedValueEventArgs)e).LedStatus);
+            Assigner.TheAssigner.AssignById(button, softKey.Id);
+
+            button.Send(SwitchValueEventArgs.Press);
+
+            Assert.True(keyboard.Typed.TryTake(out var held, 5000));
+            Assert.Equal((HidKeyboardModifierKeys.LCtrl, HidKeyboardKeyCode.S), (held.State.HidKeyboardModifierKeys, held.State.HidKeyboardKeyCode));
+            Assert.Null(held.TileId);
+            Assert.True(keyboard.Typed.TryTake(out var released, 5000));
+            Assert.Same(PriroraDeviceKeyboardState.AllReleased, released.State);
+            Assert.Equal(LedStatus.On, leds.Last());
+
+            button.Send(SwitchValueEventArgs.Release);
+            Assert.Equal(LedStatus.Off, leds.Last());
+            Assert.False(keyboard.Typed.TryTake(out _, 200));
+        }
+    }
+}
