@@ -210,6 +210,7 @@ namespace ControlRoomCore.Tests
                 {
                     DeregisterHibernationStateControl();
                     s_instance = new DeviceTestManager();
+                    s_instance.Initialise();
                     DeregisterHibernationStateControl();
                     s_functions = s_functionNames.Select(Find).ToArray();
                 }

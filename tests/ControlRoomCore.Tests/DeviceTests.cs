@@ -234,6 +234,28 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void TheTilesDisconnectCommandDropsTheTileWithThatId()
+        {
+            using (DeviceTestManager.Use(out var manager))
+            {
+                DeviceTestTile tile = DeviceTestSteps.OpenAndCreate(new FakeTileDevice("DeviceTests.Command", 0x4A21), manager, t => { });
+                try
+                {
+                    PRIRORA.CmdInterp.Interp.Instance.Execute("/");
+                    PRIRORA.CmdInterp.Interp.Instance.Execute("TILES Disconnect 0x4A21");
+
+                    Assert.True(SpinWait.SpinUntil(() => !tile.IsConnected, TimeoutMs));
+                    Assert.Equal("DeviceTests.Command", tile.PreviousSerial);
+                }
+                finally
+                {
+                    PRIRORA.CmdInterp.Interp.Instance.Execute("/");
+                    tile.Dispose();
+                }
+            }
+        }
+
+        [Fact]
         public void TheRequiredVersionIsReadFromTheFirmwareFileAndTheTileIsUpToDateOnlyAtIt()
         {
             string firmware = Path.Combine(Path.GetTempPath(), $"DeviceTests.{Guid.NewGuid():N}.bin");
