@@ -65,7 +65,7 @@ namespace PRIRORA.NetworkTypes
         /// Throws InvalidOperationException for a DAW type missing from the map instead of
         /// returning a default.
         /// </summary>
-        public static LayerOption GetLayerOptionFromDawType( DawType dawType )
+        public static LayerOption GetLayerOptionFromDawType( this DawType dawType )
         {
             if ( s_protocolToLayerOptionMap.TryGetValue( dawType, out LayerOption layerOption ) )
             {

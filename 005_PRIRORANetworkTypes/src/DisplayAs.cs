@@ -403,5 +403,9 @@ namespace PRIRORA.NetworkTypes
         AdapterSettingsListEditBox = DisplayAsIpSettingsList,
         NucleusXPageSelectionReadOnly = DisplayAsNucleusXPageSelection,
         DisplayVpot = DisplayAsNucleusXPageSelection,
+
+        // Used by 036
+        /// <summary> The order of the tiles' serial numbers, a string list (036 TileOrderAssignerFunction). </summary>
+        TileSerialOrderList = DisplayAsStringList,
     }
 }

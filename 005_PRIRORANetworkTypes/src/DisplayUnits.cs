@@ -88,5 +88,9 @@ namespace PRIRORA.NetworkTypes
         Points = DisplayUnitsUnknown,
         Step = DisplayUnitsUnknown,
         Decibels = DisplayUnitsUnknown,
+
+        // Used by 036
+        /// <summary> A time, in the base time unit (036 TileOrderAssignerFunction passes it). </summary>
+        Time = DisplayUnitsSeconds,
     }
 }

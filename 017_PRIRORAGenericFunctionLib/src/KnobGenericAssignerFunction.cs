@@ -283,7 +283,9 @@ namespace PRIRORA.GenericFunctionLib
             Offset = 2,
             Locked = 3,
             // Used by 036
-            Standard = Auto
+            Standard = Auto,
+            /// <summary> Linked knobs take the same change (036 ScreenSaverTimePeriodFunction). </summary>
+            ToContinuousChange = Offset
         }
 
         /// <summary>

@@ -25,6 +25,35 @@ namespace PRIRORA.GenericFunctionLib {
         public abstract string Name { get; }
 
         /// <summary>
+        /// Obsolete saved signature to the function that takes its value; null for schemes that
+        /// write their own MigrateData.
+        /// </summary>
+        private readonly Dictionary<string, FunctionId> m_migrationScheme;
+
+        protected MigrationScheme() {
+        }
+
+        /// <summary>
+        /// A scheme given as old signature to new function: the old signatures are the obsolete
+        /// ones, the new functions' signatures the expected ones, and MigrateData passes each value
+        /// through UpgradeValue.
+        /// </summary>
+        protected MigrationScheme(Dictionary<string, FunctionId> migrationScheme) {
+            m_migrationScheme = migrationScheme;
+            ObsoleteMementoDataSignatures = migrationScheme.Keys.ToList();
+            ExpectedNewFunctionSignatures = migrationScheme.Values.Select(id => id.SignatureString()).ToList();
+        }
+
+        /// <summary>
+        /// Gives the value the new function takes for an old one; false leaves the new function
+        /// without a migrated value.
+        /// </summary>
+        public virtual bool UpgradeValue(ValueEventArgs oldValue, FunctionId newFuncId, out ValueEventArgs newValue) {
+            newValue = oldValue;
+            return true;
+        }
+
+        /// <summary>
         /// Both bounds are inclusive; for example, with Lowest 2 and Highest 4, versions 2, 3 and 4
         /// qualify.
         /// </summary>
@@ -48,6 +77,18 @@ namespace PRIRORA.GenericFunctionLib {
         /// This is the meat of the matter - the actual implementation of any additional migration criteria for the scheme, and any
         /// code to migrate the data and return a list of the new function signatures and their corresponding values to be updated.
         /// </summary>
-        public abstract List<SignatureAndValue> MigrateData(Dictionary<string, ValueEventArgs> orphanMementoSignaturesAndVals, IReadOnlyList<string> unassignedFunctionSignatures);
+        public virtual List<SignatureAndValue> MigrateData(Dictionary<string, ValueEventArgs> orphanMementoSignaturesAndVals, IReadOnlyList<string> unassignedFunctionSignatures) {
+            var migratedData = new List<SignatureAndValue>();
+            // Only old values that were saved go to new functions that have had no value loaded.
+            foreach (KeyValuePair<string, FunctionId> oldSignatureAndNewId in m_migrationScheme) {
+                string newSignature = oldSignatureAndNewId.Value.SignatureString();
+                if (orphanMementoSignaturesAndVals.TryGetValue(oldSignatureAndNewId.Key, out ValueEventArgs oldValue)
+                    && unassignedFunctionSignatures.Contains(newSignature)
+                    && UpgradeValue(oldValue, oldSignatureAndNewId.Value, out ValueEventArgs newValue)) {
+                    migratedData.Add(new SignatureAndValue(newSignature, newValue));
+                }
+            }
+            return migratedData;
+        }
     }
 }

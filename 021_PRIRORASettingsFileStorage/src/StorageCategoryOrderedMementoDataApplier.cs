@@ -16,6 +16,12 @@ namespace PRIRORA.SettingsFileStorage
         readonly List<FileStorageCategory> m_earlyOrderCategories;
         readonly List<FileStorageCategory> m_lateOrderCategories;
 
+        public StorageCategoryOrderedMementoDataApplier(IEnumerable<FileStorageCategory> earlyOrderCategories, IEnumerable<FileStorageCategory> lateOrderCategories)
+        {
+            m_earlyOrderCategories = earlyOrderCategories.ToList();
+            m_lateOrderCategories = lateOrderCategories.ToList();
+        }
+
         public override void ApplyMementoDataToClients(
             Dictionary<StorageClient, ClientMemento> clientToMementoDictionary, int mementoFileVersion,
             int currentFileVersion)

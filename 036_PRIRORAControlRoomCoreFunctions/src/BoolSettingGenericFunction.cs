@@ -16,8 +16,7 @@ namespace PRIRORA.ControlRoomCore.Functions
             bool initialState,
             FileStorageFileId? fileId,
             FileStorageCategory? category) : base(
-            initialValue: BoolValueEventArgs.GetBoolValueEventArgs(initialState), 
-            waitForInitialisation: false)
+            BoolValueEventArgs.GetBoolValueEventArgs(initialState))
         {
             var switchFunction = new SwitchGenericAssignerFunction(new FunctionId(name, regularity, regular, index), legends, this);
             GenericStorage storageFunction;

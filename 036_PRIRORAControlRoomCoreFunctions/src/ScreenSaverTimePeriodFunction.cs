@@ -6,7 +6,7 @@ namespace PRIRORA.ControlRoomCore.Functions {
     public class ScreenSaverTimePeriodFunction : IntRealGenericFunction {
         public ScreenSaverTimePeriodFunction(string name, AssignerRegularity regularity, int regular, int index, string[] legends,
              FileStorageFileId fileId, FileStorageCategory category)
-            : base(new RealValueEventArgs(DefaultScreenSaverTimeMinutes), MinScreenSaverTimeMinutes, MaxScreenSaverTimeMinutes, double.NaN, double.NaN, postReceiveLimit : false) {
+            : base(new RealValueEventArgs(DefaultScreenSaverTimeMinutes), MinScreenSaverTimeMinutes, MaxScreenSaverTimeMinutes, double.NaN, double.NaN) {
             // Step 1.0 with Step units makes the knob change the period in whole minutes.
             SetFunctions(new KnobGenericAssignerFunction(new FunctionId(name, regularity, regular, index), DisplayAs.Continuous, legends, this,
                        false, ScaleType.Linear, double.NaN, double.NaN, 1.0, DisplayUnits.Step, KnobGenericAssignerFunction.LinkBehaviour.ToContinuousChange), 

@@ -10,6 +10,7 @@ using PRIRORA.UtilsLib;
 using PRIRORA.AssignerLib;
 using PRIRORA.SettingsFileStorage;
 using PRIRORA.SettingsFileStorage.Client;
+using FileAssignerArgs = PRIRORA.NetworkTypes.FileAssignerArgs;
 
 namespace PRIRORA.ControlRoomCore.Settings
 {
@@ -186,7 +187,7 @@ namespace PRIRORA.ControlRoomCore.Settings
                 {
                     foreach (MementoFileStorageClient client in genericFunctionClients)
                     {
-                        StorageController.TheInstance.RegisterStorageClient(info.RegistryName, client, AutosaveType.Automatic);
+                        StorageController.TheInstance.RegisterStorageClient(info.RegistryName, client, AutosaveType.Polled);
                     }
                 }
                 else

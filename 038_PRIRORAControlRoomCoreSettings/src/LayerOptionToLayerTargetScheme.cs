@@ -36,8 +36,8 @@ namespace PRIRORA.ControlRoomCore.Settings
             // regular migrates independently of the others.
             foreach (var regular in AssignerRegularityHelper.AllRegulars(DawLayerRegularity))
             {
-                var fid = new FunctionId(nameof(LayerOptionSelection), DawLayerRegularity, regular, 0);
-                var targetFid = new FunctionId(nameof(LayeringTargetSelection), DawLayerRegularity, regular, 0);
+                var fid = new FunctionId("LayerOptionSelection", DawLayerRegularity, regular, 0);
+                var targetFid = new FunctionId("LayeringTargetSelection", DawLayerRegularity, regular, 0);
                 var savedFid = new FunctionId("LayerOptionSelection.SavedValue", DawLayerRegularity, regular, 0);
 
                 m_optionsToTargets.Add(fid.SignatureString(), new TargetAndOptionSavedValueFunctionIds()

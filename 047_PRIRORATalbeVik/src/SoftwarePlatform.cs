@@ -8,7 +8,10 @@ namespace PRIRORA.TalbeVik
         WindowsEmbedded,
         MacOS,
         Linux,
-        Test
+        Test,
+        // Used by 036
+        /// <summary> The DAW computer's build of the DAW-side functions (036 DawControlSharedFunctions); never this console's. </summary>
+        Daw
     }
 
     /// <summary>

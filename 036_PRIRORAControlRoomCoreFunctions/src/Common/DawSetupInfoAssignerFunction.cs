@@ -115,7 +115,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
 
             deviceInfo2.DisplayChanged += TileInfoChangedEventHandler;
 
-            Assigner.TheAssigner.AssignByName(deviceInfo2, "Tile Information", AssignerRegularity.Control, 0, 0);
+            Assigner.TheAssigner.AssignByName(deviceInfo2, "Tile Information", AssignerRegularity.NotSet, 0, 0);
         }
 
         private static void TileInfoChangedEventHandler(object sender, ValueEventArgs e)

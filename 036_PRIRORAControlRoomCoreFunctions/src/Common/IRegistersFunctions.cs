@@ -15,4 +15,11 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
     {
         void RegisterFunctionById(FunctionId functionId);
     }
+
+    /// <summary>
+    /// Collects both local functions and functions it reaches by id.
+    /// </summary>
+    public interface IRegistersLocalOrRemoteFunctions : IRegistersFunctions, IRegistersFunctionsById
+    {
+    }
 }

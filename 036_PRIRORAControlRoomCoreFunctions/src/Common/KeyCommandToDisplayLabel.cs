@@ -14,6 +14,8 @@ using StringRef = System.IntPtr;
 
 namespace PRIRORA.ControlRoomCore.Functions.Common
 {
+    using Utils = PRIRORA.CoreFoundation.Utils;
+
     /// <summary>
     /// Builds space-separated labels such as "Shift Ctrl A" for key command sequences, using the
     /// current keyboard layout of the host platform.

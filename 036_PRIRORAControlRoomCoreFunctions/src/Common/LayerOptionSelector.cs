@@ -51,7 +51,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
                 regularity,
                 layerRegular,
                 0,
-                TextValueEventArgs.EmptyString,
+                string.Empty,
                 new []{ "TINF", "Layer Info"});
             
             s_diagCmds.AddSelectorInstance(this);

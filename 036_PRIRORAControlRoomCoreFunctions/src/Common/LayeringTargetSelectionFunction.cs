@@ -20,7 +20,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         /// layering.
         /// </summary>
         private static readonly EnumValueEventArgs<LayeringTarget> s_initValue 
-            = EnumValueEventArgs<LayeringTarget>.GetEnumValueEventArgs((default));
+            = EnumValueEventArgs<LayeringTarget>.GetEnumValueEventArgs(default(LayeringTarget));
 
 
         /// <summary>

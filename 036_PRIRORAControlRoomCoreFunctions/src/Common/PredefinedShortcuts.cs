@@ -27,7 +27,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
                 {
                 };
             }
-            else if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Osx)
+            else if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS)
             {
                 hidKeyList = new List<HidKeyCommand>
                 {

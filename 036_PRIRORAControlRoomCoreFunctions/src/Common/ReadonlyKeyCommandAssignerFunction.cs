@@ -23,7 +23,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         /// Every input is dropped and logged as an error, so the value set at construction never
         /// changes.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             s_trace.TraceEvent(TraceEventType.Error, 0, "Read-only function cannot accept input.");
         }

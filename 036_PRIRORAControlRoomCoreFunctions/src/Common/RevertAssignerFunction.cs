@@ -24,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
 
         private readonly object m_dataLock = new object();
 
-        public RevertAssignerFunction(string name, AssignerRegularity regularity, int regular, int index) : base(new FunctionId(name, regularity, regular, index), LedStatus.Red, LedStatus.Yellow, default(LedStatus?))
+        public RevertAssignerFunction(string name, AssignerRegularity regularity, int regular, int index) : base(new FunctionId(name, regularity, regular, index), LedStatus.On, LedStatus.Dim, default(LedStatus?))
         {
             AddLegends(s_legends);
         }

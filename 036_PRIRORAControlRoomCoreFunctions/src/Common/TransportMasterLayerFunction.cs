@@ -14,12 +14,13 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         /// Range runs from 0 (no master layer) up to the highest layer regular.
         /// </summary>
         public TransportMasterLayerFunction(string name, AssignerRegularity regularity, int regular, int index, FileStorageFileId storageId)
-            : base(s_initValue, minValue: NoTransportMasterLayerValue, maxValue: AssignerRegularityHelper.Max(AssignerRegularity.Layers))
+            : base(s_initValue, NoTransportMasterLayerValue, AssignerRegularityHelper.Max(AssignerRegularity.Layers))
         {
             SetFunctions(
                 new KnobGenericAssignerFunction(new FunctionId(name, regularity, regular, index),
-                    legends: s_legends,
-                    genericFunction: this
+                    DisplayAs.PercentFilled,
+                    s_legends,
+                    this
 #pragma warning disable CA2000
                     ),
                 new MementoFileStorageGenericStorage(this, storageId),
@@ -44,11 +45,10 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
                 // The value is a double, so the match uses a small tolerance; for layer 3 the
                 // switch is on when the value is within 0.0000001 of 3.
                 double epsilon = 0.0000001;
-                double? minDimAmount = 0.0;
                 
 #pragma warning disable CA2000
                 new RealToSwitch(realFunctionId, switchFunctionId, legends, switchValue,
-                    epsilon: epsilon, minDimAmountOrNull: minDimAmount);
+                    ledTolerance: epsilon);
 #pragma warning restore CA2000
             }
         }

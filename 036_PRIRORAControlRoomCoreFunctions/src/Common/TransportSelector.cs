@@ -7,8 +7,6 @@ using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
-using PRIRORA.PriroraDeviceControlsEx;
-using PRIRORA.ControlRoomCore.ControlRoomProtocol;
 
 namespace PRIRORA.ControlRoomCore.Functions.Common
 {

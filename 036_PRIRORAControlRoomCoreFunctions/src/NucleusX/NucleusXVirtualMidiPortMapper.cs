@@ -1,3 +1,4 @@
+using System.Linq;
 using PRIRORA.NetworkTypes;
 using PRIRORA.VirtualMidi;
 
@@ -23,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
                 // The offset of the tile from the lowest NucleusX regular. For example, the lowest
                 // regular gives index 0, the first port of the layer's range.
                 int portIndex = m_tileRegular - AssignerRegularity.NucleusX.Min();
-                int virtualMidiPort = portRange.GetVirtualMidiPortAtIndex(portIndex);
+                int virtualMidiPort = portRange.AllPortsInRange.ElementAt(portIndex);
 
                 return virtualMidiPort;
             }

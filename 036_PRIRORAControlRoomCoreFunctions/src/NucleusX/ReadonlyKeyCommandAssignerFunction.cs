@@ -28,7 +28,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
         /// <summary>
         /// Any input is only logged as an error and then dropped; the value never changes.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             s_trace.TraceEvent(TraceEventType.Error, 0, "Read-only function cannot accept input.");
         }

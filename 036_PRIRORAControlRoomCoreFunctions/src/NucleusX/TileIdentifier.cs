@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using PRIRORA.AssignerLib;
-using PRIRORA.AssignerLib.Common;
-using PRIRORA.Logging;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 
@@ -47,7 +45,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
 
       // The control is bound to the shared tile information source for all regularities. This is
       // what keeps the connection map up to date.
-      Assigner.TheAssigner.AssignByName(tileInfoAssignerControl, "Tile Information", AssignerRegularity.All, 0, 0);
+      Assigner.TheAssigner.AssignByName(tileInfoAssignerControl, "Tile Information", AssignerRegularity.NotSet, 0, 0);
     }
 
     private void HandleTileInfoDisplayChanged(object sender, ValueEventArgs e)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
-using location = PRIRORA.NetworkTypes.Location;
 using func = PRIRORA.NetworkTypes.FunctionId;
 using led = PRIRORA.NetworkTypes.LedColourType;
 using eargs = PRIRORA.NetworkTypes.ValueEventArgs;
@@ -11,7 +10,6 @@ using vld = PRIRORA.NetworkTypes.InputValidity;
 using vldo = PRIRORA.NetworkTypes.OutputValidity;
 using unt = PRIRORA.NetworkTypes.DisplayUnits;
 using rglr = PRIRORA.NetworkTypes.AssignerRegularity;
-using ulim = PRIRORA.NetworkTypes.UnitLimitsProps;
 using PRIRORA.NetworkTypes;
 using PRIRORA.CmdInterp;
 using PRIRORA.Severity;
@@ -43,11 +41,11 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
         public TileOrder()
         {
             m_allSerialNumbersOrderFunction = new AllTilesSerialNumberOrderFunction(
-                "AllSerialNumbersOrder", rglr.Default, 0, 0, this);
+                "AllSerialNumbersOrder", rglr.PerConsole, 0, 0, this);
             m_connectedTileSerialNumbersOrderFunction = new TileOrderAssignerFunction(
-                "ConnectedTileSerialNumbersOrder", rglr.Default, 0, 0, this);
+                "ConnectedTileSerialNumbersOrder", rglr.PerConsole, 0, 0, this);
             m_numConnectedNucleusXTilesFunction = new ReadonlyIntAssignerFunction("NumConnectedNucleusXTiles",
-                rglr.Default, 0, 0, 0, led.Default, new string[] { "Num Connected Tiles" });
+                rglr.PerConsole, 0, 0, 0, led.Default, new string[] { "Num Connected Tiles" });
 
             // One Tile Position function per Regular.
             foreach (var r in AssignerRegularityHelper.AllRegulars(TileRegularity))
@@ -57,10 +55,10 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
                 m_tilePositionAssignerFunctions[r] = new ReadonlyIntAssignerFunction("TilePosition", TileRegularity, r, 0, r, led.Default, s_tilePositionFunctionLegends);
             }
             // Receives tile info from TileTracker and passes to Display functions
-            var tileInfo = new AssignerLib.EventAssignerControl("TileOrderTileInfo", rglr.Default, 0, 0);
+            var tileInfo = new AssignerLib.EventAssignerControl("TileOrderTileInfo", rglr.PerConsole, 0, 0);
             tileInfo.DisplayChanged += HandleTileInfoDisplayChanged;
             // To be seen by tools
-            AssignerLib.Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", rglr.RZ_24, 0, 0);
+            AssignerLib.Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", rglr.NotSet, 0, 0);
             // Terminal Commands
             AddTerminalCommands();
         }
@@ -121,7 +119,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
                 m_tilePositionAssignerFunctions[r].SendValue(position);
                 // Positions given to regulars without a connected tile are marked not valid so
                 // displays can tell them from real positions.
-                m_tilePositionAssignerFunctions[r].SetOutputValidity(disconnectedTilePositionRegulars.Contains(r) ? vldo.Default : vldo.Valid, true);
+                m_tilePositionAssignerFunctions[r].SetOutputValidity(disconnectedTilePositionRegulars.Contains(r) ? vldo.OutputValidUnknown : vldo.Valid, true);
             }
             m_connectedTileSerialNumbersOrderFunction.SendSerialNumberOrderToDisplays(orderWithRegulars);
         }
@@ -394,7 +392,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
         /// Input callback for Function - used to Display function input.
         /// </summary>
         /// <param name="e"></param>
-        protected override void Input(eargs e)
+        protected internal override void Input(eargs e)
         {
             // Any other value type is rejected with an assert and leaves the order unchanged.
             if (e is StringListValueEventArgs stringListEvent)

@@ -22,7 +22,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Prirora12Gui
         {
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Matched values go to displays without a check against validEntries. Any other args
             // are only logged as a warning.
@@ -55,7 +55,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Prirora12Gui
         {
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Same pass-through as the protocol function: the value is not checked against
             // validEntries here.

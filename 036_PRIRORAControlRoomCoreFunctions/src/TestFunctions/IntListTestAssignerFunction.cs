@@ -28,7 +28,7 @@ namespace PRIRORA.ControlRoomCore.Functions.TestFunctions
             UpdateOutput();
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Input that is not an integer list is ignored without any trace.
             if (e is IntListValueEventArgs intListValueEventArgs)

@@ -45,7 +45,7 @@ namespace PRIRORA.ControlRoomCore.Functions.TestFunctions
             s_labelRootCmdLevel.AddCmd(LabelLevel);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is TextValueEventArgs textValueEventArgs)
             {

@@ -40,7 +40,7 @@ namespace PRIRORA.ControlRoomCore.Functions.TestFunctions
             s_ledRootCmdLevel.AddCmd(ledLevel);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is SwitchValueEventArgs switchValueEventArgs)
             {

@@ -55,7 +55,7 @@ namespace PRIRORA.ControlRoomCore.Functions.TestFunctions
             s_realRootCmdLevel.AddCmd(realLevel);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is RealValueEventArgs realValueEventArgs)
             {

@@ -30,7 +30,7 @@ namespace PRIRORA.ControlRoomCore.Functions.TestFunctions
             }
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // By default this only logs input. Subclasses override it to react.
             s_trace.TraceEvent(TraceEventType.Information, 0, "TestFunc {0} {1}", Id.Name, e);

@@ -43,7 +43,7 @@ namespace PRIRORA.ControlRoomCore.Functions.TestFunctions
             s_keyCommandRootCmdLevel.AddCmd(keyCommandLevel);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is KeyCommandValueEventArgs keyCommandValueEventArgs)
             {

@@ -3,6 +3,7 @@ using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
+using FileAssignerArgs = PRIRORA.NetworkTypes.FileAssignerArgs;
 
 // ReSharper disable AssignNullToNotNullAttribute
 namespace PRIRORA.ControlRoomCore.Settings.Functions
@@ -27,7 +28,7 @@ namespace PRIRORA.ControlRoomCore.Settings.Functions
         }
 
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is FileAssignerArgs.Commands.FileOperationRequestValueEventArgs requestEvent)
             {
