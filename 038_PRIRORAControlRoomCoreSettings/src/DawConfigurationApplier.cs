@@ -45,7 +45,7 @@ namespace PRIRORA.ControlRoomCore.Settings
 
         private class ConfigControl : AutoEventAssignerControl
         {
-            public ConfigControl() : base("Automatic", AssignerRegularity.Undefined, 0)
+            public ConfigControl() : base("Automatic", AssignerRegularity.PerAutomatic)
             {
                 DisplayChanged += OnDisplayChanged;
             }

@@ -3,8 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using PRIRORA.AssignerLib;
+using PRIRORA.ControlRoomCore.Settings;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.FileAssignerArgs.Commands;
@@ -16,59 +16,16 @@ using Xunit;
 namespace ControlRoomCore.Tests
 {
     /// <summary>
-    /// The memento a settings client saves: function signatures and their values, as 038's
-    /// GenericFunctionStorageMemento holds them (switch to it when 038 is in the build).
-    /// </summary>
-    [DataContract]
-    public sealed class TestFunctionValuesMemento : ClientMemento
-    {
-        public TestFunctionValuesMemento(FileStorageCategory category, Dictionary<string, ValueEventArgs> values)
-        {
-            CategoryName = category.ToString();
-            Values = values;
-        }
-
-        [DataMember]
-        public Dictionary<string, ValueEventArgs> Values { get; private set; }
-    }
-
-    /// <summary>
-    /// One memento file storage of 017 as a client of 021's storage, as 038's MementoFileStorageClient.
-    /// </summary>
-    internal sealed class TestMementoFileStorageClient : StorageClient
-    {
-        public TestMementoFileStorageClient(FileStorageFileId fileId, FileStorageCategory category)
-        {
-            FileId = fileId;
-            Category = category;
-            FileStorage = new MementoFileStorage(fileId, category);
-            FileStorage.ValueChanged += (sender, e) => OnDataChanged(sender);
-        }
-
-        public MementoFileStorage FileStorage { get; }
-        public override Type ClientMementoType => typeof(TestFunctionValuesMemento);
-        public override bool DataChanges => FileStorage.ValuesChanged;
-        public override ClientMemento GetSaveMemento() => new TestFunctionValuesMemento(Category, FileStorage.GetValuesForMemento());
-
-        public override void SetLoadMemento(ClientMemento memento, int mementoVersion, int currentFileVersion)
-        {
-            FileStorage.ApplyLoadDataFromMemento(((TestFunctionValuesMemento)memento).Values, mementoVersion, currentFileVersion);
-        }
-
-        public override void ClearMemento() => FileStorage.ClearData();
-        public override string Name() => $"{FileId}.{Category}";
-        public override void ResetDataChanged() { }
-    }
-
-    /// <summary>
-    /// The process's memento file storage provider (it can be set once). A restart of the program
-    /// starts with no storages, so functions made after Restart register with new ones.
+    /// The process's memento file storage provider, which can be set only once: ControlRoomSettings
+    /// sets 038's GenericFunctionMementoFileStorageClients, a new one at each start, and this passes
+    /// the storages' calls to the current start's clients. Restart is a program start: functions
+    /// made after it register with new storages.
     /// </summary>
     internal sealed class TestMementoFileStorageProvider : IMementoFileStorageProvider
     {
         private static readonly object s_lock = new object();
         private static TestMementoFileStorageProvider s_instance;
-        private readonly Dictionary<string, TestMementoFileStorageClient> m_clients = new Dictionary<string, TestMementoFileStorageClient>();
+        private GenericFunctionMementoFileStorageClients m_clients = new GenericFunctionMementoFileStorageClients();
 
         public static TestMementoFileStorageProvider Instance
         {
@@ -86,33 +43,32 @@ namespace ControlRoomCore.Tests
             }
         }
 
-        public MementoFileStorage GetMementoFileStorage(FileStorageFileId fileId, FileStorageCategory category)
+        public GenericFunctionMementoFileStorageClients Clients
         {
-            lock (m_clients)
+            get
             {
-                string name = $"{fileId}.{category}";
-                if (!m_clients.TryGetValue(name, out var client))
+                lock (s_lock)
                 {
-                    client = new TestMementoFileStorageClient(fileId, category);
-                    m_clients.Add(name, client);
+                    return m_clients;
                 }
-                return client.FileStorage;
             }
         }
 
-        public IReadOnlyList<StorageClient> ClientsOf(FileStorageFileId fileId)
+        public MementoFileStorage GetMementoFileStorage(FileStorageFileId fileId, FileStorageCategory category)
         {
-            lock (m_clients)
-            {
-                return m_clients.Values.Where(c => c.FileId == fileId).ToList();
-            }
+            return ((IMementoFileStorageProvider)Clients).GetMementoFileStorage(fileId, category);
+        }
+
+        public IReadOnlyCollection<MementoFileStorageClient> ClientsOf(FileStorageFileId fileId)
+        {
+            return Clients.GetAllRegisteredClientsWithFileId(fileId);
         }
 
         public void Restart()
         {
-            lock (m_clients)
+            lock (s_lock)
             {
-                m_clients.Clear();
+                m_clients = new GenericFunctionMementoFileStorageClients();
             }
         }
     }

@@ -36,7 +36,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
             // that the static constructor sets up.
             TileDevicesChanged += OnTileDevicesChanged;
 
-            var currentLayerOption = new AutoEventAssignerControl("Automatic", AssignerRegularity.System, 0, 0);
+            var currentLayerOption = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic);
 
             currentLayerOption.DisplayChanged += LayerOptionChangedEventHandler;
             // The layer option control is registered last, after the dictionary and device fields

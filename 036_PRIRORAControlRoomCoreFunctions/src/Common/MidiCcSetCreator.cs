@@ -20,11 +20,11 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         /// </summary>
         private static Dictionary<MidiCcControlType, int> s_midiCcControlTypeToStartingValueDict = new Dictionary<MidiCcControlType, int>
         {
-            {MidiCcControlType.RotaryEncoder, 1 },
-            {MidiCcControlType.RealEmitter, 33 },
-            {MidiCcControlType.MomentarySwitch, 65 },
-            {MidiCcControlType.ToggleSwitch, 97 },
-            {MidiCcControlType.VcaOptoLevel, 63 }
+            {MidiCcControlType.Encoder, 1 },
+            {MidiCcControlType.Fader, 33 },
+            {MidiCcControlType.Switch, 65 },
+            {MidiCcControlType.VPotSwitch, 97 },
+            {MidiCcControlType.FootSwitch, 63 }
         };
 
         public static void CreateMidiCcSetsForLayer(string tilePrefix, int virtualMidiPort, int layerRegular, int maxTilesPerBank, FileStorageFileId fileStorage, IRegistersFunctions revertFunction = null)
@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
 
                     var guiConfigSet = new MidiCcSet(GenerateGuiConfigSetName(tilePrefix, layerRegular, bank, setIndex));
 
-                    foreach (var midiCcControlType in new MidiCcControlType[] { MidiCcControlType.ToggleSwitch, MidiCcControlType.RealEmitter, MidiCcControlType.MomentarySwitch, MidiCcControlType.RotaryEncoder })
+                    foreach (var midiCcControlType in new MidiCcControlType[] { MidiCcControlType.VPotSwitch, MidiCcControlType.Fader, MidiCcControlType.Switch, MidiCcControlType.Encoder })
                     {
                         // Each type needs both an index mapping for the tile set and one for the
                         // GUI set, or MidiCcConfig's dictionary lookups throw.
@@ -55,7 +55,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
                         }
                     }
 
-                    var controlType = MidiCcControlType.VcaOptoLevel;
+                    var controlType = MidiCcControlType.FootSwitch;
 
                     PriroraAssert.Assert(ControlTypeToTileIndexDict.ContainsKey(controlType), "Attempting to create MidiCc control which does not have a set mapping.");
 

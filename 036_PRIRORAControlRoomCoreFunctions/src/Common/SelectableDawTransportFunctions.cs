@@ -18,7 +18,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
     {
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("SelectableDawTransportFunctions", SourceLevels.Information);
 
-        public SelectableDawTransportFunctions(string selectorName, AssignerRegularity selectorRegularity, int selectorRegular, int selectorIndex)
+        public SelectableDawTransportFunctions(string selectorName, AssignerRegularity selectorRegularity, int selectorRegular, int selectorIndex = 0)
         {
             m_selectorName = selectorName;
             TransportSelector transportSelector = new TransportSelector(selectorName, selectorRegularity, selectorRegular, selectorIndex);

@@ -24,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
     /// </summary>
     public static class Uf1ConfigFunctionsBuilder
     {
-        private const AssignerRegularity LayerRegularity = AssignerRegularity.Layer;
+        private const AssignerRegularity LayerRegularity = AssignerRegularity.UfLayer;
         private const AssignerRegularity TileRegularity = AssignerRegularity.Uf1Tile;
 
         public static FunctionId TransportMasterFuncId { get; private set; }
@@ -104,42 +104,42 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                 FileStorageFileId.UF1FunctionsFile,
                 FileStorageCategory.OnDemand));
 
-            foreach (int layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Layer))
+            foreach (int layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.UfLayer))
             {
                 var midiCcRevertFunction = new RevertAssignerFunction("UF1MidiCcRevertConfig",
-                    AssignerRegularity.Layer, layer, 0);
+                    AssignerRegularity.UfLayer, layer, 0);
                 // CC sets use the first virtual MIDI port of this layer and are created for every
                 // tile up to the highest tile regular.
-                MidiCcSetCreator.CreateMidiCcSetsForLayer("UF1", LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayerAndRegularity(layer, AssignerRegularity.Layer).First(),
+                MidiCcSetCreator.CreateMidiCcSetsForLayer("UF1", LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayerAndRegularity(layer, AssignerRegularity.UfLayer).First(),
                     layer, AssignerRegularityHelper.Max(TileRegularity), FileStorageFileId.UF1FunctionsFile, midiCcRevertFunction);
 
                 var layerOptionsFunction =
                     new LayerOptionSelector(
                         "LayerOptionSelection", "LayeringTargetSelection",
-                        AssignerRegularity.Layer, layer,
+                        AssignerRegularity.UfLayer, layer,
                         FileStorageFileId.UF1FunctionsFile);
                 transportMasterFunction.RegisterLayerOptionSelector(layer, layerOptionsFunction);
 
                 // global per layer function
                 new ReadonlyStringAssignerFunction(
                     "UF1LayerName",
-                    AssignerRegularity.Layer, layer, 0,
+                    AssignerRegularity.UfLayer, layer, 0,
                     "Layer " + layer, null);
 
                 var setupInfoFunction = new DawSetupInfoAssignerFunction(
                     "UF1DawSetupInfo",
-                    AssignerRegularity.Layer, layer,
+                    AssignerRegularity.UfLayer, layer,
                     TileType.Uf1Penang1, AssignerRegularityHelper.Max(TileRegularity));
 
                 // The selected soft key bank lies in the range from the first to the last UF1 soft
                 // key bank constant.
                 var bankSelectionFunc = new OptionSelectionAssignerFunction("SoftKeyBankSelection",
-                    AssignerRegularity.Layer, layer, 0,
+                    AssignerRegularity.UfLayer, layer, 0,
                     ControlRoomConstants.FirstUf1SoftKeyBank, ControlRoomConstants.LastUf1SoftKeyBank);
 
                 // Five MIDI CC banks, matching the five names in s_midiCcBankNames.
                 var ccBankSelectionFunc = new OptionSelectionAssignerFunction("MidiCcBankSelection",
-                    AssignerRegularity.Layer, layer, 0,
+                    AssignerRegularity.UfLayer, layer, 0,
                     1, 5);
 
                 foreach (LayerOption layerOption in LayerOptionEx.AllValidDawBasedLayerOptions)
@@ -147,7 +147,7 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                     // The layer option's enum value is the revert group index, giving one revert
                     // group per layer and option.
                     int index = (int)layerOption;
-                    var perLayerRevertFunction = new RevertAssignerFunction("UF1RevertConfig", AssignerRegularity.Layer,
+                    var perLayerRevertFunction = new RevertAssignerFunction("UF1RevertConfig", AssignerRegularity.UfLayer,
                         layer,
                         index);
 
@@ -166,7 +166,7 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                     {
                         perLayerRevertFunction.RegisterFunction(new BoolSettingGenericFunction(
                             $"Uf1MasterStripFollowsDawSelections.{layerOption}",
-                            AssignerRegularity.Layer, layer, 0,
+                            AssignerRegularity.UfLayer, layer, 0,
                             new[] { "UF1F", "UF1 Follow DAW Sel" },
 
                             true,
@@ -176,13 +176,13 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                         var autoSelectInitialState = layerOption != LayerOption.MCUProTools;
                         perLayerRevertFunction.RegisterFunction(new BoolSettingGenericFunction(
                             $"Uf1MasterStripAutoSelect.{layerOption}",
-                            AssignerRegularity.Layer, layer, 0,
+                            AssignerRegularity.UfLayer, layer, 0,
                             new[] { "AUSL", "Auto Select" },
                             autoSelectInitialState,
                             FileStorageFileId.UF1FunctionsFile, FileStorageCategory.OnDemand));
                         perLayerRevertFunction.RegisterFunction(new FaderSelDawChanRangeGenericFunction(
                             $"Uf1MasterStripChanRange.{layerOption}",
-                            AssignerRegularity.Layer, layer, 0,
+                            AssignerRegularity.UfLayer, layer, 0,
                             FaderSelDawChanRange.Normal));
                     }
 
@@ -192,17 +192,17 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                     {
                         perLayerRevertFunction.RegisterFunction(new AutoFineActiveFunction(
                             "PanModeAutoFine",
-                            AssignerRegularity.Layer, layer, 0,
+                            AssignerRegularity.UfLayer, layer, 0,
                             new[] { "PanF", "Pan Auto Fine" },
                             FileStorageFileId.UF1FunctionsFile, BoolValueEventArgs.True));
                         perLayerRevertFunction.RegisterFunction(new AutoFineActiveFunction(
                             "SendModeAutoFine",
-                            AssignerRegularity.Layer, layer, 0,
+                            AssignerRegularity.UfLayer, layer, 0,
                             new[] { "SndF", "Send Auto Fine" },
                             FileStorageFileId.UF1FunctionsFile, BoolValueEventArgs.False));
                         perLayerRevertFunction.RegisterFunction(new ShowAutoStateFunction(
                             "ShowAutoState",
-                            regularity: AssignerRegularity.Layer, regular: layer, index: 0,
+                            regularity: AssignerRegularity.UfLayer, regular: layer, index: 0,
                             legends: new[] { "ShAu", "Show Auto State" }, fileStorageFileId: FileStorageFileId.UF1FunctionsFile));
                     }
                     else if (!LayerOptionEx.IsMcuBased(layerOption))
@@ -226,10 +226,10 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
             IRegistersFunctions revertFunction)
         {
             // The constructed config is not kept here; its construction is the side effect.
-            var softKeyMidiPortMapper = new VirtualMidiPortMapper(layerRegular, tileRegular, AssignerRegularity.Layer);
+            var softKeyMidiPortMapper = new VirtualMidiPortMapper(layerRegular, tileRegular, AssignerRegularity.UfLayer);
 
             var softKeySetName = UfGuiSoftKeyHelper.GenerateSoftKeySetName(
-                AssignerRegularity.Layer, layerRegular, layerOption,
+                AssignerRegularity.UfLayer, layerRegular, layerOption,
                 AssignerRegularity.Uf1Tile, tileRegular, softKeyBankRegular);
             var softKeyConfig = new SoftKeySetConfig(
                 softKeySetName, layerOption, 
@@ -259,10 +259,10 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
             AssignerRegularity softKeyRegularity,
             IRegistersFunctions revertFunction)
         {
-            var softKeyMidiPortMapper = new VirtualMidiPortMapper(layerRegular, tileRegular, AssignerRegularity.Layer);
+            var softKeyMidiPortMapper = new VirtualMidiPortMapper(layerRegular, tileRegular, AssignerRegularity.UfLayer);
 
             var softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(
-                AssignerRegularity.Layer, layerRegular, layerOption,
+                AssignerRegularity.UfLayer, layerRegular, layerOption,
                 AssignerRegularity.Uf1Tile, tileRegular, nameof(AutoFineKeyType.SecondaryTransportKey));
             var softKeyConfig = new SoftKeySetConfig(
                 softKeySetName, layerOption,
@@ -291,10 +291,10 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
             AssignerRegularity softKeyRegularity,
             IRegistersFunctions revertFunction)
         {
-            var softKeyMidiPortMapper = new VirtualMidiPortMapper(layerRegular, tileRegular, AssignerRegularity.Layer);
+            var softKeyMidiPortMapper = new VirtualMidiPortMapper(layerRegular, tileRegular, AssignerRegularity.UfLayer);
 
             var softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(
-                AssignerRegularity.Layer, layerRegular, layerOption,
+                AssignerRegularity.UfLayer, layerRegular, layerOption,
                 AssignerRegularity.Uf1Tile, tileRegular, nameof(AutoFineKeyType.FootSwitch));
             var softKeyConfig = new SoftKeySetConfig(
                 softKeySetName, layerOption,

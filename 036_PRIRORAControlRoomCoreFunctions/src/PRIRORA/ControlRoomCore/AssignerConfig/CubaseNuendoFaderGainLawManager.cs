@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                 // Fires when the switch changes; the DAW type is always passed as Nuendo so the
                 // switch state alone decides the law.
-                var overrideController = new AutoEventAssignerControl("Automatic", AssignerRegularity.DAW, 0, 0);
+                var overrideController = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic);
                 overrideController.DisplayChanged += (_, e) =>
                 {
                     UpdateFaderGainLaw(port, e, EnumValueEventArgs<DawType>.GetEnumValueEventArgs(DawType.Nuendo));
@@ -48,7 +48,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                 // Fires when the port's configured protocol changes, re-applying the current
                 // switch state so a newly chosen protocol picks up the saved setting.
-                var followOverrideController = new AutoEventAssignerControl("Automatic", AssignerRegularity.DAW, 0, 0);
+                var followOverrideController = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic);
                 followOverrideController.DisplayChanged += (_, e) =>
                 {
                     UpdateFaderGainLaw(port, function.CurrentBoolValue.BoolValue ? LedValueEventArgs.On : LedValueEventArgs.Off, e);
