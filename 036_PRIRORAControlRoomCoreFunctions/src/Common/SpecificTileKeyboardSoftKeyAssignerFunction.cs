@@ -29,7 +29,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
             // time the tile list changes.
             var tileDisplay = new EventAssignerControl($"{name}TileInfoControl", regularity, regular, index);
             tileDisplay.DisplayChanged += HandleTileInfoDisplayChanged;
-            Assigner.TheAssigner.AssignByName(tileDisplay, "Tile Information", AssignerRegularity.Fixed);    
+            Assigner.TheAssigner.AssignByName(tileDisplay, "Tile Information", AssignerRegularity.NotSet);    
         }
 
         private void HandleTileInfoDisplayChanged(object sender, ValueEventArgs e)
