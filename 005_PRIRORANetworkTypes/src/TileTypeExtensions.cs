@@ -75,6 +75,11 @@ namespace PRIRORA.NetworkTypes
             return tileType == TileType.NucleusX;
         }
 
+        public static bool IsUf1TileType(this TileType tileType)
+        {
+            return tileType == TileType.UF1;
+        }
+
         /// <summary>
         /// This one is the inverse: every type, including new ones, has bitmap displays unless it
         /// is listed here.

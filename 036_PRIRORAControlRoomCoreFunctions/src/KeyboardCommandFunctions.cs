@@ -45,7 +45,7 @@ namespace PRIRORA.ControlRoomCore.Functions
                     regular: regular,
                     index: 0,
                     legends: new[] {"MKID", "MacKeyID", "Mac Keyboard ID Dismiss"},
-                    keyCommands: new[]
+                    keySequence: new[]
                     {
                         new HidKeyCommand(HidKeyboardModifierKeys.ModNone, HidKeyboardKeyCode.KeyA, 0),
                         new HidKeyCommand(HidKeyboardModifierKeys.ModNone, HidKeyboardKeyCode.KeyA, 0),
@@ -53,8 +53,8 @@ namespace PRIRORA.ControlRoomCore.Functions
                         new HidKeyCommand(HidKeyboardModifierKeys.ModNone, HidKeyboardKeyCode.Enter, 200)
                     },
                     isRequiredTileTypeDelegate: isRequiredTileTypeDelegate,
-                    tile: regular,
-                    labelColour: LedColourType.Blue), LedColourType.White);
+                    requiredTileRegular: regular,
+                    baseColour: LedColourType.Blue), LedColourType.White);
             }
         }
 

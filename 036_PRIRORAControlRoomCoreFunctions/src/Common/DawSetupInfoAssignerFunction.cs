@@ -36,7 +36,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
             // that the static constructor sets up.
             TileDevicesChanged += OnTileDevicesChanged;
 
-            var currentLayerOption = new AutoEventAssignerControl("Automatic", AssignerRegularity.System, 0, 0);
+            var currentLayerOption = new AutoEventAssignerControl("Automatic", AssignerRegularity.PerAutomatic);
 
             currentLayerOption.DisplayChanged += LayerOptionChangedEventHandler;
             // The layer option control is registered last, after the dictionary and device fields
@@ -115,7 +115,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
 
             deviceInfo2.DisplayChanged += TileInfoChangedEventHandler;
 
-            Assigner.TheAssigner.AssignByName(deviceInfo2, "Tile Information", AssignerRegularity.Control, 0, 0);
+            Assigner.TheAssigner.AssignByName(deviceInfo2, "Tile Information", AssignerRegularity.NotSet, 0, 0);
         }
 
         private static void TileInfoChangedEventHandler(object sender, ValueEventArgs e)
