@@ -34,6 +34,11 @@ namespace PRIRORA.DravaTra
             m_faderOffset = faderOffset;
         }
 
+        /// <summary>
+        /// The number of strips on a tile.
+        /// </summary>
+        public const int NumDigits = 8;
+
         public abstract int NumSwitches { get; }
         public abstract int NumRgbLeds { get; }
         public abstract int NumEncoders { get; }
@@ -60,7 +65,7 @@ namespace PRIRORA.DravaTra
         {
             PriroraAssert.Assert(stripIndex >= 0);
             PriroraAssert.Assert(stripIndex < 8);
-            return (nucleusXRegular - AssignerRegularityHelper.Min(SCReg.BE_GENERIC)) * 8 + stripIndex + AssignerRegularityHelper.Min(SCReg.PFL1);
+            return (nucleusXRegular - AssignerRegularityHelper.Min(SCReg.NucleusXTile)) * 8 + stripIndex + AssignerRegularityHelper.Min(SCReg.PerTileStripRegularity);
         }
 
         protected TileInput GetSwitchChain(int switchindex)
@@ -110,17 +115,17 @@ namespace PRIRORA.DravaTra
         /// <summary>
         /// Called on every board; boards with state to resend override it.
         /// </summary>
-        internal virtual void Resend()
+        public virtual void Resend()
         {
             // Do nothing by default. Required for subtile implementations requiring a per-subtile resend function.
         }
 
-        internal virtual void PeformSubTileSpecificInit()
+        public virtual void PeformSubTileSpecificInit()
         {
             // No-op by default; can be overridden by derived classes that need initialisation on tile connection
         }
 
-        internal virtual bool RequiresSwitchStatesSentOnInit => false;
+        public virtual bool RequiresSwitchStatesSentOnInit => false;
 		
         public delegate void AddEncodersFunc(int numEncoders); 
 		public delegate void AddSwitchesFunc(int numSwitches); 

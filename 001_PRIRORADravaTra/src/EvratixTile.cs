@@ -12,16 +12,11 @@ using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.Diagnostics.Timing;
 using PRIRORA.EvratixDisplay;
-using PRIRORA.DravaTra.Messages;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
-using PRIRORA.Options.Enums;
 using PRIRORA.Severity;
 using PRIRORA.PriroraDeviceControlsEx;
 using PRIRORA.ValdaRio;
-using PRIRORA.SerialFramework;
 using PRIRORA.TempestSerialProtocol;
-using PRIRORA.TempestSerialProtocol.Helpers;
 using PRIRORA.UtilsLib;
 
 namespace PRIRORA.DravaTra
@@ -97,7 +92,7 @@ namespace PRIRORA.DravaTra
             RxMessage rxMsg = null;
             try
             {
-                txMsg = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_ACK);
+                txMsg = TxMessage.Allocate(MessageCodes.USB_CMD_ID_ACK);
                 txMsg.AddUShort(cmdId);
                 txMsg.End();
                 if (!connection.Send(txMsg))
@@ -111,7 +106,7 @@ namespace PRIRORA.DravaTra
                 do
                 {
                     var receiveResult = connection.Receive(replyTimeoutMs, out rxMsg);
-                    if (receiveResult != PriroraDeviceProtocol.ReceiveStatus.Success)
+                    if (receiveResult != PriroraDeviceProtocol.ReceiveStatus.Successful)
                     {
                         s_trace.TraceEvent(TraceEventType.Warning, 0, $"SendAndWaitForAcknowledgement: Receive error: {receiveResult.ToDescription()}.");
 
@@ -139,7 +134,7 @@ namespace PRIRORA.DravaTra
                     // Messages other than the matching ack are dropped and the wait goes on. Each
                     // received message overwrites rxMsg, and only the last one is returned to the
                     // pool in the finally block.
-                    if (rxMsg.Code != EvratixTileMessageCodes.USB_CMD_ID_ACK)
+                    if (rxMsg.Code != MessageCodes.USB_CMD_ID_ACK)
                     {
                         // Received a message unexpected by this function.
                         s_trace.TraceEvent(TraceEventType.Warning, 0, $"SendAndWaitForAcknowledgement: Received unexpected message : {rxMsg}.");
@@ -180,7 +175,7 @@ namespace PRIRORA.DravaTra
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Sending acknowledgement request to 0x{TileId:x4}");
 
-            var tileTxMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_ACK);
+            var tileTxMessage = TxMessage.Allocate(MessageCodes.USB_CMD_ID_ACK);
             tileTxMessage.AddUShort(cmdId);
             tileTxMessage.End();
 
@@ -188,7 +183,7 @@ namespace PRIRORA.DravaTra
             {
                 if (!Connection.Send(tileTxMessage))
                 {
-                    s_trace.TraceEvent(TraceEventType.Error, 0, $"SendCommandIdAcknowledgement: Inline send of {nameof(EvratixTileMessageCodes.USB_CMD_ID_ACK)} message failed.");
+                    s_trace.TraceEvent(TraceEventType.Error, 0, $"SendCommandIdAcknowledgement: Inline send of {nameof(MessageCodes.USB_CMD_ID_ACK)} message failed.");
                 }
             }
             else
@@ -199,7 +194,7 @@ namespace PRIRORA.DravaTra
 
         public void SendKeyStateToDevice(PriroraDeviceKeyboardState keyCombo)
         {
-            var tileTxMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_KEYBOARD_CONTROL);
+            var tileTxMessage = TxMessage.Allocate(MessageCodes.USB_SEND_KEYBOARD_CONTROL);
             tileTxMessage.AddByte((byte)keyCombo.HidKeyboardModifierKeys);             //!< 1st -> Modifiers
             tileTxMessage.AddByte((byte)keyCombo.HidKeyboardKeyCode);                   //!< 2nd -> Keystroke
             // The rest of the message is zero padding up to the fixed length.
@@ -216,7 +211,7 @@ namespace PRIRORA.DravaTra
 
         public void SendMouseStateToDevice(PriroraDeviceMouseState mouseState)
         {
-            var tileTxMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_MOUSE_CONTROL);
+            var tileTxMessage = TxMessage.Allocate(MessageCodes.USB_SEND_MOUSE_CONTROL);
             tileTxMessage.AddByte(mouseState.ButtonStates);
             tileTxMessage.AddSByte(mouseState.dX);
             tileTxMessage.AddSByte(mouseState.dY);
@@ -229,7 +224,7 @@ namespace PRIRORA.DravaTra
 
         protected override TileValueEventArgs CreateTileValueEventArgs()
         {
-            return new EvratixTileValueEventArgs();
+            return new LogitonixTileValueEventArgs();
         }
 
         protected override void FillTileValueEventArgs(TileValueEventArgs tvea)
@@ -237,7 +232,7 @@ namespace PRIRORA.DravaTra
             base.FillTileValueEventArgs(tvea);
             tvea.TileType = m_TileType;
 
-            var lteva = tvea as EvratixTileValueEventArgs;
+            var lteva = tvea as LogitonixTileValueEventArgs;
             if (lteva != null)
             {
                 lteva.TileRegular = TileRegular;
@@ -257,7 +252,7 @@ namespace PRIRORA.DravaTra
                 case 36:
                 case 52:
                     return true;
-                case EvratixTileMessageCodes.USB_ANSWER_ID_FADER_POSITION:
+                case MessageCodes.USB_DO_FADER_POSITION_EVENT:
                     // Fader position reports are still passed through while locked if fader
                     // calibration is running.
                     if (!InFaderCalibrationMode)
@@ -269,7 +264,7 @@ namespace PRIRORA.DravaTra
 
         protected override SortedDictionary<byte, uint> GetSoftwareVersion(PriroraDeviceProtocol priroraDeviceConnection)
         {
-            var reply = priroraDeviceConnection.SendMessageWaitForReply(PriroraDeviceMessageCodes.USB_CMD_ID_VERSION, 3000);
+            var reply = priroraDeviceConnection.SendMessageWaitForReply(MessageCodes.USB_GET_SOFTWARE_VERSION_INT, 3000);
             if (reply == null)
                 return null;
 
@@ -298,7 +293,7 @@ namespace PRIRORA.DravaTra
 
         protected override uint GetHardwareVersion(PriroraDeviceProtocol priroraDeviceConnection)
         {
-            var reply = priroraDeviceConnection.SendMessageWaitForReply(PriroraDeviceMessageCodes.USB_CMD_ID_GET_HW_VERSION, 3000);
+            var reply = priroraDeviceConnection.SendMessageWaitForReply(MessageCodes.USB_GET_HW_VERSION, 3000);
             if (reply == null)
                 return 0;
 
@@ -311,7 +306,7 @@ namespace PRIRORA.DravaTra
         {
             const int maxMessageLen = 256;
 
-            TxMessage txMsg = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_GET_HW_VERSION);
+            TxMessage txMsg = TxMessage.Allocate(MessageCodes.USB_GET_HW_VERSION);
             // A null or empty serial sends the command with an empty payload.
             if (!string.IsNullOrEmpty(deviceSerialString))
             {
@@ -348,7 +343,7 @@ namespace PRIRORA.DravaTra
 
         public void InitQuanoVias()
         {
-            var tileTxMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_LGX_INIT);
+            var tileTxMessage = TxMessage.Allocate(MessageCodes.USB_RGB_DISPLAY_GRAPHICS);
             tileTxMessage.AddByte(0);
             tileTxMessage.End();
 
@@ -357,7 +352,7 @@ namespace PRIRORA.DravaTra
 
         public void DebugImageTest()
         {
-            m_imageManager.DebugImageCache();
+            m_imageManager?.DebugImageCache();
         }
 
         protected override bool HandleTileSpecificMessage(RxMessage tileRxMessage)
@@ -376,18 +371,18 @@ namespace PRIRORA.DravaTra
                     HandleEncoderDeltaEvent(tileRxMessage);
                     return true;
 
-                case EvratixTileMessageCodes.USB_ANSWER_ID_FADER_TOUCH:
+                case MessageCodes.USB_DO_FADER_TOUCH_EVENT:
                     HandleFaderOrAbsEncoderTouchEvent(tileRxMessage);
                     return true;
 
-                case EvratixTileMessageCodes.USB_ANSWER_ID_FADER_POSITION:
+                case MessageCodes.USB_DO_FADER_POSITION_EVENT:
                     HandleFaderOrAbsEncoderPositionEvent(tileRxMessage);
                     return true;
 
-                case EvratixTileMessageCodes.USB_ANSWER_ID_LGX_INITIALISED:
+                case MessageCodes.USB_RGB_DISPLAY_GRAPHICS:
                     return true;
 
-                case EvratixTileMessageCodes.USB_CMD_ID_ACK:
+                case MessageCodes.USB_CMD_ID_ACK:
                     {
                         // Currently only expect an ack with no param. If this changes then we should
                         // remove this check.
@@ -397,12 +392,12 @@ namespace PRIRORA.DravaTra
                         return true;
                     }
 
-                case EvratixTileMessageCodes.USB_ANSWER_SPCP:
+                case MessageCodes.USB_RECEIVE_SPCP_DATA:
                     {
                         HandleSpcpData(tileRxMessage);
                         return true;
                     }
-                case EvratixTileMessageCodes.USB_CMD_ID_GET_HW_VERSION:
+                case MessageCodes.USB_GET_HW_VERSION:
                     {
                         HandleHwVersionString(tileRxMessage);
                         return true;
@@ -440,27 +435,27 @@ namespace PRIRORA.DravaTra
         protected override bool HandleErrorCodeEvent(RxMessage tileRxMessage, ushort errorCode)
         {
             string error;
-            if (errorCode == EvratixTileMessageCodes.USB_ERROR_CODE_GFX_ERROR)
+            if (errorCode == ErrorCodes.ERROR_CODE_GRAPHICS_ERROR)
             {
                 //! Take the first payload byte to see if it is a known graphics error, otherwise put the err error string to report in the unknown  
                 switch (tileRxMessage.GetByte())
                 {
-                    case EvratixTileMessageCodes.GFX_INVALID_COMMAND:
+                    case LgxErrorMessages.INVALID_COMMAND:
                         {
                             error = "Graphics error: Invalid Command";
                             break;
                         }
-                    case EvratixTileMessageCodes.GFX_COMMAND_FIFO_FULL:
+                    case LgxErrorMessages.COMMAND_FIFO_FULL:
                         {
                             error = "Graphics error: Command Fifo full";
                             break;
                         }
-                    case EvratixTileMessageCodes.GFX_INVALID_DISPLAY_ADDRESS:
+                    case LgxErrorMessages.INVALID_DISPLAY_ADDRESS:
                         {
                             error = "Graphics error: Invalid display address";
                             break;
                         }
-                    case EvratixTileMessageCodes.GFX_INVALID_CACHE_ADDRESS:
+                    case LgxErrorMessages.INVALID_BMP_CACHE_ADDRESS:
                         {
                             error = "Graphics error: Invalid cache address";
                             break;
@@ -567,11 +562,11 @@ namespace PRIRORA.DravaTra
                 if (tileRxMessage.PayloadLength == 3)
                 {
                     byte controlType = tileRxMessage.GetByte();
-                    if (controlType == EvratixTileMessageCodes.CONTROL_TYPE_FADER)
+                    if (controlType == MessageCodes.FaderTypeId)
                     {
                         HandleFaderTouchEvent(triggerNumber, state);
                     }
-                    else if (controlType == EvratixTileMessageCodes.CONTROL_TYPE_ABS_ENCODER)
+                    else if (controlType == MessageCodes.AbsEncoderTypeId)
                     {
                         HandleAbsEncoderTouchEvent(triggerNumber, state);
                     }
@@ -599,11 +594,11 @@ namespace PRIRORA.DravaTra
                 if (tileRxMessage.PayloadLength == 4)
                 {
                     byte controlType = tileRxMessage.GetByte();
-                    if (controlType == EvratixTileMessageCodes.CONTROL_TYPE_FADER)
+                    if (controlType == MessageCodes.FaderTypeId)
                     {
                         HandleFaderPositionEvent(triggerNumber, positionValue);
                     }
-                    else if (controlType == EvratixTileMessageCodes.CONTROL_TYPE_ABS_ENCODER)
+                    else if (controlType == MessageCodes.AbsEncoderTypeId)
                     {
                         HandleAbsEncoderPositionEvent(triggerNumber, positionValue);
                     }
@@ -675,13 +670,13 @@ namespace PRIRORA.DravaTra
             }
         }
 
-        internal void AddQuanoVia(byte numDisplays, byte width, byte height)
+        internal void AddQuanoVias(int numDisplays, int width, int height)
         {
             lock (m_controlLockObj)
             {
                 for (var i = (byte)0; i < numDisplays; ++i)
                 {
-                    m_quanoVias.Add(new QuanoVia(this, i, m_imageManager, width, height));
+                    m_quanoVias.Add(new QuanoVia(this, i, m_imageManager, (byte)width, (byte)height));
                 }
             }
         }
@@ -778,7 +773,7 @@ namespace PRIRORA.DravaTra
         public void SetHibernation(HibernationState hibernationState)
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Send a message to the tile to set hibernation to {hibernationState}");
-            var tileTxMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_HIBERNATE);
+            var tileTxMessage = TxMessage.Allocate(MessageCodes.USB_SET_HIBERNATION);
             // Looks up the level byte for the state; a HibernationState missing from the table
             // throws KeyNotFoundException.
             tileTxMessage.AddByte(s_hibernationLevels[hibernationState]);
@@ -838,7 +833,7 @@ namespace PRIRORA.DravaTra
             try
             {
                 s_trace.TraceEvent(TraceEventType.Information, 0, $"Sending firmware checksum for module {moduleIndex}");
-                txMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_FW_START);
+                txMessage = TxMessage.Allocate(MessageCodes.USB_START_FIRMWARE_UPDATE);
                 txMessage.AddByte(moduleIndex);         //that is usb_payload[0] expected by main.c function processUsbMessages() 
                 txMessage.End();
                 if (!priroraDeviceConnection.Send(txMessage))
@@ -848,7 +843,7 @@ namespace PRIRORA.DravaTra
                 }
 
                 //! Wait for a start/restart acknowledge
-                if (!SendAndWaitForAcknowledgement(priroraDeviceConnection, EvratixTileMessageCodes.USB_CMD_ID_FW_START, tileAckTimeout))
+                if (!SendAndWaitForAcknowledgement(priroraDeviceConnection, MessageCodes.USB_START_FIRMWARE_UPDATE, tileAckTimeout))
                 {
                     s_trace.TraceEvent(TraceEventType.Error, 0, $"Failed to receive start firmware ack for tile with device ID {interfaceName}.");
                     return false;
@@ -894,7 +889,7 @@ namespace PRIRORA.DravaTra
             while (remaining > 0)
             {
                 int bool_send = 0;
-                var txMessage = TxMessage.Allocate(EvratixTileMessageCodes.USB_CMD_ID_FW_DATA);
+                var txMessage = TxMessage.Allocate(MessageCodes.USB_SEND_BLOCK_CMD);
                 var currentBytes = remaining < bytesPerFrame ? remaining : bytesPerFrame;
                 // Each block carries its absolute offset and length, so resending the same message
                 // after a missed ack writes to the same place.
@@ -983,14 +978,19 @@ namespace PRIRORA.DravaTra
         protected const string TileFirmwareFolder = "TileFirmware";
         protected const byte MainModuleIndex = 0;
 
+        /// <param name="hasQuanoVias">False for a tile without displays (the PRIRORA 12), which
+        /// then gets no image manager.</param>
         protected EvratixTile(int tileId, TileType tileType, PriroraDeviceManager tileManager,
             double defaultRedScalingFactor = 1.0, double defaultGreenScalingFactor = 1.0,
-            double defaultBlueScalingFactor = 1.0) :
+            double defaultBlueScalingFactor = 1.0, bool hasQuanoVias = true) :
             base(tileId, tileManager, defaultRedScalingFactor, defaultGreenScalingFactor, defaultBlueScalingFactor)
         {
             m_TileType = tileType;
             // The image manager is given 81920 bytes to work with.
-            m_imageManager = new LgxImageManager(this, 81920u);
+            if (hasQuanoVias)
+            {
+                m_imageManager = new LgxImageManager(this, 81920u);
+            }
         }
     }
 }

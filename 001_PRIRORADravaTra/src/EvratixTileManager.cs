@@ -1,5 +1,8 @@
 using Options;
 using PRIRORA.CmdInterp;
+using NucleusXTile = PRIRORA.ControlRoomCore.Tiles.NucleusXTile;
+using PluginControllerTile = PRIRORA.ControlRoomCore.Tiles.PluginControllerTile;
+using Prirora12Tile = PRIRORA.ControlRoomCore.Tiles.Prirora12Tile;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.Severity;
@@ -167,7 +170,7 @@ namespace PRIRORA.DravaTra
             PriroraDeviceDetector.RegisterForDeviceInfo("PRIRORA Control I/F", DeviceDetectedCallback);
         }
 
-        private bool IsSupportedTileId(int pendingTileTypeId)
+        protected virtual bool IsSupportedTileId(int pendingTileTypeId)
         {
             // The Prirora12 id is accepted only when the Prirora12 option is on. Otherwise it is treated
             // like any unsupported id, and the device is put on the non-Prirora list.
@@ -176,7 +179,7 @@ namespace PRIRORA.DravaTra
                    (pendingTileTypeId == 41234 && Options.Options.SupportsPrirora12Tile);
         }
 
-        public static TileType TileTypeIdToTileType(int tileTypeId)
+        public virtual TileType TileTypeIdToTileType(int tileTypeId)
         {
             switch (tileTypeId)
             {
@@ -259,7 +262,7 @@ namespace PRIRORA.DravaTra
             }
         }
 
-        internal List<PriroraDevice> GetDevicesOfType(TileType tileType)
+        public virtual List<PriroraDevice> GetDevicesOfType(TileType tileType)
         {
             switch (tileType)
             {
@@ -297,6 +300,8 @@ namespace PRIRORA.DravaTra
                         return numberOfTilesCreated >= AssignerRegularityHelper.NumRegulars(AssignerRegularity.Prirora12Tile);
                     }
                     break;
+                case TileType.Uf1:
+                    return numberOfTilesCreated >= AssignerRegularityHelper.NumRegulars(AssignerRegularity.Uf1Tile);
                 default:
                     break;
             }
@@ -399,7 +404,7 @@ namespace PRIRORA.DravaTra
             SendUpdateListToFunction();
         }
 
-        protected EvratixTile CreateTileForTileType(TileType tileType)
+        protected virtual EvratixTile CreateTileForTileType(TileType tileType)
         {
             var numberOfTilesCreated = GetDevicesOfType(tileType).Count;
             s_trace.TraceEvent(TraceEventType.Verbose, 0, $"CreateTileForTileType: Modifying {tileType} by {numberOfTilesCreated}");
@@ -480,7 +485,7 @@ namespace PRIRORA.DravaTra
             ApplyInitialHibernationState(tile);
         }
 
-        public void StoreFaderCalibrationForTile(string tileSerial, List<FaderController> faderControllers)
+        public override void StoreFaderCalibrationForTile(string tileSerial, List<FaderController> faderControllers)
         {
             // GetTileFromSerial, not GetOrCreate, is used here. This relies on InitTile having
             // already created a config for this serial.
@@ -587,7 +592,7 @@ namespace PRIRORA.DravaTra
             return connection;
         }
 
-        private void FakeATile(UserArgumentValues args)
+        protected void FakeATile(UserArgumentValues args)
         {
             ushort tileTypeId = 64543;
             // The default 64543 is kept when the argument is absent. If parsing fails, the out
@@ -604,7 +609,7 @@ namespace PRIRORA.DravaTra
             FakeATileFromArgsAndTypeId(args, tileTypeId);
         }
 
-        private void FakeATileFromArgsAndTypeId(UserArgumentValues args, ushort tileTypeId)
+        protected void FakeATileFromArgsAndTypeId(UserArgumentValues args, ushort tileTypeId)
         {
             if (!FetchTileSerialFromArgs(args, out string tileSerial))
             {
@@ -618,19 +623,19 @@ namespace PRIRORA.DravaTra
                 return;
             }
 
-            TestFakeTileConnection fakeConnection;
+            DeviceDetectedCallback(GetFakeConnection(tileSerial, tileTypeId));
+        }
+
+        protected virtual TestFakeTileConnection GetFakeConnection(string tileSerial, ushort tileTypeId)
+        {
             // Other ids, including unsupported ones, get a generic fake connection.
             // DeviceDetectedCallback then rejects them as unsupported.
             if (tileTypeId == 41234 && Options.Options.SupportsPrirora12Tile)
             {
-                fakeConnection = new Prirora12TestFakeTileConnection(tileSerial);
-            }
-            else
-            {
-                fakeConnection = new TestFakeTileConnection(tileSerial, tileTypeId);
+                return new Prirora12TestFakeTileConnection(tileSerial);
             }
 
-            DeviceDetectedCallback(fakeConnection);
+            return new TestFakeTileConnection(tileSerial, tileTypeId);
         }
 
         private void SetTileBrightness(UserArgumentValues args)

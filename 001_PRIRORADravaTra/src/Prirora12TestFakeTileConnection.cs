@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using PRIRORA.CmdInterp;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.DravaTra
 {
@@ -1207,7 +1208,7 @@ namespace PRIRORA.DravaTra
             ret[0] = 0xFF;
             // The reply code is one above the request code, so a host matching replies by code
             // sees this as the answer to a data message.
-            ret[1] = (byte)((byte)TileMessage.DataMessage + 1);
+            ret[1] = (byte)(MessageCodes.USB_SEND_SPCP_DATA + 1);
             ret[2] = (byte)dspMessage.Length;
             Array.Copy(dspMessage, 0, ret, 3, dspMessage.Length);
             // The checksum sums every byte from the reply code through the last payload byte,
@@ -1226,15 +1227,15 @@ namespace PRIRORA.DravaTra
 
         protected override byte[] GetReturnMessage(byte messageCode, byte[] buffer)
         {
-            switch((TileMessage)messageCode)
+            switch(messageCode)
             {
                 // The info reply is a fixed, already framed byte sequence and is returned as is,
                 // without going through WrapDspMessageInTileMessage.
-                case TileMessage.GetInfoMessage:
+                case MessageCodes.USB_GET_SOFTWARE_VERSION_INT:
                     // need to fake a response
                     return new byte[] {0xFF, 0x4B, 0x04, 0x75, 0x6D, 0x00, 0x00, 0x31};
 
-                case TileMessage.DataMessage:
+                case MessageCodes.USB_SEND_SPCP_DATA:
                     // need to do Dsp generation.
                     byte[] dspMessage = new byte[buffer[2]];
                     Array.Copy(buffer, 3, dspMessage, 0, buffer[2]);

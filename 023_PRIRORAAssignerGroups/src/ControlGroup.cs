@@ -213,14 +213,19 @@ namespace PRIRORA.AssignerGroups
 
         /// <summary>
         /// Applies the setting down the whole nesting; on reconnect, the group's functions are sent
-        /// to its controls again.
+        /// to its controls again. With assignNoFunctionOnDisconnect a disconnect also leaves the
+        /// controls on no function rather than on the functions they last had.
         /// </summary>
-        public void SetDisconnectFromControls(bool disconnect)
+        public void SetDisconnectFromControls(bool disconnect, bool assignNoFunctionOnDisconnect = false)
         {
             lock (GroupManager.GroupContentLock)
             {
                 bool wasDisconnected = m_disconnectedFromControls;
                 m_disconnectedFromControls = disconnect;
+                if (disconnect && assignNoFunctionOnDisconnect)
+                {
+                    AssignNoFunctionToControls();
+                }
                 // Only the change from disconnected to connected re-applies functions;
                 // disconnecting sends nothing.
                 if (wasDisconnected && !disconnect && m_functionGroup != null)
@@ -230,7 +235,7 @@ namespace PRIRORA.AssignerGroups
                 EnsureContainedGroupsResolved();
                 foreach (ControlGroup controlGroup in m_containedControlGroups)
                 {
-                    controlGroup.SetDisconnectFromControls(disconnect);
+                    controlGroup.SetDisconnectFromControls(disconnect, assignNoFunctionOnDisconnect);
                 }
             }
         }

@@ -338,7 +338,7 @@ namespace PRIRORA.AssignerLib
                       new FunctionId(functionName, functionRegularity, functionRegular, functionIndex));
         }
 
-        public void AssignByName(AssignableControl control, string functionName, AssignerRegularity functionRegularity,
+        public void AssignByName(AssignableControl control, string functionName, AssignerRegularity functionRegularity = AssignerRegularity.NotSet,
                                  int functionRegular = 0, int functionIndex = 0)
         {
             AssignById(control, new FunctionId(functionName, functionRegularity, functionRegular, functionIndex));

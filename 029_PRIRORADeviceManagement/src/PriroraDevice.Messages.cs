@@ -54,6 +54,16 @@ namespace PRIRORA.DeviceManagement
 
         public PriroraDeviceProtocol Connection { get; private set; }
 
+        /// <summary>
+        /// Raised when the tile connects or disconnects; IsConnected tells which.
+        /// </summary>
+        public event EventHandler ConnectionChanged;
+
+        /// <summary>
+        /// Raised when the tile manager has finished initialising a connected tile.
+        /// </summary>
+        public event EventHandler InitComplete;
+
         public bool IsConnected { get; private set; }
 
         /// <summary>
@@ -136,6 +146,7 @@ namespace PRIRORA.DeviceManagement
             ReadVersions(connection);
             IsConnected = true;
             s_trace.TraceEvent(TraceEventType.Information, 0, $"Tile 0x{TileId:x4} connected on {Serial}");
+            ConnectionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -171,6 +182,7 @@ namespace PRIRORA.DeviceManagement
         public void AnnounceInitComplete()
         {
             s_trace.TraceEvent(TraceEventType.Information, 0, $"Tile 0x{TileId:x4} on {Serial} initialised");
+            InitComplete?.Invoke(this, EventArgs.Empty);
         }
 
         #endregion
@@ -538,6 +550,7 @@ namespace PRIRORA.DeviceManagement
             }
             m_faderCalibrator?.HandleTileDisconnect();
 
+            ConnectionChanged?.Invoke(this, EventArgs.Empty);
             DeviceManager?.SendTileInfoToFunction();
         }
 

@@ -34,7 +34,7 @@ namespace PRIRORA.DeviceManagement
             s_initialArgs = new RealValueEventArgs(0);
         }
 
-        public TestEncoderAndFlagFunction(string name, AssignerRegularity regularity, int regular, int index)
+        public TestEncoderAndFlagFunction(string name, AssignerRegularity regularity, int regular, int index = 0)
             : base(name, regularity, regular, index, DisplayAs.EncoderPlusFlag, s_initialArgs)
         {
             // ReSharper disable once ObjectCreationAsStatement

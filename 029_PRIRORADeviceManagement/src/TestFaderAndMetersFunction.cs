@@ -69,7 +69,7 @@ namespace PRIRORA.DeviceManagement
             string name,
             AssignerRegularity regularity,
             int regular,
-            int index,
+            int index = 0,
             TestModeMeterCollection meterSections = null,
             bool hasTouchSense = true)
             : base(name, regularity, regular, index, DisplayAs.EncoderPlusFlag, null)

@@ -9,7 +9,7 @@ namespace PRIRORA.DeviceManagement
     {
         private bool m_on;
      
-        public TestPushSwitchFunction (string name, AssignerRegularity regularity, int regular, int index) 
+        public TestPushSwitchFunction (string name, AssignerRegularity regularity, int regular, int index = 0) 
             : base(name, regularity, regular, index, DisplayAs.NormalIndicatorOnOff, null)
         {
         }

@@ -42,7 +42,7 @@ namespace PRIRORA.DeviceManagement
         /// are read. The levels may be descending, in which case the level display is drawn right
         /// to left.
         /// </summary>
-        public TileAnalogueMeterCalibrator(PriroraDevice device, AssignerRegularity tileRegularity, int tileRegular, int meterIndex, IReadOnlyList<double> calibrationPointLevels, bool skipFirstCalibrationPoint)
+        public TileAnalogueMeterCalibrator(PriroraDevice device, AssignerRegularity tileRegularity, int tileRegular, int meterIndex, IReadOnlyList<double> calibrationPointLevels, bool skipFirstCalibrationPoint = false)
         {
             m_tileDevice = device;
             m_meterIndex = meterIndex;

@@ -15,7 +15,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
     using PRIRORA.UtilsLib;
 
-    public class ControlRoomCoreTileManager : LogitonixTileManager
+    public class ControlRoomCoreTileManager : EvratixTileManager
     {
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource(nameof(ControlRoomCoreTileManager), SourceLevels.Information);
 
@@ -24,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// already attached, so a second NucleusX gets 64543 + 1 = 64544. This keeps several units
         /// of one type apart, and the count must be read before the new tile is added.
         /// </summary>
-        protected override LogitonixTile CreateTileForTileType(TileType tileType)
+        protected override EvratixTile CreateTileForTileType(TileType tileType)
         {
             int countOfDevices = GetDevicesOfType(tileType).Count;
             s_trace.TraceEvent(TraceEventType.Verbose, 0, $"{nameof(CreateTileForTileType)}: Modifying {tileType} by {countOfDevices}");

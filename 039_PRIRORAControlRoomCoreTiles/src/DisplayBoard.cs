@@ -5,6 +5,8 @@ using PRIRORA.DeviceManagement.IO;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.LogitonixDisplay;
 using PRIRORA.LogitonixDisplay.DisplayControls;
+using PRIRORA.EvratixDisplay;
+using PRIRORA.EvratixDisplay.DisplayControls;
 using PRIRORA.DravaTra;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
@@ -16,7 +18,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
     /// <summary>
     /// Object representing the user interface of a tile's display/knob subtile
     /// </summary>
-    public sealed class DisplayBoard : LogitonixSubTile, IDisposable
+    public sealed class DisplayBoard : EvratixSubTile, IDisposable
     {
         #region Enums
 
@@ -65,7 +67,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// that dependency.
         /// </summary>
         [UsedImplicitly]
-        public DisplayBoard(LogitonixTile device, int nucleusXRegular, int switchOffset, int ledOffset, int encoderOffset, int faderOffset, AddSwitchesFunc addSwitches,
+        public DisplayBoard(EvratixTile device, int nucleusXRegular, int switchOffset, int ledOffset, int encoderOffset, int faderOffset, AddSwitchesFunc addSwitches,
                             AddEncodersFunc addEncoders, AddFadersFunc addFaders, AddRgbledsFunc addRgbLeds, AddQuanoViasFunc addQuanoVias)
                 : base(device, switchOffset, ledOffset, encoderOffset, faderOffset)
         {
@@ -84,7 +86,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             MakeTestFunctions(device, nucleusXRegular);
         }
 
-        protected override void MakeControls(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeControls(EvratixTile device, int nucleusXRegular)
         {
             // A single manager is shared by all strips. It supplies the per-strip top-switch
             // displayers below, so it must exist before the loop.
@@ -97,42 +99,42 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 var stripRegular = GetStripRegular(strip, nucleusXRegular);
 
                 var quanoVia = GetDisplay(device, strip);
-                var stripDisplay = new NucleusXStripDisplay(device, stripRegular, quanoVia);
+                var stripDisplay = new NucleusXStripDisplay(device, strip, stripRegular, quanoVia);
                 m_stripDisplays.Add(stripDisplay);
 
                 // Only the top switch gets a half delay time and a custom displayer from the
                 // manager. Solo, Cut and Select use plain momentary handling.
                 device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                               device, assignerId: "Logitonix.DisplayTile.Strip.TopSwitch", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               inputSwitch: GetSwitch(Element.TopRow, strip),
-                                                               outputLed: GetLed(Element.TopRow, strip),
-                                                               mode: PressModesAssignerControlCreator.Modes.Momentary,
-                                                               flags: LedAssignerOutputHandler.Flags.None,
-                                                               delayTime: PressModesAssignerControlCreator.DelayTime.Half,
-                                                               customDisplayer: m_displayManager.GetTopSwitchStateDisplayer(strip)));
+                                                               device, "Logitonix.DisplayTile.Strip.TopSwitch", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetSwitch(Element.TopRow, strip),
+                                                               GetLed(Element.TopRow, strip),
+                                                               PressModesAssignerControlCreator.Modes.Momentary,
+                                                               LedAssignerOutputHandler.Flags.None,
+                                                               PressModesAssignerControlCreator.DelayTime.Half,
+                                                               m_displayManager.GetTopSwitchStateDisplayer(strip)));
 
                 device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                               device, assignerId: "Logitonix.DisplayTile.Strip.SoloSwitch", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               inputSwitch: GetSwitch(Element.Solo, strip),
-                                                               outputLed: GetLed(Element.Solo, strip),
-                                                               mode: PressModesAssignerControlCreator.Modes.Momentary,
-                                                               flags: LedAssignerOutputHandler.Flags.None));
+                                                               device, "Logitonix.DisplayTile.Strip.SoloSwitch", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetSwitch(Element.Solo, strip),
+                                                               GetLed(Element.Solo, strip),
+                                                               PressModesAssignerControlCreator.Modes.Momentary,
+                                                               LedAssignerOutputHandler.Flags.None));
                 device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                               device, assignerId: "Logitonix.DisplayTile.Strip.CutSwitch", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               inputSwitch: GetSwitch(Element.Cut, strip),
-                                                               outputLed: GetLed(Element.Cut, strip),
-                                                               mode: PressModesAssignerControlCreator.Modes.Momentary,
-                                                               flags: LedAssignerOutputHandler.Flags.None));
+                                                               device, "Logitonix.DisplayTile.Strip.CutSwitch", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetSwitch(Element.Cut, strip),
+                                                               GetLed(Element.Cut, strip),
+                                                               PressModesAssignerControlCreator.Modes.Momentary,
+                                                               LedAssignerOutputHandler.Flags.None));
                 device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                               device, assignerId: "Logitonix.DisplayTile.Strip.SelectSwitch", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               inputSwitch: GetSwitch(Element.Select, strip),
-                                                               outputLed: GetLed(Element.Select, strip),
-                                                               mode: PressModesAssignerControlCreator.Modes.Momentary,
-                                                               flags: LedAssignerOutputHandler.Flags.None));
+                                                               device, "Logitonix.DisplayTile.Strip.SelectSwitch", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetSwitch(Element.Select, strip),
+                                                               GetLed(Element.Select, strip),
+                                                               PressModesAssignerControlCreator.Modes.Momentary,
+                                                               LedAssignerOutputHandler.Flags.None));
             }
         }
 
@@ -140,7 +142,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// Registers four push-switch tests per strip, using the same strip regulars as
         /// MakeControls so tests line up with the controls.
         /// </summary>
-        protected override void MakeTestFunctions(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeTestFunctions(EvratixTile device, int nucleusXRegular)
         {
             var testMode = Singleton<TestMode>.Instance;
 
@@ -148,14 +150,14 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 var stripRegular = GetStripRegular(strip, nucleusXRegular);
 
-                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.TopSwitch", AssignerRegularity.ControlRoom,
-                                         stripRegular, assignerHoldRegulars: 0));
-                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.SoloSwitch", AssignerRegularity.ControlRoom,
-                                         stripRegular, assignerHoldRegulars: 0));
-                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.CutSwitch", AssignerRegularity.ControlRoom,
-                                         stripRegular, assignerHoldRegulars: 0));
-                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.SelectSwitch", AssignerRegularity.ControlRoom,
-                                         stripRegular, assignerHoldRegulars: 0));
+                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.TopSwitch", AssignerRegularity.PerTileStripRegularity,
+                                         stripRegular, 0));
+                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.SoloSwitch", AssignerRegularity.PerTileStripRegularity,
+                                         stripRegular, 0));
+                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.CutSwitch", AssignerRegularity.PerTileStripRegularity,
+                                         stripRegular, 0));
+                testMode.AddFunction(new TestPushSwitchFunction($"Logitonix.DisplayTile.TestPushSwitchFunction.SelectSwitch", AssignerRegularity.PerTileStripRegularity,
+                                         stripRegular, 0));
             }
         }
 
@@ -174,7 +176,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
         #region Element Getters
 
-        private QuanoVia GetDisplay(LogitonixTile device, int strip)
+        private QuanoVia GetDisplay(EvratixTile device, int strip)
         {
             var displayIndex = GetDisplayIndex(strip);
             return device.QuanoViaAtIndex(displayIndex);
@@ -221,7 +223,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             const int numLedsPerStrip = 3;
             // If NumDigits is 8, strip 0 gives reverseIndex 7, so its Select, Cut and Solo LEDs
             // are 21, 22 and 23, and strip 7 uses 0, 1 and 2.
-            var reverseIndex = LogitonixSubTile.NumDigits - 1 - strip;
+            var reverseIndex = EvratixSubTile.NumDigits - 1 - strip;
 
             switch (element)
             {

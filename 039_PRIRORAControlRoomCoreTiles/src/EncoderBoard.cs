@@ -15,7 +15,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
     /// Object representing the user interface of a tile's display/knob subtile
     /// </summary>
     [UsedImplicitly]
-    public sealed class EncoderBoard : LogitonixSubTile
+    public sealed class EncoderBoard : EvratixSubTile
     {
         #region Enums
 
@@ -54,7 +54,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         static readonly LawBuilder.BuildLawIfCompatibleDelegate s_uf8FaderLawBuilder = Uf8FaderGainLaw.BuildLawIfCompatible;
 
         [UsedImplicitly]
-        public EncoderBoard(LogitonixTile device, int nucleusXRegular, int switchOffset, int ledOffset, int encoderOffset, int faderOffset, AddSwitchesFunc addSwitches,
+        public EncoderBoard(EvratixTile device, int nucleusXRegular, int switchOffset, int ledOffset, int encoderOffset, int faderOffset, AddSwitchesFunc addSwitches,
                             AddEncodersFunc addEncoders, AddFadersFunc addFaders, AddRgbledsFunc addRgbLeds)
                 : base(device, switchOffset, ledOffset, encoderOffset, faderOffset)
         {
@@ -84,23 +84,23 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// The footswitches use the Assigner regularity with the tile's own regular, not a
         /// per-strip one. Their test functions below match this.
         /// </summary>
-        protected override void MakeControls(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeControls(EvratixTile device, int nucleusXRegular)
         {
             // Footswitches
             device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                           device, assignerId: "Logitonix.EncoderTile.FootSwitchA", ioRegular: AssignerRegularity.Assigner,
-                                                           NucleusXRegular: nucleusXRegular, holdRegular: 0,
-                                                           inputSwitch: m_footswitchAInput,
-                                                           outputLed: null,
-                                                           mode: PressModesAssignerControlCreator.Modes.Momentary,
-                                                           flags: LedAssignerOutputHandler.Flags.None));
+                                                           device, "Logitonix.EncoderTile.FootSwitchA", AssignerRegularity.Assigner,
+                                                           nucleusXRegular, 0,
+                                                           m_footswitchAInput,
+                                                           null,
+                                                           PressModesAssignerControlCreator.Modes.Momentary,
+                                                           LedAssignerOutputHandler.Flags.None));
             device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                           device, assignerId: "Logitonix.EncoderTile.FootSwitchB", ioRegular: AssignerRegularity.Assigner,
-                                                           NucleusXRegular: nucleusXRegular, holdRegular: 0,
-                                                           inputSwitch: m_footswitchBInput,
-                                                           outputLed: null,
-                                                           mode: PressModesAssignerControlCreator.Modes.Momentary,
-                                                           flags: LedAssignerOutputHandler.Flags.None));
+                                                           device, "Logitonix.EncoderTile.FootSwitchB", AssignerRegularity.Assigner,
+                                                           nucleusXRegular, 0,
+                                                           m_footswitchBInput,
+                                                           null,
+                                                           PressModesAssignerControlCreator.Modes.Momentary,
+                                                           LedAssignerOutputHandler.Flags.None));
 
             // Individual Strip
             for (var encoder = 0; encoder < NumEncoders; encoder++)
@@ -111,21 +111,20 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 // Encoder Input Switch and Control
                 var encoderControl = new PressModesAssignerControlCreator(
-                        device, assignerId: "Logitonix.EncoderTile.Strip.Encoder.Switch", ioRegular: AssignerRegularity.ControlRoom,
-                        NucleusXRegular: stripRegular, holdRegular: 0,
-                        inputSwitch: GetSwitch(Element.Encoder, encoder),
-                        outputLed: null,
-                        mode: PressModesAssignerControlCreator.Modes.Momentary,
-                        flags: LedAssignerOutputHandler.Flags.None);
+                        device, "Logitonix.EncoderTile.Strip.Encoder.Switch", AssignerRegularity.PerTileStripRegularity,
+                        stripRegular, 0,
+                        GetSwitch(Element.Encoder, encoder),
+                        null,
+                        PressModesAssignerControlCreator.Modes.Momentary,
+                        LedAssignerOutputHandler.Flags.None);
                 device.AddPressModesAssignerControlCreator(encoderControl);
 
                 // Encoder Position Control
                 var encoderPositionControl = new EncoderPositionAssignerControl(
-                        assignerId: "Logitonix.EncoderTile.Strip.Encoder.Position", ioRegular: AssignerRegularity.ControlRoom,
-                        NucleusXRegular: stripRegular, holdRegular: 0,
-                        inputSwitch: GetEncoderDelta(encoder),
-                        outputLed: null,
-                        mainStrip: false);
+                        "Logitonix.EncoderTile.Strip.Encoder.Position", AssignerRegularity.PerTileStripRegularity,
+                        stripRegular, 0,
+                        GetEncoderDelta(encoder),
+                        null);
                 // The position control is added and stored for fine adjust before the touch
                 // control, because the touch control takes it as its paired control.
                 device.AddControl(encoderPositionControl);
@@ -133,32 +132,32 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 // Touch controls
                 device.AddControl(new EncoderTouchAssignerControl(
-                                                               assignerId: "Logitonix.EncoderTile.Strip.Encoder.Touch", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               inputSwitch: GetEncoderTouch(encoder), pairedControl: encoderPositionControl));
+                                                               "Logitonix.EncoderTile.Strip.Encoder.Touch", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetEncoderTouch(encoder), encoderPositionControl));
                 // Fader touch has no paired position control, unlike encoder touch.
                 device.AddControl(new FaderTouchAssignerControl(
-                                                               assignerId: "Logitonix.EncoderTile.Strip.Fader.Touch", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               inputSwitch: GetFaderTouch(encoder)));
+                                                               "Logitonix.EncoderTile.Strip.Fader.Touch", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetFaderTouch(encoder)));
 
                 // Continuous Fader
                 device.AddControl(new FaderPositionAssignerControl(
-                                                               assignerId: "Logitonix.EncoderTile.Strip.Fader.Position", ioRegular: AssignerRegularity.ControlRoom,
-                                                               NucleusXRegular: stripRegular, holdRegular: 0,
-                                                               controller: GetFaderController(encoder),
-                                                               outputLeds: null,
-                                                               customDisplayers: null,
-                                                               updateRateHandler: s_uf8FaderLawBuilder));
+                                                               "Logitonix.EncoderTile.Strip.Fader.Position", AssignerRegularity.PerTileStripRegularity,
+                                                               stripRegular, 0,
+                                                               GetFaderController(encoder),
+                                                               tileLeds: null,
+                                                               displayers: null,
+                                                               preferredLawBuilder: s_uf8FaderLawBuilder));
 
                 // Fader Backstop Switch
                 if (global::Options.Options.HasBackstopPfl)
                 {
                     // [DOHDEV-8357] Note this only exists on console (old Stage 16) options
                     // Would be better to detect if the controller supports it, but probably override in LGXE anyway.
-                    device.AddControl(new FaderBackstopAssignerControl(assignerId: "Logitonix.EncoderTile.Strip.Fader.Backstop", ioRegular: AssignerRegularity.ControlRoom,
-                                                                       NucleusXRegular: stripRegular, holdRegular: 0,
-                                                                       inputSwitch: GetFaderBackstop(encoder)));
+                    device.AddControl(new FaderBackstopAssignerControl("Logitonix.EncoderTile.Strip.Fader.Backstop", AssignerRegularity.PerTileStripRegularity,
+                                                                       stripRegular, 0,
+                                                                       GetFaderBackstop(encoder)));
                 }
             }
         }
@@ -167,7 +166,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// The footswitch tests use the tile regular, and the encoder and fader tests use per-strip
         /// regulars. Both match the controls in MakeControls.
         /// </summary>
-        protected override void MakeTestFunctions(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeTestFunctions(EvratixTile device, int nucleusXRegular)
         {
             var testMode = Singleton<TestMode>.Instance;
 
@@ -178,8 +177,8 @@ namespace PRIRORA.ControlRoomCore.Tiles
             for (var strip = 0; strip < NumEncoders; strip++)
             {
                 var stripRegular = GetStripRegular(strip, nucleusXRegular);
-                testMode.AddFunction(new TestEncoderAndFlagFunction("Logitonix.EncoderTile.Strip.TestEncoderFunction", AssignerRegularity.ControlRoom, stripRegular));
-                testMode.AddFunction(new TestFaderAndMetersFunction("Logitonix.EncoderTile.Strip.TestFaderFunction", AssignerRegularity.ControlRoom, stripRegular));
+                testMode.AddFunction(new TestEncoderAndFlagFunction("Logitonix.EncoderTile.Strip.TestEncoderFunction", AssignerRegularity.PerTileStripRegularity, stripRegular));
+                testMode.AddFunction(new TestFaderAndMetersFunction("Logitonix.EncoderTile.Strip.TestFaderFunction", AssignerRegularity.PerTileStripRegularity, stripRegular));
             }
         }
 
@@ -217,7 +216,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             return GetFaderControllerChain(faderIndex);
         }
 
-        private FaderBackstopSwitchController GetFaderBackstop(int stripRegular)
+        private TileInput GetFaderBackstop(int stripRegular)
         {
             var faderIndex = GetFaderIndex(stripRegular);
             return GetFaderBackstopChain(faderIndex);

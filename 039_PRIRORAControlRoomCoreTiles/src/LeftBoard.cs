@@ -16,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
     /// Helper entity to model the user interface of the left hand side of Stage 16
     /// </summary>
     [UsedImplicitly]
-    public sealed class LeftBoard : LogitonixSubTile
+    public sealed class LeftBoard : EvratixSubTile
     {
         #region Enums
 
@@ -127,7 +127,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         };
 
         [UsedImplicitly]
-        public LeftBoard(LogitonixTile device, int nucleusXRegular, int switchOffset, int ledOffset, int encoderOffset, int faderOffset,
+        public LeftBoard(EvratixTile device, int nucleusXRegular, int switchOffset, int ledOffset, int encoderOffset, int faderOffset,
                          AddSwitchesFunc addSwitches,
                          AddEncodersFunc addEncoders, AddFadersFunc addFaders, AddRgbledsFunc addRgbLeds)
                 : base(device, switchOffset, ledOffset, encoderOffset, faderOffset)
@@ -145,22 +145,22 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// One control is created per enum value, so each new Element needs both a switch index and
         /// an LED index.
         /// </summary>
-        protected override void MakeControls(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeControls(EvratixTile device, int nucleusXRegular)
         {
             // Individual control
             foreach (Element element in Enum.GetValues(typeof(Element)))
             {
                 device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(
-                                                               device, $"Logitonix.LeftTile.{element}.Switch", ioRegular: AssignerRegularity.Assigner,
-                                                               nucleusXRegular, holdRegular: 0,
-                                                               inputSwitch: GetSwitch(element),
-                                                               outputLed: GetLed(element),
-                                                               mode: s_pressHoldSwitches.Contains(element) ? PressModesAssignerControlCreator.Modes.PressHold : PressModesAssignerControlCreator.Modes.Momentary,
-                                                               flags: LedAssignerOutputHandler.Flags.None));
+                                                               device, $"Logitonix.LeftTile.{element}.Switch", AssignerRegularity.Assigner,
+                                                               nucleusXRegular, 0,
+                                                               GetSwitch(element),
+                                                               GetLed(element),
+                                                               s_pressHoldSwitches.Contains(element) ? PressModesAssignerControlCreator.Modes.PressHold : PressModesAssignerControlCreator.Modes.Momentary,
+                                                               LedAssignerOutputHandler.Flags.None));
             }
         }
 
-        protected override void MakeTestFunctions(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeTestFunctions(EvratixTile device, int nucleusXRegular)
         {
             var testMode = Singleton<TestMode>.Instance;
 
@@ -195,7 +195,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             }
             
             const string msg = "GetLedIndex - unhandled strip element.";
-            PriroraAssert.Assert(assertValue: false, message: msg);
+            PriroraAssert.Assert(condition: false, message: msg);
             return 0;
         }
 
@@ -210,7 +210,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             }
 
             const string msg = "GetSwitchIndex - unhandled strip element.";
-            PriroraAssert.Assert(assertValue: false, message: msg);
+            PriroraAssert.Assert(condition: false, message: msg);
             return 0;
         }
     }

@@ -14,6 +14,7 @@ using PRIRORA.PriroraDeviceControlsEx;
 using PRIRORA.TempestSerialProtocol;
 using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Ranges;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.ControlRoomCore.Tiles
 {
@@ -21,7 +22,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
     /// Tile for the Nucleus X surface. The sub-boards fitted are found at run time from switch
     /// codes, and each sub-board adds its own switches, LEDs, encoders and faders.
     /// </summary>
-    public class NucleusXTile : LogitonixTile, IHibernates, IEmulatesHidKeyboard, IEmulatesHidMouse
+    public class NucleusXTile : EvratixTile, IHibernates, IEmulatesHidKeyboard, IEmulatesHidMouse
     {
         public const UInt16 TypeId = 0xFC1F;
 
@@ -32,7 +33,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// </summary>
         static int m_tileRegular = AssignerRegularityHelper.Min(AssignerRegularity.AssignerRegularity1);
 
-        readonly List<LogitonixSubTile> m_subTiles;
+        readonly List<EvratixSubTile> m_subTiles;
 
         // Nucleus X has only one FPGA module!
         const byte FpgaModuleIndex = 1;
@@ -41,7 +42,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             double defaultGreenScalingFactor = 1.0d, double defaultBlueScalingFactor = 1.0d) :
             base(tileId, TileType.NucleusX, tileManager, defaultRedScalingFactor, defaultGreenScalingFactor, defaultBlueScalingFactor, true)
         {
-            m_subTiles = new List<LogitonixSubTile>();
+            m_subTiles = new List<EvratixSubTile>();
             // The post-increment gives this tile the current counter value and moves the counter
             // on for the next tile.
             TileRegular = m_tileRegular++;
@@ -65,7 +66,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             // The control states are requested before the determine command is sent.
             GetControlStates(DeviceManagement.PriroraDevice.RequestControlStates.SendIfChanged);
 
-            SendCommandIdAcknowledgement((UInt16)LgxComputerCommands.DetermineSoundTileMessages);
+            SendCommandIdAcknowledgement((UInt16)MessageCodes.USB_REQUEST_CONTROL_STATES, sendInline: true);
 
             // Until everything is finished
             int numSwitchCodes = 0;
@@ -87,7 +88,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 switch (rxMessage.Code)
                 {
-                    case (byte)LgxTileMessages.SwitchCode:
+                    case (byte)MessageCodes.USB_DO_SWITCH_EVENT:
                         // 1st Word : Switch Index, 1st Byte : Switch Code
                         var switchIndex = rxMessage.GetUShort();
                         var switchCode = rxMessage.GetByte();
@@ -103,9 +104,9 @@ namespace PRIRORA.ControlRoomCore.Tiles
                             s_trace.TraceEvent(TraceEventType.Warning, $"Tile 0x{TileId:X4} reported out of range switch index {switchIndex}.");
                         }
                         break;
-                    case (byte)LgxTileMessages.CommandAcknowledgement:
+                    case (byte)MessageCodes.USB_CMD_ID_ACK:
                         // 1st Byte : rx command
-                        if (rxMessage.GetByte() == (byte)LgxComputerCommands.DetermineSoundTileMessages)
+                        if (rxMessage.GetByte() == (byte)MessageCodes.USB_REQUEST_CONTROL_STATES)
                         {
                             allDone = true;
                         }
@@ -184,31 +185,31 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// Returns null for any id that is not one of the four known boards. The delegates let each
         /// board register its controls with this tile at the given offsets.
         /// </summary>
-        LogitonixSubTile CreateSubTile(int logitonixTileId, int switchOffset, int ledOffset, int encoderOffset, int faderOffset)
+        EvratixSubTile CreateSubTile(int logitonixTileId, int switchOffset, int ledOffset, int encoderOffset, int faderOffset)
         {
             s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Creating a tile for {logitonixTileId} using switch offset {switchOffset}, led offset {ledOffset}, encoder offset {encoderOffset}, fader offset {faderOffset}");
 
             switch (logitonixTileId)
             {
                 //B.6
-                case (int)LogitonixTileId.EncoderBoard:
+                case EncoderBoard.SubTileId:
                     s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Creating Encoder board");
                     return new EncoderBoard(this, TileRegular, switchOffset, ledOffset, encoderOffset, faderOffset,
                         AddSwitches, AddEncoders, AddFaders, AddRgbLeds);
 
                 //B.9
-                case (int)LogitonixTileId.DisplayBoard:
+                case DisplayBoard.SubTileId:
                     s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Creating display board ");
                     return new DisplayBoard(this, TileRegular, switchOffset, ledOffset, encoderOffset, faderOffset,
                         AddSwitches, AddEncoders, AddFaders, AddRgbLeds, AddQuanoVias);
                 //B.8
-                case (int)LogitonixTileId.LeftBoard:
+                case LeftBoard.SubTileId:
                     s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Creating left board");
                     return new LeftBoard(this, TileRegular, switchOffset, ledOffset, encoderOffset, faderOffset,
                         AddSwitches, AddEncoders, AddFaders, AddRgbLeds);
 
                 //B.7
-                case (int)LogitonixTileId.RightBoard:
+                case RightBoard.SubTileId:
                     s_trace.TraceEvent(TraceEventType.Verbose, 0, $"Creating Right board");
                     return new RightBoard(this, TileRegular, switchOffset, ledOffset, encoderOffset, faderOffset,
                         AddSwitches, AddEncoders, AddFaders, AddRgbLeds);
@@ -260,7 +261,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             // Units is percentage of max intensity 0 to 127.
             UInt16 surfaceIntensityShort = (UInt16)Math.Round(RangeLimitHelper.RangeLimit(surfaceIntensityPercentage, 0.0, 100.0) * 1.27);
 
-            TxMessage txMessage = TxMessage.Allocate((byte)LgxComputerTileCommands.SetLEDVividness);
+            TxMessage txMessage = TxMessage.Allocate((byte)MessageCodes.USB_SET_RGB_OEN);
             txMessage.AddUShort((UInt16)0);
             txMessage.AddUShort(surfaceIntensityShort);
             txMessage.AddUShort(surfaceIntensityShort);

@@ -67,23 +67,23 @@ namespace PRIRORA.ControlRoomCore.Tiles
         {
             if (m_fullyInitted)
             {
-                var tileControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.Controls",
+                var tileControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tilePluginControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.Plugin.Controls",
+                var tilePluginControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.Plugin.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tileMidiCcControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.MidiCc.Controls",
+                var tileMidiCcControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.MidiCc.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tilePermanentlyOneToOneControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.PermanentlyAssignedOneToOne.Controls",
+                var tilePermanentlyOneToOneControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.PermanentlyAssignedOneToOne.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tilePluginPermanentlyOneToOneControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.Plugin.PermanentlyAssignedOneToOne.Controls",
+                var tilePluginPermanentlyOneToOneControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.Plugin.PermanentlyAssignedOneToOne.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tilePluginOneToOneControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.Plugin.OneToOne.Controls",
+                var tilePluginOneToOneControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.Plugin.OneToOne.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tileMidiCcOneToOneControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.MidiCc.OneToOne.Controls",
+                var tileMidiCcOneToOneControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.MidiCc.OneToOne.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tileOneToOneControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.OneToOne.Controls",
+                var tileOneToOneControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.OneToOne.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
-                var tileSharedGlobalControlGroup = GroupManager.TheGroupManager.FindControlGroup(new ControlGroupId("LogitonixTile.SharedGlobal.Controls",
+                var tileSharedGlobalControlGroup = GroupManager.Instance.FindControlGroup(new ControlGroupId("LogitonixTile.SharedGlobal.Controls",
                     AssignerRegularity.AssignerRegularity1, m_tileControlRegular, 0));
 
                 // tileOneToOneControlGroup is not part of this check. A missing group is only
@@ -162,51 +162,51 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 if (tileControlGroup != null)
                 {
                     s_trace.TraceEvent(TraceEventType.Verbose, $"Applying Function Group {tileFunctionGroupId} to Tile Regular {tileControlGroup.Id.Regular}");
-                    GroupManager.TheGroupManager.Assign(tileControlGroup, tileFunctionGroupId);
+                    GroupManager.Instance.Assign(tileControlGroup, tileFunctionGroupId);
                 }
 
                 if (tilePluginControlGroup != null)
                 {
                     s_trace.TraceEvent(TraceEventType.Verbose, $"Applying Function Group {tilePluginFunctionGroupId} to Tile Regular {tilePluginControlGroup.Id.Regular}");
-                    GroupManager.TheGroupManager.Assign(tilePluginControlGroup, tilePluginFunctionGroupId);
+                    GroupManager.Instance.Assign(tilePluginControlGroup, tilePluginFunctionGroupId);
                 }
 
                 if (tileMidiCcControlGroup != null)
                 {
                     s_trace.TraceEvent(TraceEventType.Verbose, $"Applying Function Group {tileMidiCcFunctionGroupId} to Tile Regular {tileMidiCcControlGroup.Id.Regular}");
-                    GroupManager.TheGroupManager.Assign(tileMidiCcControlGroup, tileMidiCcFunctionGroupId);
+                    GroupManager.Instance.Assign(tileMidiCcControlGroup, tileMidiCcFunctionGroupId);
                 }
 
                 if (tileSharedGlobalControlGroup != null)
                 {
                     s_trace.TraceEvent(TraceEventType.Verbose, $"Applying Function Group {tileSharedGlobalGroupId} to Tile Regular {tileSharedGlobalControlGroup.Id.Regular}");
-                    GroupManager.TheGroupManager.Assign(tileSharedGlobalControlGroup, tileSharedGlobalGroupId);
+                    GroupManager.Instance.Assign(tileSharedGlobalControlGroup, tileSharedGlobalGroupId);
                 }
 
                 // Apply the permanently assigned one to one controls.
                 if (tilePermanentlyOneToOneControlGroup != null)
                 {
-                    GroupManager.TheGroupManager.Assign(tilePermanentlyOneToOneControlGroup, permanentlyAssignedOneToOneFunctionGroupId);
+                    GroupManager.Instance.Assign(tilePermanentlyOneToOneControlGroup, permanentlyAssignedOneToOneFunctionGroupId);
                 }
 
                 if (tilePluginPermanentlyOneToOneControlGroup != null)
                 {
-                    GroupManager.TheGroupManager.Assign(tilePluginPermanentlyOneToOneControlGroup, tilePluginPermanentlyAssignedOneToOneFunctionGroupId);
+                    GroupManager.Instance.Assign(tilePluginPermanentlyOneToOneControlGroup, tilePluginPermanentlyAssignedOneToOneFunctionGroupId);
                 }
 
                 if (tilePluginOneToOneControlGroup != null)
                 {
-                    GroupManager.TheGroupManager.Assign(tilePluginOneToOneControlGroup, tilePluginOneToOneFunctionGroupId);
+                    GroupManager.Instance.Assign(tilePluginOneToOneControlGroup, tilePluginOneToOneFunctionGroupId);
                 }
 
                 if (tileMidiCcOneToOneControlGroup != null)
                 {
-                    GroupManager.TheGroupManager.Assign(tileMidiCcOneToOneControlGroup, tileMidiCcOneToOneFunctionGroupId);
+                    GroupManager.Instance.Assign(tileMidiCcOneToOneControlGroup, tileMidiCcOneToOneFunctionGroupId);
                 }
 
                 if (tileOneToOneControlGroup != null)
                 {
-                    GroupManager.TheGroupManager.Assign(tileOneToOneControlGroup, tileOneToOneFunctionGroupId);
+                    GroupManager.Instance.Assign(tileOneToOneControlGroup, tileOneToOneFunctionGroupId);
                 }
 
 

@@ -19,7 +19,7 @@ using PRIRORA.UtilsLib.Ranges;
 
 namespace PRIRORA.ControlRoomCore.Tiles;
 
-public class PluginControllerTile : LogitonixTile, IHibernates
+public class PluginControllerTile : EvratixTile, IHibernates
 {
     private const AssignerRegularity PluginControllerTileRegularity = AssignerRegularity.PluginControllerTile;
 
@@ -560,7 +560,7 @@ public class PluginControllerTile : LogitonixTile, IHibernates
 
     private void MakeDisplayControlsAndFunctions()
     {
-        m_display = new PluginTileDisplay(this, QuanoViaAtIndex(0), PluginControllerTileRegularity, TileRegular);
+        m_display = new PluginTileDisplay(this, QuanoViaAtIndex(0));
 
         m_channelStripValueDisplayTextFunction = new ValueDisplayTextFunction(
             "Logitonix.Pic.Screen.Display.ChanStripValueDisplay",

@@ -28,10 +28,10 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             // Subscribe before AssignByName so a status change raised during assignment is not
             // lost.
-            var displayIfValidEventAssignerControl = new DisplayIfValidEventAssignerControl("MeterCalibrationActive", Assigner.DefaultRegularity1, 1, 0);
+            var displayIfValidEventAssignerControl = new DisplayIfValidEventAssignerControl("MeterCalibrationActive", AssignerRegularity.PluginControllerTile, 1, 0);
             displayIfValidEventAssignerControl.DisplayIfValidChanged += MeterCalibrationActiveControl_DisplayIfValidChanged;
 
-            Assigner.TheAssigner.AssignByName(displayIfValidEventAssignerControl, "MeterCalibrationActive", Assigner.DefaultRegularity1, 1, 0);
+            Assigner.TheAssigner.AssignByName(displayIfValidEventAssignerControl, "MeterCalibrationActive", AssignerRegularity.PluginControllerTile, 1, 0);
 
             // Applies the initial group now that construction is complete; calibration starts
             // inactive.

@@ -13,7 +13,7 @@ using System.IO;
 
 namespace PRIRORA.ControlRoomCore.Tiles
 {
-    public partial class Prirora12Tile : LogitonixTile
+    public partial class Prirora12Tile : EvratixTile
     {
         /// <summary>
         /// Only warnings and worse are traced by default, so the Verbose creation message in the
@@ -27,6 +27,11 @@ namespace PRIRORA.ControlRoomCore.Tiles
         /// run 0-based from that minimum in creation order and are never reused in this process.
         /// </summary>
         private static int s_tileRegular = AssignerRegularityHelper.Min(Prirora12Tile.ClassAsgRegularity);
+
+        /// <summary>
+        /// The regularity of this tile's controls and functions.
+        /// </summary>
+        public const AssignerRegularity ClassAsgRegularity = AssignerRegularity.Prirora12Tile;
 
         public const ushort TypeId = 0xa112;
 

@@ -6,7 +6,6 @@ using PRIRORA.DeviceManagement.IO;
 using PRIRORA.AssignerLib;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.Leds;
-using PRIRORA.DeviceManagement.Serialisation;
 using PRIRORA.DravaTra;
 using PRIRORA.UtilsLib;
 
@@ -16,10 +15,10 @@ namespace PRIRORA.ControlRoomCore.Tiles
     /// Right-hand sub-tile of a tile. It has 32 switches, 32 RGB LEDs and one encoder, and no
     /// faders. Every Element gets an assignable control and a test function.
     /// </summary>
-    public sealed class RightBoard : LogitonixSubTile
+    public sealed class RightBoard : EvratixSubTile
     {
         /// <summary>
-        /// Hides the base SubTileId, so reading it through a LogitonixSubTile reference gives the
+        /// Hides the base SubTileId, so reading it through a EvratixSubTile reference gives the
         /// base value, not 5.
         /// </summary>
         public new const int SubTileId = 5;
@@ -126,7 +125,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         public override int NumFaders => 0;
 
         public RightBoard(
-            LogitonixTile device,
+            EvratixTile device,
             int nucleusXRegular,
             int switchOffset,
             int ledOffset,
@@ -150,7 +149,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             MakeTestFunctions(device, nucleusXRegular);
         }
 
-        protected override void MakeControls(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeControls(EvratixTile device, int nucleusXRegular)
         {
             // Control names are built from the enum member name, so renaming a member renames its
             // assigner control.
@@ -188,7 +187,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             }
         }
 
-        protected override void MakeTestFunctions(LogitonixTile device, int nucleusXRegular)
+        protected override void MakeTestFunctions(EvratixTile device, int nucleusXRegular)
         {
             var tm = Singleton<TestMode>.Instance;
 
@@ -200,7 +199,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     // every test name follows one pattern.
                     tm.AddFunction(new TestEncoderAndFlagFunction(
                         $"Logitonix.RightTile.TestPushSwitchFunction.{element}",
-                        AssignerRegularity.Regular, nucleusXRegular, 0, true, true));
+                        AssignerRegularity.Regular, nucleusXRegular, 0));
                 }
                 else
                 {

@@ -38,11 +38,11 @@ namespace PRIRORA.ControlRoomCore.Tiles
         {
             CmdLevel tileTestmodeAssignConfigLevel = new CmdLevel("SETtings", "General Tile Configuration Settings");
 
-            // Links the TileTestModeMonitor control to the TileTestMode function, both on the
-            // simple control protocol at regular 0, index 0.
+            // Links the TileTestModeMonitor control to the TileTestMode function, both global
+            // (no regularity) at regular 0, index 0.
             Assigner.TheAssigner.AssignByName(
-                "TileTestModeMonitor", AssignerRegularity.SimpleControlProtocol, 0, 0,
-                "TileTestMode", AssignerRegularity.SimpleControlProtocol, 0, 0);
+                "TileTestModeMonitor", AssignerRegularity.NotSet, 0,
+                "TileTestMode", AssignerRegularity.NotSet, 0);
 
             Singleton<Interp>.Instance.FindOrAddLevel("TileConfig").AddCmd(tileTestmodeAssignConfigLevel);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Collections.Generic;
-using PRIRORA.Assigner;
 using PRIRORA.AssignerLib;
 using PRIRORA.CmdInterp;
 using PRIRORA.DeviceManagement;
@@ -13,7 +12,6 @@ using PRIRORA.LogitonixDisplay.DisplayControls;
 using PRIRORA.DravaTra;
 using PRIRORA.Severity;
 using PRIRORA.RalneRen.Hibernation;
-using PRIRORA.PriroraDevice.StateMachine;
 using PRIRORA.PriroraDeviceControlsEx;
 using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Ranges;
@@ -31,7 +29,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
     /// - faders
     ///
     /// </summary>
-    public class Uf1Tile : LogitonixTile, IHibernates, IEmulatesHidKeyboard, IEmulatesMediaKeys, IEmulatesHidMouse
+    public class Uf1Tile : EvratixTile, IHibernates, IEmulatesHidKeyboard, IEmulatesMediaKeys, IEmulatesHidMouse
     {
         /// <summary>
         /// From the TileDefn.xml file for this tile

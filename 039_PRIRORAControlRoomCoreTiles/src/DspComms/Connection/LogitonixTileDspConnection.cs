@@ -26,7 +26,7 @@ namespace PRIRORA.ControlRoomCore.Tiles.DspComms.Connection
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("LogitonixTileDspConnection", SourceLevels.Information);
         private readonly int m_tileIndex   ;
         private readonly object m_subscribeLock = new object();
-        private LogitonixTile m_logitonixTile;
+        private EvratixTile m_logitonixTile;
         private readonly byte m_sendMessageCode;
         private readonly byte m_receiveMessageCode;
         /// <summary>
@@ -90,7 +90,7 @@ namespace PRIRORA.ControlRoomCore.Tiles.DspComms.Connection
             }
         }
 
-        private void SetAndSubscribeToTile(LogitonixTile tile)
+        private void SetAndSubscribeToTile(EvratixTile tile)
         {
             // TileCreated and the constructor can both race to attach. The lock and the null check
             // make sure only the first one subscribes.
@@ -144,16 +144,16 @@ namespace PRIRORA.ControlRoomCore.Tiles.DspComms.Connection
             CheckConnectedAndUpdateConnectedAndReady();
         }
 
-        private LogitonixTile FindTile()
+        private EvratixTile FindTile()
         {
-            System.Collections.Generic.List<PriroraDevice> tiles = ((LogitonixTileManager)PriroraDeviceManager.Instance).GetDevicesOfType(m_tileType);
+            System.Collections.Generic.List<PriroraDevice> tiles = ((EvratixTileManager)PriroraDeviceManager.Instance).GetDevicesOfType(m_tileType);
             
             // m_tileIndex is 1-based. For example, index 2 needs at least 2 tiles and reads
             // tiles[1].
             if (tiles.Count < m_tileIndex)
                 return null;
 
-            return (LogitonixTile)tiles[m_tileIndex - 1];
+            return (EvratixTile)tiles[m_tileIndex - 1];
         }
 
         private void TileCreated(object sender, TileValueEventArgs e)
