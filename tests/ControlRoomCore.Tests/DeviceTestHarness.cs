@@ -148,27 +148,16 @@ namespace ControlRoomCore.Tests
     }
 
     /// <summary>
-    /// The process's one tile manager. Its own "Tile Information" and firmware functions are in
-    /// the assigner only while a test uses it, so tests that stand in for them can run too.
+    /// The tile managers the tests make live side by side in one process, but each registers the
+    /// same global functions ("Tile Information" and the firmware functions) and the hibernation
+    /// state control, which the assigner holds once. A manager's functions are in the assigner
+    /// only while a test uses it, so tests that stand in for them can run too.
     /// </summary>
-    internal sealed class DeviceTestManager : PriroraDeviceManager
+    internal static class TileManagerSlot
     {
         private static readonly object s_lock = new object();
-        private static DeviceTestManager s_instance;
-        private static AssignerFunction[] s_functions;
         private static readonly string[] s_functionNames = { "Tile Information", "TileFirmwareVersionData", "TileFirmwareUpdate" };
-
-        private DeviceTestManager() : base(30, false)
-        {
-        }
-
-        protected override void RegisterForDevices()
-        {
-        }
-
-        public void Add(PriroraDevice device) => AddDevice(device);
-
-        public List<PriroraDevice> AllDevices => Devices();
+        private static readonly Dictionary<PriroraDeviceManager, AssignerFunction[]> s_functions = new Dictionary<PriroraDeviceManager, AssignerFunction[]>();
 
         /// <summary>
         /// The manager's hibernation applicator listens through a control of a fixed name, as the
@@ -190,9 +179,10 @@ namespace ControlRoomCore.Tests
             (AssignerFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally(name, AssignerRegularity.NotSet, 0, 0);
 
         /// <summary>
-        /// The manager, with its functions in the assigner until the returned scope ends.
+        /// The manager (made and initialised by create the first time), with its functions in the
+        /// assigner until the returned scope ends.
         /// </summary>
-        public static IDisposable Use(out DeviceTestManager manager)
+        public static IDisposable Use<T>(ref T manager, Func<T> create) where T : PriroraDeviceManager
         {
             _ = TestAssigner.Instance;
             lock (s_lock)
@@ -206,38 +196,78 @@ namespace ControlRoomCore.Tests
                     }
                 }
 
-                if (s_instance == null)
+                if (manager == null)
                 {
                     DeregisterHibernationStateControl();
-                    s_instance = new DeviceTestManager();
-                    s_instance.Initialise();
+                    manager = create();
                     DeregisterHibernationStateControl();
-                    s_functions = s_functionNames.Select(Find).ToArray();
+                    s_functions[manager] = s_functionNames.Select(Find).ToArray();
                 }
                 else
                 {
-                    foreach (AssignerFunction function in s_functions)
+                    foreach (AssignerFunction function in s_functions[manager])
                     {
                         ((IAssignerInternals)Assigner.TheAssigner).RegisterFunction(function);
                     }
                 }
-                manager = s_instance;
-                return new Scope();
+                return new Scope(s_functions[manager]);
             }
         }
 
         private sealed class Scope : IDisposable
         {
+            private readonly AssignerFunction[] m_functions;
+
+            public Scope(AssignerFunction[] functions)
+            {
+                m_functions = functions;
+            }
+
             public void Dispose()
             {
                 lock (s_lock)
                 {
-                    foreach (AssignerFunction function in s_functions)
+                    foreach (AssignerFunction function in m_functions)
                     {
                         Assigner.TheAssigner.DeregisterFunction(function);
                     }
                 }
             }
+        }
+    }
+
+    /// <summary>
+    /// A tile manager made for these tests: it is told of devices only by the tests.
+    /// </summary>
+    internal sealed class DeviceTestManager : PriroraDeviceManager
+    {
+        private static DeviceTestManager s_instance;
+
+        private DeviceTestManager() : base(30, false)
+        {
+        }
+
+        protected override void RegisterForDevices()
+        {
+        }
+
+        public void Add(PriroraDevice device) => AddDevice(device);
+
+        public List<PriroraDevice> AllDevices => Devices();
+
+        /// <summary>
+        /// The manager, with its functions in the assigner until the returned scope ends.
+        /// </summary>
+        public static IDisposable Use(out DeviceTestManager manager)
+        {
+            IDisposable scope = TileManagerSlot.Use(ref s_instance, () =>
+            {
+                var made = new DeviceTestManager();
+                made.Initialise();
+                return made;
+            });
+            manager = s_instance;
+            return scope;
         }
     }
 

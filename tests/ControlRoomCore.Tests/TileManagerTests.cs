@@ -1,0 +1,183 @@
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using PRIRORA.AssignerLib;
+using PRIRORA.ControlRoomCore.Tiles;
+using PRIRORA.DeviceManagement;
+using PRIRORA.DeviceManagement.AssignerControls;
+using PRIRORA.DeviceManagement.IO.Faders;
+using PRIRORA.DeviceManagement.IO.Leds;
+using PRIRORA.NetworkTypes;
+using PRIRORA.ValdaRio;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// 001/039's tile manager as the program makes it (ControlRoomCoreTileManager) with the
+    /// program's fake tiles: the FakeATile command builds a UF8 from what the fake answers, and
+    /// the tile then talks the tile protocol over the fake connection.
+    /// </summary>
+    public class TileManagerTests
+    {
+        private const int TimeoutMs = 5000;
+
+        private static List<ControlId> ControlsNamed(NucleusXTile tile, string name) =>
+            tile.GetValueEventArgs().ControlList.Where(id => id.Name == name).OrderBy(id => id.Regular).ToList();
+
+        /// <summary>
+        /// A fresh UF8 calibrates its faders first (the fake echoes every position it is sent, and
+        /// answers the touch calibration); fader moves count only after that.
+        /// </summary>
+        private static void WaitForFaderCalibration(NucleusXTile tile, RecordingFakeTileConnection connection)
+        {
+            Assert.True(connection.WaitForSentFrame(frame => frame[1] == MessageCodes.USB_START_FADER_TOUCH_CALIBRATION, 30000));
+            Assert.True(SpinWait.SpinUntil(() => !tile.InFaderCalibrationMode, 30000));
+        }
+
+        [Fact]
+        public void FakingAUf8ByItsTypeIdCreatesTheTileWithTheControlsOfTheFourBoardsItReports()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+
+                Assert.Contains(tile, manager.AllDevices);
+                Assert.True(tile.IsConnected);
+                Assert.Equal(NucleusXTile.TypeId, tile.TileId);
+                Assert.Equal(new byte[] { MessageCodes.USB_GET_IS_TILE, MessageCodes.USB_GET_TILE_ID, MessageCodes.USB_INIT_TILE },
+                             connection.SentFrames.Take(3).Select(frame => frame[1]));
+
+                var info = (LogitonixTileValueEventArgs)tile.GetValueEventArgs();
+                Assert.Equal(TileType.NucleusX, info.TileType);
+                Assert.Equal(tile.TileRegular, info.TileRegular);
+
+                // The fake's switch codes give an encoder board, a display board, a left and a
+                // right board, in that order: eight strips of fader and display controls, then
+                // the two sections' switches.
+                Assert.Equal(8, ControlsNamed(tile, "Logitonix.EncoderTile.Strip.Fader.Position").Count);
+                Assert.Equal(8, ControlsNamed(tile, "Logitonix.DisplayTile.Strip.SelectSwitch").Count);
+                Assert.Single(ControlsNamed(tile, "Logitonix.LeftTile.Layer1.Switch"));
+                Assert.Single(ControlsNamed(tile, "Logitonix.RightTile.Encoder.Position"));
+            }
+        }
+
+        [Fact]
+        public void AFaderMoveArrivingOnTheFakeConnectionReachesTheFunctionOfTheFaderControl()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                ControlId fader = ControlsNamed(tile, "Logitonix.EncoderTile.Strip.Fader.Position").First();
+                var function = new DeviceLevelFunction("TileManagerTests.Fader.Level", AssignerRegularity.PerConsole, 7);
+                Assigner.TheAssigner.AssignById(fader, function.Id);
+                WaitForFaderCalibration(tile, connection);
+
+                // Touch the first strip's fader, move it to the top, then half way.
+                int top = FaderController.MaxFaderPosition;
+                int half = (top + 1) / 2;
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_FADER_TOUCH_EVENT, 0, 1));
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_FADER_POSITION_EVENT, 0, (byte)top, (byte)(top >> 8)));
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_FADER_POSITION_EVENT, 0, (byte)half, (byte)(half >> 8)));
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_FADER_TOUCH_EVENT, 0, 0));
+
+                Assert.True(SpinWait.SpinUntil(() => function.Received.OfType<RealValueEventArgs>().Count() == 2, TimeoutMs));
+                double[] values = function.Received.OfType<RealValueEventArgs>().Select(value => value.RealValue).ToArray();
+                Assert.Equal(100.0, values[0], 3);
+                Assert.InRange(values[1], 49.9, 50.1);
+            }
+        }
+
+        [Fact]
+        public void AnLedStateSetOnAControlIsSentToTheFakeConnectionAsTheRgbLedMessage()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                ControlId solo = ControlsNamed(tile, "Logitonix.DisplayTile.Strip.SoloSwitch").First();
+                var function = new EventSwitchAssignerFunction("TileManagerTests.Solo", AssignerRegularity.PerConsole, 7, 0, (f, e) => { });
+                Assigner.TheAssigner.AssignById(solo, function.Id);
+
+                function.SendToDisplays(LedValueEventArgs.Create(LedStatus.Blink, LedColourType.Red));
+
+                // The first strip's solo LED is LED 23 of the display board, the first board with
+                // RGB LEDs: code 59, the LED as a little-endian ushort, its state, the checksum.
+                byte[] expected = FakeTileDevice.Frame(MessageCodes.USB_SET_RGB_LED_EX, 23, 0, (byte)TileLed.TileLedState.TileLedFlash);
+                Assert.True(connection.WaitForSentFrame(frame => frame.SequenceEqual(expected), TimeoutMs));
+            }
+        }
+
+        [Fact]
+        public void AFakeTileOfAnUnsupportedTypeIdIsRefusedAndRememberedAsNotATile()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                TileTestManager.FakeATile("TileManagerTests.Unsupported", 1234);
+
+                Assert.DoesNotContain(manager.AllDevices, device => device.Serial == "TileManagerTests.Unsupported");
+                Assert.True(manager.IsKnownNotATile("TileManagerTests.Unsupported"));
+            }
+        }
+
+        [Fact]
+        public void FakingASecondTileUnderASerialInUseMakesNoTile()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                int devices = manager.AllDevices.Count;
+
+                TileTestManager.FakeATile(tile.Serial, NucleusXTile.TypeId);
+
+                Assert.Equal(devices, manager.AllDevices.Count);
+                Assert.Same(tile, manager.AllDevices.Single(device => device.Serial == tile.Serial));
+            }
+        }
+
+        [Fact]
+        public void TypeIdsMapToTheTileTypesTheManagerBuilds_AndOthersToUnknown()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                Assert.Equal(TileType.NucleusX, manager.TileTypeIdToTileType(64543));
+                Assert.Equal(TileType.PluginController, manager.TileTypeIdToTileType(52255));
+                Assert.Equal(TileType.Uf1, manager.TileTypeIdToTileType(64799));
+                Assert.Equal(TileType.Unknown, manager.TileTypeIdToTileType(1234));
+            }
+        }
+    }
+
+    /// <summary>
+    /// The latching press mode the UF8's right-hand buttons use.
+    /// </summary>
+    public class TileSwitchModeTests
+    {
+        [Fact]
+        public void AFlipSwitchPressesOnOnePressAndReleasesOnTheNext_IgnoringTheButtonComingUp()
+        {
+            _ = TestAssigner.Instance;
+            var received = new ConcurrentQueue<SwitchEventType>();
+            var function = new EventSwitchAssignerFunction("TileSwitchModeTests.Latch", AssignerRegularity.PerConsole, 8, 0,
+                (f, e) => received.Enqueue(e.SwitchValue));
+            var tile = new DeviceTestTile(0x7E57, null);
+            tile.AddSwitches(1);
+            using (var creator = new PressModesAssignerControlCreator(tile, "TileSwitchModeTests.Button", AssignerRegularity.PerConsole, 8, 0,
+                       tile.Switch(0), null, PressModesAssignerControlCreator.Modes.Flip))
+            {
+                Assigner.TheAssigner.AssignByName("TileSwitchModeTests.Button", AssignerRegularity.PerConsole, 8, 0, function);
+
+                tile.Switch(0).HandleEvent(1);
+                tile.Switch(0).HandleEvent(0);
+                Assert.Equal(new[] { SwitchEventType.Press }, received.Where(e => e != SwitchEventType.PrePress));
+
+                tile.Switch(0).HandleEvent(1);
+                tile.Switch(0).HandleEvent(0);
+                Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received.Where(e => e != SwitchEventType.PrePress));
+            }
+        }
+    }
+}
