@@ -32,7 +32,15 @@ namespace PRIRORA.GenericFunctionLib {
     MementoFile = MementoFileStorage,
     Volatile = NoStorage,
     // Used by 013: its coefficient switches keep no value, so they start cleared each time.
-    FixedClearAtStartup = NoStorage
+    FixedClearAtStartup = NoStorage,
+    // Used by 033: values the unit reports (sample rate, clock) are read from it, not stored;
+    // talkback starts off at each start; user settings of inputs, monitor and outputs are stored.
+    ProductData = NoStorage,
+    TalkbackStorage = NoStorage,
+    InstrumentController = MementoFileStorage,
+    InputModeController = MementoFileStorage,
+    Preset = MementoFileStorage,
+    ProductAndFactoryDefaults = MementoFileStorage
   }
 
   public enum GenericFunctionGroupingClass {

@@ -283,7 +283,9 @@ namespace PRIRORA.GenericFunctionLib
             Offset = 2,
             Locked = 3,
             // Used by 036
-            Standard = Auto
+            Standard = Auto,
+            // Used by 033: the monitor dim level's linking (a kind of its own).
+            AlwaysTurnFaders = 4
         }
 
         /// <summary>

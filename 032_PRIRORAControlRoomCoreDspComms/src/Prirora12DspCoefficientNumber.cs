@@ -35,11 +35,11 @@ namespace PRIRORA.ControlRoomCore.DspComms
         /// </summary>
         static Prirora12DspCoefficientNumber()
         {
-            // Index sets are allow-lists checked before sending; an empty set, as for SMALL_UNIT,
+            // Index sets are allow-lists checked before sending; an empty set, as for UNKNOWN,
             // makes every index invalid.
             s_validIndices = new Dictionary<Prirora12DspCoefficients, HashSet<int>>()
             {
-                { Prirora12DspCoefficients.SMALL_UNIT, new HashSet<int>() }, // No indices
+                { Prirora12DspCoefficients.UNKNOWN, new HashSet<int>() }, // No indices
                 { Prirora12DspCoefficients.MIXER_CROSSPOINT_TABLE, MixerMultiplierHashSet() }, // See MixerMultiplierHashSet() function
                 { Prirora12DspCoefficients.TALKBACK_LEVEL, new HashSet<int>() { 2, 4, 6 } },
                 { Prirora12DspCoefficients.SYSTEM_SELECT, new HashSet<int>() { 0 } },
@@ -49,51 +49,52 @@ namespace PRIRORA.ControlRoomCore.DspComms
                 { Prirora12DspCoefficients.BUS_OUTPUT_MODE, new HashSet<int>() { 2, 3, 4, 6 } },
                 { Prirora12DspCoefficients.OUTPUT_LEVEL_TRIM_KEY_FUNCTIONS, Enumerable.Range(2, 6).ToHashSet() },
                 { Prirora12DspCoefficients.CLOCK_SOURCE, new HashSet<int>() { 0, 2, 3, 4, 6 } },
-                { Prirora12DspCoefficients.HEADPHONE_GAIN_MODE, new HashSet<int>() { 4, 6 } },
+                { Prirora12DspCoefficients.HEADPHONES_GAIN_MODE, new HashSet<int>() { 4, 6 } },
                 { Prirora12DspCoefficients.CUT_KEY_FUNCTION, new HashSet<int>() { 0 } },
                 { Prirora12DspCoefficients.BLIND_BOX_MODES, Enumerable.Range(0, 3).ToHashSet() },
                 { Prirora12DspCoefficients.MAIN_MIX_TYPE, new HashSet<int>() { 0, 2 } },
                 { Prirora12DspCoefficients.DUAL_MIX_ASSIGN, new HashSet<int>() { 0 } },
                 { Prirora12DspCoefficients.TALK_PRIRORA_12_FUNCTIONS, new HashSet<int>() { 0 } },
-                { Prirora12DspCoefficients.USER_KEY_FUNCTIONS, new HashSet<int>() { 4, 6 } },
+                { Prirora12DspCoefficients.USER_BUTTON_FUNCTION, new HashSet<int>() { 4, 6 } },
                 { Prirora12DspCoefficients.MULTI_KEY_FUNCTIONS, new HashSet<int>() { 0 } },
                 { Prirora12DspCoefficients.KEY_FUNCTIONS_MASK, new HashSet<int>() { 0 } },
                 { Prirora12DspCoefficients.HEPHONE_LEVEL, new HashSet<int>() { 0 } }
             };
 
-            // Chooses which message form carries each coefficient; the same table entry must be
-            // used for every index of that coefficient.
+            // Chooses which message form carries each coefficient (bool, linear gain or selection,
+            // as the functions that drive it fetch it); the same table entry must be used for every
+            // index of that coefficient.
             s_sendMessageCodes = new Dictionary<Prirora12DspCoefficients, DspMessageCodes>
             {
-                { Prirora12DspCoefficients.SMALL_UNIT, DspMessageCodes.SETC },
-                { Prirora12DspCoefficients.MIXER_CROSSPOINT_TABLE, DspMessageCodes.SETCT },
-                { Prirora12DspCoefficients.TALKBACK_LEVEL, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.SYSTEM_SELECT, DspMessageCodes.SETCT },
-                { Prirora12DspCoefficients.MONITOR_SELECT, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.PLAYBACK_LEVEL_TRIM, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.FOLDDOWN, DspMessageCodes.SETCT },
-                { Prirora12DspCoefficients.BUS_OUTPUT_MODE, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.OUTPUT_LEVEL_TRIM_KEY_FUNCTIONS, DspMessageCodes.SETCT },
-                { Prirora12DspCoefficients.CLOCK_SOURCE, DspMessageCodes.SETCT },
-                { Prirora12DspCoefficients.HEADPHONE_GAIN_MODE, DspMessageCodes.IXSETCS },
-                { Prirora12DspCoefficients.CUT_KEY_FUNCTION, DspMessageCodes.IXSETCS },
-                { Prirora12DspCoefficients.BLIND_BOX_MODES, DspMessageCodes.IXSETCS },
-                { Prirora12DspCoefficients.MAIN_MIX_TYPE, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.DUAL_MIX_ASSIGN, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.TALK_PRIRORA_12_FUNCTIONS, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.USER_KEY_FUNCTIONS, DspMessageCodes.IXSETCS },
-                { Prirora12DspCoefficients.MULTI_KEY_FUNCTIONS, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.KEY_FUNCTIONS_MASK, DspMessageCodes.IXSETC },
-                { Prirora12DspCoefficients.HEPHONE_LEVEL, DspMessageCodes.IXSETC }
+                { Prirora12DspCoefficients.UNKNOWN, DspMessageCodes.NONE },
+                { Prirora12DspCoefficients.MIXER_CROSSPOINT_TABLE, DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN },
+                { Prirora12DspCoefficients.TALKBACK_LEVEL, DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN },
+                { Prirora12DspCoefficients.SYSTEM_SELECT, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.MONITOR_SELECT, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.PLAYBACK_LEVEL_TRIM, DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN },
+                { Prirora12DspCoefficients.FOLDDOWN, DspMessageCodes.COEFFICIENT_UPDATE_BOOL },
+                { Prirora12DspCoefficients.BUS_OUTPUT_MODE, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.OUTPUT_LEVEL_TRIM_KEY_FUNCTIONS, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.CLOCK_SOURCE, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.HEADPHONES_GAIN_MODE, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.CUT_KEY_FUNCTION, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.BLIND_BOX_MODES, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.MAIN_MIX_TYPE, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.DUAL_MIX_ASSIGN, DspMessageCodes.COEFFICIENT_UPDATE_BOOL },
+                { Prirora12DspCoefficients.TALK_PRIRORA_12_FUNCTIONS, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.USER_BUTTON_FUNCTION, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.MULTI_KEY_FUNCTIONS, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.KEY_FUNCTIONS_MASK, DspMessageCodes.COEFFICIENT_UPDATE_SELECTION },
+                { Prirora12DspCoefficients.HEPHONE_LEVEL, DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN }
             };
 
             // Left empty: no coefficient here is read back from the processor.
             s_receiveMessageCodes = new Dictionary<Prirora12DspCoefficients, DspMessageCodes>();
 
-            // SMALL_UNIT is marked invalid as a whole, in line with its empty index set.
+            // UNKNOWN is marked invalid as a whole, in line with its empty index set.
             s_invalidItemNumbers = new HashSet<Prirora12DspCoefficients>
             {
-                Prirora12DspCoefficients.SMALL_UNIT
+                Prirora12DspCoefficients.UNKNOWN
             };
         }
 

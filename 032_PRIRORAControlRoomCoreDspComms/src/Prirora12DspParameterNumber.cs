@@ -41,46 +41,47 @@ namespace PRIRORA.ControlRoomCore.DspComms
                 { Prirora12DspParameters.CLOCK_VALID,              new HashSet<int>() { 0 } },
             };
 
-            // Codes used when writing: flags use SetUint, output level and sample rate
-            // SetFloatingPoint, and clock selection the signed SetInt.
+            // Codes used when writing: flags are bool parameters, the output level a linear gain,
+            // the sample rate an int and the clock selection a selection, as the functions made on
+            // them (033) read and write them.
             s_sendMessageCodes = new Dictionary<Prirora12DspParameters, DspMessageCodes>()
             {
-                { Prirora12DspParameters.UNKNOWN,                  DspMessageCodes.ByteArray },
-                { Prirora12DspParameters.INPUT_PHANTOM_POWER,      DspMessageCodes.SetUint },
-                { Prirora12DspParameters.INPUT_HPF,                DspMessageCodes.SetUint },
-                { Prirora12DspParameters.INPUT_LINE_INPUT,         DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_BUS_PHASE_L,       DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_BUS_MONO,          DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_BUS_DIM,           DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_BUS_CUT,           DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_BUS_ALT,           DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_BUS_TALKBACK_ENABLE, DspMessageCodes.SetUint },
-                { Prirora12DspParameters.OUTPUT_LEVEL,             DspMessageCodes.SetFloatingPoint },
-                { Prirora12DspParameters.INPUT_INSTRUMENT_INPUT,   DspMessageCodes.SetUint },
-                { Prirora12DspParameters.SAMPLE_RATE,              DspMessageCodes.SetFloatingPoint },
-                { Prirora12DspParameters.CLOCK_SELECTION,          DspMessageCodes.SetInt },
-                { Prirora12DspParameters.CLOCK_VALID,              DspMessageCodes.SetUint },
+                { Prirora12DspParameters.UNKNOWN,                  DspMessageCodes.NONE },
+                { Prirora12DspParameters.INPUT_PHANTOM_POWER,      DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.INPUT_HPF,                DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.INPUT_LINE_INPUT,         DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_PHASE_L,       DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_MONO,          DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_DIM,           DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_CUT,           DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_ALT,           DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_TALKBACK_ENABLE, DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.OUTPUT_LEVEL,             DspMessageCodes.PARAM_UPDATE_LINEAR_GAIN },
+                { Prirora12DspParameters.INPUT_INSTRUMENT_INPUT,   DspMessageCodes.PARAM_UPDATE_BOOL },
+                { Prirora12DspParameters.SAMPLE_RATE,              DspMessageCodes.PARAM_UPDATE_INT },
+                { Prirora12DspParameters.CLOCK_SELECTION,          DspMessageCodes.PARAM_UPDATE_SELECTION },
+                { Prirora12DspParameters.CLOCK_VALID,              DspMessageCodes.PARAM_UPDATE_BOOL },
             };
 
             // Codes expected when reading back; each must be the read form of its send code, such
-            // as SetUint with Uint and SetInt with Int, or replies decode as the wrong type.
+            // as PARAM_UPDATE_BOOL with PARAM_VALUE_BOOL, or replies decode as the wrong type.
             s_receiveMessageCodes = new Dictionary<Prirora12DspParameters, DspMessageCodes>()
             {
-                { Prirora12DspParameters.UNKNOWN,                  DspMessageCodes.ByteArray },
-                { Prirora12DspParameters.INPUT_PHANTOM_POWER,      DspMessageCodes.Uint },
-                { Prirora12DspParameters.INPUT_HPF,                DspMessageCodes.Uint },
-                { Prirora12DspParameters.INPUT_LINE_INPUT,         DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_BUS_PHASE_L,       DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_BUS_MONO,          DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_BUS_DIM,           DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_BUS_CUT,           DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_BUS_ALT,           DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_BUS_TALKBACK_ENABLE, DspMessageCodes.Uint },
-                { Prirora12DspParameters.OUTPUT_LEVEL,             DspMessageCodes.FloatingPoint },
-                { Prirora12DspParameters.INPUT_INSTRUMENT_INPUT,   DspMessageCodes.Uint },
-                { Prirora12DspParameters.SAMPLE_RATE,              DspMessageCodes.FloatingPoint },
-                { Prirora12DspParameters.CLOCK_SELECTION,          DspMessageCodes.Int },
-                { Prirora12DspParameters.CLOCK_VALID,              DspMessageCodes.Uint },
+                { Prirora12DspParameters.UNKNOWN,                  DspMessageCodes.NONE },
+                { Prirora12DspParameters.INPUT_PHANTOM_POWER,      DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.INPUT_HPF,                DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.INPUT_LINE_INPUT,         DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_PHASE_L,       DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_MONO,          DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_DIM,           DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_CUT,           DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_ALT,           DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_BUS_TALKBACK_ENABLE, DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.OUTPUT_LEVEL,             DspMessageCodes.PARAM_VALUE_LINEAR_GAIN },
+                { Prirora12DspParameters.INPUT_INSTRUMENT_INPUT,   DspMessageCodes.PARAM_VALUE_BOOL },
+                { Prirora12DspParameters.SAMPLE_RATE,              DspMessageCodes.PARAM_VALUE_INT },
+                { Prirora12DspParameters.CLOCK_SELECTION,          DspMessageCodes.PARAM_VALUE_SELECTION },
+                { Prirora12DspParameters.CLOCK_VALID,              DspMessageCodes.PARAM_VALUE_BOOL },
             };
 
             // UNKNOWN is the only invalid item and has an empty index set, so no channel is ever

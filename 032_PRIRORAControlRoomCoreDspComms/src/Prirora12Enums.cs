@@ -72,7 +72,24 @@ namespace PRIRORA.ControlRoomCore.DspComms
         // 1 = Brownout Detection Disabled.
         // 2 = Brownout Forced.
         // 3 = Brownout Forced and Detection Disabled.
-        BROWNOUT_TEST
+        BROWNOUT_TEST,
+
+        // Used by 032: the coefficients of Prirora12DspCoefficientNumber's index table that name
+        // none of the above (another version's set); nothing drives them yet.
+        SYSTEM_SELECT = 20,
+        MONITOR_SELECT = 21,
+        PLAYBACK_LEVEL_TRIM = 22,
+        FOLDDOWN = 23,
+        OUTPUT_LEVEL_TRIM_KEY_FUNCTIONS = 24,
+        CLOCK_SOURCE = 25,
+        CUT_KEY_FUNCTION = 26,
+        BLIND_BOX_MODES = 27,
+        MAIN_MIX_TYPE = 28,
+        DUAL_MIX_ASSIGN = 29,
+        TALK_PRIRORA_12_FUNCTIONS = 30,
+        MULTI_KEY_FUNCTIONS = 31,
+        KEY_FUNCTIONS_MASK = 32,
+        HEPHONE_LEVEL = 33
     }
 
     /// <summary>
@@ -95,7 +112,7 @@ namespace PRIRORA.ControlRoomCore.DspComms
         OUTPUT_BUS_TALKBACK_ENABLE,
 
         /// <summary>
-        /// Sent with SetFloatingPoint and read back as FloatingPoint, so it must not be encoded as
+        /// Sent as a linear gain parameter and read back as one, so it must not be encoded as
         /// an integer.
         /// </summary>
         OUTPUT_LEVEL, // This is a double and should be sent as such to the DSP - the module does the conversion afterwards.

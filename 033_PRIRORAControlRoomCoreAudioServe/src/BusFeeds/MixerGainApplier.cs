@@ -73,7 +73,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.BusFeeds
       // original slot ranges.
       var flatteningLayer =
           new MatrixFlatteningLayer("CoefficientFlattening",
-              MatrixFlatteningLayer.FlatteningOrientation.MergingInputsToOutputs,
+              MatrixFlatteningLayer.FlatteningOrientation.TopDownThenLeftRight,
               prirora12LastLayer.MinOutputX, prirora12LastLayer.MaxOutputX,
               prirora12LastLayer.MinOutputY, prirora12LastLayer.MaxOutputY);
       prirora12LastLayer.SetNextLayer(flatteningLayer, true);
@@ -224,9 +224,9 @@ namespace PRIRORA.ControlRoomCore.AudioServer.BusFeeds
 
       s_trace.TraceVerboseIfEnabled(() =>
           "ApplyCrosspointMonitorSolo: Solo sources:\n"
-          + legIdAndGains.AsString(forceMultilineOutput: true) + "\n"
+          + legIdAndGains.AsString(separateLines: true) + "\n"
           + "Non-solo source gain: " + (gainForNonSoloedInputs.HasValue ? $"{gainForNonSoloedInputs:F6}" : "null") + "\n"
-          + "Monitor dests:\n" + monitorDestBusLegIdentifiers.AsString(forceMultilineOutput: true)
+          + "Monitor dests:\n" + monitorDestBusLegIdentifiers.AsString(separateLines: true)
       );
 
       foreach (var destLegIdentifer in monitorDestBusLegIdentifiers)

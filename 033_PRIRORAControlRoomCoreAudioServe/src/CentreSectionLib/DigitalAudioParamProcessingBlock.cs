@@ -50,9 +50,9 @@ namespace PRIRORA.ControlRoomCore.AudioServer.CentreSectionLib
          if (Regularity.IsPrirora12Regularity())
          {
             // PRIRORA12 Specific
-            reportedIntSampleRateNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.ReportedIntSampleRate);
-            reportedClockSourceNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.ReportedClockSource);
-            reportedClockValidNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.ReportedClockValid);
+            reportedIntSampleRateNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.SAMPLE_RATE);
+            reportedClockSourceNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.CLOCK_SELECTION);
+            reportedClockValidNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.CLOCK_VALID);
 
             // The value is the number of ADAT ports on that regularity. It is multiplied by the
             // channels per port at the current rate.
@@ -68,7 +68,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.CentreSectionLib
 
          if( (reportedIntSampleRateNumber != null) &&
              DspManagerStore.Instance.GetParameterIntGenericFunction(reportedIntSampleRateNumber, new FunctionId("ReportedIntSampleRate", regularity, regular), s_sampleRateLegends,
-                                                                      GenericFunctionStorageClass.ProductData, OnConnectionDataFlow.ToUnit, ref m_reportedIntSampleRateFunction) )
+                                                                      GenericFunctionStorageClass.ProductData, OnConnectionDataFlow.RequestValueFromDsp, out m_reportedIntSampleRateFunction) )
          {
             StoreFunction(m_reportedIntSampleRateFunction);
 
@@ -102,7 +102,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.CentreSectionLib
 
          if ( (reportedClockSourceNumber != null) &&
               DspManagerStore.Instance.GetParameterSelectionGenericFunction(reportedClockSourceNumber, new FunctionId("ClockSource", regularity, regular), s_clockSourceLegends, GenericFunctionStorageClass.ProductData, 
-                                                                            OnConnectionDataFlow.ToUnit, ref m_reportedClockSourceFunction, Prirora12ClockSourceHelpers.ToSyncSource, Prirora12ClockSourceHelpers.ToPrirora12DspValue) )
+                                                                            OnConnectionDataFlow.RequestValueFromDsp, out m_reportedClockSourceFunction, Prirora12ClockSourceHelpers.ToSyncSource, Prirora12ClockSourceHelpers.ToPrirora12DspValue) )
          {
             StoreFunction(m_reportedClockSourceFunction);
 
@@ -115,7 +115,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.CentreSectionLib
 
          if ((reportedClockValidNumber != null) &&
              DspManagerStore.Instance.GetParameterBoolGenericFunction(reportedClockValidNumber, new FunctionId("ClockValid", regularity, regular), BoolValueEventArgs.False, s_clockValidLegends,
-                                                                      GenericFunctionStorageClass.ProductData, OnConnectionDataFlow.ToUnit, out m_reportedClockValidFunction))
+                                                                      GenericFunctionStorageClass.ProductData, OnConnectionDataFlow.RequestValueFromDsp, out m_reportedClockValidFunction))
          {
             StoreFunction(m_reportedClockValidFunction);
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.DspComms;
@@ -34,7 +35,7 @@ internal class IOModeFunction : BoolGenericFunction
         // leaves the coefficient list null.
         if (regularity.IsPrirora12Regularity())
         {
-            itemNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.MixerDisableAddr);
+            itemNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.DISABLE_MIXER);
         }
         else
         {

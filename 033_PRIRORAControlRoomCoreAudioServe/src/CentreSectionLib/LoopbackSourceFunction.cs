@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.DspComms;
@@ -47,7 +48,7 @@ internal class LoopbackSourceFunction : EnumGenericFunction<LoopbackSource>
         DspItemNumber? itemNumber = null;
         if (regularity.IsPrirora12Regularity())
         {
-            itemNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.LoopbackSourceAddr);
+            itemNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.LOOPBACK_SOURCE);
         }
         else
         {

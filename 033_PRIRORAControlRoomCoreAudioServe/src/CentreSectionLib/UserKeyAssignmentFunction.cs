@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;

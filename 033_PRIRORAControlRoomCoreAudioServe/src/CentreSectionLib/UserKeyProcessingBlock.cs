@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Diagnostics;
 using PRIRORA.AssignerLib;
 using PRIRORA.AssignerLib.Adaptors;
@@ -40,7 +41,7 @@ internal class UserKeyProcessingBlock : ProcessingBlock
                 DspItemNumber? itemNumber = null;
                 if (regularity.IsPrirora12Regularity())
                 {
-                    itemNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.UserButtonSelectAddr);
+                    itemNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.USER_BUTTON_FUNCTION);
                 }
                 else
                 {

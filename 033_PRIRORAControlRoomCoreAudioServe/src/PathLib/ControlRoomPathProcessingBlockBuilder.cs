@@ -113,10 +113,10 @@ namespace PRIRORA.ControlRoomCore.AudioServer.PathLib
             case Path.ProcessingBlockType.Output:
                processingBlock = new OutputProcessingBlock(regularity, regular,
                                                            hasConfigurableOutputMode: ControlRoomCorePathConfig.RegularityHasConfigurableOutputMode(regularity),
-                                                           hasOutputLevelParameter: ControlRoomCorePathConfig.RegularityHasOutputLevelParameter(regularity),
-                                                           hasUnbalancedOutputFunction: ControlRoomCorePathConfig.RegularityHasUnbalancedOutputFunction(regularity),
-                                                           hasUnbalancedOutputOptionOnlyWhenMono: ControlRoomCorePathConfig.RegularityHasUnbalancedOutputOptionOnlyWhenMono(regularity),
-                                                           hasHeadphoneGainModeFunction: ControlRoomCorePathConfig.HasHeadphoneGainModeFunction(regularity));
+                                                           createOutputLevelParameter: ControlRoomCorePathConfig.RegularityHasOutputLevelParameter(regularity),
+                                                           createUnbalancedOutputFunction: ControlRoomCorePathConfig.RegularityHasUnbalancedOutputFunction(regularity),
+                                                           unbalancedOutputOnlyValidWhenForcedMono: ControlRoomCorePathConfig.RegularityHasUnbalancedOutputOptionOnlyWhenMono(regularity),
+                                                           createHeadphoneGainModeFunction: ControlRoomCorePathConfig.HasHeadphoneGainModeFunction(regularity));
                break;
 
             case Path.ProcessingBlockType.FollowMainMix:
@@ -136,9 +136,9 @@ namespace PRIRORA.ControlRoomCore.AudioServer.PathLib
                // path has either both or neither.
                bool pathHasPathNameAndScribbleStrip = ControlRoomCorePathConfig.RegularityHasPathNameAndScribbleStrip(regularity);
                processingBlock = new NameProcessingBlock(regularity, regular,
-                                                         tryMakeFuncScribbleStrip: pathHasPathNameAndScribbleStrip,
-                                                         tryMakeFuncSetOperationalName: pathHasPathNameAndScribbleStrip,
-                                                         displayRegularAsLetter: ControlRoomCorePathConfig.RegularityDisplayingRegularAsLetter(regularity));
+                                                         createScribbleStrip: pathHasPathNameAndScribbleStrip,
+                                                         createPathName: pathHasPathNameAndScribbleStrip,
+                                                         displayingRegularAsLetter: ControlRoomCorePathConfig.RegularityDisplayingRegularAsLetter(regularity));
                break;
 
             case Path.ProcessingBlockType.MonitorMeter:
@@ -164,7 +164,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.PathLib
                {
                   processingBlock = new MeterProcessingBlock(regularity, regular,
                                                              meterType: meterType.Value,
-                                                             meterFormatBehaviour: ControlRoomCorePathConfig.RegularityRequiresSiblingFormattedPath(regularity) ? MeterFormatBehaviour.FormatOnlyOnMonitorSection : MeterFormatBehaviour.Mono);
+                                                             formattedMeterBehaviour: ControlRoomCorePathConfig.RegularityRequiresSiblingFormattedPath(regularity) ? MeterFormatBehaviour.FormatOnlyOnMonitorSection : MeterFormatBehaviour.Mono);
                }
 
                break;

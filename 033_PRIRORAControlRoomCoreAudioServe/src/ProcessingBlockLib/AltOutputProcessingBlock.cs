@@ -43,8 +43,8 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             DspItemNumber? altTrimLevelDspCoefficientNumber = null;
             if (regularity.IsPrirora12Regularity())
             {
-                altSpeakerEnableDspCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.SpeakerBEnable);
-                altTrimLevelDspCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.SpeakerBTrim);
+                altSpeakerEnableDspCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUS_ALT_SPK_ENABLE);
+                altTrimLevelDspCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUS_ALT_TRIM_LEVEL);
             }
             else
             {
@@ -54,13 +54,13 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             // If the lookup fails, the coefficient list stays null and the Send calls further down
             // do nothing. Construction still completes.
             if (altSpeakerEnableDspCoefficientNumber is null ||
-                !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(altSpeakerEnableDspCoefficientNumber, Regularity, Regular, ref m_altSpeakerEnableDspCoefficients))
+                !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(altSpeakerEnableDspCoefficientNumber, Regularity, Regular, out m_altSpeakerEnableDspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find Alt Speaker Enable coefficients for {altSpeakerEnableDspCoefficientNumber} on Path {Regularity} {Regular}");
             }
 
             if (altTrimLevelDspCoefficientNumber is null ||
-                !Singleton<DspManagerStore>.Instance.GetLinearGainDspCoefficients(altTrimLevelDspCoefficientNumber, Regularity, Regular, ref m_altTrimLevelDspCoefficients))
+                !Singleton<DspManagerStore>.Instance.GetLinearGainDspCoefficients(altTrimLevelDspCoefficientNumber, Regularity, Regular, out m_altTrimLevelDspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find Alt Trim Level coefficients for {altTrimLevelDspCoefficientNumber} on Path {Regularity} {Regular}");
             }

@@ -23,7 +23,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             m_parentBlock = parentBlock;
 
             SetFunctions(
-                new KnobGenericAssignerFunction(name, regularity, regular, index, DisplayAs.Level, legends, this, enablePotential: false),
+                new KnobGenericAssignerFunction(name, regularity, regular, index, DisplayAs.Level, legends, this),
                 new MementoFileStorageGenericStorage(this, regularity, FileStorageCategory.AltOutput),
                 ((IHasReplaceableGenericGrouping)this).BuildGenericGrouping(GenericGroupingPurpose.Normal));
         }

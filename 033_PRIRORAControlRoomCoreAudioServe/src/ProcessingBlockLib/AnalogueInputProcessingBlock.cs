@@ -44,10 +44,10 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 			// no functions are created.
 			if (base.Regularity.IsPrirora12Regularity())
 			{
-                phantomPowerDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters._48vActionParm);
-                hpfDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.HPFActionParm);
-                lineModeDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.lineAction);
-                instrumentModeDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.InstrumentAction);
+                phantomPowerDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.INPUT_PHANTOM_POWER);
+                hpfDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.INPUT_HPF);
+                lineModeDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.INPUT_LINE_INPUT);
+                instrumentModeDspParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.INPUT_INSTRUMENT_INPUT);
             }
 			else
             {
@@ -56,7 +56,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             if (phantomPowerDspParameterNumber is not null &&
                 Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(phantomPowerDspParameterNumber, new FunctionId("PhantomPower", regularity, regular), BoolValueEventArgs.False, s_phantomLegends,
-                    GenericFunctionStorageClass.InstrumentController, connectionDataFlow: OnConnectionDataFlow.RetargetProcessingBlocks, out var pp_fn))
+                    GenericFunctionStorageClass.InstrumentController, onConnectionFlow: OnConnectionDataFlow.SendOurValueToDsp, out var pp_fn))
             {
                 // Only phantom power is given the Mic LED colour. The other options use the
                 // block's default colour.
@@ -69,7 +69,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             if (hpfDspParameterNumber is not null &&
                 Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(hpfDspParameterNumber, new FunctionId("HPF", regularity, regular), BoolValueEventArgs.False, s_hpfLegends,
-                    GenericFunctionStorageClass.InstrumentController, connectionDataFlow: OnConnectionDataFlow.RetargetProcessingBlocks, out ParameterBoolGenericFunction? hpfFn))
+                    GenericFunctionStorageClass.InstrumentController, onConnectionFlow: OnConnectionDataFlow.SendOurValueToDsp, out ParameterBoolGenericFunction? hpfFn))
             {
                 StoreFunction(hpfFn);
             }
@@ -80,7 +80,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             if (lineModeDspParameterNumber is not null &&
                 Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(lineModeDspParameterNumber, new FunctionId("LineMode", regularity, regular), BoolValueEventArgs.False, s_lineModeLegends,
-                    GenericFunctionStorageClass.InstrumentController, connectionDataFlow: OnConnectionDataFlow.RetargetProcessingBlocks, out ParameterBoolGenericFunction? lineModeFn))
+                    GenericFunctionStorageClass.InstrumentController, onConnectionFlow: OnConnectionDataFlow.SendOurValueToDsp, out ParameterBoolGenericFunction? lineModeFn))
             {
                 StoreFunction(lineModeFn);
             }
@@ -92,11 +92,10 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             var instrInputModeFunctionId = new FunctionId("InstrumentMode", regularity, regular);
             if (createInstrumentInputModeParameter)
             {
-                // Instrument mode is stored in its own storage class. On connection it also makes
-                // sure the target is selected, unlike the other three options.
+                // Instrument mode is stored in its own storage class.
                 if (instrumentModeDspParameterNumber is not null &&
                     Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(instrumentModeDspParameterNumber, instrInputModeFunctionId, BoolValueEventArgs.False, s_instrumentModeLegends,
-                    GenericFunctionStorageClass.InputModeController, connectionDataFlow: OnConnectionDataFlow.RetargetProcessingBlocksAndEnsureSelected, out ParameterBoolGenericFunction? instrumentModeFn))
+                    GenericFunctionStorageClass.InputModeController, onConnectionFlow: OnConnectionDataFlow.SendOurValueToDsp, out ParameterBoolGenericFunction? instrumentModeFn))
                 {
                     StoreFunction(instrumentModeFn);
                 }

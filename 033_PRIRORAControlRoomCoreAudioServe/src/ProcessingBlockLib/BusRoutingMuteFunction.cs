@@ -50,6 +50,6 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
         #endregion
 
-        private static readonly IReadOnlyList<string> s_legends = new[] { "Mute" };
+        private static readonly string[] s_legends = new[] { "Mute" };
     }
 }

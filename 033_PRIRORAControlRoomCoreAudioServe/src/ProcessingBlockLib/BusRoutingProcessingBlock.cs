@@ -1,6 +1,5 @@
 using PRIRORA.AudioServer.Common.PathLib;
 using PRIRORA.AudioServer.Common.ProcessingBlockLib;
-using PRIRORA.AudioServer.Common.ProcessingBlockLib.PathIdStorageLib;
 using PRIRORA.AudioServer.PathLib;
 using PRIRORA.ControlRoomCore.AudioServer.BusFeeds;
 using PRIRORA.DisplayUtils;
@@ -8,7 +7,6 @@ using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
-using PRIRORA.UtilsLib.Debugging;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;

@@ -6,7 +6,6 @@ using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
-using PRIRORA.UtilsLib.Debugging;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -74,10 +74,10 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             // both selections stay null and the lookups below are skipped.
             if (RegularityProductFamilyHelpers.IsPrirora12Regularity(affectedRegularity))
             {
-                outputModeSelection = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OutputMode);
+                outputModeSelection = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.BUS_OUTPUT_MODE);
                 if (createHeadphoneGainModeFunction)
                 {
-                    headphoneGainModeSelection = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.HeadphoneGainMode);
+                    headphoneGainModeSelection = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.HEADPHONES_GAIN_MODE);
                 }
             }
             else

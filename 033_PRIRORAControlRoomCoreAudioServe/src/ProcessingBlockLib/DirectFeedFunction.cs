@@ -15,7 +15,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
         /// New functions start as direct; false means summed.
         /// </summary>
         private static readonly BoolValueEventArgs s_initValue = BoolValueEventArgs.True;
-        private static readonly IReadOnlyList<string> s_legends = new[] { "Dir", "Direct" };
+        private static readonly string[] s_legends = new[] { "Dir", "Direct" };
         private readonly DirectFeedProcessingBlock m_parentBlock;
 
         public DirectFeedFunction(string name, AssignerRegularity regularity, int regular, int index, DirectFeedProcessingBlock parentBlock)

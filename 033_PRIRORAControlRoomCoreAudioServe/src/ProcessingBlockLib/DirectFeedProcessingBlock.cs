@@ -6,7 +6,7 @@ using System.Diagnostics;
 using PRIRORA.AudioServer.Common.AudioUtils;
 using PRIRORA.AudioServer.Common.ProcessingBlockLib;
 using PRIRORA.ControlRoomCore.AudioServer.BusFeeds;
-using PRIRORA.ControlRoomCore.AudioServer.PathLib.ControlRoomCorePathConfig;
+using static PRIRORA.ControlRoomCore.AudioServer.PathLib.ControlRoomCorePathConfig;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using PRIRORA.NetworkTypes;

@@ -28,8 +28,8 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             DspItemNumber cutCoefficientNum = null;
             if (RegularityProductFamilyHelpers.IsPrirora12Regularity(regularity))
             {
-                faderGainCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.FaderGain);
-                cutCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.Cut);
+                faderGainCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUS_LEVEL);
+                cutCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUSSES_CUT);
             }
             else
             {
@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             // If the lookup fails, the coefficient list stays null and later sends do nothing,
             // because of the ?. calls.
             if (faderGainCoefficientNum == null
-                || !Singleton<DspManagerStore>.Instance.GetLinearGainDspCoefficients(faderGainCoefficientNum, Regularity, Regular, ref m_faderGainDspCoefficients))
+                || !Singleton<DspManagerStore>.Instance.GetLinearGainDspCoefficients(faderGainCoefficientNum, Regularity, Regular, out m_faderGainDspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find fader coefficients for {faderGainCoefficientNum} on Path {Regularity} {Regular}");
             }
@@ -47,7 +47,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             if (createCutFunction)
             {
                 if (cutCoefficientNum == null
-                    || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(cutCoefficientNum, Regularity, Regular, ref m_cutDspCoefficients))
+                    || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(cutCoefficientNum, Regularity, Regular, out m_cutDspCoefficients))
                 {
                     s_trace.TraceEvent(TraceEventType.Error, $"Failed to find cut coefficients for {cutCoefficientNum} on Path {Regularity} {Regular}");
                 }

@@ -51,7 +51,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             DspItemNumber followMainMixCoefficientNum = null;
             if (RegularityProductFamilyHelpers.IsPrirora12Regularity(regularity))
             {
-                followMainMixCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.FollowMainMix);
+                followMainMixCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUSES_FOLLOW_1_2);
             }
             else
             {
@@ -59,7 +59,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             }
 
             if (followMainMixCoefficientNum == null
-                || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(followMainMixCoefficientNum, Regularity, Regular, ref m_followMainMixDspCoefficients))
+                || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(followMainMixCoefficientNum, Regularity, Regular, out m_followMainMixDspCoefficients))
             {   
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find bus follow coefficients for {followMainMixCoefficientNum} on Path {Regularity} {Regular}");
             }

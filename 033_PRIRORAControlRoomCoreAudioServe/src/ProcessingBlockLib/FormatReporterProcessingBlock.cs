@@ -33,7 +33,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             DspItemNumber stereoModeCoefficientNum = null;
             if (RegularityProductFamilyHelpers.IsPrirora12Regularity(regularity))
             {
-                stereoModeCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.PanLaw_StereoMode);
+                stereoModeCoefficientNum = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.STEREO_LINK_CHANNELS);
             }
             else
             {
@@ -41,7 +41,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             }
 
             if (stereoModeCoefficientNum == null
-                || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(stereoModeCoefficientNum, Regularity, Regular, ref m_stereoModeDspCoefficients))
+                || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(stereoModeCoefficientNum, Regularity, Regular, out m_stereoModeDspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find Stereo Mode coefficients for {stereoModeCoefficientNum} on Path {Regularity} {Regular}");
             }

@@ -38,12 +38,12 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             if (RegularityProductFamilyHelpers.IsPrirora12Regularity(Regularity))
             {
-                dimLevelCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.DimLevel_0dBV);
-                phaseLeftParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.PhaseLeftMonitor);
-                monoSumParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.MonoSumLeftMonitor);
-                dimParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.DimMonitor);
-                cutParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.CutMonitor);
-                feedAltOutputCoefficientNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.FeedAlt);
+                dimLevelCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUS_DIM_LEVEL);
+                phaseLeftParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_BUS_PHASE_L);
+                monoSumParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_BUS_MONO);
+                dimParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_BUS_DIM);
+                cutParameterNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_BUS_CUT);
+                feedAltOutputCoefficientNumber = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_BUS_ALT);
             }
             else
             {
@@ -53,7 +53,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             // If the lookup fails, m_dimLevelDspCoefficients stays null and UpdateDimLevel sends
             // nothing, but the dim level function is still created.
             if (dimLevelCoefficientNumber == null
-                || !Singleton<DspManagerStore>.Instance.GetLinearGainDspCoefficients(dimLevelCoefficientNumber, Regularity, Regular, ref m_dimLevelDspCoefficients))
+                || !Singleton<DspManagerStore>.Instance.GetLinearGainDspCoefficients(dimLevelCoefficientNumber, Regularity, Regular, out m_dimLevelDspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find DimLevel coefficients for {dimLevelCoefficientNumber} on Path {Regularity} {Regular}");
             }
@@ -68,7 +68,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             // Each boolean control starts off, is stored with presets and is pushed to the DSP
             // when a connection is made. A control whose lookup fails is not stored at all.
-            if (phaseLeftParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(phaseLeftParameterNumber, new FunctionId(StandardFunctionName.PhaseLeft.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.PhaseLeftLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SyncToDsp, out tempBoolGenericFunction))
+            if (phaseLeftParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(phaseLeftParameterNumber, new FunctionId(StandardFunctionName.PhaseLeft.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.PhaseLeftLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SendOurValueToDsp, out tempBoolGenericFunction))
             {
                 StoreFunction(tempBoolGenericFunction);
             }
@@ -77,7 +77,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to get Parameter Function for phase left on Path {Regularity} {Regular}");
             }
 
-            if (monoSumParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(monoSumParameterNumber, new FunctionId(StandardFunctionName.MonoSum.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.MonoLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SyncToDsp, out tempBoolGenericFunction))
+            if (monoSumParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(monoSumParameterNumber, new FunctionId(StandardFunctionName.MonoSum.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.MonoLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SendOurValueToDsp, out tempBoolGenericFunction))
             {
                 StoreFunction(tempBoolGenericFunction);
             }
@@ -86,7 +86,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to get Parameter Function for Mono on Path {Regularity} {Regular}");
             }
 
-            if (dimParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(dimParameterNumber, new FunctionId(StandardFunctionName.Dim.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.DimLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SyncToDsp, out tempBoolGenericFunction))
+            if (dimParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(dimParameterNumber, new FunctionId(StandardFunctionName.Dim.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.DimLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SendOurValueToDsp, out tempBoolGenericFunction))
             {
                 StoreFunction(tempBoolGenericFunction);
             }
@@ -95,7 +95,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to get Parameter Function for Dim on Path {Regularity} {Regular}");
             }
 
-            if (cutParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(cutParameterNumber, new FunctionId(StandardFunctionName.Cut.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.CutLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SyncToDsp, out tempBoolGenericFunction))
+            if (cutParameterNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(cutParameterNumber, new FunctionId(StandardFunctionName.Cut.ToString(), regularity, regular, 0), BoolValueEventArgs.False, StandardLegends.CutLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SendOurValueToDsp, out tempBoolGenericFunction))
             {
                 // Cut is the only control stored with a red LED.
                 StoreFunction(tempBoolGenericFunction, LedColourType.Red);
@@ -107,7 +107,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             // The alternate feed control is looked up as a parameter even though its variable is
             // named as a coefficient, and it uses the local single legend "Alt".
-            if (feedAltOutputCoefficientNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(feedAltOutputCoefficientNumber, new FunctionId(StandardFunctionName.FeedAltOutput.ToString(), regularity, regular, 0), BoolValueEventArgs.False, s_feedAltOutputLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SyncToDsp, out tempBoolGenericFunction))
+            if (feedAltOutputCoefficientNumber != null && Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(feedAltOutputCoefficientNumber, new FunctionId(StandardFunctionName.FeedAltOutput.ToString(), regularity, regular, 0), BoolValueEventArgs.False, s_feedAltOutputLegends, GenericFunctionStorageClass.Preset, OnConnectionDataFlow.SendOurValueToDsp, out tempBoolGenericFunction))
             {
                 StoreFunction(tempBoolGenericFunction);
             }

@@ -36,7 +36,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 
             if (RegularityProductFamilyHelpers.IsPrirora12Regularity(regularity))
             {
-                monoEnableCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.MonoEnable);
+                monoEnableCoefficientNumber = new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.OUTPUT_BUS_MONO);
             }
             else
             {
@@ -44,7 +44,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             }
 
             if (monoEnableCoefficientNumber == null
-                || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(monoEnableCoefficientNumber, Regularity, Regular, ref m_monoEnableDspCoefficients))
+                || !Singleton<DspManagerStore>.Instance.GetBoolDspCoefficients(monoEnableCoefficientNumber, Regularity, Regular, out m_monoEnableDspCoefficients))
             {
                 s_trace.TraceEvent(TraceEventType.Error, $"Failed to find Mono coefficients for {monoEnableCoefficientNumber} on Path {Regularity} {Regular}");
             }

@@ -130,7 +130,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             m_defaultNameProvider.DefaultNameChanged += DefaultNameChangedEventHandler;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
         }
 

@@ -68,7 +68,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
                 // lookup below is skipped and an error is traced.
                 if (RegularityProductFamilyHelpers.IsPrirora12Regularity(Regularity))
                 {
-                    outputLevel = new Prirora12DspParameterNumber(Prirora12DspParameters.OutputLevel);
+                    outputLevel = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_LEVEL);
                 }
                 else
                 {
@@ -79,7 +79,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
                 if (outputLevel != null && Singleton<DspManagerStore>.Instance.GetParameterLinearGainGenericFunction(
                                     outputLevel, new FunctionId("OutputLevel", regularity, regular),
                                     StandardLegends.LevelLegends, GenericFunctionStorageClass.ProductAndFactoryDefaults,
-                                    OnConnectionDataFlow.FromAssigner, out var parameterFunction))
+                                    OnConnectionDataFlow.SendOurValueToDsp, out var parameterFunction))
                 {
                     StoreFunction(parameterFunction, null);
                 }

@@ -2,12 +2,12 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using PRIRORA.AudioServer.Common.PathLib;
 using PRIRORA.AudioServer.Common.ProcessingBlockLib;
 using PRIRORA.AudioServer.PathLib;
 using PRIRORA.ControlRoomCore.AudioServer.BusFeeds;
-using PRIRORA.ControlRoomCore.AudioServer.SoloLib;
 using PRIRORA.ControlRoomCore.DspComms;
 using PRIRORA.DisplayUtils;
 using PRIRORA.GenericFunctionLib;
@@ -29,7 +29,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 			base(s_initValue)
 		{
 			SetFunctions(
-				new SwitchGenericAssignerFunction(name, regularity, regular, index, legends, this),
+				new SwitchGenericAssignerFunction(name, regularity, regular, index, legends.ToArray(), this),
 				new ClearOnlyMementoFileStorageGenericStorage(this, regularity, FileStorageCategory.Standard),
 				((IHasReplaceableGenericGrouping)this).BuildGenericGrouping(GenericGroupingPurpose.Normal) //Replaceable generic grouping
 			);

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using PRIRORA.AudioServer.Common.ProcessingBlockLib;
 using PRIRORA.ControlRoomCore.DspComms;
 using PRIRORA.DisplayUtils;
+using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.SimpleControlProtocol.Assigner;
@@ -25,7 +26,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 			// is left without one.
 			if (regularity.IsPrirora12Regularity())
 			{
-				coEfNum = new Prirora12DspParameterNumber(Prirora12DspParameters.AdatTalkback);
+				coEfNum = new Prirora12DspParameterNumber(Prirora12DspParameters.OUTPUT_BUS_TALKBACK_ENABLE);
 			}
 			else
 			{
@@ -39,7 +40,7 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
 			    Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(coEfNum,
 				    new FunctionId("Talkback", regularity, regular),
 				    BoolValueEventArgs.False, StandardLegends.TalkbackLegends,
-				    GenericFunctionStorageClass.TalkbackStorage, OnConnectionDataFlow.KeepHardwareConnected,
+				    GenericFunctionStorageClass.TalkbackStorage, OnConnectionDataFlow.SendOurValueToDsp,
 				    out ParameterBoolGenericFunction? talkBackBlockFunction))
 			{
 				StoreFunction(talkBackBlockFunction);
