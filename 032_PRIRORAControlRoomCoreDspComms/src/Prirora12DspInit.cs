@@ -42,11 +42,11 @@ namespace PRIRORA.ControlRoomCore.DspComms
 
             s_dspConnection = new LogitonixTileDspConnection(
                 tileType: TileType.Logitonix,
-                controllerNumber: 1,
-                macAddressSerialNumber: 107,
-                macAddressVendorNumber: 108,
-                assignmentNumberServer: 1,
-                assignmentNumberClient: 1);
+                tileIndex: 1,
+                sendMessageCode: 107,
+                receiveMessageCode: 108,
+                minSupportedDspMajorVersion: 1,
+                maxSupportedDspMajorVersion: 1);
 
             // Both managers share the one connection and are registered as unit 1, the unit the
             // index map always returns.
