@@ -170,7 +170,7 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.Prirora12TalkbackFromClient, 1 },  // (guess)
             { AssignerRegularity.Prirora12TalkbackFromMics, 1 },  // (guess)
             { AssignerRegularity.Prirora12Meter, 1 },  // (guess)
-            { AssignerRegularity.Prirora12AdatIn, 1 },  // (guess)
+            { AssignerRegularity.Prirora12AdatIn, 8 },  // one per channel of the one ADAT port at 48 kHz (033 DigitalAudioParamProcessingBlock)
             { AssignerRegularity.Prirora12CentreSection, 1 },  // (guess)
             { AssignerRegularity.Prirora12Dsp, 1 },  // (guess)
             { AssignerRegularity.LocalisePcLeft, 1 },  // (guess)

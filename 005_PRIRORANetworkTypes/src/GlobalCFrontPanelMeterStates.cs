@@ -53,7 +53,8 @@ namespace PRIRORA.NetworkTypes
 
     [Description("Plugin Meters")] ControlRoomPlugin = Plugin,
     [Description("USB Audio Device Meters")] UsbAudioInputDevice = UsbAudioDevice,
-    [Description("Dsp Meters")] ControlRoom = Dsp,
+    // The PRIRORA12 path meters (033), whose slots the PRIRORA12 meter table fills (028).
+    [Description("USB Audio Device Meters")] ControlRoom = UsbAudioDevice,
     [Description("Daw Control Meters")] Device = Daw,
   };
 

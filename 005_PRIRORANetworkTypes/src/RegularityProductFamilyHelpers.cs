@@ -18,7 +18,28 @@ namespace PRIRORA.NetworkTypes
             AssignerRegularity.PerPrirora12MonitorOut,
             AssignerRegularity.PerPrirora12LineOut,
             AssignerRegularity.PerPrirora12HeadphoneOut,
-            AssignerRegularity.PerPrirora12AflBus
+            AssignerRegularity.PerPrirora12AflBus,
+            // Used by 032/033: the PRIRORA12's monitor bus, centre section, ADAT inputs and the
+            // paths of 033's Prirora12PathConfig.
+            AssignerRegularity.MonitorBus,
+            AssignerRegularity.Prirora12CentreSection,
+            AssignerRegularity.Prirora12AdatIn,
+            AssignerRegularity.Prirora12Monitor,
+            AssignerRegularity.Prirora12MonitorBuses,
+            AssignerRegularity.Prirora12MonitorInputs,
+            AssignerRegularity.Prirora12MonitorTalkbackInputs,
+            AssignerRegularity.Prirora12MonitorBusRouting,
+            AssignerRegularity.Prirora12WordClockInput,
+            AssignerRegularity.Prirora12MainInput,
+            AssignerRegularity.Prirora12MainTalkbackInput,
+            AssignerRegularity.Prirora12SurroundIo,
+            AssignerRegularity.Prirora12AltsAndTb,
+            AssignerRegularity.Prirora12MainOutput,
+            AssignerRegularity.Prirora12AesSource,
+            AssignerRegularity.Prirora12TalkbackFromInput,
+            AssignerRegularity.Prirora12TalkbackFromClient,
+            AssignerRegularity.Prirora12TalkbackFromMics,
+            AssignerRegularity.Prirora12Meter
         };
 
         /// <summary>

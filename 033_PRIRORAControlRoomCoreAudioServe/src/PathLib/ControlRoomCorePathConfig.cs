@@ -530,6 +530,8 @@ internal class ControlRoomCorePathConfig : PathConfig
 		{
 			AssignerRegularity.Talkback,
 			AssignerRegularity.MonitorBus,
+			// Its monitor block (MonitorMeter) makes the path's "Cut".
+			AssignerRegularity.Prirora12MonitorBusRouting,
 		};
 
 	private static readonly HashSet<AssignerRegularity> s_regularitiesWhoseFaderDefaultsToZeroDb =

@@ -124,9 +124,8 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
                 m_pathSoloFunctionLockOut?.ApplyRestriction(this);
             }
 
-            // Unlike the other blocks, this send has no null check on the coefficient list, even
-            // though the lookup above can leave it null.
-            m_followMainMixDspCoefficients.SendCoefficient(newState);
+            // The lookup above can leave the coefficient list null; nothing is sent then.
+            m_followMainMixDspCoefficients?.SendCoefficient(newState);
 
             if (!newState)
             {
