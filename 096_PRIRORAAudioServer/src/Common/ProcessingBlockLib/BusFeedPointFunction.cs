@@ -106,6 +106,7 @@ namespace PRIRORA.AudioServer.Common.ProcessingBlockLib
     {
         public event EventHandler DefaultFeedPointChanged;
 
+        /// <param name="autoSection">The bus settings' automation section (unused: the function is kept in the memento file).</param>
         public BusDefaultFeedPointFunction(string name, AssignerRegularity regularity, int regular, int index, IReadOnlyList<string> legends,
                                            EnumValueEventArgs<BusFeedPoint> initialDefaultFeedPoint, IReadOnlyList<BusFeedPoint> validDefaultFeedPoints, AutoSection autoSection)
             : base(initialDefaultFeedPoint, validDefaultFeedPoints)
