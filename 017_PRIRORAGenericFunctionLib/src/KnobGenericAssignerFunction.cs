@@ -285,7 +285,9 @@ namespace PRIRORA.GenericFunctionLib
             // Used by 036
             Standard = Auto,
             /// <summary> Linked knobs take the same change (036 ScreenSaverTimePeriodFunction). </summary>
-            ToContinuousChange = Offset
+            ToContinuousChange = Offset,
+            // Used by 033: the monitor dim level's linking (a kind of its own).
+            AlwaysTurnFaders = 4
         }
 
         /// <summary>
