@@ -7,6 +7,7 @@ using PRIRORA.ControlRoomCore.AssignerConfig.NucleusX;
 using PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui;
 using PRIRORA.UtilsLib;
 using PRIRORA.TalbeVik;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig
 {
@@ -45,7 +46,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new Prirora12TileGroups().BuildGroups();
             // The Mac endpoint groups exist only on OSX; AssignGroups checks the same platform
             // test before it assigns them.
-            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.OSX)
+            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS)
             {
                 new MacVirtualMidiEndpointIdGroups().BuildGroups();
             }
@@ -72,7 +73,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             GroupManager.Instance.Assign(Uf1MasterStripAssignmentGroups.ParentControlGroupId, Uf1MasterStripAssignmentGroups.ParentFunctionGroupId);
             // Must match the platform check in BuildGroups, or the assignment refers to groups
             // that were never built.
-            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.OSX)
+            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.MacOS)
             {
                 GroupManager.Instance.Assign(MacVirtualMidiEndpointIdGroups.ParentControlGroupId, MacVirtualMidiEndpointIdGroups.ParentFunctionGroupId);
             }

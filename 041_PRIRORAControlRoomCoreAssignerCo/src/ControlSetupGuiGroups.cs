@@ -31,7 +31,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             // The control group holds every Control setup page GUI control, and
             // BuildFunctionGroups adds the matching functions in the same order.
-            s_trace.Info("BuildControlGroups called.");
+            s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, "BuildControlGroups called.");
             var controlGroup = new PRIRORA.AssignerGroups.ControlGroup(ControlSetupGuiControlGroupId);
 
             controlGroup.AddControl("DataRoot.ControlSetupPage.OpenAppOnControlSetupTab");
@@ -62,7 +62,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// </summary>
         protected override void BuildFunctionGroups()
         {
-            s_trace.Info("BuildFunctionGroups called.");
+            s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, "BuildFunctionGroups called.");
             var functionGroup = new PRIRORA.AssignerGroups.FunctionGroup(ControlSetupGuiFunctionGroupId);
 
             // The page toggler uses the GuiPage regularity with regular and index 0, not the Fake

@@ -33,7 +33,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// </summary>
         protected override void BuildControlGroups()
         {
-            s_trace.Info("BuildControlGroups called.");
+            s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, "BuildControlGroups called.");
             var controlGroup = new ControlGroup(HomePageGuiControlGroupId);
             // Home page controls. They appear in the same order as the functions added in
             // BuildFunctionGroups.
@@ -56,7 +56,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// </summary>
         protected override void BuildFunctionGroups()
         {
-            s_trace.Info("BuildFunctionGroups called.");
+            s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, "BuildFunctionGroups called.");
             var functionGroup = new FunctionGroup(HomePageGuiFunctionGroupId);
             // Functions with no regularity argument use AddFunction's default; only the screen
             // saver pair is given Fake.

@@ -6,14 +6,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     using System;
 
     /// <summary>
-    /// HUI mode enum function. It starts at HuiMode.Default and has no storage and no grouping, so
+    /// HUI mode enum function. It starts at HuiMode.SendsPan and has no storage and no grouping, so
     /// the value lives only in memory.
     /// </summary>
     internal class HuiModeGenericFunction : GenericFunctionLib.EnumGenericFunction<SelectionModeManager.HuiMode>
     {
         private static readonly string[] s_legends = { "Mode", "HUI Mode" };
         public HuiModeGenericFunction(string functionName, NetworkTypes.AssignerRegularity regularity, int regular, int index)
-            : base(EnumValueEventArgs<SelectionModeManager.HuiMode>.GetEnumValueEventArgs(SelectionModeManager.HuiMode.Default), null)
+            : base(EnumValueEventArgs<SelectionModeManager.HuiMode>.GetEnumValueEventArgs(SelectionModeManager.HuiMode.SendsPan), null)
         {
             base.SetFunctions(
                 new EnumGenericAssignerFunction<SelectionModeManager.HuiMode>(functionName, regularity, regular, index, s_legends, this, DisplayAs.Enum),

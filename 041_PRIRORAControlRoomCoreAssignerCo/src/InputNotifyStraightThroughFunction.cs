@@ -143,7 +143,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             }
             catch (System.Exception exception)
             {
-                s_trace.Error("InputFlagCancelCallback failed with {0}", exception);
+                s_trace.TraceEvent(System.Diagnostics.TraceEventType.Error, "InputFlagCancelCallback failed with {0}", exception);
                 // Rethrown only when the process is set to terminate on unhandled exceptions;
                 // otherwise the error is logged and the LED may stay flashing.
                 if (ProcessUtil.UnhandledExceptionsTerminateProcess)

@@ -1,7 +1,6 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig
 {

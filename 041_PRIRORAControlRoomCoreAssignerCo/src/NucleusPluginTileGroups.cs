@@ -35,7 +35,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         private static readonly HostedPluginType[] s_supportedPluginTypes = new[]
         {
             HostedPluginType.ChannelStrip,
-            HostedPluginType.BusComp
+            HostedPluginType.BusCompressor
         };
 
         /// <summary>
@@ -820,7 +820,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     topGroup.AddFunction("BankRight.ChannelStrip", AssignerRegularity.Regular5, 0, 0);
                     topGroup.AddFunction(SelectedParamGroupSwapCreator.GetSelectionFunctionName("PanPage", pluginType), AssignerRegularity.Regular5, 0, 0);
                 }
-                else if (pluginType == HostedPluginType.BusComp)
+                else if (pluginType == HostedPluginType.BusCompressor)
                 {
                     // BusComp has no input meter, bank or pan page. NoFunctionId keeps the
                     // positions aligned with Quick3, BankLeft, BankRight and Pan.
@@ -842,7 +842,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // BusComp registers only soft key bank 1. The remaining soft key positions are
                 // padded with NoFunctionId, so five soft key entries are always added. For BusComp
                 // that is 1 bank plus 4 NoFunctionId.
-                var maxSoftKeyGroup = (pluginType == HostedPluginType.BusComp ? 1 : 5);
+                var maxSoftKeyGroup = (pluginType == HostedPluginType.BusCompressor ? 1 : 5);
                 for (int soft = 1; soft <= maxSoftKeyGroup; ++soft)
                 {
                     topGroup.AddFunction("SelectSoftKeyBank" + soft + "." + pluginType, AssignerRegularity.Regular5, 0, 0);
@@ -1414,7 +1414,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         }
                     }
                 }
-                else if(pluginType == HostedPluginType.BusComp)
+                else if(pluginType == HostedPluginType.BusCompressor)
                 {
                     mappingGroup = new FunctionGroup
                     (
@@ -1749,7 +1749,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     {
                         paramFaderStrip.AddPluginFunction("DawFaderLevelOrPluginFaderLevel");
                     }
-                    else if (pluginType == HostedPluginType.BusComp)
+                    else if (pluginType == HostedPluginType.BusCompressor)
                     {
                         paramFaderStrip.AddPluginFunction("MakeupGain");
                     }
@@ -1811,7 +1811,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         ledStrip.AddPluginFunction("GateGainMeterInfo");
                         ledStrip.AddFunction(NoFunctionId);
                     }
-                    else if (pluginType == HostedPluginType.BusComp)
+                    else if (pluginType == HostedPluginType.BusCompressor)
                     {
                         // BusComp entries: name, two empty slots, makeup gain in the fader gain
                         // position, two empty slots in the comp and gate meter positions, then the
@@ -1917,7 +1917,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         PluginFunctionGroup.RequestPluginInstanceRequiredCallback(pluginRegularity, BuildChannelStripHelperFunctions);
                     }
                 }
-                else if (pluginType == HostedPluginType.BusComp)
+                else if (pluginType == HostedPluginType.BusCompressor)
                 {
                     foreach (var pluginRegularity in pluginType.GetExpectedRegularities())
                     {
@@ -1981,9 +1981,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new TwoToOneSwitch
             (
                 NoFunctionId,
-                new NetworkFunctionId("IsSelected", regularity, regular, parameterType: AssignerFunctionLocation.WavesPro),
+                new NetworkFunctionId("IsSelected", regularity, regular, location: AssignerFunctionLocation.WavesPro),
                 new FunctionId("FaderTouch.IsSelected", regularity, regular),
-                new NetworkFunctionId("NucleusFaderTouchSelectsTrack", AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro)
+                new NetworkFunctionId("NucleusFaderTouchSelectsTrack", AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro)
             );
         }
 
@@ -2196,7 +2196,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             (
                                 "SelectBusCompPluginLayer",
                                 new[] { "BC", "BusComp", "Bus Comp"},
-                                "LogitonixTile.Plugin.PerPluginTypeFunctions." + HostedPluginType.BusComp
+                                "LogitonixTile.Plugin.PerPluginTypeFunctions." + HostedPluginType.BusCompressor
                             )
                         }
                     );
@@ -2404,23 +2404,23 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     AssignerRegularity.Regular5,
                     0,
                     0,
-                    "LogitonixTile.Plugin.TopSwitchFunctions." + HostedPluginType.BusComp,
+                    "LogitonixTile.Plugin.TopSwitchFunctions." + HostedPluginType.BusCompressor,
                     "SwitchPage",
                     GetFunctionGroupSpecifiers(AssignerRegularity.Regular85).ToArray(),
                     new[]
                     {
                         new RadioGroupSelectionFunctions.FunctionDetails
                         (
-                            "SelectVPot." + HostedPluginType.BusComp,
+                            "SelectVPot." + HostedPluginType.BusCompressor,
                             new[] { "VPot" },
-                            "LogitonixTile.Plugin.TopSwitches.VPot." + HostedPluginType.BusComp,
+                            "LogitonixTile.Plugin.TopSwitches.VPot." + HostedPluginType.BusCompressor,
                             new FunctionGroupSpecifier(AssignerRegularity.Regular5, 0, 0)
                         ),
                         new RadioGroupSelectionFunctions.FunctionDetails
                         (
-                            "SelectSoftKeyBank" + 1 + "." + HostedPluginType.BusComp,
+                            "SelectSoftKeyBank" + 1 + "." + HostedPluginType.BusCompressor,
                             new[] { "Bnk" + 1, "Bank " + 1 },
-                            "LogitonixTile.Plugin.TopSwitches.Bank" + 1 + "." + HostedPluginType.BusComp,
+                            "LogitonixTile.Plugin.TopSwitches.Bank" + 1 + "." + HostedPluginType.BusCompressor,
                             new FunctionGroupSpecifier(AssignerRegularity.Regular5, 0, 0)
                         )
                     }
@@ -2485,7 +2485,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             var autoGroups = GetFunctionGroupSpecifiers(AssignerRegularity.Regular110).ToArray();
 
-            foreach (var pluginType in new[] { HostedPluginType.ChannelStrip, HostedPluginType.BusComp })
+            foreach (var pluginType in new[] { HostedPluginType.ChannelStrip, HostedPluginType.BusCompressor })
             {
                 var paramGroupCreator = new SelectedParamGroupSwapCreator
                 (
@@ -2499,12 +2499,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // The bank ids passed to RegisterExtraSelections match the pages on which each
                     // page's top switch sits. For example, WidthPage sits on Bank1, so it selects
                     // SelectSoftKeyBank1.
-                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var bypassId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var widthId = new NetworkFunctionId("SelectSoftKeyBank2." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var eqId = new NetworkFunctionId("SelectSoftKeyBank3." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var compId = new NetworkFunctionId("SelectSoftKeyBank4." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var gateId = new NetworkFunctionId("SelectSoftKeyBank5." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
+                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var bypassId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var widthId = new NetworkFunctionId("SelectSoftKeyBank2." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var eqId = new NetworkFunctionId("SelectSoftKeyBank3." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var compId = new NetworkFunctionId("SelectSoftKeyBank4." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var gateId = new NetworkFunctionId("SelectSoftKeyBank5." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
 
                     paramGroupCreator.RegisterPageSelectLegends
                     (
@@ -3394,11 +3394,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     );
 
                 }
-                else if(pluginType == HostedPluginType.BusComp)
+                else if(pluginType == HostedPluginType.BusCompressor)
                 {
-                    var allBusCompRegulars = HostedPluginType.BusComp.GetExpectedRegularities().ToArray();
-                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var gainId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
+                    var allBusCompRegulars = HostedPluginType.BusCompressor.GetExpectedRegularities().ToArray();
+                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var gainId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
 
                     paramGroupCreator.RegisterPageSelectLegends
                     (

@@ -52,12 +52,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // selection below depends on this polarity.
                 new EnumToSwitch<SelectionMode>("LayerSelectionMode", Layers, layerIndex, 0,
                     "LayerSelectionModeIsAutoLatched", new[] {"SelA", "SelModeAutoLatch"},
-                    SelectionMode.LatchAuto, sendLedWithDetailEvent: true, invertEventValue: true);
+                    SelectionMode.Auto, sendLedWithDetailEvent: true, invertEventValue: true);
 
                 var huiModeId = new HuiModeGenericFunction("HuiMode", Layers, layerIndex, 0)
                     .GenericAssignerFunction.Id;
 
-                new EnumToSwitch<HuiMode>(huiModeId, "HuiSendMode", new[] {"SEND"}, HuiMode.SendActive,
+                new EnumToSwitch<HuiMode>(huiModeId, "HuiSendMode", new[] {"SEND"}, HuiMode.SendsPan,
                     ledColourForTrue: LedColourType.RedSendsOnly,
                     sendLedWithDetailEvent: true, invertEventValue: false);
 
@@ -65,16 +65,16 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // selected while sends are showing. The LED dictionary turns the light on only for
                 // PluginMode itself.
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiPluginMode", new[] {"PLUG", "PLUGIN"},
-                    new List<HuiMode> {HuiMode.PluginMode, HuiMode.SendActive},
-                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.PluginMode, LedValueEventArgs.On}},
+                    new List<HuiMode> {HuiMode.Plugin, HuiMode.SendsPan},
+                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.Plugin, LedValueEventArgs.On}},
                     ledColourForTrue: LedColourType.MonarchBlueBackgroundText,
                     sendLedWithDetailEvent: true, invertEventValue: false);
 
                 // Channel mode follows the same pattern as plugin mode: it stays selected through
                 // SendActive but lights only in ChannelMode.
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiChannelMode", new[] {"CHAN", "CHANNEL"},
-                    new List<HuiMode> {HuiMode.ChannelMode, HuiMode.SendActive},
-                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.ChannelMode, LedValueEventArgs.On}},
+                    new List<HuiMode> {HuiMode.ChannelView, HuiMode.SendsPan},
+                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.ChannelView, LedValueEventArgs.On}},
                     ledColourForTrue: LedColourType.GreenBackgroundText,
                     sendLedWithDetailEvent: true, invertEventValue: false);
 
@@ -114,7 +114,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         firstVirtualMidiPortForLayer, 0),
                     new FunctionId("HuiPluginIsShowingSpecialMessages", DawControlMidiPortPerLayer,
                         firstVirtualMidiPortForLayer, 0),
-                    ValueEventArgsToIndex,
+                    FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                     new[]
                     {
                         new FunctionId("LCDLowZoneModeVPotBar"),
@@ -130,7 +130,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             firstVirtualMidiPortForLayer, 0),
                         new FunctionId("HuiPluginIsShowingSpecialMessages", DawControlMidiPortPerLayer,
                             firstVirtualMidiPortForLayer, 0),
-                        ValueEventArgsToIndex,
+                        FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                         new[]
                         {
                             new FunctionId($"HuiPluginEditorVPotText{index}", DawControlMidiPortPerLayer,
@@ -149,7 +149,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                         new FunctionId("HuiVSelLCDTopModePostPreOrMute", DawControlMidiPortPerLayer, portIndex, 0),
                         new FunctionId("CsMute", DawControlMidiPortPerLayer, portIndex, 0),
-                        ValueEventArgsToIndex,
+                        FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                         new[]
                         {
                             new FunctionId("LCDTopModePostPreMode"),
@@ -162,7 +162,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                         new FunctionId("HuiVSelLCDTopMode", DawControlMidiPortPerLayer, portIndex, 0),
                         m_huiSelectAssignModeIsPanFunctionIds[portIndex],
-                        ValueEventArgsToIndex,
+                        FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                         new[]
                         {
                             new FunctionId("HuiVSelLCDTopModePostPreOrMute", DawControlMidiPortPerLayer,
@@ -210,7 +210,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionId($"ShowIfEnabled.PluginAutoWrite{messageIndex}",
                                 DawControlMidiPortPerLayer, portIndex, 0),
                             new FunctionId("ShowAutoState", Layers, layerIndex, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("DawAutoModeNone"),
@@ -221,7 +221,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     
                     // Per-channel wiring. Only the regular channels that belong to this port get
                     // built.
-                    foreach (var regularDawControlMidiPort in GetPerDawChanRegularsForDawControlMidiPort(portIndex))
+                    foreach (var regularDawControlMidiPort in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(portIndex))
                     {
                         // VSel/VSelOrMute -------------------------------
 
@@ -271,7 +271,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionId("NucleusXShowIfEnabled.AutoMode", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
                             new FunctionId("ShowAutoState", Layers, layerIndex, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("DawAutoModeNone"),
@@ -286,7 +286,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 regularDawControlMidiPort, 0),
                             new FunctionId("SendActive", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("LCDLowZoneModeBarText"),
@@ -300,7 +300,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionId("HuiLcdLowZoneSendVPotModeOrAutoStatus", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
                             new FunctionId("LayerSelectionModeIsAutoLatched", Layers, layerIndex, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("HuiSendLowZoneMode", DawControlMidiPortPerChanDaw,
@@ -314,7 +314,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 regularDawControlMidiPort, 0),
                             new FunctionId("HuiTrackActive", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("LCDLowZoneModeOff"),
@@ -354,7 +354,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 regularDawControlMidiPort, 0),
                             new FunctionId("ChanModeLcdZonesActive", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("LCDLowZoneModeBarText"),
@@ -374,7 +374,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     $"Uf8OpenGuiOnCorrectPageForLayer{regularLayer}",
                     GlobalPort, 0, 0,
                     new FunctionId("LayeringTargetSelection", Layers, regularLayer, 0),
-                    ValueEventArgsToIndex,
+                    FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                     new[]
                     {
                         new FunctionId("Open NucleusX GUI", ApplicationFunction, 0, 0),
@@ -387,7 +387,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("Uf8LayerSelectedIs2Or3"),
                 new FunctionId("LED.SelectLayer2"),
-                ValueEventArgsToIndex,
+                FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
                     new FunctionId("Uf8OpenGuiOnCorrectPageForLayer2"),
@@ -402,7 +402,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("Uf8OpenGuiOnCorrectPageForLayer"),
                 new FunctionId("LED.SelectLayer1"),
-                ValueEventArgsToIndex,
+                FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
                     new FunctionId("Uf8OpenGuiOnCorrectPageForLayer1"),

@@ -2,20 +2,15 @@
 
 using System.Collections.Generic;
 using System.Linq;
-using PRIRORA.DisplayUtilsLib;
+using PRIRORA.DisplayUtils;
 using PRIRORA.NetworkTypes;
 using PRIRORA.AssignerGroups;
-using PRIRORA.UserSettingLib;
-using PRIRORA.Metering;
+using PRIRORA.ControlRoomCore.Metering;
 using PRIRORA.AssignerLib;
 using PRIRORA.AssignerLib.Adaptors;
 using PRIRORA.ControlRoomCore.Daw;
-using PRIRORA.ControlRoomCore.Daw.Mcu;
 using PRIRORA.UtilsLib;
 using PRIRORA.GenericFunctionLib;
-using PRIRORA.AssignerConfig.Generic.General;
-using PRIRORA.ControlRoomCore.AssignerConfig.Groups;
-using PRIRORA.ControlRoomCore.AssignerConfig.Generic.General.GroupsParts;
 using PRIRORA.ControlRoomCore.Daw.HuiScribbles;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.AssignerConfig.TileControlAdaptors;
@@ -28,13 +23,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     {
         private void BuildGlobalHelperFunctions()
         {
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(GroupBuilderViewEx.All))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
             {
                 // The result is discarded, so the switch is kept only by whatever registration its
                 // constructor does.
                 var currentLayerOption = new EnumToSwitch<LayerOption>(new StraightThroughFunction(
-                        new FunctionId("CurrentLayerLayerOption", GroupBuilderViewEx.All, layer, 0),
-                        new ControlId("CurrentLayerLayerOption.Control", GroupBuilderViewEx.All, layer, 0))
+                        new FunctionId("CurrentLayerLayerOption", AssignerRegularity.PerUf8Layer, layer, 0),
+                        new ControlId("CurrentLayerLayerOption.Control", AssignerRegularity.PerUf8Layer, layer, 0))
                     .FunctionId, "CurrentLayerIsPlugin", new[] {"Plug", "LayerIsPlugin"}, LayerOption.Plugin);
             }
         }
@@ -45,32 +40,32 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // are built.
             Singleton<SharedTileGroupPluginHelperFunctions>.Instance.EnsureGlobalSharedHelperFunctionsBuilt();
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(GroupBuilderViewEx.Main))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
             {
                 //Defines color of each softkey on the UF8.
-                new SoftKeyColourAdapter("Uf8SoftKeyColourAdapter", GroupBuilderViewEx.Main, layer, 0);
+                new SoftKeyColourAdapter("Uf8SoftKeyColourAdapter", AssignerRegularity.PerUf8Layer, layer, 0);
             }
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(GroupBuilderViewEx.All))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
             {
                 // Makes three view-key adapters per layer, named with the suffixes 1 to 3.
                 for (int id = 1; id <= 3; id++)
                 {
-                    new SoftKeyColourAdapter("Uf8ViewKeyColourAdapter" + id, GroupBuilderViewEx.All, layer, 0);
+                    new SoftKeyColourAdapter("Uf8ViewKeyColourAdapter" + id, AssignerRegularity.PerUf8Layer, layer, 0);
                 }
             }
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(GroupBuilderViewEx.All))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
             {
                 // The keyboard dismiss fires only after a 2500 hold delay, so a short tap does not
                 // dismiss.
                 new PressHoldSwitch(
-                    new FunctionId("KeyboardIdDismiss", GroupBuilderViewEx.All, layer, 0),
+                    new FunctionId("KeyboardIdDismiss", AssignerRegularity.PerUf8Layer, layer, 0),
                     "LongPressHold.KeyboardIdDismiss", holdDelay: 2500);
 
                 // The latched "EncoderFineAdjust" switch is wrapped so that it acts as momentary,
                 // staying on only while held.
-                new LatchToMomentarySwitch(new SwitchBoolGenericFunction("EncoderFineAdjust", GroupBuilderViewEx.All, layer, 0, new[] {"Fine"}, false).GenericAssignerFunction.Id, "Momentary.EncoderFineAdjust"); 
+                new LatchToMomentarySwitch(new SwitchBoolGenericFunction("EncoderFineAdjust", AssignerRegularity.PerUf8Layer, layer, 0, new[] {"Fine"}, false).GenericAssignerFunction.Id, "Momentary.EncoderFineAdjust"); 
             }
         }
 
@@ -80,17 +75,17 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
         private void BuildEnumToSwitchAdaptors()
         {
-            foreach (int layer in AssignerRegularityHelper.AllRegulars(GroupBuilderViewEx.Logic))
+            foreach (int layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
             {
                 var layerOptionIsNone =
-                    new EnumToSwitch<LayerOption>("LayerOptionSelection", GroupBuilderViewEx.Logic, layer, 0
+                    new EnumToSwitch<LayerOption>("LayerOptionSelection", AssignerRegularity.PerUf8Layer, layer, 0
                         , "LayerOptionIsNone", new[] {"None", "Layer Is None"}, LayerOption.None);
                 // Stored per layer index so the "None" switch for a layer can later be looked up
                 // by that layer's number.
                 m_layerOptionIsNoneFunctionIds[layer] = new NetworkFunctionId(layerOptionIsNone.SwitchAssignerFunction.Id);
 
                 var layerOptionIsCubaseMcu =
-                    new EnumToSwitch<LayerOption>("LayerOptionSelection", GroupBuilderViewEx.Logic, layer, 0
+                    new EnumToSwitch<LayerOption>("LayerOptionSelection", AssignerRegularity.PerUf8Layer, layer, 0
                         , "LayerOptionIsCubaseMcu", new[] {"Cb", "Cubase", "Layer Is Cubase"},
                         new[] {LayerOption.PluginAsCubase});
                 m_layerOptionIsCubaseMcuFunctionIds[layer] =
@@ -128,7 +123,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             var ret = new List<string>();
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(GroupBuilderViewEx.Logic))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
             {
                 foreach (var layerOption in LayerOptionEx.AllValidDawBasedLayerOptions)
                 {

@@ -2,11 +2,11 @@ using PRIRORA.AssignerGroups;
 using NetworkTypes = PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes;
 using utils = PRIRORA.UtilsLib;
-using assigner=PRIRORA.Assigner;
+using assigner=PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Constants;
 using System;
-using DCA = PRIRORA.DawControl.Assigner;
+using DCA = PRIRORA.DawControlAssigner;
 
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig

@@ -1,6 +1,6 @@
 namespace PRIRORA.ControlRoomCore.AssignerConfig
 {
-    using PRIRORA.Assigner;
+    using PRIRORA.AssignerLib;
     using PRIRORA.AssignerGroups;
     using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
     using PRIRORA.DisplayUtils;
@@ -27,7 +27,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             // The option string goes into the group name, so each layer option gets its own name
             // for the same port.
-            var sendPluginGroup = new FunctionGroup("Send/PluginSwitchFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+            var sendPluginGroup = new FunctionGroup("Send/PluginSwitchFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
             {                
                 // The group is attached to the parent before it is filled, so every branch below
                 // writes into a group the parent already holds.
@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 {
                     sendPluginGroup.AddBlankFunctionGroup("NumberSwitches");
 
-                    var huiSendGroup = new FunctionGroup("HuiSendNumberFunctions.Send", AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var huiSendGroup = new FunctionGroup("HuiSendNumberFunctions.Send", AssignerRegularity.LayerPage, portNumber);
                     {
                         // Five send letters, then NoFunctionId padding, give eight entries to
                         // match the eight number switches.
@@ -53,7 +53,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         huiSendGroup.AddFunction(GroupBuilder.NoFunctionId);
                     }
 
-                    var huiPluginSlotAccessGroup = new FunctionGroup("HuiSendNumberFunctions.Plugin", AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var huiPluginSlotAccessGroup = new FunctionGroup("HuiSendNumberFunctions.Plugin", AssignerRegularity.LayerPage, portNumber);
                     {
                         // Five plug-in slots, then NoFunctionId padding, give eight entries.
                         huiPluginSlotAccessGroup.AddFunction("PluginSlotAccess1");
@@ -66,7 +66,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         huiPluginSlotAccessGroup.AddFunction(GroupBuilder.NoFunctionId);
                     }
 
-                    var huiChannelAccessGroup = new FunctionGroup("HuiSendNumberFunctions.Channel", AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var huiChannelAccessGroup = new FunctionGroup("HuiSendNumberFunctions.Channel", AssignerRegularity.LayerPage, portNumber);
                     {
                         // All eight channel entries are NoFunctionId, so no channel switch has a
                         // function here.
@@ -78,11 +78,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                     // Unlike the groups, these two take the layer and LastAssigned instead of
                     // Always. They fill the second and third slots.
-                    sendPluginGroup.AddFunction("HuiPluginMode.DisableWhenFlipped", AssignerRegularity.Absolute | AssignerRegularity.LastAssigned, layer, 0);
-                    sendPluginGroup.AddFunction("HuiChannelMode.DisableWhenFlipped", AssignerRegularity.Absolute | AssignerRegularity.LastAssigned, layer, 0);
+                    sendPluginGroup.AddFunction("HuiPluginMode.DisableWhenFlipped", AssignerRegularity.Layers, layer, 0);
+                    sendPluginGroup.AddFunction("HuiChannelMode.DisableWhenFlipped", AssignerRegularity.Layers, layer, 0);
 
                     sendPluginGroup.AddBlankFunctionGroup("MiscSwitches");
-                    var huiMiscSendGroup = new FunctionGroup("HuiSendMiscFunctions.Send", AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var huiMiscSendGroup = new FunctionGroup("HuiSendMiscFunctions.Send", AssignerRegularity.LayerPage, portNumber);
                     {
                         // The two NoFunctionId entries keep Flip in the third misc position, the
                         // same place as in the other options.
@@ -91,14 +91,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         huiMiscSendGroup.AddFunction("Flip");
                     }
 
-                    var huiMiscPluginGroup = new FunctionGroup("HuiSendMiscFunctions.Plugin", AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var huiMiscPluginGroup = new FunctionGroup("HuiSendMiscFunctions.Plugin", AssignerRegularity.LayerPage, portNumber);
                     {
                         huiMiscPluginGroup.AddFunction("HuiPluginEditorScrollDown");
                         huiMiscPluginGroup.AddFunction("HuiPluginEditorScrollUp");
                         huiMiscPluginGroup.AddFunction(GroupBuilder.NoFunctionId);
                     }
 
-                    var huiMiscChannelGroup = new FunctionGroup("HuiSendMiscFunctions.Channel", AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var huiMiscChannelGroup = new FunctionGroup("HuiSendMiscFunctions.Channel", AssignerRegularity.LayerPage, portNumber);
                     {
                         huiMiscChannelGroup.AddFunction(GroupBuilder.NoFunctionId);
                         huiMiscChannelGroup.AddFunction(GroupBuilder.NoFunctionId);
@@ -107,7 +107,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
                 else if ((layerOption == LayerOption.Command8) || (layerOption == LayerOption.System))
                 {
-                    var sendNumberGroup = new FunctionGroup("SendNumberFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendNumberGroup = new FunctionGroup("SendNumberFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendNumberGroup);
                         // The index i runs from 1 to 8, so each switch gets its own 1-based
@@ -121,7 +121,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     sendPluginGroup.AddFunction("AssignPlugin");
                     sendPluginGroup.AddFunction("ModeChannelLed");
 
-                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendMiscGroup);
                         // The two NoFunctionId entries keep Flip third, matching the other
@@ -133,7 +133,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
                 else if (layerOption == LayerOption.Custom)
                 {
-                    var sendNumberGroup = new FunctionGroup("SendNumberFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendNumberGroup = new FunctionGroup("SendNumberFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendNumberGroup);
                         sendNumberGroup.AddFunction("FaderBank1");
@@ -151,7 +151,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // added to keep the four-slot count.
                     sendPluginGroup.AddFunction(GroupBuilder.NoFunctionId);
 
-                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendMiscGroup);
                         sendMiscGroup.AddFunction("ParameterGroupLeft");
@@ -165,7 +165,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     sendPluginGroup.AddFunction("AssignDevice");
                     sendPluginGroup.AddFunction(GroupBuilder.NoFunctionId);
 
-                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendMiscGroup);
                         sendMiscGroup.AddFunction("ParameterGroupLeft");
@@ -175,7 +175,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
                 else if (layerOption == LayerOption.RCP)
                 {
-                    var sendNumberGroup = new FunctionGroup("SendNumberFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendNumberGroup = new FunctionGroup("SendNumberFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendNumberGroup);
                         for (var i = 1; i <= 8; ++i)
@@ -187,7 +187,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     sendPluginGroup.AddFunction("AssignPlugin");
                     sendPluginGroup.AddFunction("ModeChannelLed");
 
-                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendMiscGroup);
                         sendMiscGroup.AddFunction("PreviousDevice");
@@ -219,7 +219,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                     sendPluginGroup.AddFunction(GroupBuilder.NoFunctionId);
 
-                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.Always | AssignerRegularity.Absolute, portNumber);
+                    var sendMiscGroup = new FunctionGroup("SendMiscFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.LayerPage, portNumber);
                     {
                         sendPluginGroup.AddFunctionGroup(sendMiscGroup);
                         sendMiscGroup.AddFunction(GroupBuilder.NoFunctionId);

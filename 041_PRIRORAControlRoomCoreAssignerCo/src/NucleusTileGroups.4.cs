@@ -1,9 +1,9 @@
 using System.Diagnostics;
 
-using PRIRORA.Assigner;
+using PRIRORA.AssignerLib;
 using PRIRORA.AssignerGroups;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
-using PRIRORA.Constants;
+using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Daw.HuiChannelMode;
 using PRIRORA.ControlRoomCore.Metering;

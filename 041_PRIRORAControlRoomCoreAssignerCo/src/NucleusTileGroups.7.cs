@@ -9,14 +9,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     /// strip and LCD groups. Groups are built under a name, a regularity and a port, and the mode
     /// sets find them again by that same name and port.
     /// </summary>
-    public class NucleusTileGroups : GroupBuilder
+    public partial class NucleusTileGroups : GroupBuilder
     {
-        /// <summary>
-        /// Shared by every instance and built once, on first use. Each later call adds this same
-        /// object to its parent rather than a new copy.
-        /// </summary>
-        private static FunctionGroup s_nonTestModeTileTestLcdFunctionGroup;
-
         /// <summary>
         /// Builds the selection, record-arm and zero-fader rows shared by both protocols. It also
         /// builds a blank selection row. Each group gets exactly one entry per DAW channel regular

@@ -10,7 +10,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     /// groups per control-room specifier. Groups are attached to their parents with
     /// AddFunctionGroup, so a group is only reachable through the parents it was added to.
     /// </summary>
-    public class NucleusTileGroups : GroupBuilder
+    public partial class NucleusTileGroups : GroupBuilder
     {
         /// <summary>
         /// Runs once per specifier from GetFunctionGroupSpecifiers(AssignerRegularity.ControlRoom,

@@ -1,6 +1,5 @@
 using System.Globalization;
 using PRIRORA.AssignerGroups;
-using PRIRORA.Constants;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Plugin;
 using PRIRORA.NetworkTypes;

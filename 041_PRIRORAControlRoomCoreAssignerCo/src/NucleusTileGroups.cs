@@ -2,9 +2,9 @@ using PRIRORA.AssignerGroups;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw;
-using PRIRORA.DawControl.Assigner;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using System.Diagnostics;
 

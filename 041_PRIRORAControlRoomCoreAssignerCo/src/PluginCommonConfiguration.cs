@@ -1,3 +1,4 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 namespace PRIRORA.ControlRoomCore.AssignerConfig
 {
     using System;
@@ -7,12 +8,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     using PRIRORA.AssignerGroups;
     using PRIRORA.AssignerLib;
     using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
-    using PRIRORA.ControlRoomCore.MeteringCommon;
+    using PRIRORA.ControlRoomCore.Metering;
     using PRIRORA.ControlRoomCore.Plugin;
-    using PRIRORA.ControlRoomCore.Plugin.Controller;
     using PRIRORA.ControlRoomCore.Plugin.Layering;
-    using PRIRORA.ControlRoomCore.PluginConstants;
-    using PRIRORA.ControlRoomCore.PluginProtobuf;
+    using PRIRORA.ControlRoomCore.Plugin.Protobuf;
     using PRIRORA.GenericFunctionLib;
     using PRIRORA.NetworkTypes;
     using PRIRORA.Severity;
@@ -107,7 +106,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             }
         }
 
-        protected override void ShowInfo()
+        protected internal override void ShowInfo()
         {
             base.ShowInfo();
 
@@ -133,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             if (mapperMissing)
             {
-                if (pluginType == HostedPluginType.Plugin_2048)
+                if (pluginType == HostedPluginType.ChannelStrip)
                 {
                     pluginLayerRegularMapper = new TileScrollablePluginLayerRegularMapper(pluginType, 
                         new FunctionId($"SelectedPlugin.{pluginType}",
@@ -141,7 +140,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 0,
                                 0));
                 }
-                else if (pluginType == HostedPluginType.PluginU6)
+                else if (pluginType == HostedPluginType.BusCompressor)
                 {
                     // Eight strips repeat over the instance list. See
                     // RepeatingPluginLayerRegularMapper.
@@ -328,7 +327,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 {
                     // Unsupported args look up NotSet, which is not expected to match any listed
                     // instance, so nothing scrolls.
-                    selectedInstance = RegularAndRegularity.NotSet;
+                    selectedInstance = RegularAndRegularity.Empty;
                     if (e != null)
                     {
                         s_trace.TraceEvent(TraceEventType.Error, "SelectedInstanceChanged expected RegularityRegularValueEventArgs, got {0}", e);

@@ -79,8 +79,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             // Named placeholders. The RegularityRegularGroupSwapper instances in
             // BuildSelectionFunctions find these slots by name and put in a group built for the
             // selected plugin's regularity. Renaming either one breaks that lookup.
-            functionGroup.AddBlankFunctionGroup( groupName:"ChanStripPlugin" );
-            functionGroup.AddBlankFunctionGroup( groupName:"BusCompPlugin" );
+            functionGroup.AddBlankFunctionGroup( swapPoint:"ChanStripPlugin" );
+            functionGroup.AddBlankFunctionGroup( swapPoint:"BusCompPlugin" );
 
         }
 
@@ -390,7 +390,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             ret.AddFunction( "SelectedChanStrip.ExtendedFunction" );
 
             // Lcd mode control...
-            ret.AddBlankFunctionGroup( groupName:"LCDMode" );
+            ret.AddBlankFunctionGroup( swapPoint:"LCDMode" );
 
             // Plugin Mixer Mode Swap controls
             FunctionGroup modeBusComp = new FunctionGroup( "PluginController.Functions.System.ModeBusComp", tileRegularity, tileRegular );
@@ -496,10 +496,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             modeExtFunctionsAdj.AddFunction( GroupBuilder.LedOnId );
 
             // Unnamed slot matching the LcdTest control sub-group.
-            ret.AddBlankFunctionGroup( groupName:null );
+            ret.AddBlankFunctionGroup( swapPoint:null );
 
             // Presets Browse Mode controls
-            ret.AddBlankFunctionGroup( groupName:"PresetsBrowseMode" );
+            ret.AddBlankFunctionGroup( swapPoint:"PresetsBrowseMode" );
 
             // The ten entries line up with the ten PresetsBrowser adaptor controls. The back
             // switch leaves the presets mode for the bus-comp mode.
@@ -683,7 +683,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             // This group fills the SelectedPluginAdaptors control sub-group. Each function here
             // feeds an adaptor control, which is mapped back to a tile function by
             // BuildStraightThroughSelectedPluginHelpers.
-            ret.AddFunctionGroup( selectedPluginFnGroup, groupName:null );
+            ret.AddFunctionGroup( selectedPluginFnGroup, swapPoint:null );
 
             selectedPluginFnGroup.AddFunction( "Routing" );
             selectedPluginFnGroup.AddFunction( "ScrollRouting" );
@@ -747,15 +747,15 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             FunctionGroup testFunctionGroup = new FunctionGroup( "PluginController.TestFunctions", curRegularity, curRegular );
 
             FunctionGroup oneToOneGroup = new FunctionGroup( "PluginController.TestFunctions.OneToOne", curRegularity, curRegular );
-            testFunctionGroup.AddFunctionGroup( functionGroup:oneToOneGroup, groupName:null );
+            testFunctionGroup.AddFunctionGroup( functionGroup:oneToOneGroup, swapPoint:null );
 
             oneToOneGroup.AddFunction( GroupBuilder.NoFunctionId );
             oneToOneGroup.AddFunction( GroupBuilder.NoFunctionId );
 
-            testFunctionGroup.AddBlankFunctionGroup( groupName:null );
+            testFunctionGroup.AddBlankFunctionGroup( swapPoint:null );
 
             FunctionGroup systemGroup = new FunctionGroup( "PluginController.TestFunctions.System", curRegularity, curRegular );
-            testFunctionGroup.AddFunctionGroup( functionGroup:systemGroup, groupName:null );
+            testFunctionGroup.AddFunctionGroup( functionGroup:systemGroup, swapPoint:null );
 
             // The TestModeActive slot is lit for as long as this group is in use.
             systemGroup.AddFunction( GroupBuilder.LedOnId );
@@ -784,7 +784,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             // The nested groups follow the ModeSwap, LcdTest and presets sub-group order of the
             // System controls. The presets slot is left blank.
             FunctionGroup modeLcdGroup = new FunctionGroup( "PluginController.TestFunctions.System.LcdMode", curRegularity, curRegular );
-            systemGroup.AddFunctionGroup( functionGroup:modeLcdGroup, groupName:null );
+            systemGroup.AddFunctionGroup( functionGroup:modeLcdGroup, swapPoint:null );
             modeLcdGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.BackSwitch" );
             modeLcdGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.ConfirmSwitch" );
             modeLcdGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.EncoderSwitch" );
@@ -798,14 +798,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             modeLcdGroup.AddFunction( GroupBuilder.NoFunctionId );
 
             FunctionGroup lcdTestGroup = new FunctionGroup( "PluginController.TestFunctions.System.LcdTest", curRegularity, curRegular );
-            systemGroup.AddFunctionGroup( functionGroup:lcdTestGroup, groupName:null );
+            systemGroup.AddFunctionGroup( functionGroup:lcdTestGroup, swapPoint:null );
             lcdTestGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.BackSwitch" );
             lcdTestGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.ConfirmSwitch" );
 
-            systemGroup.AddBlankFunctionGroup( groupName:null );
+            systemGroup.AddBlankFunctionGroup( swapPoint:null );
 
             FunctionGroup chanStripGroup = new FunctionGroup( "PluginController.TestFunctions.ChannelStrip", curRegularity, curRegular );
-            testFunctionGroup.AddFunctionGroup( functionGroup:chanStripGroup, groupName:null );
+            testFunctionGroup.AddFunctionGroup( functionGroup:chanStripGroup, swapPoint:null );
 
             chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LowPassEncoder" );
             // The filter Out LED slots have no test function.
@@ -875,10 +875,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
 
             // The blank takes the SelectedPluginAdaptors sub-group's slot, so those adaptors have
             // no test function.
-            chanStripGroup.AddBlankFunctionGroup( groupName:null );
+            chanStripGroup.AddBlankFunctionGroup( swapPoint:null );
 
             FunctionGroup busCompGroup = new FunctionGroup( "PluginController.TestFunctions.BusComp", curRegularity, curRegular );
-            testFunctionGroup.AddFunctionGroup( functionGroup:busCompGroup, groupName:null );
+            testFunctionGroup.AddFunctionGroup( functionGroup:busCompGroup, swapPoint:null );
 
             busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.ThresholdEncoder" );
             busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.MakeupEncoder" );
@@ -903,18 +903,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         void BuildMeterCalibrationFunctionGroups( AssignerRegularity tileRegularity, int tileRegular ) {
             FunctionGroup calibrationTestFunctionGroup = new FunctionGroup( "PluginController.MeterCalibrationFunctions", tileRegularity, tileRegular );
 
-            calibrationTestFunctionGroup.AddBlankFunctionGroup( groupName:null );
+            calibrationTestFunctionGroup.AddBlankFunctionGroup( swapPoint:null );
 
             // Reuses the main TileFuncToCoreCon group by its id, so the calibration controls keep
             // working while this layout is active.
             calibrationTestFunctionGroup.AddFunctionGroup( "PluginController.Functions.TileFuncToCoreCon", tileRegularity, tileRegular, 0, null );
 
-            calibrationTestFunctionGroup.AddBlankFunctionGroup( groupName:null );
+            calibrationTestFunctionGroup.AddBlankFunctionGroup( swapPoint:null );
 
-            calibrationTestFunctionGroup.AddBlankFunctionGroup( groupName:null );
+            calibrationTestFunctionGroup.AddBlankFunctionGroup( swapPoint:null );
 
             FunctionGroup busCompGroup = new FunctionGroup( "PluginController.MeterCalibrationFunctions.BusComp", tileRegularity, tileRegular );
-            calibrationTestFunctionGroup.AddFunctionGroup( functionGroup:busCompGroup, groupName:null );
+            calibrationTestFunctionGroup.AddFunctionGroup( functionGroup:busCompGroup, swapPoint:null );
 
             // Turn the bus comp encoders off!
             busCompGroup.AddFunction( GroupBuilder.NoFunctionId );

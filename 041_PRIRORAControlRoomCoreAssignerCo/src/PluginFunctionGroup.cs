@@ -197,7 +197,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             return mappedId;
         }
 
-        protected override void ShowInfo()
+        protected internal override void ShowInfo()
         {
             base.ShowInfo();
             Console.WriteLine($"Group {nameof(PluginRegularity)}: {PluginRegularity}");

@@ -113,7 +113,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             }
             catch (System.Exception exception)
             {
-                s_trace.Error($"{nameof(TempTextExpiredCallback)} failed with {exception}");
+                s_trace.TraceEvent(System.Diagnostics.TraceEventType.Error, $"{nameof(TempTextExpiredCallback)} failed with {exception}");
                 if (ProcessUtil.UnhandledExceptionsTerminateProcess)
                 {
                     throw;
@@ -147,7 +147,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             }
             else
             {
-                s_trace.Warning($"{nameof(SlotNumberControlDisplayChanged)} Received unexpected args {args}");
+                s_trace.TraceEvent(System.Diagnostics.TraceEventType.Warning, $"{nameof(SlotNumberControlDisplayChanged)} Received unexpected args {args}");
                 // Args of any other type leave both the stored and the displayed label unchanged.
                 return;
             }
@@ -184,7 +184,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
                 else
                 {
-                    s_trace.Warning($"{nameof(InputMeterModeChanged)} Received unexpected args {args}");
+                    s_trace.TraceEvent(System.Diagnostics.TraceEventType.Warning, $"{nameof(InputMeterModeChanged)} Received unexpected args {args}");
                 }
             }
 

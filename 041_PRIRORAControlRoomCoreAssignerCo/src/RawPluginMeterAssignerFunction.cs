@@ -43,7 +43,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// <summary>
         /// Input is ignored, because this function only publishes meter output.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
         }
 

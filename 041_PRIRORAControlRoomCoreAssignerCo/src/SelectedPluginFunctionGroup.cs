@@ -82,7 +82,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             return m_selectedPluginRegularityAndRegular;
         }
 
-        protected override void ShowInfo()
+        protected internal override void ShowInfo()
         {
             base.ShowInfo();
             Console.WriteLine($"Selected Plugin instance: {m_selectedPluginRegularityAndRegular}");

@@ -83,11 +83,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         HostedPluginType hostedPluginType = pluginRegularity.GetHostedPluginTypeFromPluginRegularity();
         switch(hostedPluginType)
         {
-        case HostedPluginType.ChanStrip:
+        case HostedPluginType.ChannelStrip:
           BuildSharedChannelStripHelperFunctions(pluginRegularity, pluginRegular);
           break;
 
-        case HostedPluginType.BusComp:
+        case HostedPluginType.BusCompressor:
           BuildSharedBusCompHelperFunctions(pluginRegularity, pluginRegular);
           break;
 

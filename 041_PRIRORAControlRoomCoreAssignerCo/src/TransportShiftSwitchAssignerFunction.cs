@@ -40,7 +40,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// Input handler.
         /// </summary>
         /// <param name="e">Event args.</param>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             var switchValueEventArgs = e as SwitchValueEventArgs;
             if (switchValueEventArgs != null)

@@ -300,7 +300,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 flipControlGroup.AddBlankFunctionGroup("ScrollSwap");
 
                 // Build all scroller control names.
-                for (int encoderIndex = 1; encoderIndex <= MidiCcInformation.MidiCcControlTypeAndQuantitiesDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue];
+                for (int encoderIndex = 1; encoderIndex <= MidiCcInformation.MidiCcControlTypeAndQuantitiesDict[MidiCcInformation.MidiCcControlType.Fader];
                     ++encoderIndex)
                 {
                     // Each Scroll group has the same name but a different REGEighteen index, so
@@ -313,31 +313,31 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // Placeholders are tile indices, formed as the control type's base index plus
                     // the strip number. The MIDI CC set fills them once this group is registered
                     // as a function replacer.
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + encoderIndex);
                     scrollControlGroup.AddFunction("CurrentlySelectedMidiCcMasterStripScroller", AssignerRegularity.REGDaw, dawForLayer, 0);
                     scrollControlGroup.AddFunction(LedOnId);
                     scrollControlGroup.AddFunction("Uf1MidiCcMasterTrackNameAdapter", Uf1TileRegularity, 1, 0);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
                     scrollControlGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.REGNone, 0, 0);
                     scrollControlGroup.AddFunction(NoFunctionId);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
                     scrollControlGroup.AddFunction("Uf1MidiCcMainLabelSquisher", AssignerRegularity.REGCall, 1, 0);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
                     scrollControlGroup.AddFunction(NoFunctionId);
 
                     scrollControlGroup.AddFunction("Uf1MidiCcSelColour", Uf1TileRegularity, 1, 0);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
                     scrollControlGroup.AddFunction(NoFunctionId);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
                     // The flip toggle is per layer. Every strip of every bank in a layer shares
                     // one flip state.
                     scrollControlGroup.AddFunction("Uf1FlipMidiCc", AssignerRegularity.REGTwelve, layerRegular, 0);
@@ -365,7 +365,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // The encoder view mirrors the fader view slot for slot. Only the control types
                 // feeding some placeholder slots differ, so slot count and order must stay the
                 // same as above.
-                for (int encoderIndex = 1; encoderIndex <= MidiCcInformation.MidiCcControlTypeAndQuantitiesDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue];
+                for (int encoderIndex = 1; encoderIndex <= MidiCcInformation.MidiCcControlTypeAndQuantitiesDict[MidiCcInformation.MidiCcControlType.Fader];
                     ++encoderIndex)
                 {
                     var scrollControlGroup = new SoftKeyFunctionGroup(encoderControlGroup.Id.Name + ".Scroll",
@@ -373,31 +373,31 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                     // Small display.
                     scrollControlGroup.AddFunction("LCDTopModeTextMode", AssignerRegularity.REGNone, 0, 0);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + encoderIndex);
                     scrollControlGroup.AddFunction("CurrentlySelectedMidiCcMasterStripScroller", AssignerRegularity.REGDaw, dawForLayer, 0);
                     scrollControlGroup.AddFunction(LedOnId);
                     scrollControlGroup.AddFunction("Uf1MidiCcMasterTrackNameAdapter", Uf1TileRegularity, 1, 0);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
                     scrollControlGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.REGNone, 0, 0);
                     scrollControlGroup.AddFunction(NoFunctionId);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
                     scrollControlGroup.AddFunction("Uf1MidiCcMainLabelSquisher", AssignerRegularity.REGCall, 1, 0);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + encoderIndex);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + encoderIndex);
                     scrollControlGroup.AddFunction(NoFunctionId);
 
                     scrollControlGroup.AddFunction("Uf1MidiCcSelColour", Uf1TileRegularity, 1, 0);
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
                     scrollControlGroup.AddFunction(NoFunctionId);
 
-                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + encoderIndex);
+                    scrollControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + encoderIndex);
                     scrollControlGroup.AddFunction("Uf1FlipMidiCc", AssignerRegularity.REGTwelve, layerRegular, 0);
 
                     // Register function replacer with the MIDI CC set.
@@ -505,9 +505,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 foreach (var reg in AssignerRegularity.REGCall.AllRegulars())
                 {
                     // Build 1-4-screen lcd strip view control names.
-                    standardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg);
-                    standardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg);
-                    standardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg);
+                    standardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg);
+                    standardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg);
+                    standardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg);
 
                     // Program change placeholders use the plain key number as their index, not a
                     // control type base offset.
@@ -534,12 +534,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // These slots follow the per-reg order of the fiveToEight controls: switch,
                     // touch, position, low bar, two label squishers, low string, colour, mode,
                     // then two footswitches.
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg);
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg);
                     oneToFourControlGroup.AddFunction(NoFunctionId);
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + reg);
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + reg);
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg);
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + reg);
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + reg);
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + reg);
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg);
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + reg);
 
                     // Each key uses its own label squisher, created per reg in
                     // BuildHelperFunctions, so labels are truncated to 8 characters.
@@ -549,8 +549,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     oneToFourControlGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.REGNone, 0, 0);
                     // SoftKey +1 and +2 are the same for every key. They fill the two slots that
                     // pair with the footswitch controls added once per reg.
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 1); // SelKeys.Legend
-                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 2); // Zone2 encoder legend
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 1); // SelKeys.Legend
+                    oneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 2); // Zone2 encoder legend
                 }
 
                 // 5-8-screen keys.
@@ -566,9 +566,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 foreach (var reg in AssignerRegularity.REGCall.AllRegulars())
                 {
                     // Build 5-8-screen lcd strip view control names.
-                    standardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg + 4);
-                    standardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg + 4);
-                    standardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg + 4);
+                    standardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg + 4);
+                    standardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg + 4);
+                    standardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg + 4);
 
                     // For reg 1 this gives program change key 5. The 5–8 page addresses the second
                     // group of four.
@@ -588,18 +588,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         pc.RegisterFunctionReplacer(programChangeControlGroup2);
                     }
 
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg + 4);
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg + 4);
                     fiveToEightControlGroup.AddFunction(NoFunctionId);
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + reg + 4);
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + reg + 4);
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg + 4);
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue] + reg + 4);
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + reg + 4);
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + reg + 4);
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg + 4);
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + reg + 4);
 
                     fiveToEightControlGroup.AddFunction("Uf1MidiCcLabelSquisher", AssignerRegularity.REGCall, reg, 0);
                     fiveToEightControlGroup.AddFunction(NoFunctionId);
                     fiveToEightControlGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.REGNone, 0, 0);
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 1); // SelKeys.Legend
-                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 2); // Zone2 encoder legend
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 1); // SelKeys.Legend
+                    fiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 2); // Zone2 encoder legend
                 }
 
                 {
@@ -636,9 +636,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     foreach (var reg in AssignerRegularity.REGCall.AllRegulars())
                     {
                         // Build 1-4-screen lcd strip view control names.
-                        encoderStandardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg);
-                        encoderStandardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg);
-                        encoderStandardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg);
+                        encoderStandardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg);
+                        encoderStandardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg);
+                        encoderStandardModeControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg);
 
                         encoderProgramChangeControlGroup.AddPlaceholderFunction(reg);
                         encoderProgramChangeControlGroup.AddPlaceholderFunction(reg);
@@ -656,18 +656,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             pc.RegisterFunctionReplacer(encoderProgramChangeControlGroup);
                         }
 
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg);
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg);
                         encoderOneToFourControlGroup.AddFunction(NoFunctionId);
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + reg);
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + reg);
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg);
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + reg);
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + reg);
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + reg);
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg);
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + reg);
 
                         encoderOneToFourControlGroup.AddFunction("Uf1MidiCcLabelSquisher", AssignerRegularity.REGCall, reg, 0);
                         encoderOneToFourControlGroup.AddFunction(NoFunctionId);
                         encoderOneToFourControlGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.REGNone, 0, 0);
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 1); // SelKeys.Legend
-                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 2); // Zone2 encoder legend
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 1); // SelKeys.Legend
+                        encoderOneToFourControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 2); // Zone2 encoder legend
                     }
 
                     // 5-8-screen keys.
@@ -682,9 +682,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     foreach (var reg in AssignerRegularity.REGCall.AllRegulars())
                     {
                         // Build 5-8-screen lcd strip view control names.
-                        encoderStandardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg + 4);
-                        encoderStandardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg + 4);
-                        encoderStandardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLegendLabelStringArray] + reg + 4);
+                        encoderStandardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg + 4);
+                        encoderStandardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg + 4);
+                        encoderStandardModeControlGroup2.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + reg + 4);
 
                         encoderProgramChangeControlGroup2.AddPlaceholderFunction(reg + 4);
                         encoderProgramChangeControlGroup2.AddPlaceholderFunction(reg + 4);
@@ -702,18 +702,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             pc.RegisterFunctionReplacer(encoderProgramChangeControlGroup2);
                         }
 
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg + 4);
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg + 4);
                         encoderFiveToEightControlGroup.AddFunction(NoFunctionId);
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + reg + 4);
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + reg + 4);
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackToggleValueOrMutedOrSelectedColour] + reg + 4);
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TrackLowBarValue] + reg + 4);
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + reg + 4);
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + reg + 4);
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + reg + 4);
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + reg + 4);
 
                         encoderFiveToEightControlGroup.AddFunction("Uf1MidiCcLabelSquisher", AssignerRegularity.REGCall, reg, 0);
                         encoderFiveToEightControlGroup.AddFunction(NoFunctionId);
                         encoderFiveToEightControlGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.REGNone, 0, 0);
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 1); // SelKeys.Legend
-                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.SoftKey] + 2); // Zone2 encoder legend
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 1); // SelKeys.Legend
+                        encoderFiveToEightControlGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 2); // Zone2 encoder legend
                     }
 
                     var encoderMidiCcSetName =
@@ -916,7 +916,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // The strip count used here must match the number of Scroll groups built per bank,
                 // because both come from the TrackSelectButtonValue quantity.
                 int numTouchstripFunctions =
-                    MidiCcInformation.MidiCcControlTypeAndQuantitiesDict[MidiCcInformation.MidiCcControlType.TrackSelectButtonValue];
+                    MidiCcInformation.MidiCcControlTypeAndQuantitiesDict[MidiCcInformation.MidiCcControlType.Fader];
                 var scroller = new Uf1MasterStripScrollerFunction("MidiCcMasterStripScroller", reg,
                     new[] {"UScr", "Uf1 MidiCc Scroller"},
                     1, numTouchstripFunctions, numTouchstripFunctions, AssignerRegularity.REGEighteen);

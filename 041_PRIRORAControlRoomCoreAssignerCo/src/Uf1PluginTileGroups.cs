@@ -12,7 +12,6 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     using PRIRORA.ControlRoomCore.Plugin.Layering;
     using PRIRORA.ControlRoomCore.Plugin.PluginManagement;
     using PRIRORA.ControlRoomCore.Plugin.Protobuf;
-    using PRIRORA.ControlRoomCore.Plugin.Utils;
     using PRIRORA.AssignerLib.Adaptors;
     using PRIRORA.NetworkTypes;
     using PRIRORA.Severity;

@@ -6,7 +6,7 @@ using PRIRORA.NetworkTypes;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig
 {
-  public class Uf1TileGroups : GroupBuilder
+  public partial class Uf1TileGroups : GroupBuilder
   {
     private FunctionGroup BuildLargeScreenEncoderFunctionGroups(LayerOption layerOption, int layerRegular, int tileRegular, int port)
     {

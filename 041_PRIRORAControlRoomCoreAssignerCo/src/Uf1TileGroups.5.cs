@@ -1,8 +1,6 @@
 using PRIRORA.NetworkTypes;
 using PRIRORA.AssignerGroups;
-using PRIRORA.QuanoVia;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
-using PRIRORA.ControlRoomCore.AssignerConfig.DesignLarge;
 
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig

@@ -6,8 +6,8 @@ using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using PRIRORA.NetworkTypes;
-using DawControl.Assigner;
-using DawControl;
+using PRIRORA.DawControlAssigner;
+using PRIRORA.DawControl;
 using PRIRORA.ControlRoomCore.Metering;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig {

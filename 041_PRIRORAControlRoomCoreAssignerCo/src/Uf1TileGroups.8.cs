@@ -170,7 +170,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             // One entry per LayerOption value, in enum order, so the array can be indexed by the
             // option; options that are not DAW based map to LedOffId.
-            return ((LayerOption[])Enum.GetValues(typeof(LayerOption)))
+            return ((LayerOption[])Enum.GetValues(typeof(LayerOption))).Distinct()
                 .Select(opt => opt.IsDawBased()
                     ? new FunctionId($"{funcPrefix}.{opt}", AssignerRegularity.T_107_LayerRegular, layerRegular, 0)
                     : LedOffId).ToArray();
@@ -181,7 +181,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // Like the layer option lookup but None is also mapped to LedOffId, so a layer with no
             // DAW never follows DAW selections; the array keeps one slot per enum value in enum
             // order.
-            return ((LayerOption[])Enum.GetValues(typeof(LayerOption)))
+            return ((LayerOption[])Enum.GetValues(typeof(LayerOption))).Distinct()
                 .Select(opt => opt.IsDawBased() && opt != LayerOption.None
                     ? new FunctionId($"Uf1MasterStripFollowsDawSelections.{opt}", AssignerRegularity.T_107_LayerRegular, layerRegular, 0)
                     : LedOffId).ToArray();

@@ -16,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     /// and encoder mode gets its own swapper, so each physical control follows whichever of these
     /// is active on the connected DAW.
     /// </summary>
-    public class Uf1TileGroups : GroupBuilder
+    public partial class Uf1TileGroups : GroupBuilder
     {
         /// <summary>
         /// Every swapper below is built from name strings that must match function group ids
@@ -208,7 +208,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "LayerOptionSelection",
                         AssignerRegularity.Plugins,
                         layer,
-                        assignerFunctionLocation: AssignerFunctionLocation.LayerOptionSelect),
+                        location: AssignerFunctionLocation.LayerOptionSelect),
                     ".MainGroupSwapperControl",
                     $"Uf1Tile.Functions.Layer{layer}",
                     "LayerOptionSwap",
@@ -243,7 +243,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "LayerOptionSelection",
                         AssignerRegularity.Plugins,
                         layer,
-                        assignerFunctionLocation: AssignerFunctionLocation.LayerOptionSelect),
+                        location: AssignerFunctionLocation.LayerOptionSelect),
                     ".LargeScreenGroupSwapperControl",
                     $"Uf1Tile.LargeScreen.Functions.Layer{layer}",
                     "LayerOptionSwap",

@@ -774,7 +774,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     upperDropPageFunc.RegisterOtherDisplay(lowerDropPageFunc);
                     lowerDropPageFunc.RegisterOtherDisplay(upperDropPageFunc);
 
-                    foreach (var i in GetPerDawChanRegularsForDawControlMidiPort(layerToVirtualMidiPort))
+                    foreach (var i in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(layerToVirtualMidiPort))
                     {
                         // The names cross over. Upper LCD text is fed from PathLabel, and lower
                         // LCD text is fed from PathScribble.

@@ -1,12 +1,7 @@
 using System;
 using PRIRORA.AssignerLib;
-using PRIRORA.ControlRoomCore.Plugin.AssignerConfig;
 using PRIRORA.GenericFunctionLib;
-using PRIRORA.GenericFunctionLib.EqualityComparers;
-using PRIRORA.GenericFunctionLib.LayerUtils;
-using PRIRORA.GenericFunctionLib.PluginParameterFunction;
 using PRIRORA.NetworkTypes;
-using PRIRORA.PluginUtils;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig.Functions
 {

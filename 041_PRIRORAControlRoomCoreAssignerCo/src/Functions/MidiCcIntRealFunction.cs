@@ -29,7 +29,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Functions
             ValueUpdatedCallback = valueUpdatedCallback;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Touch events carry no value, so acting on them would overwrite the stored CC with a
             // meaningless number.

@@ -30,7 +30,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Functions
             ValueUpdatedCallback = valueUpdatedCallback;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (!(e is SwitchValueEventArgs incomingArgs))
             {

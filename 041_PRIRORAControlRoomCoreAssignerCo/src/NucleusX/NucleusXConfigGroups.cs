@@ -77,12 +77,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
 
             #region Header Groups
 
-            foreach ( int layerNumber in AllRegulars( AssignerRegularity.Layer ) )
+            foreach ( int layerNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.Layer ) )
             {
                 ControlGroup layerHeaderGroup = new ControlGroup( new ControlGroupId( $"Layer {layerNumber} Header Config Control Group", AssignerRegularity.None ) );
                 // Layer numbers are converted to array indices here. Group names keep the number
                 // itself, while the control paths use the index.
-                int layerHeaderIndex = ToIndex( AssignerRegularity.Layer, layerNumber );
+                int layerHeaderIndex = AssignerRegularityHelper.ToIndex( AssignerRegularity.Layer, layerNumber );
                 layerHeaderGroup.AddControl( $"DataRoot.NucleusXPage.LayerHeaders[{layerHeaderIndex}].LayerName" );
                 layerHeaderGroup.AddControl( $"DataRoot.NucleusXPage.LayerHeaders[{layerHeaderIndex}].DawSetupInfo" );
                 layerHeaderGroup.AddControl( $"DataRoot.NucleusXPage.LayerHeaders[{layerHeaderIndex}].LayeringTargetSelection" );
@@ -115,19 +115,19 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
 
             #region Tile Groups
 
-            foreach ( int tileNumber in AllRegulars( AssignerRegularity.Tile ) )
+            foreach ( int tileNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.PerNucleusXTile ) )
             {
                 ControlGroup tileConfigGroup = new ControlGroup( new ControlGroupId( $"Tile {tileNumber} Config Control Group", AssignerRegularity.None ) );
-                int tileIndex = ToIndex( AssignerRegularity.Tile, tileNumber );
+                int tileIndex = AssignerRegularityHelper.ToIndex( AssignerRegularity.PerNucleusXTile, tileNumber );
 
                 #region SoftKeyBank Groups
                 // Control groups are built per soft key only, with no layer, option or bank in
                 // them. The function groups for those appear at the swap points instead.
                 ControlGroup softKeyBankConfigGroup = new ControlGroup( new ControlGroupId( $"Tile {tileNumber} SoftKeyBank Config Control Group", AssignerRegularity.None ) );
-                foreach ( int softKeyNumber in AllRegulars( AssignerRegularity.SoftKey ) )
+                foreach ( int softKeyNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.SoftKey ) )
                 {
                     ControlGroup softKeyConfigGroup = new ControlGroup( new ControlGroupId( $"Tile {tileNumber} SoftKey Config Control Group {softKeyNumber}", AssignerRegularity.None ) );
-                    int keyIndex = ToIndex( AssignerRegularity.SoftKey, softKeyNumber );
+                    int keyIndex = AssignerRegularityHelper.ToIndex( AssignerRegularity.SoftKey, softKeyNumber );
 
                     string userKeyNameControl = $"DataRoot.NucleusXPage.UserKeys[{tileIndex}].CustomKeys[{keyIndex}].UserKeyName";
                     string customNameControl = $"DataRoot.NucleusXPage.UserKeys[{tileIndex}].CustomKeys[{keyIndex}].CustomName";
@@ -148,7 +148,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                 #endregion
 
                 #region ViewKey SoftKey Groups
-                foreach ( int viewKeyNumber in ControlRoomConstants.AllViewKeyNumbers )
+                foreach ( int viewKeyNumber in ControlRoomConstants.AllUf8ViewKeyNumbers )
                 {
                     ControlGroup softKeyConfigGroup = new ControlGroup( new ControlGroupId( $"Tile {tileNumber} ViewKey SoftKey Config Control Group {viewKeyNumber}", AssignerRegularity.None ) );
                     // View key numbers start at 1 while CustomKeys starts at 0. For example, view
@@ -250,7 +250,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
 
             #region Layer Functions
             #region Layer Header Functions
-            foreach ( int layerNumber in AllRegulars( AssignerRegularity.Layer ) )
+            foreach ( int layerNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.Layer ) )
             {
 
                 FunctionGroup layerHeaderFunctionGroup =
@@ -258,14 +258,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                 // The group is registered before its functions are added, so the registered object
                 // is the same one that gets filled below.
                 NucleusXConfigFunctionGroups.SetLayerHeaderFunctionGroup( layerHeaderFunctionGroup );
-                layerHeaderFunctionGroup.AddFunction( "NucleusXLayerName", AssignerRegularity.Layer, index: layerNumber );
-                layerHeaderFunctionGroup.AddFunction( "NucleusXDawSetupInfo", AssignerRegularity.Layer, index: layerNumber );
-                layerHeaderFunctionGroup.AddFunction("LayeringTargetSelection", AssignerRegularity.Layer, index: layerNumber);
-                layerHeaderFunctionGroup.AddFunction("LayerOptionSelection", AssignerRegularity.Layer, index: layerNumber);
+                layerHeaderFunctionGroup.AddFunction( "NucleusXLayerName", AssignerRegularity.Layer, regular: layerNumber );
+                layerHeaderFunctionGroup.AddFunction( "NucleusXDawSetupInfo", AssignerRegularity.Layer, regular: layerNumber );
+                layerHeaderFunctionGroup.AddFunction("LayeringTargetSelection", AssignerRegularity.Layer, regular: layerNumber);
+                layerHeaderFunctionGroup.AddFunction("LayerOptionSelection", AssignerRegularity.Layer, regular: layerNumber);
                 // This is added without a regularity or index. It pairs with the selection
                 // function of the same name created in BuildSelectionFunctions.
                 layerHeaderFunctionGroup.AddFunction( $"Select Layer {layerNumber}" );
-                layerHeaderFunctionGroup.AddFunction( "TransportMaster", AssignerRegularity.Layer, index: layerNumber );
+                layerHeaderFunctionGroup.AddFunction( "TransportMaster", AssignerRegularity.Layer, regular: layerNumber );
 
                 // This loop uses AllValidOptions, while the body loop at line 277 uses
                 // AllValidDawBasedLayerOptions. That is why only the headers handle UserBanks.
@@ -279,9 +279,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                         NucleusXConfigFunctionGroups.SetLayerHeaderLayerOptionFunctionGroup( layerOptionHeaderFunctionGroup );
                         // DAW based options get a revert function keyed by layer and by the
                         // option's integer value.
-                        if ( IsDawBased( layerOption ) )
+                        if ( LayerOptionEx.IsDawBased( layerOption ) )
                         {
-                            layerOptionHeaderFunctionGroup.AddFunction( "NucleusXRevertConfig", AssignerRegularity.Layer, index: layerNumber, subIndex: (int)layerOption );
+                            layerOptionHeaderFunctionGroup.AddFunction( "NucleusXRevertConfig", AssignerRegularity.Layer, regular: layerNumber, index: (int)layerOption );
                         }
                         else
                         if ( layerOption == LayerOption.UserBanks )
@@ -312,7 +312,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
             {
                 // This scope keeps "first" local to the layer loop below.
                 bool first = true;
-                foreach ( int layerNumber in AllRegulars( AssignerRegularity.Layer ) )
+                foreach ( int layerNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.Layer ) )
                 {
 
                     FunctionGroup layerFunctionGroup =
@@ -332,12 +332,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                         #region Tile Functions
 
 
-                        layerOptionFunctionGroup.AddFunction( "SoftKeyBankSelection", AssignerRegularity.Layer, index: layerNumber );
+                        layerOptionFunctionGroup.AddFunction( "SoftKeyBankSelection", AssignerRegularity.Layer, regular: layerNumber );
                         // The function name comes from the enum's ToString, so renaming a
                         // LayerOption member changes this function's name.
                         layerOptionFunctionGroup.AddFunction( $"{layerOption} DawCommands" );
 
-                        foreach ( int tileNumber in AllRegulars( AssignerRegularity.Tile ) )
+                        foreach ( int tileNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.PerNucleusXTile ) )
                         {
                             FunctionGroup tileFunctionGroup =
                                 new FunctionGroup( new FunctionGroupId( $"Layer {layerNumber} LayerOption {(int)layerOption} Tile {tileNumber} Config Function Group", AssignerRegularity.None ) );
@@ -349,26 +349,26 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                             // point holding bank one.
                             bool useFirstTilesSoftKeyBankSwapPointName = true;
 
-                            foreach ( int softKeyGroupNumber in AllRegulars( AssignerRegularity.SoftKeyBank ) )
+                            foreach ( int softKeyGroupNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.SoftKeyBank ) )
                             {
 
                                 FunctionGroup softKeyFunctionGroup =
                                     new FunctionGroup( new FunctionGroupId( $"Layer {layerNumber} LayerOption {(int)layerOption} Tile {tileNumber} SoftKeyBank {softKeyGroupNumber} Config Function Group", AssignerRegularity.None ) );
                                 NucleusXConfigFunctionGroups.SetSoftKeyBankFunctionGroup( softKeyFunctionGroup );
-                                foreach ( int softKeyNumber in AllRegulars( AssignerRegularity.SoftKey ) )
+                                foreach ( int softKeyNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.SoftKey ) )
                                 {
                                     FunctionGroup softKeyConfigFunctionGroup =
                                         new FunctionGroup( new FunctionGroupId( $"Layer {layerNumber} LayerOption {(int)layerOption} Tile {tileNumber} SoftKeyBank {softKeyGroupNumber} SoftKey {softKeyNumber} Config Function Group", AssignerRegularity.None ) );
 
                                     // The prefix depends on layer, option, tile and bank but not
                                     // on the key. The soft key number goes into each FunctionId's
-                                    // index instead.
+                                    // regular instead.
                                     string groupPrefix = GenerateSoftKeySetName( layerNumber, layerOption, tileNumber, softKeyGroupNumber );
-                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Name", AssignerRegularity.SoftKey, index: softKeyNumber ) );
-                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Custom Name", AssignerRegularity.SoftKey, index: softKeyNumber ) );
-                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " KeyCommand", AssignerRegularity.SoftKey, index: softKeyNumber ) );
-                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " CommandIndex", AssignerRegularity.SoftKey, index: softKeyNumber ) );
-                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " FunctionType", AssignerRegularity.SoftKey, index: softKeyNumber ) );
+                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Name", AssignerRegularity.SoftKey, regular: softKeyNumber ) );
+                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Custom Name", AssignerRegularity.SoftKey, regular: softKeyNumber ) );
+                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " KeyCommand", AssignerRegularity.SoftKey, regular: softKeyNumber ) );
+                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " CommandIndex", AssignerRegularity.SoftKey, regular: softKeyNumber ) );
+                                    softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " FunctionType", AssignerRegularity.SoftKey, regular: softKeyNumber ) );
                                     s_trace.TraceEvent( TraceEventType.Verbose, 0, "Adding SoftKey Set \"" + groupPrefix + "\" of functions." );
                                     softKeyFunctionGroup.AddFunctionGroup( softKeyConfigFunctionGroup );
                                 }
@@ -390,22 +390,22 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                             #endregion
 
                             #region ViewKey SoftKey Functions
-                            foreach ( int customKeyValue in ControlRoomConstants.AllViewKeyNumbers )
+                            foreach ( int customKeyValue in ControlRoomConstants.AllUf8ViewKeyNumbers )
                             {
                                 FunctionGroup softKeyConfigFunctionGroup =
                                     new FunctionGroup( new FunctionGroupId( $"Layer {layerNumber} LayerOption {(int)layerOption} Tile {tileNumber} ViewKey {customKeyValue} SoftKey Config Function Group", AssignerRegularity.None ) );
 
                                 // The prefix here has no key number in it. The key is told apart
-                                // only by subIndex, so every view key on a tile shares one prefix.
+                                // only by index, so every view key on a tile shares one prefix.
                                 string groupPrefix = GenerateRelatedSoftKeySetName( layerNumber, layerOption, tileNumber, "ViewKey" );
                                 // View key and foot switch functions carry the key number as
-                                // given, starting at 1, as subIndex. The matching controls use
+                                // given, starting at 1, as index. The matching controls use
                                 // that number minus 1 as their array index.
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Name", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Custom Name", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " KeyCommand", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " CommandIndex", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " FunctionType", subIndex: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Name", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Custom Name", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " KeyCommand", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " CommandIndex", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " FunctionType", index: customKeyValue ) );
                                 s_trace.TraceEvent( TraceEventType.Verbose, 0, "Adding ViewKey SoftKey Set \"" + groupPrefix + "\" of functions." );
                                 tileFunctionGroup.AddFunctionGroup( softKeyConfigFunctionGroup );
                             }
@@ -418,11 +418,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                                     new FunctionGroup( new FunctionGroupId( $"Layer {layerNumber} LayerOption {(int)layerOption} Tile {tileNumber} FootSwitch {customKeyValue} SoftKey Config Function Group", AssignerRegularity.None ) );
 
                                 string groupPrefix = GenerateRelatedSoftKeySetName( layerNumber, layerOption, tileNumber, "FootSwitch" );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Name", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Custom Name", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " KeyCommand", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " CommandIndex", subIndex: customKeyValue ) );
-                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " FunctionType", subIndex: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Name", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " Custom Name", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " KeyCommand", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " CommandIndex", index: customKeyValue ) );
+                                softKeyConfigFunctionGroup.AddFunction( new FunctionId( groupPrefix + " FunctionType", index: customKeyValue ) );
                                 s_trace.TraceEvent( TraceEventType.Verbose, 0, "Adding FootSwitch SoftKey Set \"" + groupPrefix + "\" of functions." );
 
                                 tileFunctionGroup.AddFunctionGroup( softKeyConfigFunctionGroup );
@@ -437,17 +437,17 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                         #region Advanced HUI Mode Options Functions
                         // An option that is neither HUI nor MCU based adds nothing here, and its
                         // group ends after the tiles.
-                        if ( IsHuiBased( layerOption ) )
+                        if ( LayerOptionEx.IsHuiBased( layerOption ) )
                         {
-                            layerOptionFunctionGroup.AddFunction( "PanModeAutoFine", AssignerRegularity.Layer, index: layerNumber );
-                            layerOptionFunctionGroup.AddFunction( "SendModeAutoFine", AssignerRegularity.Layer, index: layerNumber );
-                            layerOptionFunctionGroup.AddFunction( "ShowAutoState", AssignerRegularity.Layer, index: layerNumber );
+                            layerOptionFunctionGroup.AddFunction( "PanModeAutoFine", AssignerRegularity.Layer, regular: layerNumber );
+                            layerOptionFunctionGroup.AddFunction( "SendModeAutoFine", AssignerRegularity.Layer, regular: layerNumber );
+                            layerOptionFunctionGroup.AddFunction( "ShowAutoState", AssignerRegularity.Layer, regular: layerNumber );
                             // The HUI branch pads with one empty function to make four entries.
                             // This matches the four advanced controls added at lines 185 to 188.
                             layerOptionFunctionGroup.AddFunction( GroupBuilder.NoFunctionId );
                         }
                         else
-                        if ( IsMcuBased( layerOption ) )
+                        if ( LayerOptionEx.IsMcuBased( layerOption ) )
                         {
                             // MCU options add no advanced functions but still take four empty
                             // entries, so the count lines up with those same four controls.
@@ -458,7 +458,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
                         }
                         #endregion
                     }
-                    layerFunctionGroup.AddFunction( "TransportMaster", AssignerRegularity.Layer, index: layerNumber );
+                    layerFunctionGroup.AddFunction( "TransportMaster", AssignerRegularity.Layer, regular: layerNumber );
                     // Only the first layer's group is attached to the root, at LayerSwapPoint. The
                     // groups for the other layers are only passed to SetLayerFunctionGroup.
                     if ( first )
@@ -485,13 +485,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.NucleusX
         {
             GroupSelectionFunctionIntercancelSet layerSelect = new GroupSelectionFunctionIntercancelSet();
 
-            foreach ( int layerNumber in AllRegulars( AssignerRegularity.Layer ) )
+            foreach ( int layerNumber in AssignerRegularityHelper.AllRegulars( AssignerRegularity.Layer ) )
             {
 
                 // The name here has to match the "Select Layer N" functions added to each header
                 // group at line 234. All of them share layerSelect, so choosing one layer cancels
                 // the others. Only the lowest layer number starts out selected.
-                new GroupSelectionFunction( $"Select Layer {layerNumber}",AssignerRegularity.Permanent,0,0,new[] { $"Select Layer {layerNumber}" },layerSelect, default( LedColourType ), layerNumber == Min( AssignerRegularity.Layer ));
+                new GroupSelectionFunction( $"Select Layer {layerNumber}",AssignerRegularity.Permanent,0,0,new[] { $"Select Layer {layerNumber}" },layerSelect, default( LedColourType ), layerNumber == AssignerRegularityHelper.Min( AssignerRegularity.Layer ));
             }
 
             // The swapper receives the root function group and all four swap point names. The same

@@ -1,3 +1,4 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

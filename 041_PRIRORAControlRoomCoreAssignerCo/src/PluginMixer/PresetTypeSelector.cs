@@ -25,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         private readonly List<HostedPluginType> m_pluginTypeDisplayList = s_defaultPresetTypes.ToList();
         private readonly Dictionary<HostedPluginType, EventAssignerControl> m_pluginTypeToAssignerControl = new();
 
-        private static readonly IReadOnlyList<HostedPluginType> s_defaultPresetTypes = new List<HostedPluginType>() { HostedPluginType.Post,  HostedPluginType.Pre };
+        private static readonly IReadOnlyList<HostedPluginType> s_defaultPresetTypes = new List<HostedPluginType>() { HostedPluginType.BusCompressor,  HostedPluginType.ChannelStrip };
 
         public PresetTypeSelector(string scrollDeltaFunctionName,
                                   string displayListFunctionName,
@@ -63,14 +63,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         {
             if (amount > 0)
             {
-                if (GetCurrentPresetSelection() != HostedPluginType.Pre)
+                if (GetCurrentPresetSelection() != HostedPluginType.ChannelStrip)
                 {
                     m_pluginTypeDisplayList.Reverse();
                 }
             }
             else if (amount < 0)
             {
-                if (GetCurrentPresetSelection() != HostedPluginType.Post)
+                if (GetCurrentPresetSelection() != HostedPluginType.BusCompressor)
                 {
                     m_pluginTypeDisplayList.Reverse();
                 }

@@ -18,7 +18,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             m_displayScroller = scroller;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             var deltaEvent = e as ScrollValueEventArgs;
             // Zero deltas are ignored, so the browser is only called for real movement.

@@ -19,7 +19,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             m_selectedPluginScroller = selectedPluginScroller;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is ScrollValueEventArgs scroll)
             {

@@ -1,3 +1,4 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -31,7 +32,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             m_moveAmount = direction == MoveDirection.Down ? -moveAmount : moveAmount;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             var switchEventArgs = e as SwitchValueEventArgs;
             if (switchEventArgs != null && switchEventArgs.SwitchValue == SwitchEventType.Press)
@@ -76,7 +77,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         private bool m_noListEntrySelected = true;
         private readonly int m_displayListLength;
         private int? m_currentListIndex = null;
-        private RegularAndRegularity m_selectedPluginRegularAndRegularity = RegularAndRegularity.NotSet;
+        private RegularAndRegularity m_selectedPluginRegularAndRegularity = RegularAndRegularity.Empty;
         private PrepareEventArgs? m_lastSelectedInstancePrepareArgs;
 
         public SelectedPluginScroller(string scrollAndMoveFunctionName,
@@ -162,7 +163,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
                 // The instance under the old index is captured before the list is replaced, so the
                 // position can follow it if it is still present.
                 var presevedPlugin = m_currentListIndex is not null ? m_currentlyValidPluginInstances[m_currentListIndex.Value] : null;
-                var presevedPluginRegAndReg = presevedPlugin is not null ? new RegularAndRegularity(presevedPlugin.PluginRegularity, presevedPlugin.PluginRegular) : RegularAndRegularity.NotSet;
+                var presevedPluginRegAndReg = presevedPlugin is not null ? new RegularAndRegularity(presevedPlugin.PluginRegularity, presevedPlugin.PluginRegular) : RegularAndRegularity.Empty;
 
                 m_currentlyValidPluginInstances = pluginInfoList;
 
@@ -228,7 +229,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             }
             else
             {
-                selectedPlugin = RegularAndRegularity.NotSet;
+                selectedPlugin = RegularAndRegularity.Empty;
                 if (e is not null)
                 {
                     s_trace.TraceEvent(TraceEventType.Error, "SelectedInstanceChanged expected RegularityRegularValueEventArgs, got {0}", e);

@@ -59,7 +59,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
             // The names of the drag and drop controls come from the enum member names, so renaming
             // those members changes the control paths.
             controlGroup.AddControl(StartPath + $"DragAndDrop{HostedPluginType.ChannelStrip}");
-            controlGroup.AddControl(StartPath + $"DragAndDrop{HostedPluginType.BusComp}");
+            controlGroup.AddControl(StartPath + $"DragAndDrop{HostedPluginType.BusCompressor}");
             controlGroup.AddControl(StartPath + "CurrentDawHostSoloClear");
 
             // Adds one select control and one host name control for every PerControlledDaw
@@ -111,7 +111,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
             functionGroup.AddFunction("PluginMixerFadersExpanded");
             functionGroup.AddFunction("PluginMixerShowTrackColours");
             functionGroup.AddFunction($"CurrentDawHostSlotManipulation.{HostedPluginType.ChannelStrip}");
-            functionGroup.AddFunction($"CurrentDawHostSlotManipulation.{HostedPluginType.BusComp}");
+            functionGroup.AddFunction($"CurrentDawHostSlotManipulation.{HostedPluginType.BusCompressor}");
             functionGroup.AddFunction("CurrentDawHostChannelStripsSoloClear");
 
             foreach (var allRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerControlledDaw))

@@ -70,7 +70,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.SelectedParamGroupSwapping
                 UpdateDisplay();
             }
 
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
                 if (e is SwitchValueEventArgs swEvent)
                 {

@@ -79,7 +79,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.TileControlAdaptors
                 valueArgs?.Do(SendToDisplays);
             }
 
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
                 // Never happens, because it is an output-only function.
             }

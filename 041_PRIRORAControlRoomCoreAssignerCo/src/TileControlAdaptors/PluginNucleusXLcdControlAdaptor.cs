@@ -2,7 +2,7 @@ using System;
 using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.DisplayUtils;
-using PRIRORA.Options;
+using Options;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig.TileControlAdaptors
 {
@@ -58,7 +58,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.TileControlAdaptors
                 }
             }
 
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
             }
 

@@ -131,7 +131,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 
             public bool IsOn { get; private set; }
 
-            protected override void Input(ValueEventArgs e)
+            protected internal override void Input(ValueEventArgs e)
             {
                 if (e is SwitchValueEventArgs switchValueEvent)
                 {

@@ -1,10 +1,10 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using System;
 
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.LogitonixDisplay;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 {

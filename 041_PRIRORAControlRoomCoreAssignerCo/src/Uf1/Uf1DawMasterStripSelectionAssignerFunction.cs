@@ -1,7 +1,6 @@
 namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 {
     using AssignerLib;
-    using AssignerLib.DisplayFunctions;
     using System;
     using NetworkTypes;
 
@@ -22,7 +21,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         /// Throws so that wiring an input to this display-only function fails loudly instead of
         /// being ignored.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             throw new InvalidOperationException("Uf1DawMasterStripSelectionAssignerFunction does not accept input.");
         }

@@ -24,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             UpdateRegular(m_scrollRegular);
         }
         
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             if (e is ScrollValueEventArgs scrollValueEventArgs)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.AssignerLib.Adaptors;
-using PRIRORA.ControlRoomCore.AssignerConfig.Meters;
 using PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer;
 using PRIRORA.ControlRoomCore.AssignerConfig.TileControlAdaptors;
 using PRIRORA.ControlRoomCore.Plugin;
@@ -30,7 +29,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         /// This id has no regularity or regular. Every per-plugin group, and the plugin scroller,
         /// goes through this one shared name to find the selected meter plugin.
         /// </summary>
-        private static readonly FunctionId s_selectedMeterPluginFuncId = new FunctionId($"SelectedPlugin.{HostedPluginType.Meters}");
+        private static readonly FunctionId s_selectedMeterPluginFuncId = new FunctionId($"SelectedPlugin.{HostedPluginType.Meter}");
 
         private readonly FunctionId m_presetsActiveFuncId = new FunctionId("MeterPluginPresetsActive", Uf1TileRegularity, Uf1TileRegular);
 
@@ -42,6 +41,25 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         /// </summary>
         public const int MaxPresetsFileDisplayStringArrayCount = 7;
         private const int PluginParamMaxLegendLength = 7;
+
+        /// <summary>
+        /// The preset browser of the meter plugin (PresetFileSelector for HostedPluginType.Meter)
+        /// names its confirm flag and scroll percentage functions "ConfirmFlag.Meter" and
+        /// "ScrollPercentage.Meter".
+        /// </summary>
+        private const string ConfirmFlagMeterFuncName = "ConfirmFlag.Meter";
+        private const string ScrollPercentageMeterFuncName = "ScrollPercentage.Meter";
+
+        /// <summary>
+        /// Names shared by the groups and helper functions of the UF1 meter plugin screen.
+        /// </summary>
+        private static class Constants
+        {
+            public const string Uf1TilePrefix = "Uf1Tile";
+            public const string Automatic = "Automatic";
+            public const string PresetScrollDeltaMeterFuncName = "PresetScrollDelta.Meter";
+            public const string MeterPresetLowZoneNameFuncName = "MeterPresetLowZoneName";
+        }
 
         /// <summary>
         /// The control groups are built in the same order as the function groups in
@@ -249,7 +267,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 
             // One sub group is built per expected meter plugin regularity. The swapper brings in
             // the one that matches the selected meter plugin.
-            foreach (var regularity in HostedPluginType.Meters.GetExpectedRegularities())
+            foreach (var regularity in HostedPluginType.Meter.GetExpectedRegularities())
             {
                 var selectedMeterPluginSubFunctionGroup = new SelectedPluginFunctionGroup(new FunctionGroupId($"{Constants.Uf1TilePrefix}.MeterPlugin.LargeScreen.Functions.TopKeys.{regularity}", Uf1TileRegularity, tileRegular)
                     , regularity, s_selectedMeterPluginFuncId, perPluginSwapper);
@@ -358,7 +376,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             // Each plugin regularity gets twenty four plugin functions, matching the twenty four
             // meter controls in order. Repeated names stay in place to keep that count, and
             // removing one shifts every later function onto the wrong control.
-            foreach (AssignerRegularity regularity in HostedPluginType.Meters.GetExpectedRegularities())
+            foreach (AssignerRegularity regularity in HostedPluginType.Meter.GetExpectedRegularities())
             {
                 var functionGroup = new SelectedPluginFunctionGroup($"{Constants.Uf1TilePrefix}.MeterPlugin.LargeScreen.Functions.Meters.{regularity}", Uf1TileRegularity, tileRegular, 0, regularity,
                     s_selectedMeterPluginFuncId, perPluginSwapper);
@@ -449,7 +467,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         /// </summary>
         private void CreateAnaloguePagedFunctionGroups(int tileRegular)
         {
-            var plugins = HostedPluginType.Meters.GetExpectedRegularities();
+            var plugins = HostedPluginType.Meter.GetExpectedRegularities();
 
             // paged group for analogue meter plugins
             // ReSharper disable once UnusedVariable
@@ -525,7 +543,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         /// </summary>
         private void CreateRtaPagedFunctionGroups(int tileRegular)
         {
-            var plugins = HostedPluginType.Meters.GetExpectedRegularities();
+            var plugins = HostedPluginType.Meter.GetExpectedRegularities();
 
             // paged group for rta meter plugins
             // ReSharper disable once UnusedVariable
@@ -619,7 +637,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         /// </summary>
         private void CreateOverviewPagedFunctionGroups(int tileRegular)
         {
-            var plugins = HostedPluginType.Meters.GetExpectedRegularities();
+            var plugins = HostedPluginType.Meter.GetExpectedRegularities();
 
             // paged group for overview meter plugins
             // ReSharper disable once UnusedVariable
@@ -775,7 +793,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 
             // Scroll through all meter plugins
             new SelectedPluginScroller("ScrollSelectedMeterPlugin", "ScreenMeterPluginSelectionList"
-                , 1, Uf1TileRegularity, Uf1TileRegular, HostedPluginType.Meters, s_selectedMeterPluginFuncId.Name, $"CurrentScreenMeterPluginSelectionTrackName"
+                , 1, Uf1TileRegularity, Uf1TileRegular, HostedPluginType.Meter, s_selectedMeterPluginFuncId.Name, $"CurrentScreenMeterPluginSelectionTrackName"
                 )
                 .AddSelectedPluginMoveFunctions("SelectNextMeterPlugin", "SelectPrevMeterPlugin");
 
@@ -786,12 +804,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             // entry in the EnumDrivenGroupSwapper list in BuildSelectionFunctions, or its paged
             // group is never selected.
             new EnumToSwitch<MeterPlugin360View>(straightThroughFunction.Id, "CycleMeterViewModes", new[] { "Mode", "Meter View Mode" }
-                , new[] { MeterPlugin360View.Uf1Overview, MeterPlugin360View.Uf1AnalogueMeter, MeterPlugin360View.Uf1Rta }
+                , new[] { MeterPlugin360View.Overview, MeterPlugin360View.AnalogueMeters, MeterPlugin360View.Rta }
                 , new Dictionary<MeterPlugin360View, LedValueEventArgs>
                 {
-                    { MeterPlugin360View.Uf1AnalogueMeter, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Blue, LedColourType.Blank) },
-                    { MeterPlugin360View.Uf1Rta, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Cyan, LedColourType.Blank) },
-                    { MeterPlugin360View.Uf1Overview, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Green, LedColourType.Blank) },
+                    { MeterPlugin360View.AnalogueMeters, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Blue, LedColourType.Blank) },
+                    { MeterPlugin360View.Rta, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Cyan, LedColourType.Blank) },
+                    { MeterPlugin360View.Overview, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Green, LedColourType.Blank) },
                 }, legend: EnumToSwitch<MeterPlugin360View>.LegendMode.LastValue);
 
             // This name must match the last single entry in the config function group.
@@ -811,7 +829,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             // The preset selector's string list is passed through the converter below. That
             // converter splits it into seven display entries.
             var presetFunctionDisplayMenu = new PresetFileSelector(
-                HostedPluginType.Meters
+                HostedPluginType.Meter
                 , Uf1TileRegularity, Uf1TileRegular, 7, 25);
 
             // only really makes sense for this esp panel, need somewhere to put this functionality
@@ -834,12 +852,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                 new FunctionId("PresetsMenuBackOrFine", Uf1TileRegularity, Uf1TileRegular)
                 , m_presetsActiveFuncId, AssignerFunctionLocation.Global, curLedValue => curLedValue.LedStatus == LedStatus.LedOn ? 0 : 1
                 , AssignerFunctionLocation.Global
-                , new FunctionId("Momentary.EncoderFineAdjust", Uf1TileRegularity, AssignerFunctionLocationHelper.GlobalLocation)
+                , new FunctionId("Momentary.EncoderFineAdjust", Uf1TileRegularity, Uf1TileRegular)
                 , new FunctionId($"NavigateBack.Meter", Uf1TileRegularity, Uf1TileRegular)
             );
 
             // force plugins to push values for updating on page sub page changes
-            foreach (var regularity in HostedPluginType.Meters.GetExpectedRegularities())
+            foreach (var regularity in HostedPluginType.Meter.GetExpectedRegularities())
             {
                 // The meter functions for a plugin instance are built only when the callback for
                 // its regularity fires. They do not exist until then.
@@ -874,9 +892,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             // BuildEncodersLcdLowZoneAndPageKeysFunctionGroups.
             var presetsPagedFunctionDetails = new List<EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails>();
             presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(null, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.NoMeterPlugin"));
-            presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(MeterPlugin360View.Uf1Overview, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.Overview"));
-            presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(MeterPlugin360View.Uf1AnalogueMeter, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.Analogue"));
-            presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(MeterPlugin360View.Uf1Rta, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.Rta"));
+            presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(MeterPlugin360View.Overview, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.Overview"));
+            presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(MeterPlugin360View.AnalogueMeters, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.Analogue"));
+            presetsPagedFunctionDetails.Add(new EnumDrivenGroupSwapper<MeterPlugin360View>.FunctionDetails(MeterPlugin360View.Rta, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams.Rta"));
             new EnumDrivenGroupSwapper<MeterPlugin360View>(new FunctionId("Uf1TileSelectedMeterView", Uf1TileRegularity, Uf1TileRegular)
             , "SelectedMeterViewCtrl"
             , $"Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams"

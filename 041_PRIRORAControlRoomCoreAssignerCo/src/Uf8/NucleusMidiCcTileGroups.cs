@@ -415,32 +415,32 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					++regInTile)
 				{
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopSwitch] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopSwitch] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopSwitch] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopDisplay] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
 					nonFlippedGroup.AddFunction(GroupBuilder.NoFunctionId);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopDisplay] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
 					nonFlippedGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.UNIT1, 0);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					nonFlippedGroup.AddFunction(GroupBuilder.NoFunctionId);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					nonFlippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					// This must stay tied to the same option that adds the backstop control, so
 					// the per-strip count stays equal on both sides.
 					if (Options.Options.HasBackstopPfl)
@@ -451,9 +451,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 
 				// These two trailing entries pair with foot switch A and foot switch B.
 				nonFlippedGroup.AddPlaceholderFunction(
-					MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.BottomSelector] + 1);
+					MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 1);
 				nonFlippedGroup.AddPlaceholderFunction(
-					MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.BottomSelector] + 2);
+					MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 2);
 				// A missing set leaves this group with its placeholders, but the Flipped group
 				// below is still built and registered if its lookup succeeds.
 				var setName = MidiCcInformation.GenerateTileSetName("UF8", layerRegular, bankNum, tileRegular);
@@ -477,36 +477,36 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					++regInTile)
 				{
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopSwitch] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + regInTile);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopSwitch] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + regInTile);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopSwitch] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Switch] + regInTile);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopDisplay] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + regInTile);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					flippedGroup.AddFunction(GroupBuilder.NoFunctionId);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.TopDisplay] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.VPotSwitch] + regInTile);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.LowDisplayAndFader] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Fader] + regInTile);
 					flippedGroup.AddFunction("LCDLowZoneModeVPotBar", AssignerRegularity.UNIT1, 0);
 					flippedGroup.AddPlaceholderFunction(
-						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
+						MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
 					flippedGroup.AddFunction(GroupBuilder.NoFunctionId);
-					flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
-					flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
-					flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.MiddleSelector] + regInTile);
+					flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
+					flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
+					flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.Encoder] + regInTile);
 					if(Options.Options.HasBackstopPfl)
 					{
 						flippedGroup.AddFunction(GroupBuilder.NoFunctionId);
 					}
 				}
-				flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.BottomSelector] + 1);
-				flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.BottomSelector] + 2);
+				flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 1);
+				flippedGroup.AddPlaceholderFunction(MidiCcInformation.ControlTypeToTileIndexDict[MidiCcInformation.MidiCcControlType.FootSwitch] + 2);
 				// This looks up the same set name as for NotFlipped, so both groups of a bank
 				// register with one MidiCcSet.
 				setName = MidiCcInformation.GenerateTileSetName("UF8", layerRegular, bankNum, tileRegular);

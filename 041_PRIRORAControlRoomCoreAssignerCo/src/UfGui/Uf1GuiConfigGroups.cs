@@ -1,6 +1,5 @@
 using System.Diagnostics;
-using DawControl;
-using PRIRORA.AssignerCmdInterp;
+using PRIRORA.DawControl;
 using PRIRORA.AssignerGroups;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.NetworkTypes;

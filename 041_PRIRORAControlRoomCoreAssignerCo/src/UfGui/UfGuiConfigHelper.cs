@@ -2,7 +2,6 @@ using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw;
-using PRIRORA.GenericFunction;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using PRIRORA.Severity;
@@ -176,7 +175,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                     softKeyConfigControlGroup.AddControl(new ControlId(commandIndexPath));
                     softKeyConfigControlGroup.AddControl(new ControlId(funcTypePath));
                     softKeyConfigControlGroup.AddControl(new ControlId(colourPath));
-                    trace.TraceVerbose("Adding softKey controls [" + userKeyNamePath + "]");
+                    trace.TraceEvent(TraceEventType.Verbose, "Adding softKey controls [" + userKeyNamePath + "]");
                     softKeyBankConfigControlGroup.AddControlGroup(softKeyConfigControlGroup);
                 }
                 tileConfigControlGroup.AddControlGroup(softKeyBankConfigControlGroup);
@@ -204,7 +203,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                     viewKeyConfigControlGroup.AddControl(new ControlId(funcTypePath));
                     viewKeyConfigControlGroup.AddControl(new ControlId(colourPath));
 
-                    trace.TraceVerbose("Adding ViewKey SoftKey Config Controls [" + userKeyNamePath + "]");
+                    trace.TraceEvent(TraceEventType.Verbose, "Adding ViewKey SoftKey Config Controls [" + userKeyNamePath + "]");
                     tileConfigControlGroup.AddControlGroup(viewKeyConfigControlGroup);
                 }
 
@@ -231,7 +230,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                     secondaryTransportConfigControlGroup.AddControl(new ControlId(funcTypePath));
                     secondaryTransportConfigControlGroup.AddControl(new ControlId(colourPath));
 
-                    trace.TraceVerbose("Adding SecondaryTransportKey SoftKey Config Controls [" + userKeyNamePath + "]");
+                    trace.TraceEvent(TraceEventType.Verbose, "Adding SecondaryTransportKey SoftKey Config Controls [" + userKeyNamePath + "]");
                     tileConfigControlGroup.AddControlGroup(secondaryTransportConfigControlGroup);
                 }
 
@@ -260,7 +259,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                     footSwitchConfigControlGroup.AddControl(new ControlId(funcTypePath));
                     footSwitchConfigControlGroup.AddControl(new ControlId(colourPath));
 
-                    trace.TraceVerbose("Adding FootSwitch SoftKey Config Controls [" + userKeyNamePath + "]");
+                    trace.TraceEvent(TraceEventType.Verbose, "Adding FootSwitch SoftKey Config Controls [" + userKeyNamePath + "]");
                     tileConfigControlGroup.AddControlGroup(footSwitchConfigControlGroup);
                 }
 
@@ -529,7 +528,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                                 buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " CommandIndex", softKeyRegularity, softKeyIndex));
                                 buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " FunctionType", softKeyRegularity, softKeyIndex));
                                 buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " Colour", softKeyRegularity, softKeyIndex));
-                                trace.TraceVerbose("Adding SoftKey Set \"" + softKeySetName + "\" of functions.");
+                                trace.TraceEvent(TraceEventType.Verbose, "Adding SoftKey Set \"" + softKeySetName + "\" of functions.");
                                 softKeyBankFunctionGroup.AddFunctionGroup(buttonFunctionGroup, null);
                             }
 
@@ -566,7 +565,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                             buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " CommandIndex", AssignerRegularity.SoftKeyRegular, viewKeyNumber));
                             buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " FunctionType", AssignerRegularity.SoftKeyRegular, viewKeyNumber));
                             buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " Colour", AssignerRegularity.SoftKeyRegular, viewKeyNumber));
-                            trace.TraceVerbose("Adding ViewKey SoftKey Set \"" + softKeySetName + "\" of functions.");
+                            trace.TraceEvent(TraceEventType.Verbose, "Adding ViewKey SoftKey Set \"" + softKeySetName + "\" of functions.");
                             dawSetupFunctionGroup.AddFunctionGroup(buttonFunctionGroup, null);
                         }
 
@@ -594,7 +593,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                             buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " CommandIndex", AssignerRegularity.SoftKeyRegular, secondaryTransportKeyNumber));
                             buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " FunctionType", AssignerRegularity.SoftKeyRegular, secondaryTransportKeyNumber));
                             buttonFunctionGroup.AddFunction(new FunctionId(softKeySetName + " Colour", AssignerRegularity.SoftKeyRegular, secondaryTransportKeyNumber));
-                            trace.TraceVerbose("Adding SecondaryTransportKey SoftKey Set \"" + softKeySetName + "\" of functions.");
+                            trace.TraceEvent(TraceEventType.Verbose, "Adding SecondaryTransportKey SoftKey Set \"" + softKeySetName + "\" of functions.");
                             dawSetupFunctionGroup.AddFunctionGroup(buttonFunctionGroup, null);
                         }
 
@@ -624,7 +623,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                             // function. The slot is still filled so each key group keeps six
                             // entries.
                             buttonFunctionGroup.AddFunction(GroupBuilder.NoFunctionId);
-                            trace.TraceVerbose("Adding FootSwitch SoftKey Set \"" + softKeySetName + "\" of functions.");
+                            trace.TraceEvent(TraceEventType.Verbose, "Adding FootSwitch SoftKey Set \"" + softKeySetName + "\" of functions.");
                             dawSetupFunctionGroup.AddFunctionGroup(buttonFunctionGroup, null);
                         }
 

@@ -1,3 +1,4 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using System;
 using PRIRORA.AssignerLib;
 using PRIRORA.NetworkTypes;
@@ -22,7 +23,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "Updated with {0}", ufPageSelectionValueEventArgs);
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             // Page selections arrive only as UfPageSelectionValueEventArgs; any other argument
             // type is logged and dropped rather than forwarded.

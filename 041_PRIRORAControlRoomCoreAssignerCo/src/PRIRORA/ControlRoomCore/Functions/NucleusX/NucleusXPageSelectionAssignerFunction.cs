@@ -1,5 +1,6 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using PRIRORA.TalbeVik;
 using PRIRORA.AssignerLib;
@@ -23,7 +24,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
         /// Each call forwards the whole selection state to the displays and logs it at verbose
         /// level.
         /// </summary>
-        public void SetSelections(EvratixAssignerArgs.NucleusXPageSelectionValueEventArgs nucleusXPageSelectionValueEventArgs)
+        public void SetSelections(LogitonixAssignerArgs.NucleusXPageSelectionValueEventArgs nucleusXPageSelectionValueEventArgs)
         {
             SendToDisplays(nucleusXPageSelectionValueEventArgs);
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Updated with {0}", nucleusXPageSelectionValueEventArgs);
@@ -32,7 +33,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
         /// <summary>
         /// Input is deliberately ignored because the output validity is read-only.
         /// </summary>
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {            
         }
 
