@@ -18,6 +18,11 @@ namespace PRIRORA.ControlRoomCore.Daw
   {
     private static readonly int s_numMidiPortsPerDaw = ControlRoomConstants.NumMidiPortsPerDaw;
 
+    /// <summary>
+    /// The layers whose ports this mapper gives: each layer maps to the DAW of the same number.
+    /// </summary>
+    public const AssignerRegularity LayersRegularity = AssignerRegularity.RegLayerMaster;
+
     public static int GetDawForVirtualMidiPort(int virtualMidiPort)
     {
       PriroraAssert.Assert(AssignerRegularityHelper.IsRegularValid(AssignerRegularity.RegVirtualMidiPort, virtualMidiPort));

@@ -10,7 +10,7 @@ namespace PRIRORA.AssignerGroups
   /// </summary>
   public class FunctionGroupSpecifier : IConvertsToFunctionGroupId
   {
-    public FunctionGroupSpecifier(AssignerRegularity regularity, int regular, int index)
+    public FunctionGroupSpecifier(AssignerRegularity regularity, int regular, int index = 0)
     {
       Regularity = regularity;
       Regular = regular;

@@ -16,7 +16,7 @@ namespace PRIRORA.AssignerGroups
         {
         }
 
-        public SoftKeyFunctionGroup(string name, AssignerRegularity regularity, int regular, int index) : this(new FunctionGroupId(name, regularity, regular, index))
+        public SoftKeyFunctionGroup(string name, AssignerRegularity regularity, int regular, int index = 0) : this(new FunctionGroupId(name, regularity, regular, index))
         {
         }
 

@@ -18,6 +18,9 @@ namespace PRIRORA.AssignerLib
             InputToFirstFunction,
             // All switches in the list will recieve input switches.
             InputToAllFunctions,
+            // Used by 041
+            // Only the last switch in the list will receive input switch events.
+            UseLast,
         }
 
         private readonly SwitchInputBehaviour m_inputBehaviour;
@@ -85,15 +88,15 @@ namespace PRIRORA.AssignerLib
         //-------------------------------------------------------------------
         protected override bool CombinedInputValid()
         {
-            // When only the first function receives input, only its input validity matters; an
-            // empty list counts as invalid.
-            if (m_inputBehaviour == SwitchInputBehaviour.InputToFirstFunction)
+            // When only the first (or, for UseLast, the last) function receives input, only its
+            // input validity matters; an empty list counts as invalid.
+            if (m_inputBehaviour == SwitchInputBehaviour.InputToFirstFunction || m_inputBehaviour == SwitchInputBehaviour.UseLast)
             {
                 bool inputValid = false;
                 if (m_switchControls.Length > 0)
                 {
-                    HelperControl firstControl = m_switchControls[0];
-                    inputValid = firstControl.PrepareData != null && firstControl.PrepareData.InputValid == InputValidity.Valid;
+                    HelperControl inputControl = m_switchControls[m_inputBehaviour == SwitchInputBehaviour.UseLast ? m_switchControls.Length - 1 : 0];
+                    inputValid = inputControl.PrepareData != null && inputControl.PrepareData.InputValid == InputValidity.Valid;
                 }
 
                 return inputValid;
@@ -126,6 +129,12 @@ namespace PRIRORA.AssignerLib
                             foreach (HelperControl helperControl in m_switchControls)
                             {
                                 helperControl.SendValueToFunction(switchValueEventArgs);
+                            }
+                            break;
+                        case SwitchInputBehaviour.UseLast:
+                            if (m_switchControls.Length > 0)
+                            {
+                                m_switchControls[m_switchControls.Length - 1].SendValueToFunction(switchValueEventArgs);
                             }
                             break;
                     }

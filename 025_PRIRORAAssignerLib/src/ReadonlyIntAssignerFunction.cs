@@ -20,8 +20,8 @@ public class ReadonlyIntAssignerFunction: DisableableAssignerFunction
     string name,
     AssignerRegularity regularity,
     int regular,
-    int index,
-    int initialValue,
+    int index = 0,
+    int initialValue = 0,
     LedColourType baseColour = LedColourType.Unlit,
     string[] legends = null)
       : base(name,

@@ -13,8 +13,13 @@ public class ToggleSwitchFunction : AssignerFunction
     /// </summary>
     private bool m_currentState;
 
-    public ToggleSwitchFunction(string name, AssignerRegularity regularity, int regular, int index, string[]? legends = null, bool initialState = false)
-        : base(name, regularity, regular, index, DisplayAs.Switch, null, InputValidity.Valid, OutputValidity.Valid)
+    public ToggleSwitchFunction(string name, AssignerRegularity regularity, int regular, int index = 0, string[]? legends = null, bool initialState = false)
+        : this(new FunctionId(name, regularity, regular, index), legends, initialState)
+    {
+    }
+
+    public ToggleSwitchFunction(FunctionId functionId, string[]? legends = null, bool initialState = false)
+        : base(functionId, DisplayAs.Switch, null, InputValidity.Valid, OutputValidity.Valid)
     {
         if(legends is not null)
         {

@@ -69,12 +69,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
                 else if(m_curMeterView != null)
                 {
-                    // Views not listed here leave the layout at None.
+                    // Views not listed here leave the layout at None. The real time analyser is
+                    // shown in the level layout.
                     switch (m_curMeterView)
                     {
-                        case MeterPlugin360View.Peak: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.Peak; break;
-                        case MeterPlugin360View.Rms: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.Rms; break;
-                        case MeterPlugin360View.VectorScope: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.Vector; break;
+                        case MeterPlugin360View.Overview: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.NC_GRAPHICS_METER_PLUGIN_LAYOUT_SUB_MODE_OVERVIEW; break;
+                        case MeterPlugin360View.AnalogueMeters: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.NC_GRAPHICS_METER_PLUGIN_LAYOUT_SUB_MODE_ANALOGUE; break;
+                        case MeterPlugin360View.Rta: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.NC_GRAPHICS_METER_PLUGIN_LAYOUT_SUB_MODE_LEVEL; break;
                     }
                 }
                 SendEnumValueToDisplays(newLayoutSubMode);

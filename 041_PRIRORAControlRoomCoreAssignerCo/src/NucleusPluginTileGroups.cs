@@ -2000,8 +2000,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionId("SelectSendsPage" + send, AssignerRegularity.Regular5, 0),
                     new[] { "SSPg", "Select Sends Page" },
                     BoolValueEventArgs.False,
-                    GenericFunctionStorageClass.ButtonStateSwitch,
-                    GenericFunctionGroupingClass.NucleusNonTrunkRack,
+                    GenericFunctionStorageClass.NoStorage,
+                    GenericFunctionGroupingClass.NoGrouping,
                     GenericStorageProjectItemType.Unknown,
                     FileStorageCategory.Unknown,
                     AutoSection.Unknown,
@@ -2250,7 +2250,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             curRegularity => "LogitonixTile.Plugin.ClearModeClearableStripFunctions."
                                 + curRegularity
                         ).ToArray(),
-                        ledValueWhenSelected: LedValueEventArgs.FastFlash
+                        selectedLedValue: LedValueEventArgs.FastFlash
                     )
                 }
             );
@@ -2309,7 +2309,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         (
                             curPluginRegularity => "LogitonixTile.Plugin.EncoderFunctions." + curPluginRegularity
                         ).ToArray(),
-                        ledValueWhenSelected: LedValueEventArgs.Pulse
+                        selectedLedValue: LedValueEventArgs.Pulse
                     )
                 }
             );
@@ -2342,7 +2342,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "SelectSwitchResetMode",
                         new[] { "Rst" },
                         "LogitonixTile.Plugin.OneToOne.StripFunctions.Select.ResetMode",
-                        ledValueWhenSelected: LedValueEventArgs.FastFlash
+                        selectedLedValue: LedValueEventArgs.FastFlash
                     )
                 }
             );

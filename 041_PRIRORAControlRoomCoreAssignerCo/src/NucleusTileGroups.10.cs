@@ -47,36 +47,35 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionId($"SelectLayer{layerIndex}IfValid"),
                     m_layerOptionIsNoneFunctionIds[layerIndex]);
 
-                // The event value is inverted, so LayerSelectionModeIsAutoLatched is driven with
-                // the opposite sense of the raw LatchAuto match. The low-zone auto-status
-                // selection below depends on this polarity.
+                // Every mode but Auto is listed, so LayerSelectionModeIsAutoLatched is driven with
+                // the opposite sense of the raw Auto match. The low-zone auto-status selection
+                // below depends on this polarity.
+                var notAutoSelectionModes = System.Enum.GetValues(typeof(SelectionMode)).Cast<SelectionMode>()
+                    .Where(mode => mode != SelectionMode.Auto).ToList();
                 new EnumToSwitch<SelectionMode>("LayerSelectionMode", Layers, layerIndex, 0,
                     "LayerSelectionModeIsAutoLatched", new[] {"SelA", "SelModeAutoLatch"},
-                    SelectionMode.Auto, sendLedWithDetailEvent: true, invertEventValue: true);
+                    notAutoSelectionModes, notAutoSelectionModes.ToDictionary(mode => mode, _ => LedValueEventArgs.On));
 
                 var huiModeId = new HuiModeGenericFunction("HuiMode", Layers, layerIndex, 0)
                     .GenericAssignerFunction.Id;
 
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiSendMode", new[] {"SEND"}, HuiMode.SendsPan,
-                    ledColourForTrue: LedColourType.RedSendsOnly,
-                    sendLedWithDetailEvent: true, invertEventValue: false);
+                    switchFunctionBaseColour: LedColourType.RedSendsOnly);
 
-                // SendActive is included among the true states, so plugin mode still reads as
+                // SendsPan is included among the true states, so plugin mode still reads as
                 // selected while sends are showing. The LED dictionary turns the light on only for
-                // PluginMode itself.
+                // Plugin itself.
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiPluginMode", new[] {"PLUG", "PLUGIN"},
                     new List<HuiMode> {HuiMode.Plugin, HuiMode.SendsPan},
                     new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.Plugin, LedValueEventArgs.On}},
-                    ledColourForTrue: LedColourType.MonarchBlueBackgroundText,
-                    sendLedWithDetailEvent: true, invertEventValue: false);
+                    switchFunctionBaseColour: LedColourType.MonarchBlueBackgroundText);
 
                 // Channel mode follows the same pattern as plugin mode: it stays selected through
-                // SendActive but lights only in ChannelMode.
+                // SendsPan but lights only in ChannelView.
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiChannelMode", new[] {"CHAN", "CHANNEL"},
                     new List<HuiMode> {HuiMode.ChannelView, HuiMode.SendsPan},
                     new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.ChannelView, LedValueEventArgs.On}},
-                    ledColourForTrue: LedColourType.GreenBackgroundText,
-                    sendLedWithDetailEvent: true, invertEventValue: false);
+                    switchFunctionBaseColour: LedColourType.GreenBackgroundText);
 
                 var currentPortRange = LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayer(layerIndex);
 
@@ -86,22 +85,20 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 new OrSwitchFunction($"LayerFlipActiveLed",
                     Layers, layerIndex, 0, new[] {"LFlp", "LayerFlip"},
                     currentPortRange.Select(x => new NetworkFunctionId($"VirtualMidiPort{x}.Active")).ToArray(),
-                    OrSwitchFunction.SwitchInputBehaviour.ActiveHighStickyPastEndOfLayer);
+                    OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction);
 
                 // While layer flip is active on this layer, the plugin mode output is diverted to
                 // NoFunctionId. When flip is low, the input passes straight through.
                 new TwoToOneSwitch(
                     new NetworkFunctionId("HuiPluginMode", Layers, layerIndex),
                     NoFunctionId, new FunctionId("HuiPluginMode.DisableWhenFlipped", Layers, layerIndex, 0),
-                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex),
-                    type1IfLow: TwoToOneSwitch.FunctionType.ThroughInput);
+                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex));
 
                 // Channel mode is suppressed during layer flip in the same way as plugin mode
                 // above.
                 new TwoToOneSwitch(new NetworkFunctionId("HuiChannelMode", Layers, layerIndex),
                     NoFunctionId, new FunctionId("HuiChannelMode.DisableWhenFlipped", Layers, layerIndex, 0),
-                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex),
-                    type1IfLow: TwoToOneSwitch.FunctionType.ThroughInput);
+                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex));
 
                 // Plugin text zones are bound to the first port only, which matches the single
                 // port that has plugin control enabled.
@@ -200,7 +197,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new NetworkFunctionId("HuiPluginMode", Layers, layerIndex),
                             new NetworkFunctionId(pluginHuiLedFunction.Id)
                         },
-                        inputInversionFlags: new[] {true, false});
+                        desiredStates: new[] {false, true});
 
                     // Four automation write slots per port. Each one is hidden as DawAutoModeNone
                     // unless ShowAutoState is set.
@@ -233,8 +230,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new NetworkFunctionId("CsMute", DawControlMidiPortPerLayer, portIndex));
 
                         // Blank V-Sel when the assign mode isn't pan, since the first input is
-                        // inverted, or when sends are active on this channel. The sticky behaviour
-                        // holds the blank state past the end of the layer.
+                        // inverted, or when sends are active on this channel.
                         var vSelBlank = new OrSwitchFunction("VSelBlank",
                             DawControlMidiPortPerChanDaw, regularDawControlMidiPort, 0, s_vSelBlankLegends,
                             new NetworkFunctionId[]
@@ -243,8 +239,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 new NetworkFunctionId("SendActive", DawControlMidiPortPerChanDaw,
                                     regularDawControlMidiPort)
                             },
-                            OrSwitchFunction.SwitchInputBehaviour.ActiveHighStickyPastEndOfLayer,
-                            inputInversionFlags: new[] {true, false});
+                            OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction,
+                            desiredStates: new[] {false, true});
 
                         // When blanking applies, the V-Sel or mute output is routed to
                         // NoFunctionId.

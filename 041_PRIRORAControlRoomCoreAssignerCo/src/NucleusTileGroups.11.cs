@@ -61,7 +61,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // dismiss.
                 new PressHoldSwitch(
                     new FunctionId("KeyboardIdDismiss", AssignerRegularity.PerUf8Layer, layer, 0),
-                    "LongPressHold.KeyboardIdDismiss", holdDelay: 2500);
+                    "LongPressHold.KeyboardIdDismiss", msHoldDuration: 2500);
 
                 // The latched "EncoderFineAdjust" switch is wrapped so that it acts as momentary,
                 // staying on only while held.
@@ -87,7 +87,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 var layerOptionIsCubaseMcu =
                     new EnumToSwitch<LayerOption>("LayerOptionSelection", AssignerRegularity.PerUf8Layer, layer, 0
                         , "LayerOptionIsCubaseMcu", new[] {"Cb", "Cubase", "Layer Is Cubase"},
-                        new[] {LayerOption.PluginAsCubase});
+                        new List<LayerOption> {LayerOption.PluginAsCubase});
                 m_layerOptionIsCubaseMcuFunctionIds[layer] =
                     new NetworkFunctionId(layerOptionIsCubaseMcu.SwitchAssignerFunction.Id);
                 

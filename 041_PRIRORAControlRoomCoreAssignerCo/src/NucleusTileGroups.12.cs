@@ -63,16 +63,16 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 layerSelectControlParameters.Add(new RadioGroupSelectionFunctions.FunctionDetails(
                     "SelectLayer" + bankNum,
                     new[] { bankNum, "LAYER " + bankNum },
-                    new[] { "EvratixTile.Functions.Layer" + bankNum, "NucleusTileHelpers.Layer" + bankNum }));
+                    new[] { "LogitonixTile.Functions.Layer" + bankNum, "NucleusTileHelpers.Layer" + bankNum }));
             }
 
             // The two group names are paired item by item with the two "LayerSwap" sub-group names
             // and with the two group names in each layer's details.
             new RadioGroupSelectionFunctions(
                 AssignerRegularity.Any, 0, 0,
-                new[] { "EvratixTile.Functions", "NucleusTileHelpers" },
+                new[] { "LogitonixTile.Functions", "NucleusTileHelpers" },
                 new[] { "LayerSwap", "LayerSwap" },
-                GetFunctionGroupSpecifiers(AssignerRegularity.Tile).ToArray(),
+                GetFunctionGroupSpecifiers(AssignerRegularity.PerNucleusXTile).ToArray(),
                 layerSelectControlParameters.ToArray(),
                 LedColourType.Yellow);
 
@@ -88,15 +88,15 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 {
                     functionDetails.Add(new EnumDrivenGroupSwapper<LayerOption>.FunctionDetails(
                         layerMode,
-                        "EvratixTile.Functions" + UfUtils.LayerLayerOptionString(tileLayer,layerMode)));
+                        "LogitonixTile.Functions" + UfUtils.LayerLayerOptionString(tileLayer,layerMode)));
                 }
 
                 // The final entry has a null enum value and maps to the blank group, so a layer
                 // whose option matches none of the DAW-based options gets blank functions.
                 functionDetails.Add(new EnumDrivenGroupSwapper<LayerOption>.FunctionDetails(
                     null,
-                    functionGroupName: FunctionGroup.BlankFunctionGroupId.Name,
-                    functionGroupSpecifier: FunctionGroupSpecifierHelpers.GetFunctionGroupSpecifier(FunctionGroup
+                    newContainedGroupName: FunctionGroup.BlankFunctionGroupId.Name,
+                    groupSpecifier: FunctionGroupSpecifierHelpers.GetFunctionGroupSpecifier(FunctionGroup
                         .BlankFunctionGroupId)));
 
                 // The swapper is keyed by (Std, layer) "LayerOptionSelection", so each layer's
@@ -104,9 +104,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 new EnumDrivenGroupSwapper<LayerOption>(
                     new NetworkFunctionId("LayerOptionSelection", AssignerRegularity.Std, tileLayer),
                     ".TileGroupSwapperControl",
-                    "EvratixTile.Functions.Layer" + tileLayer.ToString(),
+                    "LogitonixTile.Functions.Layer" + tileLayer.ToString(),
                     "LayerOptionSwap",
-                    GetFunctionGroupSpecifiers(AssignerRegularity.Tile).ToArray(),
+                    GetFunctionGroupSpecifiers(AssignerRegularity.PerNucleusXTile).ToArray(),
                     functionDetails.ToArray());
             }
             #endregion
@@ -135,8 +135,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new RadioGroupSelectionFunctions(
                 AssignerRegularity.Any, 0, 0,
                 BuildGroupNamesForAllDawBasedLayerOptions("TileVpotSoftKeyFunctions"),
-                networkFunctionIdFunction: "SoftKeyPage",
-                selectors: GetFunctionGroupSpecifiers(AssignerRegularity.LayerPage).ToArray(),
+                swapPoint: "SoftKeyPage",
+                parentGroupSpecifiers: GetFunctionGroupSpecifiers(AssignerRegularity.LayerPage).ToArray(),
                 functionDetails: vpotSoftKeySelectControlParameters.ToArray());
 
             #endregion
@@ -313,7 +313,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             var cursorModeRadioDetails = new List<RadioGroupSelectionFunctions.FunctionDetails>
             {
                 new RadioGroupSelectionFunctions.FunctionDetails("NucleusCursorNormalMode", new[] { "Nml", "Cursor Mode Normal" },
-                    BuildGroupNamesForAllDawBasedLayerOptions("NavCursorFunctions.Normal"), isDefault: true),
+                    BuildGroupNamesForAllDawBasedLayerOptions("NavCursorFunctions.Normal")),
                 new RadioGroupSelectionFunctions.FunctionDetails("NucleusCursorTransportMode", new[] { "Trn", "Cursor Mode Transport" },
                     BuildGroupNamesForAllDawBasedLayerOptions("NavCursorFunctions.Transport"))
             };
@@ -345,8 +345,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             {
                 new RadioGroupSelectionFunctions.FunctionDetails("HuiNavHuiMode",
                     new[] { "HUI", "HUI MODE" },
-                    "NavCursorArrowFunctions.Normal" + UfUtils.LayerOptionString(LayerOption.HUI) + ".HuiMode",
-                    isDefault: true),
+                    "NavCursorArrowFunctions.Normal" + UfUtils.LayerOptionString(LayerOption.HUI) + ".HuiMode"),
                 new RadioGroupSelectionFunctions.FunctionDetails("HuiNavPriroraMode", new[] { "PRIRORA", "PRIRORA MODE" },
                     "NavCursorArrowFunctions.Normal" + UfUtils.LayerOptionString(LayerOption.HUI) +
                     ".PriroraMode", priroraModeFunctionGroupSpecifier)
@@ -361,8 +360,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 new RadioGroupSelectionFunctions(
                     AssignerRegularity.Std, tileLayer, 0,
                     "NavCursorFunctions.Normal" + UfUtils.LayerOptionString(LayerOption.HUI), 
-                    networkFunctionIdFunction: "NavCursorArrow",
-                    selectors: GetFunctionGroupSpecifiers(AssignerRegularity.LayerPage, tilePorts, 0).ToArray(),
+                    swapPoint: "NavCursorArrow",
+                    parentGroupSpecifiers: GetFunctionGroupSpecifiers(AssignerRegularity.LayerPage, tilePorts, 0).ToArray(),
                     functionDetails: cursorModeRadioDetails.ToArray(),
                     ledColourType: LedColourType.Red);
             }
@@ -377,8 +376,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 {
                     new RadioGroupSelectionFunctions.FunctionDetails("ChanEncoderMode" + UfUtils.LayerOptionString(layerOption),
                         new[] { "CHAN" },
-                        "NavEncoderFunctions.Chan" + UfUtils.LayerOptionString(layerOption),
-                        isDefault: true),
+                        "NavEncoderFunctions.Chan" + UfUtils.LayerOptionString(layerOption)),
                     new RadioGroupSelectionFunctions.FunctionDetails("NavEncoderMode" + UfUtils.LayerOptionString(layerOption),
                         new[] { "NAV" },
                         "NavEncoderFunctions.Nav" + UfUtils.LayerOptionString(layerOption)),
@@ -405,8 +403,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new RadioGroupSelectionFunctions(
                         AssignerRegularity.LayerPage, tilePortToTrack, 0,
                         "NavigationFunctions" + UfUtils.LayerOptionString(layerOption),
-                        networkFunctionIdFunction: "NavEncoder",
-                        selectors: new[]
+                        swapPoint: "NavEncoder",
+                        parentGroupSpecifiers: new[]
                         {
                             new FunctionGroupSpecifier(AssignerRegularity.LayerPage, tilePortToTrack)
                         },

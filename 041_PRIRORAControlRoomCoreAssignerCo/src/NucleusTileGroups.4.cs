@@ -319,12 +319,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             //Find the matching SoftKeySet:
             var keySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(
-                currentLayerMode: AssignerRegularity.GroupModeDaw,
-                layer:            layer,
-                layerOption:      layerOption,
-                requestMode:      AssignerRegularity.SoftKey,
-                regular:          tileRegular,
-                prefix:           prefix);
+                layerRegularity:      AssignerRegularity.GroupModeDaw,
+                layerRegular:         layer,
+                layerOption:          layerOption,
+                tileRegularity:       AssignerRegularity.LogitonixTileRegularity,
+                tileRegular:          tileRegular,
+                relatedSoftKeySuffix: prefix);
             // The set name is derived from the layer, layer option and tile regular, so each tile
             // and layer resolves its own set.
             var keySet = Singleton<SoftKeySetStore>.Instance.GetSoftKeySet(keySetName);

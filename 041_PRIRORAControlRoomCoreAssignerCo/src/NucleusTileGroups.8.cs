@@ -13,7 +13,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     public partial class NucleusTileGroups : GroupBuilder
     {
         /// <summary>
-        /// Runs once per specifier from GetFunctionGroupSpecifiers(AssignerRegularity.ControlRoom,
+        /// Runs once per specifier from GetFunctionGroupSpecifiers(AssignerRegularity.PerTileStripRegularity,
         /// ...). Every group name below is turned into an id through that same specifier, so each
         /// control room gets its own copy of the whole tree under the same names.
         /// </summary>
@@ -21,7 +21,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             // Each pass builds a complete tree for one control room. Nothing is shared between
             // passes except the group names, which become distinct ids through fgs.
-            foreach (FunctionGroupSpecifier fgs in GetFunctionGroupSpecifiers(AssignerRegularity.ControlRoom, null, null, 0))
+            foreach (FunctionGroupSpecifier fgs in GetFunctionGroupSpecifiers(AssignerRegularity.PerTileStripRegularity, null, null, 0))
             {
                 // cr1Regular is the control-room regular that all ControlRoom-scoped test
                 // functions below are bound to. It is also the source of the per-strip
@@ -39,7 +39,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 var fgPermanent = new FunctionGroup(groupId1);
 
                 fgPermanent.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.ControlRoom",
-                    AssignerRegularity.ControlRoom, cr1Regular);
+                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                 // NoFunctionId entries fill positions that have no test function behind them, so
                 // later entries keep their place in the sequence.
                 fgPermanent.AddFunction(NoFunctionId);
@@ -66,11 +66,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 var fgLayerSwitchTest = new FunctionGroup(groupId1d);
 
                 fgLayerSwitchTest.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.Layer1",
-                    AssignerRegularity.ControlRoom, cr1Regular);
+                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                 fgLayerSwitchTest.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.Layer2",
-                    AssignerRegularity.ControlRoom, cr1Regular);
+                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                 fgLayerSwitchTest.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.Layer3",
-                    AssignerRegularity.ControlRoom, cr1Regular);
+                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
 
                 // The layer-switch group is nested inside the shared tile group, ahead of the
                 // screen-saver function added next.
@@ -110,15 +110,15 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // The encoder push switch belongs to the right tile and is bound per control
                     // room, even though it is added once per strip.
                     fgOledTestModeFunctions.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Encoder",
-                        AssignerRegularity.ControlRoom, cr1Regular);
+                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                     fgOledTestModeFunctions.AddFunction("Logitonix.EncoderTile.Strip.TestFaderFunction.Percentage",
                         AssignerRegularity.SubRegular, subRegular);
                     // The foot-switch tests are control-room scoped. They are repeated in every
                     // strip block so each block keeps the same length and layout.
                     fgOledTestModeFunctions.AddFunction("Logitonix.EncoderTile.TestPushSwitchFunction.FootSwitchA",
-                        AssignerRegularity.ControlRoom, cr1Regular);
+                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                     fgOledTestModeFunctions.AddFunction("Logitonix.EncoderTile.TestPushSwitchFunction.FootSwitchB",
-                        AssignerRegularity.ControlRoom, cr1Regular);
+                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                     // The top switch is the only display-tile entry here that is bound per strip.
                     fgOledTestModeFunctions.AddFunction("Logitonix.DisplayTile.TestPushSwitchFunction.TopSwitch",
                         AssignerRegularity.SubRegular, subRegular);
@@ -168,15 +168,15 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 // in total. The real tests therefore sit at every other position.
                                 var fgQuickViewSwitch = new FunctionGroup(groupId4c);
                                 fgQuickViewSwitch.AddFunction(
-                                    "Logitonix.LeftTile.TestPushSwitchFunction.Quick1", AssignerRegularity.ControlRoom,
+                                    "Logitonix.LeftTile.TestPushSwitchFunction.Quick1", AssignerRegularity.PerTileStripRegularity,
                                     cr1Regular);
                                 fgQuickViewSwitch.AddFunction(NoFunctionId); // no function
                                 fgQuickViewSwitch.AddFunction(
-                                    "Logitonix.LeftTile.TestPushSwitchFunction.Quick2", AssignerRegularity.ControlRoom,
+                                    "Logitonix.LeftTile.TestPushSwitchFunction.Quick2", AssignerRegularity.PerTileStripRegularity,
                                     cr1Regular);
                                 fgQuickViewSwitch.AddFunction(NoFunctionId); // no function
                                 fgQuickViewSwitch.AddFunction(
-                                    "Logitonix.LeftTile.TestPushSwitchFunction.Quick3", AssignerRegularity.ControlRoom,
+                                    "Logitonix.LeftTile.TestPushSwitchFunction.Quick3", AssignerRegularity.PerTileStripRegularity,
                                     cr1Regular);
                                 fgQuickViewSwitch.AddFunction(NoFunctionId); // no function
                                 // Attached after it is filled, as the second child of the option
@@ -202,22 +202,22 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                     // Latch, Touch.
                                     fgAutomationModeSub1.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.AutomationOff",
-                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                     fgAutomationModeSub1.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.AutomationRead",
-                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                     fgAutomationModeSub1.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.AutomationWrite",
-                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                     fgAutomationModeSub1.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.AutomationTrim",
-                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                     fgAutomationModeSub1.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.AutomationLatch",
-                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                     fgAutomationModeSub1.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.AutomationTouch",
-                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                 }
                             }
 
@@ -240,44 +240,44 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin1",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin2",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin3",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin4",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin5",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin6",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin7",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginNumberOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.Plugin8",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                 }
 
                                 // These two entries are added directly to fgSendPlugin between its
                                 // two subgroups, not into a subgroup.
                                 fgSendPlugin.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.Plugin",
-                                    AssignerRegularity.ControlRoom, cr1Regular);
+                                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                 fgSendPlugin.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.Channel",
-                                    AssignerRegularity.ControlRoom, cr1Regular);
+                                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
 
                                 {
                                     var groupName3c = $"SendPluginMiscTestFunctions";
@@ -288,14 +288,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                                     fgSendPluginMiscOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.PageLeft",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginMiscOptions.AddFunction(
                                         "Logitonix.LeftTile.TestPushSwitchFunction.PageRight",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                     fgSendPluginMiscOptions.AddFunction("Logitonix.LeftTile.TestPushSwitchFunction.Flip",
-                                        AssignerRegularity.ControlRoom,
+                                        AssignerRegularity.PerTileStripRegularity,
                                         cr1Regular);
                                 }
                             }
@@ -384,11 +384,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                         var fgFootSw = new FunctionGroup(groupId9a);
                                         fgFootSw.AddFunction(
                                             "Logitonix.EncoderTile.TestPushSwitchFunction.FootSwitchA",
-                                            AssignerRegularity.ControlRoom,
+                                            AssignerRegularity.PerTileStripRegularity,
                                             cr1Regular);
                                         fgFootSw.AddFunction(
                                             "Logitonix.EncoderTile.TestPushSwitchFunction.FootSwitchB",
-                                            AssignerRegularity.ControlRoom,
+                                            AssignerRegularity.PerTileStripRegularity,
                                             cr1Regular);
                                         fgLayerOptionTile.AddFunctionGroup(fgFootSw);
                                     }
@@ -442,33 +442,33 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                 var fgHuiVpotMode = new FunctionGroup(groupId3a);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.VPot",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.SoftKey1",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.SoftKey2",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.SoftKey3",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.SoftKey4",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.SoftKey5",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgHuiVpotMode.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Pan",
-                                                    AssignerRegularity.ControlRoom, cr1Regular);
+                                                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                 fgHuiVpotMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.Fine",
-                                                    AssignerRegularity.ControlRoom,
+                                                    AssignerRegularity.PerTileStripRegularity,
                                                     cr1Regular);
                                                 fgLayerOptionTile.AddFunctionGroup(fgHuiVpotMode);
                                             }
@@ -481,13 +481,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                 var fgSelectionMode = new FunctionGroup(groupId3d);
                                                 fgSelectionMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.NormClear",
-                                                    AssignerRegularity.ControlRoom, cr1Regular);
+                                                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                 fgSelectionMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.RecAll",
-                                                    AssignerRegularity.ControlRoom, cr1Regular);
+                                                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                 fgSelectionMode.AddFunction(
                                                     "Logitonix.RightTile.TestPushSwitchFunction.AutoZero",
-                                                    AssignerRegularity.ControlRoom, cr1Regular);
+                                                    AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                 fgLayerOptionTile.AddFunctionGroup(fgSelectionMode);
                                             }
 
@@ -511,30 +511,30 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                     fgNav.AddFunctionGroup(fgNavEnc);
 
                                                     fgNavEnc.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Encoder",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNavEnc.AddFunction(
                                                         "Logitonix.RightTile.TestPushSwitchFunction.Encoder.Touch",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     // Encoder.Switch is added twice in a row directly to
                                                     // fgNav, so it occupies two consecutive entries.
                                                     fgNav.AddFunction(
                                                         "Logitonix.RightTile.TestPushSwitchFunction.Encoder.Switch",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNav.AddFunction(
                                                         "Logitonix.RightTile.TestPushSwitchFunction.Encoder.Switch",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNav.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Nav",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNav.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Nudge",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNav.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Focus",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNav.AddFunction(
                                                         "Logitonix.RightTile.TestPushSwitchFunction.BankLeft",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
                                                     fgNav.AddFunction(
                                                         "Logitonix.RightTile.TestPushSwitchFunction.BankRight",
-                                                        AssignerRegularity.ControlRoom, cr1Regular);
+                                                        AssignerRegularity.PerTileStripRegularity, cr1Regular);
 
                                                     {
                                                         var groupName12c = $"NavigationCursorTestFunctions";
@@ -544,7 +544,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                         var fgNavCursor = new FunctionGroup(groupId12c);
                                                         fgNav.AddFunctionGroup(fgNavCursor);
                                                         fgNavCursor.AddFunction("Logitonix.RightTile.TestPushSwitchFunction.Ok",
-                                                            AssignerRegularity.ControlRoom, cr1Regular);
+                                                            AssignerRegularity.PerTileStripRegularity, cr1Regular);
 
                                                         {
                                                             var groupName12 = $"NavigationCursorArrowTestFunctions";
@@ -556,19 +556,19 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                             // Right.
                                                             fgNavCursorArrows.AddFunction(
                                                                 "Logitonix.RightTile.TestPushSwitchFunction.Up",
-                                                                AssignerRegularity.ControlRoom,
+                                                                AssignerRegularity.PerTileStripRegularity,
                                                                 cr1Regular);
                                                             fgNavCursorArrows.AddFunction(
                                                                 "Logitonix.RightTile.TestPushSwitchFunction.Down",
-                                                                AssignerRegularity.ControlRoom,
+                                                                AssignerRegularity.PerTileStripRegularity,
                                                                 cr1Regular);
                                                             fgNavCursorArrows.AddFunction(
                                                                 "Logitonix.RightTile.TestPushSwitchFunction.Left",
-                                                                AssignerRegularity.ControlRoom,
+                                                                AssignerRegularity.PerTileStripRegularity,
                                                                 cr1Regular);
                                                             fgNavCursorArrows.AddFunction(
                                                                 "Logitonix.RightTile.TestPushSwitchFunction.Right",
-                                                                AssignerRegularity.ControlRoom,
+                                                                AssignerRegularity.PerTileStripRegularity,
                                                                 cr1Regular);
 
                                                             // Appends a blank group as the last child of the

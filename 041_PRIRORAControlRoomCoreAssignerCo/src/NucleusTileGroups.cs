@@ -20,7 +20,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// encoder tile, and port groups per pairing of encoder tile and workstation port. The last
         /// two decide how many copies of each group exist.
         /// </summary>
-        private const AssignerRegularity LayerRegularity = AssignerRegularity.PerTileJoystickUf;
+        private const AssignerRegularity LayerRegularity = AssignerRegularity.PerUf8Layer;
         private const AssignerRegularity TileRegularity = AssignerRegularity.PerEncoderTile;
         /// <summary>
         /// Port groups are indexed by the MIDI port number derived from the tile and the layer, not

@@ -210,7 +210,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     0,
                     0,
                     new string[] { "FSel", "Banking follows sel", "Fader banking follows UC1/Plug-in Mixer selection" },
-                    true);
+                    true,
+                    FileStorageFileId.LayoutsAndTilesConfigFile,
+                    FileStorageCategory.ConfigFile);
             }
 
             // can't call MakePendingAssignments from a constructor of a derived class so check type
@@ -422,10 +424,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             m_reapplyCurrentOffsetTimer = new Timer(ReapplyCurrentOffsetTimerCallback);
 
-            this.m_scrollLeftFunction = new LedEventTriggerSwitchAssignerFunction("ScrollLeft." + pluginType, AssignerRegularity.One_to_one, 0, 0, new List<string>() { "<", "Scroll Left" }, this.HandleScrollLeftPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
-            this.m_scrollRightFunction = new LedEventTriggerSwitchAssignerFunction("ScrollRight." + pluginType, AssignerRegularity.One_to_one, 0, 0, new List<string>() { ">", "Scroll Right" }, this.HandleScrollRightPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
-            this.m_bankLeftFunction = new LedEventTriggerSwitchAssignerFunction("BankLeft." + pluginType, AssignerRegularity.One_to_one, 0, 0, new List<string>() { "<<", "Bank Left" }, this.HandleBankLeftPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
-            this.m_bankRightFunction = new LedEventTriggerSwitchAssignerFunction("BankRight." + pluginType, AssignerRegularity.One_to_one, 0, 0, new List<string>() { ">>", "Bank Right" }, this.HandleBankRightPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
+            this.m_scrollLeftFunction = new LedEventTriggerSwitchAssignerFunction("ScrollLeft." + pluginType, AssignerRegularity.One_to_one, 0, 0, new[] { "<", "Scroll Left" }, this.HandleScrollLeftPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
+            this.m_scrollRightFunction = new LedEventTriggerSwitchAssignerFunction("ScrollRight." + pluginType, AssignerRegularity.One_to_one, 0, 0, new[] { ">", "Scroll Right" }, this.HandleScrollRightPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
+            this.m_bankLeftFunction = new LedEventTriggerSwitchAssignerFunction("BankLeft." + pluginType, AssignerRegularity.One_to_one, 0, 0, new[] { "<<", "Bank Left" }, this.HandleBankLeftPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
+            this.m_bankRightFunction = new LedEventTriggerSwitchAssignerFunction("BankRight." + pluginType, AssignerRegularity.One_to_one, 0, 0, new[] { ">>", "Bank Right" }, this.HandleBankRightPress, LedStatus.NoFlash, LedStatus.On, LedColourType.Red);
 
             this.m_visiblePluginStripsStartIndex = new ReadonlyIntAssignerFunction("VisiblePluginStripsStartIndex", AssignerRegularity.One_to_one, 0, 0);
             this.m_visiblePluginStripsCount = new ReadonlyIntAssignerFunction("VisiblePluginStripsCount", AssignerRegularity.One_to_one, 0, 0);

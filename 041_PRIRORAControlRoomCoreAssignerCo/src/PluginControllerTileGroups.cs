@@ -950,7 +950,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             BuildStraightThroughPresetBrowserHelpers();
             this.BuildStraightThroughMeterCalibrationHelpers();
 
-            GenericFunction fineAdjust = new SwitchBoolGenericFunction( "EncoderFineAdjust", TileRegularity, TileRegular, 0, new[] { "Fine" }, false, GenericFunctionStorageClass.Volatile, GenericFunctionGroupingClass.System );
+            GenericFunction fineAdjust = new SwitchBoolGenericFunction( "EncoderFineAdjust", TileRegularity, TileRegular, 0, new[] { "Fine" }, false, GenericFunctionStorageClass.Volatile, GenericFunctionGroupingClass.NoGrouping );
             // Turns the latched "EncoderFineAdjust" switch into a momentary one under a second id.
             // Both ids are used in the System group.
             new LatchToMomentarySwitch( fineAdjust.GenericAssignerFunction.Id, "Momentary.EncoderFineAdjust", true );

@@ -113,7 +113,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 AssignerRegularity.Midi,
                 port,
                 0,
-                new List<string> { "PrCh", $"PATCH {functionNumber}" },
+                new[] { "PrCh", $"PATCH {functionNumber}" },
                 programChangeConfigIntGenericFunction.SendConfiguredProgramChange,
                 LedStatus.Off,
                 LedStatus.Overprint

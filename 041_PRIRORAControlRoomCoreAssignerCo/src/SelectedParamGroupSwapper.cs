@@ -158,7 +158,7 @@ class SelectedParamGroupSwapCreator
     public void RegisterFunctionsToSwap(string pageName, AssignerRegularity pluginRegularity, string pluginEncoderFunctionName,
                                         string pluginSwitchFunctionName, params string[] swapTriggerPluginAssignerFunctionNames)
     {
-        PriroraAssert.Assert(pluginRegularity.GetHostedPluginTypeFromPluginRegularity() == m_pluginType);
+        PriroraAssert.Assert(HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(pluginRegularity) == m_pluginType);
 
         // The substitution happens before BuildFunctionGroups, so both the group and the fallback
         // trigger use the "Reset." name.

@@ -49,7 +49,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         new ReadonlyStringAssignerFunction( "Lcd4kEName",              AssignerRegularity.LegacySingular, 0, 0, "4K E", new[] { "4K E" } );
         new ReadonlyStringAssignerFunction( "LcdUnknownChanStripName", AssignerRegularity.LegacySingular, 0, 0, "????", new[] { "????" } );
 
-        new ToggleSwitchFunction("SelectChanStripInputMeter", AssignerRegularity.LegacySingular, 0, 0, new[] { "SelI", "Select Chan Strip Input Meter" }, true, default(LedColourType));
+        new ToggleSwitchFunction("SelectChanStripInputMeter", AssignerRegularity.LegacySingular, 0, 0, new[] { "SelI", "Select Chan Strip Input Meter" }, true);
 
         // The LED state picks the forwarding target: On gives index 1 (JogWheel), anything else 0
         // (NavModeEncoder).
@@ -80,7 +80,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
       if (shouldBuild)
       {
-        HostedPluginType hostedPluginType = pluginRegularity.GetHostedPluginTypeFromPluginRegularity();
+        HostedPluginType hostedPluginType = HostedPluginTypeEx.GetHostedPluginTypeFromPluginRegularity(pluginRegularity);
         switch(hostedPluginType)
         {
         case HostedPluginType.ChannelStrip:

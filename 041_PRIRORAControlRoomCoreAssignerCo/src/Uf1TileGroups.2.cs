@@ -22,7 +22,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             if (layerOption == LayerOption.Hui)
             {
                 faderStripsGroup = new FunctionGroup("Uf1Tile.Functions.FaderStripArea.Hui",
-                    AssignerRegularity.Layer, regularity: layerRegular);
+                    AssignerRegularity.Layer, regular: layerRegular);
 
                 faderStripsGroup.AddBlankFunctionGroup("HuiTrackOrPlugin");
 
@@ -145,7 +145,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             else
             {
                 faderStripsGroup = new FunctionGroup($"Uf1Tile.Functions.FaderStripArea.Mcu.{layerOption}",
-                    AssignerRegularity.Layer, regularity: layerRegular);
+                    AssignerRegularity.Layer, regular: layerRegular);
 
                 // The blank McuTrackOrMaster group is added before the show-master entry, which
                 // sets its position in the strip-area group.

@@ -395,32 +395,28 @@ public partial class Uf1TileGroups : GroupBuilder
 				"HuiNormalMode",
 				new[] { "DAW", "GENERAL DAW" },
 				Functions.HuiLayerVPotAssignMode.Normal,
-				allowNull: true,
-				ledColour: LedColourType.BrightBlue);
+				switchFunctionBaseColour: LedColourType.BrightBlue);
 
 			new EnumToSwitch<Functions.HuiLayerVPotAssignMode>(
 				layerSelectVPotMode,
 				"HuiFadersOnVPotsMode",
 				new[] { "VPOT", "DAW FADERS" },
 				Functions.HuiLayerVPotAssignMode.FadersOnVPots,
-				allowNull: true,
-				ledColour: LedColourType.BrightGreen);
+				switchFunctionBaseColour: LedColourType.BrightGreen);
 
 			new EnumToSwitch<Functions.HuiLayerVPotAssignMode>(
 				layerSelectVPotMode,
 				"HuiPluginMode",
 				new[] { "PLUG", "PLUG-IN CONTROL" },
 				Functions.HuiLayerVPotAssignMode.HuiPlugin,
-				allowNull: true,
-				ledColour: LedColourType.BrightPurple);
+				switchFunctionBaseColour: LedColourType.BrightPurple);
 
 			new EnumToSwitch<Functions.HuiLayerVPotAssignMode>(
 				layerSelectVPotMode,
 				"HuiMeterPluginMode",
 				new[] { "MePl", "METER PLUGIN" },
 				Functions.HuiLayerVPotAssignMode.MeterPlugin,
-				allowNull: true,
-				ledColour: LedColourType.BrightRed);
+				switchFunctionBaseColour: LedColourType.BrightRed);
 
 			// The cycle chooser passes a null list, so it steps through the enum values, and the
 			// dictionary supplies one LED colour per mode. A new HUI mode needs an entry here as
@@ -456,24 +452,21 @@ public partial class Uf1TileGroups : GroupBuilder
 				"McuNormalMode",
 				new[] { "DAW", "GENERAL DAW" },
 				Functions.McuLayerVPotAssignMode.Normal,
-				allowNull: true,
-				ledColour: LedColourType.BrightBlue);
+				switchFunctionBaseColour: LedColourType.BrightBlue);
 
 			new EnumToSwitch<Functions.McuLayerVPotAssignMode>(
 				layerSelectMcuVPotMode,
 				"McuFadersOnVPotsMode",
 				new[] { "VPOT", "DAW FADERS" },
 				Functions.McuLayerVPotAssignMode.FadersOnVPots,
-				allowNull: true,
-				ledColour: LedColourType.BrightGreen);
+				switchFunctionBaseColour: LedColourType.BrightGreen);
 
 			new EnumToSwitch<Functions.McuLayerVPotAssignMode>(
 				layerSelectMcuVPotMode,
 				"McuMeterPluginMode",
 				new[] { "MePl", "METER PLUGIN" },
 				Functions.McuLayerVPotAssignMode.MeterPlugin,
-				allowNull: true,
-				ledColour: LedColourType.BrightRed);
+				switchFunctionBaseColour: LedColourType.BrightRed);
 
 			// The MCU set has no plugin mode, so its colour map leaves HuiPlugin out. Keep this
 			// map in line with McuLayerVPotAssignMode.
@@ -520,7 +513,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				new[] { "LMPM", "DAW Layer Meter Plugin Mode" },
 				new[] { new FunctionId("McuAndMcuMeterPluginModeActive", AssignerRegularity.P7, chanLayer, 0),
 						new FunctionId("HuiAndHuiMeterPluginModeActive", AssignerRegularity.P7, chanLayer, 0)},
-				inputBehaviour: OrSwitchFunction.SwitchInputBehaviour.Toggle);
+				inputBehaviour: OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction);
 
 			new LightWhilstPressedSwitchAssignerFunction(
 				"ShowVPotModeConfigPage", AssignerRegularity.P7, chanLayer, 0, new[] { "VPOT", "V-Pot Mode Config" },

@@ -109,7 +109,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new SwitchBoolGenericFunction(
                             "EncoderFineAdjust", AssignerRegularity.T_103_TileRegular, tileRegular, 0,
                             new[] { "FINE" }, false,
-                            GenericFunctionStorageClass.Tile, GenericFunctionGroupingClass.Tile)
+                            GenericFunctionStorageClass.NoStorage, GenericFunctionGroupingClass.NoGrouping)
                         .GenericAssignerFunction;
                 // Wraps the latched fine-adjust switch so a control bound to the momentary id
                 // drives the same function only while held.

@@ -41,9 +41,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // needs the matching change in the others.
                 layerSwitchFunDetails.Add(
                     new RadioGroupSelectionFunctions.FunctionDetails(
-                        FunctionText: $"Uf1SelectLayer{layerFunText}",
-                        DisplayText: new[] { layerFunText, "LAYER " + layerFunText },
-                        FunctionGroupIds: new[]
+                        name: $"Uf1SelectLayer{layerFunText}",
+                        legends: new[] { layerFunText, "LAYER " + layerFunText },
+                        newContainedGroupNames: new[]
                         {
                             $"Uf1Tile.Functions.Layer{layerFunText}",
                             $"Uf1Tile.LargeScreen.Functions.Layer{layerFunText}",
@@ -173,7 +173,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 },
                 GetFunctionGroupSpecifiers(
                     AssignerRegularity.Plugin,
-                    onePort: 0).ToArray(),
+                    minIndex: 0).ToArray(),
                 layerSwitchFunDetails.ToArray());
 
             // Each layer gets two option swappers: one for the main function area and one for the
@@ -214,7 +214,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     "LayerOptionSwap",
                     GetFunctionGroupSpecifiers(
                         AssignerRegularity.Plugin,
-                        onePort: 0).ToArray(), functionDetails.ToArray());
+                        minIndex: 0).ToArray(), functionDetails.ToArray());
                 // Cleared so the large screen swapper gets only large screen entries. Without
                 // this, the main area entries would be added to it too.
                 functionDetails.Clear();
@@ -249,7 +249,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     "LayerOptionSwap",
                     GetFunctionGroupSpecifiers(
                         AssignerRegularity.Plugin,
-                        onePort: 0).ToArray(), functionDetails.ToArray());
+                        minIndex: 0).ToArray(), functionDetails.ToArray());
             }
 
             // The top keys and paging keys switch to plugin groups while HuiPluginMode for this
@@ -275,8 +275,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new LedDrivenGroupSwapper(
                         "HuiSoftKeysOrPlugin",
                         "Uf1Tile.Functions.LargeScreen.TopKeys" + layerOptionText,
-                        controlUsedTemplateDefinitionGroupId: "HuiSoftKeysOrPlugin",
-                        parent: new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
+                        swapPoint: "HuiSoftKeysOrPlugin",
+                        parentGroupSpecifiers: new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                         buildLedGroupDetails);
 
                 // Reassigned, not appended, so the paging swapper gets only the two paging
@@ -434,7 +434,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             layer),
                         ".HuiLayerFaderStripControl",
                         "Uf1Tile.Functions.FaderStripArea.Hui",
-                        controlUsedTemplateDefinitionGroupId: "HuiTrackOrPlugin",
+                        swapPoint: "HuiTrackOrPlugin",
                         new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugins, layer) },
                         buildLedGroupDetails);
             }
@@ -478,7 +478,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             layer),
                         ".HuiLayerLargeScreenEncoders",
                         "Uf1Tile.Functions.LargeScreen.Encoders" + UfUtils.LayerLayerOptionString(layer, LayerOption.Nuendo),
-                        controlUsedTemplateDefinitionGroupId: "ModeSwapPoint",
+                        swapPoint: "ModeSwapPoint",
                         new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                         buildLedGroupDetails);
 
@@ -514,7 +514,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                     layer),
                                 ".Mcu" + UfUtils.LayerOptionString(layerOption) + ".LargeScreen.Encoders",
                                 "Uf1Tile.Functions.LargeScreen.Encoders" + UfUtils.LayerLayerOptionString(layer, layerOption),
-                                controlUsedTemplateDefinitionGroupId: "ModeSwapPoint",
+                                swapPoint: "ModeSwapPoint",
                                 new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                                 buildLedMcuGroupDetails);
                     }
@@ -649,7 +649,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                               "HuiNavHuiMode",
                               new []{"HUI","HUI MODE"},
                               $"Uf1NavCursorArrowFunctions.Normal{UfUtils.LayerOptionString(LayerOption.Nuendo)}.HuiMode",
-                              secondState:true),
+                              selectOnSwitchOff: true),
                           new RadioGroupSelectionFunctions.FunctionDetails(
                               "HuiNavPriroraMode",
                               new []{"PRIRORA","PRIRORA MODE"},
@@ -707,7 +707,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             var sectionMutesSwapper = new LedDrivenGroupSwapper(
                                 "McuFaderStripSelFunctions." + layerOption,
                                 "Uf1Tile.Functions.FaderStripArea.Mcu." + layerOption,
-                                controlUsedTemplateDefinitionGroupId: "McuTrackOrMaster",
+                                swapPoint: "McuTrackOrMaster",
                                 new[]
                                 {
                                     new FunctionGroupSpecifier(
@@ -752,11 +752,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                             // unique across all layers and options.
                                             selectWithSoftKeySwitchFunDetails.Add(
                                                 new RadioGroupSelectionFunctions.FunctionDetails(
-                                                    FunctionText:
+                                                    name:
                                                     "SelectUf1SoftKey.Bank" + i +
                                                     UfUtils.LayerLayerOptionString(layer, layerOption),
-                                                    DisplayText: new[] { "Uf1S" },
-                                                    FunctionGroupId:
+                                                    legends: new[] { "Uf1S" },
+                                                    newContainedGroupName:
                                                     "Uf1Tile.Functions.CentralArea.Bank" + i +
                                                     UfUtils.LayerLayerOptionString(layer, layerOption)));
 
@@ -1048,7 +1048,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                 layerOptionText + ".ChannelEncoderMode",
                                                 "Uf1Tile.Functions.CentralArea.ChannelEncoderAssign" +
                                                 UfUtils.LayerLayerOptionString(layer, layerOption),
-                                                controlUsedTemplateDefinitionGroupId: "ChannelEncoderAssignMode",
+                                                swapPoint: "ChannelEncoderAssignMode",
                                                 new[]
                                                 {
                                                     new FunctionGroupSpecifier(
@@ -1094,7 +1094,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                 "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
                                                 UfUtils.LayerLayerOptionString(layer, layerOption) +
                                                 ".SubGroup.NormalMode",
-                                                controlUsedTemplateDefinitionGroupId: "ChannelEncoderTypeSwap",
+                                                swapPoint: "ChannelEncoderTypeSwap",
                                                 new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                                                 buildLedGroupDetails);
 
@@ -1144,7 +1144,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                 "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
                                                 UfUtils.LayerLayerOptionString(layer, layerOption) +
                                                 ".SubGroup.FaderMode",
-                                                controlUsedTemplateDefinitionGroupId: "ChannelEncoderTypeSwap",
+                                                swapPoint: "ChannelEncoderTypeSwap",
                                                 new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                                                 buildLedGroupDetails);
 
@@ -1197,7 +1197,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                     "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
                                                     adi +
                                                     ".SubGroup",
-                                                    controlUsedTemplateDefinitionGroupId: "NormFaderPluginSwap",
+                                                    swapPoint: "NormFaderPluginSwap",
                                                     new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                                                     buildMidGroupDetailsModeArray);
                                         }
@@ -1245,7 +1245,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                     layerAssignmentModeName + adi,
                                                     "Uf1Tile.Functions.LargeScreen.MidZoneStrings" + adi +
                                                     ".SubGroup",
-                                                    controlUsedTemplateDefinitionGroupId: "NormFaderPluginSwap",
+                                                    swapPoint: "NormFaderPluginSwap",
                                                     new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
                                                     buildMidGroupDetailsModeArray);
                                         }

@@ -89,8 +89,6 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         layerToVirtualMidiPort,
                         0,
                         AssignerFunctionLocation.AssignerFunction);
-                    // Both debounce settings hold the off signal until the last on-switch press,
-                    // so releasing the on input does not fall back to CsMute straight away.
                     var twoToOneSwitch = new TwoToOneSwitch(
                         baseOnFunctionId,
                         baseOffFunctionId,
@@ -100,10 +98,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             layerToVirtualMidiPort,
                             0),
                         baseOffFunctionId,
-                        null,
-                        TwoToOneSwitchBase.FunctionType.OffSignalDebouncedTilLastOnSwitchPress,
-                        null,
-                        TwoToOneSwitchBase.FunctionType.OffSignalDebouncedTilLastOnSwitchPress);
+                        null);
                     // Combines the recoloured soft key with ActiveHuiPluginMode. The trailing
                     // flags are true for the first input and false for the second, so the two
                     // inputs are not treated the same way.
@@ -438,13 +433,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             foreach (var daw in AssignerRegularityHelper.AllRegulars(
                 AssignerRegularity.DawTypeRegular))
             {
-                // DefaultVSelect is declared for each DAW, but its storage class is global to all
-                // DAWs, so every DAW shares the same stored value.
+                // DefaultVSelect is declared for each DAW and kept in the console settings.
                 var defaultVselectOVerride = new SwitchBoolGenericFunction(
-                    id: new FunctionId("DefaultVSelect", AssignerRegularity.DawTypeRegular, daw, 0),
-                    bitmapIndexStrings: new string[] { "DFVS", "SEND DFLT", "SEND DEFAULT" },
-                    useOnValue: BoolValueEventArgs.True,
-                    storageClass: GenericFunctionStorageClass.GlobalToAllDawsStorage);
+                    functionId: new FunctionId("DefaultVSelect", AssignerRegularity.DawTypeRegular, daw, 0),
+                    legends: new string[] { "DFVS", "SEND DFLT", "SEND DEFAULT" },
+                    initValue: BoolValueEventArgs.True,
+                    storageClass: GenericFunctionStorageClass.ConsoleStorage);
                 // The plugin selection forwarders live only on the first virtual MIDI port of each
                 // DAW.
                 var firstVirtualMidiPort = GetFirstVirtualMidiPortForDaw(daw);
@@ -707,7 +701,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         0),
                     dawIsCubaseFunctionId,
                     new string[] { "CAON", "Cubase Active On Daw" },
-                    new DawType[] { DawType.Cubase },
+                    new System.Collections.Generic.List<DawType> { DawType.Cubase },
                     null,
                     null,
                     null,
@@ -735,14 +729,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "CubaseMcuUpperLcdText",
                         new string[] { "CLbl", "CubaseUpperLabel" },
                         8,
-                        dawIsCubaseFunctionId: dawIsCubaseFunctionId);
+                        enableFunctionId: dawIsCubaseFunctionId);
                     var lowerRawFunc = new CubaseLabelSquisher(
                         layerToVirtualMidiPort,
                         "PathLabel",
                         "CubaseMcuLowerLcdText",
                         new string[] { "CLbl", "CubaseLowerLabel" },
                         13,
-                        dawIsCubaseFunctionId: dawIsCubaseFunctionId);
+                        enableFunctionId: dawIsCubaseFunctionId);
                     // The page-removed variants also take the shared page number. They pass 1 for
                     // the upper display and 0 for the lower.
                     var upperDropPageFunc = new CubaseLabelSquisher(
@@ -754,7 +748,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         dawCubasePageNumberFunc,
                         1,
                         dawCubasePageNumberFuncSet,
-                        dawIsCubaseFunctionId: dawIsCubaseFunctionId);
+                        enableFunctionId: dawIsCubaseFunctionId);
                     var lowerDropPageFunc = new CubaseLabelSquisher(
                         layerToVirtualMidiPort,
                         "PathLabel",
@@ -764,7 +758,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         dawCubasePageNumberFunc,
                         0,
                         dawCubasePageNumberFuncSet,
-                        dawIsCubaseFunctionId: dawIsCubaseFunctionId);
+                        enableFunctionId: dawIsCubaseFunctionId);
 
                     // Each squisher is paired with its opposite display in both directions, raw
                     // with raw and page-removed with page-removed.
@@ -785,8 +779,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 AssignerRegularity.DawChannelRegular,
                                 i,
                                 0,
-                                location: AssignerFunctionLocation.AssignerFunction),
-                            debug: true);
+                                location: AssignerFunctionLocation.AssignerFunction));
                         new StraightThroughFunction(
                             "McuLowerLcdText",
                             new NetworkFunctionId(
@@ -794,8 +787,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 AssignerRegularity.DawChannelRegular,
                                 i,
                                 0,
-                                location: AssignerFunctionLocation.AssignerFunction),
-                            debug: true);
+                                location: AssignerFunctionLocation.AssignerFunction));
                     }
                 }
             }

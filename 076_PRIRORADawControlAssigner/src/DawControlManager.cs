@@ -34,6 +34,7 @@ namespace PRIRORA.DawControlAssigner
         private class DawPort
         {
             public CallbackDawActionHandler ActionHandler;
+            public CallbackMidiCcActionHandler MidiCcActionHandler = new CallbackMidiCcActionHandler();
             public IDawControlInterface DawControlInterface;
             public DawType DawType = DawType.Generic;
             public bool UseHandshaking = true;
@@ -125,7 +126,9 @@ namespace PRIRORA.DawControlAssigner
                 IDawControlInterface dawControlInterface = CreateDawControlInterface(portNum, dawType, useHandshaking);
                 if (dawControlInterface == null)
                 {
+                    // With no DAW protocol the port carries plain MIDI: its MIDI CC handler.
                     TryResetPort(portNum, PortMode);
+                    TryConfigurePort(portNum, PortMode, port.MidiCcActionHandler);
                     return;
                 }
 
@@ -158,6 +161,117 @@ namespace PRIRORA.DawControlAssigner
                 {
                     port.DawControlInterface.DawControlProtocolConnectionManager.ShouldProcessHandshakeMessages = useHandshaking;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The port's plain MIDI handler: MIDI CC functions of the port register for the
+        /// controllers they follow here. Null for a port number with no port.
+        /// </summary>
+        public CallbackMidiCcActionHandler GetCallbackMidiCcActionHandler(int portNum)
+        {
+            lock (m_portsLock)
+            {
+                return m_ports.TryGetValue(portNum, out DawPort port) ? port.MidiCcActionHandler : null;
+            }
+        }
+
+        /// <summary>
+        /// Sends a MIDI CC (channel 0-15) on a port that carries plain MIDI.
+        /// </summary>
+        public void SendMessage(int portNum, int midiChannel, int controller, int value)
+        {
+            GetCallbackMidiCcActionHandler(portNum)?.Send(new ControlChangeMessage(midiChannel, controller, value));
+        }
+
+        /// <summary>
+        /// Sends a program change (channel 0-15) on a port that carries plain MIDI: the bank as
+        /// bank select MSB (CC 0), the sub-bank as bank select LSB (CC 32), then the program.
+        /// </summary>
+        public void SendProgramChangeMessage(int portNum, int midiChannel, int bank, int subBank, int programChange)
+        {
+            GetCallbackMidiCcActionHandler(portNum)?.Send(
+                new ControlChangeMessage(midiChannel, 0, bank),
+                new ControlChangeMessage(midiChannel, 32, subBank),
+                new ProgramChangeMessage(midiChannel, programChange));
+        }
+
+        /// <summary>
+        /// Plain MIDI on a port that runs no DAW protocol. Controller values arriving from the DAW
+        /// go to the callbacks registered for their channel (1-16) and controller number.
+        /// </summary>
+        public sealed class CallbackMidiCcActionHandler : IMidiInterface
+        {
+            private readonly object m_callbacksLock = new object();
+            private readonly Dictionary<(int channel, int controller), List<Action<int>>> m_callbacks = new Dictionary<(int channel, int controller), List<Action<int>>>();
+
+            public MidiHandler MidiHandler { get; set; }
+
+            public void RegisterCallback(int midiChannel, int controller, Action<int> valueCallback)
+            {
+                lock (m_callbacksLock)
+                {
+                    if (!m_callbacks.TryGetValue((midiChannel, controller), out List<Action<int>> callbacks))
+                    {
+                        callbacks = new List<Action<int>>();
+                        m_callbacks.Add((midiChannel, controller), callbacks);
+                    }
+                    callbacks.Add(valueCallback);
+                }
+            }
+
+            public void ReceiveController(int channel, int controller, int value)
+            {
+                Action<int>[] callbacks;
+                lock (m_callbacksLock)
+                {
+                    if (!m_callbacks.TryGetValue((channel + 1, controller), out List<Action<int>> registered))
+                    {
+                        return;
+                    }
+                    callbacks = registered.ToArray();
+                }
+                foreach (Action<int> callback in callbacks)
+                {
+                    callback(value);
+                }
+            }
+
+            internal void Send(params MidiMessage[] messages)
+            {
+                MidiHandler midiHandler = MidiHandler;
+                if (midiHandler == null)
+                {
+                    s_trace.TraceEvent(TraceEventType.Verbose, 0, "CallbackMidiCcActionHandler: the port carries no plain MIDI, nothing sent.");
+                    return;
+                }
+                midiHandler.SendMidiSequence(new MidiSequence(messages));
+            }
+
+            public void ReceiveNoteOn(int channel, int note, int velocity) { }
+            public void ReceiveNoteOff(int channel, int note, int velocity) { }
+            public void ReceiveAfterTouch(int channel, int note, int pressure) { }
+            public void ReceivePitchWheel(int channel, int controller, int value) { }
+            public void ReceiveChannelPressure(int channel, int value) { }
+            public void ReceiveQuarterFrame(byte[] data) { }
+            public void ReceiveRealtimeSystemExclusive(byte[] data) { }
+            public void ReceiveDawSystemExclusive(byte[] data) { }
+        }
+
+        private sealed class ProgramChangeMessage : MidiMessage
+        {
+            private readonly int m_channel;
+            private readonly int m_program;
+
+            public ProgramChangeMessage(int channel, int program)
+            {
+                m_channel = channel & 0x0F;
+                m_program = program & 0x7F;
+            }
+
+            public override byte[] ToBinary()
+            {
+                return new[] { (byte)(ProgramChangeStatus | m_channel), (byte)m_program };
             }
         }
 

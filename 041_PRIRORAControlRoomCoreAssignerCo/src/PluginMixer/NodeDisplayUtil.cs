@@ -254,7 +254,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             if (inputStr.Length <= maxLen)
                 return inputStr;
 
-            var otherStr = UtilsLib.StringHelperFunctions.Compact(inputStr, UtilsLib.CompactMode.MiddleEllipses, maxLen);
+            var otherStr = UtilsLib.StringHelperFunctions.Compact(inputStr, maxLen);
             // If compaction still overshoots, the result is cut to maxLen - 1 characters.
             return otherStr.Length > maxLen ? otherStr.Substring(0, maxLen - 1) : otherStr;
         }

@@ -369,7 +369,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
                     curSelectedTrackName = $"{(m_showTrackNumberWithTrackName && trackNumber.HasValue ? $"{trackNumber.Value} " : "")}{m_currentlyValidPluginInstances[m_currentListIndex.Value].TrackName}";
                 }
 
-                m_curSelectedPluginTrackNameFunction.SendValue(new TextValueEventArgs(curSelectedTrackName));
+                m_curSelectedPluginTrackNameFunction.SendValue(curSelectedTrackName);
             }
         }
 

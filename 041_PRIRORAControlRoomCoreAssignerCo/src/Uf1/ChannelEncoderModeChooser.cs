@@ -59,7 +59,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                     {
                         // switched off so set new cem mode
                         if (m_selectedModeListIndexFunc.LastDisplayedValue is EnumValueEventArgs<ChannelEncoderMode> channelEncoderModeValue)
-                            m_currentActiveModeFunc.SetValue(EnumValueEventArgs<ChannelEncoderMode>.GetEnumValueEventArgs(channelEncoderModeValue));
+                            m_currentActiveModeFunc.SetValue(EnumValueEventArgs<ChannelEncoderMode>.GetEnumValueEventArgs(channelEncoderModeValue.EnumValue));
                     }
                 }
             }

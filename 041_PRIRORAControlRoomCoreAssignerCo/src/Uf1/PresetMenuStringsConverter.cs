@@ -30,7 +30,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             {
                 m_menuEntryFunctions.Add(new ReadonlyStringAssignerFunction(
                                             string.Format("PresetMenuEntry{0}", i),
-                                            regularity, regular, 0, TextValueEventArgs.EmptyString));
+                                            regularity, regular, 0, string.Empty));
             }
         }
 

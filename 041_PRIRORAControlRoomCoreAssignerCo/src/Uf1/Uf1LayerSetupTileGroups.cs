@@ -263,7 +263,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			new OrSwitchFunction("Uf1LayerSetupOrModeSetupActive", AssignerRegularity.Global, 0, 0,
 				new[] { "LMSU", "LAYER OR MODE SETUP" },
 				new[] {new FunctionId("Uf1LayerSelectModeActive"), new FunctionId("VPotModeSetupActive", AssignerRegularity.Tile, 1)},
-				OrSwitchFunction.SwitchInputBehaviour.ActiveIfAtLeastOneActive);
+				OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction);
 
 			// One splitter for each String regular turns a key label into a first line and a
 			// second line. The numbers 0, 9 and 13 are passed through to UfTileLegendSplitter

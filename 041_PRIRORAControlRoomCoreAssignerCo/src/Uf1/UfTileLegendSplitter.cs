@@ -43,14 +43,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             var longEnoughLegend = e.LegendNotLongerThan(m_maxTopSegmentLen + m_maxBotSegmentLen, false);
             if (string.IsNullOrWhiteSpace(longEnoughLegend))
             {
-                m_firstLineTextFunc.SendValue(TextValueEventArgs.EmptyString);
-                m_secondLineTextFunc.SendValue(TextValueEventArgs.EmptyString);
+                m_firstLineTextFunc.SendValue(string.Empty);
+                m_secondLineTextFunc.SendValue(string.Empty);
                 return;
             }
             if (longEnoughLegend.Length <= m_maxTopSegmentLen)
             {
                 m_firstLineTextFunc.SendValue(longEnoughLegend);
-                m_secondLineTextFunc.SendValue(TextValueEventArgs.EmptyString);
+                m_secondLineTextFunc.SendValue(string.Empty);
                 return;
             }
 

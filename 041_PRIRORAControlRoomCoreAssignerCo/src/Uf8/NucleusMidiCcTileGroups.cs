@@ -563,7 +563,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				var midiCcSelColour =
 					new ReadonlyRealAssignerFunction(
 						"DefaultMidiCcSelKeyColourFunction",
-						AssignerRegularity.Tile1, (int) tile);
+						AssignerRegularity.Tile1, (int) tile, 0, DisplayAs.DA_CYAN, 0d, 0d, 0d);
 				// All eight strips read one shared colour function per tile. The map has a single
 				// 0.0 point and its default is also On, so the LED is On whatever the value.
 				for (var strip = 1; strip <= 8; ++strip)

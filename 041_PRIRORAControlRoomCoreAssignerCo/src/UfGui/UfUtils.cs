@@ -11,7 +11,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
         static readonly HashSet<AssignerRegularity> s_stripHashSet = new HashSet<AssignerRegularity>
         {
             AssignerRegularity.DawChan,
-            AssignerRegularity.LayerStrip
+            AssignerRegularity.PerTileStripRegularity
         };
 
         public static string DawLayerOptionString(int daw, LayerOption layerOption)
@@ -36,7 +36,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
             return ".Layer" + layer;
         }
 
-        public static string LayerOptionString(LayerOption layerOption)
+        public static string LayerOptionString(this LayerOption layerOption)
         {
             return ".LayerOption" + layerOption;
         }
@@ -51,7 +51,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
         }
 
         /// <summary>
-        /// Only DawChan and LayerStrip count as strip regularities.
+        /// Only DawChan and the tile strip regularity count as strip regularities.
         /// </summary>
         public static bool IsStripRegularity(this AssignerRegularity regularity)
         {

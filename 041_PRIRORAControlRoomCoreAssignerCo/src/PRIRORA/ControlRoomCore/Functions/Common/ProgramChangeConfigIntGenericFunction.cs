@@ -72,8 +72,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         {
             lock (m_configurationLock)
             {
-                // The returned value is not assigned, so value is stored as passed in.
-                RangeLimitHelper.RangeLimit(value, 1, 16);
+                value = RangeLimitHelper.RangeLimit(value, 1, 16);
                 m_midiChannel = value;
             }
 
@@ -85,7 +84,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         {
             lock (m_configurationLock)
             {
-                RangeLimitHelper.RangeLimit(value, 0, 127);
+                value = RangeLimitHelper.RangeLimit(value, 0, 127);
                 m_bank = value;
             }
             
@@ -96,7 +95,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         {
             lock (m_configurationLock)
             {
-                RangeLimitHelper.RangeLimit(value, 0, 127);
+                value = RangeLimitHelper.RangeLimit(value, 0, 127);
                 m_subBank = value;
             }
             
@@ -107,7 +106,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
         {
             lock (m_configurationLock)
             {
-                RangeLimitHelper.RangeLimit(value, 0, 127);
+                value = RangeLimitHelper.RangeLimit(value, 0, 127);
                 m_programChange = value;
             }
 
