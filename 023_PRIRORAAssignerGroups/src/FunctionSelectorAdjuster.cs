@@ -101,7 +101,7 @@ namespace PRIRORA.AssignerGroups
       }
     }
 
-    public void AddEntry(string description, params NetworkFunctionId[] functions)
+    public void AddEntry(string description, params FunctionId[] functions)
     {
       PriroraAssert.Assert(functions.Length == m_numFunctions, 
         "The number of functions provided must match the number specified at construction time.");
@@ -234,7 +234,7 @@ namespace PRIRORA.AssignerGroups
     private class FunctionSelectorAdjusterInfo
     {
       public FunctionSelectorAdjusterInfo(string description,
-        params NetworkFunctionId[] functions)
+        params FunctionId[] functions)
       {
         Description = description;
         Functions = new List<FunctionId>(functions);

@@ -91,6 +91,17 @@ namespace PRIRORA.AssignerLib
             PrepareAllControls(PrepareDisplayAction.DontCallDisplay);
         }
 
+        /// <summary>
+        /// Replaces the override legends, or with null passes the source's legends through again,
+        /// and prepares the controls anew from the source's last prepare data.
+        /// </summary>
+        public void SetOverrideLegends(string[] overrideLegends)
+        {
+            m_overrideLegends = overrideLegends;
+            PrepareData = ProcessPrepareEventArgs(m_receivedPrepareData ?? s_defaultPrepareData);
+            PrepareAllControls(PrepareDisplayAction.DontCallDisplay);
+        }
+
         private void ControlPrepareChanged(object sender, PrepareEventArgs e)
         {
             m_receivedPrepareData = e;
@@ -173,7 +184,7 @@ namespace PRIRORA.AssignerLib
         private readonly EventAssignerControl m_control;
         private LedColourType? m_overrideColour;
         private PrepareEventArgs m_receivedPrepareData;
-        private readonly string[] m_overrideLegends;
+        private string[] m_overrideLegends;
         private readonly bool m_preserveBlankLegends;
     }
 }

@@ -16,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             private MeterPlugin360View? m_curMeterView = null;
             private bool m_presetsModeActive;
 
-            public MeterPluginLayoutSubModeFunction(string name, AssignerRegularity regularity, int regular, int index)
+            public MeterPluginLayoutSubModeFunction(string name, AssignerRegularity regularity, int regular, int index = 0)
                 : base(name, regularity, regular, index, default(NcGraphicsMeterPluginLayoutSubMode), new [] {"MPSM"} )
             {
                 var meterViewCtrl = new DisplayIfValidEventAssignerControl("MeterView.Ctrl", regularity, regular, index);

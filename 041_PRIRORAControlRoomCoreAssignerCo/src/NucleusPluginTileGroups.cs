@@ -174,7 +174,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // affect the same channel (default layout has one-to-one button behaviour available),
                 // so that the plugin layer can be applied without changing the lock state of the
                 // front panel button.
-                foreach (var stripRegular in ctrlGroupId.Regular.GetPerStripRegularsForNucleusXTile())
+                foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(ctrlGroupId.Regular))
                 {
                     // The per-strip group is keyed by the strip's Regular110 regular, not the
                     // tile's, so each strip can be addressed on its own.
@@ -233,7 +233,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // affect the same channel (default layout has one-to-one button behaviour available),
                 // so that the plugin layer can be applied without changing the lock state of the
                 // front panel button.
-                foreach (var stripRegular in ctrlGroupId.Regular.GetPerStripRegularsForNucleusXTile())
+                foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(ctrlGroupId.Regular))
                 {
                     var stripGroup = new FunctionGroup
                     (
@@ -316,7 +316,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             topGroup.AddControl("Logitonix.RightTile.Ok.Switch");
             topGroup.AddControl("Logitonix.DisplayTile.Display.TopMode");
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new ControlGroup
                 (
@@ -400,7 +400,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             );
             topSwitchesGroup.AddControlGroup(topSwitchesPageGroup);
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 // Each strip subgroup is named with the strip number but keyed by the tile
                 // regular. The top switch control inside it still uses the strip's Regular110
@@ -442,7 +442,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         );
                     topLcdGroup.AddControlGroup(pageTopLcdGroup);
 
-                    foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+                    foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
                     {
                         var stripGroup = new ControlGroup
                         (
@@ -469,7 +469,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             // Common controls and variants used per mixer channel
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new ControlGroup
                 (
@@ -541,13 +541,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                 // Encoder params
                 {
-                    var encoderGroup = new ControlGroup
+                    var encoderStripControlsGroup = new ControlGroup
                     (
                         "LogitonixTile.Plugin.EncoderStripControls",
                         AssignerRegularity.Regular110,
                         stripRegular
                     );
-                    encoderStripGroup.AddControlGroup(encoderGroup);
+                    encoderStripGroup.AddControlGroup(encoderStripControlsGroup);
 
                     var paramGroup = new ControlGroup
                     (
@@ -555,7 +555,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         AssignerRegularity.Regular110,
                         stripRegular
                     );
-                    encoderGroup.AddControlGroup(paramGroup);
+                    encoderStripControlsGroup.AddControlGroup(paramGroup);
 
                     paramGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Position");
                     paramGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Switch");
@@ -716,7 +716,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             unusedGroup.AddControl("Logitonix.DisplayTile.Display.DawDisconnected");
             unusedGroup.AddControl("Logitonix.DisplayTile.Display.DimWhenMidZoneHighlightOff");
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new ControlGroup
                 (
@@ -780,7 +780,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             topGroup.AddFunction("PluginMixer.Rec", AssignerRegularity.Regular5, 0, 0);
             topGroup.AddFunction("LCDTopModeTextMode", AssignerRegularity.Regular5, 0, 0);
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new FunctionGroup
                 (
@@ -951,7 +951,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // Each strip gets one function group per plugin type. Within it, the group for
                     // the plugin regularity actually loaded on the strip is chosen through the
                     // StripPluginRegularity swapper.
-                    foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+                    foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
                     {
                         var pluginRegularityFuncGroup = new FunctionGroup
                         (
@@ -1392,8 +1392,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                             mappingGroup.Id.Name + "Strip" + stripNumber + "." + pluginRegularity,
                                             AssignerRegularity.Regular110,                                            
                                             stripNumber,
-                                            pluginType: pluginRegularity,
-                                            pluginRegularityGroupSwapper: pluginRegStripFuncs
+                                            0, pluginRegularity,
+                                            groupSwapper: pluginRegStripFuncs
                                         );
 
                                         if (adaptorNamePart == ".TextAdapters")
@@ -1545,8 +1545,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 "LogitonixTile.Plugin.StripFunctions." + pluginRegularity,
                 AssignerRegularity.Regular110,
                 stripRegular,
-                pluginType: pluginRegularity,
-                pluginRegularityGroupSwapper: pluginRegularityGroupSwapper
+                0, pluginRegularity,
+                groupSwapper: pluginRegularityGroupSwapper
             );
 
             // Used as base for controls that can be mapped to parameters.
@@ -1567,8 +1567,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             "LogitonixTile.Plugin.ClearableStripFunctions." + pluginRegularity,
                             AssignerRegularity.Regular110,
                             stripRegular,
-                            pluginType: pluginRegularity,
-                            pluginRegularityGroupSwapper: null
+                            0, pluginRegularity,
+                            groupSwapper: null
                         );
 
                         if (pluginType == HostedPluginType.ChannelStrip)
@@ -1593,8 +1593,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             "LogitonixTile.Plugin.ClearModeClearableStripFunctions." + pluginRegularity,
                             AssignerRegularity.Regular110,
                             stripRegular,
-                            pluginType: pluginRegularity,
-                            pluginRegularityGroupSwapper: null
+                            0, pluginRegularity,
+                            groupSwapper: null
                         );
 
                         if (pluginType == HostedPluginType.ChannelStrip)
@@ -1690,8 +1690,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 "LogitonixTile.Plugin.Sends" + send + ".EncoderFunctions." + pluginRegularity + ".Dummy",
                                 AssignerRegularity.Regular110,
                                 stripRegular,
-                                pluginType: pluginRegularity,
-                                pluginRegularityGroupSwapper: null
+                                0, pluginRegularity,
+                                groupSwapper: null
                             );
                             encoderSendsGroup.AddFunctionGroup(sendPageGroup);
 
@@ -1740,8 +1740,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "LogitonixTile.Plugin.ParamFaderFunctions." + pluginRegularity,
                         AssignerRegularity.Regular110,
                         stripRegular,
-                        pluginType: pluginRegularity,
-                        pluginRegularityGroupSwapper: null
+                        0, pluginRegularity,
+                        groupSwapper: null
                     );
                     dummyFaderGroup.AddFunctionGroup(paramFaderStrip);
 
@@ -1769,8 +1769,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "LogitonixTile.Plugin.LCDStripFunctions." + pluginRegularity,
                         AssignerRegularity.Regular110,
                         stripRegular,
-                        pluginType: pluginRegularity,
-                        pluginRegularityGroupSwapper: null
+                        0, pluginRegularity,
+                        groupSwapper: null
                     );
                     topGroup.AddFunctionGroup(ledStrip);
 

@@ -363,7 +363,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     swapPoint: "NavCursorArrow",
                     parentGroupSpecifiers: GetFunctionGroupSpecifiers(AssignerRegularity.LayerPage, tilePorts, 0).ToArray(),
                     functionDetails: cursorModeRadioDetails.ToArray(),
-                    ledColourType: LedColourType.Red);
+                    baseColour: LedColourType.Red);
             }
 
 
@@ -409,7 +409,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionGroupSpecifier(AssignerRegularity.LayerPage, tilePortToTrack)
                         },
                         functionDetails: encoderModeRadioDetails.ToArray(),
-                        ledColourType: LedColourType.Red);
+                        baseColour: LedColourType.Red);
                 }
             }
             #endregion

@@ -325,7 +325,7 @@ class SelectedParamGroupSwapCreator
             }
 
             selectionFunctionDetailsList.Add(new RadioGroupSelectionFunctions.FunctionDetails(GetSelectionFunctionName(curSwappedPageName), 
-                legendStrings, groupsToSwapToForThisPage.ToArray(), swapRegularParametersForPageToSwapTo.ToArray(), swapLedState: false));
+                legendStrings, groupsToSwapToForThisPage.ToArray(), swapRegularParametersForPageToSwapTo.ToArray()));
         }
 
         var parentNames = new List<string>();
@@ -356,8 +356,8 @@ class SelectedParamGroupSwapCreator
                 substituteSelectionFunctions.AddRange(extraSelectionFunctionForPage);
                 substituteSelectionFunctions.Add(new NetworkFunctionId(selectionFunctionId));
 
-                var implyingFunction = new AndSwitchFunction(implyingFunctionName, selFunctionRegularity, selFunctionRegular, selFunctionIndex,
-                                                new[] { curSwappedPageName }, substituteSelectionFunctions, trueIfAnyTrue: true, singleSet: false);
+                var implyingFunction = new OrSwitchFunction(implyingFunctionName, selFunctionRegularity, selFunctionRegular, selFunctionIndex,
+                                                new[] { curSwappedPageName }, substituteSelectionFunctions, OrSwitchFunction.SwitchInputBehaviour.InputToAllFunctions);
                 makeSelectionFunctionId = implyingFunction.Id;
             }
             else

@@ -1142,8 +1142,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             new LedDrivenGroupSwapper("ChannelEncoderDawHostModeControls", "Uf1Tile.Plugin.LargeScreen.Functions", "DawHostSelectSwap",
                 new FunctionGroupSpecifier[] { new FunctionGroupSpecifier(AssignerRegularity.TileRegular_UF1, Uf1TileRegular) },
-                new LedDrivenGroupSwapper.FunctionDetails(null, "Uf1Tile.Plugin.LargeScreen.Functions.ChannelSwap", null),
-                new LedDrivenGroupSwapper.FunctionDetails(new FunctionId("DawHostModeSelectMode", AssignerRegularity.SoftRegular), "Uf1Tile.Plugin.LargeScreen.Functions.DawHostSwap"));
+                new[] {
+                    new LedDrivenGroupSwapper.FunctionDetails(null, "Uf1Tile.Plugin.LargeScreen.Functions.ChannelSwap", null),
+                    new LedDrivenGroupSwapper.FunctionDetails(new FunctionId("DawHostModeSelectMode", AssignerRegularity.SoftRegular), "Uf1Tile.Plugin.LargeScreen.Functions.DawHostSwap") });
 
             foreach (int selectedDawIdx in AssignerRegularityHelper.AllRegulars(AssignerRegularity.TileRegular_EVRATIX_VIRTUAL_MCU))
             {

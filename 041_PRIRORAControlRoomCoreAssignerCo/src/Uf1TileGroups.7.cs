@@ -358,8 +358,8 @@ public partial class Uf1TileGroups : GroupBuilder
 			new SwitchBoolGenericFunction(
 				functionId: new FunctionId("FiveToEightSwitch", AssignerRegularity.P7, chanLayer,
 					0),
-				names: new[] { "5-8", "5-8 Switch", "Five To Eight Switch" },
-				initialValue: BoolValueEventArgs.False);
+				legends: new[] { "5-8", "5-8 Switch", "Five To Eight Switch" },
+				initValue: BoolValueEventArgs.False);
 
 
 			int firstPort = GetFirstPortForLayer(chanLayer);
@@ -425,7 +425,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				layerSelectVPotMode,
 				"HuiCycleModes",
 				new[] { "MODE", "HUI LAYER MODE" },
-				(IReadOnlyList<Functions.HuiLayerVPotAssignMode>)null,
+				(List<Functions.HuiLayerVPotAssignMode>)null,
 				new Dictionary<Functions.HuiLayerVPotAssignMode, LedValueEventArgs>
 				{
 					{ Functions.HuiLayerVPotAssignMode.Normal, LedValueEventArgs.Create(LedStatus.OnDefault, LedColourType.BrightBlue) },
@@ -437,8 +437,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				null,
 				null,
 				true,
-				false,
-				null);
+				false);
 
 			// Layer MCU VPot Mode
 			var layerSelectMcuVPotMode = new FunctionId(
@@ -474,7 +473,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				layerSelectMcuVPotMode,
 				"McuCycleModes",
 				new[] { "MODE", "MCU LAYER MODE" },
-				(IReadOnlyList<Functions.McuLayerVPotAssignMode>)null,
+				(List<Functions.McuLayerVPotAssignMode>)null,
 				new Dictionary<Functions.McuLayerVPotAssignMode, LedValueEventArgs>
 				{
 					{ Functions.McuLayerVPotAssignMode.Normal,        LedValueEventArgs.Create(LedStatus.OnDefault, LedColourType.BrightBlue) },
@@ -485,8 +484,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				null,
 				null,
 				true,
-				false,
-				null);
+				false);
 
 			// Meter plugin mode only counts when the layer's protocol matches. A stale MCU mode
 			// value on a HUI layer therefore never turns on the combined flag below.
@@ -517,7 +515,7 @@ public partial class Uf1TileGroups : GroupBuilder
 
 			new LightWhilstPressedSwitchAssignerFunction(
 				"ShowVPotModeConfigPage", AssignerRegularity.P7, chanLayer, 0, new[] { "VPOT", "V-Pot Mode Config" },
-				activeStatus: LedStatus.OnDefault, inactiveStatus: LedStatus.OnDim);
+				pressedLedStatus: LedStatus.OnDefault, releasedLedStatus: LedStatus.OnDim);
 
 
 			var previewButtonFuncId =

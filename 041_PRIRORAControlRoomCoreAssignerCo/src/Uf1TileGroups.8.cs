@@ -81,7 +81,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // first.
             new OrSwitchFunction(
                 "MeterPluginActiveOnCurrentLayer", AssignerRegularity.T_103_TileRegular,
-                tileRegular, 0, new List<string> { "MPA" },
+                tileRegular, 0, new[] { "MPA" },
                 new[] { currentDawMeterPluginModeActive.Id, pluginMixerMeterPluginModeActive.Id });
 
             new StraightThroughFunction(
@@ -122,18 +122,17 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             foreach (var layerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.T_107_LayerRegular))
             {
-                // No option list is passed here, unlike the sibling switches below, so the set of
-                // values that turn this switch on is left to EnumToSwitch.
+                // On while the layer's option is None, as on the UF8 tiles.
                 var layerOptionIsNoneFunc = new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
-                    "LayerOptionIsNone", new List<string> { "None", "Layer is None" });
+                    "LayerOptionIsNone", new[] { "None", "Layer is None" }, LayerOption.None);
                 // Stored per layer so other builders can find this switch by layer regular.
                 m_layerOptionIsNoneFunctionIds[layerRegular] = new NetworkFunctionId(layerOptionIsNoneFunc.SwitchAssignerFunction.Id);
 
                 var layerOptionIsCubaseMcuFunc = new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
                     "LayerOptionIsCubaseMcu",
-                    new List<string> { "Cb", "Cubase", "Layer is Cubase" },
+                    new[] { "Cb", "Cubase", "Layer is Cubase" },
                     new List<LayerOption> { LayerOption.Cubase });
                 m_layerOptionIsCubaseMcuFunctionIds[layerRegular] = new NetworkFunctionId(layerOptionIsCubaseMcuFunc.SwitchAssignerFunction.Id);
 
@@ -142,14 +141,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
                     "LayerOptionIsMcu",
-                    new List<string> { "Mcu", "LayerOption is MCU" },
+                    new[] { "Mcu", "LayerOption is MCU" },
                     LayerOptionEx.AllValidDawBasedLayerOptions.Where(option => option.IsMcuBased()).ToList());
 
                 // Same as the MCU switch but for HUI based options.
                 new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
                     "LayerOptionIsHui",
-                    new List<string> { "Hui", "LayerOption is HUI" },
+                    new[] { "Hui", "LayerOption is HUI" },
                     LayerOptionEx.AllValidDawBasedLayerOptions.Where(option => option.IsHuiBased()).ToList());
             }
         }

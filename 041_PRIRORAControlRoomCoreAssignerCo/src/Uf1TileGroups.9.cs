@@ -62,7 +62,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // selected channel.
                 var uf1DawMasterStripSelectionAssignerFunctionId =
                     new Uf1DawMasterStripSelectionAssignerFunction(
-                        "Uf1MasterStripSelectedChannel", masterStripDaw);
+                        "Uf1MasterStripSelectedChannel", masterStripDaw, AssignerRegularity.DawChannel);
                 // This id uses the layer index, while the selection function above uses the DAW
                 // number. The two can differ when layers and DAWs do not map one to one.
                 var huiMasterStripFollowsDawSelectionsId = new FunctionId(

@@ -132,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             Assigner.TheAssigner.AssignById(m_selectedInstanceControl, new FunctionId(selectedPluginFuncName));
         }
 
-        public void AddSelectedPluginMoveFunctions(string upFuncName, string downFuncName, int moveAmount)
+        public void AddSelectedPluginMoveFunctions(string upFuncName, string downFuncName, int moveAmount = 1)
         {
             m_selectedPluginMoveUpFunctions.Add(new SelectedPluginMoveFunction(upFuncName, m_selectedPluginScrollFunction.Regularity, m_selectedPluginScrollFunction.Regular, 0, this, SelectedPluginMoveFunction.MoveDirection.Up, moveAmount));
             m_selectedPluginMoveDownFunctions.Add(new SelectedPluginMoveFunction(downFuncName, m_selectedPluginScrollFunction.Regularity, m_selectedPluginScrollFunction.Regular, 0, this, SelectedPluginMoveFunction.MoveDirection.Down, moveAmount));

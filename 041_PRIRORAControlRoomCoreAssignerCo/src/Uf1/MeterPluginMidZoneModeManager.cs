@@ -153,37 +153,40 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 
         /// <summary>
         /// Only used in the overview layout. The digital meter type picks the mode family, and
-        /// m_isStereoPlugin picks the stereo or mono member.
+        /// m_isStereoPlugin picks the stereo or mono member. The meter plugin's types (026) are
+        /// another version's than the mid zone modes: K-20 and the analogue VU match by name; the
+        /// others are paired one to one so every type the plugin sends shows a mode (a guess the
+        /// owner of the UF1 meter screen should settle).
         /// </summary>
         NcUf1MidZoneMode GetOverviewMidZoneMode()
         {
             switch(m_curDigitalMetersType)
             {
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypePpm:
+                case MeterPluginDigitalMetersType.DbNonLinear:
                     return m_isStereoPlugin
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_PPM_STEREO 
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_PPM_MONO;
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypePeakBar:
+                case MeterPluginDigitalMetersType.DbLinear:
                     return m_isStereoPlugin
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_PEAK_BAR_STEREO
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_PEAK_BAR_MONO;
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypeK6:
+                case MeterPluginDigitalMetersType.K12:
                     return m_isStereoPlugin 
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_K6_STEREO 
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_K6_MONO;
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypeK20:
+                case MeterPluginDigitalMetersType.K20:
                     return m_isStereoPlugin
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_K20_STEREO 
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_DIGITAL_K20_MONO;
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypeLoudness:
+                case MeterPluginDigitalMetersType.DbNonLinear2x:
                     return m_isStereoPlugin 
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_OVERVIEW_LOUDNESS_STEREO
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_OVERVIEW_LOUDNESS_MONO;
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypeLoudnessHistoryBar:
+                case MeterPluginDigitalMetersType.DbLinear2x:
                     return m_isStereoPlugin 
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_OVERVIEW_LOUDNESS_HISTORY_BAR_STEREO
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_OVERVIEW_LOUDNESS_HISTORY_BAR_MONO;
-                case MeterPluginDigitalMetersType.MeterPluginDigitalMetersTypeLoudnessHistoryGraph:
+                case MeterPluginDigitalMetersType.K14:
                     return m_isStereoPlugin 
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_OVERVIEW_LOUDNESS_HISTORY_GRAPH_STEREO
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_OVERVIEW_LOUDNESS_HISTORY_GRAPH_MONO;
@@ -200,11 +203,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         {
             switch(m_curAnalogueMetersMode)
             {
-                case MeterPluginAnalogueMetersMode.MeterPluginAnalogueMetersModeGoniometer:
+                case MeterPluginAnalogueMetersMode.PPM:
                     return m_isStereoPlugin 
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_ANALOG_GONIOMETER_STEREO
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_ANALOG_GONIOMETER_MONO; 
-                case MeterPluginAnalogueMetersMode.MeterPluginAnalogueMetersModeVu:
+                case MeterPluginAnalogueMetersMode.VU:
                     return m_isStereoPlugin
                                 ? NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_ANALOG_VU_STEREO
                                 : NcUf1MidZoneMode.NC_UF1_MIDZONE_MODE_ANALOG_VU_MONO; 

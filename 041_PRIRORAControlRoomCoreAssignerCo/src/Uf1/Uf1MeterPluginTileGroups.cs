@@ -804,13 +804,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             // entry in the EnumDrivenGroupSwapper list in BuildSelectionFunctions, or its paged
             // group is never selected.
             new EnumToSwitch<MeterPlugin360View>(straightThroughFunction.Id, "CycleMeterViewModes", new[] { "Mode", "Meter View Mode" }
-                , new[] { MeterPlugin360View.Overview, MeterPlugin360View.AnalogueMeters, MeterPlugin360View.Rta }
+                , new List<MeterPlugin360View> { MeterPlugin360View.Overview, MeterPlugin360View.AnalogueMeters, MeterPlugin360View.Rta }
                 , new Dictionary<MeterPlugin360View, LedValueEventArgs>
                 {
                     { MeterPlugin360View.AnalogueMeters, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Blue, LedColourType.Blank) },
                     { MeterPlugin360View.Rta, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Cyan, LedColourType.Blank) },
                     { MeterPlugin360View.Overview, LedValueEventArgs.Create(LedStatus.LedBlinking, LedColourType.Green, LedColourType.Blank) },
-                }, legend: EnumToSwitch<MeterPlugin360View>.LegendMode.LastValue);
+                });
 
             // This name must match the last single entry in the config function group.
             new MeterPluginLayoutSubModeFunction("MeterPluginTileCurrentLayoutSubMode", Uf1TileRegularity, Uf1TileRegular);
@@ -874,7 +874,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         protected override void BuildSelectionFunctions()
         {
             // Every swapper below is limited to this tile's regularity and regular.
-            var tileSpecifier = new FunctionGroupSpecifier(Uf1TileRegularity, tileRegular: Uf1TileRegular);
+            var tileSpecifier = new FunctionGroupSpecifier(Uf1TileRegularity, regular: Uf1TileRegular);
 
             // swap between paused modes and and active ones based on control value
             new LedDrivenGroupSwapper(
@@ -882,9 +882,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                 , $"Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders"
                 , "PagedParamsOrPresetsSwap"
                 , new FunctionGroupSpecifier[] { tileSpecifier }
-                , new LedDrivenGroupSwapper.FunctionDetails(null, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams")
-                , new LedDrivenGroupSwapper.FunctionDetails(m_presetsActiveFuncId
-                    , "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.Presets")
+                , new[] {
+                    new LedDrivenGroupSwapper.FunctionDetails(null, "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.PagedParams")
+                    , new LedDrivenGroupSwapper.FunctionDetails(m_presetsActiveFuncId
+                        , "Uf1Tile.MeterPlugin.LargeScreen.Functions.PagedEncoders.Presets") }
             );
 
             // The null entry maps to the NoMeterPlugin group. Every other view value maps to its
@@ -956,7 +957,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
         private LedDrivenGroupSwapper.FunctionDetails MakePageGroupDetails(string pageFuncName, string funcGroup)
         {
             return new LedDrivenGroupSwapper.FunctionDetails(new FunctionId($"{pageFuncName}", AssignerRegularity.SwitchGroupExpertFunction)
-                , targetFunctionModeGroups: funcGroup
+                , newContainedGroupName: funcGroup
             );
         }
     }
