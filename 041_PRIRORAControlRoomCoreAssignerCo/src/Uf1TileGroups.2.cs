@@ -22,18 +22,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             if (layerOption == LayerOption.Hui)
             {
                 faderStripsGroup = new FunctionGroup("Uf1Tile.Functions.FaderStripArea.Hui",
-                    AssignerRegularity.Layer, regular: layerRegular);
+                    AssignerRegularity.UfLayer, regular: layerRegular);
 
                 faderStripsGroup.AddBlankFunctionGroup("HuiTrackOrPlugin");
 
-                var huiTrackFaderGroup = new FunctionGroup("HuiTrackFaderFunctions", AssignerRegularity.Layer, layerRegular);
+                var huiTrackFaderGroup = new FunctionGroup("HuiTrackFaderFunctions", AssignerRegularity.UfLayer, layerRegular);
                 huiTrackFaderGroup.AddBlankFunctionGroup("DawChanSwap");
 
                 // The outer loop covers each virtual MIDI port mapped to this layer. The inner
                 // loop creates one group for each DAW channel regular that the port returns. For
                 // example, two ports that each return eight regulars yield sixteen channel groups.
                 // If a port returns no regulars, it adds no groups.
-                foreach (var midiPort in GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.Layer))
+                foreach (var midiPort in GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.UfLayer))
                 {
                     foreach (var chanInRecord in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(midiPort))
                     {
@@ -83,9 +83,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     }
                 }
 
-                var huiPluginFaderGroup = new FunctionGroup("HuiPluginFaderFunctions", AssignerRegularity.Layer, layerRegular);
+                var huiPluginFaderGroup = new FunctionGroup("HuiPluginFaderFunctions", AssignerRegularity.UfLayer, layerRegular);
                 huiPluginFaderGroup.AddBlankFunctionGroup("DawChanSwap");
-                foreach (var midiPort in GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.Layer))
+                foreach (var midiPort in GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.UfLayer))
                 {
                     foreach (var chanInRecord in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(midiPort))
                     {
@@ -93,8 +93,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         huiPluginFaderGroupForChannel.AddFunction("LCDTopModeSubModeSpecific", AssignerRegularity.World, 0, 0);
                         // The repeated entry fills two adjacent positions with the same
                         // layer-scoped function, in the same way the track layout fills them.
-                        huiPluginFaderGroupForChannel.AddFunction("HuiPluginBypassOrCompareInParamMode", AssignerRegularity.Layer, layerRegular, 0);
-                        huiPluginFaderGroupForChannel.AddFunction("HuiPluginBypassOrCompareInParamMode", AssignerRegularity.Layer, layerRegular, 0);
+                        huiPluginFaderGroupForChannel.AddFunction("HuiPluginBypassOrCompareInParamMode", AssignerRegularity.UfLayer, layerRegular, 0);
+                        huiPluginFaderGroupForChannel.AddFunction("HuiPluginBypassOrCompareInParamMode", AssignerRegularity.UfLayer, layerRegular, 0);
                         huiPluginFaderGroupForChannel.AddFunction(NoFunctionId);
                         huiPluginFaderGroupForChannel.AddFunction(LedOnId);
                         huiPluginFaderGroupForChannel.AddFunction("LCDHuiLayoutSubModePlugin", AssignerRegularity.World, 0, 0);
@@ -107,7 +107,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         // The plugin-editor entries are scoped to the layer, so every channel on
                         // the layer shows and drives the same editor state rather than per-channel
                         // data.
-                        huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginEditor.CurScrolledInsert", AssignerRegularity.Layer, layerRegular, 0);
+                        huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginEditor.CurScrolledInsert", AssignerRegularity.UfLayer, layerRegular, 0);
                         // This colour entry is keyed by the master port at Daw scope, so all
                         // channels share it.
                         huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginModeLowZoneColour", AssignerRegularity.Daw, masterPort, 0);
@@ -115,8 +115,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         huiPluginFaderGroupForChannel.AddFunction(NoFunctionId);
                         huiPluginFaderGroupForChannel.AddFunction(NoFunctionId);
                         huiPluginFaderGroupForChannel.AddFunction(NoFunctionId);
-                        huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginEditor.Selector", AssignerRegularity.Layer, layerRegular, 0);
-                        huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginEditor.Scroller", AssignerRegularity.Layer, layerRegular, 0);
+                        huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginEditor.Selector", AssignerRegularity.UfLayer, layerRegular, 0);
+                        huiPluginFaderGroupForChannel.AddFunction("Uf1HuiPluginEditor.Scroller", AssignerRegularity.UfLayer, layerRegular, 0);
                         huiPluginFaderGroupForChannel.AddFunction(NoFunctionId);
                         huiPluginFaderGroupForChannel.AddFunction("Solo", AssignerRegularity.Channel, chanInRecord);
                         huiPluginFaderGroupForChannel.AddFunction("Mute", AssignerRegularity.Channel, chanInRecord);
@@ -133,7 +133,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         huiPluginFaderGroupForChannel.AddFunction("FaderGain", AssignerRegularity.Channel, chanInRecord);
                         // The closing position holds HuiPluginModeShowCompare, where the track
                         // layout holds Flip.
-                        huiPluginFaderGroupForChannel.AddFunction("HuiPluginModeShowCompare", AssignerRegularity.Layer, layerRegular, 0);
+                        huiPluginFaderGroupForChannel.AddFunction("HuiPluginModeShowCompare", AssignerRegularity.UfLayer, layerRegular, 0);
                     }
                 }
 
@@ -145,7 +145,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             else
             {
                 faderStripsGroup = new FunctionGroup($"Uf1Tile.Functions.FaderStripArea.Mcu.{layerOption}",
-                    AssignerRegularity.Layer, regular: layerRegular);
+                    AssignerRegularity.UfLayer, regular: layerRegular);
 
                 // The blank McuTrackOrMaster group is added before the show-master entry, which
                 // sets its position in the strip-area group.
@@ -153,12 +153,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // In FlipWithMaster mode this slot gets NoFunctionId rather than
                 // McuShowMasterFader. Every other MCU mode, including the Cubase page-removed
                 // ones, gets McuShowMasterFader, scoped to this layer.
-                faderStripsGroup.AddFunction(layerOption == LayerOption.FlipWithMaster ? NoFunctionId : new FunctionId("McuShowMasterFader", AssignerRegularity.Layer, layerRegular, 0));
+                faderStripsGroup.AddFunction(layerOption == LayerOption.FlipWithMaster ? NoFunctionId : new FunctionId("McuShowMasterFader", AssignerRegularity.UfLayer, layerRegular, 0));
 
-                var mcuTrackFaderGroup = new FunctionGroup($"McuTrackFaderFunctions.{layerOption}", AssignerRegularity.Layer, layerRegular);
+                var mcuTrackFaderGroup = new FunctionGroup($"McuTrackFaderFunctions.{layerOption}", AssignerRegularity.UfLayer, layerRegular);
                 mcuTrackFaderGroup.AddBlankFunctionGroup("DawChanSwap");
 
-                foreach (var midiPort in GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.Layer))
+                foreach (var midiPort in GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.UfLayer))
                 {
                     foreach (var chanInRecord in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(midiPort))
                     {
@@ -223,9 +223,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                 // The master strip is built once per layer, not once per port or channel, so its
                 // entries are scoped to the Layer, Daw or World level and never per channel.
-                var mcuMasterFaderGroup = new FunctionGroup($"McuMasterFaderFunctions.{layerOption}", AssignerRegularity.Layer, layerRegular);
+                var mcuMasterFaderGroup = new FunctionGroup($"McuMasterFaderFunctions.{layerOption}", AssignerRegularity.UfLayer, layerRegular);
                 {
-                    var mcuMasterFaderGroupForLayer = new FunctionGroup($"McuMasterFaderFunctions.SubGroup.{layerOption}", AssignerRegularity.Layer, layerRegular);
+                    var mcuMasterFaderGroupForLayer = new FunctionGroup($"McuMasterFaderFunctions.SubGroup.{layerOption}", AssignerRegularity.UfLayer, layerRegular);
                     mcuMasterFaderGroup.AddFunctionGroup(mcuMasterFaderGroupForLayer);
                     mcuMasterFaderGroupForLayer.AddFunction("LCDTopModeTextMode", AssignerRegularity.World, 0, 0);
                     mcuMasterFaderGroupForLayer.AddFunction("AssignPanSur", AssignerRegularity.Daw, masterPort, 0);
@@ -259,7 +259,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         // The master select group is scoped to the layer and contains only
                         // NoFunctionId. It still takes the select position so that the following
                         // gain entry lines up with FaderGain on the channel strips.
-                        var mcuMasterFaderSelectFunction = new FunctionGroup($"McuMasterFaderSelectFunction.{layerOption}", AssignerRegularity.Layer, layerRegular);
+                        var mcuMasterFaderSelectFunction = new FunctionGroup($"McuMasterFaderSelectFunction.{layerOption}", AssignerRegularity.UfLayer, layerRegular);
                         mcuMasterFaderGroupForLayer.AddFunctionGroup(mcuMasterFaderSelectFunction);
                         mcuMasterFaderSelectFunction.AddFunction(NoFunctionId);
                         mcuMasterFaderGroupForLayer.AddFunction(NoFunctionId);

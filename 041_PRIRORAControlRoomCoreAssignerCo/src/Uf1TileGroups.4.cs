@@ -23,25 +23,25 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         // This blank group marks where the active mode's content is placed.
         functionGroup.AddBlankFunctionGroup("ModeSwapPoint");
 
-        var huiNormal = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiNormal", AssignerRegularity.Layer, layerRegular);
+        var huiNormal = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiNormal", AssignerRegularity.UfLayer, layerRegular);
         // This blank group marks where the one-to-four or five-to-eight bank is placed within the
         // mode.
         huiNormal.AddBlankFunctionGroup("OneToFourFiveToEight");
 
-        var huiFadersOnVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiFadersOnVPots", AssignerRegularity.Layer, layerRegular);
+        var huiFadersOnVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiFadersOnVPots", AssignerRegularity.UfLayer, layerRegular);
         huiFadersOnVPots.AddBlankFunctionGroup("OneToFourFiveToEight");
 
-        var huiPlugin = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiPlugin", AssignerRegularity.Layer, layerRegular);
+        var huiPlugin = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiPlugin", AssignerRegularity.UfLayer, layerRegular);
         huiPlugin.AddBlankFunctionGroup("OneToFourFiveToEight");
 
-        var huiNormalOneToFourVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiNormal.OneToFourVPots", AssignerRegularity.Layer, layerRegular);
-        var huiNormalFiveToEightVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiNormal.FiveToEightVPots", AssignerRegularity.Layer, layerRegular);
+        var huiNormalOneToFourVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiNormal.OneToFourVPots", AssignerRegularity.UfLayer, layerRegular);
+        var huiNormalFiveToEightVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiNormal.FiveToEightVPots", AssignerRegularity.UfLayer, layerRegular);
         
-        var huiFadersOnVPotsOneToFourFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiFadersOnVPots.OneToFourFaders", AssignerRegularity.Layer, layerRegular);
-        var huiFadersOnVPotsFiveToEightFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiFadersOnVPots.FiveToEightFaders", AssignerRegularity.Layer, layerRegular);
+        var huiFadersOnVPotsOneToFourFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiFadersOnVPots.OneToFourFaders", AssignerRegularity.UfLayer, layerRegular);
+        var huiFadersOnVPotsFiveToEightFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiFadersOnVPots.FiveToEightFaders", AssignerRegularity.UfLayer, layerRegular);
 
-        var huiPluginOneToFourFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiPlugin.OneToFourFaders", AssignerRegularity.Layer, layerRegular);
-        var huiPluginFiveToEightFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiPlugin.FiveToEightFaders", AssignerRegularity.Layer, layerRegular);
+        var huiPluginOneToFourFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiPlugin.OneToFourFaders", AssignerRegularity.UfLayer, layerRegular);
+        var huiPluginFiveToEightFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders.HuiPlugin.FiveToEightFaders", AssignerRegularity.UfLayer, layerRegular);
         
         // Only the first per-channel regular for this port is used; the two banks are derived from
         // it. For example, if it is 9, the first bank covers channels 9 to 12 and the second
@@ -135,17 +135,17 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         // MCU group names carry the layer option suffix, so each MCU-based option gets its own
         // group names. The HUI names above do not include it.
         var layerSuffix = UfUtils.LayerOptionString(layerOption);
-        var mcuCubaseNormal = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix +".McuNormal", AssignerRegularity.Layer, layerRegular);
+        var mcuCubaseNormal = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix +".McuNormal", AssignerRegularity.UfLayer, layerRegular);
         mcuCubaseNormal.AddBlankFunctionGroup("OneToFourFiveToEight");
         
-        var mcuCubaseFadersOnVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuFadersOnVPots", AssignerRegularity.Layer, layerRegular);
+        var mcuCubaseFadersOnVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuFadersOnVPots", AssignerRegularity.UfLayer, layerRegular);
         mcuCubaseFadersOnVPots.AddBlankFunctionGroup("OneToFourFiveToEight");
 
-        var mcuCubaseNormalOneToFourVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuNormal.OneToFourVPots", AssignerRegularity.Layer, layerRegular);
-        var mcuCubaseNormalFiveToEightVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuNormal.FiveToEightVPots", AssignerRegularity.Layer, layerRegular);
+        var mcuCubaseNormalOneToFourVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuNormal.OneToFourVPots", AssignerRegularity.UfLayer, layerRegular);
+        var mcuCubaseNormalFiveToEightVPots = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuNormal.FiveToEightVPots", AssignerRegularity.UfLayer, layerRegular);
 
-        var mcuCubaseFadersOnVPotsOneToFourFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuFadersOnVPots.OneToFourFaders", AssignerRegularity.Layer, layerRegular);
-        var mcuCubaseFadersOnVPotsFiveToEightFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuFadersOnVPots.FiveToEightFaders", AssignerRegularity.Layer, layerRegular);
+        var mcuCubaseFadersOnVPotsOneToFourFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuFadersOnVPots.OneToFourFaders", AssignerRegularity.UfLayer, layerRegular);
+        var mcuCubaseFadersOnVPotsFiveToEightFaders = new FunctionGroup("Uf1Tile.Functions.LargeScreen.Encoders" + layerSuffix + ".McuFadersOnVPots.FiveToEightFaders", AssignerRegularity.UfLayer, layerRegular);
 
         var midiRegular = RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(port).First();
         for (int i = midiRegular; i <= midiRegular+3; i++)

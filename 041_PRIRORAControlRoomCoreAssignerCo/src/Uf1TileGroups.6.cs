@@ -27,7 +27,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
 	        // Reserves the slot in front of the shift key. The soft keys and the auto keys built
 	        // below are not added here directly.
 	        secondaryTransportGroup.AddBlankFunctionGroup("SoftKeysOrAutoKeys");
-	        SoftKeyFunctionGroup secondaryTransportSoftKeys = new SoftKeyFunctionGroup(secondaryTransport + ".SoftKeys" + UfUtils.LayerLayerOptionString(layerRegular, layerOption), AssignerRegularity.Layer, layerRegular);
+	        SoftKeyFunctionGroup secondaryTransportSoftKeys = new SoftKeyFunctionGroup(secondaryTransport + ".SoftKeys" + UfUtils.LayerLayerOptionString(layerRegular, layerOption), AssignerRegularity.UfLayer, layerRegular);
 			// Repeats six times: a colour adapter, then two numbered placeholders. That gives 18
 			// entries, with placeholder numbers 1 to 12 in ascending order.
 			secondaryTransportSoftKeys.AddFunction("Uf1SecondaryTransportColourAdapter1", AssignerRegularity.Tile, tileRegular);
@@ -49,7 +49,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
 		    secondaryTransportSoftKeys.AddPlaceholderFunction(11);
 		    secondaryTransportSoftKeys.AddPlaceholderFunction(12);
 
-            string softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(AssignerRegularity.Layer, layerRegular, layerOption, AssignerRegularity.Tile, tileRegular, "SecondaryTransportKey");
+            string softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(AssignerRegularity.UfLayer, layerRegular, layerOption, AssignerRegularity.Tile, tileRegular, "SecondaryTransportKey");
             SoftKeySet softKeySet = Singleton<SoftKeySetStore>.Instance.GetSoftKeySet(softKeySetName);
             // A missing set is traced and the soft key placeholders stay unreplaced. Building
             // continues.
@@ -58,7 +58,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             else
                 softKeySet.RegisterFunctionReplacer(secondaryTransportSoftKeys);
 
-		    FunctionGroup secondaryTransportAutoKeysGroup = new FunctionGroup(secondaryTransportAutoKeys + UfUtils.LayerLayerOptionString(layerRegular, layerOption), AssignerRegularity.Layer, layerRegular);
+		    FunctionGroup secondaryTransportAutoKeysGroup = new FunctionGroup(secondaryTransportAutoKeys + UfUtils.LayerLayerOptionString(layerRegular, layerOption), AssignerRegularity.UfLayer, layerRegular);
             // Uf1 assigns all six automation modes. The modes after it fill disabled keys with
             // NoFunction so the slot positions do not shift.
             if(layerOption == LayerOption.Uf1)
@@ -173,18 +173,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
 
             // Shift sits after the reserved blank slot and before the foot switch group, in the
             // order the entries are added.
-            secondaryTransportGroup.AddFunction("Uf1ShiftMode", AssignerRegularity.Layer, layerRegular);
+            secondaryTransportGroup.AddFunction("Uf1ShiftMode", AssignerRegularity.UfLayer, layerRegular);
 
 		    // Foot switches use their own soft key group with two placeholders. The set lookup
 		    // below can replace them.
-		    SoftKeyFunctionGroup secondaryTransportFootSwitchGroup = new SoftKeyFunctionGroup(secondaryTransportFootSwitches + UfUtils.LayerLayerOptionString(layerRegular, layerOption), AssignerRegularity.Layer, layerRegular);
+		    SoftKeyFunctionGroup secondaryTransportFootSwitchGroup = new SoftKeyFunctionGroup(secondaryTransportFootSwitches + UfUtils.LayerLayerOptionString(layerRegular, layerOption), AssignerRegularity.UfLayer, layerRegular);
 		    secondaryTransportGroup.AddFunctionGroup(secondaryTransportFootSwitchGroup);
 		    secondaryTransportFootSwitchGroup.AddPlaceholderFunction(1);
 		    secondaryTransportFootSwitchGroup.AddPlaceholderFunction(2);
 
 		    // Reuses the soft key variables for the foot switch set, whose name comes from the
 		    // same layer, tile and option.
-		    softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(AssignerRegularity.Layer, layerRegular, layerOption, AssignerRegularity.Tile, tileRegular, "FootSwitch");
+		    softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(AssignerRegularity.UfLayer, layerRegular, layerOption, AssignerRegularity.Tile, tileRegular, "FootSwitch");
 		    softKeySet = Singleton<SoftKeySetStore>.Instance.GetSoftKeySet(softKeySetName);
 			// If the set is missing, the group is returned with the foot switch placeholders left
 			// unreplaced.
@@ -218,7 +218,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private static int GetFirstPortForLayer(int layer)
         {
             // First throws if the port range for the layer is empty.
-            var port = LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayerAndRegularity(layer, AssignerRegularity.Layer).First();
+            var port = LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayerAndRegularity(layer, AssignerRegularity.UfLayer).First();
             // Port numbers from the mapper are expected to start above zero.
             PriroraAssert.Assert(port > 0);
             return port;

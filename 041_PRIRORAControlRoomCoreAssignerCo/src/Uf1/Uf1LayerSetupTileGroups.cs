@@ -140,7 +140,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			// SetupOrModeSwapperCtrl selects by when no layer select mode is active.
 			new FunctionGroup("Uf1Tile.LayerSetup.LargeScreen.Functions.ModeSetup", AssignerRegularity.Tile, tileRegular)
 				.AddBlankFunctionGroup("LayerSwap");
-			foreach (var layerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Layer))
+			foreach (var layerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.UfLayer))
 			{
 				BuildModeSetupFunctionPerLayerGroups(layerRegular, tileRegular);
 			}
@@ -162,26 +162,26 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			// with the four screen keys and the four key label strings in the control group. The
 			// ninth function, the text, fills the display string.
 			var huiModeGroup = new FunctionGroup("Uf1Tile.LayerSetup.LargeScreen.Functions.ModeSetup.Hui" + UfUtils.LayerString(layerRegular), AssignerRegularity.Tile, tileRegular);
-			huiModeGroup.AddFunction("HuiNormalMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiFadersOnVPotsMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiPluginMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiMeterPluginMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiNormalMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiFadersOnVPotsMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiPluginMode", AssignerRegularity.Layer, layerRegular);
-			huiModeGroup.AddFunction("HuiMeterPluginMode", AssignerRegularity.Layer, layerRegular);
+			huiModeGroup.AddFunction("HuiNormalMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiFadersOnVPotsMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiPluginMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiMeterPluginMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiNormalMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiFadersOnVPotsMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiPluginMode", AssignerRegularity.UfLayer, layerRegular);
+			huiModeGroup.AddFunction("HuiMeterPluginMode", AssignerRegularity.UfLayer, layerRegular);
 			huiModeGroup.AddFunction("Uf1ModeSetupText");
 			var mcuModeGroup =
 				new FunctionGroup("Uf1Tile.LayerSetup.LargeScreen.Functions.ModeSetup.Mcu" + UfUtils.LayerString(layerRegular), AssignerRegularity.Tile, tileRegular);
 			// MCU has only three modes, so NoFunctionId fills the fourth slot in each half to keep
 			// the nine positions aligned with the HUI group.
-			mcuModeGroup.AddFunction("McuNormalMode", AssignerRegularity.Layer, layerRegular);
-			mcuModeGroup.AddFunction("McuFadersOnVPotsMode", AssignerRegularity.Layer, layerRegular);
-			mcuModeGroup.AddFunction("McuMeterPluginMode", AssignerRegularity.Layer, layerRegular);
+			mcuModeGroup.AddFunction("McuNormalMode", AssignerRegularity.UfLayer, layerRegular);
+			mcuModeGroup.AddFunction("McuFadersOnVPotsMode", AssignerRegularity.UfLayer, layerRegular);
+			mcuModeGroup.AddFunction("McuMeterPluginMode", AssignerRegularity.UfLayer, layerRegular);
 			mcuModeGroup.AddFunction(NoFunctionId);
-			mcuModeGroup.AddFunction("McuNormalMode", AssignerRegularity.Layer, layerRegular);
-			mcuModeGroup.AddFunction("McuFadersOnVPotsMode", AssignerRegularity.Layer, layerRegular);
-			mcuModeGroup.AddFunction("McuMeterPluginMode", AssignerRegularity.Layer, layerRegular);
+			mcuModeGroup.AddFunction("McuNormalMode", AssignerRegularity.UfLayer, layerRegular);
+			mcuModeGroup.AddFunction("McuFadersOnVPotsMode", AssignerRegularity.UfLayer, layerRegular);
+			mcuModeGroup.AddFunction("McuMeterPluginMode", AssignerRegularity.UfLayer, layerRegular);
 			mcuModeGroup.AddFunction(NoFunctionId);
 			mcuModeGroup.AddFunction("Uf1ModeSetupText");
 		}
@@ -295,7 +295,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			// The names built from LayerString here must match those used in
 			// BuildModeSetupFunctionPerLayerGroups and BuildDawAndPluginModeSetupFunctionGroups,
 			// or the swapper cannot find its groups.
-			foreach (var layerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Layer))
+			foreach (var layerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.UfLayer))
 			{
 				var layerString = UfUtils.LayerString(layerRegular);
 				// With neither LayerOptionIsHui nor LayerOptionIsMcu on for the layer, the null
@@ -304,10 +304,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 				{
 					new LedDrivenGroupSwapper.FunctionDetails(null, FunctionGroup.BlankFunctionGroupId.Name, FunctionGroup.BlankFunctionGroupId.GetFunctionGroupSpecifier()),
 					new LedDrivenGroupSwapper.FunctionDetails
-						(new FunctionId("LayerOptionIsHui", AssignerRegularity.Layer, layerRegular),
+						(new FunctionId("LayerOptionIsHui", AssignerRegularity.UfLayer, layerRegular),
 						"Uf1Tile.LayerSetup.LargeScreen.Functions.ModeSetup.Hui" + layerString),
 					new LedDrivenGroupSwapper.FunctionDetails
-						(new FunctionId("LayerOptionIsMcu", AssignerRegularity.Layer, layerRegular),
+						(new FunctionId("LayerOptionIsMcu", AssignerRegularity.UfLayer, layerRegular),
 						"Uf1Tile.LayerSetup.LargeScreen.Functions.ModeSetup.Mcu" + layerString),
 				};
 				new LedDrivenGroupSwapper("ModeSetupSwapperCtrl", "Uf1Tile.LayerSetup.LargeScreen.Functions.ModeSetup" + layerString,

@@ -12,7 +12,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
     {
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("Uf1GuiConfigGroups", SourceLevels.Information);
 
-        public static readonly ControlGroupId Uf1GuiControlGroupId = new ControlGroupId("UF1 Page Config Control Group", AssignerRegularity.Local, 0, 0);
+        public static readonly ControlGroupId Uf1GuiControlGroupId = new ControlGroupId("UF1 Page Config Control Group", AssignerRegularity.PerConsole, 0, 0);
         public static readonly FunctionGroupId Uf1GuiFunctionGroupId = new FunctionGroupId("UF1 Page Config Function Group", AssignerRegularity.Global, 0, 0);
 
         private readonly UfGuiFunctionGroupStore m_ufGuiFunctionGroupStore = new UfGuiFunctionGroupStore("UF1");
@@ -28,9 +28,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
         /// The layer, tile and softkey regularities are passed to several helper calls. Changing
         /// one here changes it for all of those calls at once.
         /// </summary>
-        private const AssignerRegularity LayerRegularity = AssignerRegularity.Session;
-        private const AssignerRegularity TileRegularity = AssignerRegularity.Monitor;
-        private const AssignerRegularity SoftKeyRegularity = AssignerRegularity.Plugin;
+        private const AssignerRegularity LayerRegularity = AssignerRegularity.UfLayer;
+        private const AssignerRegularity TileRegularity = AssignerRegularity.PerUf1Tile;
+        private const AssignerRegularity SoftKeyRegularity = AssignerRegularity.PerSoftKey;
         /// <summary>
         /// The swap point names are shared by function building and selection building. Both calls
         /// must get the same strings so that they refer to the same points.
