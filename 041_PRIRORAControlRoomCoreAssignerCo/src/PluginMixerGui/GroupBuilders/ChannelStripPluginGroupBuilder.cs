@@ -16,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui.GroupBuilders
         public ControlGroup BuildControlGroup(int slotRegular)
         {
             var result = new ControlGroup("NativeChannelStripPluginControlGroup",
-                                          AssignerRegularity.RegularityPrirora8302ChannelStripSessionController,
+                                          AssignerRegularity.PerPluginMixerChannelStripSlot,
                                           slotRegular);
 
             var prefix = $"DataRoot.PluginMixer.ChannelStripSlot.{slotRegular}.";
