@@ -76,8 +76,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         }
                     }
 
-                    // Unlike the groups, these two take the layer and LastAssigned instead of
-                    // Always. They fill the second and third slots.
+                    // Unlike the groups, these two are per layer rather than per port. They fill
+                    // the second and third slots.
                     sendPluginGroup.AddFunction("HuiPluginMode.DisableWhenFlipped", AssignerRegularity.Layers, layer, 0);
                     sendPluginGroup.AddFunction("HuiChannelMode.DisableWhenFlipped", AssignerRegularity.Layers, layer, 0);
 

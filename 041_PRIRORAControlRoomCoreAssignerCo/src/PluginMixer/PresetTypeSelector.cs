@@ -54,10 +54,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         }
 
         /// <summary>
-        /// With only two entries, scrolling means reversing the list. A positive amount moves Pre
-        /// to the front and a negative amount moves Post to the front. Repeated scrolls in the same
-        /// direction leave the list unchanged, and zero changes nothing. The list is always
-        /// re-sent, even when nothing changed.
+        /// With only two entries, scrolling means reversing the list. A positive amount moves
+        /// ChannelStrip to the front and a negative amount moves BusCompressor to the front.
+        /// Repeated scrolls in the same direction leave the list unchanged, and zero changes
+        /// nothing. The list is always re-sent, even when nothing changed.
         /// </summary>
         void IPresetDisplayScroller.ScrollDisplayList(int amount)
         {
