@@ -1,7 +1,6 @@
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.Enums.NucleusXGraphics;
 
 namespace PRIRORA.ControlRoomCore.AssignerConfig
 {
@@ -17,7 +16,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             private MeterPlugin360View? m_curMeterView = null;
             private bool m_presetsModeActive;
 
-            public MeterPluginLayoutSubModeFunction(string name, AssignerRegularity regularity, int regular, int index)
+            public MeterPluginLayoutSubModeFunction(string name, AssignerRegularity regularity, int regular, int index = 0)
                 : base(name, regularity, regular, index, default(NcGraphicsMeterPluginLayoutSubMode), new [] {"MPSM"} )
             {
                 var meterViewCtrl = new DisplayIfValidEventAssignerControl("MeterView.Ctrl", regularity, regular, index);
@@ -70,12 +69,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
                 else if(m_curMeterView != null)
                 {
-                    // Views not listed here leave the layout at None.
+                    // Views not listed here leave the layout at None. The real time analyser is
+                    // shown in the level layout.
                     switch (m_curMeterView)
                     {
-                        case MeterPlugin360View.Peak: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.Peak; break;
-                        case MeterPlugin360View.Rms: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.Rms; break;
-                        case MeterPlugin360View.VectorScope: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.Vector; break;
+                        case MeterPlugin360View.Overview: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.NC_GRAPHICS_METER_PLUGIN_LAYOUT_SUB_MODE_OVERVIEW; break;
+                        case MeterPlugin360View.AnalogueMeters: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.NC_GRAPHICS_METER_PLUGIN_LAYOUT_SUB_MODE_ANALOGUE; break;
+                        case MeterPlugin360View.Rta: newLayoutSubMode = NcGraphicsMeterPluginLayoutSubMode.NC_GRAPHICS_METER_PLUGIN_LAYOUT_SUB_MODE_LEVEL; break;
                     }
                 }
                 SendEnumValueToDisplays(newLayoutSubMode);

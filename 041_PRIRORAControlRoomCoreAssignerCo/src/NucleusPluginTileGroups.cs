@@ -35,7 +35,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         private static readonly HostedPluginType[] s_supportedPluginTypes = new[]
         {
             HostedPluginType.ChannelStrip,
-            HostedPluginType.BusComp
+            HostedPluginType.BusCompressor
         };
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // affect the same channel (default layout has one-to-one button behaviour available),
                 // so that the plugin layer can be applied without changing the lock state of the
                 // front panel button.
-                foreach (var stripRegular in ctrlGroupId.Regular.GetPerStripRegularsForNucleusXTile())
+                foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(ctrlGroupId.Regular))
                 {
                     // The per-strip group is keyed by the strip's Regular110 regular, not the
                     // tile's, so each strip can be addressed on its own.
@@ -233,7 +233,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // affect the same channel (default layout has one-to-one button behaviour available),
                 // so that the plugin layer can be applied without changing the lock state of the
                 // front panel button.
-                foreach (var stripRegular in ctrlGroupId.Regular.GetPerStripRegularsForNucleusXTile())
+                foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(ctrlGroupId.Regular))
                 {
                     var stripGroup = new FunctionGroup
                     (
@@ -316,7 +316,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             topGroup.AddControl("Logitonix.RightTile.Ok.Switch");
             topGroup.AddControl("Logitonix.DisplayTile.Display.TopMode");
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new ControlGroup
                 (
@@ -400,7 +400,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             );
             topSwitchesGroup.AddControlGroup(topSwitchesPageGroup);
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 // Each strip subgroup is named with the strip number but keyed by the tile
                 // regular. The top switch control inside it still uses the strip's Regular110
@@ -442,7 +442,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         );
                     topLcdGroup.AddControlGroup(pageTopLcdGroup);
 
-                    foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+                    foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
                     {
                         var stripGroup = new ControlGroup
                         (
@@ -469,7 +469,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             // Common controls and variants used per mixer channel
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new ControlGroup
                 (
@@ -541,13 +541,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
                 // Encoder params
                 {
-                    var encoderGroup = new ControlGroup
+                    var encoderStripControlsGroup = new ControlGroup
                     (
                         "LogitonixTile.Plugin.EncoderStripControls",
                         AssignerRegularity.Regular110,
                         stripRegular
                     );
-                    encoderStripGroup.AddControlGroup(encoderGroup);
+                    encoderStripGroup.AddControlGroup(encoderStripControlsGroup);
 
                     var paramGroup = new ControlGroup
                     (
@@ -555,7 +555,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         AssignerRegularity.Regular110,
                         stripRegular
                     );
-                    encoderGroup.AddControlGroup(paramGroup);
+                    encoderStripControlsGroup.AddControlGroup(paramGroup);
 
                     paramGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Position");
                     paramGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Switch");
@@ -716,7 +716,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             unusedGroup.AddControl("Logitonix.DisplayTile.Display.DawDisconnected");
             unusedGroup.AddControl("Logitonix.DisplayTile.Display.DimWhenMidZoneHighlightOff");
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new ControlGroup
                 (
@@ -780,7 +780,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             topGroup.AddFunction("PluginMixer.Rec", AssignerRegularity.Regular5, 0, 0);
             topGroup.AddFunction("LCDTopModeTextMode", AssignerRegularity.Regular5, 0, 0);
 
-            foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+            foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
             {
                 var stripGroup = new FunctionGroup
                 (
@@ -820,7 +820,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     topGroup.AddFunction("BankRight.ChannelStrip", AssignerRegularity.Regular5, 0, 0);
                     topGroup.AddFunction(SelectedParamGroupSwapCreator.GetSelectionFunctionName("PanPage", pluginType), AssignerRegularity.Regular5, 0, 0);
                 }
-                else if (pluginType == HostedPluginType.BusComp)
+                else if (pluginType == HostedPluginType.BusCompressor)
                 {
                     // BusComp has no input meter, bank or pan page. NoFunctionId keeps the
                     // positions aligned with Quick3, BankLeft, BankRight and Pan.
@@ -842,7 +842,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 // BusComp registers only soft key bank 1. The remaining soft key positions are
                 // padded with NoFunctionId, so five soft key entries are always added. For BusComp
                 // that is 1 bank plus 4 NoFunctionId.
-                var maxSoftKeyGroup = (pluginType == HostedPluginType.BusComp ? 1 : 5);
+                var maxSoftKeyGroup = (pluginType == HostedPluginType.BusCompressor ? 1 : 5);
                 for (int soft = 1; soft <= maxSoftKeyGroup; ++soft)
                 {
                     topGroup.AddFunction("SelectSoftKeyBank" + soft + "." + pluginType, AssignerRegularity.Regular5, 0, 0);
@@ -951,7 +951,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // Each strip gets one function group per plugin type. Within it, the group for
                     // the plugin regularity actually loaded on the strip is chosen through the
                     // StripPluginRegularity swapper.
-                    foreach (var stripRegular in tileRegular.GetPerStripRegularsForNucleusXTile())
+                    foreach (var stripRegular in RegularityUtils.GetPerStripRegularsForNucleusXTile(tileRegular))
                     {
                         var pluginRegularityFuncGroup = new FunctionGroup
                         (
@@ -1392,8 +1392,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                             mappingGroup.Id.Name + "Strip" + stripNumber + "." + pluginRegularity,
                                             AssignerRegularity.Regular110,                                            
                                             stripNumber,
-                                            pluginType: pluginRegularity,
-                                            pluginRegularityGroupSwapper: pluginRegStripFuncs
+                                            0, pluginRegularity,
+                                            groupSwapper: pluginRegStripFuncs
                                         );
 
                                         if (adaptorNamePart == ".TextAdapters")
@@ -1414,7 +1414,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         }
                     }
                 }
-                else if(pluginType == HostedPluginType.BusComp)
+                else if(pluginType == HostedPluginType.BusCompressor)
                 {
                     mappingGroup = new FunctionGroup
                     (
@@ -1545,8 +1545,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 "LogitonixTile.Plugin.StripFunctions." + pluginRegularity,
                 AssignerRegularity.Regular110,
                 stripRegular,
-                pluginType: pluginRegularity,
-                pluginRegularityGroupSwapper: pluginRegularityGroupSwapper
+                0, pluginRegularity,
+                groupSwapper: pluginRegularityGroupSwapper
             );
 
             // Used as base for controls that can be mapped to parameters.
@@ -1567,8 +1567,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             "LogitonixTile.Plugin.ClearableStripFunctions." + pluginRegularity,
                             AssignerRegularity.Regular110,
                             stripRegular,
-                            pluginType: pluginRegularity,
-                            pluginRegularityGroupSwapper: null
+                            0, pluginRegularity,
+                            groupSwapper: null
                         );
 
                         if (pluginType == HostedPluginType.ChannelStrip)
@@ -1593,8 +1593,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             "LogitonixTile.Plugin.ClearModeClearableStripFunctions." + pluginRegularity,
                             AssignerRegularity.Regular110,
                             stripRegular,
-                            pluginType: pluginRegularity,
-                            pluginRegularityGroupSwapper: null
+                            0, pluginRegularity,
+                            groupSwapper: null
                         );
 
                         if (pluginType == HostedPluginType.ChannelStrip)
@@ -1690,8 +1690,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 "LogitonixTile.Plugin.Sends" + send + ".EncoderFunctions." + pluginRegularity + ".Dummy",
                                 AssignerRegularity.Regular110,
                                 stripRegular,
-                                pluginType: pluginRegularity,
-                                pluginRegularityGroupSwapper: null
+                                0, pluginRegularity,
+                                groupSwapper: null
                             );
                             encoderSendsGroup.AddFunctionGroup(sendPageGroup);
 
@@ -1740,8 +1740,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "LogitonixTile.Plugin.ParamFaderFunctions." + pluginRegularity,
                         AssignerRegularity.Regular110,
                         stripRegular,
-                        pluginType: pluginRegularity,
-                        pluginRegularityGroupSwapper: null
+                        0, pluginRegularity,
+                        groupSwapper: null
                     );
                     dummyFaderGroup.AddFunctionGroup(paramFaderStrip);
 
@@ -1749,7 +1749,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     {
                         paramFaderStrip.AddPluginFunction("DawFaderLevelOrPluginFaderLevel");
                     }
-                    else if (pluginType == HostedPluginType.BusComp)
+                    else if (pluginType == HostedPluginType.BusCompressor)
                     {
                         paramFaderStrip.AddPluginFunction("MakeupGain");
                     }
@@ -1769,8 +1769,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "LogitonixTile.Plugin.LCDStripFunctions." + pluginRegularity,
                         AssignerRegularity.Regular110,
                         stripRegular,
-                        pluginType: pluginRegularity,
-                        pluginRegularityGroupSwapper: null
+                        0, pluginRegularity,
+                        groupSwapper: null
                     );
                     topGroup.AddFunctionGroup(ledStrip);
 
@@ -1811,7 +1811,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         ledStrip.AddPluginFunction("GateGainMeterInfo");
                         ledStrip.AddFunction(NoFunctionId);
                     }
-                    else if (pluginType == HostedPluginType.BusComp)
+                    else if (pluginType == HostedPluginType.BusCompressor)
                     {
                         // BusComp entries: name, two empty slots, makeup gain in the fader gain
                         // position, two empty slots in the comp and gate meter positions, then the
@@ -1917,7 +1917,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         PluginFunctionGroup.RequestPluginInstanceRequiredCallback(pluginRegularity, BuildChannelStripHelperFunctions);
                     }
                 }
-                else if (pluginType == HostedPluginType.BusComp)
+                else if (pluginType == HostedPluginType.BusCompressor)
                 {
                     foreach (var pluginRegularity in pluginType.GetExpectedRegularities())
                     {
@@ -1981,9 +1981,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new TwoToOneSwitch
             (
                 NoFunctionId,
-                new NetworkFunctionId("IsSelected", regularity, regular, parameterType: AssignerFunctionLocation.WavesPro),
+                new NetworkFunctionId("IsSelected", regularity, regular, location: AssignerFunctionLocation.WavesPro),
                 new FunctionId("FaderTouch.IsSelected", regularity, regular),
-                new NetworkFunctionId("NucleusFaderTouchSelectsTrack", AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro)
+                new NetworkFunctionId("NucleusFaderTouchSelectsTrack", AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro)
             );
         }
 
@@ -2000,8 +2000,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionId("SelectSendsPage" + send, AssignerRegularity.Regular5, 0),
                     new[] { "SSPg", "Select Sends Page" },
                     BoolValueEventArgs.False,
-                    GenericFunctionStorageClass.ButtonStateSwitch,
-                    GenericFunctionGroupingClass.NucleusNonTrunkRack,
+                    GenericFunctionStorageClass.NoStorage,
+                    GenericFunctionGroupingClass.NoGrouping,
                     GenericStorageProjectItemType.Unknown,
                     FileStorageCategory.Unknown,
                     AutoSection.Unknown,
@@ -2196,7 +2196,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             (
                                 "SelectBusCompPluginLayer",
                                 new[] { "BC", "BusComp", "Bus Comp"},
-                                "LogitonixTile.Plugin.PerPluginTypeFunctions." + HostedPluginType.BusComp
+                                "LogitonixTile.Plugin.PerPluginTypeFunctions." + HostedPluginType.BusCompressor
                             )
                         }
                     );
@@ -2250,7 +2250,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             curRegularity => "LogitonixTile.Plugin.ClearModeClearableStripFunctions."
                                 + curRegularity
                         ).ToArray(),
-                        ledValueWhenSelected: LedValueEventArgs.FastFlash
+                        selectedLedValue: LedValueEventArgs.FastFlash
                     )
                 }
             );
@@ -2309,7 +2309,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         (
                             curPluginRegularity => "LogitonixTile.Plugin.EncoderFunctions." + curPluginRegularity
                         ).ToArray(),
-                        ledValueWhenSelected: LedValueEventArgs.Pulse
+                        selectedLedValue: LedValueEventArgs.Pulse
                     )
                 }
             );
@@ -2342,7 +2342,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "SelectSwitchResetMode",
                         new[] { "Rst" },
                         "LogitonixTile.Plugin.OneToOne.StripFunctions.Select.ResetMode",
-                        ledValueWhenSelected: LedValueEventArgs.FastFlash
+                        selectedLedValue: LedValueEventArgs.FastFlash
                     )
                 }
             );
@@ -2404,23 +2404,23 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     AssignerRegularity.Regular5,
                     0,
                     0,
-                    "LogitonixTile.Plugin.TopSwitchFunctions." + HostedPluginType.BusComp,
+                    "LogitonixTile.Plugin.TopSwitchFunctions." + HostedPluginType.BusCompressor,
                     "SwitchPage",
                     GetFunctionGroupSpecifiers(AssignerRegularity.Regular85).ToArray(),
                     new[]
                     {
                         new RadioGroupSelectionFunctions.FunctionDetails
                         (
-                            "SelectVPot." + HostedPluginType.BusComp,
+                            "SelectVPot." + HostedPluginType.BusCompressor,
                             new[] { "VPot" },
-                            "LogitonixTile.Plugin.TopSwitches.VPot." + HostedPluginType.BusComp,
+                            "LogitonixTile.Plugin.TopSwitches.VPot." + HostedPluginType.BusCompressor,
                             new FunctionGroupSpecifier(AssignerRegularity.Regular5, 0, 0)
                         ),
                         new RadioGroupSelectionFunctions.FunctionDetails
                         (
-                            "SelectSoftKeyBank" + 1 + "." + HostedPluginType.BusComp,
+                            "SelectSoftKeyBank" + 1 + "." + HostedPluginType.BusCompressor,
                             new[] { "Bnk" + 1, "Bank " + 1 },
-                            "LogitonixTile.Plugin.TopSwitches.Bank" + 1 + "." + HostedPluginType.BusComp,
+                            "LogitonixTile.Plugin.TopSwitches.Bank" + 1 + "." + HostedPluginType.BusCompressor,
                             new FunctionGroupSpecifier(AssignerRegularity.Regular5, 0, 0)
                         )
                     }
@@ -2485,7 +2485,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             var autoGroups = GetFunctionGroupSpecifiers(AssignerRegularity.Regular110).ToArray();
 
-            foreach (var pluginType in new[] { HostedPluginType.ChannelStrip, HostedPluginType.BusComp })
+            foreach (var pluginType in new[] { HostedPluginType.ChannelStrip, HostedPluginType.BusCompressor })
             {
                 var paramGroupCreator = new SelectedParamGroupSwapCreator
                 (
@@ -2499,12 +2499,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     // The bank ids passed to RegisterExtraSelections match the pages on which each
                     // page's top switch sits. For example, WidthPage sits on Bank1, so it selects
                     // SelectSoftKeyBank1.
-                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var bypassId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var widthId = new NetworkFunctionId("SelectSoftKeyBank2." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var eqId = new NetworkFunctionId("SelectSoftKeyBank3." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var compId = new NetworkFunctionId("SelectSoftKeyBank4." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var gateId = new NetworkFunctionId("SelectSoftKeyBank5." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
+                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var bypassId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var widthId = new NetworkFunctionId("SelectSoftKeyBank2." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var eqId = new NetworkFunctionId("SelectSoftKeyBank3." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var compId = new NetworkFunctionId("SelectSoftKeyBank4." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var gateId = new NetworkFunctionId("SelectSoftKeyBank5." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
 
                     paramGroupCreator.RegisterPageSelectLegends
                     (
@@ -3394,11 +3394,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     );
 
                 }
-                else if(pluginType == HostedPluginType.BusComp)
+                else if(pluginType == HostedPluginType.BusCompressor)
                 {
-                    var allBusCompRegulars = HostedPluginType.BusComp.GetExpectedRegularities().ToArray();
-                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
-                    var gainId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, parameterType: AssignerFunctionLocation.WavesPro);
+                    var allBusCompRegulars = HostedPluginType.BusCompressor.GetExpectedRegularities().ToArray();
+                    var vPotId = new NetworkFunctionId("SelectVPot." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
+                    var gainId = new NetworkFunctionId("SelectSoftKeyBank1." + pluginType, AssignerRegularity.Regular5, 0, location: AssignerFunctionLocation.WavesPro);
 
                     paramGroupCreator.RegisterPageSelectLegends
                     (

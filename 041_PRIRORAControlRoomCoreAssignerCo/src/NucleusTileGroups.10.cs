@@ -47,36 +47,35 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionId($"SelectLayer{layerIndex}IfValid"),
                     m_layerOptionIsNoneFunctionIds[layerIndex]);
 
-                // The event value is inverted, so LayerSelectionModeIsAutoLatched is driven with
-                // the opposite sense of the raw LatchAuto match. The low-zone auto-status
-                // selection below depends on this polarity.
+                // Every mode but Auto is listed, so LayerSelectionModeIsAutoLatched is driven with
+                // the opposite sense of the raw Auto match. The low-zone auto-status selection
+                // below depends on this polarity.
+                var notAutoSelectionModes = System.Enum.GetValues(typeof(SelectionMode)).Cast<SelectionMode>()
+                    .Where(mode => mode != SelectionMode.Auto).ToList();
                 new EnumToSwitch<SelectionMode>("LayerSelectionMode", Layers, layerIndex, 0,
                     "LayerSelectionModeIsAutoLatched", new[] {"SelA", "SelModeAutoLatch"},
-                    SelectionMode.LatchAuto, sendLedWithDetailEvent: true, invertEventValue: true);
+                    notAutoSelectionModes, notAutoSelectionModes.ToDictionary(mode => mode, _ => LedValueEventArgs.On));
 
                 var huiModeId = new HuiModeGenericFunction("HuiMode", Layers, layerIndex, 0)
                     .GenericAssignerFunction.Id;
 
-                new EnumToSwitch<HuiMode>(huiModeId, "HuiSendMode", new[] {"SEND"}, HuiMode.SendActive,
-                    ledColourForTrue: LedColourType.RedSendsOnly,
-                    sendLedWithDetailEvent: true, invertEventValue: false);
+                new EnumToSwitch<HuiMode>(huiModeId, "HuiSendMode", new[] {"SEND"}, HuiMode.SendsPan,
+                    switchFunctionBaseColour: LedColourType.RedSendsOnly);
 
-                // SendActive is included among the true states, so plugin mode still reads as
+                // SendsPan is included among the true states, so plugin mode still reads as
                 // selected while sends are showing. The LED dictionary turns the light on only for
-                // PluginMode itself.
+                // Plugin itself.
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiPluginMode", new[] {"PLUG", "PLUGIN"},
-                    new List<HuiMode> {HuiMode.PluginMode, HuiMode.SendActive},
-                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.PluginMode, LedValueEventArgs.On}},
-                    ledColourForTrue: LedColourType.MonarchBlueBackgroundText,
-                    sendLedWithDetailEvent: true, invertEventValue: false);
+                    new List<HuiMode> {HuiMode.Plugin, HuiMode.SendsPan},
+                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.Plugin, LedValueEventArgs.On}},
+                    switchFunctionBaseColour: LedColourType.MonarchBlueBackgroundText);
 
                 // Channel mode follows the same pattern as plugin mode: it stays selected through
-                // SendActive but lights only in ChannelMode.
+                // SendsPan but lights only in ChannelView.
                 new EnumToSwitch<HuiMode>(huiModeId, "HuiChannelMode", new[] {"CHAN", "CHANNEL"},
-                    new List<HuiMode> {HuiMode.ChannelMode, HuiMode.SendActive},
-                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.ChannelMode, LedValueEventArgs.On}},
-                    ledColourForTrue: LedColourType.GreenBackgroundText,
-                    sendLedWithDetailEvent: true, invertEventValue: false);
+                    new List<HuiMode> {HuiMode.ChannelView, HuiMode.SendsPan},
+                    new Dictionary<HuiMode, LedValueEventArgs> {{HuiMode.ChannelView, LedValueEventArgs.On}},
+                    switchFunctionBaseColour: LedColourType.GreenBackgroundText);
 
                 var currentPortRange = LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayer(layerIndex);
 
@@ -86,22 +85,20 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 new OrSwitchFunction($"LayerFlipActiveLed",
                     Layers, layerIndex, 0, new[] {"LFlp", "LayerFlip"},
                     currentPortRange.Select(x => new NetworkFunctionId($"VirtualMidiPort{x}.Active")).ToArray(),
-                    OrSwitchFunction.SwitchInputBehaviour.ActiveHighStickyPastEndOfLayer);
+                    OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction);
 
                 // While layer flip is active on this layer, the plugin mode output is diverted to
                 // NoFunctionId. When flip is low, the input passes straight through.
                 new TwoToOneSwitch(
                     new NetworkFunctionId("HuiPluginMode", Layers, layerIndex),
                     NoFunctionId, new FunctionId("HuiPluginMode.DisableWhenFlipped", Layers, layerIndex, 0),
-                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex),
-                    type1IfLow: TwoToOneSwitch.FunctionType.ThroughInput);
+                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex));
 
                 // Channel mode is suppressed during layer flip in the same way as plugin mode
                 // above.
                 new TwoToOneSwitch(new NetworkFunctionId("HuiChannelMode", Layers, layerIndex),
                     NoFunctionId, new FunctionId("HuiChannelMode.DisableWhenFlipped", Layers, layerIndex, 0),
-                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex),
-                    type1IfLow: TwoToOneSwitch.FunctionType.ThroughInput);
+                    new NetworkFunctionId("LayerFlipActiveLed", Layers, layerIndex));
 
                 // Plugin text zones are bound to the first port only, which matches the single
                 // port that has plugin control enabled.
@@ -114,7 +111,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         firstVirtualMidiPortForLayer, 0),
                     new FunctionId("HuiPluginIsShowingSpecialMessages", DawControlMidiPortPerLayer,
                         firstVirtualMidiPortForLayer, 0),
-                    ValueEventArgsToIndex,
+                    FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                     new[]
                     {
                         new FunctionId("LCDLowZoneModeVPotBar"),
@@ -130,7 +127,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             firstVirtualMidiPortForLayer, 0),
                         new FunctionId("HuiPluginIsShowingSpecialMessages", DawControlMidiPortPerLayer,
                             firstVirtualMidiPortForLayer, 0),
-                        ValueEventArgsToIndex,
+                        FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                         new[]
                         {
                             new FunctionId($"HuiPluginEditorVPotText{index}", DawControlMidiPortPerLayer,
@@ -149,7 +146,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                         new FunctionId("HuiVSelLCDTopModePostPreOrMute", DawControlMidiPortPerLayer, portIndex, 0),
                         new FunctionId("CsMute", DawControlMidiPortPerLayer, portIndex, 0),
-                        ValueEventArgsToIndex,
+                        FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                         new[]
                         {
                             new FunctionId("LCDTopModePostPreMode"),
@@ -162,7 +159,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                         new FunctionId("HuiVSelLCDTopMode", DawControlMidiPortPerLayer, portIndex, 0),
                         m_huiSelectAssignModeIsPanFunctionIds[portIndex],
-                        ValueEventArgsToIndex,
+                        FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                         new[]
                         {
                             new FunctionId("HuiVSelLCDTopModePostPreOrMute", DawControlMidiPortPerLayer,
@@ -200,7 +197,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new NetworkFunctionId("HuiPluginMode", Layers, layerIndex),
                             new NetworkFunctionId(pluginHuiLedFunction.Id)
                         },
-                        inputInversionFlags: new[] {true, false});
+                        desiredStates: new[] {false, true});
 
                     // Four automation write slots per port. Each one is hidden as DawAutoModeNone
                     // unless ShowAutoState is set.
@@ -210,7 +207,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionId($"ShowIfEnabled.PluginAutoWrite{messageIndex}",
                                 DawControlMidiPortPerLayer, portIndex, 0),
                             new FunctionId("ShowAutoState", Layers, layerIndex, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("DawAutoModeNone"),
@@ -221,7 +218,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     
                     // Per-channel wiring. Only the regular channels that belong to this port get
                     // built.
-                    foreach (var regularDawControlMidiPort in GetPerDawChanRegularsForDawControlMidiPort(portIndex))
+                    foreach (var regularDawControlMidiPort in RegularityUtils.GetPerDawChanRegularsForDawControlMidiPort(portIndex))
                     {
                         // VSel/VSelOrMute -------------------------------
 
@@ -233,8 +230,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new NetworkFunctionId("CsMute", DawControlMidiPortPerLayer, portIndex));
 
                         // Blank V-Sel when the assign mode isn't pan, since the first input is
-                        // inverted, or when sends are active on this channel. The sticky behaviour
-                        // holds the blank state past the end of the layer.
+                        // inverted, or when sends are active on this channel.
                         var vSelBlank = new OrSwitchFunction("VSelBlank",
                             DawControlMidiPortPerChanDaw, regularDawControlMidiPort, 0, s_vSelBlankLegends,
                             new NetworkFunctionId[]
@@ -243,8 +239,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 new NetworkFunctionId("SendActive", DawControlMidiPortPerChanDaw,
                                     regularDawControlMidiPort)
                             },
-                            OrSwitchFunction.SwitchInputBehaviour.ActiveHighStickyPastEndOfLayer,
-                            inputInversionFlags: new[] {true, false});
+                            OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction,
+                            desiredStates: new[] {false, true});
 
                         // When blanking applies, the V-Sel or mute output is routed to
                         // NoFunctionId.
@@ -271,7 +267,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionId("NucleusXShowIfEnabled.AutoMode", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
                             new FunctionId("ShowAutoState", Layers, layerIndex, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("DawAutoModeNone"),
@@ -286,7 +282,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 regularDawControlMidiPort, 0),
                             new FunctionId("SendActive", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("LCDLowZoneModeBarText"),
@@ -300,7 +296,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                             new FunctionId("HuiLcdLowZoneSendVPotModeOrAutoStatus", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
                             new FunctionId("LayerSelectionModeIsAutoLatched", Layers, layerIndex, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("HuiSendLowZoneMode", DawControlMidiPortPerChanDaw,
@@ -314,7 +310,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 regularDawControlMidiPort, 0),
                             new FunctionId("HuiTrackActive", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("LCDLowZoneModeOff"),
@@ -354,7 +350,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                 regularDawControlMidiPort, 0),
                             new FunctionId("ChanModeLcdZonesActive", DawControlMidiPortPerChanDaw,
                                 regularDawControlMidiPort, 0),
-                            ValueEventArgsToIndex,
+                            FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                             new[]
                             {
                                 new FunctionId("LCDLowZoneModeBarText"),
@@ -374,7 +370,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     $"Uf8OpenGuiOnCorrectPageForLayer{regularLayer}",
                     GlobalPort, 0, 0,
                     new FunctionId("LayeringTargetSelection", Layers, regularLayer, 0),
-                    ValueEventArgsToIndex,
+                    FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                     new[]
                     {
                         new FunctionId("Open NucleusX GUI", ApplicationFunction, 0, 0),
@@ -387,7 +383,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("Uf8LayerSelectedIs2Or3"),
                 new FunctionId("LED.SelectLayer2"),
-                ValueEventArgsToIndex,
+                FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
                     new FunctionId("Uf8OpenGuiOnCorrectPageForLayer2"),
@@ -402,7 +398,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("Uf8OpenGuiOnCorrectPageForLayer"),
                 new FunctionId("LED.SelectLayer1"),
-                ValueEventArgsToIndex,
+                FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
                     new FunctionId("Uf8OpenGuiOnCorrectPageForLayer1"),

@@ -2,9 +2,9 @@ using PRIRORA.AssignerGroups;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw;
-using PRIRORA.DawControl.Assigner;
+using PRIRORA.DawControlAssigner;
 using PRIRORA.NetworkTypes;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.Severity;
 using System.Diagnostics;
 
@@ -20,7 +20,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         /// encoder tile, and port groups per pairing of encoder tile and workstation port. The last
         /// two decide how many copies of each group exist.
         /// </summary>
-        private const AssignerRegularity LayerRegularity = AssignerRegularity.PerTileJoystickUf;
+        private const AssignerRegularity LayerRegularity = AssignerRegularity.PerUf8Layer;
         private const AssignerRegularity TileRegularity = AssignerRegularity.PerEncoderTile;
         /// <summary>
         /// Port groups are indexed by the MIDI port number derived from the tile and the layer, not

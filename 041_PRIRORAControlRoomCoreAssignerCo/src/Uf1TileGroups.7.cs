@@ -358,8 +358,8 @@ public partial class Uf1TileGroups : GroupBuilder
 			new SwitchBoolGenericFunction(
 				functionId: new FunctionId("FiveToEightSwitch", AssignerRegularity.P7, chanLayer,
 					0),
-				names: new[] { "5-8", "5-8 Switch", "Five To Eight Switch" },
-				initialValue: BoolValueEventArgs.False);
+				legends: new[] { "5-8", "5-8 Switch", "Five To Eight Switch" },
+				initValue: BoolValueEventArgs.False);
 
 
 			int firstPort = GetFirstPortForLayer(chanLayer);
@@ -395,32 +395,28 @@ public partial class Uf1TileGroups : GroupBuilder
 				"HuiNormalMode",
 				new[] { "DAW", "GENERAL DAW" },
 				Functions.HuiLayerVPotAssignMode.Normal,
-				allowNull: true,
-				ledColour: LedColourType.BrightBlue);
+				switchFunctionBaseColour: LedColourType.BrightBlue);
 
 			new EnumToSwitch<Functions.HuiLayerVPotAssignMode>(
 				layerSelectVPotMode,
 				"HuiFadersOnVPotsMode",
 				new[] { "VPOT", "DAW FADERS" },
 				Functions.HuiLayerVPotAssignMode.FadersOnVPots,
-				allowNull: true,
-				ledColour: LedColourType.BrightGreen);
+				switchFunctionBaseColour: LedColourType.BrightGreen);
 
 			new EnumToSwitch<Functions.HuiLayerVPotAssignMode>(
 				layerSelectVPotMode,
 				"HuiPluginMode",
 				new[] { "PLUG", "PLUG-IN CONTROL" },
 				Functions.HuiLayerVPotAssignMode.HuiPlugin,
-				allowNull: true,
-				ledColour: LedColourType.BrightPurple);
+				switchFunctionBaseColour: LedColourType.BrightPurple);
 
 			new EnumToSwitch<Functions.HuiLayerVPotAssignMode>(
 				layerSelectVPotMode,
 				"HuiMeterPluginMode",
 				new[] { "MePl", "METER PLUGIN" },
 				Functions.HuiLayerVPotAssignMode.MeterPlugin,
-				allowNull: true,
-				ledColour: LedColourType.BrightRed);
+				switchFunctionBaseColour: LedColourType.BrightRed);
 
 			// The cycle chooser passes a null list, so it steps through the enum values, and the
 			// dictionary supplies one LED colour per mode. A new HUI mode needs an entry here as
@@ -429,7 +425,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				layerSelectVPotMode,
 				"HuiCycleModes",
 				new[] { "MODE", "HUI LAYER MODE" },
-				(IReadOnlyList<Functions.HuiLayerVPotAssignMode>)null,
+				(List<Functions.HuiLayerVPotAssignMode>)null,
 				new Dictionary<Functions.HuiLayerVPotAssignMode, LedValueEventArgs>
 				{
 					{ Functions.HuiLayerVPotAssignMode.Normal, LedValueEventArgs.Create(LedStatus.OnDefault, LedColourType.BrightBlue) },
@@ -441,8 +437,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				null,
 				null,
 				true,
-				false,
-				null);
+				false);
 
 			// Layer MCU VPot Mode
 			var layerSelectMcuVPotMode = new FunctionId(
@@ -456,24 +451,21 @@ public partial class Uf1TileGroups : GroupBuilder
 				"McuNormalMode",
 				new[] { "DAW", "GENERAL DAW" },
 				Functions.McuLayerVPotAssignMode.Normal,
-				allowNull: true,
-				ledColour: LedColourType.BrightBlue);
+				switchFunctionBaseColour: LedColourType.BrightBlue);
 
 			new EnumToSwitch<Functions.McuLayerVPotAssignMode>(
 				layerSelectMcuVPotMode,
 				"McuFadersOnVPotsMode",
 				new[] { "VPOT", "DAW FADERS" },
 				Functions.McuLayerVPotAssignMode.FadersOnVPots,
-				allowNull: true,
-				ledColour: LedColourType.BrightGreen);
+				switchFunctionBaseColour: LedColourType.BrightGreen);
 
 			new EnumToSwitch<Functions.McuLayerVPotAssignMode>(
 				layerSelectMcuVPotMode,
 				"McuMeterPluginMode",
 				new[] { "MePl", "METER PLUGIN" },
 				Functions.McuLayerVPotAssignMode.MeterPlugin,
-				allowNull: true,
-				ledColour: LedColourType.BrightRed);
+				switchFunctionBaseColour: LedColourType.BrightRed);
 
 			// The MCU set has no plugin mode, so its colour map leaves HuiPlugin out. Keep this
 			// map in line with McuLayerVPotAssignMode.
@@ -481,7 +473,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				layerSelectMcuVPotMode,
 				"McuCycleModes",
 				new[] { "MODE", "MCU LAYER MODE" },
-				(IReadOnlyList<Functions.McuLayerVPotAssignMode>)null,
+				(List<Functions.McuLayerVPotAssignMode>)null,
 				new Dictionary<Functions.McuLayerVPotAssignMode, LedValueEventArgs>
 				{
 					{ Functions.McuLayerVPotAssignMode.Normal,        LedValueEventArgs.Create(LedStatus.OnDefault, LedColourType.BrightBlue) },
@@ -492,8 +484,7 @@ public partial class Uf1TileGroups : GroupBuilder
 				null,
 				null,
 				true,
-				false,
-				null);
+				false);
 
 			// Meter plugin mode only counts when the layer's protocol matches. A stale MCU mode
 			// value on a HUI layer therefore never turns on the combined flag below.
@@ -520,11 +511,11 @@ public partial class Uf1TileGroups : GroupBuilder
 				new[] { "LMPM", "DAW Layer Meter Plugin Mode" },
 				new[] { new FunctionId("McuAndMcuMeterPluginModeActive", AssignerRegularity.P7, chanLayer, 0),
 						new FunctionId("HuiAndHuiMeterPluginModeActive", AssignerRegularity.P7, chanLayer, 0)},
-				inputBehaviour: OrSwitchFunction.SwitchInputBehaviour.Toggle);
+				inputBehaviour: OrSwitchFunction.SwitchInputBehaviour.InputToFirstFunction);
 
 			new LightWhilstPressedSwitchAssignerFunction(
 				"ShowVPotModeConfigPage", AssignerRegularity.P7, chanLayer, 0, new[] { "VPOT", "V-Pot Mode Config" },
-				activeStatus: LedStatus.OnDefault, inactiveStatus: LedStatus.OnDim);
+				pressedLedStatus: LedStatus.OnDefault, releasedLedStatus: LedStatus.OnDim);
 
 
 			var previewButtonFuncId =

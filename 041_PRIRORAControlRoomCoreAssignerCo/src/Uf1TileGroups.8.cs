@@ -81,7 +81,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // first.
             new OrSwitchFunction(
                 "MeterPluginActiveOnCurrentLayer", AssignerRegularity.T_103_TileRegular,
-                tileRegular, 0, new List<string> { "MPA" },
+                tileRegular, 0, new[] { "MPA" },
                 new[] { currentDawMeterPluginModeActive.Id, pluginMixerMeterPluginModeActive.Id });
 
             new StraightThroughFunction(
@@ -109,7 +109,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     new SwitchBoolGenericFunction(
                             "EncoderFineAdjust", AssignerRegularity.T_103_TileRegular, tileRegular, 0,
                             new[] { "FINE" }, false,
-                            GenericFunctionStorageClass.Tile, GenericFunctionGroupingClass.Tile)
+                            GenericFunctionStorageClass.NoStorage, GenericFunctionGroupingClass.NoGrouping)
                         .GenericAssignerFunction;
                 // Wraps the latched fine-adjust switch so a control bound to the momentary id
                 // drives the same function only while held.
@@ -122,18 +122,17 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             foreach (var layerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.T_107_LayerRegular))
             {
-                // No option list is passed here, unlike the sibling switches below, so the set of
-                // values that turn this switch on is left to EnumToSwitch.
+                // On while the layer's option is None, as on the UF8 tiles.
                 var layerOptionIsNoneFunc = new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
-                    "LayerOptionIsNone", new List<string> { "None", "Layer is None" });
+                    "LayerOptionIsNone", new[] { "None", "Layer is None" }, LayerOption.None);
                 // Stored per layer so other builders can find this switch by layer regular.
                 m_layerOptionIsNoneFunctionIds[layerRegular] = new NetworkFunctionId(layerOptionIsNoneFunc.SwitchAssignerFunction.Id);
 
                 var layerOptionIsCubaseMcuFunc = new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
                     "LayerOptionIsCubaseMcu",
-                    new List<string> { "Cb", "Cubase", "Layer is Cubase" },
+                    new[] { "Cb", "Cubase", "Layer is Cubase" },
                     new List<LayerOption> { LayerOption.Cubase });
                 m_layerOptionIsCubaseMcuFunctionIds[layerRegular] = new NetworkFunctionId(layerOptionIsCubaseMcuFunc.SwitchAssignerFunction.Id);
 
@@ -142,14 +141,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
                     "LayerOptionIsMcu",
-                    new List<string> { "Mcu", "LayerOption is MCU" },
+                    new[] { "Mcu", "LayerOption is MCU" },
                     LayerOptionEx.AllValidDawBasedLayerOptions.Where(option => option.IsMcuBased()).ToList());
 
                 // Same as the MCU switch but for HUI based options.
                 new EnumToSwitch<LayerOption>(
                     "LayerOptionSelection", AssignerRegularity.T_107_LayerRegular, layerRegular, 0,
                     "LayerOptionIsHui",
-                    new List<string> { "Hui", "LayerOption is HUI" },
+                    new[] { "Hui", "LayerOption is HUI" },
                     LayerOptionEx.AllValidDawBasedLayerOptions.Where(option => option.IsHuiBased()).ToList());
             }
         }
@@ -170,7 +169,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             // One entry per LayerOption value, in enum order, so the array can be indexed by the
             // option; options that are not DAW based map to LedOffId.
-            return ((LayerOption[])Enum.GetValues(typeof(LayerOption)))
+            return ((LayerOption[])Enum.GetValues(typeof(LayerOption))).Distinct()
                 .Select(opt => opt.IsDawBased()
                     ? new FunctionId($"{funcPrefix}.{opt}", AssignerRegularity.T_107_LayerRegular, layerRegular, 0)
                     : LedOffId).ToArray();
@@ -181,7 +180,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // Like the layer option lookup but None is also mapped to LedOffId, so a layer with no
             // DAW never follows DAW selections; the array keeps one slot per enum value in enum
             // order.
-            return ((LayerOption[])Enum.GetValues(typeof(LayerOption)))
+            return ((LayerOption[])Enum.GetValues(typeof(LayerOption))).Distinct()
                 .Select(opt => opt.IsDawBased() && opt != LayerOption.None
                     ? new FunctionId($"Uf1MasterStripFollowsDawSelections.{opt}", AssignerRegularity.T_107_LayerRegular, layerRegular, 0)
                     : LedOffId).ToArray();

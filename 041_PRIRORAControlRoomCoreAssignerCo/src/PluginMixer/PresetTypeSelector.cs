@@ -25,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         private readonly List<HostedPluginType> m_pluginTypeDisplayList = s_defaultPresetTypes.ToList();
         private readonly Dictionary<HostedPluginType, EventAssignerControl> m_pluginTypeToAssignerControl = new();
 
-        private static readonly IReadOnlyList<HostedPluginType> s_defaultPresetTypes = new List<HostedPluginType>() { HostedPluginType.Post,  HostedPluginType.Pre };
+        private static readonly IReadOnlyList<HostedPluginType> s_defaultPresetTypes = new List<HostedPluginType>() { HostedPluginType.BusCompressor,  HostedPluginType.ChannelStrip };
 
         public PresetTypeSelector(string scrollDeltaFunctionName,
                                   string displayListFunctionName,
@@ -54,23 +54,23 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         }
 
         /// <summary>
-        /// With only two entries, scrolling means reversing the list. A positive amount moves Pre
-        /// to the front and a negative amount moves Post to the front. Repeated scrolls in the same
-        /// direction leave the list unchanged, and zero changes nothing. The list is always
-        /// re-sent, even when nothing changed.
+        /// With only two entries, scrolling means reversing the list. A positive amount moves
+        /// ChannelStrip to the front and a negative amount moves BusCompressor to the front.
+        /// Repeated scrolls in the same direction leave the list unchanged, and zero changes
+        /// nothing. The list is always re-sent, even when nothing changed.
         /// </summary>
         void IPresetDisplayScroller.ScrollDisplayList(int amount)
         {
             if (amount > 0)
             {
-                if (GetCurrentPresetSelection() != HostedPluginType.Pre)
+                if (GetCurrentPresetSelection() != HostedPluginType.ChannelStrip)
                 {
                     m_pluginTypeDisplayList.Reverse();
                 }
             }
             else if (amount < 0)
             {
-                if (GetCurrentPresetSelection() != HostedPluginType.Post)
+                if (GetCurrentPresetSelection() != HostedPluginType.BusCompressor)
                 {
                     m_pluginTypeDisplayList.Reverse();
                 }

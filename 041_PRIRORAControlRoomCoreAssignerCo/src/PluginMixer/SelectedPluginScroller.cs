@@ -1,3 +1,4 @@
+using LogitonixAssignerArgs = PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -31,7 +32,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             m_moveAmount = direction == MoveDirection.Down ? -moveAmount : moveAmount;
         }
 
-        protected override void Input(ValueEventArgs e)
+        protected internal override void Input(ValueEventArgs e)
         {
             var switchEventArgs = e as SwitchValueEventArgs;
             if (switchEventArgs != null && switchEventArgs.SwitchValue == SwitchEventType.Press)
@@ -76,7 +77,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         private bool m_noListEntrySelected = true;
         private readonly int m_displayListLength;
         private int? m_currentListIndex = null;
-        private RegularAndRegularity m_selectedPluginRegularAndRegularity = RegularAndRegularity.NotSet;
+        private RegularAndRegularity m_selectedPluginRegularAndRegularity = RegularAndRegularity.Empty;
         private PrepareEventArgs? m_lastSelectedInstancePrepareArgs;
 
         public SelectedPluginScroller(string scrollAndMoveFunctionName,
@@ -131,7 +132,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             Assigner.TheAssigner.AssignById(m_selectedInstanceControl, new FunctionId(selectedPluginFuncName));
         }
 
-        public void AddSelectedPluginMoveFunctions(string upFuncName, string downFuncName, int moveAmount)
+        public void AddSelectedPluginMoveFunctions(string upFuncName, string downFuncName, int moveAmount = 1)
         {
             m_selectedPluginMoveUpFunctions.Add(new SelectedPluginMoveFunction(upFuncName, m_selectedPluginScrollFunction.Regularity, m_selectedPluginScrollFunction.Regular, 0, this, SelectedPluginMoveFunction.MoveDirection.Up, moveAmount));
             m_selectedPluginMoveDownFunctions.Add(new SelectedPluginMoveFunction(downFuncName, m_selectedPluginScrollFunction.Regularity, m_selectedPluginScrollFunction.Regular, 0, this, SelectedPluginMoveFunction.MoveDirection.Down, moveAmount));
@@ -162,7 +163,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
                 // The instance under the old index is captured before the list is replaced, so the
                 // position can follow it if it is still present.
                 var presevedPlugin = m_currentListIndex is not null ? m_currentlyValidPluginInstances[m_currentListIndex.Value] : null;
-                var presevedPluginRegAndReg = presevedPlugin is not null ? new RegularAndRegularity(presevedPlugin.PluginRegularity, presevedPlugin.PluginRegular) : RegularAndRegularity.NotSet;
+                var presevedPluginRegAndReg = presevedPlugin is not null ? new RegularAndRegularity(presevedPlugin.PluginRegularity, presevedPlugin.PluginRegular) : RegularAndRegularity.Empty;
 
                 m_currentlyValidPluginInstances = pluginInfoList;
 
@@ -228,7 +229,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             }
             else
             {
-                selectedPlugin = RegularAndRegularity.NotSet;
+                selectedPlugin = RegularAndRegularity.Empty;
                 if (e is not null)
                 {
                     s_trace.TraceEvent(TraceEventType.Error, "SelectedInstanceChanged expected RegularityRegularValueEventArgs, got {0}", e);
@@ -368,7 +369,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
                     curSelectedTrackName = $"{(m_showTrackNumberWithTrackName && trackNumber.HasValue ? $"{trackNumber.Value} " : "")}{m_currentlyValidPluginInstances[m_currentListIndex.Value].TrackName}";
                 }
 
-                m_curSelectedPluginTrackNameFunction.SendValue(new TextValueEventArgs(curSelectedTrackName));
+                m_curSelectedPluginTrackNameFunction.SendValue(curSelectedTrackName);
             }
         }
 
