@@ -319,8 +319,6 @@ namespace PRIRORA.NetworkTypes
     [ProtoInclude(398, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeMappingArea>))]
     [ProtoInclude(399, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeAxis>))]
     [ProtoInclude(400, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeDelay>))]
-    // Used by 024
-    [ProtoInclude(401, typeof(global::PRIRORA.NetworkTypes.LogitonixAssignerArgs.UfPageSelectionValueEventArgs))]
     public class ValueEventArgs : AssignerArgs
     {
         /// <summary>

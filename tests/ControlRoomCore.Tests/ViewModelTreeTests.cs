@@ -329,7 +329,7 @@ namespace ControlRoomCore.Tests
             using (var gui = new Gui())
             {
                 gui.Watch<LgxProperty<int>>("DataRoot.Uf1Page.PageSelection.SelectedBank");
-                selection.SendToDisplays(new UfPageSelectionValueEventArgs(2, LayerOption.CubaseMcu, 3, bankChange: true));
+                selection.SendToDisplays(new NucleusXPageSelectionValueEventArgs(2, LayerOption.CubaseMcu, 3, softKeyBankChange: true));
                 Assert.Equal(3, gui.Next<LgxProperty<int>>("DataRoot.Uf1Page.PageSelection.SelectedBank").GetValue());
                 Assert.Equal(2, gui.Watch<LgxProperty<int>>("DataRoot.Uf1Page.PageSelection.SelectedLayer").GetValue());
                 Assert.Equal(LayerOption.CubaseMcu, gui.Watch<LgxProperty<LayerOption>>("DataRoot.Uf1Page.PageSelection.SelectedLayerOption").GetValue());
@@ -338,7 +338,7 @@ namespace ControlRoomCore.Tests
                 // nothing.
                 Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.NucleusXPage.PageSelection.SelectedBank").GetValue());
                 selection.SendToDisplays(new IntValueEventArgs(9));
-                selection.SendToDisplays(new UfPageSelectionValueEventArgs(1, LayerOption.CubaseMcu, 4));
+                selection.SendToDisplays(new NucleusXPageSelectionValueEventArgs(1, LayerOption.CubaseMcu, 4));
                 Assert.Equal(1, gui.Next<LgxProperty<int>>("DataRoot.Uf1Page.PageSelection.SelectedLayer").GetValue());
                 Assert.Equal(4, gui.Next<LgxProperty<int>>("DataRoot.Uf1Page.PageSelection.SelectedBank").GetValue());
             }

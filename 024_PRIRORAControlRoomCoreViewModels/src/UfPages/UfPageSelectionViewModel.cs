@@ -26,16 +26,16 @@ namespace PRIRORA.ControlRoomCore.ViewModels.UfPages
         }
 
         /// <summary>
-        /// Only a UfPageSelectionValueEventArgs carries the three values; any other type is logged
+        /// Only a NucleusXPageSelectionValueEventArgs carries the three values; any other type is logged
         /// as an error and leaves the properties unchanged.
         /// </summary>
         protected override void HandleDisplay(ValueEventArgs valueEventArgs)
         {
-            if (valueEventArgs is UfPageSelectionValueEventArgs args)
+            if (valueEventArgs is NucleusXPageSelectionValueEventArgs args)
             {
                 SelectedLayer.SetValue(args.SelectedLayer);
                 SelectedLayerOption.SetValue(args.SelectedLayerOption);
-                SelectedBank.SetValue(args.SelectedBank);
+                SelectedBank.SetValue(args.SelectedSoftKeyBank);
                 s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, $"Received update {args}.");
             }
             else

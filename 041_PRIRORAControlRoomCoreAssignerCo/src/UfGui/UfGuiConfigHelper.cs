@@ -830,7 +830,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
 
             // Page Selection function
             var startValue
-                = new UfPageSelectionValueEventArgs(
+                = new NucleusXPageSelectionValueEventArgs(
                     AssignerRegularityHelper.Min(layerRegularity),
                     LayerOption.NotSet,
                     firstBank,

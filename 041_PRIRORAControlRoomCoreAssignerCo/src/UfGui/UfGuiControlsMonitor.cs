@@ -175,7 +175,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
             int newSelectedLayer;
             LayerOption newSelectedLayerOption;
             int newSelectedLayerBank;
-            UfPageSelectionValueEventArgs lastPageSelectionArgs;
+            NucleusXPageSelectionValueEventArgs lastPageSelectionArgs;
 
             lock (m_dictionaryDataLock)
             {
@@ -184,14 +184,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                 newSelectedLayerBank = m_selectedBankByLayer[newSelectedLayer];
                 // Null when nothing has been sent yet or the last value had another type; Equals
                 // then fails and the selection is sent.
-                lastPageSelectionArgs = m_pageSelectionControl.LastDisplayEventArgs as UfPageSelectionValueEventArgs;
+                lastPageSelectionArgs = m_pageSelectionControl.LastDisplayEventArgs as NucleusXPageSelectionValueEventArgs;
             }
 
-            var pageSelectionArgs = new UfPageSelectionValueEventArgs(
+            var pageSelectionArgs = new NucleusXPageSelectionValueEventArgs(
                 selectedLayer: newSelectedLayer,
                 selectedLayerOption: newSelectedLayerOption,
-                selectedBank: newSelectedLayerBank,
-                bankChange: bankChange);
+                selectedSoftKeyBank: newSelectedLayerBank,
+                softKeyBankChange: bankChange);
 
             // Because bankChange is part of the args, the same page reached once by a bank change
             // and once by a layer change still counts as different.

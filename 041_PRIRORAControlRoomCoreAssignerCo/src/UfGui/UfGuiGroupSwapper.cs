@@ -69,7 +69,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
 
         private void UfPageSelectionChangedEventHandler(object sender, ValueEventArgs e)
         {
-            var displayChangedEventArgs = e as UfPageSelectionValueEventArgs;
+            var displayChangedEventArgs = e as NucleusXPageSelectionValueEventArgs;
             if (displayChangedEventArgs == null)
             {
                 m_trace.TraceEvent(
@@ -81,7 +81,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
 
             // A bank-only change leaves the header as it is; any other change redoes header and
             // content.
-            if (!displayChangedEventArgs.BankChange)
+            if (!displayChangedEventArgs.SoftKeyBankChange)
             {
                 SwapHeaderFunctionGroups(
                     displayChangedEventArgs.SelectedLayer,
@@ -91,7 +91,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
             SwapContentFunctionGroups(
                 displayChangedEventArgs.SelectedLayer,
                 displayChangedEventArgs.SelectedLayerOption,
-                displayChangedEventArgs.SelectedBank);
+                displayChangedEventArgs.SelectedSoftKeyBank);
         }
 
         private void SwapHeaderFunctionGroups(int selectedLayerRegular, LayerOption selectedLayerOption)

@@ -17,7 +17,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
         /// Forwards the selections to the displays directly, the same path Input takes, then traces
         /// at Verbose.
         /// </summary>
-        public void SetSelections(LogitonixAssignerArgs.UfPageSelectionValueEventArgs ufPageSelectionValueEventArgs)
+        public void SetSelections(LogitonixAssignerArgs.NucleusXPageSelectionValueEventArgs ufPageSelectionValueEventArgs)
         {
             SendToDisplays(ufPageSelectionValueEventArgs);
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Verbose, 0, "Updated with {0}", ufPageSelectionValueEventArgs);
@@ -25,9 +25,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
 
         protected internal override void Input(ValueEventArgs e)
         {
-            // Page selections arrive only as UfPageSelectionValueEventArgs; any other argument
+            // Page selections arrive only as NucleusXPageSelectionValueEventArgs; any other argument
             // type is logged and dropped rather than forwarded.
-            var args = e as  LogitonixAssignerArgs.UfPageSelectionValueEventArgs;
+            var args = e as  LogitonixAssignerArgs.NucleusXPageSelectionValueEventArgs;
             if(args != null)
             {
                 SendToDisplays(args);
@@ -35,7 +35,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
             else
             {
                 // e is dereferenced here, so a null argument throws instead of being logged.
-                s_trace.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, String.Format("Input expected ValueEventArgs of type UfPageSelectionValueEventArgs, instead received {0}.", e.GetType()));
+                s_trace.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, String.Format("Input expected ValueEventArgs of type NucleusXPageSelectionValueEventArgs, instead received {0}.", e.GetType()));
             }
         }
 
