@@ -24,6 +24,6 @@ static class AppMain
     [SuppressMessage("ReSharper", "SpecifyACultureInStringConversionExplicitly")]
     private static void Main()
     {
-        ((EvratixConsoleApp)s_controlRoomApp).Main();
+        ((LogitonixConsoleApp)s_controlRoomApp).Main();
     }
 }

@@ -1,5 +1,7 @@
 namespace PRIRORA.ControlRoomCore;
 
+using System;
+using System.Linq;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
 using NetworkUtils;
@@ -7,6 +9,7 @@ using Severity;
 using UtilsLib;
 
 using TalbeVik;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 using TraceEventType = System.Diagnostics.TraceEventType;
 using TraceSource = System.Diagnostics.TraceSource;
 
@@ -146,7 +149,7 @@ public sealed class ControlRoomCoreNetworkInfo : IHostNetworkInfoProvider
 
             // The DHCP flag is read only on Win64; on other platforms the IPv4 properties are not
             // queried here.
-            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Win64)
+            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Windows)
             {
                 message += ni.GetIPProperties()
                              .GetIPv4Properties()

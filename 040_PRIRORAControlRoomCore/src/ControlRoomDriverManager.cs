@@ -1,5 +1,6 @@
 namespace PRIRORA.ControlRoomCore;
 
+using System;
 using AssignerLib;
 using ControlRoomCore.UsbAudioDevices;
 using NetworkTypes;
@@ -38,15 +39,15 @@ static class ControlRoomDriverManager
         // change this flag.
         s_usbAudioDriverWasInstalled = WindowsDriverVersionChecker.DriverInstalled();
 
-        // The button acts on release (offAction) and is shown with the labels "Inst" or "Install
+        // The button acts on press and is shown with the labels "Inst" or "Install
         // Driver".
         s_installUsbAudioDriverAssignerFunction = new EventTriggerSwitchAssignerFunction(
             "Install USB Audio Driver",
             AssignerRegularity.AllTheTime,
-            rightMenuIndex: 0,
-            suite: 0,
+            regular: 0,
+            index: 0,
             new[] { "Inst", "Install Driver" },
-            offAction: InstallUsbAudioDriverAction);
+            triggerAction: InstallUsbAudioDriverAction);
 
         // Subscribed before the first refresh so that no change in the required state is lost
         // between the two steps.

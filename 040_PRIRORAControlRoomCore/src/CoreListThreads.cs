@@ -39,7 +39,7 @@ public static partial class CoreListThreads
         CmdLevel threadTestLevel = Singleton<Interp>.Instance.FindOrAddLevel("Threadtest", "The Thread Tester.");
         threadTestLevel.AddCmd(new Cmd("List", "List all known threads.", ListCmd));
         threadTestLevel.AddCmd(new Cmd("Stack", "Dump the stack for all threads to the terminal", StackCmd));
-        threadTestLevel.AddCmd(new Cmd("ClrVer", "List CLR version info", ClrVersionsCmd));
+        threadTestLevel.AddCmd(new Cmd("ClrVer", "List CLR version info", Diagnostics.Platform.ListThreads.ClrVersionsCmd));
     }
 
     /// <summary>
@@ -111,7 +111,7 @@ public static partial class CoreListThreads
         {
             // Win64 takes a snapshot of this process and attaches to the snapshot; other platforms
             // attach directly to the live process without suspending it.
-            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Win64)
+            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Windows)
             {
                 dataTarget = DataTarget.CreateSnapshotAndAttach(Process.GetCurrentProcess().Id);
             }

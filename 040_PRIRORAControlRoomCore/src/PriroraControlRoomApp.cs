@@ -3,11 +3,10 @@ using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.Diagnostics;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.GarvaNia;
-using PRIRORA.IxmeZo.Assigner;
+using PRIRORA.SimpleControlProtocol.Assigner;
 using PRIRORA.NetworkTypes;
-using PRIRORA.NetworkTypes.Combinations;
 using PRIRORA.NetworkUtils;
-using PRIRORA.Options;
+using Options;
 using PRIRORA.PropertyNotification;
 using PRIRORA.Severity;
 using PRIRORA.RalneRen.Hibernation;
@@ -22,6 +21,7 @@ using PRIRORA.TalbeVik.Initialisation;
 using PRIRORA.MacVirtualMidi;
 using PRIRORA.TeVirtualMidiPortLib;
 using PRIRORA.UtilsLib;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 using static PRIRORA.UtilsLib.LifetimeManagement;
 using PRIRORA.VirtualMidi;
 using System;
@@ -31,10 +31,9 @@ using System.Diagnostics;
 using System.IO;
 using PRIRORA.NetworkTypes.Enums;
 using PRIRORA.MidiUtilsLib;
-using PRIRORA.IxmeZo.DspManagement;
+using PRIRORA.SimpleControlProtocol.DspManagement;
 using ControlRoomCore.DeviceTest;
 using PRIRORA.ControlRoomCore.DeviceTest;
-using PRIRORA.NetworkUtils.Permutations;
 using PRIRORA.ControlRoomCore.AudioServer.PathLib;
 using PRIRORA.ControlRoomCore.DspComms;
 using PRIRORA.ControlRoomCore.AssignerConfig;
@@ -44,10 +43,10 @@ using PRIRORA.ControlRoomCore.AssignerConfig.Prirora12Gui;
 using PRIRORA.ControlRoomCore.Functions.Prirora12Gui;
 using PRIRORA.ControlRoomCore.Functions.Common;
 using PRIRORA.ControlRoomCore.Functions.NucleusX;
-using DravaTra;
-using GarvaNia;
 using PRIRORA.Communication.Ftdi;
 using PRIRORA.DravaTra;
+using PRIRORA.ControlRoomCore.Tiles;
+using PRIRORA.MeterSlotsLib;
 using PRIRORA.ControlRoomCore.Settings;
 using PRIRORA.ControlRoomCore.GuiManager;
 using PRIRORA.ControlRoomCore.Functions.PluginMixerGui;
@@ -58,7 +57,6 @@ using PRIRORA.ControlRoomCore.Plugin.PluginManagement;
 using PRIRORA.ControlRoomCore.Plugin.Layering;
 using PRIRORA.ControlRoomCore.Plugin.Solo;
 using PRIRORA.ControlRoomCore.Plugin.SelectedPlugin;
-using ControlRoomCore.Metering;
 using PRIRORA.ControlRoomCore.Metering;
 using PRIRORA.ControlRoomCore.Daw.SelectionManagement;
 using PRIRORA.ControlRoomCore.Daw;
@@ -66,16 +64,13 @@ using PRIRORA.ControlRoomCore.Daw.FineMode;
 using PRIRORA.ControlRoomCore.Daw.HuiScribbles;
 using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor;
 using PRIRORA.ControlRoomCore.Daw.HuiChannelMode;
-using PRIRORA.RalneRen.ScreenSaver.InitP;
-using PRIRORA.RalneRen.Hibernation.InitP;
 using PRIRORA.PriroraDeviceControlsEx;
-using PRIRORA.UsbAudioDevices;
 using PRIRORA.ControlRoomCore.UsbAudioDevices;
 
 namespace PRIRORA.ControlRoomCore
 {
 	// This class is the Main Application
-	public sealed class PriroraControlRoomApp : EvratixDeviceControllerApp
+	public sealed class PriroraControlRoomApp : LogitonixDeviceControllerApp
 	{
 		private const Int32 CurrentViewModelVersion = 1;
 
@@ -214,8 +209,8 @@ namespace PRIRORA.ControlRoomCore
 
 			// Makes the section run the first time a Prirora12 tile is selected, not on later
 			// selections.
-			AddOneTimeDynamicInitForTile(TileType.Prirora12, DynamicInitAction.SelectTileType);
-			AddInitSectionForDynamicInit(DynamicInitAction.SelectTileType, initSection);
+			AddOneTimeDynamicInitForTile(TileType.Prirora12, DynamicInitAction.Prirora12DeviceDetected);
+			AddInitSectionForDynamicInit(DynamicInitAction.Prirora12DeviceDetected, initSection);
 		}
 
 		/// <summary>
@@ -274,9 +269,9 @@ namespace PRIRORA.ControlRoomCore
 
 		#region PRIRORA 12
 		/// <summary>
-		/// Meter data arriving on the MeterData coefficient is routed into the shared USB audio
-		/// meter cache under the meter centre section, starting at meter group Path01 with offset
-		/// 0. Prirora12DspInit.Initialise is called first, before the handler is registered.
+		/// Meter data arriving in the PRIRORA 12 meter table is routed into the shared USB audio
+		/// meter cache as the table's meters, from meter 0. Prirora12DspInit.Initialise is called
+		/// first, before the handler is registered.
 		/// </summary>
 		private void InitPrirora12DspComms(InitParameters parameters)
 		{
@@ -285,11 +280,11 @@ namespace PRIRORA.ControlRoomCore
 			var meterProcessor = new UsbAudioDeviceMeterInputValuesProcessor(
 				"PRIRORA12Meters",
 				UsbAudioDeviceMeterValuesCache.ValuesCache,
-				(Int16)CentreSectionIds.MeterCentre,
-				(Byte)Prirora12MeterGroup.Path01,
-				(Byte)0);
+				MeterType.MinimumLevelNormalised,
+				Prirora12Constants.Prirora12NumberOfMetersInTable,
+				0);
 
-			Prirora12DspInit.RegisterMeterDataHandler((Int32)Prirora12DspCoefficients.MeterData, meterProcessor.ProcessInputValues);
+			Prirora12DspInit.RegisterMeterDataHandler(Prirora12Constants.Prirora12MeterTableNumber, meterProcessor.ProcessInputValues);
 		}
 		#endregion
 
@@ -422,10 +417,10 @@ namespace PRIRORA.ControlRoomCore
 		{
 			foreach (Int32 i in AssignerRegularityHelper.AllRegulars(AssignerRegularity.TestMode))
 			{
-				new BoolCoefficientAssignerControl(new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.ActivateTileTestMode), "ActivateTileTestMode", AssignerRegularity.TestMode, i);
-				new BoolCoefficientGenericFunction("PowerRailControl", AssignerRegularity.TestMode, 1, 0, new String[] { "PRC" }, new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.BoolPswrOutW30ln), BoolValueEventArgs.True, GenericFunctionStorageClass.Memento);
-				new BoolCoefficientGenericFunction("Plus48vTrip", AssignerRegularity.TestMode, 1, 0, new String[] { "TRP" }, new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.BoolP48V_TripTest), BoolValueEventArgs.False, GenericFunctionStorageClass.Memento);
-				new BoolCoefficientGenericFunction("BrownoutTest", AssignerRegularity.TestMode, 1, 0, new String[] { "BRN" }, new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.BoolBrownOutTest), BoolValueEventArgs.False, GenericFunctionStorageClass.Memento);
+				new BoolCoefficientAssignerControl(new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.TILE_TEST_MODE), "ActivateTileTestMode", AssignerRegularity.TestMode, i);
+				new BoolCoefficientGenericFunction("PowerRailControl", AssignerRegularity.TestMode, 1, 0, new String[] { "PRC" }, new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.POWER_RAIL_CONTROL), BoolValueEventArgs.True, GenericFunctionStorageClass.MementoFileStorage);
+				new BoolCoefficientGenericFunction("Plus48vTrip", AssignerRegularity.TestMode, 1, 0, new String[] { "TRP" }, new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.PHANTOM_POWER_TRIP), BoolValueEventArgs.False, GenericFunctionStorageClass.MementoFileStorage);
+				new BoolCoefficientGenericFunction("BrownoutTest", AssignerRegularity.TestMode, 1, 0, new String[] { "BRN" }, new Prirora12DspCoefficientNumber(Prirora12DspCoefficients.BROWNOUT_TEST), BoolValueEventArgs.False, GenericFunctionStorageClass.MementoFileStorage);
 			}
 
 			Singleton<DeviceTestCommandsManager>.Instance.AddDeviceTestCommands(new Prirora12DeviceTestCommands());
@@ -476,7 +471,7 @@ namespace PRIRORA.ControlRoomCore
 			PluginSoloManager.BuildSoloManagers();
 			Singleton<PluginDawHostSelection>.Instance.Init();
 
-			Singleton<PluginMeterDataManager>.Instance.InitialiseMeterDataStores();
+			Singleton<PluginDataManager>.Instance.InitialiseMeterDataStores();
 		}
 		#endregion Daw Control
 
@@ -548,7 +543,7 @@ namespace PRIRORA.ControlRoomCore
 			// processor is known we haven't picked up all the plugins yet.
 			s_trace.TraceEvent(TraceEventType.Information, (Int32)RingMarkerEvent.RunningTasks, "Creating the device detector and tile manager.");
 			PriroraDeviceDetector.RegisterDeviceDetector(new FtdiDeviceDetector());
-			var tileManager = new EvratixTileManager();
+			var tileManager = new ControlRoomCoreTileManager();
 			tileManager.TileCreated += OnTileDetected;
 			tileManager.Initialise();
 			tileManager.StartManaging();
@@ -645,13 +640,14 @@ namespace PRIRORA.ControlRoomCore
 					break;
 				}
 
-				case SoftwarePlatform.Mac:
+				case SoftwarePlatform.MacOS:
 				{
 					Singleton<VirtualMidiPortManager>.Instance.SetVirtualMidiPortCreator((label, port, portInhibitor)
 						=> new MacVirtualMidiPort(label, port, portInhibitor, MidiPortMode.PollOnly));
 					break;
 				}
 
+				case SoftwarePlatform.Linux:
 				case SoftwarePlatform.Test:
 				{
 					Singleton<VirtualMidiPortManager>.Instance.SetVirtualMidiPortCreator((label, port, portInhibitor)

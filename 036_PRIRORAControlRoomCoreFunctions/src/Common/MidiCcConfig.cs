@@ -85,7 +85,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
 
                 // Switch control types bind to the ".Switch" function and every other type to
                 // ".Real".
-                var controlTypeString = IsSwitch(m_controlType) ? ".Switch" : ".Real";
+                var controlTypeString = m_controlType.IsSwitch() ? ".Switch" : ".Real";
 
                 // Example: CC 7 on channel 2 gives "MidiCc7.MidiChannel2".
                 var baseFunctionName = "MidiCc" + midiCcNumber.ToString() + ".MidiChannel" + midiCcChannel.ToString();

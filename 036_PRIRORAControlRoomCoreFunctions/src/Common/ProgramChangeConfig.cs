@@ -45,36 +45,35 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
             {
                 m_programChangeTileSet.SetFunctionForControl(m_programChangeControlNumber, GroupBuilder.NoFunctionId);
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.PortString), GroupBuilder.NoFunctionId);
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Channel), GroupBuilder.NoFunctionId);
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.ChannelString), GroupBuilder.NoFunctionId);
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Bank), GroupBuilder.NoFunctionId);
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.BankString), GroupBuilder.NoFunctionId);
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.SubBank), GroupBuilder.NoFunctionId);
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.SubBankString), GroupBuilder.NoFunctionId);
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.ProgramChangeValue), GroupBuilder.NoFunctionId);
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.ProgramChangeString), GroupBuilder.NoFunctionId);
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Name), GroupBuilder.NoFunctionId);
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.LabelString), GroupBuilder.NoFunctionId);
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Colour), GroupBuilder.NoFunctionId);
             }
             else
             {
                 m_programChangeTileSet.SetFunctionForControl(m_programChangeControlNumber, new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Switch", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
 
-                // Each GUI slot is bound to the next function name in the list (PortString to
-                // ".Channel", ChannelString to ".Bank", and so on). Keep that pairing unchanged,
-                // because GUI entries follow the slot, not the name.
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.PortString), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Channel", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
+                // Each GUI slot is bound to the function of its own name (Channel to ".Channel",
+                // Name to ".CustomLabel").
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Channel), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Channel", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.ChannelString), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Bank", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Bank), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Bank", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.BankString), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".SubBank", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.SubBank), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".SubBank", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.SubBankString), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".ProgramChangeValue", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.ProgramChangeValue), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".ProgramChangeValue", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.ProgramChangeString), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".CustomLabel", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Name), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".CustomLabel", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
 
-                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.LabelString), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Colour", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
+                m_programChangeViewModelSet.SetFunctionForControl(ProgramChangeSet.GetFunctionIndex(m_programChangeControlNumber, ProgramChangeSet.ProgramChangeFunctionType.Colour), new FunctionId("ProgramChange" + programChangeAddress.ToString() + ".Colour", AssignerRegularity.MidiChannel, m_virtualMidiPort, 0));
             }
 
             // Runs on both paths so the list always shows the stored address, including

@@ -3,6 +3,7 @@ using PRIRORA.NetworkTypes;
 using System.Diagnostics;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.AssignerConfig;
+using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw.Init;
 using PRIRORA.GenericFunctionLib;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using PRIRORA.AssignerLib;
-using PRIRORA.AssignerLib.Common;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw;

@@ -1,5 +1,7 @@
 namespace PRIRORA.ControlRoomCore.Daw;
 
+using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics;
 using CmdInterp;
 using NetworkTypes;
@@ -7,6 +9,7 @@ using UsbAudioDevices;
 using Severity;
 
 using TalbeVik;
+using ProcessUtil = PRIRORA.TalbeVik.ProcessUtil;
 using UtilsLib;
 using Console = System.Console;
 using UsbAudioDeviceCollection = System.Collections.ObjectModel.ReadOnlyCollection<PRIRORA.ControlRoomCore.UsbAudioDevices.UsbAudioDevice>;
@@ -59,20 +62,20 @@ public class EvratixAudioDeviceManager : Singleton<EvratixAudioDeviceManager>
 
         m_sampleRateAssignerFunction = new UsbAudioDeviceSampleRateAssignerFunction(
             "Prirora12AudioDevice.SampleRate",
-            AssignerRegularity.TimeAndEventTriggered);
+            AssignerRegularity.TimeAndEventTriggered, 0, 0);
         // Each function is first given a null device so it starts in its no-device state until
         // detection runs.
         m_sampleRateAssignerFunction.UpdateAudioDevice(null);
 
         m_clockSourceValidityAssignerFunction = new UsbAudioDeviceClockSourceValidityAssignerFunction(
             "Prirora12AudioDevice.IsClockSourceValid",
-            AssignerRegularity.TimeAndEventTriggered,
-            argsWhenInvalid: NetworkTypes.BoolValueEventArgs.False);
+            AssignerRegularity.TimeAndEventTriggered, 0, 0,
+            initialValue: NetworkTypes.BoolValueEventArgs.False);
         m_clockSourceValidityAssignerFunction.UpdateAudioDevice(null);
 
         m_clockSourceAssignerFunction = new UsbAudioDeviceClockSourceAssignerFunction(
             "Prirora12AudioDevice.ClockSources",
-            AssignerRegularity.TimeAndEventTriggered);
+            AssignerRegularity.TimeAndEventTriggered, 0, 0);
         m_clockSourceAssignerFunction.UpdateAudioDevice(null);
 
         s_trace.TraceEvent(TraceEventType.Information, "Detecting currently connected audio devices");

@@ -9,7 +9,7 @@ using PRIRORA.NetworkTypes;
 using PRIRORA.Severity;
 using PRIRORA.UtilsLib;
 using System.Collections.Generic;
-using PRIRORA.NetworkTypes.EvratixAssignerArgs;
+using PRIRORA.NetworkTypes.LogitonixAssignerArgs;
 using PRIRORA.CmdInterp;
 
 namespace PRIRORA.ControlRoomCore.PluginController
@@ -44,23 +44,23 @@ namespace PRIRORA.ControlRoomCore.PluginController
         {
             // Each control subscribes its handler before AssignById, so the handler is already
             // attached when the control is bound to its function.
-            DisplayIfValidEventAssignerControl strip = new DisplayIfValidEventAssignerControl("CurrentDawHostRegularAndRegularityList.ChannelStripCtrl");
-            FunctionId strip_ff = new FunctionId("CurrentDawHostRegularAndRegularityList.ChannelStrip");
+            DisplayIfValidEventAssignerControl strip = new DisplayIfValidEventAssignerControl("CurrentDawHostRegularAndRegularityList.ChannelStripCtrl", AssignerRegularity.PerConsole);
+            FunctionId strip_ff = new FunctionId("CurrentDawHostRegularAndRegularityList.ChannelStrip", AssignerRegularity.PerConsole);
             strip.DisplayIfValidChanged += ChannelStripPluginSlotOrderChangedEventHandler;
             Assigner.TheAssigner.AssignById(strip.Id, strip_ff);
 
-            DisplayIfValidEventAssignerControl channelStripSelectionControl = new DisplayIfValidEventAssignerControl("SelectedChannelStripControl");
-            FunctionId channelStripSelectionFF = new FunctionId("SelectedPlugin.ChannelStrip");
+            DisplayIfValidEventAssignerControl channelStripSelectionControl = new DisplayIfValidEventAssignerControl("SelectedChannelStripControl", AssignerRegularity.PerConsole);
+            FunctionId channelStripSelectionFF = new FunctionId("SelectedPlugin.ChannelStrip", AssignerRegularity.PerConsole);
             channelStripSelectionControl.DisplayIfValidChanged += SelectedChannelStripChangedEventHandler;
             Assigner.TheAssigner.AssignById(channelStripSelectionControl.Id, channelStripSelectionFF);
 
-            DisplayIfValidEventAssignerControl busComp = new DisplayIfValidEventAssignerControl("CurrentDawHostRegularAndRegularityList.BusCompressorCtrl");
-            FunctionId busComp_ff = new FunctionId("CurrentDawHostRegularAndRegularityList.BusCompressor");
+            DisplayIfValidEventAssignerControl busComp = new DisplayIfValidEventAssignerControl("CurrentDawHostRegularAndRegularityList.BusCompressorCtrl", AssignerRegularity.PerConsole);
+            FunctionId busComp_ff = new FunctionId("CurrentDawHostRegularAndRegularityList.BusCompressor", AssignerRegularity.PerConsole);
             busComp.DisplayIfValidChanged += BusCompPluginSlotOrderChangedEventHandler;
             Assigner.TheAssigner.AssignById(busComp.Id, busComp_ff);
 
-            DisplayIfValidEventAssignerControl busCompSelectionControl = new DisplayIfValidEventAssignerControl("SelectedBusCompControl");
-            FunctionId busCompSelectionFF = new FunctionId("SelectedPlugin.BusCompressor");
+            DisplayIfValidEventAssignerControl busCompSelectionControl = new DisplayIfValidEventAssignerControl("SelectedBusCompControl", AssignerRegularity.PerConsole);
+            FunctionId busCompSelectionFF = new FunctionId("SelectedPlugin.BusCompressor", AssignerRegularity.PerConsole);
             busCompSelectionControl.DisplayIfValidChanged += SelectedBusCompChangedEventHandler;
             Assigner.TheAssigner.AssignById(busCompSelectionControl.Id, busCompSelectionFF);
 
