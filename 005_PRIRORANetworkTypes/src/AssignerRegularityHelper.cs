@@ -36,7 +36,11 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         private const int NumDaws = 3;
 
-        private const int NumNucleusXTiles = 8;
+        /// <summary>
+        /// Each NucleusX tile of a layer drives one of the layer's DAW MIDI ports (036
+        /// DawPortChangeHandler, 041 UfUtils.GetMidiPortNumber), and a DAW has 4 of them.
+        /// </summary>
+        private const int NumNucleusXTiles = 4;
 
         /// <summary>
         /// Number of regulars of each master regularity; every range starts at 1. PerRack and

@@ -10,6 +10,10 @@ namespace PRIRORA.NetworkTypes
         SeventeenToTwentyFour,
         TwentyFiveToThirtyTwo,
 
-        ChannelRange1Through24 = SeventeenToTwentyFour
+        ChannelRange1Through24 = SeventeenToTwentyFour,
+
+        // Used by 036
+        /// <summary> The UF1 master strip's starting range: the range a fader select range function starts at when given none (guess). </summary>
+        Normal = SeventeenToTwentyFour
     }
 }

@@ -455,7 +455,6 @@ namespace PRIRORA.NetworkTypes
         My1Gui = PerConsole,
         Module = PerConsole,
         MeterSlots = PerConsole,
-        MasterStripFollowsDawSelectionState = PerConsole,
         GuiGlobal = PerConsole,
         DiscreteInfo = PerConsole,
         DAW_AssigningUs = PerConsole,
@@ -474,10 +473,7 @@ namespace PRIRORA.NetworkTypes
         OrderedPluginsTrackers = PerConsole,
         Base = PerConsole,
         LogitonixNucleusRegularity = PerConsole,
-        PowerOf2 = PerConsole,
-        NucleusXLayerSelection = PerConsole,
         AppInstance0 = PerConsole,
-        LayerOptionSelection = PerConsole,
         TileInfo = PerConsole,
         Undefined = PerConsole,
         DawSetupRegular = PerConsole,
@@ -519,6 +515,11 @@ namespace PRIRORA.NetworkTypes
         LayerToPanning = PerAutomatic,
         Bidirectional16BitIndex = PerAutomatic,
         Dynamic = PerAutomatic,
+        // 036 and 041 make their automatic controls under these names too.
+        PowerOf2 = PerAutomatic,
+        NucleusXLayerSelection = PerAutomatic,
+        LayerOptionSelection = PerAutomatic,
+        MasterStripFollowsDawSelectionState = PerAutomatic,
 
         x00000003 = PerSurface,
 
@@ -591,7 +592,6 @@ namespace PRIRORA.NetworkTypes
         Plugins = UfLayer,
         P7 = UfLayer,
         P9 = UfLayer,
-        P5 = UfLayer,
         Uf1 = UfLayer,
         REGTwelve = UfLayer,
         RegLayer = UfLayer,
@@ -629,11 +629,13 @@ namespace PRIRORA.NetworkTypes
         NucleusXPerDawLayer = PerDawLayer,
         LayerToDawCompleteNameAndValue = PerDawLayer,
         LayerSpecific = PerDawLayer,
-        P8 = PerDawLayer,
         NucleusChannelStrip = PerDawLayer,
 
         Daw = PerControlledDaw,
-        P6 = PerControlledDaw,
+        // 041 Uf1TileGroups: P5 is the DAW (CubaseActiveOnDaw, DefaultVSelect per DAW), P6 a DAW
+        // control MIDI port (GetFirstPortForLayer, the centre section's TcShuttle, CsMute, Pan),
+        // P8 a DAW channel (VSel, SendActive, HuiTrackActive over the DAW's first channels).
+        P5 = PerControlledDaw,
         RegDaw = PerControlledDaw,
         REGDaw = PerControlledDaw,
         DawRegular = PerControlledDaw,
@@ -663,6 +665,7 @@ namespace PRIRORA.NetworkTypes
         DisplayControlRegular = PerControlledDaw,
 
         DawControlMidiPort = PerDawControlMidiPort,
+        P6 = PerDawControlMidiPort,
         DawControlMidiPortRegular = PerDawControlMidiPort,
         VirtualMidiPort = PerDawControlMidiPort,
         MidiPort = PerDawControlMidiPort,
@@ -724,6 +727,7 @@ namespace PRIRORA.NetworkTypes
         ControlSurfacePerDawchannel = PerDawChan,
         NonRelativeNotANumberType = PerDawChan,
         CurrentDawFirstChannelType = PerDawChan,
+        P8 = PerDawChan,
         FirstSelectedChannelAndLayer = PerDawChan,
         TestPage = PerDawChan,
         DawControlMidiPortPerChanDaw = PerDawChan,

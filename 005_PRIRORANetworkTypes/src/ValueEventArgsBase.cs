@@ -321,6 +321,9 @@ namespace PRIRORA.NetworkTypes
     [ProtoInclude(400, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeDelay>))]
     // Used by 024
     [ProtoInclude(401, typeof(global::PRIRORA.NetworkTypes.LogitonixAssignerArgs.UfPageSelectionValueEventArgs))]
+    // Used by 036 (DawSelectionFunction, LayeringTargetSelectionFunction: stored in the settings files)
+    [ProtoInclude(402, typeof(EnumValueEventArgs<ConfiguredDawInstance>))]
+    [ProtoInclude(403, typeof(EnumValueEventArgs<LayeringTarget>))]
     public class ValueEventArgs : AssignerArgs
     {
         /// <summary>

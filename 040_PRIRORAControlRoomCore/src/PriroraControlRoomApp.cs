@@ -358,6 +358,8 @@ namespace PRIRORA.ControlRoomCore
 		private static void InitNucleusXConfigFunctions(InitParameters initParameters)
 		{
 			NucleusXConfigFunctionsBuilder.BuildFunctions();
+			// The UF1's configuration functions, which the UF1 tile and GUI groups name.
+			Functions.UF1.Uf1ConfigFunctionsBuilder.BuildFunctions();
 		}
 
 		private static void InitPluginMixerGuiFunctions(InitParameters initParameters)
@@ -427,8 +429,11 @@ namespace PRIRORA.ControlRoomCore
 		}
 		private static void InitPerProductDawFunctions(InitParameters parameters)
 		{
-			new SelectableDawTransportFunctions("PluginMixer", AssignerRegularity.Daw, 0);
-			new SelectableDawTransportFunctions("Prirora12", AssignerRegularity.Daw, 0);
+			// Global (PerConsole) functions, as the surfaces' groups name them ("PluginMixer.Play",
+			// "MidiCc.TcScrub", ...).
+			new SelectableDawTransportFunctions("PluginMixer", AssignerRegularity.PerConsole, 0);
+			new SelectableDawTransportFunctions("Prirora12", AssignerRegularity.PerConsole, 0);
+			new SelectableDawTransportFunctions("MidiCc", AssignerRegularity.PerConsole, 0);
 		}
 
 		/// <summary>
@@ -466,6 +471,11 @@ namespace PRIRORA.ControlRoomCore
 
 		private static void InitPluginControllerFunctions(InitParameters parameters)
 		{
+			// The switch every channel strip plug-in's pan and fader forwarders select with (016
+			// PluginManager): off shows the DAW's levels, on the plug-ins'.
+			new ToggleSwitchFunction("PanAndFaderLevelSetToPlugins", AssignerRegularity.PerConsole, 0, 0,
+				new[] { "PFLP", "Pan And Fader Level Set To Plugins" });
+
 			PerDawHostPluginInfoManager.Init();
 			Singleton<SelectedPlugin>.Instance.Init();
 			PluginSoloManager.BuildSoloManagers();

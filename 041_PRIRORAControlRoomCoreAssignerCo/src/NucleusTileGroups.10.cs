@@ -382,12 +382,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("Uf8LayerSelectedIs2Or3"),
-                new FunctionId("LED.SelectLayer2"),
+                new FunctionId("LED.SelectLayer2", GlobalPort),
                 FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
-                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer2"),
-                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer3")
+                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer2", GlobalPort),
+                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer3", GlobalPort)
                 });
 
             // Entry point for opening the GUI on layer select. It reads LED.SelectLayer1 as an
@@ -397,11 +397,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // so a fourth layer would need another stage here.
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("Uf8OpenGuiOnCorrectPageForLayer"),
-                new FunctionId("LED.SelectLayer1"),
+                new FunctionId("LED.SelectLayer1", GlobalPort),
                 FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
-                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer1"),
+                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer1", GlobalPort),
                     new FunctionId("Uf8LayerSelectedIs2Or3")
                 });
         }

@@ -687,7 +687,7 @@ public partial class Uf1TileGroups : GroupBuilder
 
 			new FunctionForwardingAssignerFunction<LedValueEventArgs>(
 				new FunctionId("Uf1HuiPluginModeLowZoneColour", AssignerRegularity.P6, firstPort),
-				new FunctionId("Uf1HuiPluginEditor.CurScrolledInsertIsActive", AssignerRegularity.P7, chanLayer, 0),
+				new FunctionId("Uf1HuiPluginEditor.CurScrolledInsertIsActive", AssignerRegularity.PluginVPotAutomationControl, chanLayer, 0),
 				AssignerFunctionLocation.CompactGroupDiscrete,
 				FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
 				AssignerFunctionLocation.CompactGroupDiscrete,
@@ -740,12 +740,12 @@ public partial class Uf1TileGroups : GroupBuilder
 		// this pair.
 		new FunctionForwardingAssignerFunction<LedValueEventArgs>(
 			new FunctionId("Uf1LayerSelectedIs2Or3"),
-			new FunctionId("LED.Uf1SelectLayer2"),
+			new FunctionId("LED.Uf1SelectLayer2", AssignerRegularity.Global),
 			FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
 			new[]
 			{
-				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer2"),
-				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer3"),
+				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer2", AssignerRegularity.Global),
+				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer3", AssignerRegularity.Global),
 			});
 
 		// The top-level page opener picks its route from the first layer-select LED: index 0 goes
@@ -754,11 +754,11 @@ public partial class Uf1TileGroups : GroupBuilder
 		// "Uf1OpenGuiOnCorrectPageForLayer" + layer built above.
 		new FunctionForwardingAssignerFunction<LedValueEventArgs>(
 			new FunctionId("Uf1OpenGuiOnCorrectPageForLayer"),
-			new FunctionId("LED.Uf1SelectLayer1"),
+			new FunctionId("LED.Uf1SelectLayer1", AssignerRegularity.Global),
 			FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
 			new[]
 			{
-				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer1"),
+				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer1", AssignerRegularity.Global),
 				new FunctionId("Uf1LayerSelectedIs2Or3"),
 			});
 	}

@@ -48,7 +48,7 @@ namespace ControlRoomCore.Tests
             _ = meterStores.Value;
 
             // The switch choosing the DAW's or the plug-ins' pan and fader levels, which every
-            // channel strip's forwarding functions select with: no part of the tree makes it yet.
+            // channel strip's forwarding functions select with, as the program's init makes it.
             new ToggleSwitchFunction("PanAndFaderLevelSetToPlugins", AssignerRegularity.PerConsole, 0, 0);
 
             PerDawHostPluginInfoManager.Init();

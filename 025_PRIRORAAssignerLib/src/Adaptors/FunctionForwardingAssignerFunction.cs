@@ -46,8 +46,9 @@ namespace PRIRORA.AssignerLib.Adaptors
                 throw new System.ArgumentException("Specified selector AssignerFunction can't be found", "selectorFunctionId");
             }
             // The selector's last displayed value fixes the selection type, so a selector that has
-            // not yet shown a value of that type is refused at construction.
-            if (!(selectorFunction.LastDisplayedValue is TSelectionValueEventArgs))
+            // shown a value of another type is refused at construction. One that has shown nothing
+            // yet (a transport selector before its DAW is chosen) is taken.
+            if (selectorFunction.LastDisplayedValue != null && !(selectorFunction.LastDisplayedValue is TSelectionValueEventArgs))
             {
                 throw new System.ArgumentException("Type of ValueEventArgs does not match generic argument", "selectorFunctionId");
             }

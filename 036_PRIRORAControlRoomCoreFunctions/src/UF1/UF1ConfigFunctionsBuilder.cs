@@ -203,7 +203,7 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                         perLayerRevertFunction.RegisterFunction(new ShowAutoStateFunction(
                             "ShowAutoState",
                             regularity: AssignerRegularity.UfLayer, regular: layer, index: 0,
-                            legends: new[] { "ShAu", "Show Auto State" }, fileStorageFileId: FileStorageFileId.UF1FunctionsFile));
+                            legends: new[] { "ShAu", "Show Auto State" }, storageFieldId: FileStorageFileId.UF1FunctionsFile));
                     }
                     else if (!LayerOptionEx.IsMcuBased(layerOption))
                     {
@@ -235,14 +235,14 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
                 softKeySetName, layerOption, 
                 softKeyMidiPortMapper, softKeyRegularity,
                 AssignerRegularityHelper.Min(AssignerRegularity.Uf1SoftKey),
-                maxSoftKeys: 4,
+                lastSoftKeyNumber: AssignerRegularityHelper.Min(AssignerRegularity.Uf1SoftKey) + 3,
                 FileStorageFileId.UF1FunctionsFile,
-                nameTextColour: null,
-                nameBackgroundColour: 0,
-                shouldSkipEmptySoftKeys: true,
+                regular: null,
+                index: 0,
+                hasCustomColour: true,
                 Uf1DefaultDawCommandSoftKeyAssignments.GetSoftKeyDefaultFunctions(layerOption, softKeyBankRegular),
-                defaultKeyCommands: null,
-                defaultKeyCommandUserLabels: null,
+                defaultKeyCommandValues: null,
+                defaultUserLabels: null,
                 revertFunction: revertFunction);
             s_trace.TraceEvent(TraceEventType.Verbose, 0,
                 $"Creating SoftKey set \"{softKeySetName}\" related functions.");
@@ -263,16 +263,16 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
 
             var softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(
                 AssignerRegularity.UfLayer, layerRegular, layerOption,
-                AssignerRegularity.Uf1Tile, tileRegular, nameof(AutoFineKeyType.SecondaryTransportKey));
+                AssignerRegularity.Uf1Tile, tileRegular, "SecondaryTransportKey");
             var softKeyConfig = new SoftKeySetConfig(
                 softKeySetName, layerOption,
                 softKeyMidiPortMapper, softKeyRegularity,
                 ControlRoomConstants.FirstUf1SecondaryTransportKeyNumber,
                 ControlRoomConstants.LastUf1SecondaryTransportKeyNumber,
                 FileStorageFileId.UF1FunctionsFile,
-                nameTextColour: null,
-                nameBackgroundColour: 0,
-                shouldSkipEmptySoftKeys: true,
+                regular: null,
+                index: 0,
+                hasCustomColour: true,
                 Uf1DefaultDawCommandSoftKeyAssignments.GetSecondaryTransportKeyDefaultFunctions(layerOption),
                 Uf1DefaultKeyCommandSoftKeyAssignments.GetSecondaryTransportKeyDefaultKeyCommands(layerOption),
                 Uf1DefaultKeyCommandSoftKeyAssignments.GetSecondaryTransportKeyDefaultKeyCommandUserLabels(layerOption),
@@ -295,19 +295,19 @@ namespace PRIRORA.ControlRoomCore.Functions.UF1
 
             var softKeySetName = UfGuiSoftKeyHelper.GenerateRelatedSoftKeySetName(
                 AssignerRegularity.UfLayer, layerRegular, layerOption,
-                AssignerRegularity.Uf1Tile, tileRegular, nameof(AutoFineKeyType.FootSwitch));
+                AssignerRegularity.Uf1Tile, tileRegular, "FootSwitch");
             var softKeyConfig = new SoftKeySetConfig(
                 softKeySetName, layerOption,
                 softKeyMidiPortMapper, softKeyRegularity,
                 ControlRoomConstants.FirstFootSwitchNumber,
                 ControlRoomConstants.LastFootSwitchNumber,
                 FileStorageFileId.UF1FunctionsFile,
-                nameTextColour: null,
-                nameBackgroundColour: 0,
-                shouldSkipEmptySoftKeys: false,
+                regular: null,
+                index: 0,
+                hasCustomColour: false,
                 Uf1DefaultDawCommandSoftKeyAssignments.GetFootSwitchDefaultFunctions(layerOption),
-                defaultKeyCommands: null,
-                defaultKeyCommandUserLabels: null,
+                defaultKeyCommandValues: null,
+                defaultUserLabels: null,
                 revertFunction);
             s_trace.TraceEvent(TraceEventType.Verbose, 0,
                 $"Creating FootSwitch SoftKey set \"{softKeySetName}\" related functions.");

@@ -119,7 +119,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             var availableInstancesAssignerCtrl = new DisplayIfValidEventAssignerControl($"{scrollAndMoveFunctionName}.AvailableInstancesCtrl", functionRegularity, functionRegular);
             availableInstancesAssignerCtrl.DisplayIfValidChanged += AvailableInstancesChanged;
 
-            Assigner.TheAssigner.AssignById(availableInstancesAssignerCtrl, new FunctionId($"CurrentDawHostRegularAndRegularityList.{pluginType}"));
+            Assigner.TheAssigner.AssignById(availableInstancesAssignerCtrl, new FunctionId($"CurrentDawHostRegularAndRegularityList.{pluginType}", AssignerRegularity.PerConsole));
 
             //This is another DisplayIfValidEventAssignerControl because it doesn't matter what comes in on this control,
             //we just want to capture the Prepare when subsequently assigning the function that corresponds to the selected plugin.
@@ -129,7 +129,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             selectedInstanceAssignerCtrl.PrepareChanged += SelectedInstancePrepared;
             selectedInstanceAssignerCtrl.DisplayIfValidChanged += SelectedInstanceChanged;
             m_selectedInstanceControl = selectedInstanceAssignerCtrl;
-            Assigner.TheAssigner.AssignById(m_selectedInstanceControl, new FunctionId(selectedPluginFuncName));
+            Assigner.TheAssigner.AssignById(m_selectedInstanceControl, new FunctionId(selectedPluginFuncName, AssignerRegularity.PerConsole));
         }
 
         public void AddSelectedPluginMoveFunctions(string upFuncName, string downFuncName, int moveAmount = 1)

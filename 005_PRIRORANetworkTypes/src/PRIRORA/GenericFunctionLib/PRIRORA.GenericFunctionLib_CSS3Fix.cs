@@ -28,17 +28,12 @@ namespace PRIRORA.GenericFunctionLib
         /// </summary>
         Prirora12 =3,
 
-        // Names the later parts (017 to 041) use. UserConsole, PersistentFile and SystemPlusCentral
-        // are files of the console and system settings (017's default file, 031's hibernation and
-        // screen saver settings); the five product files of 038 ControlRoomSettings are NucleusX,
+        // Names the later parts (017 to 041) use. UserConsole is the file of the console settings
+        // (017's default file); the five product files of 038 ControlRoomSettings are NucleusX,
         // PluginController, PRIRORA12 and the new MIDI CC and UF1 files; other names are Unknown.
 
         /// <summary> File of a regularity with no file registered (017 MementoFileStorageFileIdMap). </summary>
         UserConsole = 4,
-        /// <summary> Hibernation settings (031 HibernationFunctions). </summary>
-        PersistentFile = 5,
-        /// <summary> Screen saver settings of the whole system (031 TileScreenSaverFunctions). </summary>
-        SystemPlusCentral = 6,
         /// <summary> MIDI CC settings file (038 ControlRoomSettings: "MidiCcProfileSettings", "MidiCc Settings"). </summary>
         MidiCcGenericFunctions = 7,
         /// <summary> UF1 settings file (038 ControlRoomSettings: "Uf1ProfilesSettings", "UF1 Settings"). </summary>
@@ -50,6 +45,11 @@ namespace PRIRORA.GenericFunctionLib
         PluginControllerGenericFunctions = PluginController,
         SerialisableParams = PluginController,
         ControlRoomState = PluginController,
+        // Used by 040: the control room's hibernation (031 HibernationFunctions) and screen saver
+        // (031 TileScreenSaverFunctions) settings are kept in its state file with the plugin mixer
+        // page settings, which 040 registers and restores.
+        PersistentFile = PluginController,
+        SystemPlusCentral = PluginController,
         Prirora12GenericFunctions = Prirora12,
         PRIRORA12GUI_StateTable = Prirora12,
         DesignParameters = Prirora12,
