@@ -91,6 +91,9 @@ namespace PRIRORA.NetworkTypes
     // 025's functions take input unmapped by default; 017's placeholder accepts any input.
     NotMapped = InputValid,
     InputValidityAny = InputValid,
+    // 038's SAVE key when there is nothing to save: it still takes input (a prepare with an unknown
+    // validity is refused by AssignerFunction.CheckPrepare).
+    ValidNoHardwareFeedback = InputValid,
     Disabled = InputInvalid,
     Disable = InputInvalid,
     NoMapping = InputInvalid,
@@ -107,7 +110,6 @@ namespace PRIRORA.NetworkTypes
     GainNotAdjustable = InputInvalid,
     Deny = InputInvalid,
     Unprepared = InputInvalid,
-    ValidNoHardwareFeedback = InputValidUnknown,
   };
 
   /// <summary>

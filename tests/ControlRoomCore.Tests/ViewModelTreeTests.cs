@@ -192,9 +192,9 @@ namespace ControlRoomCore.Tests
                 Assert.False(gui.Watch<LgxProperty<bool>>("DataRoot.PluginMixer.Transport.Play.BoolLedState").GetValue());
                 Assert.False(gui.Watch<LgxProperty<bool>>("DataRoot.Prirora12Page.IsPrirora12DspConnected.BoolValue").GetValue());
 
-                // Both user-function pages: eight NucleusX tiles of eight soft keys, four UF1 tiles
-                // with six secondary transport keys each.
-                Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.NucleusXPage.UserKeys[7].CustomKeys[7].CommandIndex.IntValue").GetValue());
+                // Both user-function pages: four NucleusX tiles (one to each DAW MIDI port of a
+                // layer) of eight soft keys, four UF1 tiles with six secondary transport keys each.
+                Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.NucleusXPage.UserKeys[3].CustomKeys[7].CommandIndex.IntValue").GetValue());
                 Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.Uf1Page.SecondaryTransportKeys[3].CustomKeys[5].CommandIndex.IntValue").GetValue());
                 Assert.Null(gui.Watch<LgxProperty<string>>("DataRoot.Uf1Page.LayerHeaders[2].LayerName.StringDisplay").GetValue());
             }
