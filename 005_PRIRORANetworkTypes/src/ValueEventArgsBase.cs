@@ -319,6 +319,9 @@ namespace PRIRORA.NetworkTypes
     [ProtoInclude(398, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeMappingArea>))]
     [ProtoInclude(399, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeAxis>))]
     [ProtoInclude(400, typeof(EnumValueEventArgs<NetworkTypes.OSC.DbSoundscapeDelay>))]
+    // Used by 036 (DawSelectionFunction, LayeringTargetSelectionFunction: stored in the settings files)
+    [ProtoInclude(402, typeof(EnumValueEventArgs<ConfiguredDawInstance>))]
+    [ProtoInclude(403, typeof(EnumValueEventArgs<LayeringTarget>))]
     public class ValueEventArgs : AssignerArgs
     {
         /// <summary>
