@@ -60,13 +60,13 @@ namespace PRIRORA.AssignerGroups
     public abstract class GroupBuilder
     {
         public static readonly NetworkFunctionId NoFunctionId = new NetworkFunctionId("No Function",
-            AssignerRegularity.NotSet, 0, 0, AssignerFunctionLocation.Unknown);
+            AssignerRegularity.NotSet, 0, 0, AssignerFunctionLocation.LocalServer);
 
         public static readonly NetworkFunctionId LedOnId = new NetworkFunctionId("LedOn",
-            AssignerRegularity.NotSet, 0, 0, AssignerFunctionLocation.Unknown);
+            AssignerRegularity.NotSet, 0, 0, AssignerFunctionLocation.LocalServer);
         public static readonly NetworkFunctionId LedOffId = new NetworkFunctionId("LedOff",
             AssignerRegularity.NotSet, 0, 0,
-            AssignerFunctionLocation.Unknown);
+            AssignerFunctionLocation.LocalServer);
 
         /// <summary>
         /// Shared across all builders, keyed by how many no-function slots the group holds.
