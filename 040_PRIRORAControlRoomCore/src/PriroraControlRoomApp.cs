@@ -434,6 +434,9 @@ namespace PRIRORA.ControlRoomCore
 			new SelectableDawTransportFunctions("PluginMixer", AssignerRegularity.PerConsole, 0);
 			new SelectableDawTransportFunctions("Prirora12", AssignerRegularity.PerConsole, 0);
 			new SelectableDawTransportFunctions("MidiCc", AssignerRegularity.PerConsole, 0);
+			// The CC and program-change functions the MIDI CC sets (built with the NucleusX and UF1
+			// config functions) point their controls at.
+			MidiCcFunctionsBuilder.BuildFunctions();
 		}
 
 		/// <summary>

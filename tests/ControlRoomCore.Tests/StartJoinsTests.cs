@@ -1,0 +1,40 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// Ids the program's start looks up, found where its start registers them: no lookup of these
+    /// kinds is logged as failed while the program starts.
+    /// </summary>
+    [Collection("Program")]
+    public class StartJoinsTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public StartJoinsTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        private string[] ErrorLines(string text) =>
+            m_program.Program.Output.Where(line => line.Contains(" | Error | ") && line.Contains(text)).ToArray();
+
+        [Fact]
+        public void TheGroupBuildersLedAndNoFunctionIdsAreFoundOnTheLocalAssigner()
+        {
+            Assert.Empty(ErrorLines("passed location [Unknown]"));
+        }
+
+        [Fact]
+        public void TheMidiCcSetsOfEveryLayerPointAtCcAndProgramChangeFunctionsTheStartBuilt()
+        {
+            Assert.Empty(ErrorLines("Failed to find MidiCcSet"));
+            Assert.Empty(ErrorLines("Failed to find ProgramChangeSet"));
+            Assert.Empty(ErrorLines(".MidiChannel"));
+            Assert.Empty(ErrorLines("could not find function [\"ProgramChange"));
+        }
+    }
+}
