@@ -42,7 +42,7 @@ namespace PRIRORA.NetworkTypes
 
     #endregion Private fields
 
-        public ControlId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
+        public ControlId(string name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0)
         {
             m_name = string.Intern(name);
             m_regular = regular;

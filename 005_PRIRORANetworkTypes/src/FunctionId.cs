@@ -42,9 +42,10 @@ namespace PRIRORA.NetworkTypes
     #endregion Private fields
 
         /// <summary>
-        /// Interns the name and fixes the 64-bit key once; all fields are readonly.
+        /// Interns the name and fixes the 64-bit key once; all fields are readonly. A name alone
+        /// names the console-wide (global) function.
         /// </summary>
-        public FunctionId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
+        public FunctionId(string name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0)
         {
             m_name = string.Intern(name);
             m_regular = regular;

@@ -28,7 +28,7 @@ namespace PRIRORA.NetworkTypes
         /// <summary>
         /// Location defaults to Here and is not part of the 64-bit key.
         /// </summary>
-        public NetworkFunctionId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0, AssignerFunctionLocation location = AssignerFunctionLocation.Here)
+        public NetworkFunctionId(string name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0, AssignerFunctionLocation location = AssignerFunctionLocation.Here)
             : base(name, regularity, regular, index)
         {
             m_location = location;

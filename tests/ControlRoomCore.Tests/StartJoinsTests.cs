@@ -36,5 +36,14 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines(".MidiChannel"));
             Assert.Empty(ErrorLines("could not find function [\"ProgramChange"));
         }
+
+        [Fact]
+        public void NameOnlyIdsOfTheSurfaceGroupsFindTheGlobalFunctionsAndTheViewModelsControls()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"LCD"));
+            Assert.Empty(ErrorLines("could not find function [\"DawAutoModeNone"));
+            Assert.Empty(ErrorLines("could not find function [\"LowBar"));
+            Assert.Empty(ErrorLines("].CustomKeys["));
+        }
     }
 }
