@@ -318,6 +318,8 @@ namespace PRIRORA.ControlRoomCore
 
 			Singleton<ControlRoomSettings>.Instance.InitNucleusStorage();
 			Singleton<ControlRoomSettings>.Instance.InitPluginControllerStorage();
+			Singleton<ControlRoomSettings>.Instance.InitMidiCcStorage();
+			Singleton<ControlRoomSettings>.Instance.InitUf1Storage();
 			if (Options.Options.SupportsPrirora12Tile)
 			{
 				Singleton<ControlRoomSettings>.Instance.InitPrirora12Storage();
@@ -334,6 +336,8 @@ namespace PRIRORA.ControlRoomCore
 		{
 			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.Nucleus);
 			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.PluginController);
+			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.MidiCcGenericFunctions);
+			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.Uf1GenericFunctions);
 		}
 
 		private static void CompletePriroRa12InitFileSettings(InitParameters initParameters)

@@ -45,5 +45,15 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"LowBar"));
             Assert.Empty(ErrorLines("].CustomKeys["));
         }
+
+        [Fact]
+        public void TheMidiCcAndUf1SettingsRegistriesAreRestoredAndTheirGuiFunctionsFound()
+        {
+            foreach (string registry in new[] { "MidiCcProfileSettings", "Uf1ProfilesSettings" })
+            {
+                Assert.True(m_program.Program.WaitForOutput($"Registry {registry} restore completed OK", TimeSpan.FromSeconds(30)));
+                Assert.Empty(ErrorLines($"could not find function [\"{registry}."));
+            }
+        }
     }
 }
