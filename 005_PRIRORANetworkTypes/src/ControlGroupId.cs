@@ -40,7 +40,7 @@ namespace PRIRORA.NetworkTypes
         /// <summary>
         /// The name is interned so equal names share one string instance across many identifiers.
         /// </summary>
-        public ControlGroupId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
+        public ControlGroupId(string name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0)
         {
             m_name = string.Intern(name);
             m_regularity = regularity;

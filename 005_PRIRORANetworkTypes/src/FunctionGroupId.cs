@@ -40,7 +40,7 @@ namespace PRIRORA.NetworkTypes
         /// <summary>
         /// The name is interned so repeated names share one instance.
         /// </summary>
-        public FunctionGroupId(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
+        public FunctionGroupId(string name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0)
         {
             m_name = string.Intern(name);
             m_regularity = regularity;

@@ -69,7 +69,7 @@ namespace PRIRORA.AssignerGroups
             GroupManager.Instance.AddControlGroup(this);
         }
 
-        public ControlGroup(string name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
+        public ControlGroup(string name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0)
             : this(new ControlGroupId(name, regularity, regular, index))
         { }
 

@@ -136,7 +136,7 @@ namespace PRIRORA.AssignerGroups
       Singleton<GroupManager>.Instance.AddFunctionGroup(this);
     }
 
-    public FunctionGroup(String name, AssignerRegularity regularity = AssignerRegularity.NotSet, int regular = 0, int index = 0)
+    public FunctionGroup(String name, AssignerRegularity regularity = AssignerRegularity.PerConsole, int regular = 0, int index = 0)
       : this(new FunctionGroupId(name, regularity, regular, index))
     {
       ObjectInvariant();

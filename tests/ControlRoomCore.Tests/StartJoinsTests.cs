@@ -55,5 +55,11 @@ namespace ControlRoomCore.Tests
                 Assert.Empty(ErrorLines($"could not find function [\"{registry}."));
             }
         }
+
+        [Fact]
+        public void NameOnlyGuiTransportGroupsJoinTheTransportViewModelsControls()
+        {
+            Assert.Empty(ErrorLines(".Transport."));
+        }
     }
 }
