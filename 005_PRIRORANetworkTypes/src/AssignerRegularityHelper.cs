@@ -130,7 +130,7 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerPrirora12LineOut, 2 },
             { AssignerRegularity.PerPrirora12HeadphoneOut, 2 },
             { AssignerRegularity.PerPrirora12AflBus, 1 },
-            { AssignerRegularity.PerUf1Tile, 4 },
+            { AssignerRegularity.PerUf1Tile, 1 },  // one UF1: 041 builds its groups for Min(PerUf1Tile) alone
             { AssignerRegularity.PerPrirora4kBChannelStripPlugin, 64 },
 
             // Regularities the later parts use. Counts marked (guess) have no caller that shows them.

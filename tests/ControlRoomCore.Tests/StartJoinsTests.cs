@@ -61,5 +61,11 @@ namespace ControlRoomCore.Tests
         {
             Assert.Empty(ErrorLines(".Transport."));
         }
+
+        [Fact]
+        public void TheUf1SwappersFindTheUf1TilesFunctionGroups()
+        {
+            Assert.Empty(ErrorLines("failed to find parent function group \"Uf1"));
+        }
     }
 }

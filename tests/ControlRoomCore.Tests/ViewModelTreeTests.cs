@@ -193,9 +193,9 @@ namespace ControlRoomCore.Tests
                 Assert.False(gui.Watch<LgxProperty<bool>>("DataRoot.Prirora12Page.IsPrirora12DspConnected.BoolValue").GetValue());
 
                 // Both user-function pages: four NucleusX tiles (one to each DAW MIDI port of a
-                // layer) of eight soft keys, four UF1 tiles with six secondary transport keys each.
+                // layer) of eight soft keys, the one UF1 tile with six secondary transport keys.
                 Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.NucleusXPage.UserKeys[3].CustomKeys[7].CommandIndex.IntValue").GetValue());
-                Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.Uf1Page.SecondaryTransportKeys[3].CustomKeys[5].CommandIndex.IntValue").GetValue());
+                Assert.Equal(0, gui.Watch<LgxProperty<int>>("DataRoot.Uf1Page.SecondaryTransportKeys[0].CustomKeys[5].CommandIndex.IntValue").GetValue());
                 Assert.Null(gui.Watch<LgxProperty<string>>("DataRoot.Uf1Page.LayerHeaders[2].LayerName.StringDisplay").GetValue());
             }
         }
@@ -239,8 +239,8 @@ namespace ControlRoomCore.Tests
 
                 Assert.Equal(7, gui.Watch<LgxProperty<int>>("DataRoot.HomePage.NumDevices").GetValue());
                 Assert.Equal(1, gui.Watch<LgxProperty<int>>("DataRoot.HomePage.NumNucleusXDevices").GetValue());
-                // Five UF1s connected, four shown: as many as the UF1 tile regulars.
-                Assert.Equal(4, gui.Watch<LgxProperty<int>>("DataRoot.HomePage.NumUf1Devices").GetValue());
+                // Five UF1s connected, one shown: as many as the UF1 tile regulars.
+                Assert.Equal(1, gui.Watch<LgxProperty<int>>("DataRoot.HomePage.NumUf1Devices").GetValue());
                 Assert.Equal(6, gui.Watch<LgxProperty<int>>("DataRoot.HomePage.NumUnorderedDevices").GetValue());
                 Assert.True(gui.Watch<LgxProperty<bool>>("DataRoot.HomePage.IsPrirora12Connected").GetValue());
                 Assert.Equal("UF8-X", gui.Watch<LgxProperty<string>>("DataRoot.HomePage.NucleusXDevices[0].SerialNumber").GetValue());
