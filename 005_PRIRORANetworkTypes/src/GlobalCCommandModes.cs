@@ -75,6 +75,8 @@ namespace PRIRORA.NetworkTypes
     [Description("Pro Tools")] ProToolsHUIDi = ProToolsHui,
     [Description("Pro Tools")] MCUProTools = ProToolsHui,
     [Description("Pro Tools")] HUImc = ProToolsHui,
+    // 041 Uf1TileGroups.9 names the UF1's HUI groups (built for Hui/HUImc) by Nuendo.
+    [Description("Pro Tools")] Nuendo = ProToolsHui,
     [Description("Pro Tools")] HuiMcuAssigner = ProToolsHui,
     [Description("Pro Tools")] Uf1 = ProToolsHui,
     [Description("Pro Tools")] Fader = ProToolsHui,
@@ -99,9 +101,7 @@ namespace PRIRORA.NetworkTypes
     [Description("Logic Pro")] Fb3 = LogicProMcu,
     [Description("Logic Pro")] Bus3 = LogicProMcu,
     [Description("Logic Pro")] LayerOptionInst = LogicProMcu,
-    [Description("Logic Pro")] MCU = LogicProMcu,
     [Description("Cubase")] CubaseNuendo = CubaseMcu,
-    [Description("Cubase")] Nuendo = CubaseMcu,
     [Description("Cubase")] Cubase = CubaseMcu,
     [Description("Cubase")] CubaseSwap = CubaseMcu,
     [Description("Cubase")] CubaseModMcu = CubaseMcu,
@@ -125,6 +125,8 @@ namespace PRIRORA.NetworkTypes
     [Description("Cubase")] LayerOptionEQ = CubaseMcu,
     [Description("Ableton Live")] AbletonLive = AbletonLiveMcu,
     [Description("Ableton Live")] AbletonLive10 = AbletonLiveMcu,
+    // 041 NucleusTileGroups.12: the "AbletonLive.Mcu" swapper names Ableton Live's encoder group by MCU.
+    [Description("Ableton Live")] MCU = AbletonLiveMcu,
     [Description("Ableton Live")] ProtoolsNucleus2 = AbletonLiveMcu,
     [Description("Ableton Live")] ControllerMinus = AbletonLiveMcu,
     [Description("Ableton Live")] Cl = AbletonLiveMcu,

@@ -67,5 +67,12 @@ namespace ControlRoomCore.Tests
         {
             Assert.Empty(ErrorLines("failed to find parent function group \"Uf1"));
         }
+
+        [Fact]
+        public void TheAbletonAndUf1HuiSwappersFindTheSwapPointsOfTheirLayerOptionsGroups()
+        {
+            Assert.Empty(ErrorLines("doesn't contain any SwapPoints"));
+            Assert.Empty(ErrorLines("failed to find new contained function group \"Uf1NavCursorArrowFunctions"));
+        }
     }
 }
