@@ -624,11 +624,14 @@ namespace PRIRORA.NetworkTypes
         // 022 SelectionModeManager: its layer is a RegLayerMaster regular, grouped with
         // SelectionSwitchesSelectionModeControl (SingleNonRelative).
         Layer = PerUf8Layer,
+        // The DAW layer of 022, 036 and 041 is the UF8 layer: they name one function on it under
+        // these and the names above alike (LayerOptionSelection, LayerSelectionMode,
+        // ChannelViewModeActive, HuiPluginMode).
+        DawLayer = PerUf8Layer,
+        NucleusXPerDawLayer = PerUf8Layer,
+        LayerToDawCompleteNameAndValue = PerUf8Layer,
+        LayerSpecific = PerUf8Layer,
 
-        DawLayer = PerDawLayer,
-        NucleusXPerDawLayer = PerDawLayer,
-        LayerToDawCompleteNameAndValue = PerDawLayer,
-        LayerSpecific = PerDawLayer,
         NucleusChannelStrip = PerDawLayer,
 
         Daw = PerControlledDaw,

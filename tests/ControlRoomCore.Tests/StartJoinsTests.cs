@@ -74,5 +74,13 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("doesn't contain any SwapPoints"));
             Assert.Empty(ErrorLines("failed to find new contained function group \"Uf1NavCursorArrowFunctions"));
         }
+
+        [Fact]
+        public void TheDawLayerIdsOf022And036AreTheUf8LayerIdsThe041GroupsName()
+        {
+            Assert.Empty(ErrorLines("could not find control [\"ChannelViewMode"));
+            Assert.Empty(ErrorLines("could not find control [\"SelectedChansInLayer"));
+            Assert.Empty(ErrorLines("could not find function [\"LayerSelectionMode"));
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiChannelMode
                 }
             }
             m_selectedChansControl = new SelectedChannelListControl("SelectedChansInLayer",
-                                                                         AssignerRegularity.PerLayer,
+                                                                         AssignerRegularity.PerUf8Layer,
                                                                          layer);
             m_selectedChansControl.SelectedChannelsChanged += SelectedChannelsChanged;
         }
