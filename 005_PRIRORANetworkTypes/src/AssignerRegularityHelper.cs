@@ -186,8 +186,6 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.Uf1ScreenSwitches, 4 },  // (guess)
             { AssignerRegularity.MidiEndpoint, Constants.Sizes.NumIpMidiPorts },  // (guess)
             { AssignerRegularity.TestMode, 1 },  // (guess)
-            // 022 ControlRoomCorePluginEditorFunctions: one set of V-Pot automation functions to a DAW.
-            { AssignerRegularity.PluginVPotAutomationControl, NumDaws },
             { AssignerRegularity.Virtual, 1 },  // (guess)
             // 025 AssignerVariable: one variable function and its control per name.
             { AssignerRegularity.variable, 1 },

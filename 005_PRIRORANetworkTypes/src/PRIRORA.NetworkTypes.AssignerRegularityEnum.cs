@@ -377,9 +377,6 @@ namespace PRIRORA.NetworkTypes
         /// <summary> PRIRORA12 test mode controls; callers use regular 1. </summary>
         TestMode = 156,
 
-        /// <summary> 022 plugin editor V-Pot automation. </summary>
-        PluginVPotAutomationControl = 157,
-
         /// <summary> 041 PluginFunctionGroup virtual (encoded) regulars. </summary>
         Virtual = 158,
 
@@ -598,6 +595,7 @@ namespace PRIRORA.NetworkTypes
         ProductLayerUf1 = UfLayer,
         TileRegularityLower = UfLayer,
         Uf1Master = UfLayer,
+        PluginVPotAutomationControl = UfLayer,
 
         x0000006C = PerUf8Layer,
         Huge = PerUf8Layer,

@@ -82,5 +82,13 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find control [\"SelectedChansInLayer"));
             Assert.Empty(ErrorLines("could not find function [\"LayerSelectionMode"));
         }
+
+        [Fact]
+        public void ThePluginEditorsMessageSplittersAndActivatorsJoinTheUf1AndUf8SurfaceFunctions()
+        {
+            Assert.Empty(ErrorLines("HuiPluginEditorSpecialMessage"));
+            Assert.Empty(ErrorLines("could not find function [\"HuiPluginMode\""));
+            Assert.Empty(ErrorLines("CurScrolledInsertIsActive"));
+        }
     }
 }

@@ -24,10 +24,10 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
 
             // Each regularity gets its own HuiPluginMode activator, plus the extra functions that
             // belong to it: the scroll selector and the 4×19 splitter for
-            // PluginVPotAutomationControl, and slot access with the 4×17 splitter for PerLayer.
+            // PluginVPotAutomationControl, and slot access with the 4×17 splitter for PerUf8Layer.
             foreach (var functionRegularity in new[]
                                                {
-                                                   AssignerRegularity.PerLayer,
+                                                   AssignerRegularity.PerUf8Layer,
                                                    AssignerRegularity.PluginVPotAutomationControl
                                                })
             {
@@ -64,14 +64,14 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                                                                    .SpecialMessageStringFunctionId);
                 }
 
-                if (functionRegularity == AssignerRegularity.PerLayer)
+                if (functionRegularity == AssignerRegularity.PerUf8Layer)
                 {
                     new PluginSlotAccessFunctions(port, Functions, LedColourType.Blue);
                     // Four scribbles of 17 characters each, with words packed whole rather than
                     // cut at a fixed width.
                     new Uf8HuiPluginEditorMessageSplitter("Uf8HuiPluginEditorSpecialMessage",
                                                           AssignerRegularity
-                                                             .PerLayer, daw, 4,
+                                                             .PerUf8Layer, daw, 4,
                                                           17,
                                                           Functions.ScribbleFunctions
                                                                    .SpecialMessageStringFunctionId);

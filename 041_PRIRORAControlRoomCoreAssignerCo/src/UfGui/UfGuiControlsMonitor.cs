@@ -65,9 +65,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                 // NucleusLayer
                 var layerChangedEventHandler = new AutoEventAssignerControl("Automatic", AssignerRegularity.PowerOf2);
                 layerChangedEventHandler.DisplayChanged += (sender, e) => LayerChangedEventHandler(e, layerRegular);
-                // The layer select is bound by a per-layer name with a single regularity, while
-                // option and bank selects share one name and are told apart by the layer regular.
-                Assigner.TheAssigner.AssignByName(layerChangedEventHandler, string.Format("Select {0} Layer {1}", m_prefix, layerRegular), AssignerRegularity.Single, 0, 0);
+                // The layer select is bound by a per-layer name on the page regularity it is made
+                // with (UfGuiConfigHelper), while option and bank selects share one name and are
+                // told apart by the layer regular.
+                Assigner.TheAssigner.AssignByName(layerChangedEventHandler, string.Format("Select {0} Layer {1}", m_prefix, layerRegular), AssignerRegularity.PageRegular, 0, 0);
 
                 // LayerOption
                 var layerOptionChangedEventHandler = new AutoEventAssignerControl("Automatic", AssignerRegularity.PowerOf2);

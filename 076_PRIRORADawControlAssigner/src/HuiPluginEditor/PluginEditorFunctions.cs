@@ -32,19 +32,26 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor
         public PluginParamPageFunctions ParamPageFunctions { get; }
 
         /// <summary>
-        /// Adds a switch under the given id that is lit while the DAW's plugin editor is open, and
-        /// whose press toggles the editor between inserts and parameters (the DAW's Insert/Param
-        /// key).
+        /// Makes the surface's plugin mode switch under the given id open and close the DAW's
+        /// plugin editor: when the switch lights while the editor is closed, or goes dark while it
+        /// is open, the DAW's Insert/Param key is pressed. The switch itself is the surface's.
         /// </summary>
         public void AddPluginEditorActivator(FunctionId functionId)
         {
             var toggleControl = new EventAssignerControl("PluginEditorActivator.InsertParam", functionId.Regularity, functionId.Regular, functionId.Index);
             Assigner.TheAssigner.AssignById(toggleControl.Id, new FunctionId("PluginInsertParam", AssignerRegularity.PerDawControlMidiPort, m_port));
 
-            var activator = new EventSwitchAssignerFunction(functionId.Name, functionId.Regularity, functionId.Regular, functionId.Index,
-                                                            new[] { "PLUG", "PLUGIN EDIT" }, args => toggleControl.Send(args));
-            ScribbleProcessor.UpperScribbleModeChanged += (sender, e) =>
-                activator.SendToDisplays(ScribbleProcessor.UpperScribbleMode == UpperScribbleMode.NoEditWindow ? LedValueEventArgs.Off : LedValueEventArgs.On);
+            var activator = new AutoEventAssignerControl();
+            activator.DisplayChanged += (sender, e) =>
+            {
+                bool editorOpen = ScribbleProcessor.UpperScribbleMode != UpperScribbleMode.NoEditWindow;
+                if (e is LedValueEventArgs led && (led.LedStatus != LedStatus.Off) != editorOpen)
+                {
+                    toggleControl.Send(SwitchValueEventArgs.Press);
+                    toggleControl.Send(SwitchValueEventArgs.Release);
+                }
+            };
+            Assigner.TheAssigner.AssignById(activator, functionId);
         }
     }
 
