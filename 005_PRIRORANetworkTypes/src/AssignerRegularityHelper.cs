@@ -130,7 +130,7 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.PerPrirora12LineOut, 2 },
             { AssignerRegularity.PerPrirora12HeadphoneOut, 2 },
             { AssignerRegularity.PerPrirora12AflBus, 1 },
-            { AssignerRegularity.PerUf1Tile, 4 },
+            { AssignerRegularity.PerUf1Tile, 1 },  // one UF1: 041 builds its groups for Min(PerUf1Tile) alone
             { AssignerRegularity.PerPrirora4kBChannelStripPlugin, 64 },
 
             // Regularities the later parts use. Counts marked (guess) have no caller that shows them.
@@ -186,8 +186,6 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.Uf1ScreenSwitches, 4 },  // (guess)
             { AssignerRegularity.MidiEndpoint, Constants.Sizes.NumIpMidiPorts },  // (guess)
             { AssignerRegularity.TestMode, 1 },  // (guess)
-            // 022 ControlRoomCorePluginEditorFunctions: one set of V-Pot automation functions to a DAW.
-            { AssignerRegularity.PluginVPotAutomationControl, NumDaws },
             { AssignerRegularity.Virtual, 1 },  // (guess)
             // 025 AssignerVariable: one variable function and its control per name.
             { AssignerRegularity.variable, 1 },

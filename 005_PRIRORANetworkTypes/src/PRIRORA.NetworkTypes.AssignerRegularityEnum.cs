@@ -377,9 +377,6 @@ namespace PRIRORA.NetworkTypes
         /// <summary> PRIRORA12 test mode controls; callers use regular 1. </summary>
         TestMode = 156,
 
-        /// <summary> 022 plugin editor V-Pot automation. </summary>
-        PluginVPotAutomationControl = 157,
-
         /// <summary> 041 PluginFunctionGroup virtual (encoded) regulars. </summary>
         Virtual = 158,
 
@@ -530,7 +527,6 @@ namespace PRIRORA.NetworkTypes
         Tile1 = PerNucleusXTile,
         LogitonixTileRegularity = PerNucleusXTile,
         NucApp = PerNucleusXTile,
-        MidiCcLayerAssign1 = PerNucleusXTile,
         EvratixRightTile = PerNucleusXTile,
         Regular = PerNucleusXTile,
         Assigner = PerNucleusXTile,
@@ -599,6 +595,7 @@ namespace PRIRORA.NetworkTypes
         ProductLayerUf1 = UfLayer,
         TileRegularityLower = UfLayer,
         Uf1Master = UfLayer,
+        PluginVPotAutomationControl = UfLayer,
 
         x0000006C = PerUf8Layer,
         Huge = PerUf8Layer,
@@ -608,6 +605,7 @@ namespace PRIRORA.NetworkTypes
         Std = PerUf8Layer,
         LTotal = PerUf8Layer,
         RegLayerMaster = PerUf8Layer,
+        MidiCcLayerAssign1 = PerUf8Layer,
         LayerFSends = PerUf8Layer,
         ProductLayerUf8 = PerUf8Layer,
         DawCtrlRegularityLower = PerUf8Layer,
@@ -624,11 +622,14 @@ namespace PRIRORA.NetworkTypes
         // 022 SelectionModeManager: its layer is a RegLayerMaster regular, grouped with
         // SelectionSwitchesSelectionModeControl (SingleNonRelative).
         Layer = PerUf8Layer,
+        // The DAW layer of 022, 036 and 041 is the UF8 layer: they name one function on it under
+        // these and the names above alike (LayerOptionSelection, LayerSelectionMode,
+        // ChannelViewModeActive, HuiPluginMode).
+        DawLayer = PerUf8Layer,
+        NucleusXPerDawLayer = PerUf8Layer,
+        LayerToDawCompleteNameAndValue = PerUf8Layer,
+        LayerSpecific = PerUf8Layer,
 
-        DawLayer = PerDawLayer,
-        NucleusXPerDawLayer = PerDawLayer,
-        LayerToDawCompleteNameAndValue = PerDawLayer,
-        LayerSpecific = PerDawLayer,
         NucleusChannelStrip = PerDawLayer,
 
         Daw = PerControlledDaw,
@@ -637,6 +638,7 @@ namespace PRIRORA.NetworkTypes
         // P8 a DAW channel (VSel, SendActive, HuiTrackActive over the DAW's first channels).
         P5 = PerControlledDaw,
         RegDaw = PerControlledDaw,
+        ControlRoomMidi = PerControlledDaw,
         REGDaw = PerControlledDaw,
         DawRegular = PerControlledDaw,
         DawTypeRegular = PerControlledDaw,
@@ -702,7 +704,6 @@ namespace PRIRORA.NetworkTypes
         LgxReservedSoftRegular_DynamicVirtualMidiPortNumbers = PerDawControlMidiPort,
         Regular4 = PerDawControlMidiPort,
         DawRegularityLower = PerDawControlMidiPort,
-        ControlRoomMidi = PerDawControlMidiPort,
         PerTileJoystickUf = PerDawControlMidiPort,
         DawControlMidiPortPerLayer = PerDawControlMidiPort,
         Machine = PerDawControlMidiPort,

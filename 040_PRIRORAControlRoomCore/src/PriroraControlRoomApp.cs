@@ -318,6 +318,8 @@ namespace PRIRORA.ControlRoomCore
 
 			Singleton<ControlRoomSettings>.Instance.InitNucleusStorage();
 			Singleton<ControlRoomSettings>.Instance.InitPluginControllerStorage();
+			Singleton<ControlRoomSettings>.Instance.InitMidiCcStorage();
+			Singleton<ControlRoomSettings>.Instance.InitUf1Storage();
 			if (Options.Options.SupportsPrirora12Tile)
 			{
 				Singleton<ControlRoomSettings>.Instance.InitPrirora12Storage();
@@ -334,6 +336,8 @@ namespace PRIRORA.ControlRoomCore
 		{
 			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.Nucleus);
 			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.PluginController);
+			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.MidiCcGenericFunctions);
+			Singleton<ControlRoomSettings>.Instance.FinishInit(FileStorageFileId.Uf1GenericFunctions);
 		}
 
 		private static void CompletePriroRa12InitFileSettings(InitParameters initParameters)
@@ -434,6 +438,9 @@ namespace PRIRORA.ControlRoomCore
 			new SelectableDawTransportFunctions("PluginMixer", AssignerRegularity.PerConsole, 0);
 			new SelectableDawTransportFunctions("Prirora12", AssignerRegularity.PerConsole, 0);
 			new SelectableDawTransportFunctions("MidiCc", AssignerRegularity.PerConsole, 0);
+			// The CC and program-change functions the MIDI CC sets (built with the NucleusX and UF1
+			// config functions) point their controls at.
+			MidiCcFunctionsBuilder.BuildFunctions();
 		}
 
 		/// <summary>

@@ -1,0 +1,94 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// Ids the program's start looks up, found where its start registers them: no lookup of these
+    /// kinds is logged as failed while the program starts.
+    /// </summary>
+    [Collection("Program")]
+    public class StartJoinsTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public StartJoinsTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        private string[] ErrorLines(string text) =>
+            m_program.Program.Output.Where(line => line.Contains(" | Error | ") && line.Contains(text)).ToArray();
+
+        [Fact]
+        public void TheGroupBuildersLedAndNoFunctionIdsAreFoundOnTheLocalAssigner()
+        {
+            Assert.Empty(ErrorLines("passed location [Unknown]"));
+        }
+
+        [Fact]
+        public void TheMidiCcSetsOfEveryLayerPointAtCcAndProgramChangeFunctionsTheStartBuilt()
+        {
+            Assert.Empty(ErrorLines("Failed to find MidiCcSet"));
+            Assert.Empty(ErrorLines("Failed to find ProgramChangeSet"));
+            Assert.Empty(ErrorLines(".MidiChannel"));
+            Assert.Empty(ErrorLines("could not find function [\"ProgramChange"));
+        }
+
+        [Fact]
+        public void NameOnlyIdsOfTheSurfaceGroupsFindTheGlobalFunctionsAndTheViewModelsControls()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"LCD"));
+            Assert.Empty(ErrorLines("could not find function [\"DawAutoModeNone"));
+            Assert.Empty(ErrorLines("could not find function [\"LowBar"));
+            Assert.Empty(ErrorLines("].CustomKeys["));
+        }
+
+        [Fact]
+        public void TheMidiCcAndUf1SettingsRegistriesAreRestoredAndTheirGuiFunctionsFound()
+        {
+            foreach (string registry in new[] { "MidiCcProfileSettings", "Uf1ProfilesSettings" })
+            {
+                Assert.True(m_program.Program.WaitForOutput($"Registry {registry} restore completed OK", TimeSpan.FromSeconds(30)));
+                Assert.Empty(ErrorLines($"could not find function [\"{registry}."));
+            }
+        }
+
+        [Fact]
+        public void NameOnlyGuiTransportGroupsJoinTheTransportViewModelsControls()
+        {
+            Assert.Empty(ErrorLines(".Transport."));
+        }
+
+        [Fact]
+        public void TheUf1SwappersFindTheUf1TilesFunctionGroups()
+        {
+            Assert.Empty(ErrorLines("failed to find parent function group \"Uf1"));
+        }
+
+        [Fact]
+        public void TheAbletonAndUf1HuiSwappersFindTheSwapPointsOfTheirLayerOptionsGroups()
+        {
+            Assert.Empty(ErrorLines("doesn't contain any SwapPoints"));
+            Assert.Empty(ErrorLines("failed to find new contained function group \"Uf1NavCursorArrowFunctions"));
+        }
+
+        [Fact]
+        public void TheDawLayerIdsOf022And036AreTheUf8LayerIdsThe041GroupsName()
+        {
+            Assert.Empty(ErrorLines("could not find control [\"ChannelViewMode"));
+            Assert.Empty(ErrorLines("could not find control [\"SelectedChansInLayer"));
+            Assert.Empty(ErrorLines("could not find function [\"LayerSelectionMode"));
+        }
+
+        [Fact]
+        public void ThePluginEditorsMessageSplittersAndActivatorsJoinTheUf1AndUf8SurfaceFunctions()
+        {
+            Assert.Empty(ErrorLines("HuiPluginEditorSpecialMessage"));
+            Assert.Empty(ErrorLines("could not find function [\"HuiPluginMode\""));
+            Assert.Empty(ErrorLines("CurScrolledInsertIsActive"));
+        }
+    }
+}
