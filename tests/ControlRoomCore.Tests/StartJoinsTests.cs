@@ -90,5 +90,12 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginMode\""));
             Assert.Empty(ErrorLines("CurScrolledInsertIsActive"));
         }
+
+        [Fact]
+        public void TheHuiPluginEditorsParameterScribblesAreTheSwitchAndVPotTextsTheSurfacesRead()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"HuiPluginEditorVPotText"));
+            Assert.Empty(ErrorLines("could not find function [\"HuiPluginEditorSwitchText"));
+        }
     }
 }

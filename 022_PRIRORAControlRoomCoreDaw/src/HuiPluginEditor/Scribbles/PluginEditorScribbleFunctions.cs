@@ -135,8 +135,10 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
             {
                 m_upperZonePluginParamStrings[scribbleId] = string.Empty;
 
+                // The parameter areas are read as the editor's switch texts (upper) and V-Pot
+                // texts (lower), the names the surfaces' soft keys and text forwarders use.
                 var function = new ReadonlyStringAssignerFunction(
-                    $"HuiPluginUpperZone{scribbleId}",
+                    HuiPluginConstants.ValidPluginParamRegulars.Contains(scribbleId) ? $"HuiPluginEditorSwitchText{scribbleId}" : $"HuiPluginUpperZone{scribbleId}",
                     AssignerRegularity.Menu,
                     portRegular,
                     0);
@@ -149,7 +151,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
                 m_lowerZonePluginVPotStrings[scribbleId] = string.Empty;
 
                 var function = new ReadonlyStringAssignerFunction(
-                    $"HuiPluginLowerZone{scribbleId}",
+                    HuiPluginConstants.ValidPluginParamRegulars.Contains(scribbleId) ? $"HuiPluginEditorVPotText{scribbleId}" : $"HuiPluginLowerZone{scribbleId}",
                     AssignerRegularity.Menu,
                     portRegular,
                     0);
