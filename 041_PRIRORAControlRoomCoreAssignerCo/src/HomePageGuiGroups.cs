@@ -58,11 +58,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             s_trace.TraceEvent(System.Diagnostics.TraceEventType.Information, "BuildFunctionGroups called.");
             var functionGroup = new FunctionGroup(HomePageGuiFunctionGroupId);
-            // Functions with no regularity argument use AddFunction's default; only the screen
-            // saver pair is given Fake.
+            // Functions with no regularity argument use AddFunction's default; the tile
+            // manager's firmware update is global (NotSet) and the screen saver pair is given Fake.
             functionGroup.AddFunction("ConnectedTileSerialNumbersOrder");
             functionGroup.AddFunction("IdentifyTile");
-            functionGroup.AddFunction("TileFirmwareUpdate");
+            functionGroup.AddFunction("TileFirmwareUpdate", AssignerRegularity.NotSet);
             // Fake regularity, unlike the neighbouring functions, though the group itself is
             // Singular.
             functionGroup.AddFunction("TileScreenSaverEnabled", AssignerRegularity.Fake);

@@ -90,5 +90,12 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginMode\""));
             Assert.Empty(ErrorLines("CurScrolledInsertIsActive"));
         }
+
+        [Fact]
+        public void TheInputManagersAndTheHomePageFindTheGlobalTileTestModeAndFirmwareUpdateFunctions()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"TileTestMode\""));
+            Assert.Empty(ErrorLines("could not find function [\"TileFirmwareUpdate\""));
+        }
     }
 }

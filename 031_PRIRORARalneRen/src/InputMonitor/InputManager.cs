@@ -71,7 +71,7 @@ namespace PRIRORA.RalneRen.InputMonitor
 
             testModeCtrl.DisplayChanged += TileTestModeCtrlOnDisplayChanged;
 
-            Assigner.TheAssigner.AssignByName(testModeCtrl, "TileTestMode", AssignerRegularity.PerConsole, 0, 0, enabledCtrlFunctionLocation);
+            Assigner.TheAssigner.AssignByName(testModeCtrl, "TileTestMode", AssignerRegularity.NotSet, 0, 0, enabledCtrlFunctionLocation);
 
             // Registers commands under a shared "InputManger" level. The level name is spelled
             // that way and has to stay so for existing command scripts to find it.
