@@ -97,5 +97,12 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginEditorVPotText"));
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginEditorSwitchText"));
         }
+
+        [Fact]
+        public void TheInputManagersAndTheHomePageFindTheGlobalTileTestModeAndFirmwareUpdateFunctions()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"TileTestMode\""));
+            Assert.Empty(ErrorLines("could not find function [\"TileFirmwareUpdate\""));
+        }
     }
 }
