@@ -96,14 +96,11 @@ namespace PRIRORA.NetworkTypes
         UseFunctionAtControlLocation = 17,
 
         // Names the later parts (001 to 041) use. Functions of this program are Here (ControlRoomCore
-        // is one process, so its console control system is here too); the numbered names are new
-        // locations that callers keep apart (025 AssignerVariable tests for Remote; 019, 031 and 035
-        // name the tile manager, tile controller, core and NRS of the other product families).
+        // is one process, so its console control system is here too; 041 names its own functions
+        // Global and Remote, and 025 LocalAssigner expects Here); the numbered names are new
+        // locations that callers keep apart (019, 031 and 035 name the tile manager, tile
+        // controller, core and NRS of the other product families).
 
-        /// <summary> Where a routing target lives by default (025 LatchToCancellableMomentarySwitch). </summary>
-        Global = 18,
-        /// <summary> A function made by whoever asks for it (025 AssignerVariable). </summary>
-        Remote = 19,
         /// <summary> Path labels (035 PathLabelsMonitor). </summary>
         Path = 20,
         /// <summary> Tile controller of the other product families (019 TileAssignment). </summary>
@@ -128,6 +125,8 @@ namespace PRIRORA.NetworkTypes
         DestInternal = Here,
         AfterFunctionDisplay = Here,
         LayerOptionSelect = Here,
+        Global = Here,
+        Remote = Here,
         ScriptSystem = Here,
         CompactGroupDiscrete = Here,
         WavesPro = Here,

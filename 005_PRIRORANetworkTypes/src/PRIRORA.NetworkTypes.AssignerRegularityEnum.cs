@@ -555,11 +555,11 @@ namespace PRIRORA.NetworkTypes
         InterfaceRelated = PerUf1Tile,
         Regularity_001 = PerUf1Tile,
         P1 = PerUf1Tile,
-        TileRegular_EVRATIX_VIRTUAL = PerUf1Tile,
         MultiTileMidiCcPages = PerUf1Tile,
 
         PluginControllerTile = PerPluginControllerTile,
         Custom1 = PerPluginControllerTile,
+        TileRegular_EVRATIX_VIRTUAL = PerPluginControllerTile,
         Scope = PerPluginControllerTile,
 
         Prirora12MainUnit = PerPrirora12Unit,

@@ -90,5 +90,14 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginMode\""));
             Assert.Empty(ErrorLines("CurScrolledInsertIsActive"));
         }
+
+        [Fact]
+        public void ThePluginAndMeterPluginFunctionsAreFoundLocallyUnderTheIdsTheirMakersGive()
+        {
+            Assert.Empty(ErrorLines("passed location [Global]"));
+            Assert.Empty(ErrorLines("passed location [Remote]"));
+            Assert.Empty(ErrorLines("MeterPlugin"));
+            Assert.Empty(ErrorLines("SelectedChanStrip"));
+        }
     }
 }

@@ -130,10 +130,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
             functionGroup.AddFunction("VisiblePluginStripsStartIndex", AssignerRegularity.Global, 0, 0);
             functionGroup.AddFunction("VisiblePluginStripsCount", AssignerRegularity.Global, 0, 0);
             functionGroup.AddFunction("Uf1TileSelectedPlugin.ChannelStrip.Index", AssignerRegularity.Global, 0, 0);
-            // Both meter plugin step functions are tied to the first PerProjectPluginSlot regular
-            // only.
-            functionGroup.AddFunction("SelectNextMeterPlugin", AssignerRegularity.PerProjectPluginSlot, AssignerRegularityHelper.Min(AssignerRegularity.PerProjectPluginSlot), 0);
-            functionGroup.AddFunction("SelectPrevMeterPlugin", AssignerRegularity.PerProjectPluginSlot, AssignerRegularityHelper.Min(AssignerRegularity.PerProjectPluginSlot), 0);
+            // Both meter plugin step functions are the UF1 meter plugin tile's
+            // (Uf1MeterPluginTileGroups), on the first CpUf1Tile regular only.
+            functionGroup.AddFunction("SelectNextMeterPlugin", AssignerRegularity.CpUf1Tile, AssignerRegularityHelper.Min(AssignerRegularity.CpUf1Tile), 0);
+            functionGroup.AddFunction("SelectPrevMeterPlugin", AssignerRegularity.CpUf1Tile, AssignerRegularityHelper.Min(AssignerRegularity.CpUf1Tile), 0);
             functionGroup.AddFunction("MeterPluginOverview.CurPageNumber", AssignerRegularity.Global, 0, 0);
             functionGroup.AddFunction("MeterPluginAnalogueMeters.CurPageNumber", AssignerRegularity.Global, 0, 0);
             functionGroup.AddFunction("MeterPluginRta.CurPageNumber", AssignerRegularity.Global, 0, 0);

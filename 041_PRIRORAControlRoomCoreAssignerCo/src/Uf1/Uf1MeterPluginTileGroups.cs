@@ -797,6 +797,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                 )
                 .AddSelectedPluginMoveFunctions("SelectNextMeterPlugin", "SelectPrevMeterPlugin");
 
+            // The meter views' page functions ("MeterPluginRta.Page1", "MeterPluginRta.CurPageNumber",
+            // ...) that the page keys and page swappers here and the plugin mixer GUI name.
+            MeterPluginSharedFunctions.BuildFunctions();
+
             // selected meter view, cycled by the top row keys
             var straightThroughFunction = new StraightThroughFunction(new FunctionId("Uf1TileSelectedMeterView", Uf1TileRegularity, Uf1TileRegular)
                 , new ControlId("Uf1TileSelectedMeterView.Ctrl", Uf1TileRegularity, Uf1TileRegular, 0), null, null, true);
