@@ -104,5 +104,14 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"TileTestMode\""));
             Assert.Empty(ErrorLines("could not find function [\"TileFirmwareUpdate\""));
         }
+
+        [Fact]
+        public void ThePluginAndMeterPluginFunctionsAreFoundLocallyUnderTheIdsTheirMakersGive()
+        {
+            Assert.Empty(ErrorLines("passed location [Global]"));
+            Assert.Empty(ErrorLines("passed location [Remote]"));
+            Assert.Empty(ErrorLines("MeterPlugin"));
+            Assert.Empty(ErrorLines("SelectedChanStrip"));
+        }
     }
 }
