@@ -55,14 +55,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 }
             }
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
+            foreach (var tile in AssignerRegularityHelper.AllRegulars(AssignerRegularity.NucleusXTile))
             {
                 // The keyboard dismiss fires only after a 2500 hold delay, so a short tap does not
-                // dismiss.
+                // dismiss. It is made per tile (036 KeyboardCommandFunctions), and the tile's
+                // permanently assigned group holds the held version.
                 new PressHoldSwitch(
-                    new FunctionId("KeyboardIdDismiss", AssignerRegularity.PerUf8Layer, layer, 0),
+                    new FunctionId("KeyboardIdDismiss", AssignerRegularity.NucleusXTile, tile, 0),
                     "LongPressHold.KeyboardIdDismiss", msHoldDuration: 2500);
+            }
 
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
+            {
                 // The latched "EncoderFineAdjust" switch is wrapped so that it acts as momentary,
                 // staying on only while held.
                 new LatchToMomentarySwitch(new SwitchBoolGenericFunction("EncoderFineAdjust", AssignerRegularity.PerUf8Layer, layer, 0, new[] {"Fine"}, false).GenericAssignerFunction.Id, "Momentary.EncoderFineAdjust"); 

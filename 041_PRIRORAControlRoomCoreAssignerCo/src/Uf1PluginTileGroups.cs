@@ -1000,23 +1000,23 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                        new FunctionId("Uf1ScrollSelectedPlugin.ChannelStrip", AssignerRegularity.TileRegular_UF1, Uf1TileRegular),
                        new FunctionId("CurrentSelectedDawHostNumber", AssignerRegularity.SoftRegular) });
 
-            foreach (int selectedLayerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.LgxReservedSoftRegular_DynamicDawHostNumbers))
+            foreach (int selectedLayerRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.UfLayer))
             {
                 var layerOptionIsPluginMixerSwitchFuncRegular = selectedLayerRegular;
-                // This is built once per dynamic DAW host number. It reports whether that host's
-                // layer option is the UF1 plugin mixer.
+                // This is built once per UF1 layer, on the layer's LayerOptionSelection. It reports
+                // whether that layer's option is the UF1 plugin mixer.
                 new EnumToSwitch<LayerOption>("LayerOptionSelection",
-                     AssignerRegularity.LgxReservedSoftRegular_DynamicDawHostNumbers, layerOptionIsPluginMixerSwitchFuncRegular, 0,
+                     AssignerRegularity.UfLayer, layerOptionIsPluginMixerSwitchFuncRegular, 0,
                      "LayerOptionIsPluginMixer",
                      new string[] { "Pm", "PlugMixer", "Layer is Plugin Mixer" }, LayerOption.Uf1PluginMixer);
 
                 // Meter plugin mode counts only when the layer is the plugin mixer and the tile's
                 // meter plugin mode toggle is active.
                 new AndSwitchFunction("MeterPluginModeActiveOnPluginMixerLayer",
-                     AssignerRegularity.LgxReservedSoftRegular_DynamicDawHostNumbers, layerOptionIsPluginMixerSwitchFuncRegular, 0,
+                     AssignerRegularity.UfLayer, layerOptionIsPluginMixerSwitchFuncRegular, 0,
                      new string[] { "MMPM", "Layer HUI Meter Plugin Mode" },
                      new List<FunctionId>() {
-                         new FunctionId("LayerOptionIsPluginMixer", AssignerRegularity.LgxReservedSoftRegular_DynamicDawHostNumbers, layerOptionIsPluginMixerSwitchFuncRegular),
+                         new FunctionId("LayerOptionIsPluginMixer", AssignerRegularity.UfLayer, layerOptionIsPluginMixerSwitchFuncRegular),
                          new FunctionId("PluginMixerMeterPluginModeActive", AssignerRegularity.TileRegular_UF1, Uf1TileRegular)
                      });
             }

@@ -90,5 +90,18 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginMode\""));
             Assert.Empty(ErrorLines("CurScrolledInsertIsActive"));
         }
+
+        [Fact]
+        public void TheUf1PluginMixerLayerSwitchReadsTheLayerOptionOfTheUf1Layer()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"LayerOptionSelection\""));
+        }
+
+        [Fact]
+        public void TheUf1MasterStripConfigGroupsJoinTheUf1LayersAutoSelectAndChannelRangeFunctions()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"Uf1MasterStripAutoSelect\""));
+            Assert.Empty(ErrorLines("could not find function [\"Uf1MasterStripChanRange\""));
+        }
     }
 }

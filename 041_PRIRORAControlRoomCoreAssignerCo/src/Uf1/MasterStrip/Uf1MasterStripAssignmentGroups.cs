@@ -36,9 +36,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1.MasterStrip
         protected override void BuildFunctionGroups()
         {
             var funcsParent = new FunctionGroup(ParentFunctionGroupId);
-            foreach (var regNum in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Layer))
+            foreach (var regNum in AssignerRegularityHelper.AllRegulars(AssignerRegularity.UfLayer))
             {
-                var funcsGroup = new FunctionGroup("PerLayerUf1MasterStripConfig", AssignerRegularity.Layer, regNum);
+                var funcsGroup = new FunctionGroup("PerLayerUf1MasterStripConfig", AssignerRegularity.UfLayer, regNum);
                 funcsParent.AddFunctionGroup(funcsGroup);
 
                 funcsGroup.AddFunction("Uf1MasterStripAutoSelect");
