@@ -113,5 +113,18 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("MeterPlugin"));
             Assert.Empty(ErrorLines("SelectedChanStrip"));
         }
+
+        [Fact]
+        public void TheUf1PluginMixerLayerSwitchReadsTheLayerOptionOfTheUf1Layer()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"LayerOptionSelection\""));
+        }
+
+        [Fact]
+        public void TheUf1MasterStripConfigGroupsJoinTheUf1LayersAutoSelectAndChannelRangeFunctions()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"Uf1MasterStripAutoSelect\""));
+            Assert.Empty(ErrorLines("could not find function [\"Uf1MasterStripChanRange\""));
+        }
     }
 }
