@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using PRIRORA.AssignerLib;
+using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor;
+using PRIRORA.NetworkTypes;
+using PRIRORA.VirtualMidi;
 using Xunit;
 
 namespace ControlRoomCore.Tests
@@ -96,6 +100,32 @@ namespace ControlRoomCore.Tests
         {
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginEditorVPotText"));
             Assert.Empty(ErrorLines("could not find function [\"HuiPluginEditorSwitchText"));
+        }
+
+        [Fact]
+        public void TheHuiPluginEditorsNameInsertAndPageTextsAreMadeUnderTheIdsTheSurfaceGroupsRead()
+        {
+            // Group entries that find no function are left out without a log line, so the plugin
+            // editor of DAW layer 2 is built here as the program builds it (022's per-layer editor,
+            // and 076's editor functions for the first port of the layer's DAW) on the test rig's
+            // HUI port, and each id is looked up as 041's UF8 and UF1 groups read it.
+            _ = DawTestRig.Instance;
+            const int layer = 2;
+            int port = LayerAndVirtualMidiPortMapping.GetVirtualMidiPortRangeForLayer(layer).First;
+            new PerDawLayerPluginEditorFunctions(layer);
+            new ControlRoomCorePluginEditorFunctions(port);
+
+            foreach (var id in new[]
+            {
+                new FunctionId("HuiPluginEditorPluginNameText", AssignerRegularity.MosTile_PerTile, port),
+                new FunctionId("HuiPluginEditorInsertInfoText", AssignerRegularity.MosTile_PerTile, port),
+                new FunctionId("HuiPluginEditorInsertInfoText", AssignerRegularity.MidiPort, port),
+                new FunctionId("HuiPluginEditorParamPageText", AssignerRegularity.ControlRoomPlugin, port),
+                new FunctionId("HuiPluginEditorShortPluginNameText", AssignerRegularity.MidiPort, port),
+            })
+            {
+                Assert.True(((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally(id) != null, $"No function {id}");
+            }
         }
     }
 }

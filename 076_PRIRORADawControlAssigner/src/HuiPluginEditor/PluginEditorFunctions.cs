@@ -70,7 +70,7 @@ namespace PRIRORA.DawControlAssigner.HuiPluginEditor
         {
             m_specialMessageFunction = new ReadonlyStringAssignerFunction("HuiPluginEditorSpecialMessage", AssignerRegularity.PerDawControlMidiPort, port);
             m_longPluginNameFunction = new ReadonlyStringAssignerFunction("HuiPluginEditorPluginName", AssignerRegularity.PerDawControlMidiPort, port);
-            m_shortPluginNameFunction = new ReadonlyStringAssignerFunction("HuiPluginEditorPluginShortName", AssignerRegularity.PerDawControlMidiPort, port);
+            m_shortPluginNameFunction = new ReadonlyStringAssignerFunction("HuiPluginEditorShortPluginNameText", AssignerRegularity.PerDawControlMidiPort, port);
 
             scribbleProcessor.SpecialMessageChanged += (sender, e) => m_specialMessageFunction.SendValue(scribbleProcessor.SpecialMessage);
             scribbleProcessor.PluginNameChanged += (sender, e) =>

@@ -135,10 +135,13 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
             {
                 m_upperZonePluginParamStrings[scribbleId] = string.Empty;
 
-                // The parameter areas are read as the editor's switch texts (upper) and V-Pot
-                // texts (lower), the names the surfaces' soft keys and text forwarders use.
+                // The areas are made under the names the surfaces' soft keys and text forwarders
+                // read them by: the parameter areas as the editor's switch texts (upper) and V-Pot
+                // texts (lower), upper 5 and 6 as the plugin name and its insert info, lower 8 as
+                // the parameter page.
                 var function = new ReadonlyStringAssignerFunction(
-                    HuiPluginConstants.ValidPluginParamRegulars.Contains(scribbleId) ? $"HuiPluginEditorSwitchText{scribbleId}" : $"HuiPluginUpperZone{scribbleId}",
+                    scribbleId == 5 ? "HuiPluginEditorPluginNameText" :
+                    scribbleId == 6 ? "HuiPluginEditorInsertInfoText" : $"HuiPluginEditorSwitchText{scribbleId}",
                     AssignerRegularity.Menu,
                     portRegular,
                     0);
@@ -151,7 +154,8 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
                 m_lowerZonePluginVPotStrings[scribbleId] = string.Empty;
 
                 var function = new ReadonlyStringAssignerFunction(
-                    HuiPluginConstants.ValidPluginParamRegulars.Contains(scribbleId) ? $"HuiPluginEditorVPotText{scribbleId}" : $"HuiPluginLowerZone{scribbleId}",
+                    HuiPluginConstants.ValidPluginParamRegulars.Contains(scribbleId) ? $"HuiPluginEditorVPotText{scribbleId}" :
+                    scribbleId == HuiPluginConstants.PageControlStripIndex ? "HuiPluginEditorParamPageText" : $"HuiPluginLowerZone{scribbleId}",
                     AssignerRegularity.Menu,
                     portRegular,
                     0);
