@@ -364,6 +364,8 @@ namespace PRIRORA.ControlRoomCore
 			NucleusXConfigFunctionsBuilder.BuildFunctions();
 			// The UF1's configuration functions, which the UF1 tile and GUI groups name.
 			Functions.UF1.Uf1ConfigFunctionsBuilder.BuildFunctions();
+			// The keyboard ID dismiss keys of every NucleusX and UF1 tile.
+			new Functions.KeyboardCommandFunctions();
 		}
 
 		private static void InitPluginMixerGuiFunctions(InitParameters initParameters)
@@ -464,7 +466,8 @@ namespace PRIRORA.ControlRoomCore
 		private static void InitDawLayerFunctions(InitParameters parameters)
 		{
 			DawLayerFunctionCreator.Init();
-			SelectionController.Init();
+			DawSelectionFunctionsInit.Uf8Init();
+			DawSelectionFunctionsInit.Uf1Init();
 		}
 
 		private static void InitHuiLayerExtensions(InitParameters parameters)

@@ -126,5 +126,19 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"Uf1MasterStripAutoSelect\""));
             Assert.Empty(ErrorLines("could not find function [\"Uf1MasterStripChanRange\""));
         }
+
+        [Fact]
+        public void TheNucleusXTilesHoldSwitchesFindTheKeyboardIdDismissKeysTheStartMakes()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"KeyboardIdDismiss\""));
+        }
+
+        [Fact]
+        public void ThePerDawSelectionListAndSetterAndTheUf1AutomationSyncAreMadeWhereTheirReadersLook()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"PerDawSelectedDawChannels"));
+            Assert.Empty(ErrorLines("could not find function [\"Uf1ShiftMode\""));
+            Assert.Empty(ErrorLines("Layer regularity is not valid"));
+        }
     }
 }

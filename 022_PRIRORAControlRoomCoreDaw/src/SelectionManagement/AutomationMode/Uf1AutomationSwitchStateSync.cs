@@ -19,7 +19,7 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement.AutomationMode
             // trackOneRegular is the first per-DAW channel of the first DAW port in the layer's
             // range.
             int trackOneRegular = LayerToVirtualMidiPortMapper
-                .GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.Daw)
+                .GetVirtualMidiPortRangeForLayerAndRegularity(layerRegular, AssignerRegularity.UfLayer)
                 .First()
                 .GetPerDawChanRegularsForDawControlMidiPort()
                 .First();
@@ -36,12 +36,12 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement.AutomationMode
             var shiftSwitchListenerControl =
                 new EventAssignerControl(
                     "Uf1AutoStateSyncShiftListener",
-                    AssignerRegularity.Daw,
+                    AssignerRegularity.UfLayer,
                     layerRegular);
             shiftSwitchListenerControl.DisplayChanged += ShiftSwitchListenerCtrlDisplayChanged;
             Assigner.TheAssigner.AssignById(
                 shiftSwitchListenerControl,
-                new FunctionId("Uf1ShiftMode", AssignerRegularity.Daw, layerRegular));
+                new FunctionId("Uf1ShiftMode", AssignerRegularity.UfLayer, layerRegular));
         }
 
         private void DawTrackOneSelListenerCtrlDisplayChanged(object sender, ValueEventArgs e)
