@@ -156,5 +156,19 @@ namespace ControlRoomCore.Tests
                 Assert.True(((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally(id) != null, $"No function {id}");
             }
         }
+
+        [Fact]
+        public void TheNucleusXTilesHoldSwitchesFindTheKeyboardIdDismissKeysTheStartMakes()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"KeyboardIdDismiss\""));
+        }
+
+        [Fact]
+        public void ThePerDawSelectionListAndSetterAndTheUf1AutomationSyncAreMadeWhereTheirReadersLook()
+        {
+            Assert.Empty(ErrorLines("could not find function [\"PerDawSelectedDawChannels"));
+            Assert.Empty(ErrorLines("could not find function [\"Uf1ShiftMode\""));
+            Assert.Empty(ErrorLines("Layer regularity is not valid"));
+        }
     }
 }
