@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using PRIRORA.AssignerLib;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
-using PRIRORA.ControlRoomCore.LayerAutomationControl;
-using PRIRORA.ControlRoomCore.Daw.GenericData;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Functions.NucleusX;
-using PRIRORA.ControlRoomCore.ControlRoomProtocol;
 using PRIRORA.RalneRen.Brightness;
 
 namespace PRIRORA.ControlRoomCore.Functions.Common
@@ -28,7 +25,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
             {
                 // One list per DAW-based layer option, so the shown command names can differ by
                 // option.
-                string[] commandDisplayNames = Init.AssignableDawCommandsManager.GetAssignableDawCommandDisplayNamesByLayerOption(layerOption);
+                string[] commandDisplayNames = Daw.Init.AssignableDawCommandsManager.GetAssignableDawCommandDisplayNamesByLayerOption(layerOption);
                 new DawCommandsListAssignerFunction(
                     layerOption,
                     AssignerRegularity.GlobalParams, 0, 0,

@@ -23,7 +23,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 var port = LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForDaw(layer).First();
 
                 var function = new SwitchBoolGenericFunction(
-                    name: "CubaseNuendoSetToTwelveDb",
+                    functionName: "CubaseNuendoSetToTwelveDb",
                     regularity: AssignerRegularity.DawLayer,
                     regular: layer,
                     index: 0,
@@ -32,7 +32,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                         "CNDB",
                         "Cubase Nuendo +12dB",
                     },
-                    initialState: false,
+                    initValue: false,
                     storageClass: GenericFunctionStorageClass.MementoFile,
                     groupingClass: GenericFunctionGroupingClass.AutoAdd
                 );
