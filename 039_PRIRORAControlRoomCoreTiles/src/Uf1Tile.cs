@@ -17,6 +17,7 @@ using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Ranges;
 using PRIRORA.NetworkTypes;
 using PRIRORA.TempestSerialProtocol;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.ControlRoomCore.Tiles
 {
@@ -417,16 +418,16 @@ namespace PRIRORA.ControlRoomCore.Tiles
         #endregion
 
         /// <summary>
-        /// The input is clamped to 0 to 100, scaled by SurfaceIntensityTransform and rounded to a
+        /// The input is clamped to 0 to 100, scaled to the tile's 0 to 127 (as the UF8 scales the same message) and rounded to a
         /// ushort. For example, 150 is treated as 100 and -5 as 0 before scaling. The message
         /// carries a leading 0 followed by the same value three times.
         /// </summary>
         public sealed override void SetSurfaceIntensityPercentages(double surfaceIntensityPercentage)
         {
             var percentage =
-                (ushort) Math.Round(surfaceIntensityPercentage.RangeLimit(0, 100) * SurfaceIntensityTransform);
+                (ushort) Math.Round(surfaceIntensityPercentage.RangeLimit(0, 100) * 1.27);
 
-            var msg = TxMessage.Allocate(TsprCommandOpCodes.TileOcapo);
+            var msg = TxMessage.Allocate(MessageCodes.USB_SET_RGB_OEN);
             msg.AddUShort(0);
             msg.AddUShort(percentage);
             msg.AddUShort(percentage);
@@ -565,7 +566,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     0,
                     GetSwitch(Uf1Element.StripTop),
                     GetRgbLed(Uf1Element.StripTop),
-                    displayers: m_uf1SmallDisplay.TopSwitchStateDisplayer));
+                    externalDisplayControl: m_uf1SmallDisplay.TopSwitchStateDisplayer));
             #endregion
 
             #region LeftEncoder
@@ -591,7 +592,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     GetEncoderDelta(Uf1Element.StripEncoder),
                     null,
                     null,
-                    null,
+                    (IDisplayer)null,
                     false,
                     false,
                     false,
@@ -712,7 +713,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     0,
                     GetSwitch(Uf1Element.ScreenKey1),
                     GetRgbLed(Uf1Element.ScreenKey1),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(1)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(1)));
 
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
@@ -723,7 +724,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     0,
                     GetSwitch(Uf1Element.ScreenKey2),
                     GetRgbLed(Uf1Element.ScreenKey2),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(2)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(2)));
 
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
@@ -734,7 +735,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     0,
                     GetSwitch(Uf1Element.ScreenKey3),
                     GetRgbLed(Uf1Element.ScreenKey3),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(3)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(3)));
 
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
@@ -745,7 +746,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     0,
                     GetSwitch(Uf1Element.ScreenKey4),
                     GetRgbLed(Uf1Element.ScreenKey4),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(4)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(4)));
             #endregion
 
             #region Screen Encoders
@@ -772,7 +773,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     GetEncoderDelta(ctrlName),
                     null,
                     null,
-                    null,
+                    (IDisplayer)null,
                     false,
                     false,
                     false,
@@ -809,8 +810,8 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(channelPush);
 
                 {
-                    // Unlike the other encoders, the channel encoder sets supportsLsb and clears
-                    // the last flag. It is not passed to StoreForTileFineAdjust, although its push
+                    // Unlike the other encoders, the channel encoder clears the last flag (the
+                    // written control has no LSB option). It is not passed to StoreForTileFineAdjust, although its push
                     // still gets a FineAdjustSwitchHandler.
                     var channelPosition = new EncoderPositionAssignerControl(
                         "Logitonix.Uf1.Channel.Encoder.Position",
@@ -820,8 +821,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                         GetEncoderDelta(Uf1Element.ChannelEncoder),
                         null,
                         null,
-                        null,
-                        supportsLsb: true,
+                        (IDisplayer)null,
                         false,
                         false,
                         false);
@@ -838,7 +838,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                     #region General Switches VPotModeSwitch, FiveToEightSwitch, Prev/Next PageSwitch, Prev/NextBankSwitch, ControlRoomSwitch, ScrubShuttleSwitch
 
-                    // VPotMode uses the ToggleFromPress mode with default LED flags and delay.
+                    // VPotMode uses the Flip (latching) mode with default LED flags and delay.
                     // ControlRoom is set up the same way, and the other general switches use the
                     // creator defaults.
                     AddPressModesAssignerControlCreator(
@@ -850,7 +850,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                             0,
                             GetSwitch(Uf1Element.VPotMode),
                             GetRgbLed(Uf1Element.VPotMode),
-                            PressModesAssignerControlCreator.Modes.ToggleFromPress,
+                            PressModesAssignerControlCreator.Modes.Flip,
                             default(LedAssignerOutputHandler.Flags),
                             default(PressModesAssignerControlCreator.DelayTime)));
 
@@ -913,7 +913,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                             0,
                             GetSwitch(Uf1Element.ControlRoom),
                             GetRgbLed(Uf1Element.ControlRoom),
-                            PressModesAssignerControlCreator.Modes.ToggleFromPress,
+                            PressModesAssignerControlCreator.Modes.Flip,
                             default(LedAssignerOutputHandler.Flags),
                             default(PressModesAssignerControlCreator.DelayTime)));
 
@@ -991,7 +991,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                         GetEncoderDelta(Uf1Element.JogWheel),
                         null,
                         null,
-                        null,
+                        (IDisplayer)null,
                         false,
                         false,
                         false,
@@ -1184,15 +1184,13 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
-            // The two true flags match encoders that have both a switch and a touch. The jog wheel
-            // entry below passes false for both.
+            // Each encoder test function also makes its .Switch and .Touch functions (the written
+            // function takes no flags for them), the jog wheel's too, though it has neither.
             testMode.AddFunction(new TestEncoderAndFlagFunction(
                 "Logitonix.Uf1.Strip.TestEncoderFunction",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
                 "Logitonix.Uf1.Strip.TestPushSwitchFunction.SoloSwitch",
                 AssignerRegularity.Regular103,
@@ -1235,9 +1233,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder1",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
                 "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey2Switch",
                 AssignerRegularity.Regular103,
@@ -1247,9 +1243,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder2",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
                 "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey3Switch",
                 AssignerRegularity.Regular103,
@@ -1259,9 +1253,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder3",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
                 "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey4Switch",
                 AssignerRegularity.Regular103,
@@ -1271,25 +1263,17 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder4",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
                 "Logitonix.Uf1.Channel.TestEncoderFunction.Encoder",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
-            // False, false matches the jog wheel, which has neither a touch sensor nor a push
-            // switch.
+                0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
                 "Logitonix.Uf1.JogWheel.TestEncoderFunction.Encoder",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                false,
-                false));
+                0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
                 "Logitonix.Uf1.General.TestPushSwitchFunction.VpotModeSwitch",
