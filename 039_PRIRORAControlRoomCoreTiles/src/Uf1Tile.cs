@@ -534,7 +534,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.FootSwitchA",
+                    "Evratix.Uf1.FootSwitchA",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -544,7 +544,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.FootSwitchB",
+                    "Evratix.Uf1.FootSwitchB",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -560,7 +560,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.TopSwitch",
+                    "Evratix.Uf1.Strip.TopSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -576,7 +576,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 // The encoder push is a switch with no LED.
                 var encoderControl = new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.Encoder.Switch",
+                    "Evratix.Uf1.Strip.Encoder.Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -585,7 +585,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(encoderControl);
 
                 var positionControl = new EncoderPositionAssignerControl(
-                    "Logitonix.Uf1.Strip.Encoder.Position",
+                    "Evratix.Uf1.Strip.Encoder.Position",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -609,7 +609,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 // The touch control is linked to the position control it belongs to.
                 AddControl(new EncoderTouchAssignerControl(
-                    "Logitonix.Uf1.Strip.Encoder.Touch",
+                    "Evratix.Uf1.Strip.Encoder.Touch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -626,7 +626,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.SoloSwitch",
+                    "Evratix.Uf1.Strip.SoloSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -636,7 +636,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.CutSwitch",
+                    "Evratix.Uf1.Strip.CutSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -646,7 +646,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.SelectSwitch",
+                    "Evratix.Uf1.Strip.SelectSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -660,14 +660,14 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 // Index 0 is used because NumFaders is 1.
                 AddControl(new FaderTouchAssignerControl(
-                    "Logitonix.Uf1.Strip.Fader.Touch",
+                    "Evratix.Uf1.Strip.Fader.Touch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     m_faderTouches[0]));
 
                 AddControl(new FaderPositionAssignerControl(
-                    "Logitonix.Uf1.Strip.Fader.Position",
+                    "Evratix.Uf1.Strip.Fader.Position",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -680,7 +680,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.FlipSwitch",
+                    "Evratix.Uf1.Strip.FlipSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -690,7 +690,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.MasterLockSwitch",
+                    "Evratix.Uf1.Strip.MasterLockSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -707,7 +707,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey1Switch",
+                    "Evratix.Uf1.Screen.ScreenKey1Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -718,7 +718,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey2Switch",
+                    "Evratix.Uf1.Screen.ScreenKey2Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -729,7 +729,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey3Switch",
+                    "Evratix.Uf1.Screen.ScreenKey3Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -740,7 +740,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey4Switch",
+                    "Evratix.Uf1.Screen.ScreenKey4Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -757,7 +757,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 var encoderControl = new PressModesAssignerControlCreator(
                     this,
-                    $"Logitonix.Uf1.Screen.{ctrlName}.Switch",
+                    $"Evratix.Uf1.Screen.{ctrlName}.Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -766,7 +766,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(encoderControl);
 
                 var positionControl = new EncoderPositionAssignerControl(
-                    $"Logitonix.Uf1.Screen.{ctrlName}.Position",
+                    $"Evratix.Uf1.Screen.{ctrlName}.Position",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -786,7 +786,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 encoderControl.SetExtraParallelInputHandler(new FineAdjustSwitchHandler(positionControl));
 
                 AddControl(new EncoderTouchAssignerControl(
-                    $"Logitonix.Uf1.Screen.{ctrlName}.Touch",
+                    $"Evratix.Uf1.Screen.{ctrlName}.Touch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -801,7 +801,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 var channelPush = new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Channel.Encoder.Switch",
+                    "Evratix.Uf1.Channel.Encoder.Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -814,7 +814,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     // written control has no LSB option). It is not passed to StoreForTileFineAdjust, although its push
                     // still gets a FineAdjustSwitchHandler.
                     var channelPosition = new EncoderPositionAssignerControl(
-                        "Logitonix.Uf1.Channel.Encoder.Position",
+                        "Evratix.Uf1.Channel.Encoder.Position",
                         AssignerRegularity.Regular103,
                         TileRegular,
                         0,
@@ -829,7 +829,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     channelPush.SetExtraParallelInputHandler(new FineAdjustSwitchHandler(channelPosition));
 
                     AddControl(new EncoderTouchAssignerControl(
-                        "Logitonix.Uf1.Channel.Encoder.Touch",
+                        "Evratix.Uf1.Channel.Encoder.Touch",
                         AssignerRegularity.Regular103,
                         TileRegular,
                         0,
@@ -844,7 +844,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.VpotModeSwitch",
+                            "Evratix.Uf1.General.VpotModeSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -857,7 +857,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.FiveToEightSwitch",
+                            "Evratix.Uf1.General.FiveToEightSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -867,7 +867,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.PrevPageSwitch",
+                            "Evratix.Uf1.General.PrevPageSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -877,7 +877,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.NextPageSwitch",
+                            "Evratix.Uf1.General.NextPageSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -887,7 +887,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.PrevBankSwitch",
+                            "Evratix.Uf1.General.PrevBankSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -897,7 +897,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.NextBankSwitch",
+                            "Evratix.Uf1.General.NextBankSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -907,7 +907,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.ControlRoomSwitch",
+                            "Evratix.Uf1.General.ControlRoomSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -920,7 +920,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.ScrubShuttleSwitch",
+                            "Evratix.Uf1.General.ScrubShuttleSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -933,7 +933,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.UpSwitch",
+                            "Evratix.Uf1.Cursor.UpSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -943,7 +943,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.LeftSwitch",
+                            "Evratix.Uf1.Cursor.LeftSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -953,7 +953,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.OkSwitch",
+                            "Evratix.Uf1.Cursor.OkSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -963,7 +963,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.RightSwitch",
+                            "Evratix.Uf1.Cursor.RightSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -973,7 +973,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.DownSwitch",
+                            "Evratix.Uf1.Cursor.DownSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -984,7 +984,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     #region Jog wheel outside the cursor pad. It has a left, right, clockwise, anticlockwise
                     // when turned just like the encoders, but it doesn't have a touch nor a switch.
                     AddControl(new EncoderPositionAssignerControl(
-                        "Logitonix.Uf1.JogWheel.Encoder.Position",
+                        "Evratix.Uf1.JogWheel.Encoder.Position",
                         AssignerRegularity.Regular103,
                         TileRegular,
                         0,
@@ -1002,7 +1002,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.PrevOffSwitch",
+                            "Evratix.Uf1.Transport.PrevOffSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1012,7 +1012,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.NextReadSwitch",
+                            "Evratix.Uf1.Transport.NextReadSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1024,7 +1024,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.LoopSwitch",
+                            "Evratix.Uf1.Transport.LoopSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1034,7 +1034,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.MetronomeTrimSwitch",
+                            "Evratix.Uf1.Transport.MetronomeTrimSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1044,7 +1044,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.OneLtchSwitch",
+                            "Evratix.Uf1.Transport.OneLtchSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1054,7 +1054,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.TwoTchSwitch",
+                            "Evratix.Uf1.Transport.TwoTchSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1064,7 +1064,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.ShiftSwitch",
+                            "Evratix.Uf1.Transport.ShiftSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1074,7 +1074,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.RewindSwitch",
+                            "Evratix.Uf1.Transport.RewindSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1084,7 +1084,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.ForwardSwitch",
+                            "Evratix.Uf1.Transport.ForwardSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1094,7 +1094,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.StopSwitch",
+                            "Evratix.Uf1.Transport.StopSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1104,7 +1104,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.PlaySwitch",
+                            "Evratix.Uf1.Transport.PlaySwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1114,7 +1114,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.RecordSwitch",
+                            "Evratix.Uf1.Transport.RecordSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1125,7 +1125,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     // This is made last, after every StoreForTileFineAdjust call above, so the
                     // trigger sees all registered position controls.
                     MakeTileFineAdjustTriggerControl(
-                        "Logitonix.Uf1.FineAdjustTrigger",
+                        "Evratix.Uf1.FineAdjustTrigger",
                         AssignerRegularity.Regular103,
                         TileRegular);
                 }
@@ -1169,240 +1169,240 @@ namespace PRIRORA.ControlRoomCore.Tiles
             var testMode = Singleton<TestMode>.Instance;
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.TestPushSwitchFunction.FootSwitchA",
+                "Evratix.Uf1.TestPushSwitchFunction.FootSwitchA",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.TestPushSwitchFunction.FootSwitchB",
+                "Evratix.Uf1.TestPushSwitchFunction.FootSwitchB",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.TopSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.TopSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             // Each encoder test function also makes its .Switch and .Touch functions (the written
             // function takes no flags for them), the jog wheel's too, though it has neither.
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Strip.TestEncoderFunction",
+                "Evratix.Uf1.Strip.TestEncoderFunction",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.SoloSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.SoloSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.CutSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.CutSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.SelectSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.SelectSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestFaderAndMetersFunction(
-                "Logitonix.Uf1.Strip.TestFaderFunction",
+                "Evratix.Uf1.Strip.TestFaderFunction",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0,
                 null,
                 true));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.FlipSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.FlipSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.MasterLockSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.MasterLockSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey1Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey1Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder1",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder1",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey2Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey2Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder2",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder2",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey3Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey3Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder3",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder3",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey4Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey4Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder4",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder4",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Channel.TestEncoderFunction.Encoder",
+                "Evratix.Uf1.Channel.TestEncoderFunction.Encoder",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.JogWheel.TestEncoderFunction.Encoder",
+                "Evratix.Uf1.JogWheel.TestEncoderFunction.Encoder",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.VpotModeSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.VpotModeSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.FiveToEightSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.FiveToEightSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.PrevPageSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.PrevPageSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.NextPageSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.NextPageSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.PrevBankSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.PrevBankSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.NextBankSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.NextBankSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.ControlRoomSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.ControlRoomSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.ScrubShuttleSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.ScrubShuttleSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.UpSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.UpSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.LeftSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.LeftSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.OkSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.OkSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.RightSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.RightSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.DownSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.DownSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.PrevOffSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.PrevOffSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.NextReadSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.NextReadSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.LoopSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.LoopSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.MetronomeTrimSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.MetronomeTrimSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.OneLtchSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.OneLtchSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.TwoTchSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.TwoTchSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.ShiftSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.ShiftSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.RewindSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.RewindSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.ForwardSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.ForwardSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.StopSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.StopSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.PlaySwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.PlaySwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.RecordSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.RecordSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             // This border test takes one extra argument after the index. It is passed as 1.
             testMode.AddFunction(new TestPushSwitchFunctionWithExtraLeds(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.BorderTest",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.BorderTest",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0,

@@ -149,6 +149,43 @@ namespace ControlRoomCore.Tests
                 Assert.Equal(TileType.Unknown, manager.TileTypeIdToTileType(1234));
             }
         }
+
+        [Fact]
+        public void AFakedUf1IsTheFullTile_AndAPlaySwitchFrameReachesTheFunctionOfItsPlaySwitch()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                const string serial = "TileTests.Uf1";
+                if (!manager.AllDevices.Any(device => device.Serial == serial))
+                {
+                    TileTestManager.FakeATile(serial, Uf1Tile.TypeId);
+                }
+                var tile = (Uf1Tile)manager.AllDevices.Single(device => device.Serial == serial);
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                var info = (LogitonixTileValueEventArgs)tile.GetValueEventArgs();
+                Assert.Equal(TileType.Uf1, info.TileType);
+
+                // The controls go by the names 041's UF1 groups assign.
+                ControlId play = info.ControlList.Single(id => id.Name == "Evratix.Uf1.Transport.PlaySwitch");
+                Assert.Equal(AssignerRegularity.PerUf1Tile, play.Regularity);
+                Assert.Equal(tile.TileRegular, play.Regular);
+                Assert.Contains(info.ControlList, id => id.Name == "Evratix.Uf1.Strip.Fader.Position");
+                Assert.Contains(info.ControlList, id => id.Name == "Evratix.Uf1.Screen.ScreenEncoder4.Position");
+
+                var received = new ConcurrentQueue<SwitchEventType>();
+                var function = new EventSwitchAssignerFunction("TileManagerTests.Uf1Play", AssignerRegularity.PerConsole, 7, 0,
+                    (f, e) => received.Enqueue(e.SwitchValue));
+                Assigner.TheAssigner.AssignById(play, function.Id);
+
+                // Play is switch 61 of the UF1's switch chain: code 34, the switch as a
+                // little-endian ushort, then 1 for down and 0 for up.
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 1));
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 0));
+
+                Assert.True(SpinWait.SpinUntil(() => received.Contains(SwitchEventType.Release), TimeoutMs));
+                Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received.Where(e => e != SwitchEventType.PrePress));
+            }
+        }
     }
 
     /// <summary>
