@@ -418,8 +418,8 @@ namespace PRIRORA.ControlRoomCore.Tiles
         #endregion
 
         /// <summary>
-        /// The input is clamped to 0 to 100, scaled to the tile's 0 to 127 (as the UF8 scales the same message) and rounded to a
-        /// ushort. For example, 150 is treated as 100 and -5 as 0 before scaling. The message
+        /// The input is clamped to 0 to 100, scaled to the tile's 0 to 127 (as the UF8 scales the
+        /// same message) and rounded to a ushort. For example, 150 is treated as 100 and -5 as 0 before scaling. The message
         /// carries a leading 0 followed by the same value three times.
         /// </summary>
         public sealed override void SetSurfaceIntensityPercentages(double surfaceIntensityPercentage)
@@ -811,8 +811,8 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 {
                     // Unlike the other encoders, the channel encoder clears the last flag (the
-                    // written control has no LSB option). It is not passed to StoreForTileFineAdjust, although its push
-                    // still gets a FineAdjustSwitchHandler.
+                    // written control has no LSB option). It is not passed to
+                    // StoreForTileFineAdjust, although its push still gets a FineAdjustSwitchHandler.
                     var channelPosition = new EncoderPositionAssignerControl(
                         "Evratix.Uf1.Channel.Encoder.Position",
                         AssignerRegularity.Regular103,
