@@ -419,8 +419,8 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
         /// <summary>
         /// The input is clamped to 0 to 100, scaled to the tile's 0 to 127 (as the UF8 scales the
-        /// same message) and rounded to a ushort. For example, 150 is treated as 100 and -5 as 0 before scaling. The message
-        /// carries a leading 0 followed by the same value three times.
+        /// same message) and rounded to a ushort. For example, 150 is treated as 100 and -5 as 0
+        /// before scaling. The message carries a leading 0 followed by the same value three times.
         /// </summary>
         public sealed override void SetSurfaceIntensityPercentages(double surfaceIntensityPercentage)
         {
