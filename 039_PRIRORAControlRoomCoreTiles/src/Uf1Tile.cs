@@ -17,6 +17,7 @@ using PRIRORA.UtilsLib;
 using PRIRORA.UtilsLib.Ranges;
 using PRIRORA.NetworkTypes;
 using PRIRORA.TempestSerialProtocol;
+using PRIRORA.ValdaRio;
 
 namespace PRIRORA.ControlRoomCore.Tiles
 {
@@ -417,16 +418,16 @@ namespace PRIRORA.ControlRoomCore.Tiles
         #endregion
 
         /// <summary>
-        /// The input is clamped to 0 to 100, scaled by SurfaceIntensityTransform and rounded to a
-        /// ushort. For example, 150 is treated as 100 and -5 as 0 before scaling. The message
-        /// carries a leading 0 followed by the same value three times.
+        /// The input is clamped to 0 to 100, scaled to the tile's 0 to 127 (as the UF8 scales the
+        /// same message) and rounded to a ushort. For example, 150 is treated as 100 and -5 as 0
+        /// before scaling. The message carries a leading 0 followed by the same value three times.
         /// </summary>
         public sealed override void SetSurfaceIntensityPercentages(double surfaceIntensityPercentage)
         {
             var percentage =
-                (ushort) Math.Round(surfaceIntensityPercentage.RangeLimit(0, 100) * SurfaceIntensityTransform);
+                (ushort) Math.Round(surfaceIntensityPercentage.RangeLimit(0, 100) * 1.27);
 
-            var msg = TxMessage.Allocate(TsprCommandOpCodes.TileOcapo);
+            var msg = TxMessage.Allocate(MessageCodes.USB_SET_RGB_OEN);
             msg.AddUShort(0);
             msg.AddUShort(percentage);
             msg.AddUShort(percentage);
@@ -533,7 +534,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.FootSwitchA",
+                    "Evratix.Uf1.FootSwitchA",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -543,7 +544,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.FootSwitchB",
+                    "Evratix.Uf1.FootSwitchB",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -559,13 +560,13 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.TopSwitch",
+                    "Evratix.Uf1.Strip.TopSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetSwitch(Uf1Element.StripTop),
                     GetRgbLed(Uf1Element.StripTop),
-                    displayers: m_uf1SmallDisplay.TopSwitchStateDisplayer));
+                    externalDisplayControl: m_uf1SmallDisplay.TopSwitchStateDisplayer));
             #endregion
 
             #region LeftEncoder
@@ -575,7 +576,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 // The encoder push is a switch with no LED.
                 var encoderControl = new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.Encoder.Switch",
+                    "Evratix.Uf1.Strip.Encoder.Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -584,14 +585,14 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(encoderControl);
 
                 var positionControl = new EncoderPositionAssignerControl(
-                    "Logitonix.Uf1.Strip.Encoder.Position",
+                    "Evratix.Uf1.Strip.Encoder.Position",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetEncoderDelta(Uf1Element.StripEncoder),
                     null,
                     null,
-                    null,
+                    (IDisplayer)null,
                     false,
                     false,
                     false,
@@ -608,7 +609,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 // The touch control is linked to the position control it belongs to.
                 AddControl(new EncoderTouchAssignerControl(
-                    "Logitonix.Uf1.Strip.Encoder.Touch",
+                    "Evratix.Uf1.Strip.Encoder.Touch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -625,7 +626,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.SoloSwitch",
+                    "Evratix.Uf1.Strip.SoloSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -635,7 +636,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.CutSwitch",
+                    "Evratix.Uf1.Strip.CutSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -645,7 +646,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.SelectSwitch",
+                    "Evratix.Uf1.Strip.SelectSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -659,14 +660,14 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 // Index 0 is used because NumFaders is 1.
                 AddControl(new FaderTouchAssignerControl(
-                    "Logitonix.Uf1.Strip.Fader.Touch",
+                    "Evratix.Uf1.Strip.Fader.Touch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     m_faderTouches[0]));
 
                 AddControl(new FaderPositionAssignerControl(
-                    "Logitonix.Uf1.Strip.Fader.Position",
+                    "Evratix.Uf1.Strip.Fader.Position",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -679,7 +680,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.FlipSwitch",
+                    "Evratix.Uf1.Strip.FlipSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -689,7 +690,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Strip.MasterLockSwitch",
+                    "Evratix.Uf1.Strip.MasterLockSwitch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -706,46 +707,46 @@ namespace PRIRORA.ControlRoomCore.Tiles
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey1Switch",
+                    "Evratix.Uf1.Screen.ScreenKey1Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetSwitch(Uf1Element.ScreenKey1),
                     GetRgbLed(Uf1Element.ScreenKey1),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(1)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(1)));
 
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey2Switch",
+                    "Evratix.Uf1.Screen.ScreenKey2Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetSwitch(Uf1Element.ScreenKey2),
                     GetRgbLed(Uf1Element.ScreenKey2),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(2)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(2)));
 
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey3Switch",
+                    "Evratix.Uf1.Screen.ScreenKey3Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetSwitch(Uf1Element.ScreenKey3),
                     GetRgbLed(Uf1Element.ScreenKey3),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(3)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(3)));
 
             AddPressModesAssignerControlCreator(
                 new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Screen.ScreenKey4Switch",
+                    "Evratix.Uf1.Screen.ScreenKey4Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetSwitch(Uf1Element.ScreenKey4),
                     GetRgbLed(Uf1Element.ScreenKey4),
-                    displayers: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(4)));
+                    externalDisplayControl: m_uf1LargeDisplay.GetTopSwitchStateDisplayer(4)));
             #endregion
 
             #region Screen Encoders
@@ -756,7 +757,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 var encoderControl = new PressModesAssignerControlCreator(
                     this,
-                    $"Logitonix.Uf1.Screen.{ctrlName}.Switch",
+                    $"Evratix.Uf1.Screen.{ctrlName}.Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -765,14 +766,14 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(encoderControl);
 
                 var positionControl = new EncoderPositionAssignerControl(
-                    $"Logitonix.Uf1.Screen.{ctrlName}.Position",
+                    $"Evratix.Uf1.Screen.{ctrlName}.Position",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
                     GetEncoderDelta(ctrlName),
                     null,
                     null,
-                    null,
+                    (IDisplayer)null,
                     false,
                     false,
                     false,
@@ -785,7 +786,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 encoderControl.SetExtraParallelInputHandler(new FineAdjustSwitchHandler(positionControl));
 
                 AddControl(new EncoderTouchAssignerControl(
-                    $"Logitonix.Uf1.Screen.{ctrlName}.Touch",
+                    $"Evratix.Uf1.Screen.{ctrlName}.Touch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -800,7 +801,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 var channelPush = new PressModesAssignerControlCreator(
                     this,
-                    "Logitonix.Uf1.Channel.Encoder.Switch",
+                    "Evratix.Uf1.Channel.Encoder.Switch",
                     AssignerRegularity.Regular103,
                     TileRegular,
                     0,
@@ -809,19 +810,18 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(channelPush);
 
                 {
-                    // Unlike the other encoders, the channel encoder sets supportsLsb and clears
-                    // the last flag. It is not passed to StoreForTileFineAdjust, although its push
-                    // still gets a FineAdjustSwitchHandler.
+                    // Unlike the other encoders, the channel encoder clears the last flag (the
+                    // written control has no LSB option). It is not passed to
+                    // StoreForTileFineAdjust, although its push still gets a FineAdjustSwitchHandler.
                     var channelPosition = new EncoderPositionAssignerControl(
-                        "Logitonix.Uf1.Channel.Encoder.Position",
+                        "Evratix.Uf1.Channel.Encoder.Position",
                         AssignerRegularity.Regular103,
                         TileRegular,
                         0,
                         GetEncoderDelta(Uf1Element.ChannelEncoder),
                         null,
                         null,
-                        null,
-                        supportsLsb: true,
+                        (IDisplayer)null,
                         false,
                         false,
                         false);
@@ -829,7 +829,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     channelPush.SetExtraParallelInputHandler(new FineAdjustSwitchHandler(channelPosition));
 
                     AddControl(new EncoderTouchAssignerControl(
-                        "Logitonix.Uf1.Channel.Encoder.Touch",
+                        "Evratix.Uf1.Channel.Encoder.Touch",
                         AssignerRegularity.Regular103,
                         TileRegular,
                         0,
@@ -838,26 +838,26 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                     #region General Switches VPotModeSwitch, FiveToEightSwitch, Prev/Next PageSwitch, Prev/NextBankSwitch, ControlRoomSwitch, ScrubShuttleSwitch
 
-                    // VPotMode uses the ToggleFromPress mode with default LED flags and delay.
+                    // VPotMode uses the Flip (latching) mode with default LED flags and delay.
                     // ControlRoom is set up the same way, and the other general switches use the
                     // creator defaults.
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.VpotModeSwitch",
+                            "Evratix.Uf1.General.VpotModeSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
                             GetSwitch(Uf1Element.VPotMode),
                             GetRgbLed(Uf1Element.VPotMode),
-                            PressModesAssignerControlCreator.Modes.ToggleFromPress,
+                            PressModesAssignerControlCreator.Modes.Flip,
                             default(LedAssignerOutputHandler.Flags),
                             default(PressModesAssignerControlCreator.DelayTime)));
 
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.FiveToEightSwitch",
+                            "Evratix.Uf1.General.FiveToEightSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -867,7 +867,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.PrevPageSwitch",
+                            "Evratix.Uf1.General.PrevPageSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -877,7 +877,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.NextPageSwitch",
+                            "Evratix.Uf1.General.NextPageSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -887,7 +887,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.PrevBankSwitch",
+                            "Evratix.Uf1.General.PrevBankSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -897,7 +897,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.NextBankSwitch",
+                            "Evratix.Uf1.General.NextBankSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -907,20 +907,20 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.ControlRoomSwitch",
+                            "Evratix.Uf1.General.ControlRoomSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
                             GetSwitch(Uf1Element.ControlRoom),
                             GetRgbLed(Uf1Element.ControlRoom),
-                            PressModesAssignerControlCreator.Modes.ToggleFromPress,
+                            PressModesAssignerControlCreator.Modes.Flip,
                             default(LedAssignerOutputHandler.Flags),
                             default(PressModesAssignerControlCreator.DelayTime)));
 
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.General.ScrubShuttleSwitch",
+                            "Evratix.Uf1.General.ScrubShuttleSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -933,7 +933,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.UpSwitch",
+                            "Evratix.Uf1.Cursor.UpSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -943,7 +943,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.LeftSwitch",
+                            "Evratix.Uf1.Cursor.LeftSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -953,7 +953,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.OkSwitch",
+                            "Evratix.Uf1.Cursor.OkSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -963,7 +963,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.RightSwitch",
+                            "Evratix.Uf1.Cursor.RightSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -973,7 +973,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Cursor.DownSwitch",
+                            "Evratix.Uf1.Cursor.DownSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -984,14 +984,14 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     #region Jog wheel outside the cursor pad. It has a left, right, clockwise, anticlockwise
                     // when turned just like the encoders, but it doesn't have a touch nor a switch.
                     AddControl(new EncoderPositionAssignerControl(
-                        "Logitonix.Uf1.JogWheel.Encoder.Position",
+                        "Evratix.Uf1.JogWheel.Encoder.Position",
                         AssignerRegularity.Regular103,
                         TileRegular,
                         0,
                         GetEncoderDelta(Uf1Element.JogWheel),
                         null,
                         null,
-                        null,
+                        (IDisplayer)null,
                         false,
                         false,
                         false,
@@ -1002,7 +1002,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.PrevOffSwitch",
+                            "Evratix.Uf1.Transport.PrevOffSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1012,7 +1012,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.NextReadSwitch",
+                            "Evratix.Uf1.Transport.NextReadSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1024,7 +1024,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.LoopSwitch",
+                            "Evratix.Uf1.Transport.LoopSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1034,7 +1034,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.MetronomeTrimSwitch",
+                            "Evratix.Uf1.Transport.MetronomeTrimSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1044,7 +1044,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.OneLtchSwitch",
+                            "Evratix.Uf1.Transport.OneLtchSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1054,7 +1054,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.TwoTchSwitch",
+                            "Evratix.Uf1.Transport.TwoTchSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1064,7 +1064,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.ShiftSwitch",
+                            "Evratix.Uf1.Transport.ShiftSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1074,7 +1074,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.RewindSwitch",
+                            "Evratix.Uf1.Transport.RewindSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1084,7 +1084,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.ForwardSwitch",
+                            "Evratix.Uf1.Transport.ForwardSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1094,7 +1094,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.StopSwitch",
+                            "Evratix.Uf1.Transport.StopSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1104,7 +1104,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.PlaySwitch",
+                            "Evratix.Uf1.Transport.PlaySwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1114,7 +1114,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     AddPressModesAssignerControlCreator(
                         new PressModesAssignerControlCreator(
                             this,
-                            "Logitonix.Uf1.Transport.RecordSwitch",
+                            "Evratix.Uf1.Transport.RecordSwitch",
                             AssignerRegularity.Regular103,
                             TileRegular,
                             0,
@@ -1125,7 +1125,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                     // This is made last, after every StoreForTileFineAdjust call above, so the
                     // trigger sees all registered position controls.
                     MakeTileFineAdjustTriggerControl(
-                        "Logitonix.Uf1.FineAdjustTrigger",
+                        "Evratix.Uf1.FineAdjustTrigger",
                         AssignerRegularity.Regular103,
                         TileRegular);
                 }
@@ -1169,256 +1169,240 @@ namespace PRIRORA.ControlRoomCore.Tiles
             var testMode = Singleton<TestMode>.Instance;
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.TestPushSwitchFunction.FootSwitchA",
+                "Evratix.Uf1.TestPushSwitchFunction.FootSwitchA",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.TestPushSwitchFunction.FootSwitchB",
+                "Evratix.Uf1.TestPushSwitchFunction.FootSwitchB",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.TopSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.TopSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
-            // The two true flags match encoders that have both a switch and a touch. The jog wheel
-            // entry below passes false for both.
+            // Each encoder test function also makes its .Switch and .Touch functions (the written
+            // function takes no flags for them), the jog wheel's too, though it has neither.
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Strip.TestEncoderFunction",
-                AssignerRegularity.Regular103,
-                TileRegular,
-                0,
-                true,
-                true));
-            testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.SoloSwitch",
+                "Evratix.Uf1.Strip.TestEncoderFunction",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.CutSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.SoloSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.SelectSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.CutSwitch",
+                AssignerRegularity.Regular103,
+                TileRegular,
+                0));
+            testMode.AddFunction(new TestPushSwitchFunction(
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.SelectSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestFaderAndMetersFunction(
-                "Logitonix.Uf1.Strip.TestFaderFunction",
+                "Evratix.Uf1.Strip.TestFaderFunction",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0,
                 null,
                 true));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.FlipSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.FlipSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Strip.TestPushSwitchFunction.MasterLockSwitch",
+                "Evratix.Uf1.Strip.TestPushSwitchFunction.MasterLockSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey1Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey1Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder1",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder1",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey2Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey2Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder2",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder2",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey3Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey3Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder3",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder3",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.ScreenKey4Switch",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.ScreenKey4Switch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Screen.TestEncoderFunction.Encoder4",
+                "Evratix.Uf1.Screen.TestEncoderFunction.Encoder4",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
+                0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.Channel.TestEncoderFunction.Encoder",
+                "Evratix.Uf1.Channel.TestEncoderFunction.Encoder",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                true,
-                true));
-            // False, false matches the jog wheel, which has neither a touch sensor nor a push
-            // switch.
+                0));
             testMode.AddFunction(new TestEncoderAndFlagFunction(
-                "Logitonix.Uf1.JogWheel.TestEncoderFunction.Encoder",
+                "Evratix.Uf1.JogWheel.TestEncoderFunction.Encoder",
                 AssignerRegularity.Regular103,
                 TileRegular,
-                0,
-                false,
-                false));
+                0));
 
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.VpotModeSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.VpotModeSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.FiveToEightSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.FiveToEightSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.PrevPageSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.PrevPageSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.NextPageSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.NextPageSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.PrevBankSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.PrevBankSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.NextBankSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.NextBankSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.ControlRoomSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.ControlRoomSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.General.TestPushSwitchFunction.ScrubShuttleSwitch",
+                "Evratix.Uf1.General.TestPushSwitchFunction.ScrubShuttleSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.UpSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.UpSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.LeftSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.LeftSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.OkSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.OkSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.RightSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.RightSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Cursor.TestPushSwitchFunction.DownSwitch",
+                "Evratix.Uf1.Cursor.TestPushSwitchFunction.DownSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.PrevOffSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.PrevOffSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.NextReadSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.NextReadSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.LoopSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.LoopSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.MetronomeTrimSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.MetronomeTrimSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.OneLtchSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.OneLtchSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.TwoTchSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.TwoTchSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.ShiftSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.ShiftSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.RewindSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.RewindSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.ForwardSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.ForwardSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.StopSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.StopSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.PlaySwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.PlaySwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             testMode.AddFunction(new TestPushSwitchFunction(
-                "Logitonix.Uf1.Transport.TestPushSwitchFunction.RecordSwitch",
+                "Evratix.Uf1.Transport.TestPushSwitchFunction.RecordSwitch",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0));
             // This border test takes one extra argument after the index. It is passed as 1.
             testMode.AddFunction(new TestPushSwitchFunctionWithExtraLeds(
-                "Logitonix.Uf1.Screen.TestPushSwitchFunction.BorderTest",
+                "Evratix.Uf1.Screen.TestPushSwitchFunction.BorderTest",
                 AssignerRegularity.Regular103,
                 TileRegular,
                 0,
