@@ -160,6 +160,8 @@ namespace ControlRoomCore.Tests
             // Instance 32 goes: the second slot is blanked, so its bypass no longer reaches it.
             groups.HandlePluginSlotOrderChanged(new List<RegularAndRegularity> { new RegularAndRegularity(NativeChannelStrip, 31) });
             Assert.True(SpinWait.SpinUntil(() => !slot2.Bypass.BoolLedState.GetValue(), s_timeout));
+            // Presses the first wait sent before its LED answered may still be on their way.
+            Thread.Sleep(100);
             var bypass32Shown = bypass32.LastDisplayedValue;
             slot2.Bypass.SendPressRelease();
             Thread.Sleep(100);
