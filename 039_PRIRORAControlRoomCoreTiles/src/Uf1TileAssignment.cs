@@ -23,7 +23,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         {
             var layerOptionCtrl = new DisplayIfValidEventAssignerControl(new ControlId("Uf1TileCurrentLayerOption", AssignerRegularity.Global));
             layerOptionCtrl.DisplayIfValidChanged += LayerOptionCtrlDisplayIfValidChanged;
-            Assigner.TheAssigner.AssignByName(layerOptionCtrl, "CurrentLayerLayerOption");
+            Assigner.TheAssigner.AssignByName(layerOptionCtrl, "CurrentLayerLayerOption", Uf1TileGroupIds.TileRegularity, Uf1TileGroupIds.TileRegular, 0);
 
             var layerSelectModeCtrl = new DisplayIfValidEventAssignerControl(new ControlId("Uf1LayerSelectModeActiveCtrl", AssignerRegularity.Global));
             layerSelectModeCtrl.DisplayIfValidChanged += LayerSelectModeCtrlDisplayIfValidChanged;
@@ -31,7 +31,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             var meterPluginActiveCtrl = new DisplayIfValidEventAssignerControl(new ControlId("Uf1MeterPluginModeActiveCtrl", AssignerRegularity.Global));
             meterPluginActiveCtrl.DisplayIfValidChanged += MeterPluginActiveCtrlDisplayIfValidChanged;
-            Assigner.TheAssigner.AssignByName(meterPluginActiveCtrl, "MeterPluginActiveOnCurrentLayer");
+            Assigner.TheAssigner.AssignByName(meterPluginActiveCtrl, "MeterPluginActiveOnCurrentLayer", Uf1TileGroupIds.TileRegularity, Uf1TileGroupIds.TileRegular, 0);
 
             // Set after all three watch controls are assigned, so that the first DoAssignment sees
             // them all in place.
@@ -352,33 +352,40 @@ namespace PRIRORA.ControlRoomCore.Tiles
             return null;
         }
 
-        private static readonly ControlGroupId s_dawLayerCtrlGroupId = new ControlGroupId("Uf1Tile.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_pluginMixerCtrlGroupId = new ControlGroupId("Uf1Tile.Plugin.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_midiCcLayerCtrlGroupId = new ControlGroupId("Uf1Tile.MidiCc.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_testModeCtrlGroupId = new ControlGroupId("Uf1Tile.TestMode.Controls", AssignerRegularity.Global);
+        /// <summary>
+        /// 041 builds the UF1's groups and tile helper functions per UF1 tile, for its first
+        /// regular. These stay above the group ids, which read them.
+        /// </summary>
+        public const AssignerRegularity TileRegularity = AssignerRegularity.PerUf1Tile;
+        public static readonly int TileRegular = AssignerRegularityHelper.Min(AssignerRegularity.PerUf1Tile);
 
-        private static readonly FunctionGroupId s_dawLayerFuncGroupId = new FunctionGroupId("Uf1Tile.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_pluginMixerFuncGroupId = new FunctionGroupId("Uf1Tile.Plugin.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_midiCcLayerFuncGroupId = new FunctionGroupId("Uf1Tile.MidiCc.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_testModeFuncGroupId = new FunctionGroupId("Uf1Tile.TestMode.Functions", AssignerRegularity.Global);
+        private static readonly ControlGroupId s_dawLayerCtrlGroupId = new ControlGroupId("Uf1Tile.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_pluginMixerCtrlGroupId = new ControlGroupId("Uf1Tile.Plugin.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_midiCcLayerCtrlGroupId = new ControlGroupId("Uf1Tile.MidiCc.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_testModeCtrlGroupId = new ControlGroupId("Uf1Tile.TestMode.Controls", TileRegularity, TileRegular);
 
-        private static readonly ControlGroupId s_layerSetupLargeScreenCtrlGroupId = new ControlGroupId("Uf1Tile.LayerSetup.LargeScreen.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_dawLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.Daw.LargeScreen.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_pluginMixerLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.Plugin.LargeScreen.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_midiCcLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.MidiCc.LargeScreen.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_meterPluginLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.MeterPlugin.LargeScreen.Controls", AssignerRegularity.Global);
-        private static readonly ControlGroupId s_testLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.TestMode.LargeScreen.Controls", AssignerRegularity.Global);
+        private static readonly FunctionGroupId s_dawLayerFuncGroupId = new FunctionGroupId("Uf1Tile.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_pluginMixerFuncGroupId = new FunctionGroupId("Uf1Tile.Plugin.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_midiCcLayerFuncGroupId = new FunctionGroupId("Uf1Tile.MidiCc.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_testModeFuncGroupId = new FunctionGroupId("Uf1Tile.TestMode.Functions", TileRegularity, TileRegular);
 
-        private static readonly FunctionGroupId s_layerSetupLargeScreenFuncGroupId = new FunctionGroupId("Uf1Tile.LayerSetup.LargeScreen.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_dawLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.LargeScreen.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_pluginMixerLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.Plugin.LargeScreen.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_midiCcLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.MidiCc.LargeScreen.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_meterPluginLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.MeterPlugin.LargeScreen.Functions", AssignerRegularity.Global);
-        private static readonly FunctionGroupId s_testLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.TestMode.LargeScreen.Functions", AssignerRegularity.Global);
+        private static readonly ControlGroupId s_layerSetupLargeScreenCtrlGroupId = new ControlGroupId("Uf1Tile.LayerSetup.LargeScreen.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_dawLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.Daw.LargeScreen.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_pluginMixerLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.Plugin.LargeScreen.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_midiCcLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.MidiCc.LargeScreen.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_meterPluginLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.MeterPlugin.LargeScreen.Controls", TileRegularity, TileRegular);
+        private static readonly ControlGroupId s_testLargeScreenAreaCtrlGroupId = new ControlGroupId("Uf1Tile.TestMode.LargeScreen.Controls", TileRegularity, TileRegular);
 
-        public static readonly ControlGroupId PermAssignmentsCtrlGroupId = new ControlGroupId("Uf1Tile.Controls.PermanentAssignments", AssignerRegularity.Global);
-        public static readonly FunctionGroupId PermAssignmentsFuncGroupId = new FunctionGroupId("Uf1Tile.Functions.PermanentAssignments", AssignerRegularity.Global);
-        public static readonly FunctionGroupId PermAssignmentsTestFuncGroupId = new FunctionGroupId("Uf1Tile.TestFunctions.PermanentAssignments", AssignerRegularity.Global);
+        private static readonly FunctionGroupId s_layerSetupLargeScreenFuncGroupId = new FunctionGroupId("Uf1Tile.LayerSetup.LargeScreen.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_dawLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.LargeScreen.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_pluginMixerLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.Plugin.LargeScreen.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_midiCcLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.MidiCc.LargeScreen.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_meterPluginLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.MeterPlugin.LargeScreen.Functions", TileRegularity, TileRegular);
+        private static readonly FunctionGroupId s_testLargeScreenAreaFuncGroupId = new FunctionGroupId("Uf1Tile.TestMode.LargeScreen.Functions", TileRegularity, TileRegular);
+
+        public static readonly ControlGroupId PermAssignmentsCtrlGroupId = new ControlGroupId("Uf1Tile.Controls.PermanentAssignments", TileRegularity, TileRegular);
+        public static readonly FunctionGroupId PermAssignmentsFuncGroupId = new FunctionGroupId("Uf1Tile.Functions.PermanentAssignments", TileRegularity, TileRegular);
+        public static readonly FunctionGroupId PermAssignmentsTestFuncGroupId = new FunctionGroupId("Uf1Tile.TestFunctions.PermanentAssignments", TileRegularity, TileRegular);
 
         /// <summary>
         /// These dictionaries must stay below the group id fields. Static field initializers run in

@@ -56,15 +56,15 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			// The nine controls here must stay in step with the nine functions of each group that
 			// can swap in: three layer selects, a dismiss and their three infos, or the four HUI
 			// or MCU modes twice each, and then a text.
-			lvl3.AddControl("Logitonix.Uf1.Screen.ScreenKey1Switch");
-			lvl3.AddControl("Logitonix.Uf1.Screen.ScreenKey2Switch");
-			lvl3.AddControl("Logitonix.Uf1.Screen.ScreenKey3Switch");
-			lvl3.AddControl("Logitonix.Uf1.Screen.ScreenKey4Switch");
+			lvl3.AddControl("Evratix.Uf1.Screen.ScreenKey1Switch");
+			lvl3.AddControl("Evratix.Uf1.Screen.ScreenKey2Switch");
+			lvl3.AddControl("Evratix.Uf1.Screen.ScreenKey3Switch");
+			lvl3.AddControl("Evratix.Uf1.Screen.ScreenKey4Switch");
 			lvl3.AddControl("Uf1SetupPageMenuKeyString", AssignerRegularity.String, 1);
 			lvl3.AddControl("Uf1SetupPageMenuKeyString", AssignerRegularity.String, 2);
 			lvl3.AddControl("Uf1SetupPageMenuKeyString", AssignerRegularity.String, 3);
 			lvl3.AddControl("Uf1SetupPageMenuKeyString", AssignerRegularity.String, 4);
-			lvl3.AddControl("Logitonix.Uf1.LargeDisplay.StringArray1");
+			lvl3.AddControl("Evratix.Uf1.LargeDisplay.StringArray1");
 		}
 
 		private void BuildStaticAssignmentsControlGroups(ControlGroup parentGroup, int tileRegular)
@@ -75,28 +75,28 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			var parentControlGroup = new ControlGroup("Uf1Tile.LayerSetup.LargeScreen.Controls.Static", AssignerRegularity.Tile, tileRegular);
 			parentGroup.AddControlGroup(parentControlGroup);
 
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TopMode");
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.MidZoneMode");
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.LayerSelect");
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.MeterPluginMode");
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.ConvertTopStringsUpperCase");
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 1);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 2);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 3);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 4);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 1);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 2);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 3);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 4);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 1);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 2);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 3);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 4);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 1);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 2);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 3);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 4);
-			parentControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArraySelected1");
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TopMode");
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.MidZoneMode");
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.LayerSelect");
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.MeterPluginMode");
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.ConvertTopStringsUpperCase");
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 1);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 2);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 3);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.String, 4);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 1);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 2);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 3);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.String, 4);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 1);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 2);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 3);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.String, 4);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 1);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 2);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 3);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.String, 4);
+			parentControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArraySelected1");
 		}
 
 		private void BuildUnusedControlsControlGroup(ControlGroup parent, int tileRegular)
@@ -104,33 +104,33 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 			var unusedControlGroup = new ControlGroup("Uf1Tile.LayerSetup.LargeScreen.Controls.Unused", AssignerRegularity.Tile, tileRegular);
 			parent.AddControlGroup(unusedControlGroup);
 
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder1.Switch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder1.Position");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder1.Touch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder2.Switch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder2.Position");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder2.Touch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder3.Switch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder3.Position");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder3.Touch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder4.Switch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder4.Position");
-			unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder4.Touch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 1);
-			unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 2);
-			unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 3);
-			unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 4);
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder1.Switch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder1.Position");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder1.Touch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder2.Switch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder2.Position");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder2.Touch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder3.Switch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder3.Position");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder3.Touch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder4.Switch");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder4.Position");
+			unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder4.Touch");
+			unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 1);
+			unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 2);
+			unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 3);
+			unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.String, 4);
 
-			unusedControlGroup.AddControl("Logitonix.Uf1.General.PrevPageSwitch");
-			unusedControlGroup.AddControl("Logitonix.Uf1.General.NextPageSwitch");
+			unusedControlGroup.AddControl("Evratix.Uf1.General.PrevPageSwitch");
+			unusedControlGroup.AddControl("Evratix.Uf1.General.NextPageSwitch");
 
 			// The loop adds StringArray1 and StringArraySelected1 here even though they are also
 			// in the layer setup and static control groups.
 			for (var i = 1; i <= 8; ++i)
 			{
-				unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArray" + i);
-				unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArraySelected" + i);
-				unusedControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArrayActive" + i);
+				unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArray" + i);
+				unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArraySelected" + i);
+				unusedControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArrayActive" + i);
 			}
 		}
 

@@ -109,8 +109,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             {
                 // The key switch name has the position number built into it. The top string
                 // instead takes the position as a regular of Uf1ScreenSwitches.
-                topRowKeysAndScreenSubControlGroup.AddControl($"Logitonix.Uf1.Screen.ScreenKey{position}Switch");
-                topRowKeysAndScreenSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.Uf1ScreenSwitches, position);
+                topRowKeysAndScreenSubControlGroup.AddControl($"Evratix.Uf1.Screen.ScreenKey{position}Switch");
+                topRowKeysAndScreenSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopString", AssignerRegularity.Uf1ScreenSwitches, position);
             }
         }
 
@@ -120,55 +120,55 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             parentGroup.AddControlGroup(staticLcdConfigControlGroup);
 
             // control that is monitored by specific function group swappers to swap the entire set of functions and controls locked by that function group
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.FineAdjustTrigger");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.FineAdjustTrigger");
 
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.LayerSelect");
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.MeterPluginMode");
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TopMode");
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.ConvertTopStringsUpperCase");
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.McuLayoutSubMode");
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.MidZoneMode");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.LayerSelect");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.MeterPluginMode");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TopMode");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.ConvertTopStringsUpperCase");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.McuLayoutSubMode");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.MidZoneMode");
 
             // control to force display to not override function control incoming for LCD header
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.SelAssignStr");
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.SoloActive");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.SelAssignStr");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.SoloActive");
 
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.MeterPluginLayoutSubMode");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.MeterPluginLayoutSubMode");
 
             // control that is monitored by the 4 lcd low zones to know when to display
             foreach (int position in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Uf1ScreenSwitches))
             {
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.Uf1ScreenSwitches, position);
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.Uf1ScreenSwitches, position);
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.TopZoneOn", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneMode", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowString", AssignerRegularity.Uf1ScreenSwitches, position);
 
                 // LCD bar value
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowBarValue", AssignerRegularity.Uf1ScreenSwitches, position);
 
                 // LCD colours
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneColour", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneColour", AssignerRegularity.Uf1ScreenSwitches, position);
 
                 // LCD arrows
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneLeftArrow", AssignerRegularity.Uf1ScreenSwitches, position);
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.Strip.LowZoneRightArrow", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneLeftArrow", AssignerRegularity.Uf1ScreenSwitches, position);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.Strip.LowZoneRightArrow", AssignerRegularity.Uf1ScreenSwitches, position);
             }
 
             // LCD center
             for (int index = 1; index <= 8; ++index)
             {
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArray" + index);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArray" + index);
             }
 
             // Each index adds a Selected and an Active control. Together they pair with the blink
             // and check mark functions for the same index, so index 5 drives the "Select" entry.
             for (int stringIndex = 1; stringIndex <= 8; ++stringIndex)
             {
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArraySelected" + stringIndex);
-                staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StringArrayActive" + stringIndex);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArraySelected" + stringIndex);
+                staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StringArrayActive" + stringIndex);
             }
 
             // LCD center scroll bar value
-            staticLcdConfigControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.ScrollPercentage");
+            staticLcdConfigControlGroup.AddControl("Evratix.Uf1.LargeDisplay.ScrollPercentage");
         }
 
         private void BuildPerPluginLcdControlControlGroups(ControlGroup parentGroup, int tileRegular)
@@ -185,26 +185,26 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             meterPluginLcdSubControlGroup.AddControl("MeterPluginMidZoneModeDigitalMeterType.Ctrl");
             meterPluginLcdSubControlGroup.AddControl("MeterPluginMidZoneModeAnalogueMetersMode.Ctrl");
             meterPluginLcdSubControlGroup.AddControl("MeterPluginMidZoneModeMeterFormat.Ctrl");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.VuPpmMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TextVuPpmMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.BarPeakMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TextBarPeakMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TextBarPeakCombinedPeakLevelMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.BarRmsMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TextBarRmsMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TextBarRmsCombinedPeakLevelMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.RtaPeakHold");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.RtaScaleTop");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.RtaScaleBottom");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.RtaSelectedBand");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.RtaMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.TextRtaMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.LissajousMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.CorrelationMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.StereoBalanceMeter");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.AnalogueMetersPeakHold");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.AnalogueMetersDualFormat");
-            meterPluginLcdSubControlGroup.AddControl("Logitonix.Uf1.LargeDisplay.DigitalMetersTruePeak");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.VuPpmMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TextVuPpmMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.BarPeakMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TextBarPeakMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TextBarPeakCombinedPeakLevelMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.BarRmsMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TextBarRmsMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TextBarRmsCombinedPeakLevelMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.RtaPeakHold");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.RtaScaleTop");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.RtaScaleBottom");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.RtaSelectedBand");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.RtaMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.TextRtaMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.LissajousMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.CorrelationMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.StereoBalanceMeter");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.AnalogueMetersPeakHold");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.AnalogueMetersDualFormat");
+            meterPluginLcdSubControlGroup.AddControl("Evratix.Uf1.LargeDisplay.DigitalMetersTruePeak");
         }
 
         /// <summary>
@@ -228,8 +228,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             // encoders
             foreach (var position in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Uf1ScreenSwitches))
             {
-                pagedControlsSubGroup4.AddControl($"Logitonix.Uf1.Screen.ScreenEncoder{position}.Position");
-                pagedControlsSubGroup4.AddControl($"Logitonix.Uf1.Screen.ScreenEncoder{position}.Switch");
+                pagedControlsSubGroup4.AddControl($"Evratix.Uf1.Screen.ScreenEncoder{position}.Position");
+                pagedControlsSubGroup4.AddControl($"Evratix.Uf1.Screen.ScreenEncoder{position}.Switch");
 
                 // display forwarders for position, switch and value only
                 pagedControlsSubGroup4.AddControl("MeterPluginUf1DisplayPosition", AssignerRegularity.Uf1ScreenSwitches, position);
@@ -239,8 +239,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
 
             // The page keys come last. The last two functions of every paged group land on
             // previous page and next page in that order.
-            pagedControlsSubGroup4.AddControl("Logitonix.Uf1.General.PrevPageSwitch");
-            pagedControlsSubGroup4.AddControl("Logitonix.Uf1.General.NextPageSwitch");
+            pagedControlsSubGroup4.AddControl("Evratix.Uf1.General.PrevPageSwitch");
+            pagedControlsSubGroup4.AddControl("Evratix.Uf1.General.NextPageSwitch");
         }
 
         private void BuildUnusedControlsControlGroups(ControlGroup parentGroup, int tileRegular)
@@ -249,10 +249,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             parentGroup.AddControlGroup(unusedControlGroup);
 
             // not in use, remaining currently. Unlikely to ever be required
-            unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder1.Touch");
-            unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder2.Touch");
-            unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder3.Touch");
-            unusedControlGroup.AddControl("Logitonix.Uf1.Screen.ScreenEncoder4.Touch");
+            unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder1.Touch");
+            unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder2.Touch");
+            unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder3.Touch");
+            unusedControlGroup.AddControl("Evratix.Uf1.Screen.ScreenEncoder4.Touch");
         }
 
         private void BuildTopRowKeysAndLcdTopZoneFunctionGroups(FunctionGroup parentGroup, int tileRegular)
