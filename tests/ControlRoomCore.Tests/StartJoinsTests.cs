@@ -1,5 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor;
 using PRIRORA.NetworkTypes;
@@ -169,6 +173,54 @@ namespace ControlRoomCore.Tests
             Assert.Empty(ErrorLines("could not find function [\"PerDawSelectedDawChannels"));
             Assert.Empty(ErrorLines("could not find function [\"Uf1ShiftMode\""));
             Assert.Empty(ErrorLines("Layer regularity is not valid"));
+        }
+    }
+
+    /// <summary>
+    /// A UF1 faked at the prompt of a started program, as TileConfiguration makes its assignment:
+    /// in its own program, as the fake's held record switch logs an error line naming a
+    /// ".Transport." control that StartJoinsTests reads for other ids.
+    /// </summary>
+    [Collection("Program")]
+    public class FakedUf1AssignmentTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public FakedUf1AssignmentTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        [Fact]
+        public void AFakedUf1GetsThePermanentGroupAndHelperFunctionsThat041BuildsPerUf1Tile()
+        {
+            const string control = "ID: \"Evratix.Uf1.General.ControlRoomSwitch\" ";
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, 2323);
+                NetworkStream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf1 StartJoins.Uf1\r\n"));
+                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+
+                // The permanent group gives the UF1's control room switch the function that opens
+                // the GUI on the page of the layer.
+                bool assigned = false;
+                for (int attempt = 0; attempt < 10 && !assigned; attempt++)
+                {
+                    stream.Write(Encoding.ASCII.GetBytes("/\r\nASSigner LCons -n Evratix.Uf1.General.ControlRoomSwitch\r\n"));
+                    Thread.Sleep(1000);
+                    string[] output = m_program.Program.Output.ToArray();
+                    assigned = Enumerable.Range(0, output.Length - 1).Any(i => output[i].Contains(control) && output[i + 1].Contains("\"Uf1OpenGuiOnCorrectPageForLayer\""));
+                }
+                Assert.True(assigned, string.Join(Environment.NewLine, m_program.Program.Output.Where(line => line.Contains(control)).Take(5)));
+            }
+
+            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            Assert.DoesNotContain(errors, line => line.Contains("Failed to find Control Group: \"Uf1Tile"));
+            Assert.DoesNotContain(errors, line => line.Contains("could not find function [\"CurrentLayerLayerOption\""));
+            Assert.DoesNotContain(errors, line => line.Contains("could not find function [\"MeterPluginActiveOnCurrentLayer\""));
+            Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.Uf1."));
         }
     }
 }
