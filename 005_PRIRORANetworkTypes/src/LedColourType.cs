@@ -38,6 +38,9 @@ namespace PRIRORA.NetworkTypes
         LedOff = None,
         LedColourTypeOff = None,
         Colour0 = None,
+        // The switch's base colour decides (029 LedAssignerOutputHandler shows it as the base colour,
+        // and red where the base colour is SwitchControlled too).
+        SwitchControlled = None,
         LedRed = Red,
         Grn = Green,
         YELLOW = Yellow,
@@ -79,7 +82,6 @@ namespace PRIRORA.NetworkTypes
         SimpleOnOff = 44,
         MomentaryPressProgressOnButton = 45,
         TwoColourTwoAssignmentsOffWhileHeld = 46,
-        SwitchControlled = 47,
         SingleColour = 48,
         FixedColour = 49,
         State = 50,

@@ -112,6 +112,32 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void ASwitchControlledColourOnAnRgbSwitchIsShownInTheSwitchsColour()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                const string serial = "TileTests.Uf1";
+                if (!manager.AllDevices.Any(device => device.Serial == serial))
+                {
+                    TileTestManager.FakeATile(serial, Uf1Tile.TypeId);
+                }
+                var tile = (Uf1Tile)manager.AllDevices.Single(device => device.Serial == serial);
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                ControlId stop = ((LogitonixTileValueEventArgs)tile.GetValueEventArgs()).ControlList.Single(id => id.Name == "Evratix.Uf1.Transport.StopSwitch");
+                var function = new EventSwitchAssignerFunction("TileManagerTests.Uf1Stop", AssignerRegularity.PerConsole, 9, 0, (f, e) => { });
+                Assigner.TheAssigner.AssignById(stop, function.Id);
+                bool IsRgbLedOn(byte[] frame) => frame[1] == MessageCodes.USB_SET_RGB_LED_EX && frame[5] == (byte)TileLed.TileLedState.TileLedOn;
+                int litBefore = connection.SentFrames.Count(IsRgbLedOn);
+
+                // The value names no colour of its own, so the LED takes the switch's colour (red
+                // where the switch has none either) and is sent lit.
+                function.SendToDisplays(LedValueEventArgs.Create(LedStatus.On, LedColourType.SwitchControlled));
+
+                Assert.True(SpinWait.SpinUntil(() => connection.SentFrames.Count(IsRgbLedOn) > litBefore, TimeoutMs));
+            }
+        }
+
+        [Fact]
         public void AFakeTileOfAnUnsupportedTypeIdIsRefusedAndRememberedAsNotATile()
         {
             using (TileTestManager.Use(out var manager))
