@@ -23,13 +23,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     {
         private void BuildGlobalHelperFunctions()
         {
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.NucleusXTile))
             {
                 // The result is discarded, so the switch is kept only by whatever registration its
                 // constructor does.
                 var currentLayerOption = new EnumToSwitch<LayerOption>(new StraightThroughFunction(
-                        new FunctionId("CurrentLayerLayerOption", AssignerRegularity.PerUf8Layer, layer, 0),
-                        new ControlId("CurrentLayerLayerOption.Control", AssignerRegularity.PerUf8Layer, layer, 0))
+                        new FunctionId("CurrentLayerLayerOption", AssignerRegularity.NucleusXTile, layer, 0),
+                        new ControlId("CurrentLayerLayerOption.Control", AssignerRegularity.NucleusXTile, layer, 0))
                     .FunctionId, "CurrentLayerIsPlugin", new[] {"Plug", "LayerIsPlugin"}, LayerOption.Plugin);
             }
         }
@@ -40,18 +40,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             // are built.
             Singleton<SharedTileGroupPluginHelperFunctions>.Instance.EnsureGlobalSharedHelperFunctionsBuilt();
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerTileStripRegularity))
             {
                 //Defines color of each softkey on the UF8.
-                new SoftKeyColourAdapter("Uf8SoftKeyColourAdapter", AssignerRegularity.PerUf8Layer, layer, 0);
+                new SoftKeyColourAdapter("Uf8SoftKeyColourAdapter", AssignerRegularity.PerTileStripRegularity, layer, 0);
             }
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.NucleusXTile))
             {
-                // Makes three view-key adapters per layer, named with the suffixes 1 to 3.
+                // Makes three view-key adapters per tile, named with the suffixes 1 to 3.
                 for (int id = 1; id <= 3; id++)
                 {
-                    new SoftKeyColourAdapter("Uf8ViewKeyColourAdapter" + id, AssignerRegularity.PerUf8Layer, layer, 0);
+                    new SoftKeyColourAdapter("Uf8ViewKeyColourAdapter" + id, AssignerRegularity.NucleusXTile, layer, 0);
                 }
             }
 

@@ -59,7 +59,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				{
 					var stripControlGroup = new ControlGroup(
 						"LogitonixTile.MidiCc.OneToOne.StripControls", 
-						AssignerRegularity.Strip, 
+						AssignerRegularity.PerTileStripRegularity, 
 						(int) stripRegular);
 					midiCcTileControlGroup.AddControlGroup(stripControlGroup);
 
@@ -157,19 +157,19 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				int stripColumn = (stripRegular % 8 == 0) ? 8 : (stripRegular % 8);
 				
 				localFlipGroup.AddControl("Logitonix.DisplayTile.Strip.TopSwitch",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.DisplayTile.Strip.Display.TopString",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.DisplayTile.Strip.Display.TopZoneOn",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Switch",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Position",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.EncoderTile.Strip.Encoder.Touch",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.DisplayTile.Strip.Display.LowBarValue",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				// These helper controls are registered against the tile, not the strip, because
 				// BuildHelperFunctions creates them once per tile and column.
 				localFlipGroup.AddControl("Uf8MidiCcChannelLabelSquisher.Strip" +
@@ -177,25 +177,25 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				localFlipGroup.AddControl("Uf8MidiCcChannelLabelSquisher.Strip" +
 				                          stripColumn + ".BottomMidiCcFunction", AssignerRegularity.Tile1, tileRegular);				
 				localFlipGroup.AddControl("Logitonix.DisplayTile.Strip.Display.LowZoneMode",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Uf8MidiCcSelColour.Strip" +
 				                          stripColumn + "RealToLedControl", AssignerRegularity.Tile1, tileRegular);	
 				
 				localFlipGroup.AddControl("Logitonix.EncoderTile.Strip.Fader.Touch",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("Logitonix.EncoderTile.Strip.Fader.Position",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				localFlipGroup.AddControl("MidiCcTrackNameStringAdapter.Strip" + stripColumn, AssignerRegularity.Tile1,
 					tileRegular);
 				localFlipGroup.AddControl("Logitonix.DisplayTile.Strip.Display.FaderGainString",
-					AssignerRegularity.Strip, stripRegular);
+					AssignerRegularity.PerTileStripRegularity, stripRegular);
 				// This must test the same option as the matching checks in
 				// BuildCentralAreaFunctionGroups. If only one side adds the extra entry, every
 				// later control and function in the group falls out of step.
 				if (Options.Options.HasBackstopPfl)
 				{
 					localFlipGroup.AddControl("Logitonix.EncoderTile.Strip.Fader.Backstop",
-						AssignerRegularity.Strip, stripRegular);
+						AssignerRegularity.PerTileStripRegularity, stripRegular);
 				}
 			}
 
