@@ -182,7 +182,6 @@ namespace PRIRORA.NetworkTypes
             { AssignerRegularity.MacVirtualMidiInputAssignerRegular, Constants.Sizes.NumIpMidiPorts },  // (guess)
             { AssignerRegularity.PerMeterPluginSlot, 8 },  // (guess)
             { AssignerRegularity.PerProjectPluginSlot, 64 },  // (guess)
-            { AssignerRegularity.Eighths_Of_Input_Signals, 8 },  // (guess)
             { AssignerRegularity.Uf1ScreenSwitches, 4 },  // (guess)
             { AssignerRegularity.MidiEndpoint, Constants.Sizes.NumIpMidiPorts },  // (guess)
             { AssignerRegularity.TestMode, 1 },  // (guess)

@@ -366,7 +366,7 @@ namespace PRIRORA.NetworkTypes
         PerProjectPluginSlot = 152,
 
         /// <summary> Tiles a plugin mix can exclude (PluginCommonConfiguration m_tilesExcluded). </summary>
-        Eighths_Of_Input_Signals = 153,
+        Eighths_Of_Input_Signals = PerNucleusXTile,
 
         /// <summary> UF1 screen switch positions. </summary>
         Uf1ScreenSwitches = 154,

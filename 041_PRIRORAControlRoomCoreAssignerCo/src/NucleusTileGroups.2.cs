@@ -219,7 +219,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 FunctionGroup funcGroup = new FunctionGroup(specifier.ToFunctionGroupId("LogitonixTile.PermanentlyAssignedOneToOne.Functions"));
                 // This function is the only one here given layer regularity. The others carry no
                 // regularity of their own.
-                funcGroup.AddFunction("Uf8OpenGuiOnCorrectPageForLayer", AssignerRegularity.ControlRoomLayerRegularity);
+                funcGroup.AddFunction("Uf8OpenGuiOnCorrectPageForLayer", AssignerRegularity.ControlRoomLayerRegularity, 0);
                 funcGroup.AddFunction("TileIdentificationActive");
                 funcGroup.AddFunction("LongPressHold.KeyboardIdDismiss");
                 funcGroup.AddFunction("CurrentLayerLayerOption");
@@ -282,12 +282,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 
             parentFuncGroup.AddFunctionGroup(global);
 
-            // The three layer select functions use layer regularity inside a tile-regular group.
+            // The three layer select functions are the console-wide ones (regular 0) inside a tile-regular group.
             // Their order sets the layer 1, 2, 3 order.
             FunctionGroup layerSwitch = new FunctionGroup("ControlRoomLayerSwitchFunctions", AssignerRegularity.LogitonixTileRegularity, tileRegular);
-            layerSwitch.AddFunction("SelectLayer1IfValid", AssignerRegularity.ControlRoomLayerRegularity);
-            layerSwitch.AddFunction("SelectLayer2IfValid", AssignerRegularity.ControlRoomLayerRegularity);
-            layerSwitch.AddFunction("SelectLayer3IfValid", AssignerRegularity.ControlRoomLayerRegularity);
+            layerSwitch.AddFunction("SelectLayer1IfValid", AssignerRegularity.ControlRoomLayerRegularity, 0);
+            layerSwitch.AddFunction("SelectLayer2IfValid", AssignerRegularity.ControlRoomLayerRegularity, 0);
+            layerSwitch.AddFunction("SelectLayer3IfValid", AssignerRegularity.ControlRoomLayerRegularity, 0);
             global.AddFunctionGroup(layerSwitch);
 
             // The screen saver state uses Nucleus regularity even though it sits inside a per-tile
