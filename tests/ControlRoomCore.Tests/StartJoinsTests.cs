@@ -223,4 +223,54 @@ namespace ControlRoomCore.Tests
             Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.Uf1."));
         }
     }
+
+    /// <summary>
+    /// A UF8 faked at the prompt of a started program: the helpers 041's tile groups give its
+    /// controls are made under the ids the groups read, and its strip controls are asked for on
+    /// the tile strip regularity its boards make them on.
+    /// </summary>
+    [Collection("Program")]
+    public class FakedUf8AssignmentTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public FakedUf8AssignmentTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        [Fact]
+        public void AFakedUf8sStripTopSwitchesGetTheSoftKeyColourAdapterOfTheirStrip_AndNoStripOrHelperLookupFails()
+        {
+            const string control = "ID: \"Logitonix.DisplayTile.Strip.TopSwitch\" ";
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, 2323);
+                NetworkStream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf8 StartJoins.Uf8\r\n"));
+                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+
+                // The one-to-one group gives each of the eight top switches the soft key colour
+                // adapter of its own strip.
+                int assigned = 0;
+                for (int attempt = 0; attempt < 10 && assigned < 8; attempt++)
+                {
+                    int before = m_program.Program.Output.Count;
+                    stream.Write(Encoding.ASCII.GetBytes("/\r\nASSigner LCons -n Logitonix.DisplayTile.Strip.TopSwitch\r\n"));
+                    Thread.Sleep(1000);
+                    string[] output = m_program.Program.Output.Skip(before).ToArray();
+                    assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Count(i => output[i].Contains(control) && output[i + 1].Contains("\"Uf8SoftKeyColourAdapter\""));
+                }
+                Assert.Equal(8, assigned);
+            }
+
+            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.DisplayTile.Strip.SelectSwitch\"") || line.Contains("[\"Logitonix.DisplayTile.Strip.TopSwitch\"") || line.Contains("[\"Logitonix.EncoderTile.Strip."));
+            Assert.DoesNotContain(errors, line => line.Contains("[\"Uf8SoftKeyColourAdapter") || line.Contains("[\"Uf8ViewKeyColourAdapter"));
+            Assert.DoesNotContain(errors, line => line.Contains("[\"CurrentLayerLayerOption"));
+            Assert.DoesNotContain(errors, line => line.Contains("IfValid\"") || line.Contains("[\"Uf8OpenGuiOnCorrectPageForLayer\""));
+            Assert.DoesNotContain(errors, line => line.Contains("[\"ExcludeTileFromLayer."));
+        }
+    }
 }
