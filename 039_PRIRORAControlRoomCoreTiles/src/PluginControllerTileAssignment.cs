@@ -42,7 +42,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
         {
             if(m_fullyInitted)
             {
-                var controlGroupId = new ControlGroupId("PluginController.Controls");
+                var controlGroupId = new ControlGroupId("PluginController.Controls", AssignerRegularity.PluginControllerTile, 1);
 
                 FunctionGroupId functionGroupId;
 
@@ -50,15 +50,15 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 // is set.
                 if (InTestMode)
                 {
-                    functionGroupId = new FunctionGroupId("PluginController.TestFunctions");
+                    functionGroupId = new FunctionGroupId("PluginController.TestFunctions", AssignerRegularity.PluginControllerTile, 1);
                 }
                 else if (m_meterCalibrationActive)
                 {
-                    functionGroupId = new FunctionGroupId("PluginController.MeterCalibrationFunctions");
+                    functionGroupId = new FunctionGroupId("PluginController.MeterCalibrationFunctions", AssignerRegularity.PluginControllerTile, 1);
                 }
                 else
                 {
-                    functionGroupId = new FunctionGroupId("PluginController.Functions");
+                    functionGroupId = new FunctionGroupId("PluginController.Functions", AssignerRegularity.PluginControllerTile, 1);
                 }
 
                 s_trace.TraceEvent(TraceEventType.Information, "Applying UC1 FunctionGroup " + functionGroupId.Name + " to ControlGroup " + controlGroupId.Name);

@@ -88,8 +88,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private ControlGroup BuildOneToOneControlGroup( AssignerRegularity regularity, int regular ) {
             ControlGroup ret = new ControlGroup( "PluginController.Controls.OneToOne", regularity, regular );
 
-            ret.AddControl( "Evratix.Pic.Screen.Display.ChanValueText" );
-            ret.AddControl( "Evratix.Pic.Screen.Display.CompValueText" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanValueText" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.CompValueText" );
 
             return ret;
         }
@@ -120,60 +120,60 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private ControlGroup BuildSystemControlGroup( AssignerRegularity regularity, int regular ) {
             ControlGroup ret = new ControlGroup( "PluginController.Controls.System", regularity, regular );
 
-            ret.AddControl( "Evratix.Pic.Screen.Test.TestModeActive" );
+            ret.AddControl( "Logitonix.Pic.Screen.Test.TestModeActive" );
 
-            ret.AddControl( "Evratix.Pic.Screen.ScreenSaverActive" );
-            ret.AddControl( "Evratix.Pic.Screen.RoutingSwitch" );
-            ret.AddControl( "Evratix.Pic.Screen.BusCompLed" );
-            ret.AddControl( "Evratix.Pic.Screen.PresetsSwitch" );
-            ret.AddControl( "Evratix.Pic.Screen.ControlRoomSwitch" );
-            ret.AddControl( "Evratix.Pic.Screen.SearchSwitch" );
+            ret.AddControl( "Logitonix.Pic.Screen.ScreenSaverActive" );
+            ret.AddControl( "Logitonix.Pic.Screen.RoutingSwitch" );
+            ret.AddControl( "Logitonix.Pic.Screen.BusCompLed" );
+            ret.AddControl( "Logitonix.Pic.Screen.PresetsSwitch" );
+            ret.AddControl( "Logitonix.Pic.Screen.ControlRoomSwitch" );
+            ret.AddControl( "Logitonix.Pic.Screen.SearchSwitch" );
 
-            ret.AddControl( "Evratix.Pic.Screen.ChannelEncoder.Position" );
+            ret.AddControl( "Logitonix.Pic.Screen.ChannelEncoder.Position" );
 
-            ret.AddControl( "Evratix.Pic.Screen.Display.ChanMenuStrings" );
-            ret.AddControl( "Evratix.Pic.Screen.Display.CompMenuStrings" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanMenuStrings" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.CompMenuStrings" );
 
-            ret.AddControl( "Evratix.Pic.Screen.Display.RoutingOrder" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.RoutingOrder" );
 
-            ret.AddControl( "Evratix.Pic.Screen.Display.ChanStripSelectActiveFlag" );
-            ret.AddControl( "Evratix.Pic.Screen.Display.BusCompSelectActiveFlag" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanStripSelectActiveFlag" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.BusCompSelectActiveFlag" );
 
-            ret.AddControl( "Evratix.Pic.Screen.Display.TransportStopActiveFlag" );
-            ret.AddControl( "Evratix.Pic.Screen.Display.TransportPlayActiveFlag" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.TransportStopActiveFlag" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.TransportPlayActiveFlag" );
 
-            ret.AddControl( "Evratix.Pic.FineSwitch" );
-            ret.AddControl( "Evratix.Pic.FineAdjustTrigger" );
+            ret.AddControl( "Logitonix.Pic.FineSwitch" );
+            ret.AddControl( "Logitonix.Pic.FineAdjustTrigger" );
 
-            ret.AddControl( "Evratix.Pic.Screen.Display.ExtendedFunctionsStrings" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ExtendedFunctionsStrings" );
 
-            ret.AddControl( "Evratix.Pic.Screen.ExtendedFunctionsLedRingDimmer" );
-            ret.AddControl( "Evratix.Pic.Screen.ExtendedFunctionsUnitsAndValueDimmer" );
-            ret.AddControl( "Evratix.Pic.Screen.ExtendedFunctionsPositionControl" );
+            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsLedRingDimmer" );
+            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsUnitsAndValueDimmer" );
+            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsPositionControl" );
 
             // Plugin Mixer Mode Swap controls
             ControlGroup modeSwap = new ControlGroup( "PluginController.Controls.System.ModeSwap", regularity, regular );
             ret.AddControlGroup( modeSwap );
 
-            modeSwap.AddControl( "Evratix.Pic.Screen.BackSwitch" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.ConfirmSwitch" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.EncoderSwitch" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Encoder.Position" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.BackSwitch" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.ConfirmSwitch" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.EncoderSwitch" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Encoder.Position" );
 
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.GraphicsMode" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.TopString" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.PresetMenuStrings" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.FullMenuStrings" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.ScrollPercentage" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.ReturnText" );
-            modeSwap.AddControl( "Evratix.Pic.Screen.Display.ConfirmFlag" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.GraphicsMode" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.TopString" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.PresetMenuStrings" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.FullMenuStrings" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ScrollPercentage" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ReturnText" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ConfirmFlag" );
 
             // Lcd test mode controls
             ControlGroup lcdTestMode = new ControlGroup( "PluginController.Controls.System.LcdTest", regularity, regular );
             ret.AddControlGroup( lcdTestMode );
 
-            lcdTestMode.AddControl( "Evratix.Pic.Screen.Test.DisplayBackSwitch" );
-            lcdTestMode.AddControl( "Evratix.Pic.Screen.Test.DisplayConfirmSwitch" );
+            lcdTestMode.AddControl( "Logitonix.Pic.Screen.Test.DisplayBackSwitch" );
+            lcdTestMode.AddControl( "Logitonix.Pic.Screen.Test.DisplayConfirmSwitch" );
 
             // Presets browser controls
             ControlGroup presets = new ControlGroup( "PluginController.Controls.Presets", regularity, regular );
@@ -200,74 +200,74 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private ControlGroup BuildChannelStripControlGroup( AssignerRegularity regularity, int regular ) {
             ControlGroup ctrlGroup = new ControlGroup( "PluginController.Controls.ChannelStrip", regularity, regular );
 
-            ctrlGroup.AddControl( "Evratix.Pic.LowPassFilterEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.LowPassFilter.EncoderDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.HighPassFilterEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.HighPassFilter.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LowPassFilterEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LowPassFilter.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HighPassFilterEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HighPassFilter.EncoderDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.HF.dBEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.HF.KHzEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.HF.BellSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.HF.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HF.dBEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HF.KHzEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HF.BellSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HF.EncoderDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.HMF.dBEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.HMF.kHzEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.HMF.QEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.HMF.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HMF.dBEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HMF.kHzEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HMF.QEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.HMF.EncoderDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Eq.ESwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.Eq.InSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Eq.ESwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Eq.InSwitch" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.LMF.dBEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.LMF.kHzEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.LMF.QEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.LMF.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LMF.dBEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LMF.kHzEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LMF.QEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LMF.EncoderDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.LF.dBEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.LF.kHzEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.LF.BellSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.LF.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LF.dBEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LF.kHzEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LF.BellSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.LF.EncoderDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Input.dBEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.InputGain.EncoderDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.Meter.Input.Signal" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Input.dBEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.InputGain.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Meter.Input.Signal" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Output.dBEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.OutputGain.EncoderDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.Meter.Output.Signal" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Output.dBEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.OutputGain.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Meter.Output.Signal" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Compressor.RatioEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Compressor.ThresholdEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Compressor.ReleaseEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Compressor.FastAttackSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.Compressor.PeakSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.Compressor.DynamicsInSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.Meter.Comp.Signal" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Compressor.RatioEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Compressor.ThresholdEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Compressor.ReleaseEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Compressor.FastAttackSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Compressor.PeakSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Compressor.DynamicsInSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Meter.Comp.Signal" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Meter.Gate.Signal" );
-            ctrlGroup.AddControl( "Evratix.Pic.GateExp.RangeEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.GateExp.ThresholdEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.GateExp.ReleaseEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.GateExp.HoldEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.GateExp.ExpSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.GateExp.FastAttackSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Meter.Gate.Signal" );
+            ctrlGroup.AddControl( "Logitonix.Pic.GateExp.RangeEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.GateExp.ThresholdEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.GateExp.ReleaseEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.GateExp.HoldEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.GateExp.ExpSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.GateExp.FastAttackSwitch" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Channel.PolarityInvertSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.Channel.SCListenSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.Channel.StripInSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.SoloClearSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.SoloSwitch" );
-            ctrlGroup.AddControl( "Evratix.Pic.CutSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Channel.PolarityInvertSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Channel.SCListenSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Channel.StripInSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.SoloClearSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.SoloSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.CutSwitch" );
 
             // These four dimmers pair in turn with Bypass, ChanStripOutOrEqOut, Bypass and
             // ChanStripOutOrDynOut.
-            ctrlGroup.AddControl( "Evratix.Pic.FiltersBypassDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.EqBypassDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.InputOutputTrimsBypassDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.DynBypassDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.FiltersBypassDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.EqBypassDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.InputOutputTrimsBypassDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.DynBypassDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Screen.Display.ChannelTypeText" );
-            ctrlGroup.AddControl( "Evratix.Pic.Screen.Display.TopBgColour" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Screen.Display.ChannelTypeText" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Screen.Display.TopBgColour" );
 
             // Selected Plugin control mapping
             ControlGroup selectedPluginCtrlGroup = new ControlGroup( "PluginController.Controls.ChannelStrip.SelectedPluginAdaptors", regularity, regular );
@@ -292,26 +292,26 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private ControlGroup BuildBusCompControlGroup( AssignerRegularity regularity, int regular ) {
             ControlGroup ctrlGroup = new ControlGroup( "PluginController.Controls.BusComp", regularity, regular );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.ThresholdEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.MakeupEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.MakeupGain.EncoderDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.ThresholdEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.MakeupEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.MakeupGain.EncoderDimmer" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.AttackEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.ReleaseEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.RatioEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.AttackEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.ReleaseEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.RatioEncoder.Position" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.InOutSwitch" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.InOutSwitch" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.HighPassFilterEncoder.Position" );
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.MixEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.HighPassFilterEncoder.Position" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.MixEncoder.Position" );
 
             // In meter-calibration mode this meter slot takes MeterCalibrationLevel, and the
             // backlight slot after it takes LedOnId.
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.AnalogueMeter" );
-            ctrlGroup.AddControl( "Evratix.Pic.Bus.AnalogueMeter.Backlight" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.AnalogueMeter" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Bus.AnalogueMeter.Backlight" );
 
-            ctrlGroup.AddControl( "Evratix.Pic.BusCompBypassDimmer" );
-            ctrlGroup.AddControl( "Evratix.Pic.BusCompBypassMeterDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.BusCompBypassDimmer" );
+            ctrlGroup.AddControl( "Logitonix.Pic.BusCompBypassMeterDimmer" );
 
             return ctrlGroup;
         }
@@ -324,8 +324,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private FunctionGroup BuildOneToOneFunctionGroup( AssignerRegularity tileRegularity, int tileRegular ) {
             FunctionGroup ret = new FunctionGroup( "PluginController.Functions.OneToOne", tileRegularity, tileRegular );
 
-            ret.AddFunction( "Evratix.Pic.Screen.Display.ChanStripValueDisplay" );
-            ret.AddFunction( "Evratix.Pic.Screen.Display.BusCompValueDisplay" );
+            ret.AddFunction( "Logitonix.Pic.Screen.Display.ChanStripValueDisplay" );
+            ret.AddFunction( "Logitonix.Pic.Screen.Display.BusCompValueDisplay" );
 
             return ret;
         }
@@ -337,8 +337,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private FunctionGroup BuildTileFuncToCoreConFunctionGroup( AssignerRegularity tileRegularity, int tileRegular ) {
             FunctionGroup ret = new FunctionGroup( "PluginController.Functions.TileFuncToCoreCon", tileRegularity, tileRegular );
 
-            ret.AddFunction( "Evratix.Pic.Screen.Display.ChanStripValueDisplay" );
-            ret.AddFunction( "Evratix.Pic.Screen.Display.BusCompValueDisplay" );
+            ret.AddFunction( "Logitonix.Pic.Screen.Display.ChanStripValueDisplay" );
+            ret.AddFunction( "Logitonix.Pic.Screen.Display.BusCompValueDisplay" );
 
             ret.AddFunction( "MeterCalibrationActive" );
             ret.AddFunction( "NudgeMeterCalibrationUp" );
@@ -761,12 +761,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             systemGroup.AddFunction( GroupBuilder.LedOnId );
             // Keeps the screen saver off during testing.
             systemGroup.AddFunction( "TileScreenSaverStateOff", AssignerRegularity.TileMatrix, 0, 0 );
-            systemGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.RoutingSwitch" );
-            systemGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.EncoderSwitch" );
-            systemGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.PresetsSwitch" );
-            systemGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.ControlRoomSwitch" );
-            systemGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.SearchSwitch" );
-            systemGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.ChannelEncoder" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.RoutingSwitch" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.EncoderSwitch" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.PresetsSwitch" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.ControlRoomSwitch" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.SearchSwitch" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.ChannelEncoder" );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
@@ -774,7 +774,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
-            systemGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.FineSwitch" );
+            systemGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.FineSwitch" );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
             systemGroup.AddFunction( GroupBuilder.NoFunctionId );
@@ -785,10 +785,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             // System controls. The presets slot is left blank.
             FunctionGroup modeLcdGroup = new FunctionGroup( "PluginController.TestFunctions.System.LcdMode", curRegularity, curRegular );
             systemGroup.AddFunctionGroup( functionGroup:modeLcdGroup, swapPoint:null );
-            modeLcdGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.BackSwitch" );
-            modeLcdGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.ConfirmSwitch" );
-            modeLcdGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.EncoderSwitch" );
-            modeLcdGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.Encoder" );
+            modeLcdGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.BackSwitch" );
+            modeLcdGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.ConfirmSwitch" );
+            modeLcdGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.EncoderSwitch" );
+            modeLcdGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.Encoder" );
             modeLcdGroup.AddFunction( GroupBuilder.NoFunctionId );
             modeLcdGroup.AddFunction( GroupBuilder.NoFunctionId );
             modeLcdGroup.AddFunction( GroupBuilder.NoFunctionId );
@@ -799,72 +799,72 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
 
             FunctionGroup lcdTestGroup = new FunctionGroup( "PluginController.TestFunctions.System.LcdTest", curRegularity, curRegular );
             systemGroup.AddFunctionGroup( functionGroup:lcdTestGroup, swapPoint:null );
-            lcdTestGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.BackSwitch" );
-            lcdTestGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Screen.ConfirmSwitch" );
+            lcdTestGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.BackSwitch" );
+            lcdTestGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Screen.ConfirmSwitch" );
 
             systemGroup.AddBlankFunctionGroup( swapPoint:null );
 
             FunctionGroup chanStripGroup = new FunctionGroup( "PluginController.TestFunctions.ChannelStrip", curRegularity, curRegular );
             testFunctionGroup.AddFunctionGroup( functionGroup:chanStripGroup, swapPoint:null );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LowPassEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.LowPassEncoder" );
             // The filter Out LED slots have no test function.
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );    // Out position mapping
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.HighPassEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.HighPassEncoder" );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );    // Out position mapping
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.HF.dBEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.HF.KHzEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.HF.BellSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.HF.dBEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.HF.KHzEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.HF.BellSwitch" );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.HMF.dBEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.HMF.kHzEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.HMF.dBEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.HMF.kHzEncoder" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.HMF.QEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.HMF.QEncoder" );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Eq.ESwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Eq.InSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LMF.dBEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LMF.kHzEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LMF.QEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Eq.ESwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Eq.InSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.LMF.dBEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.LMF.kHzEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.LMF.QEncoder" );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LF.dBEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.LF.kHzEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.LF.BellSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.LF.dBEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.LF.kHzEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.LF.BellSwitch" );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Input.dBEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Input.dBEncoder" );
 
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.Encoder.Input" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.Encoder.Input" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Output.dBEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Output.dBEncoder" );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.Encoder.Output" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.Encoder.Output" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Compressor.RatioEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Compressor.RatioEncoder" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Compressor.ThresholdEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Compressor.ReleaseEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Compressor.ThresholdEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Compressor.ReleaseEncoder" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Compressor.FastAttackSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Compressor.PeakSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Compressor.DynamicsInSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Compressor.FastAttackSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Compressor.PeakSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Compressor.DynamicsInSwitch" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.Encoder.Comp" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.Encoder.Gate" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.Encoder.Comp" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.Encoder.Gate" );
 
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.GateExp.RangeEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.GateExp.ThresholdEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.GateExp.ReleaseEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.GateExp.HoldEncoder" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.GateExp.ExpSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.GateExp.FastAttackSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Channel.PolarityInvertSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Channel.SCListenSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Channel.StripInSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.SoloClearSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.SoloSwitch" );
-            chanStripGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.CutSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.GateExp.RangeEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.GateExp.ThresholdEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.GateExp.ReleaseEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.GateExp.HoldEncoder" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.GateExp.ExpSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.GateExp.FastAttackSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Channel.PolarityInvertSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Channel.SCListenSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Channel.StripInSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.SoloClearSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.SoloSwitch" );
+            chanStripGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.CutSwitch" );
 
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
             chanStripGroup.AddFunction( GroupBuilder.NoFunctionId );
@@ -880,18 +880,18 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             FunctionGroup busCompGroup = new FunctionGroup( "PluginController.TestFunctions.BusComp", curRegularity, curRegular );
             testFunctionGroup.AddFunctionGroup( functionGroup:busCompGroup, swapPoint:null );
 
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.ThresholdEncoder" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.MakeupEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.ThresholdEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.MakeupEncoder" );
             // 0dB mapping for makeup
             busCompGroup.AddFunction( GroupBuilder.NoFunctionId );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.AttackEncoder" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.ReleaseEncoder" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.RatioEncoder" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Bus.InOutSwitch" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.HighPassFilterEncoder" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Bus.MixEncoder" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestEncoderFunction.Screen.Encoder.Percentage" );
-            busCompGroup.AddFunction( "Evratix.Pic.TestPushSwitchFunction.Bus.InOutSwitch.LED1" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.AttackEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.ReleaseEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.RatioEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Bus.InOutSwitch" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.HighPassFilterEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Bus.MixEncoder" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestEncoderFunction.Screen.Encoder.Percentage" );
+            busCompGroup.AddFunction( "Logitonix.Pic.TestPushSwitchFunction.Bus.InOutSwitch.LED1" );
             busCompGroup.AddFunction( GroupBuilder.NoFunctionId );
             busCompGroup.AddFunction( GroupBuilder.NoFunctionId );
         }
