@@ -88,8 +88,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private ControlGroup BuildOneToOneControlGroup( AssignerRegularity regularity, int regular ) {
             ControlGroup ret = new ControlGroup( "PluginController.Controls.OneToOne", regularity, regular );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanValueText" );
-            ret.AddControl( "Logitonix.Pic.Screen.Display.CompValueText" );
+            // 007's PluginTileDisplay makes the screen's display controls per console, regular 1.
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanValueText", AssignerRegularity.PerConsole, 1 );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.CompValueText", AssignerRegularity.PerConsole, 1 );
 
             return ret;
         }
@@ -120,9 +121,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
         private ControlGroup BuildSystemControlGroup( AssignerRegularity regularity, int regular ) {
             ControlGroup ret = new ControlGroup( "PluginController.Controls.System", regularity, regular );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Test.TestModeActive" );
+            ret.AddControl( "Logitonix.Pic.Screen.TestModeActive", AssignerRegularity.PerConsole, 1 );
 
-            ret.AddControl( "Logitonix.Pic.Screen.ScreenSaverActive" );
+            ret.AddControl( "Logitonix.Pic.Screen.ScreenSaverActive", AssignerRegularity.PerConsole, 1 );
             ret.AddControl( "Logitonix.Pic.Screen.RoutingSwitch" );
             ret.AddControl( "Logitonix.Pic.Screen.BusCompLed" );
             ret.AddControl( "Logitonix.Pic.Screen.PresetsSwitch" );
@@ -131,25 +132,25 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
 
             ret.AddControl( "Logitonix.Pic.Screen.ChannelEncoder.Position" );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanMenuStrings" );
-            ret.AddControl( "Logitonix.Pic.Screen.Display.CompMenuStrings" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanMenuStrings", AssignerRegularity.PerConsole, 1 );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.CompMenuStrings", AssignerRegularity.PerConsole, 1 );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Display.RoutingOrder" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.RoutingOrder", AssignerRegularity.PerConsole, 1 );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanStripSelectActiveFlag" );
-            ret.AddControl( "Logitonix.Pic.Screen.Display.BusCompSelectActiveFlag" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ChanStripSelectActiveFlag", AssignerRegularity.PerConsole, 1 );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.BusCompSelectActiveFlag", AssignerRegularity.PerConsole, 1 );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Display.TransportStopActiveFlag" );
-            ret.AddControl( "Logitonix.Pic.Screen.Display.TransportPlayActiveFlag" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.TransportStopActiveFlag", AssignerRegularity.PerConsole, 1 );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.TransportPlayActiveFlag", AssignerRegularity.PerConsole, 1 );
 
             ret.AddControl( "Logitonix.Pic.FineSwitch" );
             ret.AddControl( "Logitonix.Pic.FineAdjustTrigger" );
 
-            ret.AddControl( "Logitonix.Pic.Screen.Display.ExtendedFunctionsStrings" );
+            ret.AddControl( "Logitonix.Pic.Screen.Display.ExtendedFunctionsStrings", AssignerRegularity.PerConsole, 1 );
 
-            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsLedRingDimmer" );
-            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsUnitsAndValueDimmer" );
-            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsPositionControl" );
+            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsLedRingDimmer", AssignerRegularity.PerConsole, 1 );
+            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsUnitsAndValueDimmer", AssignerRegularity.PerConsole, 1 );
+            ret.AddControl( "Logitonix.Pic.Screen.ExtendedFunctionsPositionControl", AssignerRegularity.PerConsole, 1 );
 
             // Plugin Mixer Mode Swap controls
             ControlGroup modeSwap = new ControlGroup( "PluginController.Controls.System.ModeSwap", regularity, regular );
@@ -160,20 +161,20 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             modeSwap.AddControl( "Logitonix.Pic.Screen.EncoderSwitch" );
             modeSwap.AddControl( "Logitonix.Pic.Screen.Encoder.Position" );
 
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.GraphicsMode" );
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.TopString" );
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.PresetMenuStrings" );
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.FullMenuStrings" );
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ScrollPercentage" );
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ReturnText" );
-            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ConfirmFlag" );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.GraphicsMode", AssignerRegularity.PerConsole, 1 );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.TopString", AssignerRegularity.PerConsole, 1 );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.PresetMenuStrings", AssignerRegularity.PerConsole, 1 );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.FullMenuStrings", AssignerRegularity.PerConsole, 1 );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ScrollPercentage", AssignerRegularity.PerConsole, 1 );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ReturnText", AssignerRegularity.PerConsole, 1 );
+            modeSwap.AddControl( "Logitonix.Pic.Screen.Display.ConfirmFlag", AssignerRegularity.PerConsole, 1 );
 
             // Lcd test mode controls
             ControlGroup lcdTestMode = new ControlGroup( "PluginController.Controls.System.LcdTest", regularity, regular );
             ret.AddControlGroup( lcdTestMode );
 
-            lcdTestMode.AddControl( "Logitonix.Pic.Screen.Test.DisplayBackSwitch" );
-            lcdTestMode.AddControl( "Logitonix.Pic.Screen.Test.DisplayConfirmSwitch" );
+            lcdTestMode.AddControl( "Logitonix.Pic.Screen.Test.DisplayBackSwitch", AssignerRegularity.PerConsole, 1 );
+            lcdTestMode.AddControl( "Logitonix.Pic.Screen.Test.DisplayConfirmSwitch", AssignerRegularity.PerConsole, 1 );
 
             // Presets browser controls
             ControlGroup presets = new ControlGroup( "PluginController.Controls.Presets", regularity, regular );
@@ -266,7 +267,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig {
             ctrlGroup.AddControl( "Logitonix.Pic.InputOutputTrimsBypassDimmer" );
             ctrlGroup.AddControl( "Logitonix.Pic.DynBypassDimmer" );
 
-            ctrlGroup.AddControl( "Logitonix.Pic.Screen.Display.ChannelTypeText" );
+            ctrlGroup.AddControl( "Logitonix.Pic.Screen.Display.ChannelTypeText", AssignerRegularity.PerConsole, 1 );
             ctrlGroup.AddControl( "Logitonix.Pic.Screen.Display.TopBgColour" );
 
             // Selected Plugin control mapping
