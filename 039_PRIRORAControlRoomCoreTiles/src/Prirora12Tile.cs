@@ -262,7 +262,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             {
                 Singleton<TestMode>.Instance.AddFunction(
                     new TestPushSwitchFunction(
-                        $"Logitonix.Prirora12.TestPushSwitchFunction.{element}",
+                        $"Evratix.Prirora12.TestPushSwitchFunction.{element}",
                         Prirora12Tile.ClassAsgRegularity,
                         TileRegular,
                         0));
@@ -273,7 +273,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             // single-meter collections inline.
             Singleton<TestMode>.Instance.AddFunction(
                 new TestFaderAndMetersFunction(
-                    "Logitonix.Prirora12.TestAbsEncoderFunction.Monitor",
+                    "Evratix.Prirora12.TestAbsEncoderFunction.Monitor",
                     Prirora12Tile.ClassAsgRegularity,
                     TileRegular,
                     0,
@@ -281,7 +281,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             Singleton<TestMode>.Instance.AddFunction(
                 new TestFaderAndMetersFunction(
-                    "Logitonix.Prirora12.TestAbsEncoderFunction.HeadphoneA",
+                    "Evratix.Prirora12.TestAbsEncoderFunction.HeadphoneA",
                     Prirora12Tile.ClassAsgRegularity,
                     TileRegular,
                     0,
@@ -289,7 +289,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             Singleton<TestMode>.Instance.AddFunction(
                 new TestFaderAndMetersFunction(
-                    "Logitonix.Prirora12.TestAbsEncoderFunction.HeadphoneB",
+                    "Evratix.Prirora12.TestAbsEncoderFunction.HeadphoneB",
                     Prirora12Tile.ClassAsgRegularity,
                     TileRegular,
                     0,
@@ -327,7 +327,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             // The constructed control is not kept or passed to AddControl, unlike the meter
             // controls below.
             new AbsEncoderPositionAssignerControl(
-                "Logitonix.Prirora12.Monitor.Encoder",
+                "Evratix.Prirora12.Monitor.Encoder",
                 Prirora12Tile.ClassAsgRegularity,
                 TileRegular,
                 0,
@@ -335,7 +335,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 Prirora12TileAbsEncoderMaxInputVal);
 
             new AbsEncoderPositionAssignerControl(
-                "Logitonix.Prirora12.HeadphoneA.Encoder",
+                "Evratix.Prirora12.HeadphoneA.Encoder",
                 Prirora12Tile.ClassAsgRegularity,
                 TileRegular,
                 0,
@@ -343,7 +343,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 Prirora12TileAbsEncoderMaxInputVal);
 
             new AbsEncoderPositionAssignerControl(
-                "Logitonix.Prirora12.HeadphoneB.Encoder",
+                "Evratix.Prirora12.HeadphoneB.Encoder",
                 Prirora12Tile.ClassAsgRegularity,
                 TileRegular,
                 0,
@@ -408,7 +408,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             AddControl(
                 new SignalMeterAssignerControl(
-                    "Logitonix.Prirora12.Meter.Analogue1and2.Signal",
+                    "Evratix.Prirora12.Meter.Analogue1and2.Signal",
                     Prirora12Tile.ClassAsgRegularity,
                     TileRegular,
                     0,
@@ -417,7 +417,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             AddControl(
                 new SignalMeterAssignerControl(
-                    "Logitonix.Prirora12.Meter.Analogue3.Signal",
+                    "Evratix.Prirora12.Meter.Analogue3.Signal",
                     Prirora12Tile.ClassAsgRegularity,
                     TileRegular,
                     0,
@@ -426,7 +426,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
             AddControl(
                 new SignalMeterAssignerControl(
-                    "Logitonix.Prirora12.Meter.Analogue4.Signal",
+                    "Evratix.Prirora12.Meter.Analogue4.Signal",
                     Prirora12Tile.ClassAsgRegularity,
                     TileRegular,
                     0,
@@ -441,7 +441,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 AddPressModesAssignerControlCreator(
                     new PressModesAssignerControlCreator(
                         this,
-                        $"Logitonix.Prirora12.{element}.Switch",
+                        $"Evratix.Prirora12.{element}.Switch",
                         Prirora12Tile.ClassAsgRegularity,
                         TileRegular,
                         0,
