@@ -224,3 +224,60 @@ namespace ControlRoomCore.Tests
         }
     }
 }
+
+namespace ControlRoomCore.Tests
+{
+    /// <summary>
+    /// A UC1 (plugin controller tile) faked at the prompt of a started program, in its own program
+    /// as FakedUf1AssignmentTests fakes its UF1.
+    /// </summary>
+    [Collection("Program")]
+    public class FakedUc1AssignmentTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public FakedUc1AssignmentTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        [Fact]
+        public void AFakedUc1sTileAndScreenControlsGetTheFunctionsOf041sPluginControllerGroups()
+        {
+            // A control the tile makes (039 PluginControllerTile) and one its screen makes (007
+            // PluginTileDisplay), with the functions 041's PluginController.Functions give them.
+            var expected = new[]
+            {
+                ("ID: \"Logitonix.Pic.FineSwitch\" ", "\"Momentary.EncoderFineAdjust\""),
+                ("ID: \"Logitonix.Pic.Screen.Display.TopString\" ", "\"Uc1LcdTitleMain\""),
+            };
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, 2323);
+                NetworkStream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUc1 StartJoins.Uc1\r\n"));
+                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+
+                foreach (var (control, function) in expected)
+                {
+                    bool assigned = false;
+                    for (int attempt = 0; attempt < 10 && !assigned; attempt++)
+                    {
+                        stream.Write(Encoding.ASCII.GetBytes($"/\r\nASSigner LCons -n {control.Split('"')[1]}\r\n"));
+                        Thread.Sleep(1000);
+                        string[] output = m_program.Program.Output.ToArray();
+                        assigned = Enumerable.Range(0, output.Length - 1).Any(i => output[i].Contains(control) && output[i + 1].Contains(function));
+                    }
+                    Assert.True(assigned, control + string.Join(Environment.NewLine, m_program.Program.Output.Where(line => line.Contains(control)).Take(5)));
+                }
+            }
+
+            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            Assert.DoesNotContain(errors, line => line.Contains("Failed to find Control Group: \"PluginController"));
+            Assert.DoesNotContain(errors, line => line.Contains("[\"Evratix.Pic."));
+            // TopBgColour is the one control 041 names that nothing makes.
+            Assert.DoesNotContain(errors, line => line.Contains("could not find control [\"Logitonix.Pic.") && !line.Contains("TopBgColour"));
+        }
+    }
+}
