@@ -2,7 +2,10 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
+using PRIRORA.CmdInterp;
+using PRIRORA.ControlRoomCore.AssignerConfig.Prirora12Gui;
 using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
@@ -211,6 +214,68 @@ namespace ControlRoomCore.Tests
                 Assert.True(SpinWait.SpinUntil(() => received.Contains(SwitchEventType.Release), TimeoutMs));
                 Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received.Where(e => e != SwitchEventType.PrePress));
             }
+        }
+
+        /// <summary>
+        /// The one PRIRORA 12 tile the tests make. The manager makes one only where
+        /// Options.SupportsPrirora12Tile is set, and it is not in this build, so the tile is made as
+        /// CreateTileForTileType makes it (every tile takes the next regular, and there is one).
+        /// </summary>
+        private static Prirora12Tile s_prirora12Tile;
+
+        [Fact]
+        public void APrirora12TilesUserKeyIsJoinedToTheUserKeyFunctionOf041sPrirora12Groups()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                s_prirora12Tile ??= new Prirora12Tile(41234, manager);
+                const AssignerRegularity unit = AssignerRegularity.PerPrirora12Unit;
+                if (GroupManager.Instance.FindControlGroup(new ControlGroupId("Prirora12.Controls", unit, 1)) == null)
+                {
+                    new Prirora12TileGroups().BuildGroups();
+                }
+                // 033's centre section makes the user key functions for a PRIRORA 12 unit; this
+                // stands in for the first (Cut).
+                var userKey = new EventSwitchAssignerFunction("UserKey", unit, 1, 1, (f, e) => { });
+                try
+                {
+                    _ = new Prirora12TileAssignment(s_prirora12Tile.TileId);
+
+                    // The assigner joins them on its own thread: ask until it has.
+                    string[] output = null;
+                    bool joined = SpinWait.SpinUntil(() =>
+                    {
+                        output = CaptureConsole(() =>
+                        {
+                            Interp.Instance.Execute("/");
+                            Interp.Instance.Execute("ASSigner LCons -n Evratix.Prirora12.Cut.Switch");
+                            Interp.Instance.Execute("/");
+                        }).Split('\n');
+                        return Enumerable.Range(0, output.Length - 1).Any(i => output[i].Contains("ID: \"Evratix.Prirora12.Cut.Switch\" ") && output[i + 1].Contains("ID: \"UserKey\" "));
+                    }, TimeoutMs);
+                    Assert.True(joined, string.Join("\n", output));
+                }
+                finally
+                {
+                    Assigner.TheAssigner.DeregisterFunction(userKey);
+                }
+            }
+        }
+
+        private static string CaptureConsole(System.Action action)
+        {
+            var previous = System.Console.Out;
+            var writer = new System.IO.StringWriter();
+            System.Console.SetOut(writer);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                System.Console.SetOut(previous);
+            }
+            return writer.ToString();
         }
     }
 
