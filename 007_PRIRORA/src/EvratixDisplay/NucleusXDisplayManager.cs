@@ -342,76 +342,76 @@ namespace PRIRORA.EvratixDisplay
             m_updateInfo.Init();
 
             var ctrl = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.TestModeActive",
+                name: "Logitonix.DisplayTile.Display.TestModeActive",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl.DisplayIfValidChanged += TestModeActiveCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl);
 
             var ctrl02 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.ScreenSaverActive",
+                name: "Logitonix.DisplayTile.Display.ScreenSaverActive",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl02.DisplayIfValidChanged += ScreenSaverActiveCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl02);
 
             var ctrl03 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.LayerOption",
+                name: "Logitonix.DisplayTile.Display.LayerOption",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl03.DisplayIfValidChanged += LayerOptionCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl03);
 
             var ctrl04 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.TopMode",
+                name: "Logitonix.DisplayTile.Display.TopMode",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl04.DisplayIfValidChanged += TopModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl04);
 
             var ctrl05 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.HuiLayoutSubMode",
+                name: "Logitonix.DisplayTile.Display.HuiLayoutSubMode",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl05.DisplayIfValidChanged += HuiLayoutSubModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl05);
 
             var ctrl06 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.McuLayoutSubMode",
+                name: "Logitonix.DisplayTile.Display.McuLayoutSubMode",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl06.DisplayIfValidChanged += McuLayoutSubModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl06);
 
             var ctrl07 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.PluginLayoutSubMode",
+                name: "Logitonix.DisplayTile.Display.PluginLayoutSubMode",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl07.DisplayIfValidChanged += PluginLayoutSubModeCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl07);
 
             var ctrl08 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.DawDisconnected",
+                name: "Logitonix.DisplayTile.Display.DawDisconnected",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl08.DisplayIfValidChanged += DawDisconnectedCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl08);
 
             var ctrl09 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.IdentifyTile",
+                name: "Logitonix.DisplayTile.Display.IdentifyTile",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl09.DisplayIfValidChanged += IdentifyCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl09);
 
             var ctrl10 = new DisplayIfValidEventAssignerControl(
-                name: "Evratix.DisplayTile.Display.DimWhenMidZoneHighlightOff",
+                name: "Logitonix.DisplayTile.Display.DimWhenMidZoneHighlightOff",
                 regularity: AssignerRegularity.PerNucleusXTile,
                 regular: nucleusXRegular);
             ctrl10.DisplayIfValidChanged += DimWhenMidZoneHighlightOffCtrl_DisplayChanged;
             priroraDevice.AddControl(ctrl10);
 
-            // Per-strip controls. They use the ChannelStrip regularity index worked out from this
+            // Per-strip controls. They use the tile strip regular worked out from this
             // tile's index and the strip.
             for (var stripIndex = 0; stripIndex < NumScreens; stripIndex++)
             {
@@ -420,16 +420,16 @@ namespace PRIRORA.EvratixDisplay
                 var stripIndexForHandler = stripIndex;
                 var screenRegular = GetStripRegular(stripIndex, nucleusXRegular);
                 var ctrl30 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.PreOrPost",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.PreOrPost",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl30.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("PrePost", e, stripIndexForHandler, info => ref info.m_prePost);
                 priroraDevice.AddControl(ctrl30);
 
                 var ctrl31 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.TopMute",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.TopMute",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl31.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("TopMute", e, stripIndexForHandler, info => ref info.m_topMute);
@@ -443,47 +443,47 @@ namespace PRIRORA.EvratixDisplay
                     (x, e) => UpdateBitfieldValue("TopStrSel", e, stripIndexForHandler, info => ref info.m_topStrSel);
 
                 var ctrl33 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.MidZoneHighlighted",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.MidZoneHighlighted",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl33.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("MidZoneHighlighted", e, stripIndexForHandler, info => ref info.m_midZoneHighlighted);
                 priroraDevice.AddControl(ctrl33);
 
                 var ctrl34 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.Rec",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.Rec",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl34.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("Rec", e, stripIndexForHandler, info => ref info.m_rec);
                 priroraDevice.AddControl(ctrl34);
 
                 var ctrl35 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.TopZoneOn",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.TopZoneOn",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl35.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("TopZoneOn", e, stripIndexForHandler, info => ref info.m_topZoneOn);
                 priroraDevice.AddControl(ctrl35);
 
                 var ctrl36 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.MidZoneOn",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.MidZoneOn",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl36.DisplayIfValidChanged +=
                     (x, e) => UpdateBitfieldValue("MidZoneOn", e, stripIndexForHandler, info => ref info.m_midZoneOn);
                 priroraDevice.AddControl(ctrl36);
 
                 var ctrl37 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.AutoMode",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.AutoMode",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl37.DisplayIfValidChanged += (sender, e) => AutoModeUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(ctrl37);
 
                 var ctrl38 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.AutoStatus",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.AutoStatus",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl38.DisplayIfValidChanged += (sender, e) => AutoStatusUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(ctrl38);
@@ -498,8 +498,8 @@ namespace PRIRORA.EvratixDisplay
                     HuiMcuMeterValueUpdated, stripIndexForHandler, 1, false, true, false, null); // right only
 
                 var ctrl39 = new SignalMeterAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.HuiMcuMeter",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.HuiMcuMeter",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     index: 0,
                     meterRangeInfos: new IHasMeterRangeInfo[] {s_huiMcuMeterInfo, s_huiMcuMeterInfo},
@@ -514,8 +514,8 @@ namespace PRIRORA.EvratixDisplay
                     SignalMeterUpdated, stripIndexForHandler, 1, false, true, false, byte.MaxValue); // inhibit downward sweep
 
                 var ctrl40 = new SignalMeterAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.PluginSignalMeter",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.PluginSignalMeter",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     index: 0,
                     meterRangeInfos: new IHasMeterRangeInfo[] { s_signalMeterInfo, s_signalMeterInfo },
@@ -530,8 +530,8 @@ namespace PRIRORA.EvratixDisplay
                     true, false, false, null);
 
                 var dynControl = new CompMeterAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.ChanStripCompMeter",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.ChanStripCompMeter",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     index: 0,
                     meterRangeInfo: s_channelDynamicsMeterInfo,
@@ -545,8 +545,8 @@ namespace PRIRORA.EvratixDisplay
                                                 true, false, false, null);
 
                 var gateControl = new GateMeterAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.ChanStripGateMeter",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.ChanStripGateMeter",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     index: 0,
                     meterRangeInfo: s_channelDynamicsMeterInfo,
@@ -565,8 +565,8 @@ namespace PRIRORA.EvratixDisplay
                 // The percentage driver also provides the range information, because this meter is
                 // scaled by percentage and not by segments.
                 var ctrl46 = new CompMeterAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.BusCompMeter",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.BusCompMeter",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     index: 0,
                     meterRangeInfo: compMeterDriver0,
@@ -574,8 +574,8 @@ namespace PRIRORA.EvratixDisplay
                 priroraDevice.AddControl(ctrl46);
 
                 var ctrl48 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.LowZoneMode",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.LowZoneMode",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl48.DisplayIfValidChanged += (x, e) => LowZoneModeUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(ctrl48);
@@ -583,16 +583,16 @@ namespace PRIRORA.EvratixDisplay
                 // Bar values need prepare data, which carries the law and display mode, before the
                 // values can be scaled, so this control listens to both events.
                 var barValueCtrl = new EventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.LowBarValue",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.LowBarValue",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 barValueCtrl.PrepareChanged += (sender, e) => LowBarValuePrepared(e, stripIndexForHandler);
                 barValueCtrl.DisplayChanged += (sender, e) => LowBarValueUpdated(e, stripIndexForHandler);
                 priroraDevice.AddControl(barValueCtrl);
 
                 var ctrl52 = new LegendOrLabelEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.TopString",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.TopString",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     maxLegendLength: TopStringMaxLength);
                 ctrl52.LegendOrLabelChanged +=
@@ -600,16 +600,16 @@ namespace PRIRORA.EvratixDisplay
                 priroraDevice.AddControl(ctrl52);
 
                 var ctrl53 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.TrackName",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.TrackName",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl53.DisplayIfValidChanged +=
                     (x, e) => UpdateStringArrayValue("TrackName", e, stripIndexForHandler, info => ref info.m_trackNameValues);
                 priroraDevice.AddControl(ctrl53);
 
                 var ctrl54 = new LgxLabelControl(
-                    name: "Evratix.DisplayTile.Strip.Display.FaderGainString",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.FaderGainString",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular,
                     splitOutDbUnits: true);
                 ctrl54.TextValueUpdated += (x, e) => UpdateStringArrayValue("FaderGainString", e, stripIndexForHandler, info => ref info.m_faderGainStringValues);
@@ -617,8 +617,8 @@ namespace PRIRORA.EvratixDisplay
                 priroraDevice.AddControl(ctrl54);
 
                 var ctrl57 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.LowString",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.LowString",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 // Low string accepts text only. Channel slot also accepts integer args, turned
                 // into display text.
@@ -626,15 +626,15 @@ namespace PRIRORA.EvratixDisplay
                 priroraDevice.AddControl(ctrl57);
 
                 var ctrl58 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.ChanSlot",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.ChanSlot",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl58.DisplayIfValidChanged += (x, e) => UpdateStringArrayValue("ChanSlotString", e, stripIndexForHandler, info => ref info.m_chanSlotStringValues, true);
                 priroraDevice.AddControl(ctrl58);
 
                 var ctrl59 = new DisplayIfValidEventAssignerControl(
-                    name: "Evratix.DisplayTile.Strip.Display.ChannelTypeText",
-                    regularity: AssignerRegularity.PerPluginMixerChannelStripSlot,
+                    name: "Logitonix.DisplayTile.Strip.Display.ChannelTypeText",
+                    regularity: AssignerRegularity.PerTileStripRegularity,
                     regular: screenRegular);
                 ctrl59.DisplayIfValidChanged += (x, e) => UpdateStringArrayValue("ChannelTypeText", e, stripIndexForHandler, info => ref info.m_chanTypeStringValues);
                     priroraDevice.AddControl(ctrl59);
@@ -708,8 +708,8 @@ namespace PRIRORA.EvratixDisplay
         }
 
         /// <summary>
-        /// Maps a tile and strip to a global channel strip index. For example, the second NucleusX
-        /// tile (1 above the NucleusX minimum), strip 2, gives 1*8 + 2 = 10 above the ChannelStrip
+        /// Maps a tile and strip to a tile strip regular. For example, the second NucleusX
+        /// tile (1 above the NucleusX minimum), strip 2, gives 1*8 + 2 = 10 above the tile strip
         /// minimum. The strip must be 0 to 7 or neighbouring tiles would collide.
         /// </summary>
         protected static int GetStripRegular(int stripIndex, int nucleusXRegular)
@@ -718,7 +718,7 @@ namespace PRIRORA.EvratixDisplay
             PriroraAssert.Assert(stripIndex < NumScreens);
             return (nucleusXRegular - AssignerRegularityHelper.Min(AssignerRegularity.PerNucleusXTile)) * NumScreens
                    + stripIndex
-                   + AssignerRegularityHelper.Min(AssignerRegularity.PerPluginMixerChannelStripSlot);
+                   + AssignerRegularityHelper.Min(AssignerRegularity.PerTileStripRegularity);
         }
 
         /// <summary>

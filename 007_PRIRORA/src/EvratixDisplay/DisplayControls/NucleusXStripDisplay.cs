@@ -22,12 +22,12 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
 
             m_stripIndex = stripIndex;
 
-            EventAssignerControl testModeActiveCtrl = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.TestModeActive", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl testModeActiveCtrl = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.TestModeActive", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             testModeActiveCtrl.PrepareChanged += new EventHandler<PrepareEventArgs>(TestModeActiveCtrl_PrepareChanged);
             testModeActiveCtrl.DisplayChanged += new EventHandler<ValueEventArgs>(TestModeActiveCtrl_DisplayChanged);
             device.AddControl(testModeActiveCtrl);
 
-            EventAssignerControl testStripEncoderCtrl = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.Encoder", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl testStripEncoderCtrl = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.Encoder", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             // For each encoder and the fader, the colour and law arrive through PrepareChanged,
             // and the value through DisplayChanged. The value is mapped through the law that was
             // stored most recently.
@@ -36,27 +36,27 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
             testStripEncoderCtrl.DisplayChanged += new EventHandler<ValueEventArgs>((sender, e) => { UpdateControlValueFromRealArgs(sender, e, m_stripEncoderLaw, ref m_currentInfo.m_testStripEncoderValue); });
             device.AddControl(testStripEncoderCtrl);
 
-            EventAssignerControl testRightEncoderCtrl = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.RightEncoder", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl testRightEncoderCtrl = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.RightEncoder", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             testRightEncoderCtrl.PrepareChanged += new EventHandler<PrepareEventArgs>((sender, e) => { UpdateLedColourTypeFromPrepareArgs(sender, e, ref m_currentInfo.m_testRightEncoderColour); });
             testRightEncoderCtrl.PrepareChanged += new EventHandler<PrepareEventArgs>((_, e) => { UpdateLawFromPrepareArgs(e, ref m_rightEncoderLaw); });
             testRightEncoderCtrl.DisplayChanged += new EventHandler<ValueEventArgs>((sender, e) => { UpdateControlValueFromRealArgs(sender, e, m_rightEncoderLaw, ref m_currentInfo.m_testRightEncoderValue); });
             device.AddControl(testRightEncoderCtrl);
 
-            EventAssignerControl testFaderCtrl = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.Fader", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl testFaderCtrl = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.Fader", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             testFaderCtrl.PrepareChanged += new EventHandler<PrepareEventArgs>((sender, e) => { UpdateLedColourTypeFromPrepareArgs(sender, e, ref m_currentInfo.m_testStripFaderColour); });
             testFaderCtrl.PrepareChanged += new EventHandler<PrepareEventArgs>((_, e) => { UpdateLawFromPrepareArgs(e, ref m_faderLaw); });
             testFaderCtrl.DisplayChanged += new EventHandler<ValueEventArgs>((sender, e) => { UpdateControlValueFromRealArgs(sender, e, m_faderLaw, ref m_currentInfo.m_testStripFaderValue); });
             device.AddControl(testFaderCtrl);
 
-            EventAssignerControl testFootSwitchACtrl = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.FootSwitchA", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl testFootSwitchACtrl = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.FootSwitchA", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             testFootSwitchACtrl.DisplayChanged += new EventHandler<ValueEventArgs>((sender, e) => { UpdateLedColourTypeFromLedArgs(sender, e, ref m_currentInfo.m_testFootSwitchA); });
             device.AddControl(testFootSwitchACtrl);
 
-            EventAssignerControl testFootSwitchBCtrl = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.FootSwitchB", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl testFootSwitchBCtrl = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.FootSwitchB", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             testFootSwitchBCtrl.DisplayChanged += new EventHandler<ValueEventArgs>((sender, e) => { UpdateLedColourTypeFromLedArgs(sender, e, ref m_currentInfo.m_testFootSwitchB); });
             device.AddControl(testFootSwitchBCtrl);
 
-            EventAssignerControl border = new EventAssignerControl("Evratix.DisplayTile.Strip.Display.Test.Border", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
+            EventAssignerControl border = new EventAssignerControl("Logitonix.DisplayTile.Strip.Display.Test.Border", AssignerRegularity.PerTileStripRegularity, stripRegular, (byte)0);
             border.DisplayChanged += new EventHandler<ValueEventArgs>((sender, e) => { UpdateLedColourTypeFromLedArgs(sender, e, ref m_currentInfo.m_testBorderColour); });
             device.AddControl(border);
 
