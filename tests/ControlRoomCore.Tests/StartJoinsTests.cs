@@ -273,4 +273,54 @@ namespace ControlRoomCore.Tests
             Assert.DoesNotContain(errors, line => line.Contains("[\"ExcludeTileFromLayer."));
         }
     }
+
+    /// <summary>
+    /// A UF8 faked at the prompt of a started program, its first layer set to the plugin mixer:
+    /// 007's display controls of the tile are made under the ids 041's tile groups read, so the
+    /// plugin layer's strip groups give them their functions. In its own program, as it changes
+    /// the layer target.
+    /// </summary>
+    [Collection("Program")]
+    public class FakedUf8DisplayTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public FakedUf8DisplayTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        [Fact]
+        public void AFakedUf8sStripTrackNamesGetThePluginLayersLimitedTrackName_AndNoDisplayControlLookupFails()
+        {
+            const string control = "ID: \"Logitonix.DisplayTile.Strip.Display.TrackName\" ";
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, 2323);
+                NetworkStream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf8 StartJoins.Uf8Display\r\n"));
+                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nUFLayer SetLayer PerUf8Layer 1 PluginMixer\r\n"));
+
+                // The plugin layer's strip group gives the track name display of each of the eight
+                // strips the length-limited track name of its own strip.
+                int assigned = 0;
+                for (int attempt = 0; attempt < 10 && assigned < 8; attempt++)
+                {
+                    Thread.Sleep(1000);
+                    int before = m_program.Program.Output.Count;
+                    stream.Write(Encoding.ASCII.GetBytes("/\r\nASSigner LCons -n Logitonix.DisplayTile.Strip.Display.TrackName\r\n"));
+                    Thread.Sleep(1000);
+                    string[] output = m_program.Program.Output.Skip(before).ToArray();
+                    assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Count(i => output[i].Contains(control) && output[i + 1].Contains("\"LimitedLengthTrackNameDisplayValue\""));
+                }
+                Assert.Equal(8, assigned);
+            }
+
+            // TopBgColour, read by the plugin layer's strip group, is made by no display.
+            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.DisplayTile.") && !line.Contains("[\"Logitonix.DisplayTile.Strip.Display.TopBgColour\""));
+        }
+    }
 }
