@@ -65,11 +65,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     "LongPressHold.KeyboardIdDismiss", msHoldDuration: 2500);
             }
 
-            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.PerUf8Layer))
+            foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.NucleusXTile))
             {
                 // The latched "EncoderFineAdjust" switch is wrapped so that it acts as momentary,
                 // staying on only while held.
-                new LatchToMomentarySwitch(new SwitchBoolGenericFunction("EncoderFineAdjust", AssignerRegularity.PerUf8Layer, layer, 0, new[] {"Fine"}, false).GenericAssignerFunction.Id, "Momentary.EncoderFineAdjust"); 
+                new LatchToMomentarySwitch(new SwitchBoolGenericFunction("EncoderFineAdjust", AssignerRegularity.NucleusXTile, layer, 0, new[] {"Fine"}, false).GenericAssignerFunction.Id, "Momentary.EncoderFineAdjust"); 
             }
         }
 

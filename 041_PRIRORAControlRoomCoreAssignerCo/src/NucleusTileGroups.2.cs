@@ -290,9 +290,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             layerSwitch.AddFunction("SelectLayer3IfValid", AssignerRegularity.ControlRoomLayerRegularity, 0);
             global.AddFunctionGroup(layerSwitch);
 
-            // The screen saver state uses Nucleus regularity even though it sits inside a per-tile
-            // group.
-            global.AddFunction("InputManager.TileScreenSaverState.State", AssignerRegularity.LogitonixNucleusRegularity);
+            // The screen saver state is the console-wide one (Nucleus regularity, regular 0) even
+            // though it sits inside a per-tile group.
+            global.AddFunction("InputManager.TileScreenSaverState.State", AssignerRegularity.LogitonixNucleusRegularity, 0);
         }
 
         /// <summary>
