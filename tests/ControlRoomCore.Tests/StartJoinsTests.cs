@@ -380,4 +380,61 @@ namespace ControlRoomCore.Tests
             Assert.DoesNotContain(errors, line => line.Contains("could not find control [\"Logitonix.Pic.") && !line.Contains("TopBgColour"));
         }
     }
+
+    /// <summary>
+    /// A UF8 faked at the prompt of a started program, its first layer then set to the plugin
+    /// mixer: the tile's fine switch gets the tile's momentary fine adjust switch (made per UF8
+    /// tile, where the plugin layer's tile group reads it) and its screen saver display the
+    /// console-wide screen saver state 031's InputManager makes. In its own program.
+    /// </summary>
+    [Collection("Program")]
+    public class FakedUf8LayerChangeTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram m_program;
+
+        public FakedUf8LayerChangeTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        [Fact]
+        public void AFakedUf8SetToThePluginMixerGetsItsTilesFineAdjustAndTheConsolesScreenSaverState_AndNoLookupOfThemFails()
+        {
+            var expected = new[]
+            {
+                ("ID: \"Logitonix.RightTile.Fine.Switch\" ", "ID: \"Momentary.EncoderFineAdjust\" PerNucleusXTile 1 0"),
+                ("ID: \"Logitonix.Tile.FineAdjustTrigger\" ", "ID: \"EncoderFineAdjust\" PerNucleusXTile 1 0"),
+                ("ID: \"Logitonix.DisplayTile.Display.ScreenSaverActive\" ", "ID: \"InputManager.TileScreenSaverState.State\" Page 0 0"),
+            };
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, 2323);
+                NetworkStream stream = client.GetStream();
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf8 StartJoins.Uf8Layer\r\n"));
+                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+                stream.Write(Encoding.ASCII.GetBytes("/\r\nUFLayer SetLayer PerUf8Layer 1 PluginMixer\r\n"));
+
+                foreach (var (control, function) in expected)
+                {
+                    bool assigned = false;
+                    for (int attempt = 0; attempt < 10 && !assigned; attempt++)
+                    {
+                        Thread.Sleep(1000);
+                        int before = m_program.Program.Output.Count;
+                        stream.Write(Encoding.ASCII.GetBytes($"/\r\nASSigner LCons -n {control.Split('"')[1]}\r\n"));
+                        Thread.Sleep(1000);
+                        string[] output = m_program.Program.Output.Skip(before).ToArray();
+                        assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Any(i => output[i].Contains(control) && output[i + 1].Contains(function));
+                    }
+                    Assert.True(assigned, control + string.Join(Environment.NewLine, m_program.Program.Output.Where(line => line.Contains(control)).TakeLast(5)));
+                }
+            }
+
+            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            Assert.DoesNotContain(errors, line => line.Contains("[\"InputManager.TileScreenSaverState.State\""));
+            Assert.DoesNotContain(errors, line => line.Contains("EncoderFineAdjust\""));
+            Assert.DoesNotContain(errors, line => line.Contains("Failed to find Control Group: \"PluginController"));
+        }
+    }
 }
