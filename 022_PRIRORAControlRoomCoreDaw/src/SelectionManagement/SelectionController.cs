@@ -35,11 +35,6 @@ public class SelectionController
 		// Init must run only once; the flag is set after all layers are built.
 		PriroraAssert.Assert(!s_doneInit);
 
-		// The automation switch syncs request their switch states as the UF8, through the shared
-		// per-channel setters, which must exist first.
-		Singleton<HuiAutomationStateSetters>.Instance.CreateAndAssignControls();
-		Singleton<HuiAutomationStateSetters>.Instance.RegisterDeviceNameForRequests("UF8");
-
 		foreach (int dawLayer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.DawLayer))
 		{
 			new SelectionController(dawLayer);
