@@ -121,6 +121,57 @@ namespace ControlRoomCore.Tests
         }
     }
 
+    /// <summary>
+    /// A telnet session at a started program's prompt, as the faked-tile tests type at it.
+    /// </summary>
+    internal sealed class ProgramPrompt : IDisposable
+    {
+        private readonly ProgramProcess m_program;
+        private readonly TcpClient m_client = new TcpClient();
+        private readonly NetworkStream m_stream;
+
+        public ProgramPrompt(ProgramProcess program)
+        {
+            m_program = program;
+            m_client.Connect(IPAddress.Loopback, 2323);
+            m_stream = m_client.GetStream();
+        }
+
+        public void Type(string command) => m_stream.Write(Encoding.ASCII.GetBytes("/\r\n" + command + "\r\n"));
+
+        /// <summary>
+        /// Fakes a tile (`TILES FakeAUf8 serial` and the like) and tells whether the tile manager
+        /// made it.
+        /// </summary>
+        public bool FakeTile(string fakeCommand, string serial)
+        {
+            Type($"TILES {fakeCommand} {serial}");
+            return m_program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30));
+        }
+
+        /// <summary>
+        /// Lists the controls of a name with `ASSigner LCons -n`, a second apart, until as many as
+        /// wanted are listed with a function line holding the given text, for twenty seconds at
+        /// most; gives how many were at the last listing.
+        /// </summary>
+        public int CountAssigned(string controlName, string function, int wanted = 1)
+        {
+            string control = $"ID: \"{controlName}\" ";
+            int assigned = 0;
+            for (int attempt = 0; attempt < 20 && assigned < wanted; attempt++)
+            {
+                int before = m_program.Output.Count;
+                Type("ASSigner LCons -n " + controlName);
+                Thread.Sleep(1000);
+                string[] output = m_program.Output.Skip(before).ToArray();
+                assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Count(i => output[i].Contains(control) && output[i + 1].Contains(function));
+            }
+            return assigned;
+        }
+
+        public void Dispose() => m_client.Dispose();
+    }
+
     [CollectionDefinition("Program", DisableParallelization = true)]
     public class ProgramCollection
     {

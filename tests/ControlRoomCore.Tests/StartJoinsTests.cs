@@ -1,9 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor;
 using PRIRORA.NetworkTypes;
@@ -195,25 +191,13 @@ namespace ControlRoomCore.Tests
         [Fact]
         public void AFakedUf1GetsThePermanentGroupAndHelperFunctionsThat041BuildsPerUf1Tile()
         {
-            const string control = "ID: \"Evratix.Uf1.General.ControlRoomSwitch\" ";
-            using (var client = new TcpClient())
+            using (var prompt = new ProgramPrompt(m_program.Program))
             {
-                client.Connect(IPAddress.Loopback, 2323);
-                NetworkStream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf1 StartJoins.Uf1\r\n"));
-                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+                Assert.True(prompt.FakeTile("FakeAUf1", "StartJoins.Uf1"));
 
                 // The permanent group gives the UF1's control room switch the function that opens
                 // the GUI on the page of the layer.
-                bool assigned = false;
-                for (int attempt = 0; attempt < 10 && !assigned; attempt++)
-                {
-                    stream.Write(Encoding.ASCII.GetBytes("/\r\nASSigner LCons -n Evratix.Uf1.General.ControlRoomSwitch\r\n"));
-                    Thread.Sleep(1000);
-                    string[] output = m_program.Program.Output.ToArray();
-                    assigned = Enumerable.Range(0, output.Length - 1).Any(i => output[i].Contains(control) && output[i + 1].Contains("\"Uf1OpenGuiOnCorrectPageForLayer\""));
-                }
-                Assert.True(assigned, string.Join(Environment.NewLine, m_program.Program.Output.Where(line => line.Contains(control)).Take(5)));
+                Assert.True(prompt.CountAssigned("Evratix.Uf1.General.ControlRoomSwitch", "\"Uf1OpenGuiOnCorrectPageForLayer\"") >= 1);
             }
 
             string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
@@ -243,26 +227,13 @@ namespace ControlRoomCore.Tests
         [Fact]
         public void AFakedUf8sStripTopSwitchesGetTheSoftKeyColourAdapterOfTheirStrip_AndNoStripOrHelperLookupFails()
         {
-            const string control = "ID: \"Logitonix.DisplayTile.Strip.TopSwitch\" ";
-            using (var client = new TcpClient())
+            using (var prompt = new ProgramPrompt(m_program.Program))
             {
-                client.Connect(IPAddress.Loopback, 2323);
-                NetworkStream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf8 StartJoins.Uf8\r\n"));
-                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
+                Assert.True(prompt.FakeTile("FakeAUf8", "StartJoins.Uf8"));
 
                 // The one-to-one group gives each of the eight top switches the soft key colour
                 // adapter of its own strip.
-                int assigned = 0;
-                for (int attempt = 0; attempt < 10 && assigned < 8; attempt++)
-                {
-                    int before = m_program.Program.Output.Count;
-                    stream.Write(Encoding.ASCII.GetBytes("/\r\nASSigner LCons -n Logitonix.DisplayTile.Strip.TopSwitch\r\n"));
-                    Thread.Sleep(1000);
-                    string[] output = m_program.Program.Output.Skip(before).ToArray();
-                    assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Count(i => output[i].Contains(control) && output[i + 1].Contains("\"Uf8SoftKeyColourAdapter\""));
-                }
-                Assert.Equal(8, assigned);
+                Assert.Equal(8, prompt.CountAssigned("Logitonix.DisplayTile.Strip.TopSwitch", "\"Uf8SoftKeyColourAdapter\"", 8));
             }
 
             string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
@@ -294,28 +265,14 @@ namespace ControlRoomCore.Tests
         [Fact]
         public void AFakedUf8sStripTrackNamesGetThePluginLayersLimitedTrackName_AndNoDisplayControlLookupFails()
         {
-            const string control = "ID: \"Logitonix.DisplayTile.Strip.Display.TrackName\" ";
-            using (var client = new TcpClient())
+            using (var prompt = new ProgramPrompt(m_program.Program))
             {
-                client.Connect(IPAddress.Loopback, 2323);
-                NetworkStream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf8 StartJoins.Uf8Display\r\n"));
-                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nUFLayer SetLayer PerUf8Layer 1 PluginMixer\r\n"));
+                Assert.True(prompt.FakeTile("FakeAUf8", "StartJoins.Uf8Display"));
+                prompt.Type("UFLayer SetLayer PerUf8Layer 1 PluginMixer");
 
                 // The plugin layer's strip group gives the track name display of each of the eight
                 // strips the length-limited track name of its own strip.
-                int assigned = 0;
-                for (int attempt = 0; attempt < 10 && assigned < 8; attempt++)
-                {
-                    Thread.Sleep(1000);
-                    int before = m_program.Program.Output.Count;
-                    stream.Write(Encoding.ASCII.GetBytes("/\r\nASSigner LCons -n Logitonix.DisplayTile.Strip.Display.TrackName\r\n"));
-                    Thread.Sleep(1000);
-                    string[] output = m_program.Program.Output.Skip(before).ToArray();
-                    assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Count(i => output[i].Contains(control) && output[i + 1].Contains("\"LimitedLengthTrackNameDisplayValue\""));
-                }
-                Assert.Equal(8, assigned);
+                Assert.Equal(8, prompt.CountAssigned("Logitonix.DisplayTile.Strip.Display.TrackName", "\"LimitedLengthTrackNameDisplayValue\"", 8));
             }
 
             // TopBgColour, read by the plugin layer's strip group, is made by no display.
@@ -349,27 +306,15 @@ namespace ControlRoomCore.Tests
             // PluginTileDisplay), with the functions 041's PluginController.Functions give them.
             var expected = new[]
             {
-                ("ID: \"Logitonix.Pic.FineSwitch\" ", "\"Momentary.EncoderFineAdjust\""),
-                ("ID: \"Logitonix.Pic.Screen.Display.TopString\" ", "\"Uc1LcdTitleMain\""),
+                ("Logitonix.Pic.FineSwitch", "\"Momentary.EncoderFineAdjust\""),
+                ("Logitonix.Pic.Screen.Display.TopString", "\"Uc1LcdTitleMain\""),
             };
-            using (var client = new TcpClient())
+            using (var prompt = new ProgramPrompt(m_program.Program))
             {
-                client.Connect(IPAddress.Loopback, 2323);
-                NetworkStream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUc1 StartJoins.Uc1\r\n"));
-                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
-
+                Assert.True(prompt.FakeTile("FakeAUc1", "StartJoins.Uc1"));
                 foreach (var (control, function) in expected)
                 {
-                    bool assigned = false;
-                    for (int attempt = 0; attempt < 10 && !assigned; attempt++)
-                    {
-                        stream.Write(Encoding.ASCII.GetBytes($"/\r\nASSigner LCons -n {control.Split('"')[1]}\r\n"));
-                        Thread.Sleep(1000);
-                        string[] output = m_program.Program.Output.ToArray();
-                        assigned = Enumerable.Range(0, output.Length - 1).Any(i => output[i].Contains(control) && output[i + 1].Contains(function));
-                    }
-                    Assert.True(assigned, control + string.Join(Environment.NewLine, m_program.Program.Output.Where(line => line.Contains(control)).Take(5)));
+                    Assert.True(prompt.CountAssigned(control, function) >= 1, control);
                 }
             }
 
@@ -403,31 +348,17 @@ namespace ControlRoomCore.Tests
         {
             var expected = new[]
             {
-                ("ID: \"Logitonix.RightTile.Fine.Switch\" ", "ID: \"Momentary.EncoderFineAdjust\" PerNucleusXTile 1 0"),
-                ("ID: \"Logitonix.Tile.FineAdjustTrigger\" ", "ID: \"EncoderFineAdjust\" PerNucleusXTile 1 0"),
-                ("ID: \"Logitonix.DisplayTile.Display.ScreenSaverActive\" ", "ID: \"InputManager.TileScreenSaverState.State\" Page 0 0"),
+                ("Logitonix.RightTile.Fine.Switch", "ID: \"Momentary.EncoderFineAdjust\" PerNucleusXTile 1 0"),
+                ("Logitonix.Tile.FineAdjustTrigger", "ID: \"EncoderFineAdjust\" PerNucleusXTile 1 0"),
+                ("Logitonix.DisplayTile.Display.ScreenSaverActive", "ID: \"InputManager.TileScreenSaverState.State\" Page 0 0"),
             };
-            using (var client = new TcpClient())
+            using (var prompt = new ProgramPrompt(m_program.Program))
             {
-                client.Connect(IPAddress.Loopback, 2323);
-                NetworkStream stream = client.GetStream();
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nTILES FakeAUf8 StartJoins.Uf8Layer\r\n"));
-                Assert.True(m_program.Program.WaitForOutput("CreateTile: reporting new update list", TimeSpan.FromSeconds(30)));
-                stream.Write(Encoding.ASCII.GetBytes("/\r\nUFLayer SetLayer PerUf8Layer 1 PluginMixer\r\n"));
-
+                Assert.True(prompt.FakeTile("FakeAUf8", "StartJoins.Uf8Layer"));
+                prompt.Type("UFLayer SetLayer PerUf8Layer 1 PluginMixer");
                 foreach (var (control, function) in expected)
                 {
-                    bool assigned = false;
-                    for (int attempt = 0; attempt < 10 && !assigned; attempt++)
-                    {
-                        Thread.Sleep(1000);
-                        int before = m_program.Program.Output.Count;
-                        stream.Write(Encoding.ASCII.GetBytes($"/\r\nASSigner LCons -n {control.Split('"')[1]}\r\n"));
-                        Thread.Sleep(1000);
-                        string[] output = m_program.Program.Output.Skip(before).ToArray();
-                        assigned = Enumerable.Range(0, Math.Max(0, output.Length - 1)).Any(i => output[i].Contains(control) && output[i + 1].Contains(function));
-                    }
-                    Assert.True(assigned, control + string.Join(Environment.NewLine, m_program.Program.Output.Where(line => line.Contains(control)).TakeLast(5)));
+                    Assert.True(prompt.CountAssigned(control, function) >= 1, control);
                 }
             }
 
