@@ -30,7 +30,7 @@ namespace PRIRORA.NetworkTypes
     LedOn = On,
     LedStatusOff = Off,
     LedStatusUndefined = NotSet,
-    LightOn = On,
+    LightOn = Off,
     Lit = On,
     OFF = Off,
     OnDim = Dim,

@@ -31,25 +31,39 @@ namespace ControlRoomCore.Tests
             }
         }
 
+        private sealed class RecordingHibernator : IHibernates
+        {
+            public BlockingCollection<HibernationState> States { get; } = new BlockingCollection<HibernationState>();
+
+            public void SetHibernation(HibernationState hibernationState) => States.Add(hibernationState);
+        }
+
         [Fact]
-        public void TheHibernationInputMonitorHibernatesAfterTheInactivityTimesAndWakesOnInput()
+        public void TheSurfacesHibernateAfterTheInactivityTimesAsFarAsTheLeastInactiveSourceAllowsWhileTheScreenSaverSettingIsOn()
         {
             _ = TestAssigner.Instance;
             _ = TestMementoFileStorageProvider.Instance;
-            // The screen saver times a control room core takes its hibernation timeouts from, as
+            // The screen saver times and switch a control room core takes its hibernation from, as
             // TileScreenSaverFunctions makes them, here 2 s with partial hibernation 1 s earlier.
             var screenSaverTime = new InputTimeFunction("ScreenSaverTime", AssignerRegularity.PerConsole, 0, 0, new[] { "ScrT" },
                 FileStorageFileId.SystemPlusCentral, new RealValueEventArgs(2000), 0, 10000);
             _ = new ReadonlyRelativeTimeFunction("ScreenSaverPartialHibernationTime", AssignerRegularity.PerConsole, 0, 0,
                 screenSaverTime.GenericAssignerFunction.Id, new[] { "SPHT" }, 2000, -1000, 0, 10000);
+            var enabled = new InputManagerEnabledFunction("TileScreenSaverEnabled", AssignerRegularity.PerConsole, 0, 0, new[] { "TScr" }, FileStorageFileId.SystemPlusCentral);
 
+            // Monitor and manager joined as the program's InitSurfaceHibernationManager joins them,
+            // with a second source that reports for itself, and the surfaces behind the applicator.
             var inactivity = new InputInactivityCounter();
             _ = new HibernationInputMonitor(inactivity, HibernationSource.Touch);
-
-            var states = new BlockingCollection<HibernationState>();
-            var stateControl = new EventAssignerControl("HibernationTests.MonitorState", AssignerRegularity.PerConsole);
-            stateControl.DisplayChanged += (sender, e) => states.Add(((EnumValueEventArgs<HibernationState>)e).EnumValue);
-            Assigner.TheAssigner.AssignByName(stateControl, "InputMonitor.Touch.HibernationState", AssignerRegularity.PerConsole);
+            var manager = new SurfaceHibernationManager();
+            manager.RegisterInputMonitor(new FunctionId("InputMonitor.Touch.HibernationState", AssignerRegularity.System), HibernationSource.Touch, AssignerFunctionLocation.Application);
+            var tiles = new ReadonlyEnumAssignerFunction<HibernationState>("HibernationTests.TileMonitor", AssignerRegularity.PerConsole, 0, 0, HibernationState.None);
+            manager.RegisterInputMonitor(tiles.Id, HibernationSource.Tile, AssignerFunctionLocation.Here);
+            tiles.SendEnumValueToDisplays(HibernationState.Full);
+            var surface = new RecordingHibernator();
+            new HibernationApplicator().RegisterHibernator(surface);
+            var states = surface.States;
+            inactivity.ResetInactivityCount();
             while (states.TryTake(out _)) { }
 
             var started = DateTime.UtcNow;
@@ -58,44 +72,20 @@ namespace ControlRoomCore.Tests
             Assert.Equal(HibernationState.Full, Next(states, HibernationState.Full));
             Assert.InRange((DateTime.UtcNow - started).TotalMilliseconds, 2000, 7000);
 
+            tiles.SendEnumValueToDisplays(HibernationState.Partial);
+            Assert.Equal(HibernationState.Partial, Next(states, HibernationState.Partial));
             inactivity.ResetInactivityCount();
             Assert.Equal(HibernationState.None, Next(states, HibernationState.None));
 
-            Deregister("ScreenSaverTime", "ScreenSaverPartialHibernationTime", "InputMonitor.Touch.HibernationState");
-        }
+            // The setting off: the surfaces stay awake past both times.
+            enabled.SetValue(BoolValueEventArgs.False);
+            while (states.TryTake(out var state, TimeSpan.FromSeconds(3)))
+            {
+                Assert.Equal(HibernationState.Off, state);
+            }
 
-        private sealed class RecordingHibernator : IHibernates
-        {
-            public HibernationState? Last { get; private set; }
-
-            public void SetHibernation(HibernationState hibernationState) => Last = hibernationState;
-        }
-
-        [Fact]
-        public void TheSurfacesHibernateOnlyAsFarAsTheLeastInactiveSourceAllows()
-        {
-            _ = TestAssigner.Instance;
-            var tiles = new ReadonlyEnumAssignerFunction<HibernationState>("HibernationTests.TileMonitor", AssignerRegularity.PerConsole, 0, 0, HibernationState.None);
-            var touch = new ReadonlyEnumAssignerFunction<HibernationState>("HibernationTests.TouchMonitor", AssignerRegularity.PerConsole, 0, 0, HibernationState.None);
-
-            var manager = new SurfaceHibernationManager();
-            manager.RegisterInputMonitor(tiles.Id, HibernationSource.Tile, AssignerFunctionLocation.Here);
-            manager.RegisterInputMonitor(touch.Id, HibernationSource.Touch, AssignerFunctionLocation.Here);
-            var applicator = new HibernationApplicator();
-            var surface = new RecordingHibernator();
-            applicator.RegisterHibernator(surface);
-
-            tiles.SendEnumValueToDisplays(HibernationState.Full);
-            touch.SendEnumValueToDisplays(HibernationState.Partial);
-            Assert.Equal(HibernationState.Partial, surface.Last);
-
-            touch.SendEnumValueToDisplays(HibernationState.Full);
-            Assert.Equal(HibernationState.Full, surface.Last);
-
-            tiles.SendEnumValueToDisplays(HibernationState.None);
-            Assert.Equal(HibernationState.None, surface.Last);
-
-            Deregister("InputManager.HibernationState.State", "InputManager.HibernationState.InputMonitorEnabledLed");
+            Deregister("ScreenSaverTime", "ScreenSaverPartialHibernationTime", "TileScreenSaverEnabled", "InputMonitor.Touch.HibernationState",
+                "InputManager.HibernationState.State", "InputManager.HibernationState.InputMonitorEnabledLed");
         }
     }
 }
