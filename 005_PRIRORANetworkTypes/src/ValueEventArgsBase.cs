@@ -322,6 +322,9 @@ namespace PRIRORA.NetworkTypes
     // Used by 036 (DawSelectionFunction, LayeringTargetSelectionFunction: stored in the settings files)
     [ProtoInclude(402, typeof(EnumValueEventArgs<ConfiguredDawInstance>))]
     [ProtoInclude(403, typeof(EnumValueEventArgs<LayeringTarget>))]
+    // Used by 036 UfSharedConfigFunctionsBuilder (TileTimecodeDisplayMode, GlobalBrightness: kept in console storage)
+    [ProtoInclude(404, typeof(EnumValueEventArgs<TileObjectDisplayMode>))]
+    [ProtoInclude(405, typeof(EnumValueEventArgs<GlobalBrightnessType>))]
     public class ValueEventArgs : AssignerArgs
     {
         /// <summary>

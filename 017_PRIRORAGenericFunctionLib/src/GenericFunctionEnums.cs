@@ -53,7 +53,12 @@ namespace PRIRORA.GenericFunctionLib {
     /// "Master" is our computer, "Slave" hardware must be actuated to suspend
     /// conflicting control (i.e. a physical motor fader).
     /// </summary>
-    NoGroupingMasterSlave
+    NoGroupingMasterSlave,
+    /// <summary>
+    /// The adding relative grouping that fits the function: bool relative for a bool
+    /// function, offset relative for a real one.
+    /// </summary>
+    AutoAdd
   }
 
   public enum GenericGroupingPurpose {

@@ -127,6 +127,10 @@ public static class GenericFunctionResources
         case GenericFunctionGroupingClass.NoGroupingMasterSlave:
                     returnGrouping = new NoGroupingMasterSlaveGenericGrouping(parentGenericFunction);
                     break;
+        case GenericFunctionGroupingClass.AutoAdd:
+                    returnGrouping = parentGenericFunction is BoolGenericFunction autoBool ? new BoolRelativeMasterSlaveGenericGrouping(autoBool)
+                        : parentGenericFunction is RealGenericFunction autoReal ? new OffsetRelativeMasterSlaveGenericGrouping(autoReal) : null;
+                    break;
 
 
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PRIRORA.NetworkTypes;
 using PRIRORA.UtilsLib;
 
@@ -54,6 +55,17 @@ namespace PRIRORA.DawControl
 				HuiFaderGainMap.GetPriroraToHuiDecibelAndFaderPositionValues(out m_decibelValues, out m_dawFaderPositionValues);
 				PriroraAssert.Fail("No known fader law for DawType " + dawType);
 			}
+		}
+
+		/// <summary>
+		/// With plusTwelveDb (the Cubase/Nuendo switch that sets 0dB to -12dB on Bus and Group
+		/// faders) every decibel point of the type's own table is lowered by 12 dB, so the fader
+		/// position that meant 0 dB means -12 dB.
+		/// </summary>
+		public DawFaderGainLaw(DawType dawType, bool plusTwelveDb) : this(dawType)
+		{
+			if (plusTwelveDb)
+				m_decibelValues = m_decibelValues.Select(db => db - 12.0).ToList().AsReadOnly();
 		}
 
 		public double DawFaderPosToDb(int dawPos)

@@ -19,7 +19,8 @@ namespace PRIRORA.DawControl
         private readonly McuProtocolHandler m_handler;
         private readonly McuNoteOnMidiCodeLookup m_midiCodeLookup;
         private readonly DawType m_dawType;
-        private readonly DawFaderGainLaw m_dawFaderGainLaw;
+        private DawFaderGainLaw m_dawFaderGainLaw;
+        internal DawFaderGainLaw DawFaderGainLaw { set => m_dawFaderGainLaw = value; }
 
         public McuMidiSequenceBuilder(McuProtocolHandler mcuProtocolHandler, McuNoteOnMidiCodeLookup midiCodeLookup, DawType dawType, DawFaderGainLaw dawFaderGainLaw)
         {

@@ -39,7 +39,7 @@ namespace PRIRORA.DawControl
         private readonly McuMidiSequenceBuilder m_messageBuilder;
         private readonly McuTimecodeMessageProcessor m_timecodeMessageProcessor;
 
-        private readonly DawFaderGainLaw m_dawFaderGainLaw;
+        private DawFaderGainLaw m_dawFaderGainLaw;
 
         /// <summary>
         /// Starts as all spaces so a partial scribble update never copies uninitialised characters
@@ -99,6 +99,15 @@ namespace PRIRORA.DawControl
                         this.SendChanVPotMessage);
                 }
             }
+        }
+
+        /// <summary>
+        /// From now on faders sent to and received from the DAW use this law.
+        /// </summary>
+        public void SetDawFaderGainLaw(DawFaderGainLaw dawFaderGainLaw)
+        {
+            m_dawFaderGainLaw = dawFaderGainLaw;
+            m_messageBuilder.DawFaderGainLaw = dawFaderGainLaw;
         }
 
         private void SendChanVPotMessage(int channel, IntDawControlValue value)

@@ -364,6 +364,7 @@ namespace PRIRORA.ControlRoomCore
 			NucleusXConfigFunctionsBuilder.BuildFunctions();
 			// The UF1's configuration functions, which the UF1 tile and GUI groups name.
 			Functions.UF1.Uf1ConfigFunctionsBuilder.BuildFunctions();
+			Functions.Common.UfSharedConfigFunctionsBuilder.BuildFunctions();
 			// The keyboard ID dismiss keys of every NucleusX and UF1 tile.
 			new Functions.KeyboardCommandFunctions();
 		}

@@ -341,6 +341,36 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void OnACubasePort_TheLayersPlus12DbSwitchMakesTheFaderPositionOf0DbMeanMinus12Db_AndOffRestoresIt()
+        {
+            DawTestRig rig = McuStrips();
+            _ = TestMementoFileStorageProvider.Instance;
+            new PRIRORA.ControlRoomCore.AssignerConfig.CubaseNuendoFaderGainLawManager();
+            rig.SetPortDawType(McuPort, DawType.Cubase, false);
+            var fader = new Surface("TwelveDb", new FunctionId("FaderGain", ChanRegularity, Strip(McuPort, 1)));
+            var plus12Db = new Surface("TwelveDb", new FunctionId("CubaseNuendoSetToTwelveDb", AssignerRegularity.DawLayer, 3));
+            byte[] Sent(double db)
+            {
+                rig.TakeSent(McuPort);
+                fader.Control.Send(new RealValueEventArgs(db));
+                return rig.TakeSent(McuPort);
+            }
+            try
+            {
+                byte[] zeroDb = Sent(0), minus12Db = Sent(-12);
+                plus12Db.Control.Send(SwitchValueEventArgs.Press);
+                Assert.Equal(zeroDb, Sent(-12));
+                plus12Db.Control.Send(SwitchValueEventArgs.Press);
+                Assert.Equal(minus12Db, Sent(-12));
+                Assert.NotEqual(zeroDb, minus12Db);
+            }
+            finally
+            {
+                rig.SetPortDawType(McuPort, DawType.LogicPro, false);
+            }
+        }
+
+        [Fact]
         public void GivingAPortToAnotherDawType_ResetsWhatItsFunctionsShow()
         {
             DawTestRig rig = DawTestRig.Instance;

@@ -10,6 +10,7 @@ using System.Text;
 using System.Threading;
 using PRIRORA.DrameTia;
 using PRIRORA.LgxProperties;
+using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Constants;
 using PRIRORA.PropertyNotification;
 using ProtoBuf;
@@ -313,6 +314,51 @@ namespace ControlRoomCore.Tests
                 }
             }
             return text.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The control setup page's settings, made by 036's UfSharedConfigFunctionsBuilder at the start,
+    /// seen from a GUI joined as the program joins one, across a restart with the same data folder.
+    /// </summary>
+    [Collection("Program")]
+    public class ControlSetupSettingsTests
+    {
+        [Fact]
+        public void TheGlobalBrightnessAGuiSetsReachesItsFunction_AndIsThereAfterARestart()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "ProgramTests." + Guid.NewGuid().ToString("N"));
+            const string brightness = "DataRoot.ControlSetupPage.GlobalBrightnessType.";
+            for (int start = 1; start <= 2; start++)
+            {
+                using (var program = new ProgramProcess(home))
+                using (var discovery = new UdpClient(new IPEndPoint(IPAddress.Loopback, NetworkPortNumbers.UdpControlRoomInternalDiscoveryBroadcastPort)))
+                {
+                    Assert.True(program.WaitForOutput("System Startup Complete", TimeSpan.FromSeconds(120)), string.Join("\n", program.Output.TakeLast(40)));
+                    IPEndPoint from = null;
+                    var (_, _, payload) = TestLinkClient.ParsePacket(discovery.Receive(ref from));
+                    using (var gui = new TestLinkClient(Serializer.Deserialize<LgxPropertyConnectionAnnouncementData>(new MemoryStream(payload)).Port))
+                    {
+                        gui.LogOn();
+                        T Watch<T>(string path)
+                        {
+                            gui.Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(path).SerializeThis());
+                            for (var m = gui.Receive(); ; m = gui.Receive())
+                                if (m.Type == EMessageEventType.EMET_ValueUpdate && m.WhereTo == new VmPath(path).GetHash())
+                                    return Serializer.Deserialize<T>(new MemoryStream(m.Payload));
+                        }
+                        // The valid entries come from the GlobalBrightness function the page's control is joined to.
+                        Assert.Equal(new[] { "Normal" }, Watch<LgxPropertyStringArray>(brightness + "ValidEnumEntryNames").GetValue());
+                        // GlobalBrightnessType has the one value Normal, so what is set is what it starts at.
+                        gui.Send(EMessageEventType.EMET_ValueUpdate, new VmPath(brightness + "EnumValue").GetHash(), new LgxProperty<GlobalBrightnessType>(GlobalBrightnessType.Normal).SerializeThis());
+                        Assert.Equal(GlobalBrightnessType.Normal, Watch<LgxProperty<GlobalBrightnessType>>(brightness + "EnumValue").GetValue());
+                        Assert.True(program.WaitForOutput("ConsoleStorage_1.cfg'", TimeSpan.FromSeconds(20)));
+                        Thread.Sleep(1000); // the write logged is done before the program is stopped
+                    }
+                }
+                Assert.Contains("GlobalBrightness0", File.ReadAllText(Path.Combine(ProgramProcess.ConfigDir(home), "ControlRoomCoreConsoleStorage_1.cfg")));
+            }
+            Directory.Delete(home, true);
         }
     }
 }

@@ -665,7 +665,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                     // CubaseMackieMcu gets a real function, and its argument is the DAW mapped
                     // from the first virtual MIDI port in the layer's range.
                     layerOptionFunctionGroup.AddFunction(layerOption == LayerOption.CubaseMackieMcu
-                        ? new FunctionId("CubaseNuendoSetToTwelveDb", AssignerRegularity.DawSetupRegular,
+                        ? new FunctionId("CubaseNuendoSetToTwelveDb", AssignerRegularity.DawLayer,
                             LayerToVirtualMidiPortMapper.GetDawForVirtualMidiPort(
                                 LayerToVirtualMidiPortMapper.GetVirtualMidiPortRangeForLayerAndRegularity(layerIndex, layerRegularity).First()))
                         : GroupBuilder.NoFunctionId);

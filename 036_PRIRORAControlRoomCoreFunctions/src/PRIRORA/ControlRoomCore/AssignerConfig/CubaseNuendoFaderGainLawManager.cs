@@ -16,6 +16,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
     {
         public CubaseNuendoFaderGainLawManager() // Constructor
         {
+            // The switches are kept in the file of the UF8 layers' other settings.
+            GenericFunctionLib.GenericStorageLib.MementoFileStorageFileIdMap.RegisterDefaultFileIdForRegularity(AssignerRegularity.DawLayer, FileStorageFileId.LayoutsAndTilesConfigFile);
             foreach (var layer in AssignerRegularityHelper.AllRegulars(AssignerRegularity.DawLayer))
             {
                 // Only the first port of the layer's range gets the gain law; any other ports in
