@@ -8,8 +8,8 @@ namespace PRIRORA.NetworkTypes
     /// 0 to 13 are the tile palette, in the order of the colour tables that index by value
     /// (RgbLedColours, LedColourTypeHelper.ToRgb565); NumDefined is their count. None (0) means
     /// "no colour of its own", so Off, NotSet and the other "no colour" names share it and
-    /// LedColour.GetDisplayColour falls back to the base colour for all of them. The surface
-    /// palette names and the mode names from PathLed on have their own numbers.
+    /// LedColour.GetDisplayColour falls back to the base colour for all of them. Every other name
+    /// (another version's palette, or a role or mode) is another name of one of the 14.
     /// </remarks>
     public enum LedColourType
     {
@@ -47,59 +47,61 @@ namespace PRIRORA.NetworkTypes
         BrightGreen = Lime,
         DarkGreen = Black,
 
-        // Surface palette.
-        PathLed = 15,
-        JackLed = 16,
-        LimeBright = 17,
-        YellowGreen = 18,
-        Plum = 19,
-        YellowBright = 20,
-        Turquoise = 21,
-        Amber = 22,
-        LightBlue = 23,
-        BrightRed = 24,
-        BrightBlue = 25,
-        BrightPurple = 26,
-        VeryLightRed = 27,
-        VeryLightOrange = 28,
-        VeryLightCyan = 29,
-        YellowHigh = 30,
-        GreenHigh = 31,
-        StaticWhite = 32,
-        WhiteBlinking = 33,
-        m_dimWhite = 34,
-        Dark = 35,
-        Dim = 36,
-        RedGreen = 37,
-        RedButton = 38,
-        RedSendsOnly = 39,
-        GreenBackgroundText = 40,
-        MonarchBlueBackgroundText = 41,
-        InverseColour = 42,
-        ForegroundMonoBiLedLed = 43,
+        // Surface palette names: the palette colour each names or is nearest to.
+        LimeBright = Lime,
+        YellowGreen = Lime,
+        Plum = Magenta,
+        YellowBright = Yellow,
+        Turquoise = Cyan,
+        Amber = Orange,
+        LightBlue = SkyBlue,
+        BrightRed = Red,
+        BrightBlue = Blue,
+        BrightPurple = Purple,
+        VeryLightRed = Pink,
+        VeryLightOrange = Orange,
+        VeryLightCyan = Cyan,
+        YellowHigh = Yellow,
+        GreenHigh = Green,
+        StaticWhite = White,
+        WhiteBlinking = White,
+        m_dimWhite = White,
+        Dark = Black,
+        RedGreen = Yellow,
+        RedButton = Red,
+        RedSendsOnly = Red,
+        GreenBackgroundText = Green,
+        MonarchBlueBackgroundText = Blue,
+        // Nothing shown (the unlit part of a bar, the off phase of a blink).
+        Blank = Black,
+        Hidden = Black,
 
-        // How a function drives its LED colour.
-        SimpleOnOff = 44,
-        MomentaryPressProgressOnButton = 45,
-        TwoColourTwoAssignmentsOffWhileHeld = 46,
-        SingleColour = 48,
-        FixedColour = 49,
-        State = 50,
-        Normal = 51,
-        NoIndicator = 52,
-        Mono = 53,
-        Blank = 54,
-        Hidden = 55,
-        Scroll = 56,
-        TopBottom = 57,
+        // Roles: the colour 018 ControlRoomColours gives the role (035 ColourConstants calls 018's
+        // DAW transport colour PathLed, its mute and record colours JackLed, phantom power JackLed).
+        PathLed = Yellow,           // DawTransportColour
+        JackLed = Red,              // DawMuteColour, DawRecColour
+        Mic = JackLed,              // phantom power
+        Solo = Yellow,              // DawSoloColour
+        Cut = White,                // DawCutColour
+        VsySel = Red,               // the DAW Mute: DawMuteColour
+        DestRouting = Red,          // a bus routing mute: MuteColour
+        DawCommandAutomation = Green, // AutoOff: AutomationOffColour
+        SoftKey = None,             // DefaultSoftKeyColour
 
-        // Colours named after what they show.
-        Solo = 58,
-        SoftKey = 59,
-        Mic = 60,
-        Cut = 61,
-        DestRouting = 62,
-        DawCommandAutomation = 63,
-        VsySel = 64,
+        // Roles and modes the first commit gives no colour: White, so that a lit LED shows.
+        Dim = White,
+        InverseColour = White,
+        ForegroundMonoBiLedLed = White,
+        SimpleOnOff = White,
+        MomentaryPressProgressOnButton = White,
+        TwoColourTwoAssignmentsOffWhileHeld = White,
+        SingleColour = White,
+        FixedColour = White,
+        State = White,
+        Normal = White,
+        NoIndicator = White,
+        Mono = White,
+        Scroll = White,
+        TopBottom = White,
     }
 }

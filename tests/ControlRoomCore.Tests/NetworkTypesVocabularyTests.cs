@@ -250,7 +250,8 @@ namespace ControlRoomCore.Tests
         /// Parts add names to these enums side by side, and C# quietly makes a member that takes a
         /// number already in use a second name of that value (an explicit number, or an implicit
         /// one after a line like Name = Other). So every member not declared as another name
-        /// (Name = OtherName) must have a number of its own.
+        /// (Name = OtherName) must have a number of its own. LedColourType's values index the tile
+        /// colour tables, so its names past the palette are declared as names of palette values.
         /// </summary>
         [Fact]
         public void EveryMemberNotDeclaredAsAnotherNameHasANumberOfItsOwn()
@@ -296,6 +297,7 @@ namespace ControlRoomCore.Tests
 
             Assert.True(checkedEnums > 250, checkedEnums + " enums checked");
             Assert.Empty(clashes);
+            Assert.All(Enum.GetValues<LedColourType>(), colour => Assert.InRange(colour, LedColourType.None, LedColourType.NumDefined));
         }
     }
 }

@@ -6,7 +6,10 @@ using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.CmdInterp;
 using PRIRORA.ControlRoomCore.AssignerConfig.Prirora12Gui;
+using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Tiles;
+using PRIRORA.DawControl;
+using PRIRORA.DawControlAssigner.DawAssignerFunctions;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.Faders;
@@ -111,6 +114,34 @@ namespace ControlRoomCore.Tests
                 // RGB LEDs: code 59, the LED as a little-endian ushort, its state, the checksum.
                 byte[] expected = FakeTileDevice.Frame(MessageCodes.USB_SET_RGB_LED_EX, 23, 0, (byte)TileLed.TileLedState.TileLedFlash);
                 Assert.True(connection.WaitForSentFrame(frame => frame.SequenceEqual(expected), TimeoutMs));
+            }
+        }
+
+        [Fact]
+        public void AnMcuMuteFromTheDawLightsTheUf8sCutLedInThePalettesRed()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                // Port 7 speaks MCU (Cubase); strip 1's Mute is made as 022's ChannelsDawFunctionBlock
+                // makes it, base colour and all, and the UF8's first Cut switch gets it, as a DAW
+                // layer's groups give it.
+                DawTestRig rig = DawTestRig.Instance;
+                rig.ConfigurePortForDawType(7, DawType.McuCubase, false);
+                var mute = new SwitchLedDawAssignerFunction(new FunctionId("Mute", AssignerRegularity.CurrentDawFirstChannelType,
+                    RegularityUtils.GetPerDawChanRegularFromPortAndStripNumber(7, 1)), new[] { "Mute" }, DawControlMessage.ImHuiMute);
+                mute.SetBaseColour(LedColourType.VsySel, true);
+                Assigner.TheAssigner.AssignById(ControlsNamed(tile, "Logitonix.DisplayTile.Strip.CutSwitch").First(), mute.Id);
+
+                rig.FromDaw(7, 0x90, 0x10, 0x7F);
+
+                // The first strip's Cut LED is LED 22 of the display board: it is given Mute's base
+                // colour, the palette's red, then lit.
+                ushort red = LedColourType.Red.ToTileRgb().GetBitValue();
+                byte[] redFrame = FakeTileDevice.Frame(MessageCodes.USB_SET_RGB_MAIN_COLOUR_EX, 22, 0, (byte)red, (byte)(red >> 8));
+                byte[] litFrame = FakeTileDevice.Frame(MessageCodes.USB_SET_RGB_LED_EX, 22, 0, (byte)TileLed.TileLedState.TileLedOn);
+                Assert.True(SpinWait.SpinUntil(() => connection.SentFrames.SkipWhile(f => !f.SequenceEqual(redFrame)).Any(f => f.SequenceEqual(litFrame)), TimeoutMs));
             }
         }
 
