@@ -581,6 +581,7 @@ namespace PRIRORA.ControlRoomCore
 			new KeyboardEmulationManager(tileManager);
 
 			new MouseEmulationManager(tileManager);
+			new MouseScrollAssignerFunction();
 		}
 
 		/// <summary>

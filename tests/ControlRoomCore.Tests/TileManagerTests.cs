@@ -5,13 +5,16 @@ using System.Threading;
 using PRIRORA.AssignerGroups;
 using PRIRORA.AssignerLib;
 using PRIRORA.CmdInterp;
+using PRIRORA.ControlRoomCore.AssignerConfig;
 using PRIRORA.ControlRoomCore.AssignerConfig.Prirora12Gui;
+using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.DeviceManagement.IO.Leds;
 using PRIRORA.NetworkTypes;
+using PRIRORA.PriroraDeviceControlsEx;
 using PRIRORA.ValdaRio;
 using Xunit;
 
@@ -259,6 +262,57 @@ namespace ControlRoomCore.Tests
                 {
                     Assigner.TheAssigner.DeregisterFunction(userKey);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A UF8's navigation controls given 041's navigation functions of a DAW layer option and
+        /// port, as the tile assignment gives them: the FOCUS switch swaps the mouse-scroll group
+        /// (its name-only MouseScrollAssignerFunction) onto the navigation encoder, whose turn then
+        /// goes to the tile as its mouse message with the steps as the wheel value.
+        /// </summary>
+        [Fact]
+        public void AFakedUf8sNavigationEncoderInFocusModeTurnsTheMouseWheelThroughTheTile()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                _ = DawTestRig.Instance;
+                new NavigationGroups().Build();
+                // As the start makes them with its tile manager.
+                _ = new MouseEmulationManager(manager);
+                var mouseScroll = new MouseScrollAssignerFunction();
+                GroupManager.Instance.Assign(new ControlGroupId("NavigationControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
+                    new FunctionGroupId("NavigationFunctions" + LayerOption.Fb3.LayerOptionString(), AssignerRegularity.ControlRoomPlugin, 1));
+
+                // FOCUS is switch 117 (21 on the right board, after the 96 of the boards before
+                // it), a flip switch that selects on its second press; the encoder is encoder 8.
+                foreach (byte state in new byte[] { 1, 0, 1, 0 })
+                {
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 117, 0, state));
+                }
+                Assert.True(SpinWait.SpinUntil(() => mouseScroll.NumControls > 0, TimeoutMs));
+                // A turn of 11 counts: 3 start the move, the other 8 are two steps.
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_ENCODER_DELTA_EVENT, 8, 11));
+
+                byte[] expected = FakeTileDevice.Frame(MessageCodes.USB_SEND_MOUSE_CONTROL, 0, 0, 0, 2);
+                Assert.True(SpinWait.SpinUntil(() => manager.AllDevices.Select(device => device.Connection.DeviceCommunication).OfType<RecordingFakeTileConnection>()
+                    .Any(sent => sent.SentFrames.Any(frame => frame.SequenceEqual(expected))), TimeoutMs));
+            }
+        }
+
+        /// <summary>
+        /// 041's UF8 groups and their mode selectors, without the helper functions, which need
+        /// the functions the start's earlier steps make.
+        /// </summary>
+        private sealed class NavigationGroups : NucleusTileGroups
+        {
+            public void Build()
+            {
+                BuildControlGroups();
+                BuildFunctionGroups();
+                BuildSelectionFunctions();
             }
         }
 
