@@ -17,10 +17,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 				);
 
 			// The encoder mode switch and the later central-area functions are keyed by the layer
-			// (Daw regularity), while the encoder setup and assign groups are keyed by the virtual
+			// (UfLayer regularity), while the encoder setup and assign groups are keyed by the virtual
 			// MIDI port.
 			centralAreaFunctionGroup.AddFunction(LayerOptionEx.IsHuiBased(layerOption) ? "HuiChannelEncoderMode.Switch" : "McuChannelEncoderMode.Switch",
-					AssignerRegularity.Daw,
+					AssignerRegularity.P7,
 					layerRegular,
 					0);
 
@@ -37,7 +37,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 			channelEncoderSetupAreaFunctionGroup.AddFunctionGroup(subChannelEncoderSetupAreaFunctionGroup);
 
 			subChannelEncoderSetupAreaFunctionGroup.AddFunction(LayerOptionEx.IsHuiBased(layerOption) ? "HuiChannelEncoderMode.ListScroller" : "McuChannelEncoderMode.ListScroller",
-					AssignerRegularity.Daw,
+					AssignerRegularity.P7,
 					layerRegular,
 					0);
 			// Each sub group pairs one function with an empty slot, so every group here has two
@@ -109,16 +109,16 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 			// option.
 			if (LayerOptionEx.IsHuiBased(layerOption))
 			{
-				centralAreaFunctionGroup.AddFunction("HuiCycleModes", AssignerRegularity.Daw, layerRegular, 0);
-				centralAreaFunctionGroup.AddFunction("ShowVPotModeConfigPage", AssignerRegularity.Daw, layerRegular, 0);
+				centralAreaFunctionGroup.AddFunction("HuiCycleModes", AssignerRegularity.P7, layerRegular, 0);
+				centralAreaFunctionGroup.AddFunction("ShowVPotModeConfigPage", AssignerRegularity.P7, layerRegular, 0);
 			}
 			else
 			{
-				centralAreaFunctionGroup.AddFunction("McuCycleModes", AssignerRegularity.Daw, layerRegular, 0);
-				centralAreaFunctionGroup.AddFunction("ShowVPotModeConfigPage", AssignerRegularity.Daw, layerRegular, 0);
+				centralAreaFunctionGroup.AddFunction("McuCycleModes", AssignerRegularity.P7, layerRegular, 0);
+				centralAreaFunctionGroup.AddFunction("ShowVPotModeConfigPage", AssignerRegularity.P7, layerRegular, 0);
 			}
 
-			centralAreaFunctionGroup.AddFunction("FiveToEightSwitch", AssignerRegularity.Daw, layerRegular, 0);
+			centralAreaFunctionGroup.AddFunction("FiveToEightSwitch", AssignerRegularity.P7, layerRegular, 0);
 			// Bank keys work on the port, unlike the layer-keyed mode functions above them.
 			centralAreaFunctionGroup.AddFunction("BankDown", AssignerRegularity.VirtualMidiPort, port, 0);
 			centralAreaFunctionGroup.AddFunction("BankUp", AssignerRegularity.VirtualMidiPort, port, 0);
@@ -208,7 +208,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
 			// generic branch.
 			if (layerOption == LayerOption.Hui)
 			{
-				navFunctionGroup.AddFunction("HuiNavPriroraMode", AssignerRegularity.Daw, layerRegular, 0);
+				navFunctionGroup.AddFunction("HuiNavPriroraMode", AssignerRegularity.P7, layerRegular, 0);
 				navFunctionGroup.AddBlankFunctionGroup("NavCursorArrow");
 				FunctionGroup cursorKeysNormalFunctionGroup = new FunctionGroup(
 						"Uf1NavCursorArrowFunctions.Normal" + UfUtils.LayerOptionString(layerOption) + ".HuiMode",

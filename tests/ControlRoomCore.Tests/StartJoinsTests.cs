@@ -206,6 +206,20 @@ namespace ControlRoomCore.Tests
             Assert.DoesNotContain(errors, line => line.Contains("could not find function [\"MeterPluginActiveOnCurrentLayer\""));
             Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.Uf1."));
         }
+
+        [Fact]
+        public void AFakedUf1OnAnMcuLayerGetsTheChannelEncoderModeSwitchOfTheUf1LayersModeChooser()
+        {
+            using (var prompt = new ProgramPrompt(m_program.Program))
+            {
+                prompt.Type("DAWcontrol SetPort 1 McuCubase");
+                Assert.True(prompt.FakeTile("FakeAUf1", "StartJoins.Uf1Mcu"));
+                prompt.Type("UFLayer SetLayer RegLayer 1 Daw1");
+                prompt.Type("ASSigner GROUP SELection FIRE Uf1SelectLayer1 Global 0 0");
+
+                Assert.True(prompt.CountAssigned("Evratix.Uf1.Channel.Encoder.Switch", "\"McuChannelEncoderMode.Switch\"") >= 1);
+            }
+        }
     }
 
     /// <summary>
