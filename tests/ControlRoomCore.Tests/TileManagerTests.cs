@@ -153,12 +153,7 @@ namespace ControlRoomCore.Tests
         {
             using (TileTestManager.Use(out var manager))
             {
-                const string serial = "TileTests.Uf1";
-                if (!manager.AllDevices.Any(device => device.Serial == serial))
-                {
-                    TileTestManager.FakeATile(serial, Uf1Tile.TypeId);
-                }
-                var tile = (Uf1Tile)manager.AllDevices.Single(device => device.Serial == serial);
+                Uf1Tile tile = manager.FakeUf1();
                 var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
                 ControlId stop = ((LogitonixTileValueEventArgs)tile.GetValueEventArgs()).ControlList.Single(id => id.Name == "Evratix.Uf1.Transport.StopSwitch");
                 var function = new EventSwitchAssignerFunction("TileManagerTests.Uf1Stop", AssignerRegularity.PerConsole, 9, 0, (f, e) => { });
@@ -218,12 +213,7 @@ namespace ControlRoomCore.Tests
         {
             using (TileTestManager.Use(out var manager))
             {
-                const string serial = "TileTests.Uf1";
-                if (!manager.AllDevices.Any(device => device.Serial == serial))
-                {
-                    TileTestManager.FakeATile(serial, Uf1Tile.TypeId);
-                }
-                var tile = (Uf1Tile)manager.AllDevices.Single(device => device.Serial == serial);
+                Uf1Tile tile = manager.FakeUf1();
                 var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
                 var info = (LogitonixTileValueEventArgs)tile.GetValueEventArgs();
                 Assert.Equal(TileType.Uf1, info.TileType);

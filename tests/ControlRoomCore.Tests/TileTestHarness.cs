@@ -104,20 +104,23 @@ namespace ControlRoomCore.Tests
         }
 
         /// <summary>
-        /// The one UF8 the tests fake, made by the first test that asks for it: every UF8 takes
-        /// the next tile regular and its controls stay in the assigner.
+        /// The one UF8 (and the one UF1) the tests fake, made by the first test that asks for it:
+        /// every tile takes the next tile regular and its controls stay in the assigner.
         /// </summary>
-        public NucleusXTile FakeUf8()
+        public NucleusXTile FakeUf8() => (NucleusXTile)FakeOnce("TileTests.Uf8", NucleusXTile.TypeId);
+
+        public Uf1Tile FakeUf1() => (Uf1Tile)FakeOnce("TileTests.Uf1", Uf1Tile.TypeId);
+
+        private PriroraDevice FakeOnce(string serial, ushort typeId)
         {
-            const string serial = "TileTests.Uf8";
             lock (this)
             {
                 if (!AllDevices.Any(device => device.Serial == serial))
                 {
-                    FakeATile(serial, NucleusXTile.TypeId);
+                    FakeATile(serial, typeId);
                 }
             }
-            return (NucleusXTile)AllDevices.Single(device => device.Serial == serial);
+            return AllDevices.Single(device => device.Serial == serial);
         }
     }
 }
