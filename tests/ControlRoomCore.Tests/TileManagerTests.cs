@@ -309,6 +309,9 @@ namespace ControlRoomCore.Tests
 
                 // FOCUS is switch 117 (21 on the right board, after the 96 of the boards before
                 // it), a flip switch that selects on its second press; the encoder is encoder 8.
+                // The assigner joins it on its own thread: press once it has.
+                var focusMode = (AssignableFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("FocusEncoderMode" + LayerOption.Fb3.LayerOptionString(), AssignerRegularity.LayerPage, 1, 0);
+                Assert.True(SpinWait.SpinUntil(() => focusMode.NumControls > 0, TimeoutMs));
                 foreach (byte state in new byte[] { 1, 0, 1, 0 })
                 {
                     connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 117, 0, state));
