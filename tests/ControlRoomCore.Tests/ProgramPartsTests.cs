@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using PRIRORA.CmdInterp;
 using PRIRORA.ControlRoomCore.GuiManager;
 using PRIRORA.DrameTia;
 using PRIRORA.LgxProperties;
@@ -101,6 +103,14 @@ namespace ControlRoomCore.Tests
                     using (var gui = new TestLinkClient(port))
                     {
                         gui.LogOn();
+                        // The manager lists a connection under the lock it joins its close handler
+                        // under; a link dropped before that would go unreported.
+                        Assert.True(SpinWait.SpinUntil(() => TileManagerTests.CaptureConsole(() =>
+                        {
+                            Interp.Instance.Execute("/");
+                            Interp.Instance.Execute("Connections GuiConnections");
+                            Interp.Instance.Execute("/");
+                        }).Contains("The following connections exist for Gui"), 5000));
                         Assert.Empty(lost);
                     }
 

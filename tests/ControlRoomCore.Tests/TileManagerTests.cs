@@ -340,7 +340,7 @@ namespace ControlRoomCore.Tests
             }
         }
 
-        private static string CaptureConsole(System.Action action)
+        internal static string CaptureConsole(System.Action action)
         {
             var previous = System.Console.Out;
             var writer = new System.IO.StringWriter();
