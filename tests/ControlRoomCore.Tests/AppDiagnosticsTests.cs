@@ -67,7 +67,7 @@ namespace ControlRoomCore.Tests
             Assert.Contains("IsInDevelopmentMode: [False]", output);
         }
 
-        private static string CaptureConsole(Action action)
+        internal static string CaptureConsole(Action action)
         {
             var previous = Console.Out;
             var writer = new StringWriter();

@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Threading;
 using PRIRORA.DrameTia;
 using PRIRORA.LgxProperties;
+using PRIRORA.PropertyNotification;
 using PRIRORA.UtilsLib;
 using ProtoBuf;
 using Xunit;
@@ -73,6 +74,30 @@ namespace ControlRoomCore.Tests
                 read += n;
             }
             return buffer;
+        }
+
+        /// <summary>
+        /// Registers for the property at the path and answers the value the core sends at once.
+        /// </summary>
+        public TProperty Watch<TProperty>(string path) where TProperty : BaseLgxProperty
+        {
+            Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(path).SerializeThis());
+            return Next<TProperty>(path);
+        }
+
+        /// <summary>
+        /// The next value sent for the path; values of other paths are passed over.
+        /// </summary>
+        public TProperty Next<TProperty>(string path) where TProperty : BaseLgxProperty
+        {
+            while (true)
+            {
+                var (type, whereTo, payload) = Receive();
+                if (type == EMessageEventType.EMET_ValueUpdate && whereTo == new VmPath(path).GetHash())
+                {
+                    return Serializer.Deserialize<TProperty>(new MemoryStream(payload));
+                }
+            }
         }
 
         /// <summary>

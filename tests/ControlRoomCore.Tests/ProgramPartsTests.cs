@@ -105,7 +105,7 @@ namespace ControlRoomCore.Tests
                         gui.LogOn();
                         // The manager lists a connection under the lock it joins its close handler
                         // under; a link dropped before that would go unreported.
-                        Assert.True(SpinWait.SpinUntil(() => TileManagerTests.CaptureConsole(() =>
+                        Assert.True(SpinWait.SpinUntil(() => AppDiagnosticsTests.CaptureConsole(() =>
                         {
                             Interp.Instance.Execute("/");
                             Interp.Instance.Execute("Connections GuiConnections");

@@ -123,6 +123,27 @@ namespace ControlRoomCore.Tests
     }
 
     /// <summary>
+    /// Tests of the program their class's fixture started; each fails at once, with the end of
+    /// the program's output, where the start did not complete.
+    /// </summary>
+    public abstract class StartedProgramTests : IClassFixture<RunningProgram>
+    {
+        protected readonly RunningProgram m_program;
+
+        protected StartedProgramTests(RunningProgram program)
+        {
+            m_program = program;
+            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
+        }
+
+        /// <summary>
+        /// The error lines the program has logged so far that hold the text.
+        /// </summary>
+        protected string[] ErrorLines(string text = "") =>
+            m_program.Program.Output.Where(line => line.Contains(" | Error | ") && line.Contains(text)).ToArray();
+    }
+
+    /// <summary>
     /// A telnet session at a started program's prompt, as the faked-tile tests type at it.
     /// </summary>
     internal sealed class ProgramPrompt : IDisposable
@@ -179,7 +200,7 @@ namespace ControlRoomCore.Tests
     }
 
     [Collection("Program")]
-    public class ProgramTests : IClassFixture<RunningProgram>
+    public class ProgramTests : StartedProgramTests
     {
         /// <summary>
         /// The steps of PriroraControlRoomApp's main init section, in its order.
@@ -195,12 +216,8 @@ namespace ControlRoomCore.Tests
             "Virtual MIDI", "DAW Configuration", "Settings Restore", "Register Stack Dump With Export Report",
         };
 
-        private readonly RunningProgram m_program;
-
-        public ProgramTests(RunningProgram program)
+        public ProgramTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
 
         [Fact]
@@ -258,17 +275,7 @@ namespace ControlRoomCore.Tests
                 using (var gui = new TestLinkClient(port))
                 {
                     gui.LogOn();
-                    const string path = "DataRoot.HomePage.CoreOutOfDate";
-                    gui.Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(path).SerializeThis());
-                    while (true)
-                    {
-                        var (messageType, whereTo, value) = gui.Receive();
-                        if (messageType == EMessageEventType.EMET_ValueUpdate && whereTo == new VmPath(path).GetHash())
-                        {
-                            Assert.False(Serializer.Deserialize<LgxProperty<bool>>(new MemoryStream(value)).GetValue());
-                            break;
-                        }
-                    }
+                    Assert.False(gui.Watch<LgxProperty<bool>>("DataRoot.HomePage.CoreOutOfDate").GetValue());
                 }
             }
         }
@@ -340,18 +347,11 @@ namespace ControlRoomCore.Tests
                     using (var gui = new TestLinkClient(Serializer.Deserialize<LgxPropertyConnectionAnnouncementData>(new MemoryStream(payload)).Port))
                     {
                         gui.LogOn();
-                        T Watch<T>(string path)
-                        {
-                            gui.Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(path).SerializeThis());
-                            for (var m = gui.Receive(); ; m = gui.Receive())
-                                if (m.Type == EMessageEventType.EMET_ValueUpdate && m.WhereTo == new VmPath(path).GetHash())
-                                    return Serializer.Deserialize<T>(new MemoryStream(m.Payload));
-                        }
                         // The valid entries come from the GlobalBrightness function the page's control is joined to.
-                        Assert.Equal(new[] { "Normal" }, Watch<LgxPropertyStringArray>(brightness + "ValidEnumEntryNames").GetValue());
+                        Assert.Equal(new[] { "Normal" }, gui.Watch<LgxPropertyStringArray>(brightness + "ValidEnumEntryNames").GetValue());
                         // GlobalBrightnessType has the one value Normal, so what is set is what it starts at.
                         gui.Send(EMessageEventType.EMET_ValueUpdate, new VmPath(brightness + "EnumValue").GetHash(), new LgxProperty<GlobalBrightnessType>(GlobalBrightnessType.Normal).SerializeThis());
-                        Assert.Equal(GlobalBrightnessType.Normal, Watch<LgxProperty<GlobalBrightnessType>>(brightness + "EnumValue").GetValue());
+                        Assert.Equal(GlobalBrightnessType.Normal, gui.Watch<LgxProperty<GlobalBrightnessType>>(brightness + "EnumValue").GetValue());
                         Assert.True(program.WaitForOutput("ConsoleStorage_1.cfg'", TimeSpan.FromSeconds(20)));
                         Thread.Sleep(1000); // the write logged is done before the program is stopped
                     }

@@ -13,18 +13,11 @@ namespace ControlRoomCore.Tests
     /// kinds is logged as failed while the program starts.
     /// </summary>
     [Collection("Program")]
-    public class StartJoinsTests : IClassFixture<RunningProgram>
+    public class StartJoinsTests : StartedProgramTests
     {
-        private readonly RunningProgram m_program;
-
-        public StartJoinsTests(RunningProgram program)
+        public StartJoinsTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
-
-        private string[] ErrorLines(string text) =>
-            m_program.Program.Output.Where(line => line.Contains(" | Error | ") && line.Contains(text)).ToArray();
 
         [Fact]
         public void TheGroupBuildersLedAndNoFunctionIdsAreFoundOnTheLocalAssigner()
@@ -178,14 +171,10 @@ namespace ControlRoomCore.Tests
     /// ".Transport." control that StartJoinsTests reads for other ids.
     /// </summary>
     [Collection("Program")]
-    public class FakedUf1AssignmentTests : IClassFixture<RunningProgram>
+    public class FakedUf1AssignmentTests : StartedProgramTests
     {
-        private readonly RunningProgram m_program;
-
-        public FakedUf1AssignmentTests(RunningProgram program)
+        public FakedUf1AssignmentTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
 
         [Fact]
@@ -200,7 +189,7 @@ namespace ControlRoomCore.Tests
                 Assert.True(prompt.CountAssigned("Evratix.Uf1.General.ControlRoomSwitch", "\"Uf1OpenGuiOnCorrectPageForLayer\"") >= 1);
             }
 
-            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            string[] errors = ErrorLines();
             Assert.DoesNotContain(errors, line => line.Contains("Failed to find Control Group: \"Uf1Tile"));
             Assert.DoesNotContain(errors, line => line.Contains("could not find function [\"CurrentLayerLayerOption\""));
             Assert.DoesNotContain(errors, line => line.Contains("could not find function [\"MeterPluginActiveOnCurrentLayer\""));
@@ -228,14 +217,10 @@ namespace ControlRoomCore.Tests
     /// the tile strip regularity its boards make them on.
     /// </summary>
     [Collection("Program")]
-    public class FakedUf8AssignmentTests : IClassFixture<RunningProgram>
+    public class FakedUf8AssignmentTests : StartedProgramTests
     {
-        private readonly RunningProgram m_program;
-
-        public FakedUf8AssignmentTests(RunningProgram program)
+        public FakedUf8AssignmentTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
 
         [Fact]
@@ -250,7 +235,7 @@ namespace ControlRoomCore.Tests
                 Assert.Equal(8, prompt.CountAssigned("Logitonix.DisplayTile.Strip.TopSwitch", "\"Uf8SoftKeyColourAdapter\"", 8));
             }
 
-            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            string[] errors = ErrorLines();
             Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.DisplayTile.Strip.SelectSwitch\"") || line.Contains("[\"Logitonix.DisplayTile.Strip.TopSwitch\"") || line.Contains("[\"Logitonix.EncoderTile.Strip."));
             Assert.DoesNotContain(errors, line => line.Contains("[\"Uf8SoftKeyColourAdapter") || line.Contains("[\"Uf8ViewKeyColourAdapter"));
             Assert.DoesNotContain(errors, line => line.Contains("[\"CurrentLayerLayerOption"));
@@ -266,14 +251,10 @@ namespace ControlRoomCore.Tests
     /// the layer target.
     /// </summary>
     [Collection("Program")]
-    public class FakedUf8DisplayTests : IClassFixture<RunningProgram>
+    public class FakedUf8DisplayTests : StartedProgramTests
     {
-        private readonly RunningProgram m_program;
-
-        public FakedUf8DisplayTests(RunningProgram program)
+        public FakedUf8DisplayTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
 
         [Fact]
@@ -290,27 +271,20 @@ namespace ControlRoomCore.Tests
             }
 
             // TopBgColour, read by the plugin layer's strip group, is made by no display.
-            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            string[] errors = ErrorLines();
             Assert.DoesNotContain(errors, line => line.Contains("[\"Logitonix.DisplayTile.") && !line.Contains("[\"Logitonix.DisplayTile.Strip.Display.TopBgColour\""));
         }
     }
-}
 
-namespace ControlRoomCore.Tests
-{
     /// <summary>
     /// A UC1 (plugin controller tile) faked at the prompt of a started program, in its own program
     /// as FakedUf1AssignmentTests fakes its UF1.
     /// </summary>
     [Collection("Program")]
-    public class FakedUc1AssignmentTests : IClassFixture<RunningProgram>
+    public class FakedUc1AssignmentTests : StartedProgramTests
     {
-        private readonly RunningProgram m_program;
-
-        public FakedUc1AssignmentTests(RunningProgram program)
+        public FakedUc1AssignmentTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
 
         [Fact]
@@ -332,7 +306,7 @@ namespace ControlRoomCore.Tests
                 }
             }
 
-            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            string[] errors = ErrorLines();
             Assert.DoesNotContain(errors, line => line.Contains("Failed to find Control Group: \"PluginController"));
             Assert.DoesNotContain(errors, line => line.Contains("[\"Evratix.Pic."));
             // TopBgColour is the one control 041 names that nothing makes.
@@ -347,14 +321,10 @@ namespace ControlRoomCore.Tests
     /// console-wide screen saver state 031's InputManager makes. In its own program.
     /// </summary>
     [Collection("Program")]
-    public class FakedUf8LayerChangeTests : IClassFixture<RunningProgram>
+    public class FakedUf8LayerChangeTests : StartedProgramTests
     {
-        private readonly RunningProgram m_program;
-
-        public FakedUf8LayerChangeTests(RunningProgram program)
+        public FakedUf8LayerChangeTests(RunningProgram program) : base(program)
         {
-            m_program = program;
-            Assert.True(program.Started, "The program did not complete its start:" + Environment.NewLine + string.Join(Environment.NewLine, program.Program.Output.TakeLast(60)));
         }
 
         [Fact]
@@ -376,7 +346,7 @@ namespace ControlRoomCore.Tests
                 }
             }
 
-            string[] errors = m_program.Program.Output.Where(line => line.Contains(" | Error | ")).ToArray();
+            string[] errors = ErrorLines();
             Assert.DoesNotContain(errors, line => line.Contains("[\"InputManager.TileScreenSaverState.State\""));
             Assert.DoesNotContain(errors, line => line.Contains("EncoderFineAdjust\""));
             Assert.DoesNotContain(errors, line => line.Contains("Failed to find Control Group: \"PluginController"));

@@ -269,7 +269,7 @@ namespace ControlRoomCore.Tests
                     string[] output = null;
                     bool joined = SpinWait.SpinUntil(() =>
                     {
-                        output = CaptureConsole(() =>
+                        output = AppDiagnosticsTests.CaptureConsole(() =>
                         {
                             Interp.Instance.Execute("/");
                             Interp.Instance.Execute("ASSigner LCons -n Evratix.Prirora12.Cut.Switch");
@@ -338,22 +338,6 @@ namespace ControlRoomCore.Tests
                 BuildFunctionGroups();
                 BuildSelectionFunctions();
             }
-        }
-
-        internal static string CaptureConsole(System.Action action)
-        {
-            var previous = System.Console.Out;
-            var writer = new System.IO.StringWriter();
-            System.Console.SetOut(writer);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                System.Console.SetOut(previous);
-            }
-            return writer.ToString();
         }
     }
 

@@ -100,29 +100,9 @@ namespace ControlRoomCore.Tests
                 m_client.LogOn();
             }
 
-            /// <summary>
-            /// Registers for the property at the path and answers the value the core sends at once.
-            /// </summary>
-            public TProperty Watch<TProperty>(string path) where TProperty : BaseLgxProperty
-            {
-                m_client.Send(EMessageEventType.EMET_RegisterForNotifications, 0, new LgxProperty<string>(path).SerializeThis());
-                return Next<TProperty>(path);
-            }
+            public TProperty Watch<TProperty>(string path) where TProperty : BaseLgxProperty => m_client.Watch<TProperty>(path);
 
-            /// <summary>
-            /// The next value sent for the path; values of other paths are passed over.
-            /// </summary>
-            public TProperty Next<TProperty>(string path) where TProperty : BaseLgxProperty
-            {
-                while (true)
-                {
-                    var (type, whereTo, payload) = m_client.Receive();
-                    if (type == EMessageEventType.EMET_ValueUpdate && whereTo == Hash(path))
-                    {
-                        return Serializer.Deserialize<TProperty>(new MemoryStream(payload));
-                    }
-                }
-            }
+            public TProperty Next<TProperty>(string path) where TProperty : BaseLgxProperty => m_client.Next<TProperty>(path);
 
             public void Set(string path, BaseLgxProperty value)
             {
