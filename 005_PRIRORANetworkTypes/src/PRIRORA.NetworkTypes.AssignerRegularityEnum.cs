@@ -388,8 +388,6 @@ namespace PRIRORA.NetworkTypes
 
         // Other names for the regularities above and the written ones.
 
-        Both = PerConsole,
-        RegularFunction = PerConsole,
         Global = PerConsole,
         Regular5 = PerConsole,
         T_005_GlobalRegular = PerConsole,
@@ -466,7 +464,6 @@ namespace PRIRORA.NetworkTypes
         Surface = PerConsole,
         StaticGuiFunctions = PerConsole,
         StaticGuiControls = PerConsole,
-        Private = PerConsole,
         OrderedPluginsTrackers = PerConsole,
         Base = PerConsole,
         LogitonixNucleusRegularity = PerConsole,
@@ -711,6 +708,11 @@ namespace PRIRORA.NetworkTypes
         // 022 HuiScribbles: Flip.InputNotify of each port, made under Centre.
         Session = PerDawControlMidiPort,
         HuiParameterModeManageSelectedTrackIsPluginControl = PerDawControlMidiPort,
+        // 036's UF8/UF1 default DAW commands and 022's DAW command lists: 036 SoftKeyConfig puts
+        // the layer's port into these ids, as the DAW makes the commands per port.
+        RegularFunction = PerDawControlMidiPort,
+        Both = PerDawControlMidiPort,
+        Private = PerDawControlMidiPort,
 
         DawChannel = PerDawChan,
         Channel = PerDawChan,

@@ -37,7 +37,7 @@ namespace ControlRoomCore.Tests
             Assert.Equal("DAW channel", Describe(AssignerRegularity.DawChannelRegular));
             Assert.Equal("console", Describe(AssignerRegularity.T_005_GlobalRegular));
             Assert.Equal(new FunctionId("Play", AssignerRegularity.PerConsole, 0, 0).HashU64,
-                new FunctionId("Play", AssignerRegularity.RegularFunction, 0, 0).HashU64);
+                new FunctionId("Play", AssignerRegularity.Global, 0, 0).HashU64);
         }
 
         [Fact]
@@ -73,7 +73,7 @@ namespace ControlRoomCore.Tests
         public void ConsoleWideFunctionsUseRegularZero()
         {
             Assert.True(AssignerRegularity.PerConsole.IsRegularValid(0));
-            Assert.Equal(new[] { 0 }, AssignerRegularity.Both.AllRegulars().ToArray());
+            Assert.Equal(new[] { 0 }, AssignerRegularity.Global.AllRegulars().ToArray());
             Assert.True(AssignerRegularity.PerConsole.AnyValidRegulars());
             Assert.False(AssignerRegularity.NeverAssigned.AnyValidRegulars());
         }

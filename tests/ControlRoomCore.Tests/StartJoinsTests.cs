@@ -332,9 +332,9 @@ namespace ControlRoomCore.Tests
         {
             var expected = new[]
             {
-                ("Logitonix.RightTile.Fine.Switch", "ID: \"Momentary.EncoderFineAdjust\" PerNucleusXTile 1 0"),
-                ("Logitonix.Tile.FineAdjustTrigger", "ID: \"EncoderFineAdjust\" PerNucleusXTile 1 0"),
-                ("Logitonix.DisplayTile.Display.ScreenSaverActive", "ID: \"InputManager.TileScreenSaverState.State\" Page 0 0"),
+                ("Logitonix.RightTile.Fine.Switch", "ID: " + new FunctionId("Momentary.EncoderFineAdjust", AssignerRegularity.PerNucleusXTile, 1, 0)),
+                ("Logitonix.Tile.FineAdjustTrigger", "ID: " + new FunctionId("EncoderFineAdjust", AssignerRegularity.PerNucleusXTile, 1, 0)),
+                ("Logitonix.DisplayTile.Display.ScreenSaverActive", "ID: " + new FunctionId("InputManager.TileScreenSaverState.State", AssignerRegularity.PerConsole, 0, 0)),
             };
             using (var prompt = new ProgramPrompt(m_program.Program))
             {

@@ -8,7 +8,10 @@ using PRIRORA.CmdInterp;
 using PRIRORA.ControlRoomCore.AssignerConfig;
 using PRIRORA.ControlRoomCore.AssignerConfig.Prirora12Gui;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
+using PRIRORA.ControlRoomCore.Constants;
 using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.ControlRoomCore.Functions.Common;
+using PRIRORA.ControlRoomCore.Functions.NucleusX;
 using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
@@ -16,8 +19,10 @@ using PRIRORA.DeviceManagement;
 using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.DeviceManagement.IO.Faders;
 using PRIRORA.DeviceManagement.IO.Leds;
+using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.PriroraDeviceControlsEx;
+using PRIRORA.UtilsLib;
 using PRIRORA.ValdaRio;
 using Xunit;
 
@@ -323,6 +328,59 @@ namespace ControlRoomCore.Tests
                 byte[] expected = FakeTileDevice.Frame(MessageCodes.USB_SEND_MOUSE_CONTROL, 0, 0, 0, 2);
                 Assert.True(SpinWait.SpinUntil(() => manager.AllDevices.Select(device => device.Connection.DeviceCommunication).OfType<RecordingFakeTileConnection>()
                     .Any(sent => sent.SentFrames.Any(frame => frame.SequenceEqual(expected))), TimeoutMs));
+            }
+        }
+
+        /// <summary>
+        /// The view keys of layer 1's UF8 on Cubase (MCU) at port 1, as in the README's start: their
+        /// soft key set made as the start makes it (036's view key defaults and the layer's port
+        /// mapper) fills the placeholder of a soft key group, as 041's view key group takes it,
+        /// given here to the fake tile's view key 1 switch. A press on the tile sends the port the
+        /// note Cubase gives ViewMixer, on press and on release. Port 1 goes back to Logic Pro,
+        /// as DawTestRig sets it for the other tests.
+        /// </summary>
+        [Fact]
+        public void AUf8ViewKeyOnACubaseMcuLayerSendsTheLayerPortsViewMixerNote()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                DawTestRig rig = DawTestRig.Instance;
+                _ = TestMementoFileStorageProvider.Instance;
+                const int port = 1;
+                new ReadonlyEnumAssignerFunction<DawType>("DawPortConfiguredProtocol", AssignerRegularity.PerDawControlMidiPort, port, 0, DawType.McuCubase);
+                new CentreSectionDawFunctionBlock(port, true);
+                rig.ConfigurePortForDawType(port, DawType.McuCubase, false);
+                try
+                {
+                    const string setName = "TileManagerTests.ViewKey";
+                    new SoftKeySetConfig(setName, LayerOption.CubaseMcu, new VirtualMidiPortMapper(1, 1, AssignerRegularity.PerUf8Layer),
+                        AssignerRegularity.Spare, ControlRoomConstants.FirstUf8ViewKeyNumber, ControlRoomConstants.LastUf8ViewKeyNumber,
+                        FileStorageFileId.LayoutsAndTilesConfigFile, null, 0, true,
+                        Uf8DefaultDawCommandSoftKeyAssignments.GetViewKeyDefaultFunctions(LayerOption.CubaseMcu));
+                    var keys = new SoftKeyFunctionGroup(setName, AssignerRegularity.PerNucleusXTile, tile.TileRegular);
+                    keys.AddPlaceholderFunction(SoftKeySet.GetFunctionIndex(1, true));
+                    Singleton<SoftKeySetStore>.Instance.GetSoftKeySet(setName).RegisterFunctionReplacer(keys);
+                    GroupManager.Instance.Assign(new ControlGroup(setName, AssignerRegularity.PerNucleusXTile, tile.TileRegular)
+                        .AddControl("Logitonix.LeftTile.Quick1.Switch"), keys);
+
+                    // The assigner joins them on its own thread: press once it has. View key 1 is
+                    // switch 67 (11 on the left board, after the 56 of the boards before it).
+                    var viewMixer = (AssignableFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("ViewMixer", AssignerRegularity.Centre, port, 0);
+                    Assert.True(SpinWait.SpinUntil(() => viewMixer.NumControls > 0, TimeoutMs));
+                    rig.TakeSent(port);
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 67, 0, 1));
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 67, 0, 0));
+
+                    var sent = new List<byte>();
+                    Assert.True(SpinWait.SpinUntil(() => { sent.AddRange(rig.TakeSent(port)); return sent.Count >= 6; }, TimeoutMs));
+                    Assert.Equal(new byte[] { 0x90, 0x4E, 0x7F, 0x90, 0x4E, 0x00 }, sent);
+                }
+                finally
+                {
+                    rig.ConfigurePortForDawType(port, DawType.LogicPro, false);
+                }
             }
         }
 
