@@ -18,8 +18,8 @@ namespace PRIRORA.MeterSlotsLib
     }
 
     /// <summary>
-    /// Slot setter over one meter type of a MeterValuesCache. Each update is held for the peak and
-    /// overload durations MeterSettings gives for the cache's domain and this meter type.
+    /// Slot setter over one meter type of a MeterValuesCache. A peak or overload an update leaves
+    /// out is held for the duration MeterSettings gives for the cache's domain and this meter type.
     /// </summary>
     public abstract class MeterValuesCacheSlotSetter<TSignal, TPeak, TOverload> : ISetsMeterSlot<TSignal, TPeak, TOverload>
     {
@@ -43,14 +43,15 @@ namespace PRIRORA.MeterSlotsLib
         }
 
         /// <summary>
-        /// A null peak or overload is left to the slot's own hold logic.
+        /// A null peak or overload is left to the slot's own hold logic, and only then is its hold
+        /// duration asked for; a given one is set as it is and needs none.
         /// </summary>
         protected void UpdateMeterInCache(int slot, double signalValue, double? peakValue, bool? overloadState)
         {
             var settings = Singleton<MeterSettings>.Instance;
             m_cache.UpdateMeter(m_meterType, slot, signalValue, peakValue, overloadState,
-                settings.GetPeakHoldDurationForDomainAndType(m_cache.Domain, m_meterType),
-                settings.GetOverloadDurationForDomainAndType(m_cache.Domain, m_meterType));
+                peakValue.HasValue ? 0 : settings.GetPeakHoldDurationForDomainAndType(m_cache.Domain, m_meterType),
+                overloadState.HasValue ? 0 : settings.GetOverloadDurationForDomainAndType(m_cache.Domain, m_meterType));
         }
 
         public override string ToString()

@@ -4,10 +4,13 @@ using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Daw.Init;
+using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
+using PRIRORA.EvratixDisplay;
 using PRIRORA.MidiUtilsLib;
 using PRIRORA.NetworkTypes;
+using PRIRORA.ValdaRio;
 using PRIRORA.VirtualMidi;
 using Xunit;
 
@@ -321,23 +324,34 @@ namespace ControlRoomCore.Tests
             }
         }
 
+        /// <summary>
+        /// Strip 1's meter function of the MCU port as ChannelsDawFunctionBlock makes it, on the
+        /// faked UF8's first strip meter, as a DAW layer's groups give it: the meter the DAW sends
+        /// goes out by the strip's meter driver to the strip display.
+        /// </summary>
         [Fact]
-        public void AnMcuMeterFromTheDaw_IsShownOnItsStripsMeter_WhichHasItsStripsMeterSlots()
+        public void AnMcuMeterFromTheDaw_IsSentByTheFakedUf8sStripMeterToItsStripDisplay()
         {
-            DawTestRig rig = McuStrips();
-            var meter = new MeterDawAssignerFunction(new FunctionId("Meter", ChanRegularity, Strip(McuPort, 4)), new[] { "Mtr" });
-            var display = new Surface("Meter", meter.Id);
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                DawTestRig rig = DawTestRig.Instance;
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                ControlId Uf8Control(string name) =>
+                    tile.GetValueEventArgs().ControlList.Where(id => id.Name == name).OrderBy(id => id.Regular).First();
+                var meter = new ControlRoomMeterDawAssignerFunction(new FunctionId("Meter", ChanRegularity, Strip(McuPort, 1)), new[] { "Mtr", "DawMeter" });
+                Assigner.TheAssigner.AssignById(Uf8Control("Logitonix.DisplayTile.Strip.Display.HuiMcuMeter"), meter.Id);
+                // The display takes HUI and MCU meters on a DAW layer.
+                var layerOption = new ReadonlyEnumAssignerFunction<LayerOption>("DawFunctionTests.LayerOption", AssignerRegularity.PerConsole, 7, 0, LayerOption.LogicProMcu);
+                Assigner.TheAssigner.AssignById(Uf8Control("Logitonix.DisplayTile.Display.LayerOption"), layerOption.Id);
 
-            // Channel pressure: strip 4 (channel 3) at level 5, then its overload.
-            rig.FromDaw(McuPort, 0xD0, 0x35);
-            rig.FromDaw(McuPort, 0xD0, 0x3E);
+                // Channel pressure: strip 1 (channel 0) at 12 segments, 0 dB.
+                rig.FromDaw(McuPort, 0xD0, 0x0C);
 
-            var shown = display.Shown.OfType<DawStereoMeterValueEventArgs>().ToList();
-            Assert.Contains(shown, m => m.LeftMeterLevel == 5 && m.RightMeterLevel == 0);
-            Assert.Contains(shown, m => m.LeftOverloadActive && !m.RightOverloadActive);
-            // Two slots to a strip, eight strips to a port: strip 4 of port 9 has slots 134 and 135.
-            Assert.Equal(134, meter.LeftMeterSlotInfo.SlotIndex);
-            Assert.Equal(135, meter.RightMeterSlotInfo.SlotIndex);
+                // The strip display's meter data: the object, then left and right of each strip.
+                Assert.True(connection.WaitForSentFrame(frame => frame[1] == MessageCodes.USB_SEND_GRAPHICS_OBJECT_VALUES &&
+                    frame[3] == (byte)NcUf8GraphicsObject.GOBJ_METER_DATA && frame[4] == 12));
+            }
         }
 
         [Fact]

@@ -20,11 +20,11 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
     }
 
     /// <summary>
-    /// A DAW strip's stereo meter: the level, peak and overload the DAW sends for each side are
-    /// shown together. The strip's two meter slots are numbered by port and strip, left then
-    /// right: strip 1 of port 1 has slots 0 and 1.
+    /// A DAW strip's stereo meter: what the DAW sends for each side is kept in the strip's two
+    /// meter slots, and the meter controls read the slots. The slots are numbered by port and
+    /// strip, left then right: strip 1 of port 1 has slots 0 and 1.
     /// </summary>
-    public class MeterDawAssignerFunction : DawAssignerFunction
+    public abstract class MeterDawAssignerFunction : DawAssignerFunction
     {
         private static readonly DawControlMessage[] s_meterMessages =
         {
@@ -36,14 +36,16 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
             DawControlMessage.MeterRightOverload,
         };
 
-        private static readonly DawStereoMeterValueEventArgs s_silentMeter = new DawStereoMeterValueEventArgs(0, 0, false, 0, 0, false);
+        /// <summary>
+        /// The one DAW meter type, as the DAW meter slots are registered with it.
+        /// </summary>
+        private const short DawMeterType = 0;
 
-        private readonly object m_metersLock = new object();
-        private int m_leftLevel, m_rightLevel, m_leftPeak, m_rightPeak;
-        private bool m_leftOverload, m_rightOverload;
+        private static readonly MeterSourceFormattingInfo s_leftMeterSourceFormattingInfo = new("L", FormatComponentType.FormatAsValue, -1.0, 0.0, 0.0);
+        private static readonly MeterSourceFormattingInfo s_rightMeterSourceFormattingInfo = new("R", FormatComponentType.FormatAsValue, 1.0, 0.0, 0.0);
 
         public MeterDawAssignerFunction(FunctionId functionId, IReadOnlyList<string> legends)
-            : base(functionId, DisplayAs.DisplayAsMeter, legends, s_silentMeter, s_meterMessages, inputValid: InputValidity.Invalid)
+            : base(functionId, DisplayAs.DisplayAsMeter, legends, NoValueEventArgs, s_meterMessages, inputValid: InputValidity.Invalid)
         {
             int leftSlot = 2 * ((Port - AssignerRegularity.PerDawControlMidiPort.Min()) * Sizes.NumDawChannelsPerMidiPort + PortChan);
             LeftMeterSlotInfo = new MeterSlotInfo(leftSlot);
@@ -58,35 +60,28 @@ namespace PRIRORA.DawControlAssigner.DawAssignerFunctions
         {
         }
 
-        protected override void ProcessDawInput(DawControlMessage dawControlMessage, DawControlValue valueToProcess)
+        /// <summary>
+        /// The meter's sources are the strip's two DAW meter slots, left then right. They hold the
+        /// DAW's segment counts, which the meter controls convert themselves, and they fall as the
+        /// DAW's meters fall (MCU's meter handler lets them fall for the DAW), so the controls show
+        /// them without ballistics of their own.
+        /// </summary>
+        protected override void CollatePrepareData()
         {
-            DawStereoMeterValueEventArgs meter;
-            lock (m_metersLock)
+            if (PrepareData is not MeterPrepareEventArgs prepareData)
             {
-                int level = (valueToProcess as IntDawControlValue)?.Value ?? 0;
-                bool overload = (valueToProcess as BoolDawControlValue)?.Value ?? false;
-                switch (dawControlMessage)
-                {
-                    case DawControlMessage.MeterLeftLevel: m_leftLevel = level; break;
-                    case DawControlMessage.MeterRightLevel: m_rightLevel = level; break;
-                    case DawControlMessage.MeterLeftPeakLevel: m_leftPeak = level; break;
-                    case DawControlMessage.MeterRightPeakLevel: m_rightPeak = level; break;
-                    case DawControlMessage.MeterLeftOverload: m_leftOverload = overload; break;
-                    case DawControlMessage.MeterRightOverload: m_rightOverload = overload; break;
-                }
-                meter = new DawStereoMeterValueEventArgs(m_leftLevel, m_leftPeak, m_leftOverload, m_rightLevel, m_rightPeak, m_rightOverload);
+                prepareData = new MeterPrepareEventArgs();
+                PrepareData = prepareData;
             }
-            SendToDisplays(meter);
-        }
 
-        public override void ResetToDefaultValue()
-        {
-            lock (m_metersLock)
+            prepareData.BallisticsAlreadyApplied = true;
+            prepareData.SourceInfoList = new List<MeterPrepareEventArgs.SourceInfo>
             {
-                m_leftLevel = m_rightLevel = m_leftPeak = m_rightPeak = 0;
-                m_leftOverload = m_rightOverload = false;
-            }
-            base.ResetToDefaultValue();
+                new MeterPrepareEventArgs.SourceInfo(new MeterEntry(MeterDomain.Daw, DawMeterType, LeftMeterSlotInfo.SlotIndex), s_leftMeterSourceFormattingInfo),
+                new MeterPrepareEventArgs.SourceInfo(new MeterEntry(MeterDomain.Daw, DawMeterType, RightMeterSlotInfo.SlotIndex), s_rightMeterSourceFormattingInfo),
+            };
+
+            base.CollatePrepareData();
         }
     }
 }
