@@ -441,6 +441,11 @@ namespace PRIRORA.ControlRoomCore
 			new SelectableDawTransportFunctions("PluginMixer", AssignerRegularity.PerConsole, 0);
 			new SelectableDawTransportFunctions("Prirora12", AssignerRegularity.PerConsole, 0);
 			new SelectableDawTransportFunctions("MidiCc", AssignerRegularity.PerConsole, 0);
+			// The UF8's and UF1's "TransportMaster.Play", "Uf1TransportMaster.Play", ... of each port: the
+			// port's own transport function (the DAW layer functions register them) or the transport
+			// master layer's.
+			TransportMasterWrapperFunctions.BuildFunctions(AssignerRegularity.Huge, "TransportMaster", NucleusXConfigFunctionsBuilder.TransportMasterFuncId);
+			TransportMasterWrapperFunctions.BuildFunctions(AssignerRegularity.UfLayer, "Uf1TransportMaster", Functions.UF1.Uf1ConfigFunctionsBuilder.TransportMasterFuncId);
 			// The CC and program-change functions the MIDI CC sets (built with the NucleusX and UF1
 			// config functions) point their controls at.
 			MidiCcFunctionsBuilder.BuildFunctions();

@@ -209,6 +209,21 @@ namespace ControlRoomCore.Tests
                 Assert.True(prompt.CountAssigned("Evratix.Uf1.Channel.Encoder.Switch", "\"McuChannelEncoderMode.Switch\"") >= 1);
             }
         }
+
+        [Fact]
+        public void AFakedUf1OnAnMcuLayerGetsTheTransportMasterFunctionsTheStartBuildsOverThePortsTransportFunctions()
+        {
+            using (var prompt = new ProgramPrompt(m_program.Program))
+            {
+                prompt.Type("DAWcontrol SetPort 1 McuCubase");
+                Assert.True(prompt.FakeTile("FakeAUf1", "StartJoins.Uf1Transport"));
+                prompt.Type("UFLayer SetLayer RegLayer 1 Daw1");
+
+                // Port 1's Play, or the transport master layer's, as the UF1 transport master selects.
+                Assert.True(prompt.CountAssigned("Evratix.Uf1.Transport.PlaySwitch", "ID: \"Uf1TransportMaster.Play\" LayerLedRegular 1 0") >= 1);
+            }
+            Assert.Empty(ErrorLines("could not find function [\"Uf1TransportMaster."));
+        }
     }
 
     /// <summary>
