@@ -1,5 +1,4 @@
 using PRIRORA.MeterSlotsLib;
-using PRIRORA.MeterSlotsLib.Daw;
 using PRIRORA.NetworkTypes;
 using Xunit;
 
@@ -10,9 +9,9 @@ namespace ControlRoomCore.Tests
         [Fact]
         public void ADawMeterLandsInItsSlotWithTheDawsPeakAndOverload_AndAResetEmptiesTheSlots()
         {
-            // The DAW meter store as the DAW meter function registers it: one type, segment counts.
-            var cache = MeterSlots.RegisterMetering(new MeteringProfile(MeterDomain.Daw, 1, 16, 1) { SignalFormat = SignalFormat.Digital });
-            ISetsMeterSlot<byte, byte, bool> dawMeters = new DawMeterValuesCacheSlotSetter("DAW Meter", cache, 0);
+            // The DAW meter store the DAW meter function registers: one type, segment counts.
+            var dawMeters = (ISetsMeterSlot<byte, byte, bool>)typeof(PRIRORA.ControlRoomCore.Daw.ControlRoomMeterDawAssignerFunction)
+                .GetField("s_dawMeterValuesStore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
             var slot = new MeterEntry(MeterDomain.Daw, 0, 3);
 
             dawMeters.UpdateMeter(3, 7, 10, true);

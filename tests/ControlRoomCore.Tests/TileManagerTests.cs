@@ -246,6 +246,46 @@ namespace ControlRoomCore.Tests
         }
 
         /// <summary>
+        /// The UF1's Play switch on port 9's (MCU) transport master wrapper, built over the ports'
+        /// transport functions as the start builds it: a press goes to port 9 while no layer is
+        /// transport master, and to the master layer's port (layer 2's first, port 5, HUI) once one is.
+        /// </summary>
+        [Fact]
+        public void AUf1PlayPressGoesToItsPortsDaw_OrToTheTransportMasterLayersPort()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                Uf1Tile tile = manager.FakeUf1();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                DawTestRig rig = DawTestRig.Instance;
+                _ = TestMementoFileStorageProvider.Instance;
+                new ReadonlyEnumAssignerFunction<DawType>("DawPortConfiguredProtocol", AssignerRegularity.PerDawControlMidiPort, 9, 0, DawType.LogicPro);
+                new CentreSectionDawFunctionBlock(9, false);
+                var master = new TransportMasterLayerFunction("TileManagerTests.Uf1TransportMasterLayer", AssignerRegularity.PerConsole, 0, 0, FileStorageFileId.UF1FunctionsFile);
+                TransportMasterWrapperFunctions.BuildFunctions(AssignerRegularity.UfLayer, "Uf1TransportMaster", master.GenericAssignerFunction.Id);
+                var play = (AssignableFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("Uf1TransportMaster.Play", AssignerRegularity.Centre, 9, 0);
+                Assigner.TheAssigner.AssignById(((LogitonixTileValueEventArgs)tile.GetValueEventArgs()).ControlList.Single(id => id.Name == "Evratix.Uf1.Transport.PlaySwitch"), play.Id);
+                Assert.True(SpinWait.SpinUntil(() => play.NumControls > 0, TimeoutMs));
+
+                byte[] Press(int port)
+                {
+                    rig.TakeSent(5);
+                    rig.TakeSent(9);
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 1));
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 0));
+                    var sent = new List<byte>();
+                    SpinWait.SpinUntil(() => { sent.AddRange(rig.TakeSent(port)); return sent.Count >= 6; }, TimeoutMs);
+                    return sent.ToArray();
+                }
+
+                Assert.Equal(new byte[] { 0x90, 0x5E, 0x7F, 0x90, 0x5E, 0x00 }, Press(9));
+                master.SetValue(new RealValueEventArgs(2));
+                Assert.Equal(new byte[] { 0xB0, 0x0F, 0x0E, 0xB0, 0x2F, 0x44 }, Press(5).Take(6));
+                Assert.Empty(rig.TakeSent(9));
+            }
+        }
+
+        /// <summary>
         /// The one PRIRORA 12 tile the tests make. The manager makes one only where
         /// Options.SupportsPrirora12Tile is set, and it is not in this build, so the tile is made as
         /// CreateTileForTileType makes it (every tile takes the next regular, and there is one).
