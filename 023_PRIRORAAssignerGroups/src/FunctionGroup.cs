@@ -146,10 +146,12 @@ namespace PRIRORA.AssignerGroups
                                      AssignerRegularity? regularity = null, int? regular = null, int? index = null)
     {
       // Any part left null is taken from this group's own id, so a bare name gives a function id
-      // with the group's regularity, regular and index.
+      // with the group's regularity, regular and index; but a regularity given with no regular
+      // that has one regular only (PerConsole's 0) names that regular.
+      bool oneRegular = regularity.HasValue && regularity.Value.AnyValidRegulars() && regularity.Value.NumRegulars() == 1;
       AddFunction(new FunctionId(functionName,
                                  regularity    ?? Id.Regularity,
-                                 regular       ?? Id.Regular,
+                                 regular       ?? (oneRegular ? regularity.Value.Min() : Id.Regular),
                                    index       ?? Id.Index));
       return this;
     }

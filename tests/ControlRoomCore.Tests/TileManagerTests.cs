@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,6 +10,7 @@ using PRIRORA.ControlRoomCore.AssignerConfig;
 using PRIRORA.ControlRoomCore.AssignerConfig.Prirora12Gui;
 using PRIRORA.ControlRoomCore.AssignerConfig.UfGui;
 using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.ControlRoomCore.Daw.SelectionManagement;
 using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DawControl;
 using PRIRORA.DawControlAssigner.DawAssignerFunctions;
@@ -300,7 +302,7 @@ namespace ControlRoomCore.Tests
                 NucleusXTile tile = manager.FakeUf8();
                 var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
                 _ = DawTestRig.Instance;
-                new NavigationGroups().Build();
+                NavigationGroups.BuildOnce();
                 // As the start makes them with its tile manager.
                 _ = new MouseEmulationManager(manager);
                 var mouseScroll = new MouseScrollAssignerFunction();
@@ -332,11 +334,95 @@ namespace ControlRoomCore.Tests
         /// </summary>
         private sealed class NavigationGroups : NucleusTileGroups
         {
-            public void Build()
+            private static readonly Lazy<NavigationGroups> s_built = new Lazy<NavigationGroups>(() =>
             {
-                BuildControlGroups();
-                BuildFunctionGroups();
-                BuildSelectionFunctions();
+                var groups = new NavigationGroups();
+                groups.BuildControlGroups();
+                groups.BuildFunctionGroups();
+                groups.BuildSelectionFunctions();
+                return groups;
+            });
+
+            /// <summary>
+            /// Builds them the first time only: the groups and selectors stay in the test process.
+            /// </summary>
+            public static void BuildOnce() => _ = s_built.Value;
+        }
+
+        /// <summary>
+        /// A UF8's V-Pot mode switches and soft keys given 041's V-Pot mode functions and soft key
+        /// page of a DAW layer option and port, as the tile assignment gives them: the bank 1
+        /// switch (the page's SelectSoftKeyBank1, made once at regular 0) swaps bank 1's soft key
+        /// functions onto the soft keys.
+        /// </summary>
+        [Fact]
+        public void AFakedUf8sSoftKeyBankSwitchSwapsThatBanksFunctionsOntoTheSoftKeys()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                _ = DawTestRig.Instance;
+                NavigationGroups.BuildOnce();
+                string option = LayerOption.Fb3.LayerOptionString();
+                GroupManager.Instance.Assign(new ControlGroupId("VPotModeControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
+                    new FunctionGroupId("VPotModeFunctions" + option, AssignerRegularity.ControlRoomPlugin, 1));
+                GroupManager.Instance.Assign(new ControlGroupId("TileSoftKeyControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
+                    new FunctionGroupId("TileVpotSoftKeyFunctions" + option, AssignerRegularity.ControlRoomPlugin, 1));
+
+                // SoftKey1 is switch 105 (9 on the right board), a flip switch that selects on its
+                // second press: press once the assigner has joined it.
+                var bank1 = ((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("SelectSoftKeyBank1", AssignerRegularity.PerConsole, 0, 0);
+                Assert.True(SpinWait.SpinUntil(() => bank1.NumControls > 0, TimeoutMs));
+                foreach (byte state in new byte[] { 1, 0, 1, 0 })
+                {
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 105, 0, state));
+                }
+
+                var softKeys = GroupManager.Instance.FindControlGroup(new ControlGroupId("TileSoftKeyControls.SubGroup", AssignerRegularity.PerNucleusXTile, tile.TileRegular));
+                Assert.True(SpinWait.SpinUntil(() => softKeys.GetAssignedFunctionGroup()?.Id.Name == "TileSoftKeyFunctions.Bank1" + option, TimeoutMs));
+            }
+        }
+
+        /// <summary>
+        /// A UF8 on layer 2, aimed at DAW 2 whose ports speak HUI, its automation switches given
+        /// 041's automation group of the layer's first port as the tile assignment gives it, and
+        /// the layer's selection mode manager (022) made as the start makes one per layer and
+        /// joined by 041's selection mode groups: a tap of the port's AUTO key swaps the HUI
+        /// option's automation switch functions in, so the switches carry the port's modes. The
+        /// key is tapped as a momentary switch taps it: the UF8's own AUTO switch latches and sends
+        /// Press, which the key does not take.
+        /// </summary>
+        [Fact]
+        public void TappingAutoOnAHuiLayerGivesAFakedUf8sAutomationSwitchesTheAutomationModesOfThePort()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                _ = DawTestRig.Instance;
+                NavigationGroups.BuildOnce();
+                // The option 036's layer option selector shows for a layer aimed at a HUI DAW.
+                _ = new ReadonlyEnumAssignerFunction<LayerOption>("LayerOptionSelection", AssignerRegularity.PerUf8Layer, 2, 0, LayerOption.ProToolsHui);
+                _ = new SelectionModeManager(2);
+                new SelectionModeGroups().BuildGroups();
+                GroupManager.Instance.Assign(SelectionModeGroups.ManagerControlGroupId, SelectionModeGroups.ManagerFunctionGroupId);
+                GroupManager.Instance.Assign(new ControlGroupId("AutomationModeControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
+                    new FunctionGroupId("AutomationFunctions" + LayerOption.ProToolsHui.LayerOptionString(), AssignerRegularity.PortRegularity, 5));
+
+                // A tap of the port's AUTO key (On, then Off) latches Auto once the layer's manager
+                // has the layer's option; the assigner joins them on its own thread: tap until the
+                // switches carry the modes.
+                var internals = (IAssignerInternals)Assigner.TheAssigner;
+                var autoKey = new EventAssignerControl(new ControlId("TileManagerTests.AutoKey", AssignerRegularity.PerConsole, 5, 0));
+                Assigner.TheAssigner.AssignById(autoKey, new FunctionId("AutoModeSwitch", AssignerRegularity.PortRegularity, 5));
+                bool Carried() => new[] { "Off", "Read", "Write", "Trim" }.All(mode => internals.FindFunctionLocally("Auto" + mode, AssignerRegularity.PortRegularity, 5, 0)
+                    .GetAssignedControlsString().Contains($"Logitonix.LeftTile.Automation{mode}.Switch"));
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    autoKey.Send(SwitchValueEventArgs.On);
+                    autoKey.Send(SwitchValueEventArgs.Off);
+                    return SpinWait.SpinUntil(Carried, 200);
+                }, TimeoutMs));
             }
         }
     }

@@ -325,8 +325,8 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement
                 {
                     dictionary.Add(mode,
                         (mode == SelectionMode.Auto)
-                            ? "AutomationSwitchFunctions.LayerOptionProToolsHui.AutoOn"
-                            : "AutomationSwitchFunctions.LayerOptionProToolsHui.AutoOff");
+                            ? $"AutomationSwitchFunctions.LayerOption{option}.AutoOn"
+                            : $"AutomationSwitchFunctions.LayerOption{option}.AutoOff");
                 }
             }
 
