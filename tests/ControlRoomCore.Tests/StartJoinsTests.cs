@@ -220,7 +220,7 @@ namespace ControlRoomCore.Tests
                 prompt.Type("UFLayer SetLayer RegLayer 1 Daw1");
 
                 // Port 1's Play, or the transport master layer's, as the UF1 transport master selects.
-                Assert.True(prompt.CountAssigned("Evratix.Uf1.Transport.PlaySwitch", "ID: \"Uf1TransportMaster.Play\" LayerLedRegular 1 0") >= 1);
+                Assert.True(prompt.CountAssigned("Evratix.Uf1.Transport.PlaySwitch", "ID: " + new FunctionId("Uf1TransportMaster.Play", AssignerRegularity.Centre, 1, 0)) >= 1);
             }
             Assert.Empty(ErrorLines("could not find function [\"Uf1TransportMaster."));
         }

@@ -260,8 +260,7 @@ namespace ControlRoomCore.Tests
                 Uf1Tile tile = manager.FakeUf1();
                 var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
                 DawTestRig rig = DawTestRig.Instance;
-                _ = TestMementoFileStorageProvider.Instance;
-                new ReadonlyEnumAssignerFunction<DawType>("DawPortConfiguredProtocol", AssignerRegularity.PerDawControlMidiPort, 9, 0, DawType.LogicPro);
+                DawThreePort.Configure(DawType.LogicPro);
                 new CentreSectionDawFunctionBlock(9, false);
                 var master = new TransportMasterLayerFunction("TileManagerTests.Uf1TransportMasterLayer", AssignerRegularity.PerConsole, 0, 0, FileStorageFileId.UF1FunctionsFile);
                 TransportMasterWrapperFunctions.BuildFunctions(AssignerRegularity.UfLayer, "Uf1TransportMaster", master.GenericAssignerFunction.Id);
