@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
 using PRIRORA.ControlRoomCore.Daw.Init;
@@ -116,6 +117,16 @@ namespace ControlRoomCore.Tests
                 sent.Clear();
                 return all;
             }
+        }
+
+        /// <summary>
+        /// What the port is sent until at least the given number of bytes, or the time is up.
+        /// </summary>
+        public byte[] TakeSent(int port, int atLeast, int timeoutMs)
+        {
+            var sent = new List<byte>();
+            SpinWait.SpinUntil(() => { sent.AddRange(TakeSent(port)); return sent.Count >= atLeast; }, timeoutMs);
+            return sent.ToArray();
         }
     }
 

@@ -274,9 +274,7 @@ namespace ControlRoomCore.Tests
                     rig.TakeSent(9);
                     connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 1));
                     connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 0));
-                    var sent = new List<byte>();
-                    SpinWait.SpinUntil(() => { sent.AddRange(rig.TakeSent(port)); return sent.Count >= 6; }, TimeoutMs);
-                    return sent.ToArray();
+                    return rig.TakeSent(port, 6, TimeoutMs);
                 }
 
                 Assert.Equal(new byte[] { 0x90, 0x5E, 0x7F, 0x90, 0x5E, 0x00 }, Press(9));
@@ -414,9 +412,7 @@ namespace ControlRoomCore.Tests
                     connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 67, 0, 1));
                     connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 67, 0, 0));
 
-                    var sent = new List<byte>();
-                    Assert.True(SpinWait.SpinUntil(() => { sent.AddRange(rig.TakeSent(port)); return sent.Count >= 6; }, TimeoutMs));
-                    Assert.Equal(new byte[] { 0x90, 0x4E, 0x7F, 0x90, 0x4E, 0x00 }, sent);
+                    Assert.Equal(new byte[] { 0x90, 0x4E, 0x7F, 0x90, 0x4E, 0x00 }, rig.TakeSent(port, 6, TimeoutMs));
                 }
                 finally
                 {
