@@ -178,7 +178,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 }
                 else
                 {
-                    // All other buttons flip (latch) and light their LED from s_ledIndex.
+                    // All other buttons are plain presses (Flip) and light their LED from s_ledIndex.
                     device.AddPressModesAssignerControlCreator(new PressModesAssignerControlCreator(device,
                         $"Logitonix.RightTile.{element}.Switch", AssignerRegularity.Regular,
                         nucleusXRegular, 0, GetSwitch(element), GetLed(element), PressModesAssignerControlCreator.Modes.Flip,

@@ -838,7 +838,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                     #region General Switches VPotModeSwitch, FiveToEightSwitch, Prev/Next PageSwitch, Prev/NextBankSwitch, ControlRoomSwitch, ScrubShuttleSwitch
 
-                    // VPotMode uses the Flip (latching) mode with default LED flags and delay.
+                    // VPotMode uses the Flip (plain press) mode with default LED flags and delay.
                     // ControlRoom is set up the same way, and the other general switches use the
                     // creator defaults.
                     AddPressModesAssignerControlCreator(

@@ -52,6 +52,28 @@ namespace ControlRoomCore.Tests
             Assert.True(SpinWait.SpinUntil(() => !tile.InFaderCalibrationMode, 30000));
         }
 
+        /// <summary>
+        /// A press and release of a tile switch as the tile sends them: the switch as a
+        /// little-endian ushort, then 1 for down and 0 for up.
+        /// </summary>
+        private static void Tap(RecordingFakeTileConnection connection, byte tileSwitch)
+        {
+            connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, tileSwitch, 0, 1));
+            connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, tileSwitch, 0, 0));
+        }
+
+        /// <summary>
+        /// Port 1 (DAW 1's first port, MCU) with its configured protocol and its centre section
+        /// functions, made once as the start makes them for the port.
+        /// </summary>
+        private static readonly Lazy<DawTestRig> s_portOne = new Lazy<DawTestRig>(() =>
+        {
+            DawTestRig rig = DawTestRig.Instance;
+            new ReadonlyEnumAssignerFunction<DawType>("DawPortConfiguredProtocol", AssignerRegularity.PerDawControlMidiPort, 1, 0, DawType.McuCubase);
+            new CentreSectionDawFunctionBlock(1, true);
+            return rig;
+        });
+
         [Fact]
         public void FakingAUf8ByItsTypeIdCreatesTheTileWithTheControlsOfTheFourBoardsItReports()
         {
@@ -343,7 +365,7 @@ namespace ControlRoomCore.Tests
             {
                 NucleusXTile tile = manager.FakeUf8();
                 var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
-                _ = DawTestRig.Instance;
+                _ = s_portOne.Value;
                 NavigationGroups.BuildOnce();
                 // As the start makes them with its tile manager.
                 _ = new MouseEmulationManager(manager);
@@ -352,14 +374,11 @@ namespace ControlRoomCore.Tests
                     new FunctionGroupId("NavigationFunctions" + LayerOption.Fb3.LayerOptionString(), AssignerRegularity.ControlRoomPlugin, 1));
 
                 // FOCUS is switch 117 (21 on the right board, after the 96 of the boards before
-                // it), a flip switch that selects on its second press; the encoder is encoder 8.
-                // The assigner joins it on its own thread: press once it has.
+                // it); the encoder is encoder 8. The assigner joins it on its own thread: press
+                // once it has.
                 var focusMode = (AssignableFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("FocusEncoderMode" + LayerOption.Fb3.LayerOptionString(), AssignerRegularity.LayerPage, 1, 0);
                 Assert.True(SpinWait.SpinUntil(() => focusMode.NumControls > 0, TimeoutMs));
-                foreach (byte state in new byte[] { 1, 0, 1, 0 })
-                {
-                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 117, 0, state));
-                }
+                Tap(connection, 117);
                 Assert.True(SpinWait.SpinUntil(() => mouseScroll.NumControls > 0, TimeoutMs));
                 // A turn of 11 counts: 3 start the move, the other 8 are two steps.
                 connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_ENCODER_DELTA_EVENT, 8, 11));
@@ -385,11 +404,9 @@ namespace ControlRoomCore.Tests
             {
                 NucleusXTile tile = manager.FakeUf8();
                 var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
-                DawTestRig rig = DawTestRig.Instance;
+                DawTestRig rig = s_portOne.Value;
                 _ = TestMementoFileStorageProvider.Instance;
                 const int port = 1;
-                new ReadonlyEnumAssignerFunction<DawType>("DawPortConfiguredProtocol", AssignerRegularity.PerDawControlMidiPort, port, 0, DawType.McuCubase);
-                new CentreSectionDawFunctionBlock(port, true);
                 rig.ConfigurePortForDawType(port, DawType.McuCubase, false);
                 try
                 {
@@ -409,8 +426,7 @@ namespace ControlRoomCore.Tests
                     var viewMixer = (AssignableFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("ViewMixer", AssignerRegularity.Centre, port, 0);
                     Assert.True(SpinWait.SpinUntil(() => viewMixer.NumControls > 0, TimeoutMs));
                     rig.TakeSent(port);
-                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 67, 0, 1));
-                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 67, 0, 0));
+                    Tap(connection, 67);
 
                     Assert.Equal(new byte[] { 0x90, 0x4E, 0x7F, 0x90, 0x4E, 0x00 }, rig.TakeSent(port, 6, TimeoutMs));
                 }
@@ -418,6 +434,35 @@ namespace ControlRoomCore.Tests
                 {
                     rig.ConfigurePortForDawType(port, DawType.LogicPro, false);
                 }
+            }
+        }
+
+        /// <summary>
+        /// A UF8's navigation controls given 041's navigation functions of an MCU layer option and
+        /// port 1, as the tile assignment gives them: each press of Bank Right on the tile is one
+        /// bank step, the port's BankUp note on at the press and off at the release.
+        /// </summary>
+        [Fact]
+        public void EachBankRightPressOnAFakedUf8IsOneBankStepOfThePort()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                DawTestRig rig = s_portOne.Value;
+                NavigationGroups.BuildOnce();
+                GroupManager.Instance.Assign(new ControlGroupId("NavigationControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
+                    new FunctionGroupId("NavigationFunctions" + LayerOption.Fb3.LayerOptionString(), AssignerRegularity.ControlRoomPlugin, 1));
+
+                // Bank Right is switch 121 (25 on the right board): press once the assigner has
+                // joined it.
+                var bankUp = (AssignableFunction)((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("BankUp", AssignerRegularity.Centre, 1, 0);
+                Assert.True(SpinWait.SpinUntil(() => bankUp.NumControls > 0, TimeoutMs));
+                rig.TakeSent(1);
+                Tap(connection, 121);
+                Tap(connection, 121);
+
+                Assert.Equal(new byte[] { 0x90, 0x2F, 0x7F, 0x90, 0x2F, 0x00, 0x90, 0x2F, 0x7F, 0x90, 0x2F, 0x00 }, rig.TakeSent(1, 12, TimeoutMs));
             }
         }
 
@@ -463,35 +508,33 @@ namespace ControlRoomCore.Tests
                 GroupManager.Instance.Assign(new ControlGroupId("TileSoftKeyControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
                     new FunctionGroupId("TileVpotSoftKeyFunctions" + option, AssignerRegularity.ControlRoomPlugin, 1));
 
-                // SoftKey1 is switch 105 (9 on the right board), a flip switch that selects on its
-                // second press: press once the assigner has joined it.
+                // SoftKey1 is switch 105 (9 on the right board): press once the assigner has
+                // joined it.
                 var bank1 = ((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("SelectSoftKeyBank1", AssignerRegularity.PerConsole, 0, 0);
                 Assert.True(SpinWait.SpinUntil(() => bank1.NumControls > 0, TimeoutMs));
-                foreach (byte state in new byte[] { 1, 0, 1, 0 })
-                {
-                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 105, 0, state));
-                }
+                Tap(connection, 105);
 
                 var softKeys = GroupManager.Instance.FindControlGroup(new ControlGroupId("TileSoftKeyControls.SubGroup", AssignerRegularity.PerNucleusXTile, tile.TileRegular));
                 Assert.True(SpinWait.SpinUntil(() => softKeys.GetAssignedFunctionGroup()?.Id.Name == "TileSoftKeyFunctions.Bank1" + option, TimeoutMs));
             }
         }
 
+        private static readonly object s_huiLayerLock = new object();
+        private static bool s_huiLayerMade;
+
         /// <summary>
-        /// A UF8 on layer 2, aimed at DAW 2 whose ports speak HUI, its automation switches given
-        /// 041's automation group of the layer's first port as the tile assignment gives it, and
-        /// the layer's selection mode manager (022) made as the start makes one per layer and
-        /// joined by 041's selection mode groups: a tap of the port's AUTO key swaps the HUI
-        /// option's automation switch functions in, so the switches carry the port's modes. The
-        /// key is tapped as a momentary switch taps it: the UF8's own AUTO switch latches and sends
-        /// Press, which the key does not take.
+        /// A UF8 on layer 2, aimed at DAW 2 whose ports speak HUI (Pro Tools), with the layer's
+        /// selection mode manager (022) made as the start makes one per layer and joined by 041's
+        /// selection mode groups, and the UF8's NORM, REC and AUTO keys and automation switches
+        /// given 041's selection mode and automation groups of the layer's first port (5), as the
+        /// tile assignment gives them. Made once.
         /// </summary>
-        [Fact]
-        public void TappingAutoOnAHuiLayerGivesAFakedUf8sAutomationSwitchesTheAutomationModesOfThePort()
+        private static void PutOnHuiLayerTwo(NucleusXTile tile)
         {
-            using (TileTestManager.Use(out var manager))
+            lock (s_huiLayerLock)
             {
-                NucleusXTile tile = manager.FakeUf8();
+                if (s_huiLayerMade)
+                    return;
                 _ = DawTestRig.Instance;
                 NavigationGroups.BuildOnce();
                 // The option 036's layer option selector shows for a layer aimed at a HUI DAW.
@@ -499,53 +542,79 @@ namespace ControlRoomCore.Tests
                 _ = new SelectionModeManager(2);
                 new SelectionModeGroups().BuildGroups();
                 GroupManager.Instance.Assign(SelectionModeGroups.ManagerControlGroupId, SelectionModeGroups.ManagerFunctionGroupId);
+                string option = LayerOption.ProToolsHui.LayerOptionString();
+                GroupManager.Instance.Assign(new ControlGroupId("SelectionModeControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
+                    new FunctionGroupId("SelectionModeFunctions" + option, AssignerRegularity.MosTile_PerTile, 5));
                 GroupManager.Instance.Assign(new ControlGroupId("AutomationModeControls", AssignerRegularity.PerNucleusXTile, tile.TileRegular),
-                    new FunctionGroupId("AutomationFunctions" + LayerOption.ProToolsHui.LayerOptionString(), AssignerRegularity.PortRegularity, 5));
-
-                // A tap of the port's AUTO key (On, then Off) latches Auto once the layer's manager
-                // has the layer's option; the assigner joins them on its own thread: tap until the
-                // switches carry the modes.
-                var internals = (IAssignerInternals)Assigner.TheAssigner;
-                var autoKey = new EventAssignerControl(new ControlId("TileManagerTests.AutoKey", AssignerRegularity.PerConsole, 5, 0));
-                Assigner.TheAssigner.AssignById(autoKey, new FunctionId("AutoModeSwitch", AssignerRegularity.PortRegularity, 5));
-                bool Carried() => new[] { "Off", "Read", "Write", "Trim" }.All(mode => internals.FindFunctionLocally("Auto" + mode, AssignerRegularity.PortRegularity, 5, 0)
-                    .GetAssignedControlsString().Contains($"Logitonix.LeftTile.Automation{mode}.Switch"));
-                Assert.True(SpinWait.SpinUntil(() =>
-                {
-                    autoKey.Send(SwitchValueEventArgs.On);
-                    autoKey.Send(SwitchValueEventArgs.Off);
-                    return SpinWait.SpinUntil(Carried, 200);
-                }, TimeoutMs));
+                    new FunctionGroupId("AutomationFunctions" + option, AssignerRegularity.PortRegularity, 5));
+                s_huiLayerMade = true;
             }
         }
-    }
 
-    /// <summary>
-    /// The latching press mode the UF8's right-hand buttons use.
-    /// </summary>
-    public class TileSwitchModeTests
-    {
-        [Fact]
-        public void AFlipSwitchPressesOnOnePressAndReleasesOnTheNext_IgnoringTheButtonComingUp()
-        {
-            _ = TestAssigner.Instance;
-            var received = new ConcurrentQueue<SwitchEventType>();
-            var function = new EventSwitchAssignerFunction("TileSwitchModeTests.Latch", AssignerRegularity.PerConsole, 8, 0,
-                (f, e) => received.Enqueue(e.SwitchValue));
-            var tile = new DeviceTestTile(0x7E57, null);
-            tile.AddSwitches(1);
-            using (var creator = new PressModesAssignerControlCreator(tile, "TileSwitchModeTests.Button", AssignerRegularity.PerConsole, 8, 0,
-                       tile.Switch(0), null, PressModesAssignerControlCreator.Modes.Flip))
+        /// <summary>
+        /// Taps a key on the tile until what it sets shows (the assigner joins the key, and the
+        /// layer's manager takes the layer's option, on their own threads).
+        /// </summary>
+        private static bool TapUntil(RecordingFakeTileConnection connection, byte tileSwitch, Func<bool> shown) =>
+            SpinWait.SpinUntil(() =>
             {
-                Assigner.TheAssigner.AssignByName("TileSwitchModeTests.Button", AssignerRegularity.PerConsole, 8, 0, function);
+                Tap(connection, tileSwitch);
+                return SpinWait.SpinUntil(shown, 200);
+            }, TimeoutMs);
 
-                tile.Switch(0).HandleEvent(1);
-                tile.Switch(0).HandleEvent(0);
-                Assert.Equal(new[] { SwitchEventType.Press }, received.Where(e => e != SwitchEventType.PrePress));
+        /// <summary>
+        /// A tap of the faked UF8's AUTO key (switch 114) latches Auto, and on a HUI layer the
+        /// HUI option's automation switch functions are swapped in: the switches carry the port's
+        /// automation modes.
+        /// </summary>
+        [Fact]
+        public void PressingAutoOnAFakedUf8OnAHuiLayerGivesItsAutomationSwitchesTheAutomationModesOfThePort()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                PutOnHuiLayerTwo(tile);
 
-                tile.Switch(0).HandleEvent(1);
-                tile.Switch(0).HandleEvent(0);
-                Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received.Where(e => e != SwitchEventType.PrePress));
+                var internals = (IAssignerInternals)Assigner.TheAssigner;
+                bool Carried() => new[] { "Off", "Read", "Write", "Trim" }.All(mode => internals.FindFunctionLocally("Auto" + mode, AssignerRegularity.PortRegularity, 5, 0)
+                    .GetAssignedControlsString().Contains($"Logitonix.LeftTile.Automation{mode}.Switch"));
+                Assert.True(TapUntil((RecordingFakeTileConnection)tile.Connection.DeviceCommunication, 114, Carried));
+            }
+        }
+
+        /// <summary>
+        /// A tap of the faked UF8's REC key (switch 113) latches Record mode, which lights the
+        /// key's LED (RGB LED 86: 22 on the right board, after the 64 of the display and left
+        /// boards) in the key's green; a tap of NORM (switch 112) returns to Normal, which puts it
+        /// back as it was. REC held past half a second gives its pressed mode (All) only while it
+        /// is held: the release latches nothing.
+        /// </summary>
+        [Fact]
+        public void TappingRecOnAFakedUf8LatchesRecordMode_NormReturnsToNormal_AndAHeldRecLatchesNothing()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                NucleusXTile tile = manager.FakeUf8();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                PutOnHuiLayerTwo(tile);
+                var record = ((IAssignerInternals)Assigner.TheAssigner).FindFunctionLocally("RecordModeSwitch", AssignerRegularity.PortRegularity, 5, 0);
+                Assert.True(SpinWait.SpinUntil(() => record.NumControls > 0, TimeoutMs));
+                // The LED's last main colour and state frames.
+                string RecLed() => string.Join(" ", new[] { MessageCodes.USB_SET_RGB_MAIN_COLOUR_EX, MessageCodes.USB_SET_RGB_LED_EX }.Select(code =>
+                    BitConverter.ToString(connection.SentFrames.LastOrDefault(frame => frame[1] == code && frame[3] == 86 && frame[4] == 0) ?? new byte[0])));
+                string before = RecLed();
+                ushort green = LedColourType.Green.ToTileRgb().GetBitValue();
+                string litGreen = BitConverter.ToString(FakeTileDevice.Frame(MessageCodes.USB_SET_RGB_MAIN_COLOUR_EX, 86, 0, (byte)green, (byte)(green >> 8))) + " " +
+                    BitConverter.ToString(FakeTileDevice.Frame(MessageCodes.USB_SET_RGB_LED_EX, 86, 0, (byte)TileLed.TileLedState.TileLedOn));
+
+                Assert.True(TapUntil(connection, 113, () => RecLed() == litGreen), RecLed());
+                Assert.True(TapUntil(connection, 112, () => RecLed() == before), RecLed());
+
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 113, 0, 1));
+                Assert.True(SpinWait.SpinUntil(() => RecLed() != before, TimeoutMs));
+                Thread.Sleep(600);
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 113, 0, 0));
+                Assert.True(SpinWait.SpinUntil(() => RecLed() == before, TimeoutMs), RecLed());
             }
         }
     }

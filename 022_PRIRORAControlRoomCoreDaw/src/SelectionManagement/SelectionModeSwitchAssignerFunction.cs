@@ -105,10 +105,11 @@ namespace PRIRORA.ControlRoomCore.Daw.SelectionManagement
 
         protected internal override void Input(ValueEventArgs e)
         {
-            // Non-switch input is ignored; any switch value other than On counts as a release.
+            // Non-switch input is ignored; On and a tile's Press count as pressed, any other switch
+            // value as a release.
             if (e is SwitchValueEventArgs se)
             {
-                IsCurrentlyPressed = se.SwitchValue == SwitchEventType.On;
+                IsCurrentlyPressed = se.SwitchValue == SwitchEventType.On || se.SwitchValue == SwitchEventType.Press;
             }
         }
 

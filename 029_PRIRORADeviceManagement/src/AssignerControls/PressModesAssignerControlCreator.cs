@@ -50,14 +50,10 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             DoubleTap = 2,
             TripleTap = 4,
             DoubleTapHold = 8,
-            /// <summary>
-            /// Latching: each press flips the single-press control between pressed and released;
-            /// the physical release sends nothing.
-            /// </summary>
-            Flip = 16,
             // The names the tiles (001, 039) use for a plain press and for press-and-hold.
             None = SinglePress,
             Momentary = SinglePress,
+            Flip = SinglePress,
             PressAndHold = PressHold
         }
 
@@ -229,7 +225,6 @@ namespace PRIRORA.DeviceManagement.AssignerControls
         // If an assigner control is in triple tap mode, but doesn't have anything set for double tap and
         // double tap then wait, then cannot respond after sending a precommand if all other buttons are invalid;
         private bool m_sentForcedSinglePress;
-        private bool m_flipLatched;
 
         /// <summary>
         /// Null means no gesture has been decided in the current sequence. Callbacks check it so
@@ -364,20 +359,6 @@ namespace PRIRORA.DeviceManagement.AssignerControls
                     return;
                 }
 
-                if( m_modes == Modes.Flip )
-                {
-                    if( m_flipLatched )
-                    {
-                        SendReleaseCmd();
-                    }
-                    else
-                    {
-                        SendPressCmdTo( m_singlePressCtrl );
-                    }
-                    m_flipLatched = !m_flipLatched;
-                    return;
-                }
-
                 // Each time-based control is checked on every press, so a sequence started before
                 // controls became invalid is abandoned and reset.
                 if( TimeBasedModesAllInvalid() )
@@ -461,9 +442,6 @@ namespace PRIRORA.DeviceManagement.AssignerControls
                 if( m_modes == Modes.SinglePress )
                 {
                     SendReleaseCmd();
-                }
-                else if( m_modes == Modes.Flip )
-                {
                 }
                 else if( m_sentForcedSinglePress )
                 {
