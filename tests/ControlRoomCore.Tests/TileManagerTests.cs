@@ -53,7 +53,7 @@ namespace ControlRoomCore.Tests
         }
 
         /// <summary>
-        /// A press and release of a tile switch as the tile sends them: the switch as a
+        /// A press and release of a tile switch as the tile sends them: code 34, the switch as a
         /// little-endian ushort, then 1 for down and 0 for up.
         /// </summary>
         private static void Tap(RecordingFakeTileConnection connection, byte tileSwitch)
@@ -259,10 +259,8 @@ namespace ControlRoomCore.Tests
                     (f, e) => received.Enqueue(e.SwitchValue));
                 Assigner.TheAssigner.AssignById(play, function.Id);
 
-                // Play is switch 61 of the UF1's switch chain: code 34, the switch as a
-                // little-endian ushort, then 1 for down and 0 for up.
-                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 1));
-                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 0));
+                // Play is switch 61 of the UF1's switch chain.
+                Tap(connection, 61);
 
                 Assert.True(SpinWait.SpinUntil(() => received.Contains(SwitchEventType.Release), TimeoutMs));
                 Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received.Where(e => e != SwitchEventType.PrePress));
@@ -294,8 +292,7 @@ namespace ControlRoomCore.Tests
                 {
                     rig.TakeSent(5);
                     rig.TakeSent(9);
-                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 1));
-                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 0));
+                    Tap(connection, 61);
                     return rig.TakeSent(port, 6, TimeoutMs);
                 }
 
