@@ -246,9 +246,11 @@ namespace PRIRORA.DravaTra
 
             switch (code)
             {
-                // Codes 34 and 36 are the switch and encoder delta messages handled below; they
-                // and 52 are dropped while the tile is locked.
+                // Codes 34 and 36 are the switch and encoder delta messages handled below; 36
+                // and 52 are dropped while the tile is locked. 34 is passed on so that
+                // HandleSwitchEvent can still let releases through.
                 case 34:
+                    return false;
                 case 36:
                 case 52:
                     return true;
