@@ -244,6 +244,7 @@ namespace PRIRORA.DravaTra
                 {
                     s_trace.TraceEvent(TraceEventType.Error, 0, $"DeviceDetectedCallback: Tile {devIdentifier} with Id {pendingTileData.Id} is not supported");
                     AddToNonPriroraDevices(devIdentifier);
+                    pendingTileData.Connection.Close();
                     return;
                 }
 
