@@ -435,7 +435,8 @@ namespace PRIRORA.DravaTra
             if (IsOpen)
             {
                 // The timers are disposed before the terminal commands are removed. A callback
-                // already running may still call Change on a disposed timer.
+                // already running may still call Change on a disposed timer; the callbacks
+                // ignore the resulting ObjectDisposedException.
                 m_metersPulseTimer.Dispose();
                 m_metersTxTimer.Dispose();
 
@@ -650,7 +651,14 @@ namespace PRIRORA.DravaTra
                 m_meterData = CreateMeterDataWithOneMeterShowingAValue(m_curMeterToPulse, m_pulsedMeterOverloadActive);
 
                 // rearm
-                m_metersPulseTimer.Change(TimeSpan.FromSeconds(MetersPulseIntervalSeconds), Timeout.InfiniteTimeSpan);
+                try
+                {
+                    m_metersPulseTimer.Change(TimeSpan.FromSeconds(MetersPulseIntervalSeconds), Timeout.InfiniteTimeSpan);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The device was closed while this callback was running.
+                }
             }
             finally
             {
@@ -674,7 +682,14 @@ namespace PRIRORA.DravaTra
                 }
 
                 // rearm
-                m_metersTxTimer.Change(TimeSpan.FromMilliseconds(MetersTxIntervalMs), Timeout.InfiniteTimeSpan);
+                try
+                {
+                    m_metersTxTimer.Change(TimeSpan.FromMilliseconds(MetersTxIntervalMs), Timeout.InfiniteTimeSpan);
+                }
+                catch (ObjectDisposedException)
+                {
+                    // The device was closed while this callback was running.
+                }
             }
             finally
             {
