@@ -282,6 +282,9 @@ public static partial class ListThreads
                   threadsCaptured++;
             }
 
+            foreach( int staleId in sampleStats.Keys.Where( id => !processThreads.Cast<ProcessThread>().Any( p => p.Id == id ) ).ToList() )
+               sampleStats.Remove( staleId );
+
             List<TimingInfo> sampleStatsOrdered = sampleStats.Values.ToList().OrderByDescending( t => t.ProcTimeUsed ).ToList();
 
             Console.WriteLine();
