@@ -45,7 +45,10 @@ public class MultiReader : WriteableReader
    try
    {
     // This blocks until the source returns a character.
-    char data = (char)td.Source.Read();
+    int read = td.Source.Read();
+    if (read == -1)
+     return;
+    char data = (char)read;
     td.Dest.Push(data);
    }
    catch (Exception e)
