@@ -41,6 +41,7 @@ public class MultiWriter : TextWriter
  /// The producer side is Write and the single consumer is WriteThread.
  /// </summary>
  readonly BlockingCollection<Message> m_queue = new BlockingCollection<Message>();
+ volatile bool m_disposed;
 
  public bool WaitForOutputToBeWritten(int timeoutMs)
  {
@@ -78,12 +79,14 @@ public class MultiWriter : TextWriter
     }
 
     // The message is cleared before it goes back to the pool, so a pooled message holds no
-    // reference to the caller's array.
+    // reference to the text it carried.
     msg.Clear();
     m_pool.Free(msg);
    }
    catch (Exception e)
    {
+    if (m_disposed)
+     return;
     s_trace?.TraceEvent(TraceEventType.Error, 0, "Unhandled exception: {0}", e);
     if (ProcessUtil.UnhandledExceptionsTerminateProcess)
      throw;
@@ -118,10 +121,11 @@ public class MultiWriter : TextWriter
  public override void Write(char[] buffer, int index, int count)
  {
   var msg = m_pool.Get();
-  // The caller's array is queued by reference, not copied. Its contents are read later, when the
-  // background thread writes them.
-  msg.Buf = buffer;
-  msg.Index = index;
+  // The caller's characters are copied before queuing, so the caller may reuse its array at once.
+  var copy = new char[count];
+  Array.Copy(buffer, index, copy, 0, count);
+  msg.Buf = copy;
+  msg.Index = 0;
   msg.Count = count;
 
   m_queue.Add(msg);
@@ -149,6 +153,7 @@ public class MultiWriter : TextWriter
  {
   if (disposing)
   {
+   m_disposed = true;
    m_queue?.Dispose();
   }
 
