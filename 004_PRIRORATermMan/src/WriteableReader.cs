@@ -16,15 +16,22 @@ public class WriteableReader : TextReader
  byte m_rdHead;
 
  readonly Semaphore m_signalCharReady = new Semaphore(0, int.MaxValue);
+ readonly Semaphore m_signalSlotFree = new Semaphore(256, 256);
 
  public void Push(char chr)
  {
+  m_signalSlotFree.WaitOne();
   m_chrArr[m_wrHead++] = chr;
   m_signalCharReady.Release(1);
  }
 
  public override int Peek()
  {
+  if (!m_signalCharReady.WaitOne(0))
+  {
+   return -1;
+  }
+  m_signalCharReady.Release(1);
   return m_chrArr[m_rdHead];
  }
 
@@ -33,7 +40,9 @@ public class WriteableReader : TextReader
   // The semaphore holds one count per pushed character, so Read blocks until a character has been
   // pushed.
   m_signalCharReady.WaitOne();
-  return m_chrArr[m_rdHead++];
+  char chr = m_chrArr[m_rdHead++];
+  m_signalSlotFree.Release(1);
+  return chr;
  }
 
 
@@ -42,6 +51,7 @@ public class WriteableReader : TextReader
   if (disposing)
   {
    m_signalCharReady?.Dispose();
+   m_signalSlotFree?.Dispose();
   }
 
   base.Dispose(disposing);
