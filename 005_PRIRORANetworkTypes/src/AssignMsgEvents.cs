@@ -212,11 +212,9 @@ namespace PRIRORA.NetworkTypes
 
         public NameEditStatus LongNameEditStatus { get { return m_longNameEditStatus; } }
         /// <summary>
-        /// The short status is always reported as Default here, whatever was stored in
-        /// m_shortNameEditStatus or passed to the constructor; ToString shows this value too, not
-        /// the field.
+        /// Reports the short status stored in m_shortNameEditStatus; ToString shows this value too.
         /// </summary>
-        public NameEditStatus ShortNameEditStatus { get { return NameEditStatus.Default; } }
+        public NameEditStatus ShortNameEditStatus { get { return m_shortNameEditStatus; } }
 
         // long and short names for this node.
         [DataMember]
