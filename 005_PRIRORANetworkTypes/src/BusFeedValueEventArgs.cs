@@ -51,8 +51,8 @@ namespace PRIRORA.NetworkTypes
                 return false;
             }
 
-            // Comparison of the value itself is left to the base class.
-            return base.Equals(other);
+            // Comparison of the value itself is left to the base class; the resolved feed point must also match.
+            return base.Equals(other) && GetEffectiveFeedPoint() == other.GetEffectiveFeedPoint();
         }
 
         public override bool Equals(object obj)
@@ -69,7 +69,7 @@ namespace PRIRORA.NetworkTypes
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return unchecked((base.GetHashCode() * 397) ^ GetEffectiveFeedPoint().GetHashCode());
         }
     }
 }
