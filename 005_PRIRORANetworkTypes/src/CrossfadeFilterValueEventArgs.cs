@@ -224,14 +224,13 @@ namespace PRIRORA.NetworkTypes
 
         public int GetMaxCrossfadeTimeMilliseconds()
         {
-            // The sum is worked out in int, but the result is then cast to short and wraps above
-            // 32767 ms.
+            // The sum is worked out in int and returned as int.
             if (m_startTimeCentiseconds + m_durationCentiseconds > m_switchAtCentiseconds)
             {
-                return (short)((m_startTimeCentiseconds + m_durationCentiseconds) * 10);
+                return (m_startTimeCentiseconds + m_durationCentiseconds) * 10;
             }
 
-            return (short) (m_switchAtCentiseconds*10);
+            return m_switchAtCentiseconds*10;
         }
 
         public bool ContainsDefaultValues => m_startTimeCentiseconds == DefaultStartTimeCentiseconds &&
