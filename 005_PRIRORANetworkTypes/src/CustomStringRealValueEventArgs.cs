@@ -56,7 +56,7 @@ namespace PRIRORA.NetworkTypes
 
         public override int GetHashCode()
         {
-            return DisplayString.GetHashCode() ^ base.GetHashCode();
+            return (DisplayString != null ? DisplayString.GetHashCode() : 0) ^ base.GetHashCode();
         }
     }
 }
