@@ -44,7 +44,7 @@ namespace PRIRORA.NetworkTypes
 
         public override int GetHashCode()
         {
-            return Convert.ToInt32(EffectiveValue) ^ base.GetHashCode();
+            return EffectiveValue.GetHashCode() ^ base.GetHashCode();
         }
     }
 }
