@@ -124,9 +124,14 @@ namespace PRIRORA.NetworkTypes
             }
             else
             {
-                // Reference-based hash of the dictionary, so equal states usually hash
-                // differently.
-                return Nodes.GetHashCode();
+                // Content-based hash over keys and node values, consistent with Equals.
+                int hash = 17;
+                foreach (KeyValuePair<int, DrawEQNodeInfo> entry in Nodes)
+                {
+                    hash = unchecked(hash * 31 + entry.Key);
+                    hash = unchecked(hash * 31 + (entry.Value == null ? 0 : entry.Value.GetHashCode()));
+                }
+                return hash;
             }
         }
 
