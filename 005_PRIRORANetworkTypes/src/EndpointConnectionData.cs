@@ -258,7 +258,7 @@ namespace PRIRORA.NetworkTypes
             // The hash uses the same three fields as Equals; keep the two in step. With machine
             // hash h, type hash t and pid hash p: hash2 = 18h + t and the result is 18*hash2 + p,
             // which can overflow and wrap in an unchecked context.
-            int hash1 = EndpointMachineName.GetHashCode();
+            int hash1 = EndpointMachineName == null ? 0 : EndpointMachineName.GetHashCode();
             int hash2 = hash1 + ((hash1 * 17) + EndpointType.GetHashCode());
             return hash2 + ((hash2 * 17) + EndpointProcessId.GetHashCode());
         }
