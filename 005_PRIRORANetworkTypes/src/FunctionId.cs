@@ -172,7 +172,7 @@ namespace PRIRORA.NetworkTypes
         }
 
         /// <summary>
-        /// Shared across all threads without locking; holds one canonical instance per key.
+        /// Shared across all threads under a lock on itself; holds one canonical instance per key.
         /// </summary>
         private static readonly Dictionary<ulong, FunctionId> s_internStore = new Dictionary<ulong, FunctionId>();
 
@@ -189,15 +189,18 @@ namespace PRIRORA.NetworkTypes
                 return this;
             }
 
-            if (s_internStore.TryGetValue(HashU64, out FunctionId existingInstance))
+            lock (s_internStore)
             {
-                ++s_cacheHits;
-                return existingInstance;
-            }
-            else
-            {
-                // The first instance seen for a key becomes canonical for the life of the process.
-                s_internStore.Add(HashU64, this);
+                if (s_internStore.TryGetValue(HashU64, out FunctionId existingInstance))
+                {
+                    ++s_cacheHits;
+                    return existingInstance;
+                }
+                else
+                {
+                    // The first instance seen for a key becomes canonical for the life of the process.
+                    s_internStore.Add(HashU64, this);
+                }
             }
 
             return this;

@@ -133,15 +133,18 @@ namespace PRIRORA.NetworkTypes
                 return this;
             }
 
-            Dictionary<ulong, NetworkFunctionId> locationStore = s_internStore[Location];
-            if (locationStore.TryGetValue(HashU64, out NetworkFunctionId existingInstance))
+            lock (s_internStore)
             {
-                ++s_cacheHits;
-                return existingInstance;
-            }
-            else
-            {
-                locationStore.Add(HashU64, this);
+                Dictionary<ulong, NetworkFunctionId> locationStore = s_internStore[Location];
+                if (locationStore.TryGetValue(HashU64, out NetworkFunctionId existingInstance))
+                {
+                    ++s_cacheHits;
+                    return existingInstance;
+                }
+                else
+                {
+                    locationStore.Add(HashU64, this);
+                }
             }
 
             return this;
