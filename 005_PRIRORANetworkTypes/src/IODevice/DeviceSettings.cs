@@ -140,7 +140,10 @@ namespace PRIRORA.NetworkTypes.IODevice
             if (ReferenceEquals(this, other))
                 return true;
 
-            // Classification is compared only when this instance has one.
+            // Classification must be null on both instances or equal on both.
+            if (Classification == null && other.Classification != null)
+                return false;
+
             if (Classification != null)
             {
                 if (other.Classification != null)
