@@ -136,12 +136,12 @@ namespace PRIRORA.NetworkTypes.IODevice
 
         public object DeepClone()
         {
-            // The copy refers to the same DevicesSettings array, while Redundancy is a struct and
-            // is copied by value. The deprecated fields are not carried over.
+            // The copy gets its own DevicesSettings array (the elements themselves are not cloned),
+            // while Redundancy is a struct and is copied by value. The deprecated fields are not carried over.
             return new PortConfiguration(IndexInRange)
             {
                 Redundancy = Redundancy,
-                DevicesSettings = DevicesSettings,
+                DevicesSettings = (DeviceSettings[])DevicesSettings?.Clone(),
             };
         }
         #endregion
