@@ -7,7 +7,7 @@ namespace PRIRORA.NetworkTypes
     /// Routing details for one leg of one input; DeviceName and PatchInfo stay writable so they can
     /// be filled in after construction.
     /// </summary>
-    [DataContract, ProtoContract]
+    [DataContract, ProtoContract(SkipConstructor = true)]
     public class InputRouteInfo
     {        
         public InputRouteInfo(RegularAndRegularity regInfo, RoutingAssignerArgs.RoutingPoint routingPoint, string inputPathName, int formatLeg)
