@@ -212,9 +212,18 @@ namespace PRIRORA.NetworkTypes
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // actually normally this would be together with a bunch of ^ and + operators ..
-            return IpAddress.GetHashCode() * SubnetMask.GetHashCode()*Gateway.GetHashCode()*Mode.GetHashCode()*
-                ConfigurationErrorString.GetHashCode()*UniqueAdapterIdentifier.GetHashCode();
+            // combine the field hashes with * and + operators; null strings hash as empty.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (IpAddress ?? "").GetHashCode();
+                hash = hash * 31 + (SubnetMask ?? "").GetHashCode();
+                hash = hash * 31 + (Gateway ?? "").GetHashCode();
+                hash = hash * 31 + Mode.GetHashCode();
+                hash = hash * 31 + (ConfigurationErrorString ?? "").GetHashCode();
+                hash = hash * 31 + (UniqueAdapterIdentifier ?? "").GetHashCode();
+                return hash;
+            }
         }
         /// <summary>
         /// For debugging only

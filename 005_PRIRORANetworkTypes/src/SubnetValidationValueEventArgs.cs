@@ -93,8 +93,8 @@ namespace PRIRORA.NetworkTypes
         public override int GetHashCode()
         {
             // false hashes to 0, so every non-clashing instance hashes to 0. This stays consistent
-            // with Equals, but all such instances share one bucket.
-            return SubnetIsClashing.GetHashCode() * SubnetClashErrorStr.GetHashCode();
+            // with Equals, but all such instances share one bucket. A null message hashes as empty.
+            return SubnetIsClashing.GetHashCode() * (SubnetClashErrorStr ?? "").GetHashCode();
         }
 
         /// <summary>
