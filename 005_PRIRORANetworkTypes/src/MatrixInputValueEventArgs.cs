@@ -16,6 +16,7 @@ namespace PRIRORA.NetworkTypes
         /// Regularity of the object assigned to the input
         /// </summary>
         [DataMember]
+        [ProtoMember(3)]
         public AssignerRegularity Regularity { get; private set; }
         
         /// <summary>
