@@ -99,8 +99,12 @@ namespace PRIRORA.NetworkTypes.MeterBridgeConfig
             }
 
             // The indices hold one-based screen numbers. If index + 1 is not found, IndexOf gives
-            // -1 and the indexing throws.
+            // -1 and null is returned.
             int remappedIndex = Array.IndexOf(screenRemappingIndices, index + 1);
+            if (remappedIndex < 0)
+            {
+                return null;
+            }
             BayConfig result = Bays[remappedIndex];
             // This changes the shared bay object itself, not a copy.
             result.Id = index + 1;
