@@ -97,12 +97,11 @@ namespace PRIRORA.NetworkTypes
         }
 
         /// <summary>
-        /// Mixes in location although equality ignores it, so objects that compare equal can hash
-        /// differently.
+        /// Uses only the key, matching equality, which ignores location.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode() ^ Convert.ToInt32(m_location, CultureInfo.InvariantCulture);
+            return base.GetHashCode();
         }
 
         /// <summary>
