@@ -19,12 +19,17 @@ namespace PRIRORA.NetworkTypes
         [ProtoEnum(Name = "SwitchEventType_NotSet", Value = 0)]
         [EnumMember]
         NotSet = 0,
+        [EnumMember]
         PrePress,
+        [EnumMember]
         Press,
+        [EnumMember]
         Release,
         [ProtoEnum(Name = "SwitchEventType_On")]
+        [EnumMember]
         On,
         [ProtoEnum(Name = "SwitchEventType_Off")]
+        [EnumMember]
         Off,
         None = NotSet,
         PrePressed = PrePress,
