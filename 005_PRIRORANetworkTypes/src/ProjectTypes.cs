@@ -249,22 +249,22 @@ namespace PRIRORA.NetworkTypes
             if (other == null)
                 return false;
 
-            // The string comparisons are called on this instance's fields, so Equals throws if
-            // IpAddress, MachineName or NetworkGroupName is null here. The || with the && chain
+            // The string comparisons use the static String.Equals, so null fields compare equal
+            // only to null. The || with the && chain
             // means a reference match short-circuits everything.
             return ReferenceEquals(this, other) || other.GetType() == GetType()
                                                 && AppComponentType.Equals(other.AppComponentType)
-                                                && IpAddress.Equals(other.IpAddress, StringComparison.Ordinal)
-                                                && MachineName.Equals(other.MachineName, StringComparison.Ordinal)
+                                                && String.Equals(IpAddress, other.IpAddress, StringComparison.Ordinal)
+                                                && String.Equals(MachineName, other.MachineName, StringComparison.Ordinal)
                                                 && Index.Equals(other.Index)
-                                                && NetworkGroupName.Equals(other.NetworkGroupName, StringComparison.Ordinal);
+                                                && String.Equals(NetworkGroupName, other.NetworkGroupName, StringComparison.Ordinal);
         }
 
         public override int GetHashCode()
         {
-            // Throws when IpAddress or NetworkGroupName is null. Index 0 zeroes the right-hand
+            // A null IpAddress or NetworkGroupName hashes as 0. Index 0 zeroes the right-hand
             // term, and an AppComponentType of value 0 zeroes the left.
-            return (((int) AppComponentType*IpAddress.GetHashCode()) ^ (NetworkGroupName.GetHashCode()*Index));
+            return (((int) AppComponentType*(IpAddress?.GetHashCode() ?? 0)) ^ ((NetworkGroupName?.GetHashCode() ?? 0)*Index));
         }
 
         public override string ToString()
