@@ -361,7 +361,7 @@ namespace PRIRORA.NetworkTypes
                 return false;
             }
 
-            return LoadData.Equals(other.LoadData) && LoadDataRequest == other.LoadDataRequest;
+            return Equals(LoadData, other.LoadData) && LoadDataRequest == other.LoadDataRequest;
         }
 
         public override bool Equals(object obj)
