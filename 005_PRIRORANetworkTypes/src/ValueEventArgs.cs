@@ -365,9 +365,9 @@ namespace PRIRORA.NetworkTypes
                 return string.Empty;
             }
 
-            // Aggregate seeds with the first element, which is returned even when it is longer
-            // than maxChars; an empty list throws, and a null entry throws on Length.
-            return StringListValue.Aggregate((longestSoFar, curLegend) =>
+            // Aggregate seeds with an empty string, so no entry longer than maxChars is returned;
+            // an empty list or one with no fitting entry gives an empty string, and a null entry throws on Length.
+            return StringListValue.Aggregate(string.Empty, (longestSoFar, curLegend) =>
             {
                 // Strictly longer wins, so among equal lengths the earliest string is kept; e.g.
                 // with limit 5, "ab","abcdef","abcd" gives "abcd".
