@@ -113,7 +113,8 @@ namespace PRIRORA.NetworkUtils
             }
 
             string hostStringAsIpAddress = IpAddressUtils.GetValidatedIpString(hostString, out bool isIpString);
-            return isIpString && Equals((Instance.GetMainIpAddress() ?? IPAddress.Loopback.ToString()), hostStringAsIpAddress);
+            return isIpString && (Equals(IPAddress.Loopback.ToString(), hostStringAsIpAddress) ||
+                                  Equals((Instance.GetMainIpAddress() ?? IPAddress.Loopback.ToString()), hostStringAsIpAddress));
         }
     }
 }
