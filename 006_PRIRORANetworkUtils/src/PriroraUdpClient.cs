@@ -12,7 +12,7 @@ namespace PRIRORA.NetworkUtils
     /// <summary>
     /// Multicast UDP client on a fixed group address. A receive thread owns the socket's lifetime,
     /// and a transmit thread sends queued items through the current socket. Both threads are
-    /// created lazily and live for the rest of the application.
+    /// created lazily and live until the application shuts down or the client is disposed.
     /// </summary>
     public class PriroraUdpClient : IDisposable
     {
@@ -302,7 +302,14 @@ namespace PRIRORA.NetworkUtils
             {
                 // Sleeps until a flag setter wakes it; the inner loop runs while either direction
                 // is enabled.
-                m_startSetupAndReceive.WaitOne();
+                try
+                {
+                    m_startSetupAndReceive.WaitOne();
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
 
                 while ((ReceiveEnabled || SendEnabled) && !LifetimeManagement.ApplicationHasBegunShuttingDown)
                 {
@@ -406,7 +413,14 @@ namespace PRIRORA.NetworkUtils
             {
                 // One signal drains the whole queue, so several SendData calls may share a single
                 // wake-up.
-                m_dataToTransmit.WaitOne();
+                try
+                {
+                    m_dataToTransmit.WaitOne();
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
 
                 bool emptyTxQueue = false;
                 while (!emptyTxQueue)
@@ -478,10 +492,14 @@ namespace PRIRORA.NetworkUtils
         {
             if (disposing)
             {
+                m_receiveEnabled = false;
+                m_sendEnabled = false;
+                m_startSetupAndReceive?.Set();
+                m_dataToTransmit?.Set();
                 m_startSetupAndReceive?.Dispose();
                 m_dataToTransmit?.Dispose();
-                // The worker threads are not stopped here, and a thread still waiting on a
-                // disposed event would throw.
+                // Clearing the flags and waking both threads lets them leave their loops and
+                // exit when they next wait on a disposed event.
                 m_udpClient?.Dispose();
             }
         }
