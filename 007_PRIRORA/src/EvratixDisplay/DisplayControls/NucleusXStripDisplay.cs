@@ -104,6 +104,7 @@ namespace PRIRORA.EvratixDisplay.DisplayControls
                         if (!oldInfo.HasValue || !oldInfo.Value.m_testModeActive)
                         {
                             m_quanoVia.DrawBox(0, 0, 128, 160, LedColourType.m_dimWhite, "testModeBackground");
+                            oldInfo = null;
                         }
 
                         // This covers the first frame too. Border and foot-switch boxes sit inside

@@ -436,6 +436,11 @@ namespace PRIRORA.LogitonixDisplay.DisplayControls
                         {
                             // make current tilebox display blank and leave affected objects and flags as they currently are
                             m_quanoVia.DrawBox(0, 0, m_quanoVia.Width, m_quanoVia.Height, LedColourType.Dim, "testModeBackground");
+                            // the background covers the test colours too, so draw them all again
+                            lock (m_currentAndUpdateInfoLock)
+                            {
+                                updateInfo.DeepCopy(m_currentInfo);
+                            }
                         }
                     }
 
