@@ -95,6 +95,12 @@ public class History
       return null;
     }
     
+    if(m_historyReadPosition != m_lastHistoryReadPosition && m_lastHistoryReadPosition >= 0 && m_historyItemsRead > 0)
+    {
+      m_historyReadPosition = ++m_historyReadPosition%m_historyList.Count;
+      m_historyItemsRead--;
+    }
+
     if(m_historyItemsRead > 0)
     {
       m_historyReadPosition = ++m_historyReadPosition%m_historyList.Count;
