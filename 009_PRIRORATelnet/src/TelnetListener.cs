@@ -449,7 +449,7 @@ public class TelnetListener
                 }
               }
             }
-            else if (isPrintable)
+            else if (isPrintable && dataLength < data.Length - 2)
             {
               data[dataLength++] = charBuffer[l];
               typedLen++;
