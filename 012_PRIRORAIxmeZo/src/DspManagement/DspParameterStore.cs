@@ -53,10 +53,9 @@ namespace PRIRORA.IxmeZo.DspManagement
             ICollection<ParameterInfo> parameterInfos;
             lock (m_parameters)
             {
-                // Values is a live view of the dictionary, not a copy, so the loop below runs
-                // outside the lock over a collection that GetParameterInfo can still add to on
-                // another thread.
-                parameterInfos = m_parameters.Values;
+                // Values is copied here, so the loop below runs outside the lock over a snapshot
+                // that GetParameterInfo cannot add to on another thread.
+                parameterInfos = m_parameters.Values.ToList();
             }
             s_trace.TraceEvent(TraceEventType.Verbose, 0, "Informing {0} parameters that DSP has connected...", parameterInfos.Count);
             foreach (ParameterInfo parameterInfo in parameterInfos)
