@@ -17,8 +17,8 @@ namespace PRIRORA.IxmeZo.Assigner {
         private readonly BoolDspParameter m_parameter;
         private readonly OnConnectionDataFlow m_onConnectionFlow;
         /// <summary>
-        /// Managed thread id that last delivered a DSP value; UpdateHardware compares against it to
-        /// tell echoed DSP changes from local ones.
+        /// Managed thread id that is delivering a DSP value, else null; UpdateHardware compares
+        /// against it to tell echoed DSP changes from local ones.
         /// </summary>
         private int? m_dspThreadId;
 
@@ -55,11 +55,12 @@ namespace PRIRORA.IxmeZo.Assigner {
             GenericAssignerFunction.SetValidity(
                 inputValid: e.InputValid ? InputValidity.InputOk : InputValidity.InputInvalid,
                 outputValid: e.OutputValid ? OutputValidity.OutputOk : OutputValidity.OutputInvalid);
+            m_dspThreadId = null;
         }
 
         /// <summary>
-        /// ParameterChanged always fires; only sending is suppressed. Before any DSP value arrives
-        /// the id is treated as 0, so every call sends.
+        /// ParameterChanged always fires; only sending is suppressed. While no DSP value is being
+        /// applied the id is treated as 0, so every call sends.
         /// </summary>
         protected override void UpdateHardware() {
             // send our value to the hardware, but ONLY if the change doesn't originate from the DSP (otherwise this creates an infinite loop)

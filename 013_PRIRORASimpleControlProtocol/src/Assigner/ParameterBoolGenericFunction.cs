@@ -50,8 +50,15 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
 
             // Set thread ID to indicate that any updates to the hardware (UI thread?) should not be sent to the DSP.
             m_dspThreadId = Thread.CurrentThread.ManagedThreadId;
-            // This raises UpdateHardware on this thread, where the id check stops the echo.
-            SetValue(BoolValueEventArgs.GetBoolValueEventArgs(e.Value), false, FunctionNewValueOrigin.Local);
+            try
+            {
+                // This raises UpdateHardware on this thread, where the id check stops the echo.
+                SetValue(BoolValueEventArgs.GetBoolValueEventArgs(e.Value), false, FunctionNewValueOrigin.Local);
+            }
+            finally
+            {
+                m_dspThreadId = null;
+            }
             GenericAssignerFunction.SetValidity(e.InputValid ? InputValidity.Valid : InputValidity.Invalid, e.OutputValid ? OutputValidity.Valid : OutputValidity.Invalid);
         }
 
