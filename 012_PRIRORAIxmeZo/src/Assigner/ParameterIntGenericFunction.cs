@@ -76,6 +76,7 @@ namespace PRIRORA.IxmeZo.Assigner {
 
             // The DSP also supplies the reset value, which replaces the zero used at construction.
             SetInitialValue(new RealValueEventArgs(e.InitialValue));
+            m_dspThreadId = null;
         }
 
         protected override void UpdateHardware() {

@@ -101,6 +101,7 @@ namespace PRIRORA.IxmeZo.Assigner {
             // The initial value is converted to dB like the others so a reset gives the DSP's
             // initial gain.
             SetInitialValue(new RealValueEventArgs(mappedInitialValue));
+            m_dspThreadId = null;
         }
 
         protected override void UpdateHardware() {

@@ -19,8 +19,8 @@ namespace PRIRORA.IxmeZo.Assigner
     private readonly OnConnectionDataFlow               m_onConnectionFlow;
    
     /// <summary>
-    /// Thread that last delivered a DSP value. UpdateHardware uses it to recognise an echo of a DSP
-    /// update so the value is not sent straight back.
+    /// Thread that is delivering a DSP value, else null. UpdateHardware uses it to recognise an
+    /// echo of a DSP update so the value is not sent straight back.
     /// </summary>
     private int?                             m_dspThreadId;
 
@@ -68,14 +68,15 @@ namespace PRIRORA.IxmeZo.Assigner
       // Dsp value has been set. We can now inform the assigner function that we can receive external commands
       GenericAssignerFunction.SetValidity( e.InputValid ? InputValidity.IsValid : InputValidity.NotValid,
                                            e.OutputValid ? OutputValidity.IsValid : OutputValidity.Invalid );
+      m_dspThreadId = null;
     }
 
     protected override void UpdateHardware()
     {
       // Raised for every change, including ones that came from the DSP.
       ParameterChanged?.Invoke( this, EventArgs.Empty );
-      // Null means no DSP value has arrived yet, so every change is sent. Any later change on
-      // another thread is also sent. A local change made on the DSP thread is not sent.
+      // Null means no DSP value is being applied, so every change is sent. A change made on the
+      // DSP thread while its value is applied is not sent.
       if ( null == m_dspThreadId ||
             Thread.CurrentThread.ManagedThreadId != m_dspThreadId)
       {

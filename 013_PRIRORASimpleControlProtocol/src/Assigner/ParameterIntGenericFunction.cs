@@ -60,22 +60,28 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             // Records the thread that delivers DSP values. UpdateHardware uses it to skip echoing
             // a value back while it is being applied.
             m_dspThreadId = Thread.CurrentThread.ManagedThreadId;
-
-            // Set the range before the value, so the value is checked against the range the DSP
-            // has just reported.
-            SetGroupedMinMax(e.MinAllowedValue, e.MaxAllowedValue, null, null);
-            SetValue(new RealValueEventArgs(e.Value), false, FunctionNewValueOrigin.Other);
-            GenericAssignerFunction.SetValidity(e.InputValid ? InputValidity.Valid : InputValidity.Invalid,
-                e.OutputValid ? OutputValidity.Valid : OutputValidity.Invalid);
-            SetInitialValue(new RealValueEventArgs(e.InitialValue));
+            try
+            {
+                // Set the range before the value, so the value is checked against the range the DSP
+                // has just reported.
+                SetGroupedMinMax(e.MinAllowedValue, e.MaxAllowedValue, null, null);
+                SetValue(new RealValueEventArgs(e.Value), false, FunctionNewValueOrigin.Other);
+                GenericAssignerFunction.SetValidity(e.InputValid ? InputValidity.Valid : InputValidity.Invalid,
+                    e.OutputValid ? OutputValidity.Valid : OutputValidity.Invalid);
+                SetInitialValue(new RealValueEventArgs(e.InitialValue));
+            }
+            finally
+            {
+                m_dspThreadId = null;
+            }
         }
 
         protected override void UpdateHardware()
         {
             ParameterChanged?.Invoke(this, EventArgs.Empty);
 
-            // Any later update made on the same thread as a DSP delivery is also skipped, not only
-            // the one caused by this handler.
+            // Only updates made on the delivering thread while a DSP value is being applied are
+            // skipped.
             if ((m_dspThreadId.HasValue) && (m_dspThreadId == Thread.CurrentThread.ManagedThreadId))
             {
                 //Someone else has set it in the DSP and we are currently revising our parameters from the new value

@@ -92,6 +92,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
             GenericAssignerFunction.SetValidity(e.InputValid ? InputValidity.Valid : InputValidity.Invalid,
                 e.OutputValid ? OutputValidity.Valid : OutputValidity.Invalid);
             SetInitialValue(new RealValueEventArgs(defaultValue));
+            m_dspThreadId = null;
         }
 
         protected override void UpdateHardware()

@@ -78,6 +78,7 @@ namespace PRIRORA.SimpleControlProtocol.Assigner
 
             GenericAssignerFunction.SetValidity(e.InputValid ? InputValidity.Valid : InputValidity.Invalid,
                 e.OutputValid ? OutputValidity.Valid : OutputValidity.Invalid);
+            m_dspThreadId = null;
         }
 
         protected override void UpdateHardware()
