@@ -18,17 +18,17 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         private static readonly SeverityTraceSource s_trace = new SeverityTraceSource("MacOSAudioDevice", SourceLevels.Information);
 
         #region Property changed callbacks
-        private readonly GCHandle m_sampleRateChangedCallbackHandle;
+        private GCHandle m_sampleRateChangedCallbackHandle;
         /// <summary>
         /// Each native callback delegate is held in a field, and a GCHandle is allocated for it.
         /// This keeps the delegate alive for as long as CoreAudio may call it.
         /// </summary>
         private readonly CoreAudio.AudioObjectPropertyListenerProc m_sampleRateChangedCallback; // The callback made by the MacOS for a sample rate change
 
-        private readonly GCHandle m_clockSourceChangedCallbackHandle;
+        private GCHandle m_clockSourceChangedCallbackHandle;
         private readonly CoreAudio.AudioObjectPropertyListenerProc m_clockSourceChangedCallback; // The callback made by the MacOS for a selected clock source change
 
-        private readonly GCHandle m_clockSourceValidityChangedCallbackHandle; // Important to keep the handle and callback so we don't get a disposed exception by the callback
+        private GCHandle m_clockSourceValidityChangedCallbackHandle; // Important to keep the handle and callback so we don't get a disposed exception by the callback
         /// <summary>
         /// A change in the stream count is used to signal that the selected clock source's validity
         /// changed.

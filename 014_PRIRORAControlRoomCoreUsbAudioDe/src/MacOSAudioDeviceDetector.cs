@@ -22,7 +22,11 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         /// <summary>
         /// Keeps the PnP delegate rooted for as long as CoreAudio may call it.
         /// </summary>
-        private readonly GCHandle m_functionHandle;
+        private GCHandle m_functionHandle;
+        /// <summary>
+        /// Serialises access to the detected device list between the PnP callback and client calls.
+        /// </summary>
+        private readonly object m_detectLock = new object();
         public MacOSAudioDeviceDetector()
         {
             m_numDevicesChangedCallback = OnPnPEvent;
@@ -61,6 +65,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         /// <returns>A read-only collection of detected audio devices.</returns>
         public override ReadOnlyCollection<UsbAudioDevice> DetectAudioDevices()
         {
+            lock (m_detectLock)
             try
             {
                 //  Cleanup detected devices

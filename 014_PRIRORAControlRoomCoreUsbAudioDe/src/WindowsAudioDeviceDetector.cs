@@ -30,6 +30,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         private readonly ManualResetEvent m_unloadingLibraryEvent = new ManualResetEvent( false );
         private Thread m_deviceEventThread;
         private bool m_registeredForNotifications;
+        private readonly object m_detectLock = new object();
 
         /// <summary>
         /// Subscribes to library events before the init check, so a later load can still start
@@ -201,8 +202,8 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         }
 
         /// <summary>
-        /// Can run on the event thread or on the library-event thread, and both use the same
-        /// unlocked list.
+        /// Can run on the event thread or on the library-event thread; detection locks the shared
+        /// list.
         /// </summary>
         private void PlugAndPlayEvent()
         {
@@ -215,6 +216,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         /// <returns>A readonly collection of the detected UsbAudioDevices</returns>
         public override ReadOnlyCollection<UsbAudioDevice> DetectAudioDevices()
         {
+            lock( m_detectLock )
             try
             {
                 // Every earlier device is disposed and its handle closed before the new
