@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -846,7 +847,7 @@ namespace PelteVo
                         productString == other.productString &&
                         flags == other.flags &&
                         audioControlInterfaceNumber == other.audioControlInterfaceNumber &&
-                        reserved == other.reserved
+                        StructuralComparisons.StructuralEqualityComparer.Equals(reserved, other.reserved)
                         )
                     {
                         return true;
@@ -870,7 +871,7 @@ namespace PelteVo
                 hashCode = hashCode * -1521134295 + EqualityComparer<string>.Default.GetHashCode(productString);
                 hashCode = hashCode * -1521134295 + flags.GetHashCode();
                 hashCode = hashCode * -1521134295 + audioControlInterfaceNumber.GetHashCode();
-                hashCode = hashCode * -1521134295 + EqualityComparer<uint[]>.Default.GetHashCode(reserved);
+                hashCode = hashCode * -1521134295 + StructuralComparisons.StructuralEqualityComparer.GetHashCode(reserved);
                 return hashCode;
             }
 
@@ -887,7 +888,7 @@ namespace PelteVo
             /// </summary>
             public static bool operator ==(TUsbAudioDeviceProperties left, TUsbAudioDeviceProperties right)
             {
-                return left.Equals(right);
+                return left.Equals((object)right);
             }
 
             public static bool operator !=(TUsbAudioDeviceProperties left, TUsbAudioDeviceProperties right)
@@ -1271,7 +1272,7 @@ namespace PelteVo
                         clockSourceType == other.clockSourceType &&
                         externalSampleRate == other.externalSampleRate &&
                         flags == other.flags &&
-                        reserved == other.reserved
+                        StructuralComparisons.StructuralEqualityComparer.Equals(reserved, other.reserved)
                         )
                     {
                         return true;
@@ -1296,7 +1297,7 @@ namespace PelteVo
                 hashCode = hashCode * -1521134295 + clockSourceType.GetHashCode();
                 hashCode = hashCode * -1521134295 + externalSampleRate.GetHashCode();
                 hashCode = hashCode * -1521134295 + flags.GetHashCode();
-                hashCode = hashCode * -1521134295 + EqualityComparer<uint[]>.Default.GetHashCode(reserved);
+                hashCode = hashCode * -1521134295 + StructuralComparisons.StructuralEqualityComparer.GetHashCode(reserved);
                 return hashCode;
             }
 
@@ -1312,7 +1313,7 @@ namespace PelteVo
             /// </summary>
             public static bool operator ==(TUsbAudioClockSource left, TUsbAudioClockSource right)
             {
-                return left.Equals(right);
+                return left.Equals((object)right);
             }
 
             public static bool operator !=(TUsbAudioClockSource left, TUsbAudioClockSource right)
