@@ -117,8 +117,8 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
 
             // Kept in a local so the joined text and the count below describe the same list.
             ReadOnlyCollection<ClockSource> clockSources = ClockSources;
-            // The null-conditional guards the join, but clockSources.Count in the format arguments
-            // below is not guarded.
+            // The null-conditional guards the join here and the count in the format arguments
+            // below.
             string clockSourcesString = (clockSources?.Count > 0) ? string.Join( ", ", clockSources ) : "No supported ClockSources";
             // Joining with "Hz, " plus the trailing "Hz" in the format gives, for example,
             // "44100Hz, 48000Hz".
@@ -135,7 +135,7 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                                   "Serial:'{5}' Firmware:v{6:X4}, Current sample rate: {7}Hz, Supported {8} sample rates: {9}Hz, " +
                                   "Has {10} ClockSources, Current clockSource: {11}, Device ClockSources: {12}",
                 deviceInfo, Product, Manufacturer, Pid, Vid, 
-                Serial, UsbRevision, sampleRate, SupportedSampleRates.Count, sampleRatesString, clockSources.Count,
+                Serial, UsbRevision, sampleRate, SupportedSampleRates?.Count ?? 0, sampleRatesString, clockSources?.Count ?? 0,
                 currentClockSource, clockSourcesString );
         }
     }
