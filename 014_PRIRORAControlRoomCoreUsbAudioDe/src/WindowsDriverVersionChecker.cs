@@ -62,23 +62,30 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                         //Unload the audio driver library if it has been loaded so the installer can upgrade the driver
                         PelteVo.ThesyconDriver.UnloadLibrary();
 
-                        driverInstallProcess = new Process
+                        try
                         {
-                            StartInfo = new ProcessStartInfo(absoluteDriverPath)
+                            driverInstallProcess = new Process
                             {
-                                UseShellExecute = true,
-                                Verb            = "runas"
-                            }
-                        };
+                                StartInfo = new ProcessStartInfo(absoluteDriverPath)
+                                {
+                                    UseShellExecute = true,
+                                    Verb            = "runas"
+                                }
+                            };
 
-                        if (!driverInstallProcess.Start())
-                        {
-                            s_trace.TraceEvent(TraceEventType.Error, 0, $"InstallDriver: Error attempting to run driver installer \"{absoluteDriverPath}\"");
+                            if (!driverInstallProcess.Start())
+                            {
+                                s_trace.TraceEvent(TraceEventType.Error, 0, $"InstallDriver: Error attempting to run driver installer \"{absoluteDriverPath}\"");
+                            }
+                            else
+                            {
+                                driverInstallProcess.WaitForExit();
+                                s_trace.TraceEvent(TraceEventType.Information, 0, $"InstallDriver: Install driver process completed with exit code {driverInstallProcess.ExitCode}");
+                            }
                         }
-                        else
+                        catch (Exception ex)
                         {
-                            driverInstallProcess.WaitForExit();
-                            s_trace.TraceEvent(TraceEventType.Information, 0, $"InstallDriver: Install driver process completed with exit code {driverInstallProcess.ExitCode}");
+                            s_trace.TraceEvent(TraceEventType.Error, 0, $"InstallDriver: Failed to run driver installer \"{absoluteDriverPath}\" with exception: {ex}");
                         }
 
                         PelteVo.ThesyconDriver.LoadLibrary();
