@@ -46,9 +46,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Comms
 
         public void ResetDataForSlot(int slotId)
         {
-            // The strict greater-than also skips the last slot when the lists are exactly full;
-            // with n=2 and a count of 6, slot 2 is left as it is.
-            if (CurrentMetersValues.Count > ((slotId + 1) * m_numberValuesPerEntry))
+            // The greater-or-equal also covers the last slot when the lists are exactly full;
+            // with n=2 and a count of 6, slot 2 is reset too.
+            if (CurrentMetersValues.Count >= ((slotId + 1) * m_numberValuesPerEntry))
             {
                 for (int i = 0; i < m_numberValuesPerEntry; i++)
                 {
