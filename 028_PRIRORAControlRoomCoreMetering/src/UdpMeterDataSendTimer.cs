@@ -94,25 +94,28 @@ namespace PRIRORA.ControlRoomCore.Metering
             {
                 ThreadManager.AddAndSetDebugName($"{Group} MeterRefreshTimerCallback");
                 
-                // The lock also covers the sends, so SendDataBatch iterates the list only while it
-                // is held.
-                lock (m_listeners)
+                try
                 {
-                    if (m_listeners.Count > 0)
+                    // The lock also covers the sends, so SendDataBatch iterates the list only while it
+                    // is held.
+                    lock (m_listeners)
                     {
-                        m_source.SendMeterDataViaUdp(this);
+                        if (m_listeners.Count > 0)
+                        {
+                            m_source.SendMeterDataViaUdp(this);
+                        }
                     }
                 }
-
-                // Re-armed only after the send, so a slow send delays the next one instead of
-                // overlapping it.
-                m_refreshTimer.Change(m_meterSendIntervalMs, Timeout.Infinite);
+                finally
+                {
+                    // Re-armed only after the send, so a slow send delays the next one instead of
+                    // overlapping it; also after a send that throws.
+                    m_refreshTimer.Change(m_meterSendIntervalMs, Timeout.Infinite);
+                }
             }
             catch (Exception ex)
             {
                 s_trace.TraceEvent(TraceEventType.Error, 0, $"MeterRefreshTimerCallback {Group} threw {ex}");
-                // The timer is not re-armed after an exception, so sending stops unless a
-                // subscriber change restarts it.
                 if (ProcessUtil.UnhandledExceptionsTerminateProcess) throw;
             }
             finally

@@ -54,13 +54,18 @@ namespace PRIRORA.ControlRoomCore.Plugin.Comms
             {
                 ThreadManager.AddAndSetDebugName("PluginMeterDataStore");
 
-                foreach (var meterData in m_meterData)
+                try
                 {
-                    SendValuesFor(meterData.Key);
+                    foreach (var meterData in m_meterData)
+                    {
+                        SendValuesFor(meterData.Key);
+                    }
                 }
-                // The timer is re-armed only after every meter type is sent; if a send throws, the
-                // timer stays stopped.
-                m_refreshTimer.Change(m_meterSendIntervalMs, Timeout.Infinite);
+                finally
+                {
+                    // The timer is re-armed after the meter types are sent, even if a send throws.
+                    m_refreshTimer.Change(m_meterSendIntervalMs, Timeout.Infinite);
+                }
             }
             catch (Exception ex)
             {
