@@ -113,7 +113,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Functions
                     // This is the angle between two unit vectors. Pure red (1,0,0) against the Red
                     // entry (240,40,40), normalised to about (0.973,0.162,0.162), gives
                     // acos(0.973), which is roughly 0.23 rad.
-                    double delta = Math.Acos(red * red2 + green * green2 + blue * blue2);
+                    double delta = Math.Acos(Math.Max(-1.0, Math.Min(1.0, red * red2 + green * green2 + blue * blue2)));
 
                     // We want to weigh the error more for white as otherwise it is hard to get the linear interpolation.
                     if (ledColourType == LedColourType.White)
