@@ -54,7 +54,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 // Generate lists of sibling UIDs, to allow positioning of the plugin *after* it has been
                 // deleted from the plugin store.
-                GetSiblingIds(proxy.GuiPosition, dawPluginProxies, out List<int> lowerSiblingIds, out List<int> upperSiblingIds);
+                GetSiblingIds(proxy.DisplayPosition, dawPluginProxies, out List<int> lowerSiblingIds, out List<int> upperSiblingIds);
                 // The DateTime.Now stamp drives expiry. The manager clears the whole cache once
                 // the newest stamp is over five seconds old, so each new deletion extends the life
                 // of every entry.
