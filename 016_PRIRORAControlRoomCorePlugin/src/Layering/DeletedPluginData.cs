@@ -143,8 +143,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
         public override int GetHashCode()
         {
-            int nsHash = TrackName == null ? 0 : TrackName.GetHashCode();
-            return SessionId + Position + GroupId + PluginUniqueId ^ nsHash;
+            return SessionId + Position + GroupId + PluginUniqueId;
         }
 
         public override string ToString()
