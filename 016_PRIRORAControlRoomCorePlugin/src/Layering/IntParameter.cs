@@ -60,9 +60,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             s_trace.TraceEvent(TraceEventType.Information, 0, $"SendNewValueToPlugin called for {Param} with {value}");
             if (IsValidParamForSend(Param))
             {
-                // Skips the send when the plugin already holds the value or the same value is
-                // still in flight, so repeated requests do not flood the plugin.
-                if ((value != CurPluginValue) && (value != LastSendValue))
+                // Skips the send when the plugin already holds the value with nothing else in
+                // flight, or the same value is still in flight, so repeated requests do not flood the plugin.
+                if ((value != LastSendValue) && ((value != CurPluginValue) || LastSendValue.HasValue))
                 {
                     m_proxy.ControlsAndFunctions.SendIntValue(Param, value);
                     LastSendValue = value;

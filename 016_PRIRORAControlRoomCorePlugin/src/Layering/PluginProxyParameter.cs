@@ -54,8 +54,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             var success = false;
             if (IsValidParamAndValue(Param, value) && IsValidParamForSend(Param))
             {
-                // Nothing is sent when the plugin already holds the value.
-                if (!value.Equals(CurPluginValue))
+                // Nothing is sent when the plugin already holds the value and no other value is
+                // in flight.
+                if (!value.Equals(CurPluginValue) || ValueInTransit)
                 {
                     // Repeating the same send is suppressed, unless the plugin has only reported a
                     // value without being asked, in which case the send is allowed again.
