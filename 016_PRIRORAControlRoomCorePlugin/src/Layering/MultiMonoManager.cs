@@ -425,9 +425,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                 {
                     s_trace.TraceEvent(System.Diagnostics.TraceEventType.Error, 0, $"Remove: Error, not in the group {proxyGroupId}");
                 }
-                else if (m_groupSenseIdCache.IdExists(proxy.GroupIdSendValue))
+                else if (m_groupSenseIdCache.IdExists(proxy.GroupSenseSendValue))
                 {
-                    m_groupSenseIdCache.ReturnId(proxy.GroupIdSendValue);
+                    m_groupSenseIdCache.ReturnId(proxy.GroupSenseSendValue);
                 }
 
                 // An empty group is deleted at once, and its ID goes back to the cache.
