@@ -151,6 +151,6 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             Data = updateData;
         }
 
-        private PluginUpdateData Data { get; }
+        public PluginUpdateData Data { get; }
     }
 }
