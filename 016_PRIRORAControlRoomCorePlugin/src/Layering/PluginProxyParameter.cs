@@ -58,9 +58,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                 // in flight.
                 if (!value.Equals(CurPluginValue) || ValueInTransit)
                 {
-                    // Repeating the same send is suppressed, unless the plugin has only reported a
-                    // value without being asked, in which case the send is allowed again.
-                    if (LastRxStatus == RxValueStatus.UnsolicitedValue || !value.Equals(LastSendValue))
+                    // Repeating the same send is suppressed while it awaits its echo, unless the plugin
+                    // has only reported a value without being asked, in which case the send is allowed again.
+                    if (LastRxStatus == RxValueStatus.UnsolicitedValue || !ValueInTransit || !value.Equals(LastSendValue))
                     {
                         m_proxy.ControlsAndFunctions.SendValueToPlugin(Param, value);
                         LastSendValue = value;
