@@ -78,18 +78,18 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
 
             foreach (StatusAssignerControl ctrl in m_controls)
             {
-                // The scan stops at the first out-of-date control, so at most one flag is set per
+                // The scan visits every control, so both flags can be set in the same
                 // pass.
                 if (ctrl.Status == PluginVersionStatus.CoreOutOfDate)
                 {
                     coreOutOfDate = true;
-                    break;
+                    continue;
                 }
                 
                 if (ctrl.Status == PluginVersionStatus.PluginOutOfDate)
                 {
                     pluginOutOfDate = true;
-                    break;
+                    continue;
                 }
             }
 
