@@ -78,7 +78,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement.MeterData
           // list.
           List<LogitonixAssignerArgs.PluginInformation> currentPluginsList = pluginInformationListValueEventArgs.PluginInfoList.ToList();
           // Except compares by equality and yields each distinct new entry once; removed plugins
-          // produce nothing here and keep their LED.
+          // are turned off below.
           var differences = currentPluginsList.Except(m_currentPluginsList);
 
           if (differences.Any())
@@ -91,6 +91,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement.MeterData
                 pluginInformation.PluginRegular,
                 !m_currentPluginsList.Contains(pluginInformation));
             }
+          }
+
+          foreach (var removedPlugin in m_currentPluginsList.Except(currentPluginsList))
+          {
+            AssignPluginMeterDataEnable(removedPlugin.PluginRegularity, removedPlugin.PluginRegular, false);
           }
 
           // Replaced even when nothing differs, so the next comparison is against the latest list.
@@ -107,8 +112,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement.MeterData
         if (PRIRORA.ControlRoomCore.Plugin.Layering.HostedPluginTypeEx.IsValidPluginRegularityForHostedPluginType(m_hostedPlugintype, e.Regularity))
         {
           m_currentPlugins.Add(e.RegularAndRegularity);
-          // A plugin starts with its LED off until it appears in a later display list.
-          AssignPluginMeterDataEnable(e.Regularity, e.Regular, false);
+          // A plugin's LED is on only if the last display list already names it.
+          AssignPluginMeterDataEnable(e.Regularity, e.Regular,
+            m_currentPluginsList.Any(p => p.PluginRegularity == e.Regularity && p.PluginRegular == e.Regular));
         }
       }
     }
