@@ -270,7 +270,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
 				// this forwarding function.
 				return FindOrRegisterFunction<FunctionForwardingAssignerFunction<LedValueEventArgs>>(forwardingFunctionId, null,
 					() => new FunctionForwardingAssignerFunction<LedValueEventArgs>(
-						forwardingFunctionId, selectorFunctionId, AssignerFunctionLocation.DestInternal, curLedValue => curLedValue.LedStatus == LedStatus.Illuminated ? 0 : 1, AssignerFunctionLocation.DestInternal, 
+						forwardingFunctionId, selectorFunctionId, AssignerFunctionLocation.DestInternal, curLedValue => curLedValue.LedStatus == LedStatus.Illuminated ? 1 : 0, AssignerFunctionLocation.DestInternal, 
 						ledOffFunctionId, ledOnFunctionId));
 			}
 		}
