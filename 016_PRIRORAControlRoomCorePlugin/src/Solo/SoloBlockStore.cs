@@ -60,9 +60,20 @@ namespace PRIRORA.ControlRoomCore.Plugin.Solo
 
       if (needToCreateSoloBlock)
       {
-        result = new SoloBlock(blockRegularAndRegularity.Regularity, blockRegularAndRegularity.Regular);
-        // AssignToPlugin runs outside the lock, because it calls into the assigner.
-        result.AssignToPlugin();
+        try
+        {
+          result = new SoloBlock(blockRegularAndRegularity.Regularity, blockRegularAndRegularity.Regular);
+          // AssignToPlugin runs outside the lock, because it calls into the assigner.
+          result.AssignToPlugin();
+        }
+        catch
+        {
+          lock (m_dataLock)
+          {
+            m_soloBlocksUnderConstruction.Remove(blockRegularAndRegularity);
+          }
+          throw;
+        }
       }
 
       lock (m_dataLock)
