@@ -34,9 +34,9 @@ namespace PRIRORA.GenericFunctionLib
         #region private data
 
         /// <summary>
-        /// Set only once a value from the file has been applied; until then StoreEvent does not
-        /// flag this item as pending, so a save cannot overwrite a stored value that has not been
-        /// read yet.
+        /// Set only once a value from the file has been applied; until then, or until the full
+        /// load has run, StoreEvent does not flag this item as pending, so a save cannot overwrite
+        /// a stored value that has not been read yet.
         /// </summary>
         private bool HasInitialisedFromFile { get; set; }
 
@@ -177,7 +177,7 @@ namespace PRIRORA.GenericFunctionLib
                     m_trace.TraceEvent(TraceEventType.Error, "Unable to mark \"" + fsgs.SignatureString() + "\" for save during shutdown.");
                     return;
                 }
-                if (fsgs != null && fsgs.HasInitialisedFromFile)
+                if (fsgs != null && (fsgs.HasInitialisedFromFile || m_initialisedAllFromFile))
                 {
                     fsgs.PendingSave = true;
                 }
