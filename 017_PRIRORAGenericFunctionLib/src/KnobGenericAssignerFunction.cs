@@ -413,9 +413,9 @@ namespace PRIRORA.GenericFunctionLib
                     {
                         PriroraAssert.Assert(leftValue != 0);
 
-                        // Both zero means no change in the linked value, so the current value is
-                        // kept and 0/0 is avoided; only leftValue zero would divide by zero.
-                        if(rightValue == 0 && leftValue == 0)
+                        // A zero previous value gives no ratio to scale by, so the current value is
+                        // kept and division by zero is avoided.
+                        if(leftValue == 0)
                         {
                             returnVal = thisCurrentValue;
                         }
