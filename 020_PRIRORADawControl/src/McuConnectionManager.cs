@@ -162,7 +162,7 @@ namespace PRIRORA.DawControl
                         {
                             // Once we get a "connection reply" from the DAW, the MCU docs says we need to reply within
                             // 300ms with a "challenge".
-                            if ((m_lastSendTicks - m_lastReplyTicks) < ReplyTimeoutMs)
+                            if ((m_lastReplyTicks - m_lastSendTicks) < ReplyTimeoutMs)
                             {
                                 if (ChallengeResponseValid())
                                 {
