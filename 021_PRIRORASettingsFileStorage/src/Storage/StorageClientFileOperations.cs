@@ -283,12 +283,17 @@ namespace PRIRORA.SettingsFileStorage.Storage
 
         /// <summary>
         /// Deletes every .bak and .tmp file in the directory, not only those of one registry. A
-        /// missing directory is reported as StorageClientOperationException.
+        /// missing directory has nothing to clean and is skipped.
         /// </summary>
         private static void CleanTempAndBackupsFromDirectory(string dirPath)
         {
             try
             {
+                if (!Directory.Exists(dirPath))
+                {
+                    return;
+                }
+
                 var files = Directory.GetFiles(dirPath);
                 foreach (var file in files)
                 {
