@@ -73,7 +73,7 @@ namespace PRIRORA.ControlRoomCore.Daw
             new FunctionForwardingAssignerFunction<LedValueEventArgs> (
                 new FunctionId ("HuiNavModeEncoder", regularity, regular),
                 new FunctionId ("TcShuttle", regularity, regular), AssignerFunctionLocation.SingleLocalAssigner,
-                curLedValue => curLedValue.LedStatus == LedStatus.Unlit ? 0 : 1, AssignerFunctionLocation.SingleLocalAssigner,
+                curLedValue => curLedValue.LedStatus == LedStatus.Unlit ? 1 : 0, AssignerFunctionLocation.SingleLocalAssigner,
                 new FunctionId ("DoubleSpeedJogWheel", regularity, regular), locateHuiShuttle.Id);
 
             // hui nav mode encoder and mcu nav mode encoder
