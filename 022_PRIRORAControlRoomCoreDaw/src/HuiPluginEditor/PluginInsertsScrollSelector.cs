@@ -142,8 +142,7 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
                     }
                     else
                     {
-                        m_currentScrolledInsert = 0;
-                        m_slotActivityTimer.Change(TimerCallbackMs, Timeout.Infinite);
+                        m_slotActivityTimer?.Change(TimerCallbackMs, Timeout.Infinite);
                     }
                 }
             }
@@ -267,8 +266,18 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor
             // The timer is set to null after disposal, so a second Dispose call does nothing.
             if (disposing && m_slotActivityTimer != null)
             {
-                m_slotActivityTimer.Dispose();
-                m_slotActivityTimer = null;
+                m_scribbleMessageProcessor.CurrentActiveInsertSlotChanged -= OnActiveInsertSlotChanged;
+                m_scrollerFunction.Scrolled -= ScrollerFunctionOnScrolled;
+                if (m_trackInsertPresserCtrl != null)
+                {
+                    m_trackInsertPresserCtrl.DisplayChanged -= TrackInsertPresserCtrlDisplayChanged;
+                }
+
+                lock (m_lock)
+                {
+                    m_slotActivityTimer.Dispose();
+                    m_slotActivityTimer = null;
+                }
             }
         }
 
