@@ -267,10 +267,10 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles
 
             foreach (int scribbleId in HuiPluginConstants.ValidUpperZoneLcdScribbleRegulars)
             {
-                // Upper areas get parameter text only while special messages are shown and are
-                // blank otherwise, which is the reverse of the lower zone.
+                // Upper areas get parameter text only while special messages are not shown and are
+                // blank otherwise, matching SetUpperParameterString.
                 SetUpperZoneFunctionText(
-                    IsShowingSpecialMessages ? m_upperZonePluginParamStrings[scribbleId] : string.Empty,
+                    IsShowingSpecialMessages ? string.Empty : m_upperZonePluginParamStrings[scribbleId],
                     scribbleId);
             }
         }
