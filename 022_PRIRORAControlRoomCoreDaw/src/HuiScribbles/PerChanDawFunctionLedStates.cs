@@ -61,11 +61,11 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiScribbles
         public bool LedStatusWasRecentlyUpdated(int regular, int millisecondsAgo)
         {
             var current = GetStateAndLastUpdateTicks(regular);
-            // The tick difference is cast to int; a state never updated (ticks 0) gives a huge
-            // difference that may wrap around. For example, 1500 now against 1000 stored gives
+            // The tick difference is kept as a ulong; a state never updated (ticks 0) gives a huge
+            // difference that is never recent. For example, 1500 now against 1000 stored gives
             // 500, recent for millisecondsAgo 500.
-            var diff = (int)(EnvironmentEx.TickCount64 - current.LastUpdateTicks);
-            return (diff <= millisecondsAgo);
+            var diff = EnvironmentEx.TickCount64 - current.LastUpdateTicks;
+            return (diff <= (ulong)millisecondsAgo);
         }
         #endregion External Methods
 
