@@ -142,6 +142,11 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiScribbles
                 // the track strips.
                 SetTrackNameFlipLabels(inFlip: false);
                 m_labelsCache.SendAnyCachedNamesToLabelDestination(LabelDestination.TrackName, true);
+                if (CurrentSelectAssignMode.IsSendBus())
+                {
+                    s_trace.TraceInformation($"OnCurrentSelectAssignModeChanged activating Send mode {CurrentSelectAssignMode} for port {m_portRegular}");
+                    m_labelsCache.ActivateBusLabelReceive(LabelDestination.TempNameValue, BusLabelsFilter.UpdateType.LabelsAndVPots);
+                }
             }
             else if (CurrentSelectAssignMode.IsSendBus())
             {
