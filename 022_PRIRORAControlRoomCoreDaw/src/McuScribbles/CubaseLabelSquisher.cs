@@ -391,7 +391,7 @@ namespace PRIRORA.ControlRoomCore.Daw.McuScribbles
             {
                 for (int i = firstLabelIndex; i <= lastLabelIndex; ++i)
                 {
-                    var labelString = m_dawLabelStrings[i];
+                    var labelString = m_dawLabelStrings[i] ?? string.Empty;
                     // Short, non-empty labels are padded only when they lack a trailing space;
                     // full 7-char labels and empty labels are left unpadded.
                     if (labelString.Length < McuLabelLength && labelString.Length > 0 && labelString[labelString.Length - 1] != ' ')
