@@ -78,7 +78,7 @@ namespace PRIRORA.AssignerGroups
       else if (m_containedFunctionGroups != null)
       {
         return from fg in m_containedFunctionGroups
-               select fg.Id;
+               select fg?.Id;
       }
       else
       {

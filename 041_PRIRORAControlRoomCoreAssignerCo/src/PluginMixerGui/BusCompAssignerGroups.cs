@@ -273,7 +273,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
                 Console.WriteLine("Plugin FunctionGroups:");
                 foreach (var containedFunctionGroupId in slotFunctionGroup.GetContainedFunctionGroupIds())
                 {
-                    Console.WriteLine("\t[" + containedFunctionGroupId.ToShortString() + "]");
+                    Console.WriteLine("\t[" + containedFunctionGroupId?.ToShortString() + "]");
                 }
                 Console.WriteLine();
             }

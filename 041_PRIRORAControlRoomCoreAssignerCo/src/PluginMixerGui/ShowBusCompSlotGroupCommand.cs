@@ -38,7 +38,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
             Console.WriteLine("Plugin FunctionGroups:");
             foreach (var function in m_busCompSlotFunctionGroup.GetContainedFunctionGroupIds())
             {
-                Console.WriteLine("\t[" + function.ToShortString() + "]");
+                Console.WriteLine("\t[" + function?.ToShortString() + "]");
             }
         }
     }
