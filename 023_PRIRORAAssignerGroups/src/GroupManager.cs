@@ -47,9 +47,12 @@ namespace PRIRORA.AssignerGroups
         /// <returns>A dictionary, indexed by a FunctionGroupId hash</returns>
         public Dictionary<UInt64, FunctionGroup> GetFunctionGroupDictionary()
         {
-            // The copy is made without taking m_functionGroupListLock, so a concurrent
-            // AddFunctionGroup can change the dictionary while it is being copied.
-            return new Dictionary<UInt64, FunctionGroup>(m_allFunctionGroups);
+            // The copy is made while holding m_functionGroupListLock, so a concurrent
+            // AddFunctionGroup cannot change the dictionary while it is being copied.
+            lock (m_functionGroupListLock)
+            {
+                return new Dictionary<UInt64, FunctionGroup>(m_allFunctionGroups);
+            }
         }
 
         /// <summary>
@@ -58,9 +61,12 @@ namespace PRIRORA.AssignerGroups
         /// <returns>A dictionary, indexed by a ControlGroupId hash</returns>
         public Dictionary<UInt64, ControlGroup> GetControlGroupDictionary()
         {
-            // The copy is made without taking m_controlGroupListLock, so a concurrent
-            // AddControlGroup can change the dictionary while it is being copied.
-            return new Dictionary<UInt64, ControlGroup>(m_allControlGroups);
+            // The copy is made while holding m_controlGroupListLock, so a concurrent
+            // AddControlGroup cannot change the dictionary while it is being copied.
+            lock (m_controlGroupListLock)
+            {
+                return new Dictionary<UInt64, ControlGroup>(m_allControlGroups);
+            }
         }
 
         /// <summary>
