@@ -50,7 +50,7 @@ namespace PRIRORA.AssignerLib.Adaptors
             string[] momentarySwitchFunctionLegends = null,
             AssignerFunctionLocation originalFunctionLocation = AssignerFunctionLocation.Global
             ) : base(
-                originalFunctionId,
+                new NetworkFunctionId(originalFunctionId, location: originalFunctionLocation),
                 momentarySwitchFunctionName,
                 pressLatchHoldMomentary: true,
                 momentarySwitchFunctionLegends: momentarySwitchFunctionLegends
