@@ -97,10 +97,12 @@ namespace PRIRORA.AssignerLib.Adaptors
 						SendToControl( switchValueEventArgs );
 						SendToControl( new SwitchValueEventArgs( SwitchEventType.Release, switchValueEventArgs.SurfaceId ) );
 					}
-					else if (switchValueEventArgs.SwitchValue == SwitchEventType.Release
-					        && m_lastSentSwitchValue != SwitchEventType.Release)
+					else if (switchValueEventArgs.SwitchValue == SwitchEventType.Release)
 					{
-						SendToControl( switchValueEventArgs );
+						if (m_lastSentSwitchValue != SwitchEventType.Release)
+						{
+							SendToControl( switchValueEventArgs );
+						}
 					}
 					else
 					{
