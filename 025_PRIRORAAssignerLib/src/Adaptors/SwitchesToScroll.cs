@@ -206,7 +206,7 @@ namespace PRIRORA.AssignerLib.Adaptors
 		    private readonly SwitchesToScroll m_adaptor;
 	        private readonly ulong m_newInputThresholdMs;
 	        private ulong m_lastScrollTicks;
-	        private readonly bool m_useRateLimiting = true;
+	        private readonly bool m_useRateLimiting;
 
 	    }
 //=================================================================================
