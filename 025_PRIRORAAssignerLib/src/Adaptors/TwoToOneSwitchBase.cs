@@ -255,7 +255,7 @@ namespace PRIRORA.AssignerLib.Adaptors
         }
 
         /// <summary>
-        /// Changing the active function releases any outstanding press on the old function first,
+        /// Changing the active function releases any outstanding press on the function that got it first,
         /// then refreshes the combined prepare data and display from the new one.
         /// </summary>
         protected void SetActiveFunction(bool useOnFunction)
@@ -266,9 +266,9 @@ namespace PRIRORA.AssignerLib.Adaptors
                 if (m_sentUnreleasedPress)
                 {
                     m_sentUnreleasedPress = false;
-                    // The release goes to the old active function, even when the press went to a
-                    // locked input function.
-                    m_switchControls[m_curActiveFunctionType].Send(SwitchValueEventArgs.Release);
+                    // The release goes to the function that got the press: the locked input
+                    // function if set, else the old active function.
+                    m_switchControls[m_lockInputTo ?? m_curActiveFunctionType].Send(SwitchValueEventArgs.Release);
                 }
                 s_trace.TraceEvent(TraceEventType.Information, 0, string.Format("Switching active function from {0} to {1}", m_curActiveFunctionType, t));
                 m_curActiveFunctionType = t;
