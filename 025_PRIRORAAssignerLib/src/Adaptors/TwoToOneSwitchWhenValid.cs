@@ -20,7 +20,7 @@ namespace PRIRORA.AssignerLib.Adaptors
             if (functionType == FunctionType.OnFunction)   // Only look at on signal prepares, and base on those
             {
                 // Prepares from the off function never change the active function.
-                var onValid = (prepareData.OutputValid == OutputValidity.On);
+                var onValid = (prepareData.OutputValid == OutputValidity.Valid);
                 SetActiveFunction(onValid);
             }
         }
