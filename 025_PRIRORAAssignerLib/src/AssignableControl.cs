@@ -192,7 +192,7 @@ namespace PRIRORA.AssignerLib
         {
             // Only user-driven input is reported to the low-latency hook. Programmatic input skips
             // it.
-            if (!e.IsProgrammaticInput)
+            if (e?.IsProgrammaticInput != true)
             {
                 Assigner.TheAssigner.LowLatency("CONTROL: " + Name);
             }

@@ -699,7 +699,7 @@ namespace PRIRORA.AssignerLib
             // Examine any 'touch' changes, so can show function and whether its been touched.
             // Don't need necessarily to finish this processing before allowing the function to process
             // the controller state; this is not safety related.
-            if (!e.IsProgrammaticInput)
+            if (e?.IsProgrammaticInput != true)
             {
                 // Programmatic input never triggers the command; the first real input after Touch
                 // is set shows this function and clears Touch.
