@@ -219,6 +219,12 @@ namespace PRIRORA.AssignerLib
                     return null;
                 }
 
+                // A single entry always shows at the minimum position.
+                if (m_validEnumValues.Count == 1)
+                {
+                    return MinRealValue;
+                }
+
                 // With two or more entries the minimum is 0 and the maximum is count-1, so this
                 // reduces to the index itself. For example, entry 2 of 5 gives 2/4*4 = 2.
                 return MinRealValue + (index / (double)(m_validEnumValues.Count - 1)
