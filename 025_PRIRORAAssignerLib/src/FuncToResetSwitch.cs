@@ -116,9 +116,8 @@ namespace PRIRORA.AssignerLib
 
             internal void PassOnPrepareData(PrepareEventArgs resettableFunctionPrepareArgs)
             {
-                // The switch counts as valid, and green, only when the target's input validity
-                // matches this switch's own input validity.
-                SetOutputValidity(resettableFunctionPrepareArgs.InputValid == InputValid ? OutputValidity.ValidGreen : OutputValidity.Invalid);
+                // The switch counts as valid, and green, only when the target's input is valid.
+                SetOutputValidity(resettableFunctionPrepareArgs.InputValid != InputValidity.Invalid ? OutputValidity.ValidGreen : OutputValidity.Invalid);
                 if (m_adaptor.UseAdaptedFunctionLegends)
                 {
                     // Legends grow by one: with ["Gain", "G"] the result is ["Rst", "Reset Gain",
