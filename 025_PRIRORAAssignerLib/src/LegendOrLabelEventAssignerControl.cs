@@ -54,9 +54,9 @@ namespace PRIRORA.AssignerLib
         {
             base.Display(e);
             var args = m_lastPrepareData;
-            // When no prepare has arrived yet, this branch reads m_lastPrepareData, which is still
-            // null.
-            if (!ShouldDisplayLegend(args))
+            // When no prepare has arrived yet, m_lastPrepareData is still null and this branch is
+            // skipped.
+            if (args != null && !ShouldDisplayLegend(args))
             {
                 // this shows the state of the knob
                 string newLegend = string.Empty;
