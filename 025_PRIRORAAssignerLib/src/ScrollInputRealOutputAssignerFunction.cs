@@ -11,8 +11,8 @@ namespace PRIRORA.AssignerLib;
 public class ScrollInputRealOutputAssignerFunction : RealAssignerFunction
 {
     /// <summary>
-    /// This starts at 0, not at the initial value given to the constructor, so the first scroll is
-    /// counted from 0.
+    /// This starts at the initial value given to the constructor, so the first scroll is
+    /// counted from that value.
     /// </summary>
     private double m_currentValue;
     private static readonly SeverityTraceSource s_trace = new(nameof(ScrollInputRealOutputAssignerFunction), SourceLevels.Warning);
@@ -20,6 +20,7 @@ public class ScrollInputRealOutputAssignerFunction : RealAssignerFunction
     public ScrollInputRealOutputAssignerFunction(string name, AssignerRegularity regularity, int regular, int index, DisplayAs displayAs, double initialValue, double minValue, double maxValue, string[]? legends = null) 
         : base(name, regularity, regular, index, displayAs, initialValue, minValue, maxValue)
     {
+        m_currentValue = initialValue;
         if(legends is not null)
         {
             AddLegends(legends);
