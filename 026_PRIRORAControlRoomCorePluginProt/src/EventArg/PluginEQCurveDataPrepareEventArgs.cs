@@ -59,9 +59,9 @@ namespace PRIRORA.ControlRoomCore.Plugin.Protobuf.EventArg
             }
 
             // This runs for any type of toFill. If PrepareEventArgs is null, which is its default
-            // and is also the result when the field is missing on the wire, this throws a
-            // NullReferenceException.
-            PrepareEventArgs.FillAssignerArgsMembers(toFill);
+            // and is also the result when the field is missing on the wire, the prepare-args
+            // members are left unset.
+            PrepareEventArgs?.FillAssignerArgsMembers(toFill);
         }
     }
 }
