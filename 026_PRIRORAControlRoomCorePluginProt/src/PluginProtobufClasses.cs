@@ -339,6 +339,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Protobuf.EventArg {
             if (args is CustomStringLedValueEventArgs customStringLedValueEventArgs) {
                 m_ledStatusDisplayString = customStringLedValueEventArgs.DisplayString;
             }
+            m_valueEventArgs.ConfigureFromAssignerArgs(args);
         }
         
         /// <summary>
