@@ -567,7 +567,7 @@ namespace PRIRORA.ControlRoomCore.Metering
                 {
                     // copy max amount that we can send
                     entriesForThisBatch = maxEntriesPerBatch;
-                    bytesCovered += maxMeterBytesPerBatch;
+                    bytesCovered += maxEntriesPerBatch * byteSizePerEntry;
                 }
                 else
                 {
