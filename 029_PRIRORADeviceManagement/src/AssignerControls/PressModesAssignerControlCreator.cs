@@ -504,7 +504,12 @@ namespace PRIRORA.DeviceManagement.AssignerControls
                             break;
                         }
 
-                        // Releases beyond the second reset the sequence and return, skipping the
+                        case 3:
+                        {
+                            break;
+                        }
+
+                        // Releases beyond the third reset the sequence and return, skipping the
                         // SendReleaseCmd below.
                         default:
                         {
