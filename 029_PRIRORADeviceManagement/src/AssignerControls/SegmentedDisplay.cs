@@ -203,7 +203,7 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             }
             // With padding on 4 digits, 7 becomes "0007"; without padding it is "7" and is later
             // right-aligned with spaces.
-            string formatString = m_padIntsWithLeadingZeros ? "D" + m_numSegmentedDigits.ToString() : "D";
+            string formatString = m_padIntsWithLeadingZeros ? "D" + (value < 0 ? m_numSegmentedDigits - 1 : m_numSegmentedDigits).ToString() : "D";
             return value.ToString(formatString, CultureInfo.InvariantCulture);
         }
 
@@ -226,9 +226,9 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             // decimals. For 4 digits, 12.345 becomes "12", leaving 2 places, giving "12.35".
             int integerPartLength = value.ToString("F0", CultureInfo.InvariantCulture).Length;
             int decimalPlaces = m_numSegmentedDigits - integerPartLength;
-            // "N" adds group separators, so values of 1000 or more gain a ',' that uses up a
-            // digit; the conversion below truncates any overflow.
-            return value.ToString($"N{decimalPlaces}", CultureInfo.InvariantCulture);
+            // "F" adds no group separators, so every digit shows a number; the conversion below
+            // truncates any overflow.
+            return value.ToString($"F{decimalPlaces}", CultureInfo.InvariantCulture);
         }
 
         private SegmentedDigitData[] ConvertStringToSegmentedDigitData(string displayString)
