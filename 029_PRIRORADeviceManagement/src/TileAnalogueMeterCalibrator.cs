@@ -77,9 +77,9 @@ namespace PRIRORA.DeviceManagement
         /// <param name="newCalibrationPointIndex"></param>
         private void SelectedCalibrationPointChanged(int newCalibrationPointIndex)
         {
-            // Index 0 is rejected here even when the first point is not skipped. The upper bound
+            // The lower bound is 0. The upper bound
             // is Count - 1.
-            if (newCalibrationPointIndex > 0 && newCalibrationPointIndex < m_calibrationPointLevels.Count)
+            if (newCalibrationPointIndex >= 0 && newCalibrationPointIndex < m_calibrationPointLevels.Count)
             {
                 // Store the new one.  Send the echo message to Tempest and hence the Sirloins so they can recover the point index.
                 m_selectedCalibrationPointIndex = newCalibrationPointIndex;
