@@ -166,13 +166,13 @@ namespace PRIRORA.ControlRoomCore.AudioServer.ProcessingBlockLib
             // the feed point flips; the added handler is removed before being added elsewhere.
             if (ShouldUsePostFaderFeedGain())
             {
-                m_busRoutingBlock.PreFaderSendFeedGainReporter.GainChanged -= UpdateOnPathSendGainChanged;
-                m_busRoutingBlock.PostFaderSendFeedGainReporter.GainChanged += UpdateOnPathSendGainChanged;
+                if (m_busRoutingBlock.PreFaderSendFeedGainReporter != null) m_busRoutingBlock.PreFaderSendFeedGainReporter.GainChanged -= UpdateOnPathSendGainChanged;
+                if (m_busRoutingBlock.PostFaderSendFeedGainReporter != null) m_busRoutingBlock.PostFaderSendFeedGainReporter.GainChanged += UpdateOnPathSendGainChanged;
             }
             else
             {
-                m_busRoutingBlock.PostFaderSendFeedGainReporter.GainChanged -= UpdateOnPathSendGainChanged;
-                m_busRoutingBlock.PreFaderSendFeedGainReporter.GainChanged += UpdateOnPathSendGainChanged;
+                if (m_busRoutingBlock.PostFaderSendFeedGainReporter != null) m_busRoutingBlock.PostFaderSendFeedGainReporter.GainChanged -= UpdateOnPathSendGainChanged;
+                if (m_busRoutingBlock.PreFaderSendFeedGainReporter != null) m_busRoutingBlock.PreFaderSendFeedGainReporter.GainChanged += UpdateOnPathSendGainChanged;
             }
         }
 
