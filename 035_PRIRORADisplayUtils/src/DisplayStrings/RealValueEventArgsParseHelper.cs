@@ -308,6 +308,11 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
                 try
                 {
                     var parsedVal = double.Parse(cleanDouble, CultureInfo.CurrentCulture);
+                    if (minValue < 0 && panValueString.ToUpper(CultureInfo.InvariantCulture).Contains(char.ToUpper(minValueLabel, CultureInfo.InvariantCulture).ToString()))
+                    {
+                        parsedVal = -Math.Abs(parsedVal);
+                    }
+
                     // Scales percent to the range end: 50 with maxValue 1 gives 0.5.
                     newDisplayVal = parsedVal / displayValueForMaxValue * maxValue;
                 }
