@@ -68,6 +68,13 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
                 catch (FormatException)
                 {
                 }
+                catch (OverflowException)
+                {
+                    var args = prepareEventArgs as IntPrepareEventArgs;
+                    var isNegative = Regex.Replace(valueString, "[a-zA-Z]", string.Empty).TrimStart()
+                        .StartsWith(CultureInfo.CurrentCulture.NumberFormat.NegativeSign, StringComparison.Ordinal);
+                    newValueEventArgs = new IntValueEventArgs(isNegative ? args.TravelMin : args.TravelMax);
+                }
             }
             else if (prepareEventArgs.DisplayAs == DisplayAs.Text)
             {
