@@ -280,7 +280,9 @@ namespace PRIRORA.DisplayUtils {
                 }
 
                 // Only fix central point gains for bands with it and/or in sensible positions
-                if (biquadParams.Frequency >= 0) {
+                if (biquadParams.Frequency >= 0 &&
+                    biquadParams.Frequency >= m_freqValues[0] &&
+                    biquadParams.Frequency <= m_freqValues[m_numPoints - 1]) {
                     // BinarySearch needs m_freqValues in ascending order, which SetFreqValues
                     // guarantees. A negative result is the bitwise complement of the index of the
                     // next larger frequency.
