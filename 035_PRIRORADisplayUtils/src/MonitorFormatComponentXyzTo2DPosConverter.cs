@@ -39,9 +39,9 @@ namespace PRIRORA.DisplayUtils
             double y2dPos = (y - YMin) / YRange;
             double zProximity = (z - ZMin) / ZRange;
 
-            // Only exactly zero skips the scaling. Small nonzero z values scale both the range and
-            // the offset by zProximity, so at z 0.5 with factor 0.6 and offset 0.2 the x span is
-            // 0.1 to 0.4.
+            // Only exactly zero skips the scaling. Small nonzero z values move the range from 1
+            // toward the factor and scale the offset by zProximity, so at z 0.5 with factor 0.6 and
+            // offset 0.2 the x span is 0.1 to 0.9.
             if (zProximity.Equals(0.0))
             {
                 // z position is at the front edge, so can skip collapsing.
@@ -49,9 +49,9 @@ namespace PRIRORA.DisplayUtils
             }
 
             // Compute offset and displacement due to Z translation.
-            double displacementXRange = zProximity * m_zCollapseXFactor;
+            double displacementXRange = 1.0 - zProximity * (1.0 - m_zCollapseXFactor);
             double displacementXOffset = zProximity * m_zCollapseXOffset;
-            double displacementYRange = zProximity * m_zCollapseYFactor;
+            double displacementYRange = 1.0 - zProximity * (1.0 - m_zCollapseYFactor);
             double displacementYOffset = zProximity * m_zCollapseYOffset;
 
             // Produce 2D position.
