@@ -47,7 +47,7 @@ namespace PRIRORA.DisplayUtils
     public class NamingSchemeCollection : ObservableCollection<NamingScheme>
     {
         public NamingSchemeCollection() { }
-        public NamingSchemeCollection(System.Collections.Generic.IEnumerable<NamingScheme> collection) : base(collection) { }
+        public NamingSchemeCollection(System.Collections.Generic.IEnumerable<NamingScheme> collection) : base(collection) { m_any = Count != 0; }
 
         public bool Any
         {
