@@ -54,13 +54,13 @@ namespace PRIRORA.DisplayUtils
 
         /// <summary>
         /// Picks the limit that applies when a value has no units. With only the overall limit
-        /// given the result is null; with both, the smaller wins, so 10 and 8 give 8.
+        /// given that limit is used; with both, the smaller wins, so 10 and 8 give 8.
         /// </summary>
         public static int? GetDesiredMaxCharsWhenNoUnits(int? desiredMaxChars = null, int? desiredMaxCharsExcludingUnits = null)
         {
             if (desiredMaxChars == null) return desiredMaxCharsExcludingUnits;
 
-            if (desiredMaxCharsExcludingUnits == null) return null;
+            if (desiredMaxCharsExcludingUnits == null) return desiredMaxChars;
 
             return Math.Min(desiredMaxChars.Value, desiredMaxCharsExcludingUnits.Value);
         }
