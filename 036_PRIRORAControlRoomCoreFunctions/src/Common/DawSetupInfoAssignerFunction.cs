@@ -94,7 +94,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
                 return;
             }
 
-            var filteredDawSetupInfo = new List<string>();
+            var filteredDawSetupInfo = new List<string>(newDawSetupInfo);
             SendValue(filteredDawSetupInfo);
         }
 
@@ -123,7 +123,7 @@ namespace PRIRORA.ControlRoomCore.Functions.Common
             // The sender is passed as null, so handlers must not rely on it.
             if (e is TileListValueEventArgs tileListArgs)
             {
-                TileDevicesChanged(null, tileListArgs);
+                TileDevicesChanged?.Invoke(null, tileListArgs);
             }
             else
             {
