@@ -153,7 +153,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
 				return;
 			}
 
-			List<string> retValue = new List<string>();
+			List<string> retValue = new List<string>(dawSetupInfo);
 			SendValue(retValue);
 		}
 	}
