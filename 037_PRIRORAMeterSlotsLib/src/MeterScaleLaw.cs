@@ -19,12 +19,11 @@ namespace PRIRORA.MeterSlotsLib
         }
 
         /// <summary>
-        /// The position is divided by the span without subtracting the minimum, so it fits a range
-        /// starting at zero.
+        /// The position is offset by the minimum and divided by the span, so it fits any range.
         /// </summary>
         public double ControlToFunction(double controlPosition)
         {
-            return MeterTableScale.GetDb(controlPosition / (m_maxControlPos - m_minControlPos), m_meterDisplayType);
+            return MeterTableScale.GetDb((controlPosition - m_minControlPos) / (m_maxControlPos - m_minControlPos), m_meterDisplayType);
         }
 
         public double FunctionToControl(double functionValue)
