@@ -69,9 +69,10 @@ namespace PRIRORA.MeterSlotsLib
                     double rawMeterValue = MeterSlots.GetRawMeterValue(entry);
                     if (double.IsNaN(rawMeterValue))
                     {
-                        // NaN counts as 0, then treated as a dB value in log format, which maps to
-                        // 1.0 linear.
+                        // NaN counts as 0 linear, which cannot raise the level, so the entry is skipped
+                        // before any log conversion.
                         rawMeterValue = InitLevel;
+                        continue;
                     }
 
                     switch (MeterSlots.GetSignalFormat(entry))
