@@ -3220,7 +3220,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     paramGroupCreator.RegisterExtraSelections
                     (
                         "CompMixPage",
-                        gateId
+                        compId
                     );
 
                     paramGroupCreator.RegisterPageSelectLegends
@@ -3390,7 +3390,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                     paramGroupCreator.RegisterExtraSelections
                     (
                         "HqModePage",
-                        gateId
+                        vPotId
                     );
 
                 }
