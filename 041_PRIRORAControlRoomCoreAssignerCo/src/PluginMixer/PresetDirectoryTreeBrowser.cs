@@ -150,7 +150,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
                 UpdateNavigationStateWithNewData(newDirNode);
             }
 
-            if (newSelectedPresetData)
+            if (newSelectedPresetData || newPresetListData)
             {
                 UpdatePresetSelectionIndication();
             }
