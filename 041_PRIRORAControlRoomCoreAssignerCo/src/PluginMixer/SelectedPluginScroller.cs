@@ -104,8 +104,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
                 }
             } 
             
-            // These run before any Prepare has arrived. UpdateUpDownFunctionsValidity only reaches
-            // its null-forgiven prepare args when move functions exist, and none exist yet.
+            // These run before any Prepare has arrived, so UpdateUpDownFunctionsValidity sets
+            // nothing yet.
             UpdateSelectedTrackNumberDisplay(null);
             UpdateVisibleTrackNames(null);
             UpdateUpDownFunctionsValidity();
@@ -136,8 +136,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         {
             m_selectedPluginMoveUpFunctions.Add(new SelectedPluginMoveFunction(upFuncName, m_selectedPluginScrollFunction.Regularity, m_selectedPluginScrollFunction.Regular, 0, this, SelectedPluginMoveFunction.MoveDirection.Up, moveAmount));
             m_selectedPluginMoveDownFunctions.Add(new SelectedPluginMoveFunction(downFuncName, m_selectedPluginScrollFunction.Regularity, m_selectedPluginScrollFunction.Regular, 0, this, SelectedPluginMoveFunction.MoveDirection.Down, moveAmount));
-            // Calling this before the first Prepare dereferences the null
-            // m_lastSelectedInstancePrepareArgs.
+            // Before the first Prepare this sets nothing; SelectedInstancePrepared
+            // sets the validity once m_lastSelectedInstancePrepareArgs arrives.
             UpdateUpDownFunctionsValidity();
         }
 
@@ -377,6 +377,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
         {
             // Moves are disabled while the placeholder is shown. The output validity always
             // follows the last Prepare.
+            if (m_lastSelectedInstancePrepareArgs is null)
+            {
+                return;
+            }
+
             bool isPreviousInstanceAvailable = !m_noListEntrySelected && m_currentListIndex.HasValue && m_currentListIndex.Value > 0;
             InputValidity downInputValidity = isPreviousInstanceAvailable ? m_lastSelectedInstancePrepareArgs!.InputValid : InputValidity.Disable;
 
