@@ -299,9 +299,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
                         : "Re-used previously created meter plugin FunctionGroup: " + args.ToDisplayString()
                 );
 
-            // One swap per valid meter plugin regularity; only the matching regularity gets the
-            // plugin group and the others are blanked, so no earlier selection of another type
-            // stays behind the swap point.
+            // One swap per valid meter plugin regularity up to the matching one, which gets the
+            // plugin group and ends the loop; the others are blanked, so no earlier selection of
+            // another type stays behind the swap point.
             foreach (var regularity in m_validMeterPluginRegularities)
             {
                 var fgId = regularity == args.Regularity
@@ -310,6 +310,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui
 
                 var swapPointId = MeterPluginGroupBuilder.BuildSwapPoint();
                 m_selectedMeterPluginSlotFunctionGroup.Swap(swapPointId, fgId);
+                if (regularity == args.Regularity)
+                {
+                    break;
+                }
             }
 
             s_trace.TraceEvent(TraceEventType.Information, 0,
