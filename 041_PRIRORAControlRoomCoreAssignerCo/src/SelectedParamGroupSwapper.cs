@@ -371,8 +371,11 @@ class SelectedParamGroupSwapCreator
                 {
                     // The selected state is always read from the plain selection function, even
                     // when the selection is made through the implying function.
-                    Singleton<SelectedParamGroupSwapper>.Instance.RegisterSelection(
-                        curPageRegularityEntry.Key, curFuncToSelect, selectionFunctionId, makeSelectionFunctionId);
+                    if(!string.IsNullOrEmpty(curFuncToSelect))
+                    {
+                        Singleton<SelectedParamGroupSwapper>.Instance.RegisterSelection(
+                            curPageRegularityEntry.Key, curFuncToSelect, selectionFunctionId, makeSelectionFunctionId);
+                    }
                 }
             }
         }
