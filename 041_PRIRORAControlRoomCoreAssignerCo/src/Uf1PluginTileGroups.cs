@@ -995,7 +995,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(new FunctionId("ScrollDawHostOrScrollPlugins", AssignerRegularity.SoftRegular),
                    new FunctionId("DawHostModeSelectMode", AssignerRegularity.SoftRegular),
-                   ledArgs => ledArgs.LedStatus == LedStatus.On ? 0 : 1,
+                   ledArgs => ledArgs.LedStatus == LedStatus.On ? 1 : 0,
                    new FunctionId[] {
                        new FunctionId("Uf1ScrollSelectedPlugin.ChannelStrip", AssignerRegularity.TileRegular_UF1, Uf1TileRegular),
                        new FunctionId("CurrentSelectedDawHostNumber", AssignerRegularity.SoftRegular) });
