@@ -159,7 +159,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
           // MCU-based options read the standard MCU strips.
           mcuCubaseNormalOneToFourVPots.AddFunction(layerOption == LayerOption.CubaseSwap ? "CubaseMcuUpperPageRemovedLcdText" : "McuUpperLcdText", AssignerRegularity.DawChannel, i);
           mcuCubaseNormalOneToFourVPots.AddFunction(layerOption == LayerOption.CubaseSwap ? "CubaseMcuLowerPageRemovedLcdText" : "McuLowerLcdText", AssignerRegularity.DawChannel, i);
-          mcuCubaseNormalOneToFourVPots.AddFunction(NoFunctionId);
+          mcuCubaseNormalOneToFourVPots.AddFunction(LedOffId);
           mcuCubaseNormalOneToFourVPots.AddFunction("VPot", AssignerRegularity.DawChannel, i);
           mcuCubaseNormalOneToFourVPots.AddFunction(NoFunctionId);
           mcuCubaseNormalOneToFourVPots.AddFunction(NoFunctionId);
