@@ -647,7 +647,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 								null),
 						};
 						new LedDrivenGroupSwapper(
-							"Uf8MidiCcFlip.Tile" + tileIndex + ".Layer" + tileIndex + ".Bank" + bank,
+							"Uf8MidiCcFlip.Tile" + tileIndex + ".Layer" + tile + ".Bank" + bank,
 							new[] { $"LogitonixTile.MidiCc.Functions.Layer{tile}.FaderArea.Bank{bank}" },
 							new[] { "FlipSwap" },
 							new[]
