@@ -702,9 +702,9 @@ namespace PRIRORA.ValdaRio
                             return false;
                         }
 
-                        // Each pass asks for the full requested count again, not only the
-                        // remainder; this relies on the device returning no more than is needed.
-                        if (!DeviceCommunication.ReadByteArray(out data, numBytesToRead, out numBytesRead))
+                        // Each pass asks only for the remainder still needed, so the device never
+                        // returns more than fits in the caller's buffer.
+                        if (!DeviceCommunication.ReadByteArray(out data, numBytesToRead - totalNumBytes, out numBytesRead))
                         {
                             s_trace.TraceEvent(TraceEventType.Error, 0,
                                                "ReadData: Device " + DeviceCommunication.Identifier +
