@@ -33,7 +33,7 @@ namespace PRIRORA.UtilsLib
             // With a two-character newline and 16 bytes per line: 62 + 16 + 2 = 80 characters per
             // line.
             var blockSize = asciiStart + bytesPerLine + Environment.NewLine.Length;
-            var line = (new string(' ', blockSize - 2) + Environment.NewLine).ToCharArray();
+            var line = (new string(' ', blockSize - Environment.NewLine.Length) + Environment.NewLine).ToCharArray();
             var result = new StringBuilder((bytesLength + bytesPerLine - 1) / bytesPerLine * blockSize);
 
             for (int i = 0; i < bytesLength; i += bytesPerLine)
