@@ -71,8 +71,7 @@ namespace PRIRORA.UtilsLib
         {
             using (m_lock.Read())
             {
-                ((ICollection<KeyValuePair<TKey, TValue>>)m_internalDictionary).CopyTo(array, arrayIndex);
-                m_internalKeyList.CopyTo(array.Select(kvp => kvp.Key).ToArray(), arrayIndex);
+                m_internalKeyList.Select(k => new KeyValuePair<TKey, TValue>(k, m_internalDictionary[k])).ToList().CopyTo(array, arrayIndex);
             }
         }
 
