@@ -57,7 +57,7 @@ namespace PRIRORA.UtilsLib
         {
             IPAddress ipAddr = IPAddress.None;
             parseResult = ipAddrStr != null && IPAddress.TryParse(ipAddrStr, out ipAddr);
-            return ipAddr.ToString();
+            return (ipAddr ?? IPAddress.None).ToString();
         }
 
         public static uint IpAddressStrToHexWord(string ipStr)
