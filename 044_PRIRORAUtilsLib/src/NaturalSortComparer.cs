@@ -66,7 +66,10 @@ namespace PRIRORA.UtilsLib
                 if (x1[i] != y1[i])
                 {
                     int intResult = PartCompare(x1[i], y1[i], m_caseSensitive);
-                    return m_isAscending ? intResult : -intResult;
+                    if (intResult != 0)
+                    {
+                        return m_isAscending ? intResult : -intResult;
+                    }
                 }
             }
 
@@ -83,8 +86,8 @@ namespace PRIRORA.UtilsLib
                 caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 
             // A numeric comparison happens only when both parts parse as Int32. Longer digit runs
-            // fall back to text comparison. "007" and "7" parse as equal, so they return 0 and end
-            // the comparison.
+            // fall back to text comparison. "007" and "7" parse as equal, so they return 0 and the
+            // comparison moves on to the next part.
             int x;
             if (!Int32.TryParse(left, out x))
             {
