@@ -11,6 +11,7 @@ namespace PRIRORA.UtilsLib
         private static readonly object s_nextQueueIndexLock = new object();
         private static int s_nextQueueIndex;
         private const int DisposeTimeoutMs = 2000;
+        private int m_disposeStarted;
 
         protected PcQueue(string threadName, System.Diagnostics.TraceSource trace)
         {
@@ -49,6 +50,10 @@ namespace PRIRORA.UtilsLib
         {
             if (canDisposeManagedResources)
             {
+                if (Interlocked.Exchange(ref m_disposeStarted, 1) != 0)
+                {
+                    return;
+                }
                 // Running is cleared before the signal, so the woken consumer sees it and leaves
                 // its loop.
                 Running = false;
