@@ -39,8 +39,9 @@ namespace PRIRORA.UtilsLib
 
             ThreadManager.Add(m_thread);
 
-            // Waits until the thread is alive, so IsRunning is true on return.
-            while (!m_thread.IsAlive)
+            // Waits until the thread has started. An OnRun that returns at once may already have
+            // ended, so IsRunning can be false on return.
+            while (!m_thread.IsAlive && (m_thread.ThreadState & ThreadState.Unstarted) != 0)
             {
                 Thread.Sleep(1);
             }
@@ -62,6 +63,7 @@ namespace PRIRORA.UtilsLib
         {
             if (disposing)
             {
+                StopRunning();
                 m_stopEvent.Dispose();
             }
         }
