@@ -17,49 +17,48 @@ namespace PRIRORA.UtilsLib.Strings
             MessageId = "System.Int64.ToString", Justification = "Well validated")]
         public static string GetSizeReadable(long bytes)
         {
-            // Negative values never meet any threshold, so they always fall through to the plain
-            // byte branch.
+            // Negative values are scaled by their magnitude and the sign is prepended.
             var minus = (bytes < 0) ? "-" : "";
+            var absolute = unchecked((ulong)(bytes < 0 ? -bytes : bytes));
             double readable;
             string suffix;
-            if (bytes >= 0x1000000000000000)
+            if (absolute >= 0x1000000000000000)
             {
                 suffix = "EB";
                 // Each branch shifts by 10 bits less than the unit, and the final divide by 1024
                 // leaves three decimal places of precision. For example, 1572864 bytes >> 10 is
                 // 1536, and 1536 / 1024 gives "1.5MB".
-                readable = bytes >> 50;
+                readable = absolute >> 50;
             }
-            else if (bytes >= 0x4000000000000)
+            else if (absolute >= 0x4000000000000)
             {
                 suffix = "PB";
-                readable = bytes >> 40;
+                readable = absolute >> 40;
             }
-            else if (bytes >= 0x10000000000)
+            else if (absolute >= 0x10000000000)
             {
                 suffix = "TB";
-                readable = bytes >> 30;
+                readable = absolute >> 30;
             }
-            else if (bytes >= 0x40000000)
+            else if (absolute >= 0x40000000)
             {
                 suffix = "GB";
-                readable = bytes >> 20;
+                readable = absolute >> 20;
             }
-            else if (bytes >= 0x100000)
+            else if (absolute >= 0x100000)
             {
                 suffix = "MB";
-                readable = bytes >> 10;
+                readable = absolute >> 10;
             }
-            else if (bytes >= 0x400)
+            else if (absolute >= 0x400)
             {
                 suffix = "KB";
-                readable = bytes;
+                readable = absolute;
             }
             else
             {
-                // The minus sign is put in the format string, although the number formats its own
-                // sign too.
-                return bytes.ToString(minus + "0 B", CultureInfo.InvariantCulture);
+                // The minus sign is put in the format string, since the magnitude carries no sign.
+                return absolute.ToString(minus + "0 B", CultureInfo.InvariantCulture);
             }
 
             // Divide by 1024 to get fractional
