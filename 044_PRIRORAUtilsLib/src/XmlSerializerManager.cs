@@ -33,15 +33,16 @@ namespace PRIRORA.UtilsLib
             // The key is derived from runtime type handles, so it is valid only within one
             // process.
             long key = type.TypeHandle.Value.ToInt64() * 397;
-            // XOR the keys of extraTypes so as to get a predictable key every time. 
-            // XOR is commutative, continuous and associative for integers.
+            // Fold the keys of extraTypes into the key so as to get a predictable key every time.
+            // The fold depends on position, so the root type and the extra types stay distinct.
             if ((extraTypes != null) && extraTypes.Length != 0)
             {
-                // The handles are sorted before XOR so the key does not depend on the order of
-                // extraTypes. A type listed twice cancels out of the key.
-                key ^= extraTypes.Select(et => et.TypeHandle.Value.ToInt64() * 397)
+                // The handles are sorted before folding so the key does not depend on the order of
+                // extraTypes. A type listed twice counts once.
+                key = extraTypes.Select(et => et.TypeHandle.Value.ToInt64())
+                    .Distinct()
                     .OrderBy(t => t)
-                    .Aggregate((et, et2) => et = et ^ et2);
+                    .Aggregate(key, (acc, h) => unchecked(acc * 397 + h));
             }
             return key;
         }
