@@ -135,7 +135,9 @@ namespace PRIRORA.LgxViewModel
 		protected void UpdateInputValue(double newInputValue)
 		{
 			double newControlPosition = ValueToControlPosition(newInputValue);
-			UpdateControlPositionAndValue(newControlPosition);
+			// In delta mode the step from the running position is passed on, so the position lands
+			// on the requested one.
+			UpdateControlPositionAndValue(InDeltaMode ? newControlPosition - m_deltaControlPosition : newControlPosition);
 		}
 
 		protected void UpdateDisplayString(string newInputValueString)
