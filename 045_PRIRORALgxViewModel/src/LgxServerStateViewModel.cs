@@ -60,8 +60,10 @@ namespace PRIRORA.LgxViewModel
 			{
 				// The child's parent property is replaced by this instance's combined property, so
 				// the child reads it directly. The handlers the child subscribed in its
-				// constructor remain on its original property.
+				// constructor stay on its original property, so the child also recomputes from this one.
 				stateViewModel.ParentInputValidity = InputValidity;
+				stateViewModel.ParentInputValidity.PropertyChanged += stateViewModel.RefreshInputValidity;
+				stateViewModel.RefreshInputValidity(this, EventArgs.Empty);
 			}
 		}
 	}
