@@ -58,7 +58,7 @@ namespace PRIRORA.Utils.NativeInterop.MacOS
         /// <summary>
         /// Operators delegate to Equals(object), so comparing two values boxes one of them.
         /// </summary>
-        public static bool operator ==(AudioObjectPropertyAddress left, AudioObjectPropertyAddress right) => left.Equals(right);
+        public static bool operator ==(AudioObjectPropertyAddress left, AudioObjectPropertyAddress right) => left.Equals((object)right);
 
         public static bool operator !=(AudioObjectPropertyAddress left, AudioObjectPropertyAddress right) => !(left == right);
 
