@@ -43,7 +43,7 @@ namespace PRIRORA.Utils.NativeInterop.MacOS
 
         public static bool operator !=(AudioValueRange left, AudioValueRange right) => !(left == right);
 
-        public bool Equals(AudioValueRange other) => this == other;
+        public bool Equals(AudioValueRange other) => Equals((object)other);
 
         public override string ToString() => $"AudioValueRange: minimum {mMinimum}, maximum {mMaximum}";
     }
@@ -99,6 +99,6 @@ namespace PRIRORA.Utils.NativeInterop.MacOS
 
         public static bool operator !=(AudioValueTranslation left, AudioValueTranslation right) => !(left == right);
 
-        public bool Equals(AudioValueTranslation other) => this == other;
+        public bool Equals(AudioValueTranslation other) => Equals((object)other);
     }
 }
