@@ -42,6 +42,6 @@ namespace PRIRORA.Utils.NativeInterop.MacOS
 
         public static bool operator !=(CFRange left, CFRange right) => !(left == right);
 
-        public bool Equals(CFRange other) => this == other;
+        public bool Equals(CFRange other) => location == other.location && length == other.length;
     }
 }
