@@ -137,13 +137,12 @@ namespace PRIRORA.TalbeVik
             {
                 if (m_svpDictionary.ContainsKey(key))
                 {
-                    // Stored with ToString in the current culture, while TryGet parses
-                    // invariantly.
-                    m_svpDictionary[key] = value.ToString();
+                    // Stored in the invariant culture, matching how TryGet parses.
+                    m_svpDictionary[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    m_svpDictionary.Add(key, value.ToString());
+                    m_svpDictionary.Add(key, Convert.ToString(value, CultureInfo.InvariantCulture));
                 }
             }
         }
