@@ -5,12 +5,15 @@ using System.IO;
 using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Settings;
+using PRIRORA.DeviceManagement;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.FileAssignerArgs.Commands;
+using PRIRORA.NetworkTypes.MeterBridgeConfig;
 using PRIRORA.RalneRen.Hibernation;
 using PRIRORA.SettingsFileStorage;
 using PRIRORA.SettingsFileStorage.Client;
+using PRIRORA.UtilsLib;
 using Xunit;
 
 namespace ControlRoomCore.Tests
@@ -174,6 +177,21 @@ namespace ControlRoomCore.Tests
                 Assert.Equal(120000, Real(product.Function("PartialTileHibernationTime")));
                 Assert.Equal(900000, Real(product.Function("FullTileHibernationTime")));
                 Assert.True(Bool(product.Function("HibernateScreensOnTimeout")));
+            }
+        }
+
+        [Fact]
+        public void AnXmlSettingsTypeWrittenWithAnotherAsExtraTypeIsReadBackAsItself_AfterTheSwappedPair()
+        {
+            using (var first = new MemoryStream())
+            {
+                FileSerializableObject<TileConfiguration>.SerializeToStreamViaXmlSerializer(new TileConfiguration(), first, new[] { typeof(MeterBridgeConfiguration) });
+            }
+            using (var second = new MemoryStream())
+            {
+                FileSerializableObject<MeterBridgeConfiguration>.SerializeToStreamViaXmlSerializer(new MeterBridgeConfiguration(), second, new[] { typeof(TileConfiguration) });
+                second.Position = 0;
+                Assert.NotNull(FileSerializableObject<MeterBridgeConfiguration>.DeserializeFromStreamViaXmlSerializer(second, new[] { typeof(TileConfiguration) }));
             }
         }
 
