@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using PRIRORA.AssignerLib;
@@ -13,6 +14,7 @@ using PRIRORA.NetworkTypes.MeterBridgeConfig;
 using PRIRORA.RalneRen.Hibernation;
 using PRIRORA.SettingsFileStorage;
 using PRIRORA.SettingsFileStorage.Client;
+using PRIRORA.TalbeVik;
 using PRIRORA.UtilsLib;
 using Xunit;
 
@@ -192,6 +194,24 @@ namespace ControlRoomCore.Tests
                 FileSerializableObject<MeterBridgeConfiguration>.SerializeToStreamViaXmlSerializer(new MeterBridgeConfiguration(), second, new[] { typeof(TileConfiguration) });
                 second.Position = 0;
                 Assert.NotNull(FileSerializableObject<MeterBridgeConfiguration>.DeserializeFromStreamViaXmlSerializer(second, new[] { typeof(TileConfiguration) }));
+            }
+        }
+
+        [Fact]
+        public void ADecimalSetInTheIniFileUnderACommaLocaleIsReadBackAsTheSameNumber()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var iniFile = new IniFile("CommaLocale.ini");
+                iniFile.Set("Gain", 1.5);
+                Assert.True(iniFile.TryGet("Gain", out double gain));
+                Assert.Equal(1.5, gain);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
