@@ -4,8 +4,10 @@ using System.Linq;
 using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.AssignerConfig;
+using PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer;
 using PRIRORA.ControlRoomCore.AssignerConfig.PluginMixerGui;
 using PRIRORA.ControlRoomCore.AssignerConfig.Uf1;
+using PRIRORA.ControlRoomCore.Plugin.Layering;
 using PRIRORA.ControlRoomCore.ViewModels.PluginMixer;
 using PRIRORA.NetworkTypes;
 using PRIRORA.PropertyNotification;
@@ -166,6 +168,31 @@ namespace ControlRoomCore.Tests
             slot2.Bypass.SendPressRelease();
             Thread.Sleep(100);
             Assert.Equal(bypass32Shown, bypass32.LastDisplayedValue);
+        }
+
+        [Fact]
+        public void TheActivePresetStaysConfirmedWhenThePresetListChanges()
+        {
+            var browser = new PresetDirectoryTreeBrowser(HostedPluginType.ChannelStrip, 3, 20);
+            bool confirmed = false;
+            browser.CurrentBrowseStateChanged += (sender, e) => confirmed = e.ConfirmFlag;
+
+            browser.SetNewXmlDirectoryTreeData("<PRESET_LIST SelectedPresetFile=\"a.xps\"><PRIRORA_PRESET PresetName=\"A\" PresetFile=\"a.xps\"/></PRESET_LIST>");
+            Assert.True(confirmed);
+
+            // A preset is added; the active one is still a.xps.
+            browser.SetNewXmlDirectoryTreeData("<PRESET_LIST SelectedPresetFile=\"a.xps\"><PRIRORA_PRESET PresetName=\"A\" PresetFile=\"a.xps\"/><PRIRORA_PRESET PresetName=\"B\" PresetFile=\"b.xps\"/></PRESET_LIST>");
+            Assert.True(confirmed);
+        }
+
+        [Fact]
+        public void ASelectedPluginScrollerTakesMoveFunctionsBeforeItsFirstPrepare()
+        {
+            _ = TestAssigner.Instance;
+            var scroller = new SelectedPluginScroller("AssignerConfigTests.ScrollSelected", "AssignerConfigTests.SelectionList", 3,
+                AssignerRegularity.PerConsole, 4, HostedPluginType.ChannelStrip, "AssignerConfigTests.SelectedPlugin");
+
+            scroller.AddSelectedPluginMoveFunctions("AssignerConfigTests.MoveUp", "AssignerConfigTests.MoveDown");
         }
 
         [Fact]
