@@ -128,6 +128,14 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void LineLongerThanTheInputBufferKeepsTheSessionAndRunsTheCommand()
+        {
+            string answer = Type("testcmds add 2 40" + new string(' ', 300), "SUM IS");
+
+            Assert.Contains("SUM IS 42", answer);
+        }
+
+        [Fact]
         public void CommandMissingAMandatoryArgumentIsRefusedAndDoesNotRun()
         {
             int runsBefore = m_console.Runs;
