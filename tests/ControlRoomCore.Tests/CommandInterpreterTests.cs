@@ -136,6 +136,18 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void HistoryStepsForwardToTheNewerLineAfterSteppingBackTwice()
+        {
+            var history = new History();
+            foreach (var line in new[] { "first", "second", "third" })
+                history.AddMessage(Encoding.ASCII.GetBytes(line), line.Length);
+
+            history.PrevMessage();
+            Assert.Equal("second", Encoding.ASCII.GetString(history.PrevMessage()));
+            Assert.Equal("third", Encoding.ASCII.GetString(history.NextMessage()));
+        }
+
+        [Fact]
         public void CommandMissingAMandatoryArgumentIsRefusedAndDoesNotRun()
         {
             int runsBefore = m_console.Runs;
