@@ -253,6 +253,24 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AUserChangeAfterAValueFromTheDspIsSentToTheDsp()
+        {
+            var link = TestDspRig.Connection;
+            Assert.True(Singleton<DspManagerStore>.Instance.GetParameterBoolGenericFunction(new TestDspParameterNumber(TestDspParameters.Phantom),
+                new FunctionId("DspTests.Phantom", AssignerRegularity.PerChan, 8, 0), BoolValueEventArgs.False, new[] { "48V" },
+                GenericFunctionStorageClass.NoStorage, OnConnectionDataFlow.RequestValueFromDsp, out var phantom));
+            var key = new EventAssignerControl(new ControlId("DspTests.PhantomKey", AssignerRegularity.PerChan, 8, 0));
+            TestAssigner.Instance.AssignById(key, phantom.GenericAssignerFunction.Id);
+            link.Receive(new byte[] { 5, 0, 40, 0, 7, 0, 1, 1, 1 });
+            link.Sent.Clear();
+
+            key.Send(SwitchValueEventArgs.Press);
+
+            Assert.False(phantom.CurrentBoolValue.BoolValue);
+            Assert.Equal((byte)DspMessageCodes.PARAM_UPDATE_BOOL, link.Sent.Single()[0]);
+        }
+
+        [Fact]
         public void ARetiredCoefficientNumberCannotBeMade_AndAnIndexOutsideItsTableFindsNoCoefficients()
         {
             Assert.Throws<ArgumentException>(() => new TestDspCoefficientNumber(TestDspCoefficients.Retired));
