@@ -335,6 +335,28 @@ namespace ControlRoomCore.Tests
             }
         }
 
+        [Fact]
+        public void OnHui_TheJogWheelTurnsAtDoubleSpeedWhileTheDawLightsShuttle_AndAtSingleSpeedWhileShuttleIsOff()
+        {
+            DawTestRig rig = DawTestRig.Instance;
+            var navEncoder = new Surface("Shuttle", new FunctionId("HuiNavModeEncoder", CentreRegularity, HuiPort));
+            var jogWheel = new Surface("Shuttle", new FunctionId("JogWheel", CentreRegularity, HuiPort));
+            var doubleSpeed = new Surface("Shuttle", new FunctionId("DoubleSpeedJogWheel", CentreRegularity, HuiPort));
+            byte[] Turned(Surface wheel)
+            {
+                rig.TakeSent(HuiPort);
+                wheel.Control.Send(new DeltaValueEventArgs(8, 96, 4));
+                return rig.TakeSent(HuiPort);
+            }
+
+            // Zone 0x0D, port 6 (Shuttle) off, then on.
+            rig.FromDaw(HuiPort, 0xB0, 0x0C, 0x0D, 0x2C, 0x06);
+            Assert.Equal(Turned(jogWheel), Turned(navEncoder));
+            rig.FromDaw(HuiPort, 0xB0, 0x0C, 0x0D, 0x2C, 0x46);
+            Assert.Equal(Turned(doubleSpeed), Turned(navEncoder));
+            Assert.NotEqual(Turned(jogWheel), Turned(doubleSpeed));
+        }
+
         /// <summary>
         /// Strip 1's meter function of the MCU port as ChannelsDawFunctionBlock makes it, on the
         /// faked UF8's first strip meter, as a DAW layer's groups give it: the meter the DAW sends
