@@ -1,5 +1,6 @@
 using System;
 using PRIRORA.AssignerLib;
+using PRIRORA.AssignerLib.Adaptors;
 using PRIRORA.NetworkTypes;
 using Xunit;
 
@@ -50,6 +51,22 @@ namespace ControlRoomCore.Tests
 
             var intPrepared = Assert.IsType<IntPrepareEventArgs>(prepared);
             Assert.Equal(10, intPrepared.TravelMax);
+        }
+
+        [Fact]
+        public void AScrollOfThreeStepsWithNoRateLimitPressesTheUpSwitchThreeTimes()
+        {
+            var assigner = TestAssigner.Instance;
+            int presses = 0;
+            var up = new EventSwitchAssignerFunction("AssignerTests.ScrollUp", AssignerRegularity.PerConsole, 1, 0, null,
+                                                     e => { if (e.SwitchValue == SwitchEventType.OnModeToggle) presses++; });
+            var scroll = new SwitchesToScroll(up.Id, null, "AssignerTests.Scroll", new[] { "SCRL" });
+            var knob = new EventAssignerControl(new ControlId("AssignerTests.ScrollKnob", AssignerRegularity.PerConsole, 1, 0));
+            assigner.AssignById(knob, scroll.ScrollFunctionId);
+
+            knob.Send(new ScrollValueEventArgs(3));
+
+            Assert.Equal(3, presses);
         }
 
         [Fact]
