@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using PRIRORA.AssignerLib;
 using PRIRORA.AssignerLib.Adaptors;
 using PRIRORA.NetworkTypes;
@@ -85,6 +86,23 @@ namespace ControlRoomCore.Tests
             function.SetEnable(FunctionEnableState.Enabled);
             control.Send(new IntValueEventArgs(4));
             Assert.Equal(4, received);
+        }
+
+        [Fact]
+        public void APressReleaseSwitchGivesItsTargetOneReleaseWhenTheButtonIsPressedAndReleased()
+        {
+            var assigner = TestAssigner.Instance;
+            var received = new List<SwitchEventType>();
+            var target = new EventSwitchAssignerFunction("AssignerTests.Momentary", AssignerRegularity.PerConsole, 1, 0, null,
+                                                         e => received.Add(e.SwitchValue));
+            new PressReleaseSwitch(target.Id, "AssignerTests.PressRelease");
+            var button = new EventAssignerControl(new ControlId("AssignerTests.PressReleaseButton", AssignerRegularity.PerConsole, 1, 0));
+            assigner.AssignById(button, new FunctionId("AssignerTests.PressRelease", AssignerRegularity.PerConsole, 1, 0));
+
+            button.Send(SwitchValueEventArgs.Press);
+            button.Send(SwitchValueEventArgs.Release);
+
+            Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received);
         }
 
         [Fact]
