@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles;
 using PRIRORA.ControlRoomCore.Daw.Init;
 using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DawControl;
@@ -237,6 +238,22 @@ namespace ControlRoomCore.Tests
 
             var label = Assert.IsType<TextValueEventArgs>(Assert.Single(strip2.Shown));
             Assert.Equal("Kick 1", label.TxtValue);
+        }
+
+        [Fact]
+        public void ThePluginEditorsUpperParameterTextShowsAgainWhenItsSpecialMessagesEnd()
+        {
+            _ = DawTestRig.Instance;
+            const int port = 12;
+            var scribbles = new PluginEditorScribbleFunctions(port,
+                new ReadonlyLedAssignerFunction("DawFunctionTests.ShowingSpecialMessages", AssignerRegularity.DawControlMidiPort, port, 0));
+            var switchText = new Surface("Upper", new FunctionId("HuiPluginEditorSwitchText1", AssignerRegularity.Menu, port));
+
+            scribbles.SetUpperParameterString("Bypass", 1);
+            scribbles.SetIsShowingSpecialMessages(true);
+            scribbles.SetIsShowingSpecialMessages(false);
+
+            Assert.Equal("Bypass", ((TextValueEventArgs)switchText.Shown.Last()).TxtValue);
         }
 
         [Fact]
