@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -125,6 +126,63 @@ namespace ControlRoomCore.Tests
 
             Assert.Contains("SUM IS -42", answer);
             Assert.Equal("2 40 True", m_console.LastArgs);
+        }
+
+        /// <summary>
+        /// A target that writes only once the test opens it, and tells when it has written.
+        /// </summary>
+        private sealed class GatedWriter : StringWriter
+        {
+            public readonly ManualResetEventSlim Open = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim Written = new ManualResetEventSlim();
+
+            public override void Write(char[] buffer, int index, int count)
+            {
+                Open.Wait(5000);
+                base.Write(buffer, index, count);
+                Written.Set();
+            }
+        }
+
+        [Fact]
+        public void TextWrittenFromABufferTheCallerThenReusesReachesTheTargetAsWritten()
+        {
+            var target = new GatedWriter();
+            using var writer = new MultiWriter("Test reused buffer", target);
+            char[] buffer = "abc".ToCharArray();
+
+            writer.Write(buffer, 0, 3);
+            "xyz".CopyTo(0, buffer, 0, 3);
+            target.Open.Set();
+
+            Assert.True(target.Written.Wait(5000));
+            Assert.Equal("abc", target.ToString());
+        }
+
+        [Fact]
+        public void MoreThan256CharactersPushedBeforeTheReaderCatchesUpAreReadBackInOrder()
+        {
+            var reader = new WriteableReader();
+            string text = new StringBuilder().Insert(0, "0123456789", 30).ToString();
+            var pusher = new Thread(() => { foreach (char c in text) reader.Push(c); }) { IsBackground = true };
+            pusher.Start();
+            pusher.Join(200);
+
+            var read = new StringBuilder();
+            for (int i = 0; i < text.Length; i++)
+                read.Append((char)reader.Read());
+
+            Assert.Equal(text, read.ToString());
+        }
+
+        [Fact]
+        public void ASourceThatEndsAddsNothingMoreToTheMergedInput()
+        {
+            var reader = new MultiReader(new StringReader("ab\n"));
+
+            Assert.Equal("ab", reader.ReadLine());
+            Thread.Sleep(200);
+            Assert.Equal(-1, reader.Peek());
         }
 
         [Fact]
