@@ -267,6 +267,35 @@ namespace ControlRoomCore.Tests
             }
         }
 
+        [Fact]
+        public void ASwitchHeldWhenItsTileLocksIsReleasedByTheTilesReleaseFrame()
+        {
+            using (TileTestManager.Use(out var manager))
+            {
+                Uf1Tile tile = manager.FakeUf1();
+                var connection = (RecordingFakeTileConnection)tile.Connection.DeviceCommunication;
+                ControlId play = ((LogitonixTileValueEventArgs)tile.GetValueEventArgs()).ControlList.Single(id => id.Name == "Evratix.Uf1.Transport.PlaySwitch");
+                var received = new ConcurrentQueue<SwitchEventType>();
+                var function = new EventSwitchAssignerFunction("TileManagerTests.Uf1LockedPlay", AssignerRegularity.PerConsole, 8, 0,
+                    (f, e) => received.Enqueue(e.SwitchValue));
+                Assigner.TheAssigner.AssignById(play, function.Id);
+
+                connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 1));
+                Assert.True(SpinWait.SpinUntil(() => received.Contains(SwitchEventType.Press), TimeoutMs));
+                tile.EnableTileLock(true);
+                try
+                {
+                    connection.SendFromTile(FakeTileDevice.Frame(MessageCodes.USB_DO_SWITCH_EVENT, 61, 0, 0));
+
+                    Assert.True(SpinWait.SpinUntil(() => received.Contains(SwitchEventType.Release), TimeoutMs));
+                }
+                finally
+                {
+                    tile.EnableTileLock(false);
+                }
+            }
+        }
+
         /// <summary>
         /// The UF1's Play switch on port 9's (MCU) transport master wrapper, built over the ports'
         /// transport functions as the start builds it: a press goes to port 9 while no layer is
