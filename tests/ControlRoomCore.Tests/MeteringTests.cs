@@ -198,6 +198,18 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void ASlotLargerThanABatchIsSentWholeWhenItsEntrySizeDoesNotDivideTheBatchLimit()
+        {
+            var graph = new GraphDataCollection(PluginType.EPT_Meter, 0, 4, 0f, false, false, 1);
+            graph.Grow(0);
+
+            // 4 bytes an entry against a 6-byte limit: one entry a batch.
+            var batches = graph.GetDataForSerializer(6);
+
+            Assert.Equal(4, batches.Sum(batch => batch.CurrentMeterValues.Length));
+        }
+
+        [Fact]
         public void ATableClaimingMoreMetersThanItCarriesWritesOnlyTheMetersItCarries()
         {
             var link = Prirora12Metering.Link;
