@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -114,6 +115,15 @@ namespace ControlRoomCore.Tests
             Assert.Equal("R", DisplayAs.TwoChannelPan.ValueLabel(1));
             Assert.Equal("T", DisplayAs.DisplayAsPanBottomTop.ValueLabel(1));
             Assert.Null(DisplayAs.DisplayAsGain.ValueLabel(0));
+        }
+
+        [Fact]
+        public void AStringListGivenOnlyAWidthLimitShowsTheLongestEntryThatFits()
+        {
+            var names = new StringListValueEventArgs(new List<string> { "Ch", "Chan", "Channel" });
+            var prepare = new PrepareEventArgs { OutputValid = OutputValidity.Valid };
+
+            Assert.Equal("Chan", new ValueDisplayStringGenerator(null).FullDisplayString(names, prepare, 5));
         }
 
         [Fact]
