@@ -162,6 +162,15 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AWholeNumberTooLongForAnIntIsClampedToTheTravelEnd()
+        {
+            var prepare = new IntPrepareEventArgs { TravelMin = -10, TravelMax = 10 };
+
+            Assert.False(ValueDisplayStringParser.ParseString("99999999999", prepare, out var value));
+            Assert.Equal(10, Assert.IsType<IntValueEventArgs>(value).IntValue);
+        }
+
+        [Fact]
         public void NamesThatCallersHandleAsSeparateCasesStaySeparateValues()
         {
             // Each pair is two case labels of one switch in a later part (025, 035); equal values would
