@@ -261,6 +261,33 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void Mcu_ConnectionReplySoonAfterTheQuery_Authenticates()
+        {
+            var mcuInterface = new McuInterface(true, DawType.LogicPro);
+            using (Connection mcu = new Connection(mcuInterface))
+            {
+                var manager = (McuConnectionManager)mcuInterface.DawControlProtocolConnectionManager;
+                manager.StartConnectionHandshaking();
+                DateTime until = DateTime.UtcNow.AddSeconds(5);
+                while (mcu.Port.Sent.Count == 0 && DateTime.UtcNow < until)
+                {
+                    System.Threading.Thread.Sleep(5);
+                }
+                Assert.Equal(0x01, mcu.Port.Sent[0][5]);
+
+                // The DAW's connection reply, some milliseconds after the query.
+                System.Threading.Thread.Sleep(20);
+                mcu.FromDaw(SysEx(0x00, 0x00, 0x66, 0x14, 0x02, 1, 2, 3, 4, 5, 6, 7, 1, 2, 3, 4));
+
+                while (!manager.AuthenticatedOk && DateTime.UtcNow < until)
+                {
+                    System.Threading.Thread.Sleep(5);
+                }
+                Assert.True(manager.AuthenticatedOk);
+            }
+        }
+
+        [Fact]
         public void Mcu_CodeLookupsBuild_ForEveryMcuDaw()
         {
             // Building a lookup walks every DawControlMessage; a name that only aliases another
