@@ -232,6 +232,25 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AFileSavedElsewhereLoadsWhereNoAutosaveHasBeenWrittenYet()
+        {
+            string userFile = Path.Combine(m_root, "from another studio.xml");
+            using (var product = new HibernationSettingsLifetime(Path.Combine(m_root, "Other")))
+            {
+                product.Function("PartialTileHibernationTime").SetValue(new RealValueEventArgs(120000));
+                Assert.True(product.Run(FileOperation.Save, userFile).CompletedOk);
+            }
+
+            using (var product = new HibernationSettingsLifetime(Path.Combine(m_root, "Fresh")))
+            {
+                var loaded = product.Run(FileOperation.Load, userFile);
+
+                Assert.True(loaded.CompletedOk, loaded.ErrorMessage);
+                Assert.Equal(120000, Real(product.Function("PartialTileHibernationTime")));
+            }
+        }
+
+        [Fact]
         public void AFileFromANewerVersionIsNotLoadedAndTheValuesStay()
         {
             string userFile = Path.Combine(m_root, "newer.xml");
