@@ -429,6 +429,42 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void WithPanAndFaderLevelsSetToPluginsAChannelStripShowsItsPluginsPan()
+        {
+            var created = new BlockingCollection<RegularityRegularValueEventArgs>();
+            EventHandler<RegularityRegularValueEventArgs> onCreated = (sender, e) => created.Add(e);
+            PluginManager.PluginInstanceFunctionsCreated += onCreated;
+            try
+            {
+                using (var discovery = new Discovery())
+                using (var plugin = new TestPlugin(discovery.Port))
+                {
+                    plugin.Announce(PluginType.EPT_4k_E, PluginHost.ProTools);
+                    plugin.RegisterFunction("Pan", PluginAssignerFunctionType.PAFT_IntValue);
+                    plugin.ReportTrack(2, "Vox");
+                    plugin.SendInt("Pan", 42);
+                    Assert.True(created.TryTake(out var instance, TimeSpan.FromSeconds(5)), "The plug-in's functions were not created");
+
+                    var pan = PluginMixer.Watch(new FunctionId("DawPanOrPluginPan", instance.Regularity, instance.Regular), out _);
+                    PluginMixer.Watch(new FunctionId("PanAndFaderLevelSetToPlugins", AssignerRegularity.PerConsole, 0, 0), out var toPlugins);
+                    toPlugins.Send(SwitchValueEventArgs.Press);
+                    try
+                    {
+                        PluginMixer.WaitFor<IntValueEventArgs>(pan, e => e.IntValue == 42);
+                    }
+                    finally
+                    {
+                        toPlugins.Send(SwitchValueEventArgs.Press);
+                    }
+                }
+            }
+            finally
+            {
+                PluginManager.PluginInstanceFunctionsCreated -= onCreated;
+            }
+        }
+
+        [Fact]
         public void FunctionsOfOneNameAndRegularOnTwoPluginRegularitiesAreTwoFunctions()
         {
             // Every plug-in instance has a MeterDataSlot; bus compressor 1 and channel strip 1 both
