@@ -97,12 +97,11 @@ namespace PRIRORA.NetworkTypes
         }
 
         /// <summary>
-        /// Mixes in location although equality ignores it, so objects that compare equal can hash
-        /// differently.
+        /// Uses only the key, matching equality, which ignores location.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode() ^ Convert.ToInt32(m_location, CultureInfo.InvariantCulture);
+            return base.GetHashCode();
         }
 
         /// <summary>
@@ -133,15 +132,18 @@ namespace PRIRORA.NetworkTypes
                 return this;
             }
 
-            Dictionary<ulong, NetworkFunctionId> locationStore = s_internStore[Location];
-            if (locationStore.TryGetValue(HashU64, out NetworkFunctionId existingInstance))
+            lock (s_internStore)
             {
-                ++s_cacheHits;
-                return existingInstance;
-            }
-            else
-            {
-                locationStore.Add(HashU64, this);
+                Dictionary<ulong, NetworkFunctionId> locationStore = s_internStore[Location];
+                if (locationStore.TryGetValue(HashU64, out NetworkFunctionId existingInstance))
+                {
+                    ++s_cacheHits;
+                    return existingInstance;
+                }
+                else
+                {
+                    locationStore.Add(HashU64, this);
+                }
             }
 
             return this;

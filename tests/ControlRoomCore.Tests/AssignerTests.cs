@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using PRIRORA.AssignerLib;
+using PRIRORA.AssignerLib.Adaptors;
 using PRIRORA.NetworkTypes;
 using Xunit;
 
@@ -53,6 +55,22 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AScrollOfThreeStepsWithNoRateLimitPressesTheUpSwitchThreeTimes()
+        {
+            var assigner = TestAssigner.Instance;
+            int presses = 0;
+            var up = new EventSwitchAssignerFunction("AssignerTests.ScrollUp", AssignerRegularity.PerConsole, 1, 0, null,
+                                                     e => { if (e.SwitchValue == SwitchEventType.OnModeToggle) presses++; });
+            var scroll = new SwitchesToScroll(up.Id, null, "AssignerTests.Scroll", new[] { "SCRL" });
+            var knob = new EventAssignerControl(new ControlId("AssignerTests.ScrollKnob", AssignerRegularity.PerConsole, 1, 0));
+            assigner.AssignById(knob, scroll.ScrollFunctionId);
+
+            knob.Send(new ScrollValueEventArgs(3));
+
+            Assert.Equal(3, presses);
+        }
+
+        [Fact]
         public void ADisabledFunctionDropsControlInputUntilEnabledAgain()
         {
             var assigner = TestAssigner.Instance;
@@ -68,6 +86,23 @@ namespace ControlRoomCore.Tests
             function.SetEnable(FunctionEnableState.Enabled);
             control.Send(new IntValueEventArgs(4));
             Assert.Equal(4, received);
+        }
+
+        [Fact]
+        public void APressReleaseSwitchGivesItsTargetOneReleaseWhenTheButtonIsPressedAndReleased()
+        {
+            var assigner = TestAssigner.Instance;
+            var received = new List<SwitchEventType>();
+            var target = new EventSwitchAssignerFunction("AssignerTests.Momentary", AssignerRegularity.PerConsole, 1, 0, null,
+                                                         e => received.Add(e.SwitchValue));
+            new PressReleaseSwitch(target.Id, "AssignerTests.PressRelease");
+            var button = new EventAssignerControl(new ControlId("AssignerTests.PressReleaseButton", AssignerRegularity.PerConsole, 1, 0));
+            assigner.AssignById(button, new FunctionId("AssignerTests.PressRelease", AssignerRegularity.PerConsole, 1, 0));
+
+            button.Send(SwitchValueEventArgs.Press);
+            button.Send(SwitchValueEventArgs.Release);
+
+            Assert.Equal(new[] { SwitchEventType.Press, SwitchEventType.Release }, received);
         }
 
         [Fact]

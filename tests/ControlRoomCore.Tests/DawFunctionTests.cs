@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Daw;
+using PRIRORA.ControlRoomCore.Daw.HuiPluginEditor.Scribbles;
 using PRIRORA.ControlRoomCore.Daw.Init;
 using PRIRORA.ControlRoomCore.Tiles;
 using PRIRORA.DawControl;
@@ -240,6 +241,22 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void ThePluginEditorsUpperParameterTextShowsAgainWhenItsSpecialMessagesEnd()
+        {
+            _ = DawTestRig.Instance;
+            const int port = 12;
+            var scribbles = new PluginEditorScribbleFunctions(port,
+                new ReadonlyLedAssignerFunction("DawFunctionTests.ShowingSpecialMessages", AssignerRegularity.DawControlMidiPort, port, 0));
+            var switchText = new Surface("Upper", new FunctionId("HuiPluginEditorSwitchText1", AssignerRegularity.Menu, port));
+
+            scribbles.SetUpperParameterString("Bypass", 1);
+            scribbles.SetIsShowingSpecialMessages(true);
+            scribbles.SetIsShowingSpecialMessages(false);
+
+            Assert.Equal("Bypass", ((TextValueEventArgs)switchText.Shown.Last()).TxtValue);
+        }
+
+        [Fact]
         public void AMidiMessageForAChannelOutsideTheBank_IsIgnored()
         {
             DawTestRig rig = McuStrips();
@@ -333,6 +350,28 @@ namespace ControlRoomCore.Tests
                 slowKnob.Control.Send(new DeltaValueEventArgs(-10, 96, 1));
                 Assert.Equal(turn == 4 ? new byte[] { 0xB0, 0x42, 0x01 } : new byte[0], rig.TakeSent(HuiPort));
             }
+        }
+
+        [Fact]
+        public void OnHui_TheJogWheelTurnsAtDoubleSpeedWhileTheDawLightsShuttle_AndAtSingleSpeedWhileShuttleIsOff()
+        {
+            DawTestRig rig = DawTestRig.Instance;
+            var navEncoder = new Surface("Shuttle", new FunctionId("HuiNavModeEncoder", CentreRegularity, HuiPort));
+            var jogWheel = new Surface("Shuttle", new FunctionId("JogWheel", CentreRegularity, HuiPort));
+            var doubleSpeed = new Surface("Shuttle", new FunctionId("DoubleSpeedJogWheel", CentreRegularity, HuiPort));
+            byte[] Turned(Surface wheel)
+            {
+                rig.TakeSent(HuiPort);
+                wheel.Control.Send(new DeltaValueEventArgs(8, 96, 4));
+                return rig.TakeSent(HuiPort);
+            }
+
+            // Zone 0x0D, port 6 (Shuttle) off, then on.
+            rig.FromDaw(HuiPort, 0xB0, 0x0C, 0x0D, 0x2C, 0x06);
+            Assert.Equal(Turned(jogWheel), Turned(navEncoder));
+            rig.FromDaw(HuiPort, 0xB0, 0x0C, 0x0D, 0x2C, 0x46);
+            Assert.Equal(Turned(doubleSpeed), Turned(navEncoder));
+            Assert.NotEqual(Turned(jogWheel), Turned(doubleSpeed));
         }
 
         /// <summary>

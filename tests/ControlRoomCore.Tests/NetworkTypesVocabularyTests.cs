@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -117,6 +118,15 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AStringListGivenOnlyAWidthLimitShowsTheLongestEntryThatFits()
+        {
+            var names = new StringListValueEventArgs(new List<string> { "Ch", "Chan", "Channel" });
+            var prepare = new PrepareEventArgs { OutputValid = OutputValidity.Valid };
+
+            Assert.Equal("Chan", new ValueDisplayStringGenerator(null).FullDisplayString(names, prepare, 5));
+        }
+
+        [Fact]
         public void GainWithoutANullValueIsNullAtZeroDb()
         {
             var prepare = new RealPrepareEventArgs { DisplayAs = DisplayAs.Location, ScaledMin = -100, ScaledMax = 10 };
@@ -149,6 +159,15 @@ namespace ControlRoomCore.Tests
             Assert.Equal(-3.5, shown);
             Assert.True(DisplayAs.Time.GetDisplayValue(1500, DisplayUnits.Seconds, out double seconds));
             Assert.Equal(1.5, seconds, 6);
+        }
+
+        [Fact]
+        public void AWholeNumberTooLongForAnIntIsClampedToTheTravelEnd()
+        {
+            var prepare = new IntPrepareEventArgs { TravelMin = -10, TravelMax = 10 };
+
+            Assert.False(ValueDisplayStringParser.ParseString("99999999999", prepare, out var value));
+            Assert.Equal(10, Assert.IsType<IntValueEventArgs>(value).IntValue);
         }
 
         [Fact]

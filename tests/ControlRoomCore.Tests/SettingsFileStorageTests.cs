@@ -1,16 +1,21 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Settings;
+using PRIRORA.DeviceManagement;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.FileAssignerArgs.Commands;
+using PRIRORA.NetworkTypes.MeterBridgeConfig;
 using PRIRORA.RalneRen.Hibernation;
 using PRIRORA.SettingsFileStorage;
 using PRIRORA.SettingsFileStorage.Client;
+using PRIRORA.TalbeVik;
+using PRIRORA.UtilsLib;
 using Xunit;
 
 namespace ControlRoomCore.Tests
@@ -178,6 +183,39 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void AnXmlSettingsTypeWrittenWithAnotherAsExtraTypeIsReadBackAsItself_AfterTheSwappedPair()
+        {
+            using (var first = new MemoryStream())
+            {
+                FileSerializableObject<TileConfiguration>.SerializeToStreamViaXmlSerializer(new TileConfiguration(), first, new[] { typeof(MeterBridgeConfiguration) });
+            }
+            using (var second = new MemoryStream())
+            {
+                FileSerializableObject<MeterBridgeConfiguration>.SerializeToStreamViaXmlSerializer(new MeterBridgeConfiguration(), second, new[] { typeof(TileConfiguration) });
+                second.Position = 0;
+                Assert.NotNull(FileSerializableObject<MeterBridgeConfiguration>.DeserializeFromStreamViaXmlSerializer(second, new[] { typeof(TileConfiguration) }));
+            }
+        }
+
+        [Fact]
+        public void ADecimalSetInTheIniFileUnderACommaLocaleIsReadBackAsTheSameNumber()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var iniFile = new IniFile("CommaLocale.ini");
+                iniFile.Set("Gain", 1.5);
+                Assert.True(iniFile.TryGet("Gain", out double gain));
+                Assert.Equal(1.5, gain);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void LoadingAMissingFileReportsItAndLeavesTheFunctionsAtTheirDefaults()
         {
             string missingFile = Path.Combine(m_root, "never saved.xml");
@@ -190,6 +228,25 @@ namespace ControlRoomCore.Tests
                 Assert.False(loaded.CompletedOk);
                 Assert.Equal("Could not find the file " + missingFile, loaded.ErrorMessage);
                 Assert.Equal(1800000, Real(product.Function("FullTileHibernationTime")));
+            }
+        }
+
+        [Fact]
+        public void AFileSavedElsewhereLoadsWhereNoAutosaveHasBeenWrittenYet()
+        {
+            string userFile = Path.Combine(m_root, "from another studio.xml");
+            using (var product = new HibernationSettingsLifetime(Path.Combine(m_root, "Other")))
+            {
+                product.Function("PartialTileHibernationTime").SetValue(new RealValueEventArgs(120000));
+                Assert.True(product.Run(FileOperation.Save, userFile).CompletedOk);
+            }
+
+            using (var product = new HibernationSettingsLifetime(Path.Combine(m_root, "Fresh")))
+            {
+                var loaded = product.Run(FileOperation.Load, userFile);
+
+                Assert.True(loaded.CompletedOk, loaded.ErrorMessage);
+                Assert.Equal(120000, Real(product.Function("PartialTileHibernationTime")));
             }
         }
 
