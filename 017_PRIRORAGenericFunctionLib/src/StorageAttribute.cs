@@ -55,10 +55,10 @@ namespace PRIRORA.GenericFunctionLib
         {
             // Inherited attributes count, so a subclass of an attributed class gets the same
             // storage.
-            var attrari = itemToCheckForAttribution.GetType().GetCustomAttributes(typeof(StorageAttribute), true);
+            var storageAttributes = itemToCheckForAttribution.GetType().GetCustomAttributes(typeof(StorageAttribute), true);
             // AllowMultiple is false, so Length is 0 or 1; anything but one attribute falls back
             // to the default.
-            return attrari.Length != 1 ? defaultStorage : ((StorageAttribute) attrari[0]).Storage;
+            return storageAttributes.Length != 1 ? defaultStorage : ((StorageAttribute) storageAttributes[0]).Storage;
         }
     }
 }

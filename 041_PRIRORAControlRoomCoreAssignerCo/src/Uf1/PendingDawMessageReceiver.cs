@@ -216,7 +216,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
             {
                 // An empty selection arriving within 200 ms of sending is taken as the transient
                 // clear a DAW sends before the real selection.
-                bool freakanSelectionChange = (newSelectedChannels.Count == 0) && m_stopwatch.ElapsedMilliseconds < ReceiveFeedbackNoSelectionDelay;
+                bool transientEmptySelection = (newSelectedChannels.Count == 0) && m_stopwatch.ElapsedMilliseconds < ReceiveFeedbackNoSelectionDelay;
 
                 // Identical repeats are ignored, and the last selection is only recorded while a
                 // message is pending.
@@ -227,7 +227,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                     {
                         if (m_pendingMessage is SelectionDawMessage selChan)
                         {
-                            if (freakanSelectionChange)
+                            if (transientEmptySelection)
                             {
                                 // Don't clear the pending message until the next message actually comes in.
                                 s_trace.TraceEvent(TraceEventType.Verbose, "SelectionChangeCtrlOnDisplayChanged got zero selection for " + m_pendingMessage);
@@ -244,7 +244,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                             // selected; otherwise the message just times out.
                             if (banking.CurrentDawSelections.Count == 1)
                             {
-                                if (freakanSelectionChange)
+                                if (transientEmptySelection)
                                 {
                                     // don't wait as long for a zero selection as they aren't meaningful
                                     // and responses to banking generate them prior to the expected selection change
