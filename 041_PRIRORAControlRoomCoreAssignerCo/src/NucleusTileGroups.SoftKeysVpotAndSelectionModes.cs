@@ -22,13 +22,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             // The group name carries the option string, so each layer option gets its own group
             // name on this port.
-            FunctionGroup zVSoftKeyFunctionGroup = new FunctionGroup("TileVpotSoftKeyFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.MosTile_PerTile, portNumber);
-            parentFuncGroup.AddFunctionGroup(zVSoftKeyFunctionGroup);
+            FunctionGroup vpotSoftKeyFunctionGroup = new FunctionGroup("TileVpotSoftKeyFunctions" + UfUtils.LayerOptionString(layerOption), AssignerRegularity.MosTile_PerTile, portNumber);
+            parentFuncGroup.AddFunctionGroup(vpotSoftKeyFunctionGroup);
 
             // A blank sub-group is always added first, so later sub-groups keep the same position
             // whether or not the option is DAW based. It is named "SoftKeyPage" only for DAW-based
             // options.
-            zVSoftKeyFunctionGroup.AddBlankFunctionGroup(layerOption.IsDawBased() ? "SoftKeyPage" : null);
+            vpotSoftKeyFunctionGroup.AddBlankFunctionGroup(layerOption.IsDawBased() ? "SoftKeyPage" : null);
 
             if (layerOption.IsDawBased())
             {
