@@ -129,7 +129,7 @@ namespace PRIRORA.NetworkTypes.TimecodeLib
             if (val > limit)
                 return limit;
             else
-                return (byte)val;
+                return val;
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace PRIRORA.NetworkTypes.TimecodeLib
             seconds = Clip(seconds, 59);
             // The highest frame label is one less than the rate. At 25 fps, frames are clipped to
             // 0..24.
-            frames = Clip(frames, (byte)((int)frameRate.FrameRate - 1));
+            frames = Clip(frames, (byte)(frameRate.FrameRate - 1));
 
             // Handle the case that would yield negative frame number as specified in the specification.
             if (frameRate.IsDropFrame &&
@@ -159,7 +159,7 @@ namespace PRIRORA.NetworkTypes.TimecodeLib
                 // 1.
                 minutes -= 1;
                 seconds = 59;
-                frames = (byte)((int)frameRate.FrameRate -1);
+                frames = (byte)(frameRate.FrameRate -1);
             }
 
             FrameNumberFromTime(frameRate, hours, minutes, seconds, frames);
