@@ -26,8 +26,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         public static int GetRackSlot( int rack, int rackElement )
         {
-            int result = rack + ( rackElement - 1 ) * AssignerRegularityHelper.Max( AssignerRegularity.PerRack );
-            return result;
+            return rack + ( rackElement - 1 ) * AssignerRegularityHelper.Max( AssignerRegularity.PerRack );
         }
 
 

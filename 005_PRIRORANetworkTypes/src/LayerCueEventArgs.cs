@@ -41,8 +41,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         public override object Clone()
         {
-            var result = base.Clone();
-            var lcresult = result as LayerCueEventArgs;
+            var lcresult = base.Clone() as LayerCueEventArgs;
             lcresult.LayerNames = new List<string>(LayerNames.Count);
             LayerNames.ForEach(item => lcresult.LayerNames.Add(item));
 

@@ -128,8 +128,7 @@ namespace PRIRORA.NetworkTypes
         /// </summary>
         public override object Clone()
         {
-            object tmp = base.Clone();
-            MeterPrepareEventArgs result = tmp as MeterPrepareEventArgs;
+            MeterPrepareEventArgs result = base.Clone() as MeterPrepareEventArgs;
 
             result.m_sourceInfoList = new List<SourceInfo>(m_sourceInfoList.Count);
             m_sourceInfoList.ForEach(item => result.m_sourceInfoList.Add((SourceInfo)item.Clone()));

@@ -468,8 +468,7 @@ namespace PRIRORA.NetworkTypes
 		{
 			// Unknown sections give false. Sections without a handler give true for every
 			// regularity pair.
-			var ret = s_sectionToDataMap.ContainsKey(sourceSection) && (!s_sectionToDataMap[sourceSection].HasSpecificRegularities || s_sectionToDataMap[sourceSection].SpecificRegularitiesHan.Invoke(sourceRegularity).Contains(targetRegularity));
-			return ret;
+			return s_sectionToDataMap.ContainsKey(sourceSection) && (!s_sectionToDataMap[sourceSection].HasSpecificRegularities || s_sectionToDataMap[sourceSection].SpecificRegularitiesHan.Invoke(sourceRegularity).Contains(targetRegularity));
 		}
 
 		public static bool HasSpecificRegularitiy(PresetUISection section)

@@ -48,8 +48,7 @@ namespace PRIRORA.NetworkTypes
 
         public override object Clone()
         {
-            var returnValue = base.Clone();
-            var copy = returnValue as TileLayerEventArgs;
+            var copy = base.Clone() as TileLayerEventArgs;
             // Each pair is rebuilt so editing a cloned entry leaves the original untouched. This
             // throws if Regulars is null.
             copy.Regulars = new List<RegularAndRegularity>(Regulars.Count);

@@ -438,8 +438,7 @@ namespace PRIRORA.NetworkTypes.TimecodeLib
         /// <returns>The timecode as a string</returns>
         public string ToString(eFrameRate frameRate)
         {
-            TimeFromTimecode t = new TimeFromTimecode(new CFrameRate(frameRate), this);
-            return t.ToString();
+            return new TimeFromTimecode(new CFrameRate(frameRate), this).ToString();
         }
         #endregion
 
