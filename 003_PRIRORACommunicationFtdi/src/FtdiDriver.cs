@@ -93,26 +93,26 @@ namespace PRIRORA.Communication.Ftdi
             // touches the native library.
             if (!ProcessUtil.SoftwarePlatform.IsWindowsVariant())
             {
-                var removeList = new List<uint> { 0x21, 0x23 };
+                var productIds = new List<uint> { 0x21, 0x23 };
                 // The extra product id is added only when the Prirora12Tile option is on, so with the
                 // option off those devices are not registered by this constructor.
                 if (Options.Options.SupportsPrirora12Tile)
                 {
-                    removeList.Add(0x24);
+                    productIds.Add(0x24);
                 }
 
                 // A failure to register one id is logged and the loop continues, so one rejected
                 // pair does not stop the others from being registered, and the type initializer
                 // never throws for this reason.
-                foreach (uint pidname in removeList)
+                foreach (uint productId in productIds)
                 {
                     // This call goes through SetVidPid, which takes the driver read lock and
                     // catches native exceptions. This keeps a crash in the library from turning
                     // into a TypeInitializationException.
-                    var ftStatus = SetVidPid(0x31E9, pidname);
+                    var ftStatus = SetVidPid(0x31E9, productId);
                     if (ftStatus != FT_STATUS.FT_OK)
                     {
-                        s_trace.TraceEvent(TraceEventType.Warning, 0, $"Ftdi failed to register vid 0x{0x31E9u:x4} and pid 0x{pidname:x4}");
+                        s_trace.TraceEvent(TraceEventType.Warning, 0, $"Ftdi failed to register vid 0x{0x31E9u:x4} and pid 0x{productId:x4}");
                     }
                 }
             }
