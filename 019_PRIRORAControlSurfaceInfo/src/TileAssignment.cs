@@ -26,11 +26,11 @@ namespace PRIRORA.ControlSurfaceInfo
 
       // Control room core builds take the test mode from the control room; other builds take it
       // from the tile controller.
-      AssignerFunctionLocation d3f = (Options.Options.IsControlRoomCoreFamily)
+      AssignerFunctionLocation functionLocation = (Options.Options.IsControlRoomCoreFamily)
                                        ? AssignerFunctionLocation.LocalServer
                                        : AssignerFunctionLocation.TileController;
 
-      Assigner.TheAssigner.AssignByName(testModeSwitches, "TileTestMode", AssignerRegularity.NotSet, 0, 0, d3f);
+      Assigner.TheAssigner.AssignByName(testModeSwitches, "TileTestMode", AssignerRegularity.NotSet, 0, 0, functionLocation);
     }
 
     protected abstract void DoAssignment();

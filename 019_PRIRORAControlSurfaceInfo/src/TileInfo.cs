@@ -84,11 +84,11 @@ namespace PRIRORA.ControlSurfaceInfo
       // Add the tile added catcher.
       tileInfo.DisplayChanged += TileAdded;
 
-      AssignerFunctionLocation d3f = Options.Options.IsControlRoomCoreFamily
+      AssignerFunctionLocation functionLocation = Options.Options.IsControlRoomCoreFamily
                                        ? AssignerFunctionLocation.LocalServer
                                        : AssignerFunctionLocation.TileManager;
 
-      Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", AssignerRegularity.NotSet, 0, 0, d3f);
+      Assigner.TheAssigner.AssignByName(tileInfo, "Tile Information", AssignerRegularity.NotSet, 0, 0, functionLocation);
     }
 
     /// <summary>

@@ -104,7 +104,7 @@ namespace PRIRORA.ControlRoomCore.Daw
                 Init.DawCommandLegends.LookUpLegends (DawControlMessage.ImHuiWrite), DawControlMessage.ImHuiWrite);
             StoreAssignerFunction (dawSelSwitchFunction, LedColourType.Black);
             // Red colour-change variant of V-Sel, using the V-Sel mute legends.
-            var lambdaButton = new BaseColourChangeSwitch (dawSelSwitchFunction.Id, "Mute.VSel", LedColourType.Red, s_vselMuteLegends);
+            var muteColourChangeWrapper = new BaseColourChangeSwitch (dawSelSwitchFunction.Id, "Mute.VSel", LedColourType.Red, s_vselMuteLegends);
             // Press/release variant of the same V-Sel function; the local is not read again.
             var pressReleaseWrapper = new PressReleaseSwitch (dawSelSwitchFunction.Id, "PressRelease.VSel");
 

@@ -571,11 +571,11 @@ namespace PRIRORA.ControlRoomCore.Daw.HuiChannelMode
 		private void CreateParameterSelectionControls()
 		{
 			// Add control to switch parameter mode to a particular parameter when a VPot is pressed
-			foreach (var komplete in ChannelViewNameEx.AllDawParamSelectionFunctionStripRegularsAndNames)
+			foreach (var paramRegularAndName in ChannelViewNameEx.AllDawParamSelectionFunctionStripRegularsAndNames)
 			{
 				// Create a control to switch to the parameter
-				var paramRegular = komplete.Key;
-				var funcName = komplete.Value;
+				var paramRegular = paramRegularAndName.Key;
+				var funcName = paramRegularAndName.Value;
 				var paramModeToggleControl = new AutoEventAssignerControl("Automatic", AssignerRegularity.LayerToPanning, 0);
 				// One selection control exists per parameter regular, and it is used when a single
 				// VPot touch picks that parameter.
