@@ -77,8 +77,7 @@ namespace PRIRORA.GenericFunctionLib
             var switchVal = currentUngroupedVal as SwitchValueEventArgs;
             // Only Pressed lights the pressed status; Toggle, Idle, None and non-switch values all
             // show the released status.
-            var ret = LedValueEventArgs.Create(switchVal != null && switchVal.SwitchValue == SwitchEventType.Pressed ? m_pressedLedStatus : m_releasedLedStatus);
-            return ret;
+            return LedValueEventArgs.Create(switchVal != null && switchVal.SwitchValue == SwitchEventType.Pressed ? m_pressedLedStatus : m_releasedLedStatus);
         }
 
         protected override ValueEventArgs GetLinkedInputValue

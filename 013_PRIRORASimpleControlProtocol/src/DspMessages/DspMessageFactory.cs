@@ -61,8 +61,7 @@ namespace PRIRORA.SimpleControlProtocol.DspMessages
             {
                // A creator may return null when its size check fails, and that null is returned to
                // the caller.
-               DspMessage dspMessage = creator(rawDspMessage);
-               return dspMessage;
+               return creator(rawDspMessage);
             }
          }
 

@@ -375,8 +375,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
                 return null;
             }
 
-            var hostAndPlugin = new HostAndPlugin(host, pluginType);
-            return hostAndPlugin;
+            return new HostAndPlugin(host, pluginType);
         }
 
         readonly Dictionary<HostAndPlugin, ConnectedPluginManager> m_perHostAndPluginManagers = new Dictionary<HostAndPlugin, ConnectedPluginManager>();

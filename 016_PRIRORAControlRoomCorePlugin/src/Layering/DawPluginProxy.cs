@@ -128,8 +128,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering {
         /// </summary>
         public bool HasInvalidSessionData {
             get {
-                bool test = m_hasInvalidSessionData || (m_deletedPluginData != null && m_deletedPluginData.HasInvalidSessionData);
-                return test;
+                return m_hasInvalidSessionData || (m_deletedPluginData != null && m_deletedPluginData.HasInvalidSessionData);
             }
         }
 
