@@ -32,7 +32,7 @@ public class TelnetListener
   private static readonly byte[] s_upArrow = Encoding.ASCII.GetBytes("\x1b[A");
   private static readonly byte[] s_downArrow = Encoding.ASCII.GetBytes("\x1b[B");
   private static readonly byte[] s_delLine = Encoding.ASCII.GetBytes("\x1b[80D\x1b[K");
-  private static readonly byte[] s_delChar = { 8, 32, 8 };
+  private static readonly byte[] s_delChar = { CHAR_BS, CHAR_SPACE, CHAR_BS };
   private static readonly object s_telnetReaderLock = new();
   private static WriteableReader? s_telnetReader = null;
   private static readonly List<NetworkStream> s_streams = new();
@@ -56,7 +56,7 @@ public class TelnetListener
     ThreadManager.Add(thr);
     thr.Start();
   }
-  private static readonly byte[] s_carriageReturnByteArray = { 13 };
+  private static readonly byte[] s_carriageReturnByteArray = { CHAR_CR };
 
   /// <summary>
   /// Sends text to all connected clients
@@ -187,7 +187,7 @@ public class TelnetListener
       if(s_option == WILL)
       {
         s_trace.TraceEvent(TraceEventType.Verbose, 0, "Will {0}", controlChar);
-        byte[] msg = new byte[3];
+        byte[] msg = new byte[OPTION_NEGOTIATION_COMMAND_LENGTH];
         if (s_echo && controlChar == OPTION_SUPRESS_GO_AHEAD)
         {
           msg[0] = IAC;
@@ -218,7 +218,7 @@ public class TelnetListener
       else if(s_option== DO)
       {
         s_trace.TraceEvent(TraceEventType.Verbose, 0, "Do {0}", controlChar);
-        byte[] msg = new byte[3];
+        byte[] msg = new byte[OPTION_NEGOTIATION_COMMAND_LENGTH];
         if(s_echo && controlChar == OPTION_SUPRESS_GO_AHEAD)
         {
           msg[0] = IAC;

@@ -274,7 +274,7 @@ namespace PRIRORA.DawControl
                     nextByte <= 127)
                 {
                     //Just append this character.
-                    if (numItemBytes < 40)
+                    if (numItemBytes < MaxDspAreaLabelLength)
                     {
                         itemText[numItemBytes++] = nextByte;
                     }
@@ -299,7 +299,7 @@ namespace PRIRORA.DawControl
                 {
                     if (observedCentreLabel >= 0 && observedCentreLabel <= 7)
                     {
-                        if (numItemBytes < 40)
+                        if (numItemBytes < MaxDspAreaLabelLength)
                         {
                             // A 40-byte label has no room for a terminator and takes up the whole
                             // buffer.

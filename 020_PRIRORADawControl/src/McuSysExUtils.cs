@@ -30,7 +30,7 @@ namespace PRIRORA.DawControl
         public static byte ControllerModelId(bool isMaster, DawType dawType)
         {
             // Master mode is MCU emulation; extenders use the extender id, except for Cubase which requires the master id.
-            return isMaster || dawType == DawType.Cubase ? (byte) 0x14 : (byte) 0x15;
+            return isMaster || dawType == DawType.Cubase ? McuMasterId : McuExtenderId;
         }
 
         public const byte McuMasterId = 0x14;
@@ -102,7 +102,7 @@ namespace PRIRORA.DawControl
             // Needs at least 6 bytes, so the model id at [3] and the message id at [4] are
             // readable.
             return data.Length > 5 && HasValidMackieSysExId(data) &&
-                   data[3] == ControllerModelId(isMaster, dawType); // Model ID. MCU = 0x14, XCU = 0x15
+                   data[McuModelIdIndex] == ControllerModelId(isMaster, dawType); // Model ID. MCU = 0x14, XCU = 0x15
         }
 
         /// <summary>
@@ -111,10 +111,10 @@ namespace PRIRORA.DawControl
         /// </summary>
         public static byte[] GetMcuSysExDataPayload(byte[] data)
         {
-            if (data.Length >= 5)
+            if (data.Length >= McuFirstMessageDataByteIndex)
             {
-                var retval = new byte[data.Length - 5];
-                Array.Copy(data, 5, retval, 0, retval.Length);
+                var retval = new byte[data.Length - McuFirstMessageDataByteIndex];
+                Array.Copy(data, McuFirstMessageDataByteIndex, retval, 0, retval.Length);
                 return retval;
             }
 
@@ -123,8 +123,8 @@ namespace PRIRORA.DawControl
 
         public static byte GetMcuSysExMessageId(byte[] data)
         {
-            if (data.Length > 4)
-                return data[4];
+            if (data.Length > McuMessageIdIndex)
+                return data[McuMessageIdIndex];
             return InvalidSysExDataByte;
         }
 
