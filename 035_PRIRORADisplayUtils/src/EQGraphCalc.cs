@@ -193,10 +193,10 @@ namespace PRIRORA.DisplayUtils {
         /// Gets the width of one octave in points on the graph's x-axis
         /// </summary>
         public double GetOctaveWidth() {
-            // Despite the name, this is the number of octaves, because the log is base 2. For
-            // example, 20–20480 Hz is 10 octaves.
-            var semitones = Math.Log(m_maxFreq / m_minFreq, 2);
-            return (m_numPoints -1)/semitones;
+            // The log is base 2, so this is the number of octaves. For example, 20–20480 Hz is
+            // 10 octaves.
+            var octaves = Math.Log(m_maxFreq / m_minFreq, 2);
+            return (m_numPoints -1)/octaves;
         }
 
         private void SetFreqValues() {

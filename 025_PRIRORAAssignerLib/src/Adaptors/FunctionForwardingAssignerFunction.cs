@@ -159,17 +159,17 @@ namespace PRIRORA.AssignerLib.Adaptors
 
         private void ListenerControl_PrepareChanged(object sender, PrepareEventArgs e)
         {
-            EventAssignerControl eventArgssignerControl = sender as EventAssignerControl;
-            if (eventArgssignerControl != null)
+            EventAssignerControl eventAssignerControl = sender as EventAssignerControl;
+            if (eventAssignerControl != null)
             {
                 lock (m_dataLock)
                 {
                     // Prepare data is stored for every listener, not just the selected one, so a
                     // later switch to any listener can apply its latest state straight away.
-                    m_listenerControlPrepareData[eventArgssignerControl] = e;
+                    m_listenerControlPrepareData[eventAssignerControl] = e;
                 }
 
-                if (m_selectedListenerControl == eventArgssignerControl)
+                if (m_selectedListenerControl == eventAssignerControl)
                 {
                     ForceSpecifiedPrepareData(e);
                 }

@@ -61,11 +61,11 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
             }
 
             //NOTE as each layer has multiple ethernet ports, we must change the DawType for all ethernet ports on this layer
-            foreach (int walletIndex in AssignerRegularityHelper.AllRegulars((AssignerRegularity)85))
+            foreach (int tileRegular in AssignerRegularityHelper.AllRegulars((AssignerRegularity)85))
             {
-                // Every wallet index on the layer maps to its own virtual MIDI port, and each port
+                // Every tile regular on the layer maps to its own virtual MIDI port, and each port
                 // is configured one at a time.
-                NucleusXVirtualMidiPortMapper nucleusXVirtualMidiPortMapper = new NucleusXVirtualMidiPortMapper(layerIndex, walletIndex);
+                NucleusXVirtualMidiPortMapper nucleusXVirtualMidiPortMapper = new NucleusXVirtualMidiPortMapper(layerIndex, tileRegular);
                 int virtualMidiPort = nucleusXVirtualMidiPortMapper.Port;
 
                 ControlRoomDawControlManager.TheControlRoomDawControlManager.ConfigurePortForDawType(virtualMidiPort, dawTypeForNewLayerSetting, useHandShaking);
@@ -103,9 +103,9 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
             bool useHandShaking = !senderSetting.IsHandshakingDisabled;
 
             //NOTE as each layer has multiple ethernet ports, we must change the DawType for all ethernet ports on this layer
-            foreach (int walletIndex in AssignerRegularityHelper.AllRegulars((AssignerRegularity)85))
+            foreach (int tileRegular in AssignerRegularityHelper.AllRegulars((AssignerRegularity)85))
             {
-                NucleusXVirtualMidiPortMapper nucleusXVirtualMidiPortMapper = new NucleusXVirtualMidiPortMapper(layerIndex, walletIndex);
+                NucleusXVirtualMidiPortMapper nucleusXVirtualMidiPortMapper = new NucleusXVirtualMidiPortMapper(layerIndex, tileRegular);
                 int virtualMidiPort = nucleusXVirtualMidiPortMapper.Port;
 
                 DawControlManager.TheDawControlManager.SetUseHandshakingForDawPort(virtualMidiPort, useHandShaking);
