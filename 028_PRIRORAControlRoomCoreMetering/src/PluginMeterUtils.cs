@@ -44,7 +44,7 @@ namespace PRIRORA.ControlRoomCore.Metering
             }
             else
             {
-                pluginType = (PluginType)0;
+                pluginType = PluginType.EPT_Unknown;
                 result = false;
             }
 

@@ -61,7 +61,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
             }
 
             //NOTE as each layer has multiple ethernet ports, we must change the DawType for all ethernet ports on this layer
-            foreach (int tileRegular in AssignerRegularityHelper.AllRegulars((AssignerRegularity)85))
+            foreach (int tileRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.NucleusX))
             {
                 // Every tile regular on the layer maps to its own virtual MIDI port, and each port
                 // is configured one at a time.
@@ -103,7 +103,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
             bool useHandShaking = !senderSetting.IsHandshakingDisabled;
 
             //NOTE as each layer has multiple ethernet ports, we must change the DawType for all ethernet ports on this layer
-            foreach (int tileRegular in AssignerRegularityHelper.AllRegulars((AssignerRegularity)85))
+            foreach (int tileRegular in AssignerRegularityHelper.AllRegulars(AssignerRegularity.NucleusX))
             {
                 NucleusXVirtualMidiPortMapper nucleusXVirtualMidiPortMapper = new NucleusXVirtualMidiPortMapper(layerIndex, tileRegular);
                 int virtualMidiPort = nucleusXVirtualMidiPortMapper.Port;

@@ -29,7 +29,7 @@ namespace PRIRORA.ControlRoomCore.Functions.NucleusX
         /// Regularity used for the per-regular TilePosition functions; one function exists for each
         /// of its regulars.
         /// </summary>
-        const rglr TileRegularity = (rglr)85;
+        const rglr TileRegularity = rglr.NucleusX;
         private readonly TileOrderAssignerFunction m_connectedTileSerialNumbersOrderFunction;
         private readonly AllTilesSerialNumberOrderFunction m_allSerialNumbersOrderFunction;
         private readonly Dictionary<int, AssignerLib.ReadonlyIntAssignerFunction> m_tilePositionAssignerFunctions = new Dictionary<int, AssignerLib.ReadonlyIntAssignerFunction>();

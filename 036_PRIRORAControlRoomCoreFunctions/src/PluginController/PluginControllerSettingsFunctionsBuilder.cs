@@ -18,14 +18,14 @@ namespace PRIRORA.ControlRoomCore.Functions.PluginController
     {
         public static void BuildFunctions()
         {
-            RevertAssignerFunction func = new RevertAssignerFunction("PluginControllerRevertConfig", (AssignerRegularity)5, 0, 0);
+            RevertAssignerFunction func = new RevertAssignerFunction("PluginControllerRevertConfig", AssignerRegularity.PerConsole, 0, 0);
             // Each setting carries a short code and a display name, and keeps its data in the
             // plugin controller file's Misc category.
-            func.RegisterFunction(new ScreenSaverTimePeriodFunction("PluginControllerLcdTimeout", (AssignerRegularity)5, 0, 0, new string[] { "UCSS", "UC1 Screen Saver Time" }, FileStorageFileId.PluginController, FileStorageCategory.Misc));
+            func.RegisterFunction(new ScreenSaverTimePeriodFunction("PluginControllerLcdTimeout", AssignerRegularity.PerConsole, 0, 0, new string[] { "UCSS", "UC1 Screen Saver Time" }, FileStorageFileId.PluginController, FileStorageCategory.Misc));
             // The three follow options start as false.
-            func.RegisterFunction(new FollowStateFunction("MixerScreenFollowsSelectedChan", (AssignerRegularity)5, 0, 0, new string[] {"MFOL", "Mix Screen Follows Selected Chan"}, FileStorageFileId.PluginController, FileStorageCategory.Misc, BoolValueEventArgs.False) );
-            func.RegisterFunction(new FollowStateFunction("ChanSlotFollowsStripControl", (AssignerRegularity)5, 0, 0, new string[] { "CFOL", "Chan Selection Follows Control" }, FileStorageFileId.PluginController, FileStorageCategory.Misc, BoolValueEventArgs.False));
-            func.RegisterFunction(new FollowStateFunction("BusSlotFollowsBusControl", (AssignerRegularity)5, 0, 0, new string[] { "BFOL", "Bus Selection Follows Control" }, FileStorageFileId.PluginController, FileStorageCategory.Misc, BoolValueEventArgs.False));
+            func.RegisterFunction(new FollowStateFunction("MixerScreenFollowsSelectedChan", AssignerRegularity.PerConsole, 0, 0, new string[] {"MFOL", "Mix Screen Follows Selected Chan"}, FileStorageFileId.PluginController, FileStorageCategory.Misc, BoolValueEventArgs.False) );
+            func.RegisterFunction(new FollowStateFunction("ChanSlotFollowsStripControl", AssignerRegularity.PerConsole, 0, 0, new string[] { "CFOL", "Chan Selection Follows Control" }, FileStorageFileId.PluginController, FileStorageCategory.Misc, BoolValueEventArgs.False));
+            func.RegisterFunction(new FollowStateFunction("BusSlotFollowsBusControl", AssignerRegularity.PerConsole, 0, 0, new string[] { "BFOL", "Bus Selection Follows Control" }, FileStorageFileId.PluginController, FileStorageCategory.Misc, BoolValueEventArgs.False));
         }
     }
 }
