@@ -45,13 +45,13 @@ namespace PRIRORA.DeviceManagement
 
         private void Send()
         {
-            TxMessage msg = TxMessage.Allocate((byte)MessageCodes.USB_SET_MONO_LED_WORD);
+            TxMessage msg = TxMessage.Allocate(MessageCodes.USB_SET_MONO_LED_WORD);
             msg.AddByte((byte)m_num);
             msg.AddUShort(m_word);
             msg.End();
 
             // Messages are queued under a key per LED word, so each word has its own key.
-            m_tile.QueueForSend(GetMessageKey((byte)MessageCodes.USB_SET_MONO_LED_WORD), msg, false);
+            m_tile.QueueForSend(GetMessageKey(MessageCodes.USB_SET_MONO_LED_WORD), msg, false);
         }
 
         private ushort m_word;

@@ -1158,7 +1158,7 @@ namespace PRIRORA.DeviceManagement
             /// </summary>
             internal void SendFlash(byte code)
             {
-                var tileMsg = TxMessage.Allocate((byte)MessageCodes.USB_DO_FLASH);
+                var tileMsg = TxMessage.Allocate(MessageCodes.USB_DO_FLASH);
                 tileMsg.AddByte(code);
                 tileMsg.End();
                 Connection.Send(tileMsg);

@@ -205,7 +205,7 @@ namespace PRIRORA.DeviceManagement
 
         private void StartFaderTouchCalibration()
         {
-            TxMessage msg = TxMessage.Allocate((byte)MessageCodes.USB_START_FADER_TOUCH_CALIBRATION);
+            TxMessage msg = TxMessage.Allocate(MessageCodes.USB_START_FADER_TOUCH_CALIBRATION);
             msg.End();
 
             m_priroraDevice.QueueForSend("StartFaderTouchCalibration", msg, false);

@@ -34,7 +34,7 @@ namespace PRIRORA.AssignerLib.Adaptors
 			// With no base colour given, the scroll function takes its colour from the up switch's
 			// prepare data, or from the down switch's if there is no up switch. An explicit colour
 			// turns this off, so no switch is ever matched in Prepare.
-			UseBaseColourFrom = baseColour == null ? (upOriginalSwitchFunctionId != null ? (SwitchControl)m_upSwitchControl : m_downSwitchControl) : null;
+			UseBaseColourFrom = baseColour == null ? (upOriginalSwitchFunctionId != null ? m_upSwitchControl : m_downSwitchControl) : null;
 
 			// create and give data to scroller
 			FunctionId idToUse = upOriginalSwitchFunctionId ?? downOriginalSwitchFunctionId;

@@ -42,8 +42,8 @@ namespace PRIRORA.DeviceManagement.IO.Leds
 
 		protected void SendLedValueToTile(byte ledValue)
 		{
-			TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
-			message.AddByte((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED);
+			TxMessage message = TxMessage.Allocate(MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
+			message.AddByte(MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED);
 			message.AddUShort((ushort)m_num);
 			message.AddByte(ledValue);
 			message.End();
@@ -54,8 +54,8 @@ namespace PRIRORA.DeviceManagement.IO.Leds
 
 		protected void SendMainBrightnessToTile(byte brightness)
 		{
-			TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
-			message.AddByte((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED_MAIN_LEVEL);
+			TxMessage message = TxMessage.Allocate(MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
+			message.AddByte(MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED_MAIN_LEVEL);
 			message.AddUShort((ushort)m_num);
 			message.AddByte(brightness);
 			message.End();
@@ -64,8 +64,8 @@ namespace PRIRORA.DeviceManagement.IO.Leds
 
 		protected void SendAltBrightnessToTile(byte brightness)
 		{
-			TxMessage message = TxMessage.Allocate((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
-			message.AddByte((byte)MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED_ALT_LEVEL);
+			TxMessage message = TxMessage.Allocate(MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET);
+			message.AddByte(MessageCodes.USB_MONO_LED_EXTENDED_CMD_SET_MONO_LED_ALT_LEVEL);
 			message.AddUShort((ushort)m_num);
 			message.AddByte(brightness);
 			message.End();
