@@ -511,12 +511,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
             }
             else
             {
-                var monThreadTimeMs = tickCount - this.m_lastPluginListUpdateTickCount;
+                var msSinceLastPluginListUpdate = tickCount - this.m_lastPluginListUpdateTickCount;
                 // During a burst of requests, each request pushes the single timer back by the
                 // refresh interval. Once the last real reapply is at least
                 // MaxPluginListHoldOffTimeMs old, the reapply runs at once, so a steady stream of
                 // updates can't delay it forever.
-                dueTimeMs = (uint)monThreadTimeMs < MaxPluginListHoldOffTimeMs
+                dueTimeMs = (uint)msSinceLastPluginListUpdate < MaxPluginListHoldOffTimeMs
                     ? MinPluginListRefreshIntervalMs
                     : 0;
             }

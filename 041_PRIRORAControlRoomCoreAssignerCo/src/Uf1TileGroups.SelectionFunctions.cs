@@ -986,13 +986,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                     foreach (var layerOption in
                                         LayerOptionEx.AllValidDawBasedLayerOptions)
                                     {
-                                        // This is the option string alone. The full
-                                        // layer-and-option string is kept separately in adi,
-                                        // because some names below use one and some the other.
+                                        // This is the option string alone. The full layer-and-option
+                                        // string is kept separately in layerAndOptionText, because some
+                                        // names below use one and some the other.
                                         var layerOptionText =
                                             UfUtils.LayerOptionString(layerOption);
 
-                                        var adi =
+                                        var layerAndOptionText =
                                             UfUtils.LayerLayerOptionString(layer, layerOption);
 
                                         // All five channel encoder modes have an entry. A new
@@ -1171,14 +1171,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                             (
                                                             McuLayerVPotAssignMode.Normal,
                                                             "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
-                                                            adi +
+                                                            layerAndOptionText +
                                                             ".SubGroup.NormalMode"),
                                                         new EnumDrivenGroupSwapper<McuLayerVPotAssignMode>.
                                                             FunctionDetails
                                                             (
                                                             McuLayerVPotAssignMode.FadersOnVPots,
                                                             "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
-                                                            adi +
+                                                            layerAndOptionText +
                                                             ".SubGroup.FaderMode"),
                                                         new EnumDrivenGroupSwapper<McuLayerVPotAssignMode>.
                                                             FunctionDetails
@@ -1193,9 +1193,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                             var mcuFunctionalitySwitch =
                                                 new EnumDrivenGroupSwapper<McuLayerVPotAssignMode>(
                                                     new FunctionId(layerAssignmentModeName, AssignerRegularity.Plugins, layer),
-                                                    layerAssignmentModeName + adi,
+                                                    layerAssignmentModeName + layerAndOptionText,
                                                     "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
-                                                    adi +
+                                                    layerAndOptionText +
                                                     ".SubGroup",
                                                     swapPoint: "NormFaderPluginSwap",
                                                     new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },
@@ -1215,19 +1215,19 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                                             (
                                                             HuiLayerVPotAssignMode.Normal,
                                                             "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
-                                                            adi + ".SubGroup.NormalMode"),
+                                                            layerAndOptionText + ".SubGroup.NormalMode"),
                                                         new EnumDrivenGroupSwapper<HuiLayerVPotAssignMode>.
                                                             FunctionDetails
                                                             (
                                                             HuiLayerVPotAssignMode.FadersOnVPots,
                                                             "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
-                                                            adi + ".SubGroup.FaderMode"),
+                                                            layerAndOptionText + ".SubGroup.FaderMode"),
                                                         new EnumDrivenGroupSwapper<HuiLayerVPotAssignMode>.
                                                             FunctionDetails
                                                             (
                                                             HuiLayerVPotAssignMode.HuiPlugin,
                                                             "Uf1Tile.Functions.LargeScreen.MidZoneStrings" +
-                                                            adi +
+                                                            layerAndOptionText +
                                                             ".SubGroup.PluginMode"),
                                                         new EnumDrivenGroupSwapper<HuiLayerVPotAssignMode>.
                                                             FunctionDetails
@@ -1242,8 +1242,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                                             var huiFunctionalitySwitch =
                                                 new EnumDrivenGroupSwapper<HuiLayerVPotAssignMode>(
                                                     new FunctionId(layerAssignmentModeName, AssignerRegularity.Plugins, layer),
-                                                    layerAssignmentModeName + adi,
-                                                    "Uf1Tile.Functions.LargeScreen.MidZoneStrings" + adi +
+                                                    layerAssignmentModeName + layerAndOptionText,
+                                                    "Uf1Tile.Functions.LargeScreen.MidZoneStrings" + layerAndOptionText +
                                                     ".SubGroup",
                                                     swapPoint: "NormFaderPluginSwap",
                                                     new[] { new FunctionGroupSpecifier(AssignerRegularity.Plugin, Uf1TileRegular) },

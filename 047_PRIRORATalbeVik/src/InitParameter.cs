@@ -18,11 +18,11 @@ namespace PRIRORA.TalbeVik
         /// </summary>
         public TRequested GetValue<TRequested>()
         {
-            var the = this as InitParameter<TRequested>;
+            var requestedParameter = this as InitParameter<TRequested>;
 
-            if (the != null)
+            if (requestedParameter != null)
             {
-                return the.m_value;
+                return requestedParameter.m_value;
             }
 
             throw new InvalidCastException(string.Format(CultureInfo.InvariantCulture, "Cannot cast from type {0} to {1}", typeof(TActual), typeof (TRequested)));

@@ -809,7 +809,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
             SeverityTraceSource trace
             )
         {
-            var selectPageGoalIntercancelSet
+            var selectLayerIntercancelSet
                 = new GroupSelectionFunctionIntercancelSet();
 
             foreach(var layerIndex in AssignerRegularityHelper.AllRegulars(layerRegularity))
@@ -822,7 +822,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.UfGui
                     0,
                     0,
                     new[] { string.Format("Select {0} Layer {1}", prefix, layerIndex) },
-                    selectPageGoalIntercancelSet,
+                    selectLayerIntercancelSet,
                     LedColourType.Normal,
                     layerIndex == AssignerRegularityHelper.Min(layerRegularity)
                 );

@@ -21,13 +21,13 @@ public class LogitonixDeviceControllerApp : LogitonixConsoleApp
             m_tileToOneTimeInitActions.TryGetValue(tileValueEventArgs.TileType, out var dynamicInitAction))
         {
             m_tileToOneTimeInitActions.Remove(tileValueEventArgs.TileType);
-            var initSectionAreSynPr = InvokeDynamicInitSection(dynamicInitAction);
-            if (initSectionAreSynPr != null)
+            var autoResetEvent = InvokeDynamicInitSection(dynamicInitAction);
+            if (autoResetEvent != null)
             {
                 // Blocks the raising thread until the main thread has run the section; the handle
                 // is disposed here because this caller owns it.
-                initSectionAreSynPr.WaitOne();
-                initSectionAreSynPr.Dispose();
+                autoResetEvent.WaitOne();
+                autoResetEvent.Dispose();
             }
         }
     }
