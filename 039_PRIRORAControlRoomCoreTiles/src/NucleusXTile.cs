@@ -88,7 +88,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
 
                 switch (rxMessage.Code)
                 {
-                    case (byte)MessageCodes.USB_DO_SWITCH_EVENT:
+                    case MessageCodes.USB_DO_SWITCH_EVENT:
                         // 1st Word : Switch Index, 1st Byte : Switch Code
                         var switchIndex = rxMessage.GetUShort();
                         var switchCode = rxMessage.GetByte();
@@ -104,9 +104,9 @@ namespace PRIRORA.ControlRoomCore.Tiles
                             s_trace.TraceEvent(TraceEventType.Warning, $"Tile 0x{TileId:X4} reported out of range switch index {switchIndex}.");
                         }
                         break;
-                    case (byte)MessageCodes.USB_CMD_ID_ACK:
+                    case MessageCodes.USB_CMD_ID_ACK:
                         // 1st Byte : rx command
-                        if (rxMessage.GetByte() == (byte)MessageCodes.USB_REQUEST_CONTROL_STATES)
+                        if (rxMessage.GetByte() == MessageCodes.USB_REQUEST_CONTROL_STATES)
                         {
                             allDone = true;
                         }
@@ -261,7 +261,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
             // Units is percentage of max intensity 0 to 127.
             UInt16 surfaceIntensityShort = (UInt16)Math.Round(RangeLimitHelper.RangeLimit(surfaceIntensityPercentage, 0.0, 100.0) * 1.27);
 
-            TxMessage txMessage = TxMessage.Allocate((byte)MessageCodes.USB_SET_RGB_OEN);
+            TxMessage txMessage = TxMessage.Allocate(MessageCodes.USB_SET_RGB_OEN);
             txMessage.AddUShort((UInt16)0);
             txMessage.AddUShort(surfaceIntensityShort);
             txMessage.AddUShort(surfaceIntensityShort);

@@ -279,13 +279,13 @@ namespace PRIRORA.ValdaRio
                         this.Close();
                         return false;
                     }
-                    if (!DeviceCommunication.SetBaudRate((uint?) m_defaultBaudRate ?? DefaultBaudRate))
+                    if (!DeviceCommunication.SetBaudRate(m_defaultBaudRate ?? DefaultBaudRate))
                     {
                         s_trace.TraceEvent(TraceEventType.Error, 0, "Failed to set device " + DeviceCommunication.Identifier + " Baud rate.");
                         this.Close();
                         return false;
                     }
-                    if (!DeviceCommunication.SetTimeouts((uint?)m_defaultReadTimeoutMs ?? DefaultReadTimeoutMs, (uint?)m_defaultWriteTimeoutMs ?? DefaultWriteTimeoutMs))
+                    if (!DeviceCommunication.SetTimeouts(m_defaultReadTimeoutMs ?? DefaultReadTimeoutMs, m_defaultWriteTimeoutMs ?? DefaultWriteTimeoutMs))
                     {
                         s_trace.TraceEvent(TraceEventType.Error, 0, "Failed to set device " + DeviceCommunication.Identifier + " timeouts.");
                         this.Close();
@@ -770,9 +770,9 @@ namespace PRIRORA.ValdaRio
         {
             Console.WriteLine(preamble + "Serial Number: " + DeviceCommunication.Identifier);
             Console.WriteLine($"{preamble}Default Device Flow Control: {m_defaultDeviceFlowControl ?? s_defaultDeviceFlowControl}");
-            Console.WriteLine($"{preamble}Default Baud Rate: {(uint?) m_defaultBaudRate ?? DefaultBaudRate}");
-            Console.WriteLine($"{preamble}Default Read Timeout: {(uint?)m_defaultReadTimeoutMs ?? DefaultReadTimeoutMs}");
-            Console.WriteLine($"{preamble}Default Write Timeout: {(uint?)m_defaultWriteTimeoutMs ?? DefaultWriteTimeoutMs}");
+            Console.WriteLine($"{preamble}Default Baud Rate: {m_defaultBaudRate ?? DefaultBaudRate}");
+            Console.WriteLine($"{preamble}Default Read Timeout: {m_defaultReadTimeoutMs ?? DefaultReadTimeoutMs}");
+            Console.WriteLine($"{preamble}Default Write Timeout: {m_defaultWriteTimeoutMs ?? DefaultWriteTimeoutMs}");
 
             Console.WriteLine($"{preamble}Connection Open: {ConnectionOpen}");
             Console.WriteLine($"{preamble}Total bytes sent: {m_totalBytesSent}, total received: {m_totalBytesReceived}");

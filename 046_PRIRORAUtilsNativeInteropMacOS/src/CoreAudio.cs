@@ -247,7 +247,7 @@ namespace PRIRORA.Utils.NativeInterop.MacOS
 
             try
             {
-                byte[] osStatusCodeBytes = BitConverter.GetBytes((uint)osStatusCode);
+                byte[] osStatusCodeBytes = BitConverter.GetBytes(osStatusCode);
 
                 // When information returned from a Native library on a little endian machine it is reveresed. This code is reverses it back.
                 if (BitConverter.IsLittleEndian == true)

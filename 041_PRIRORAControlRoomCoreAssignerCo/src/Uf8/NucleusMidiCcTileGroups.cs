@@ -29,14 +29,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				var midiCcControlGroup = new ControlGroup(
 					"LogitonixTile.MidiCc.Controls",
 					AssignerRegularity.Tile1,
-					(int) tile);
+					tile);
 				var midiCcLayerGroup = new ControlGroup(
 					midiCcControlGroup.Id.Name + ".Layer",
 					AssignerRegularity.Tile1,
-					(int) tile);
+					tile);
 				midiCcControlGroup.AddControlGroup(midiCcLayerGroup);
-				BuildNonCentralAreaControlGroup(midiCcLayerGroup, (int) tile);
-				BuildCentralAreaControlGroup(midiCcLayerGroup, (int) tile);
+				BuildNonCentralAreaControlGroup(midiCcLayerGroup, tile);
+				BuildCentralAreaControlGroup(midiCcLayerGroup, tile);
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					var stripControlGroup = new ControlGroup(
 						"LogitonixTile.MidiCc.OneToOne.StripControls", 
 						AssignerRegularity.PerTileStripRegularity, 
-						(int) stripRegular);
+						stripRegular);
 					midiCcTileControlGroup.AddControlGroup(stripControlGroup);
 
 					stripControlGroup.AddControl("Logitonix.DisplayTile.Strip.Display.TrackName");
@@ -223,7 +223,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				var layerSwapFunctionGroup = new FunctionGroup(
 					"LogitonixTile.MidiCc.Functions",
 					AssignerRegularity.Tile1,
-					(int) tile);
+					tile);
 				layerSwapFunctionGroup.AddBlankFunctionGroup("LayerSwap");
 
 				foreach (var midiCcLayer in AssignerRegularityHelper
@@ -233,9 +233,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 						"LogitonixTile.MidiCc.Functions.Layer" +
 						midiCcLayer,
 						AssignerRegularity.Tile1,
-						(int)tile);
-					BuildNonCentralAreaFunctionGroups(midiCcLayerFunctionGroup, (int)tile, (int)midiCcLayer);
-					BuildCentralAreaFunctionGroups(midiCcLayerFunctionGroup, (int)tile, (int)midiCcLayer);
+						tile);
+					BuildNonCentralAreaFunctionGroups(midiCcLayerFunctionGroup, tile, midiCcLayer);
+					BuildCentralAreaFunctionGroups(midiCcLayerFunctionGroup, tile, midiCcLayer);
 				}
 			}
 		}
@@ -254,7 +254,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					var stripFunctionGroup = new FunctionGroup(
 						"LogitonixTile.MidiCc.OneToOne.StripFunctions.Tile" + controlGroupSpecifier.Regular, 
 						AssignerRegularity.Strip, 
-						(int) stripRegular);
+						stripRegular);
 					midiCcFunctionGroup.AddFunctionGroup(stripFunctionGroup);
 					stripFunctionGroup.AddFunction(
 						"MidiCcTrackNameAdapter.Strip" + stripRegular,
@@ -541,15 +541,15 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					// New Midi Cc Label
 					new MidiCcLabelSquisher("Uf8MidiCcChannelLabelSquisher." + "Strip" +
 					                        strip,
-						AssignerRegularity.Tile1, (int) tile, 0, legendMaxLength);
+						AssignerRegularity.Tile1, tile, 0, legendMaxLength);
 					var midiCcTrackStringAdapter =
 						new EventAssignerControl(
 							"MidiCcTrackNameStringAdapter." + "Strip" + strip,
 							AssignerRegularity.Tile1,
-							(int) tile);
+							tile);
 					var trackFaderStringFunction = new ReadonlyStringAssignerFunction(
 						"MidiCcTrackNameAdapter.Strip" + strip,
-						AssignerRegularity.Tile1, (int) tile);
+						AssignerRegularity.Tile1, tile);
 					// A change on the track-name control is shortened to at most legendMaxLength
 					// characters and sent out as the read-only track-name function that the
 					// one-to-one groups use.
@@ -563,7 +563,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				var midiCcSelColour =
 					new ReadonlyRealAssignerFunction(
 						"DefaultMidiCcSelKeyColourFunction",
-						AssignerRegularity.Tile1, (int) tile, 0, DisplayAs.DA_CYAN, 0d, 0d, 0d);
+						AssignerRegularity.Tile1, tile, 0, DisplayAs.DA_CYAN, 0d, 0d, 0d);
 				// All eight strips read one shared colour function per tile. The map has a single
 				// 0.0 point and its default is also On, so the LED is On whatever the value.
 				for (var strip = 1; strip <= 8; ++strip)
@@ -601,7 +601,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					"LayerSwap",
 					new[]
 					{
-						new FunctionGroupSpecifier(AssignerRegularity.Tile1, (int)tile),
+						new FunctionGroupSpecifier(AssignerRegularity.Tile1, tile),
 					},
 					new[]
 					{
@@ -628,7 +628,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 				var flipFunction = new ToggleSwitchFunction(
 					"Uf8FlipMidiCc",
 					AssignerRegularity.MidiCcLayerAssign1,
-					(int) tile);
+					tile);
 				foreach (var tileIndex in AssignerRegularityHelper.AllRegulars(AssignerRegularity.Tile1))
 				{
 					for (int bank = 1; bank <= 5; ++bank)
@@ -654,7 +654,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 							{
 								new FunctionGroupSpecifier(
 									AssignerRegularity.Tile1, 
-									(int)tileIndex),
+									tileIndex),
 							},
 							functionDetails);
 					}
@@ -676,11 +676,11 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 						"LogitonixTile.MidiCc.Functions.Layer" + tile + ".NonFaderArea.ProgramChangeBank" + bank));
 					funcDetails.Add(new LedDrivenGroupSwapper.FunctionDetails(
 						new FunctionId("SelectUf8MidiCcKey.Layer" + tile + ".Bank" + bank,
-							AssignerRegularity.MidiCcLayerAssign1, (int) tile), // Change hard key press function based on Layers
+							AssignerRegularity.MidiCcLayerAssign1, tile), // Change hard key press function based on Layers
 						"LogitonixTile.MidiCc.Functions.Layer" + tile + ".NonFaderArea.ProgramChangeBank" + bank, null));
 					funcDetails2.Add(new LedDrivenGroupSwapper.FunctionDetails(
 						new FunctionId("SelectUf8MidiCcKey.Layer" + tile + ".Bank" + bank,
-							AssignerRegularity.MidiCcLayerAssign1, (int) tile), // Change hard key press function based on Layers
+							AssignerRegularity.MidiCcLayerAssign1, tile), // Change hard key press function based on Layers
 						"LogitonixTile.MidiCc.Functions.Layer" + tile + ".FaderArea.Bank" + bank, null));
 				}
 				// Build functions to swap all tiles in layer -> has to be tiles due to both controls groups
@@ -693,13 +693,13 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 					// would define those functions more than once.
 					if (tileIndex == AssignerRegularityHelper.Min(AssignerRegularity.Tile1))
 					{
-						new RadioGroupSelectionFunctions(AssignerRegularity.MidiCcLayerAssign1, (int) tile, 0,
+						new RadioGroupSelectionFunctions(AssignerRegularity.MidiCcLayerAssign1, tile, 0,
 								"LogitonixTile.MidiCc.Functions.Layer" + tile + ".NonFaderArea", "BankSwap",
 								new[]
 								{
 									new FunctionGroupSpecifier(
 										AssignerRegularity.Tile1,
-										(int) tileIndex)
+										tileIndex)
 								},
 								functionDetail.ToArray());
 					}
@@ -713,7 +713,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 						{
 							new FunctionGroupSpecifier(
 								AssignerRegularity.Tile1,
-								(int) tileIndex)
+								tileIndex)
 						},
 							funcDetails.ToArray());
 					}
@@ -728,7 +728,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf8
 							{
 								new FunctionGroupSpecifier(
 									AssignerRegularity.Tile1,
-									(int) tileIndex)
+									tileIndex)
 							},
 							funcDetails2.ToArray());
 				}
