@@ -35,8 +35,7 @@ namespace PRIRORA.ControlRoomCore.Settings
                 return null;
             }
 
-            var getSaveMemento = new GenericFunctionStorageMemento(Category, values);
-            return getSaveMemento;
+            return new GenericFunctionStorageMemento(Category, values);
         }
 
         /// <summary>

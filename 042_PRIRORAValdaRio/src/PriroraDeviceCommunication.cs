@@ -186,8 +186,7 @@ namespace PRIRORA.ValdaRio
 
         public override string ToString()
         {
-            string desc = "Identifier " + Identifier + ", Desc " + Description;
-            return desc;
+            return "Identifier " + Identifier + ", Desc " + Description;
         }
 
         #endregion

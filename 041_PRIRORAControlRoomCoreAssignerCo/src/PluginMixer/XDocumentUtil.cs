@@ -157,8 +157,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.PluginMixer
             // here.
             if (element is not null && element.FirstAttribute.Name.LocalName.Equals(SelectedPresetFileAttr, StringComparison.Ordinal))
             {
-                var presetPath = element.FirstAttribute.Value;
-                return presetPath;
+                return element.FirstAttribute.Value;
             }
 
             return null;

@@ -18,8 +18,7 @@ namespace PRIRORA.TalbeVik.TimecodeLib
     {
         public static TimecodeSource BuildTimecodeSource(this ITimecodePort timecodePort)
         {
-            var timecodeSource = new TimecodeSource(timecodePort.TimecodePortUid, timecodePort.TimecodePortName, timecodePort.CurrentSource);
-            return timecodeSource;
+            return new TimecodeSource(timecodePort.TimecodePortUid, timecodePort.TimecodePortName, timecodePort.CurrentSource);
         }
     }
 
