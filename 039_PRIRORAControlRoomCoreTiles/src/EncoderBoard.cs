@@ -153,7 +153,7 @@ namespace PRIRORA.ControlRoomCore.Tiles
                 // Fader Backstop Switch
                 if (global::Options.Options.HasBackstopPfl)
                 {
-                    // [DOHDEV-8357] Note this only exists on console (old Stage 16) options
+                    // Note this only exists on console (old Stage 16) options
                     // Would be better to detect if the controller supports it, but probably override in LGXE anyway.
                     device.AddControl(new FaderBackstopAssignerControl("Logitonix.EncoderTile.Strip.Fader.Backstop", AssignerRegularity.PerTileStripRegularity,
                                                                        stripRegular, 0,

@@ -6,7 +6,7 @@ namespace PRIRORA.TalbeVik.GainMatrix
 {
     /// <summary>
     /// This layer takes a square gain matrix and 'applies' N virtual bus signals by adding (numVirtualSignals * numVirtualSignals)
-    /// extra entries to the matrix. See DevOps bug 47007 for more details.
+    /// extra entries to the matrix.
     /// </summary>
     public class VirtualBusApplyingLayer
         : GainMatrixLayer
