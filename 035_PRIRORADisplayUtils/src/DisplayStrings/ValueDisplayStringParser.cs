@@ -40,14 +40,14 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
             }
             else if (prepareEventArgs is IntPrepareEventArgs)
             {
+                // Only letters are stripped; spaces or symbols left behind make int.Parse
+                // throw and the entry is ignored.
+                var cleanString =
+                    Regex.Replace(valueString, "[a-zA-Z]", string.Empty);
+                var args = prepareEventArgs as IntPrepareEventArgs;
                 try
                 {
-                    // Only letters are stripped; spaces or symbols left behind make int.Parse
-                    // throw and the entry is ignored.
-                    var cleanString =
-                        Regex.Replace(valueString, "[a-zA-Z]", string.Empty);
                     var parsedInt = int.Parse(cleanString, CultureInfo.CurrentCulture);
-                    var args = prepareEventArgs as IntPrepareEventArgs;
                     // Out-of-range integers are clamped and returned with false, the same as real
                     // values.
                     if (parsedInt < args.TravelMin)
@@ -70,8 +70,7 @@ namespace PRIRORA.DisplayUtils.DisplayStrings
                 }
                 catch (OverflowException)
                 {
-                    var args = prepareEventArgs as IntPrepareEventArgs;
-                    var isNegative = Regex.Replace(valueString, "[a-zA-Z]", string.Empty).TrimStart()
+                    var isNegative = cleanString.TrimStart()
                         .StartsWith(CultureInfo.CurrentCulture.NumberFormat.NegativeSign, StringComparison.Ordinal);
                     newValueEventArgs = new IntValueEventArgs(isNegative ? args.TravelMin : args.TravelMax);
                 }
