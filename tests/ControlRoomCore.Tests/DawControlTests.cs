@@ -268,22 +268,14 @@ namespace ControlRoomCore.Tests
             {
                 var manager = (McuConnectionManager)mcuInterface.DawControlProtocolConnectionManager;
                 manager.StartConnectionHandshaking();
-                DateTime until = DateTime.UtcNow.AddSeconds(5);
-                while (mcu.Port.Sent.Count == 0 && DateTime.UtcNow < until)
-                {
-                    System.Threading.Thread.Sleep(5);
-                }
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => mcu.Port.Sent.Count > 0, 5000));
                 Assert.Equal(0x01, mcu.Port.Sent[0][5]);
 
                 // The DAW's connection reply, some milliseconds after the query.
                 System.Threading.Thread.Sleep(20);
                 mcu.FromDaw(SysEx(0x00, 0x00, 0x66, 0x14, 0x02, 1, 2, 3, 4, 5, 6, 7, 1, 2, 3, 4));
 
-                while (!manager.AuthenticatedOk && DateTime.UtcNow < until)
-                {
-                    System.Threading.Thread.Sleep(5);
-                }
-                Assert.True(manager.AuthenticatedOk);
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => manager.AuthenticatedOk, 5000));
             }
         }
 
