@@ -79,6 +79,20 @@ namespace PRIRORA.Severity
 
         /// <inheritdoc/>
         [Conditional( "TRACE" )]
+        public new void TraceEvent( TraceEventType eventType, string message )
+        {
+            TraceEvent( eventType, 0, message );
+        }
+
+        /// <inheritdoc/>
+        [Conditional( "TRACE" )]
+        public new void TraceEvent( TraceEventType eventType, string format, params object[] args )
+        {
+            TraceEvent( eventType, 0, format, args );
+        }
+
+        /// <inheritdoc/>
+        [Conditional( "TRACE" )]
         public new void TraceData( TraceEventType eventType, int id, object data )
         {
             if ( ShouldTrace( id ) )

@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using PRIRORA.CmdInterp;
 using PRIRORA.Diagnostics;
 using PRIRORA.GarvaNia;
+using PRIRORA.Severity;
+using PRIRORA.UtilsLib;
 using Xunit;
 
 namespace ControlRoomCore.Tests
@@ -50,6 +53,22 @@ namespace ControlRoomCore.Tests
             {
                 GarbageTest.GarbageTestMessageCallback -= handler;
             }
+        }
+
+        [Fact]
+        public void ThrottledSeverityTraceSource_IdLessEventsAreThrottledAsEventIdZero()
+        {
+            var trace = new ThrottledSeverityTraceSource("AppDiagnosticsTests.Throttled", SourceLevels.All, new MaxCountThrottler(2));
+            var writer = new StringWriter();
+            trace.Listeners.Add(new TextWriterTraceListener(writer));
+
+            for (int i = 0; i < 5; i++)
+            {
+                trace.TraceEvent(TraceEventType.Warning, "repeated");
+            }
+            trace.Flush();
+
+            Assert.Equal(2, writer.ToString().Split("repeated").Length - 1);
         }
 
         [Fact]
