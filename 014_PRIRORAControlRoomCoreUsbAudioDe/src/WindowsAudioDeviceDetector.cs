@@ -277,6 +277,12 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
         {
             if( canDisposeManagedResources )
             {
+                // Signal, then join before unregistering and before disposing the events the
+                // thread is waiting on.
+                m_disposingClassEvent.Set();
+
+                m_deviceEventThread?.Join();
+
                 // Devices are disposed only when registered and the driver is initialised;
                 // otherwise they are left undisposed here.
                 if( m_registeredForNotifications && ThesyconDriver.InitialisedSuccessfully )
@@ -289,10 +295,6 @@ namespace PRIRORA.ControlRoomCore.UsbAudioDevices
                     }
                 }
 
-                // Signal, then join before disposing the events the thread is waiting on.
-                m_disposingClassEvent.Set();
-
-                m_deviceEventThread?.Join();
                 m_deviceAddedEvent.Dispose();
                 m_deviceRemovedEvent.Dispose();
                 m_disposingClassEvent.Dispose();
