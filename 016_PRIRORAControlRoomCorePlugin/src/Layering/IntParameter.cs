@@ -93,12 +93,12 @@ namespace PRIRORA.ControlRoomCore.Plugin.Layering
             {
                 case IntParam.SessionCount:
                 case IntParam.GroupIdAndRandomId:
-                    // Both 0 and -1 count as default for these two parameters; the others accept
-                    // only 0.
-                    return (paramValue == 0) || (paramValue == -1);
-                case IntParam.UniqueId:
                 case IntParam.PluginPositionNumber:
                 case IntParam.PeerPluginPositionNumber:
+                    // Both 0 and -1 count as default for these parameters (-1 is
+                    // DefaultPluginPositionVal); the others accept only 0.
+                    return (paramValue == 0) || (paramValue == -1);
+                case IntParam.UniqueId:
                 case IntParam.PluginVersion:
                     return (paramValue == 0);
                 default:
