@@ -28,7 +28,8 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
         /// </summary>
         private static readonly Lazy<PluginAssignerResourceAllocator> s_lazy = new Lazy<PluginAssignerResourceAllocator>( () => new PluginAssignerResourceAllocator() );
         /// <summary>
-        /// Guards m_allPluginAssignerResources only; pool members are called outside the lock.
+        /// Guards m_allPluginAssignerResources and the binding of a free pool to its connection;
+        /// other pool members are called outside the lock.
         /// </summary>
         private readonly object m_lock = new object();
         // Singleton implementation
@@ -67,11 +68,11 @@ namespace PRIRORA.ControlRoomCore.Plugin.PluginManagement
                 }
                 s_trace.TraceEvent( System.Diagnostics.TraceEventType.Verbose, 0, "AllocatePluginAssignerResourcePool found {0} pool for plugin {1} ", isNew ? "new" : "existing",
                     pluginAssignerResourcePool.RegularAndRegularityForPool );
+                // Runs inside the lock, so two concurrent calls cannot both pick the same free pool
+                // before either sets its connection.
+                pluginAssignerResourcePool.SetPluginRemoteConnection( connection );
             }
 
-            // Runs outside the lock, so two concurrent calls could both pick the same free pool
-            // before either sets its connection.
-            pluginAssignerResourcePool.SetPluginRemoteConnection( connection );
             return pluginAssignerResourcePool.RegularAndRegularityForPool;
         }
         /// <summary>
