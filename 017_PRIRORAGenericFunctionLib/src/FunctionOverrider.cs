@@ -56,14 +56,14 @@ public abstract class FunctionOverrider
 				// Already had this source
 				s_trace.TraceEvent(TraceEventType.Verbose, "ApplyRestriction: {0} already restricted by {1}", m_diagLabel, source);
 			}
+			s_trace.TraceEvent(TraceEventType.Verbose, "ApplyRestriction of {0} by {1}, activating: {2}", m_diagLabel, source, activating);
+			// Called inside the lock so a RemoveRestriction on another thread cannot deactivate
+			// before this activation has run.
+			if (activating)
+			{
+				ActivateRestriction();
+			}
 		}
-		s_trace.TraceEvent(TraceEventType.Verbose, "ApplyRestriction of {0} by {1}, activating: {2}", m_diagLabel, source, activating);
-		// Called outside the lock so the subclass's activation does not run while the lock is
-		// held.
-		if (activating)
-        {
-            ActivateRestriction();
-        }
 			
 	}
 
@@ -90,12 +90,12 @@ public abstract class FunctionOverrider
                 // Didn't have this source
                 s_trace.TraceEvent(TraceEventType.Verbose, "RemoveRestriction: {0} wasn't previously restricted by {1}", m_diagLabel, source);
             }
-        }
-        s_trace.TraceEvent(TraceEventType.Verbose, "RemoveRestriction of {0} by {1}, deactivating: {2}", m_diagLabel, source, deactivating);
-        if(deactivating)
-        {
-            // Called outside the lock, like ActivateRestriction.
-            DeactivateRestriction();
+            s_trace.TraceEvent(TraceEventType.Verbose, "RemoveRestriction of {0} by {1}, deactivating: {2}", m_diagLabel, source, deactivating);
+            if(deactivating)
+            {
+                // Called inside the lock, like ActivateRestriction.
+                DeactivateRestriction();
+            }
         }
     }
 }

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using PRIRORA.GenericFunctionLib;
 using PRIRORA.NetworkTypes;
 using Xunit;
@@ -64,6 +66,43 @@ namespace ControlRoomCore.Tests
             storage.ApplyLoadDataFromMemento(new Dictionary<string, ValueEventArgs> { { oldSignature, BoolValueEventArgs.True } }, 2, 2);
 
             Assert.False(function.LocallyOnWithoutGrouping);
+        }
+
+        /// <summary>
+        /// An overrider whose activation waits at a gate, so another thread can act meanwhile.
+        /// </summary>
+        private sealed class GatedOverrider : FunctionOverrider
+        {
+            public readonly ManualResetEventSlim Activating = new ManualResetEventSlim();
+            public readonly ManualResetEventSlim Gate = new ManualResetEventSlim();
+            public bool Active;
+
+            public GatedOverrider() : base("GatedOverrider") { }
+
+            protected override void ActivateRestriction()
+            {
+                Activating.Set();
+                Gate.Wait(5000);
+                Active = true;
+            }
+
+            protected override void DeactivateRestriction() => Active = false;
+        }
+
+        [Fact]
+        public void ARestrictionRemovedWhileItsFirstSourceIsBeingAppliedEndsInactive()
+        {
+            var overrider = new GatedOverrider();
+            var source = new object();
+            var apply = Task.Run(() => overrider.ApplyRestriction(source));
+            Assert.True(overrider.Activating.Wait(5000));
+
+            var remove = Task.Run(() => overrider.RemoveRestriction(source));
+            remove.Wait(500);
+            overrider.Gate.Set();
+            Task.WaitAll(apply, remove);
+
+            Assert.False(overrider.Active);
         }
     }
 }
