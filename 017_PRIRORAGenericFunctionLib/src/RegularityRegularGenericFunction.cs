@@ -76,8 +76,8 @@ public abstract class RegularityRegularGenericFunction : GenericFunction
 		//and if regular is out of range or regularity is not one we can accept, we leave the value unchanged
 		if (returnValue == false)
 		{
-			// A rejected value becomes the initial value, not the previous current one.
-			return InitValue;
+			// A rejected value leaves the current ungrouped value in place.
+			return CurrentUngroupedValue;
 		}
 
         return requestedVal;

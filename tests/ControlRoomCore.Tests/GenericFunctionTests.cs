@@ -32,6 +32,24 @@ namespace ControlRoomCore.Tests
             }
         }
 
+        /// <summary>
+        /// A layer selection of the GPI kind: only PerLayer regulars are accepted.
+        /// </summary>
+        private sealed class LayerSelectionFunction : RegularityRegularGenericFunction
+        {
+            public LayerSelectionFunction(string name)
+                : base(new RegularityRegularValueEventArgs(AssignerRegularity.PerLayer, 1), new[] { AssignerRegularity.PerLayer })
+            {
+                SetFunctions(new RegularityRegularGenericAssignerFunction(name, AssignerRegularity.PerConsole, 0, 0, new[] { "Layer" }, this),
+                    GenericFunctionResources.MakeGenericStorage(GenericFunctionStorageClass.NoStorage, this, AssignerRegularity.PerConsole),
+                    GenericFunctionResources.MakeGenericGrouping(GenericFunctionGroupingClass.NoGrouping, this));
+            }
+
+            protected override void UpdateHardware()
+            {
+            }
+        }
+
         private static (SwitchBoolGenericFunction, MementoFileStorage, string) RenamedSwitch(string name)
         {
             _ = TestAssigner.Instance;
@@ -103,6 +121,18 @@ namespace ControlRoomCore.Tests
             Task.WaitAll(apply, remove);
 
             Assert.False(overrider.Active);
+        }
+
+        [Fact]
+        public void ARegularOutOfRangeLeavesTheRegularitySelectionOnItsCurrentValueRatherThanItsInitialOne()
+        {
+            _ = TestAssigner.Instance;
+            var layer = new LayerSelectionFunction("GenericFunctionTests.LayerSelection");
+            layer.SetValue(new RegularityRegularValueEventArgs(AssignerRegularity.PerLayer, 3));
+
+            layer.SetValue(new RegularityRegularValueEventArgs(AssignerRegularity.PerLayer, 9));
+
+            Assert.Equal(3, layer.CurrentRegularityRegularValue.Regular);
         }
     }
 }
