@@ -204,7 +204,7 @@ namespace PRIRORA.AssignerGroups
                     // group reached along more than one path.
                     foreach (ControlGroup controlGroup in m_containedControlGroups)
                     {
-                        controlGroup.AssignNoFunctionToControls();
+                        controlGroup?.AssignNoFunctionToControls();
                     }
                     m_applyNoFunction = true;
                 }
@@ -235,7 +235,7 @@ namespace PRIRORA.AssignerGroups
                 EnsureContainedGroupsResolved();
                 foreach (ControlGroup controlGroup in m_containedControlGroups)
                 {
-                    controlGroup.SetDisconnectFromControls(disconnect, assignNoFunctionOnDisconnect);
+                    controlGroup?.SetDisconnectFromControls(disconnect, assignNoFunctionOnDisconnect);
                 }
             }
         }

@@ -122,5 +122,21 @@ namespace ControlRoomCore.Tests
             Assert.Null(level);
             Assert.Null(meters.GetAssignedFunctionGroup());
         }
+
+        [Fact]
+        public void AssignNoFunctionsPassesOverANestedGroupIdThatWasNeverMadeAndReachesTheNextNestedGroup()
+        {
+            _ = TestAssigner.Instance;
+            var padKey = MakeControl("GroupsTests.PadKey");
+            var pads = new ControlGroup("GroupsTests.Pads", AssignerRegularity.PerConsole, 2).AddControl("GroupsTests.PadKey");
+            var parent = new ControlGroup("GroupsTests.PadsParent", AssignerRegularity.PerConsole, 2)
+                .AddControlGroup("GroupsTests.NeverMade")
+                .AddControlGroup(pads);
+
+            GroupManager.Instance.AssignNoFunctions(parent);
+
+            Assert.True(SpinWait.SpinUntil(
+                () => padKey.GetFunctionAsString().Contains(Assigner.TheAssigner.NoFunction.ToString()), s_timeout));
+        }
     }
 }
