@@ -73,7 +73,7 @@ namespace PRIRORA.AssignerGroups
             }
             s_allGroupSelectionFunctions.Add(Id.HashU64, this);
             if (defaultOn)
-                s_initiallySelectedFunctions.Add(this);
+                s_initiallySelectedFunctions?.Add(this);
         }
 
         public GroupSelectionFunction(FunctionId functionId, String[] legends, GroupSelectionFunctionIntercancelSet intercancelSet, Boolean defaultOn = false, Boolean allowSwitchOff = false) : 

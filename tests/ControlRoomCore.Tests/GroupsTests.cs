@@ -101,6 +101,16 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void ADefaultOnSelectionFunctionMadeAfterTheInitialSelectionsIsMadeWithoutASelection()
+        {
+            _ = TestAssigner.Instance;
+            GroupSelectionFunction.MakeInitialSelections();
+
+            Assert.Null(Record.Exception(() =>
+                new GroupSelectionFunction("GroupsTests.LateSelect", AssignerRegularity.PerConsole, 2, 0, new[] { "Late" }, null, defaultOn: true)));
+        }
+
+        [Fact]
         public void AssignNoFunctionsHandsTheControlsToTheAssignersNoFunction()
         {
             _ = TestAssigner.Instance;
