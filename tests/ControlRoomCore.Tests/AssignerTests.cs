@@ -89,6 +89,18 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void ADisableableSwitchControlTakesItsInputDisabledStateFromTheLedOfItsDisableInputFunction()
+        {
+            _ = TestAssigner.Instance;
+            var disableInput = new EventSwitchAssignerFunction("AssignerTests.DisableInput", AssignerRegularity.PerConsole, 1, 0, null, e => { });
+            var adaptor = new DisableableSwitchControl("AssignerTests.Disableable", AssignerRegularity.PerConsole, 1, 0, disableInputFunctionId: disableInput.Id);
+
+            disableInput.SendToDisplays(LedValueEventArgs.Off);
+
+            Assert.True(adaptor.InputDisabled);
+        }
+
+        [Fact]
         public void APressReleaseSwitchGivesItsTargetOneReleaseWhenTheButtonIsPressedAndReleased()
         {
             var assigner = TestAssigner.Instance;

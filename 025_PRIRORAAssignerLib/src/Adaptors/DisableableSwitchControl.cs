@@ -41,12 +41,14 @@ namespace PRIRORA.AssignerLib.Adaptors
                 // subscription, which is the only way the disabled state reaches this object.
                 var disableInputCtrl = new EventAssignerControl(wrappedPrefix + ".IsInputDisabled", regularity, regular, index);
                 disableInputCtrl.DisplayChanged += DisableInputCtrl_DisplayChanged;
+                Assigner.TheAssigner.AssignById(disableInputCtrl, disableInputFunctionId);
             }
 
             if (disableOutputFunctionId != null)
             {
                 var disableOutputCtrl = new EventAssignerControl(wrappedPrefix + ".IsOutputDisabled", regularity, regular, index);
                 disableOutputCtrl.DisplayChanged += DisableOutputCtrl_DisplayChanged; ;
+                Assigner.TheAssigner.AssignById(disableOutputCtrl, disableOutputFunctionId);
             }
         }
 
