@@ -65,8 +65,7 @@ namespace PRIRORA.ControlRoomCore.Metering
                 case PluginType.MixRack:
                     return GuiMeterGroup.MixRack;
                 case PluginType.AudioInfo:
-                    // AudioInfo maps to LocaleInfo rather than a group of the same name.
-                    return GuiMeterGroup.LocaleInfo;
+                    return GuiMeterGroup.AudioInfo;
                 default:
                     // Unmapped plugin types assert and return NoMeterGroup instead of throwing.
                     PriroraAssert.Assert(false, "GuiMeterDomainFromPluginType: unknown PluginType " + pluginType);
