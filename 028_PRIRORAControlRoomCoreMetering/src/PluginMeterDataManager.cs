@@ -246,13 +246,11 @@ namespace PRIRORA.ControlRoomCore.Metering {
             if (PluginMeterUtils.GetPluginSlotInfoFromMeterEntry(meterEntry, out PluginType pluginType,
                 out int meterNumberOffset, out var slotId, out var channel)) {
                 // read raw value
-                ReadProcessedMeterValue(pluginType, meterNumberOffset, slotId, channel);
-                // The peak and overload reads here have their results discarded; the returned
-                // contents are a default value regardless of them.
-                ReadPeakMeterValue(pluginType, meterNumberOffset, slotId, channel);
-                ReadAnyOverloadValue(pluginType, meterNumberOffset, slotId, channel);
+                double raw = ReadProcessedMeterValue(pluginType, meterNumberOffset, slotId, channel);
+                double peak = ReadPeakMeterValue(pluginType, meterNumberOffset, slotId, channel);
+                bool overload = ReadAnyOverloadValue(pluginType, meterNumberOffset, slotId, channel);
 
-                return new MeterValuesCache.MeterSlotContents();
+                return new MeterValuesCache.MeterSlotContents(raw, peak, overload);
             }
 
             // Null means the entry did not decode to a plugin slot, as opposed to an empty result

@@ -275,7 +275,7 @@ namespace PRIRORA.ControlRoomCore.Plugin.Comms
                 var rawValue = ReadProcessedMeterValue(pluginType, pluginMeterType, slotId, leg);
                 var peakValue = ReadPeakMeterValue(pluginType, pluginMeterType, slotId, leg);
                 var overload = ReadAnyOverloadValue(pluginType, pluginMeterType, slotId, leg);
-                return new MeterValuesCache.MeterSlotContents();
+                return new MeterValuesCache.MeterSlotContents(rawValue, peakValue, overload);
             }
             return null;
         }
