@@ -3,6 +3,8 @@ using System.Linq;
 using PRIRORA.AssignerLib;
 using PRIRORA.ControlRoomCore.Metering;
 using PRIRORA.ControlRoomCore.Plugin.Protobuf;
+using PRIRORA.DeviceManagement;
+using PRIRORA.DeviceManagement.AssignerControls;
 using PRIRORA.MeterSlotsLib;
 using PRIRORA.NetworkTypes;
 using PRIRORA.NetworkTypes.Enums;
@@ -98,6 +100,28 @@ namespace ControlRoomCore.Tests
         }
     }
 
+    /// <summary>
+    /// A tile meter bar that keeps the last level its control sent.
+    /// </summary>
+    internal sealed class RecordingTileMeterDriver : TileMeterDriver
+    {
+        public double Level = double.NaN;
+
+        public override void TurnOff()
+        {
+        }
+
+        public override void SendLevel(double level)
+        {
+        }
+
+        public override void SendLevel(double level, double peakLevel, bool overload) => Level = level;
+
+        public override void DisplayTestModeFraction(double fractionLit)
+        {
+        }
+    }
+
     public class MeteringTests
     {
         [Fact]
@@ -161,6 +185,31 @@ namespace ControlRoomCore.Tests
 
             Assert.False(Prirora12Metering.Contents(20).IsOverload);
             Assert.Equal(LedValueEventArgs.Off, shown);
+        }
+
+        [Fact]
+        public void BothLegsOfATwoLegSignalMeterShowingTheSameSlotReachItsLevelOnTheFirstUpdate()
+        {
+            // The meter controls register with the tile manager's meter updater, and smooth at the
+            // global attack rate.
+            using (DeviceTestManager.Use(out _))
+            {
+            }
+            TempestMeterSettingsControls.CreateAssignerControls();
+            Prirora12Metering.Receive(7, 0x4000);
+            var range = new MeterInfo { Segments = new[] { -60.0, 0.0 } };
+            var legs = new[] { new RecordingTileMeterDriver(), new RecordingTileMeterDriver() };
+            var meter = new SignalMeterAssignerControl("MeteringTests.TwoLegSignalMeter", AssignerRegularity.PerConsole, 0, 0,
+                new[] { range, range }, legs);
+            var prepare = new MeterPrepareEventArgs { OutputValid = OutputValidity.Valid };
+            prepare.SourceInfoList.Add(new MeterPrepareEventArgs.SourceInfo(Prirora12Metering.Slot(7), default(MeterSourceFormattingInfo)));
+            prepare.SourceInfoList.Add(new MeterPrepareEventArgs.SourceInfo(Prirora12Metering.Slot(7), default(MeterSourceFormattingInfo)));
+            meter.Prepare(prepare);
+
+            meter.UpdateLevel();
+
+            Assert.Equal(20 * Math.Log10(0x4000 / 32767.0), legs[0].Level, 6);
+            Assert.Equal(legs[0].Level, legs[1].Level, 6);
         }
 
         private static readonly Lazy<PluginDataManager> s_pluginData = new Lazy<PluginDataManager>(() =>

@@ -141,6 +141,8 @@ namespace PRIRORA.DeviceManagement.AssignerControls
             // In manual display mode the drivers are left untouched.
             if (ManualMeterDisplayMode) return;
 
+            var timeStamp = Stopwatch.GetTimestamp();
+            var secondsSinceLastUpdate = (double) (timeStamp - m_lastUpdate)/Stopwatch.Frequency;
             for (var ii = 0; ii < NumTileMeterLegs; ++ii)
             {
                 var meterDriver = m_meterDrivers[ii];
@@ -255,8 +257,6 @@ namespace PRIRORA.DeviceManagement.AssignerControls
                 }
                 else
                 {
-                    var timeStamp = Stopwatch.GetTimestamp();
-                    var secondsSinceLastUpdate = (double) (timeStamp - m_lastUpdate)/Stopwatch.Frequency;
                     m_lastUpdate = timeStamp;
 
                     var rising = level >= levelInfo.dBLevel;
