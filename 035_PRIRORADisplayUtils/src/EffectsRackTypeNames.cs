@@ -295,12 +295,13 @@ namespace PRIRORA.DisplayUtils
                     return "16-Filter";
                 case EffectsRackType.MEQ24:
                     return "24-Filter";
-                // Only the 4-, 8- and 12-wide automix share the name "Automix". The 16- and
-                // 24-wide ones fall to the default and keep their full names.
+                // The 16- and 24-wide automix fall to the default and keep their full names.
                 case EffectsRackType.AutoGain4:
+                    return "4-Wide";
                 case EffectsRackType.AutoGain8:
+                    return "8-Wide";
                 case EffectsRackType.AutoGain12:
-                    return "Automix";
+                    return "12-Wide";
                 case EffectsRackType.ShortBasicDelay:
                     return "Short";
                 case EffectsRackType.LongBasicDelay:

@@ -139,6 +139,13 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void EachAutomixWidthHasItsOwnNameInAMenuUnderTheAutomixHeading()
+        {
+            Assert.Equal(new[] { "4-Wide", "8-Wide", "12-Wide" },
+                new[] { EffectsRackType.AutoGain4, EffectsRackType.AutoGain8, EffectsRackType.AutoGain12 }.Select(t => t.MenuContextDisplayName()));
+        }
+
+        [Fact]
         public void SlaveRegularityShowsTheColourOfItsMaster()
         {
             Assert.Equal(ColourConstants.AuxColour, ColourConstants.GetRegularityColour(AssignerRegularity.PerDspAux));
