@@ -101,6 +101,16 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void ADefaultOnSelectionFunctionMadeAfterTheInitialSelectionsIsMadeWithoutASelection()
+        {
+            _ = TestAssigner.Instance;
+            GroupSelectionFunction.MakeInitialSelections();
+
+            Assert.Null(Record.Exception(() =>
+                new GroupSelectionFunction("GroupsTests.LateSelect", AssignerRegularity.PerConsole, 2, 0, new[] { "Late" }, null, defaultOn: true)));
+        }
+
+        [Fact]
         public void AssignNoFunctionsHandsTheControlsToTheAssignersNoFunction()
         {
             _ = TestAssigner.Instance;
@@ -121,6 +131,22 @@ namespace ControlRoomCore.Tests
             meterKnob.Send(new IntValueEventArgs(8));
             Assert.Null(level);
             Assert.Null(meters.GetAssignedFunctionGroup());
+        }
+
+        [Fact]
+        public void AssignNoFunctionsPassesOverANestedGroupIdThatWasNeverMadeAndReachesTheNextNestedGroup()
+        {
+            _ = TestAssigner.Instance;
+            var padKey = MakeControl("GroupsTests.PadKey");
+            var pads = new ControlGroup("GroupsTests.Pads", AssignerRegularity.PerConsole, 2).AddControl("GroupsTests.PadKey");
+            var parent = new ControlGroup("GroupsTests.PadsParent", AssignerRegularity.PerConsole, 2)
+                .AddControlGroup("GroupsTests.NeverMade")
+                .AddControlGroup(pads);
+
+            GroupManager.Instance.AssignNoFunctions(parent);
+
+            Assert.True(SpinWait.SpinUntil(
+                () => padKey.GetFunctionAsString().Contains(Assigner.TheAssigner.NoFunction.ToString()), s_timeout));
         }
     }
 }
