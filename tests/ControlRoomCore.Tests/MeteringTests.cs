@@ -194,22 +194,22 @@ namespace ControlRoomCore.Tests
             // global attack rate.
             using (DeviceTestManager.Use(out _))
             {
+                TempestMeterSettingsControls.CreateAssignerControls();
+                Prirora12Metering.Receive(7, 0x4000);
+                var range = new MeterInfo { Segments = new[] { -60.0, 0.0 } };
+                var legs = new[] { new RecordingTileMeterDriver(), new RecordingTileMeterDriver() };
+                var meter = new SignalMeterAssignerControl("MeteringTests.TwoLegSignalMeter", AssignerRegularity.PerConsole, 0, 0,
+                    new[] { range, range }, legs);
+                var prepare = new MeterPrepareEventArgs { OutputValid = OutputValidity.Valid };
+                prepare.SourceInfoList.Add(new MeterPrepareEventArgs.SourceInfo(Prirora12Metering.Slot(7), default(MeterSourceFormattingInfo)));
+                prepare.SourceInfoList.Add(new MeterPrepareEventArgs.SourceInfo(Prirora12Metering.Slot(7), default(MeterSourceFormattingInfo)));
+                meter.Prepare(prepare);
+
+                meter.UpdateLevel();
+
+                Assert.Equal(20 * Math.Log10(0x4000 / 32767.0), legs[0].Level, 6);
+                Assert.Equal(legs[0].Level, legs[1].Level, 6);
             }
-            TempestMeterSettingsControls.CreateAssignerControls();
-            Prirora12Metering.Receive(7, 0x4000);
-            var range = new MeterInfo { Segments = new[] { -60.0, 0.0 } };
-            var legs = new[] { new RecordingTileMeterDriver(), new RecordingTileMeterDriver() };
-            var meter = new SignalMeterAssignerControl("MeteringTests.TwoLegSignalMeter", AssignerRegularity.PerConsole, 0, 0,
-                new[] { range, range }, legs);
-            var prepare = new MeterPrepareEventArgs { OutputValid = OutputValidity.Valid };
-            prepare.SourceInfoList.Add(new MeterPrepareEventArgs.SourceInfo(Prirora12Metering.Slot(7), default(MeterSourceFormattingInfo)));
-            prepare.SourceInfoList.Add(new MeterPrepareEventArgs.SourceInfo(Prirora12Metering.Slot(7), default(MeterSourceFormattingInfo)));
-            meter.Prepare(prepare);
-
-            meter.UpdateLevel();
-
-            Assert.Equal(20 * Math.Log10(0x4000 / 32767.0), legs[0].Level, 6);
-            Assert.Equal(legs[0].Level, legs[1].Level, 6);
         }
 
         private static readonly Lazy<PluginDataManager> s_pluginData = new Lazy<PluginDataManager>(() =>
