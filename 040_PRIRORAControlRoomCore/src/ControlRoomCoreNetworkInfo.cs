@@ -147,9 +147,9 @@ public sealed class ControlRoomCoreNetworkInfo : IHostNetworkInfoProvider
                              $"{(ni.Supports(NetworkInterfaceComponent.IPv4) ? "IPv4 " : "")}" +
                              $"{(ni.Supports(NetworkInterfaceComponent.IPv6) ? "IPv6" : "")}";
 
-            // The DHCP flag is read only on Win64; on other platforms the IPv4 properties are not
-            // queried here.
-            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Windows)
+            // The DHCP flag is read only on Win64, and only for adapters with IPv4 enabled, whose
+            // IPv4 properties can be read; on other platforms they are not queried here.
+            if (ProcessUtil.SoftwarePlatform == SoftwarePlatform.Windows && ni.Supports(NetworkInterfaceComponent.IPv4))
             {
                 message += ni.GetIPProperties()
                              .GetIPv4Properties()
