@@ -230,5 +230,19 @@ namespace ControlRoomCore.Tests
             selection.Send(new ScrollValueEventArgs(-20));
             Assert.Equal(3, scroller.LastSelectedRegular);
         }
+
+        [Fact]
+        public void TheUf1DawMessageReceiverKeepsTheDawsSelectionMadeWhileNoMessageIsPending()
+        {
+            _ = TestAssigner.Instance;
+            var dawSelection = new ReadonlyIntListAssignerFunction("PerDawSelectedDawChannels", AssignerRegularity.Daw, 3, 0, null);
+            using (var receiver = new PendingDawMessageReceiver(3, new DawSelectedChannelsListPublisher(3, null)))
+            {
+                Assert.True(SpinWait.SpinUntil(() => dawSelection.NumControls > 0, s_timeout));
+                dawSelection.SendValue(new List<int> { 4 });
+
+                Assert.Equal(new[] { 4 }, receiver.CurrentDawSelections);
+            }
+        }
     }
 }

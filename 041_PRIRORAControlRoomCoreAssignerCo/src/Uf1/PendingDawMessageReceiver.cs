@@ -218,8 +218,7 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                 // clear a DAW sends before the real selection.
                 bool transientEmptySelection = (newSelectedChannels.Count == 0) && m_stopwatch.ElapsedMilliseconds < ReceiveFeedbackNoSelectionDelay;
 
-                // Identical repeats are ignored, and the last selection is only recorded while a
-                // message is pending.
+                // Identical repeats are ignored; every change is recorded, pending message or not.
                 if (!m_lastDawSelectionChanList.SequenceEqual(newSelectedChannels))
                 {
                     s_trace.TraceEvent(TraceEventType.Verbose, "SelectionChangeCtrlOnDisplayChanged old=[" + m_lastDawSelectionChanList.AsString() + "] new=[" + newSelectedChannels.AsString() + "]");
@@ -260,10 +259,10 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                                 }
                             }
                         }
-
-                        // Save the last selection so there is a point of comparison
-                        m_lastDawSelectionChanList = newSelectedChannels;
                     }
+
+                    // Save the last selection so there is a point of comparison
+                    m_lastDawSelectionChanList = newSelectedChannels;
                 }
             }
 
