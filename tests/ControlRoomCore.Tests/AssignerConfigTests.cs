@@ -244,5 +244,34 @@ namespace ControlRoomCore.Tests
                 Assert.Equal(new[] { 4 }, receiver.CurrentDawSelections);
             }
         }
+
+        /// <summary>
+        /// 041's UF1 meter plugin screen helpers, built once: they stay in the test process.
+        /// </summary>
+        private sealed class MeterPluginHelpers : Uf1MeterPluginTileGroups
+        {
+            private static readonly Lazy<MeterPluginHelpers> s_built = new Lazy<MeterPluginHelpers>(() =>
+            {
+                var helpers = new MeterPluginHelpers();
+                helpers.BuildHelperFunctions();
+                return helpers;
+            });
+
+            public static void BuildOnce() => _ = s_built.Value;
+        }
+
+        [Fact]
+        public void TheUf1MeterBackOrFineKeyIsFineAdjustWhileThePresetsAreClosed()
+        {
+            _ = TestAssigner.Instance;
+            int tile = Uf1MeterPluginTileGroups.Uf1TileRegular;
+            var fine = new List<SwitchEventType>();
+            new EventSwitchAssignerFunction("Momentary.EncoderFineAdjust", AssignerRegularity.CpUf1Tile, tile, 0, (f, e) => fine.Add(e.SwitchValue));
+            MeterPluginHelpers.BuildOnce();
+            var key = new EventAssignerControl(new ControlId("AssignerConfigTests.MeterBackOrFineKey", AssignerRegularity.CpUf1Tile, tile));
+            Assigner.TheAssigner.AssignById(key, new FunctionId("PresetsMenuBackOrFine", AssignerRegularity.CpUf1Tile, tile));
+
+            Assert.True(SpinWait.SpinUntil(() => { key.Send(SwitchValueEventArgs.Press); return fine.Contains(SwitchEventType.Press); }, s_timeout));
+        }
     }
 }

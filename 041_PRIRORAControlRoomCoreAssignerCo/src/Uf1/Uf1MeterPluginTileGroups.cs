@@ -847,14 +847,14 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig.Uf1
                 , presetFunctionDisplayMenu.PresetDisplayListFuncId);
 
             // This text is the low zone display of encoder 4 while the presets are shown. The
-            // forwarder that follows picks its target by the presets LED: index 0 when the LED is
-            // on, 1 otherwise.
+            // forwarder that follows picks its target by the presets LED: index 1 (back) when the
+            // LED is on, 0 (fine adjust) otherwise.
             new ReadonlyStringAssignerFunction(Constants.MeterPresetLowZoneNameFuncName, Uf1TileRegularity, Uf1TileRegular, 0, "Select");
 
             // through function for "back" back to meter view or Fine adjust trigger for the meter plugin when not elsewhere engaged
             new FunctionForwardingAssignerFunction<LedValueEventArgs>(
                 new FunctionId("PresetsMenuBackOrFine", Uf1TileRegularity, Uf1TileRegular)
-                , m_presetsActiveFuncId, AssignerFunctionLocation.Global, curLedValue => curLedValue.LedStatus == LedStatus.LedOn ? 0 : 1
+                , m_presetsActiveFuncId, AssignerFunctionLocation.Global, curLedValue => curLedValue.LedStatus == LedStatus.LedOn ? 1 : 0
                 , AssignerFunctionLocation.Global
                 , new FunctionId("Momentary.EncoderFineAdjust", Uf1TileRegularity, Uf1TileRegular)
                 , new FunctionId($"NavigateBack.Meter", Uf1TileRegularity, Uf1TileRegular)
