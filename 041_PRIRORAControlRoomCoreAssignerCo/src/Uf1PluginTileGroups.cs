@@ -1231,10 +1231,9 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
         {
             if (e is LedValueEventArgs ledArgs)
             {
-                // When the auto-page setting LED is lit, ShouldSwapFromFunctions is set to false.
-                // Any other LED status sets it to true. The flag is the opposite of the LED state,
-                // so check both together before changing either.
-                s_largeLcdSwitchEncoderAreaMapperAndSwapper.ShouldSwapFromFunctions = ledArgs.LedStatus != LedStatus.On;
+                // When the auto-page setting LED is lit, ShouldSwapFromFunctions is set to true.
+                // Any other LED status sets it to false.
+                s_largeLcdSwitchEncoderAreaMapperAndSwapper.ShouldSwapFromFunctions = ledArgs.LedStatus == LedStatus.On;
             }
             else if(e != null)
             {
