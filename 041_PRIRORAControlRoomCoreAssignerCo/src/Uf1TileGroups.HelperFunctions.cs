@@ -735,17 +735,17 @@ public partial class Uf1TileGroups : GroupBuilder
 				});
 		}
 
-		// This second stage chooses between layer 2 and layer 3 by the layer 2 select LED. It
-		// assumes the P7 range gives layers 1 to 3; a fourth layer would not be reachable through
-		// this pair.
+		// This second stage chooses between layer 2 and layer 3 by the layer 2 select LED: lit
+		// opens layer 2, unlit layer 3. It assumes the P7 range gives layers 1 to 3; a fourth
+		// layer would not be reachable through this pair.
 		new FunctionForwardingAssignerFunction<LedValueEventArgs>(
 			new FunctionId("Uf1LayerSelectedIs2Or3"),
 			new FunctionId("LED.Uf1SelectLayer2", AssignerRegularity.Global),
 			FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
 			new[]
 			{
-				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer2", AssignerRegularity.Global),
 				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer3", AssignerRegularity.Global),
+				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer2", AssignerRegularity.Global),
 			});
 
 		// The top-level page opener picks its route from the first layer-select LED: index 0 goes
@@ -758,8 +758,8 @@ public partial class Uf1TileGroups : GroupBuilder
 			FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
 			new[]
 			{
-				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer1", AssignerRegularity.Global),
 				new FunctionId("Uf1LayerSelectedIs2Or3"),
+				new FunctionId("Uf1OpenGuiOnCorrectPageForLayer1", AssignerRegularity.Global),
 			});
 	}
 }
