@@ -386,12 +386,12 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
-                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer2", GlobalPort),
-                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer3", GlobalPort)
+                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer3", GlobalPort),
+                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer2", GlobalPort)
                 });
 
             // Entry point for opening the GUI on layer select. It reads LED.SelectLayer1 as an
-            // index: 0 goes to the layer 1 opener and 1 goes to Uf8LayerSelectedIs2Or3. That
+            // index: 0 goes to Uf8LayerSelectedIs2Or3 and 1 goes to the layer 1 opener. That
             // second function then picks layer 2 or 3 from LED.SelectLayer2. With layer 1's LED
             // on, only the layer 1 page opens. Any other layer falls through to the 2-or-3 choice,
             // so a fourth layer would need another stage here.
@@ -401,8 +401,8 @@ namespace PRIRORA.ControlRoomCore.AssignerConfig
                 FunctionForwardingAssignerFunction.ValueEventArgsToIndex,
                 new[]
                 {
-                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer1", GlobalPort),
-                    new FunctionId("Uf8LayerSelectedIs2Or3")
+                    new FunctionId("Uf8LayerSelectedIs2Or3"),
+                    new FunctionId("Uf8OpenGuiOnCorrectPageForLayer1", GlobalPort)
                 });
         }
     }
