@@ -9,11 +9,11 @@ namespace PRIRORA.Severity
         public string FilePath { get; }
 
         /// <summary>
-        /// Opens without truncating, so an existing file is overwritten from its start;
+        /// Opens for appending, so an existing file keeps its content and new lines go after it;
         /// FileShare.Read lets other processes read the log while it is written.
         /// </summary>
         public SeverityFileTraceListener( string filePath ) :
-            base( new FileStream( filePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read ) )
+            base( new FileStream( filePath, FileMode.Append, FileAccess.Write, FileShare.Read ) )
         {
             FilePath = filePath;
         }

@@ -72,6 +72,25 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void SeverityFileTraceListener_AddsToALogFileThatExistsAfterItsContent()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".log");
+            File.WriteAllText(path, "an earlier line that is longer\n");
+            try
+            {
+                var listener = new SeverityFileTraceListener(path);
+                listener.WriteLine("new");
+                listener.Close();
+
+                Assert.Equal("an earlier line that is longer\nnew" + Environment.NewLine, File.ReadAllText(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void ProcessUtilCommand_ShowsTheUtilsLibProcessProperties()
         {
             Interp.Instance.AddCmd(new ShowProcessUtilPropertiesCommand().Cmd);
