@@ -337,5 +337,22 @@ namespace ControlRoomCore.Tests
                 page.Dispose();
             }
         }
+
+        [Fact]
+        public void DisposingTheUpdateDownloaderWhileAnUpdateCheckCompletesDoesNotHang()
+        {
+            var downloader = new PRIRORA.TalbeVik.SoftwareUpdate.SoftwareUpdateDownloader();
+            var completing = new System.Threading.ManualResetEventSlim();
+            var letComplete = new System.Threading.ManualResetEventSlim();
+            // The check of an unknown host fails, and its callback holds the worker while it runs.
+            downloader.CheckForUpdateFileAsync(new PRIRORA.TalbeVik.SoftwareUpdate.SoftwareData("os", "product", "1", "guid"), _ => { completing.Set(); letComplete.Wait(10000); });
+            Assert.True(completing.Wait(10000));
+
+            var disposing = System.Threading.Tasks.Task.Run(() => downloader.Dispose());
+            System.Threading.Thread.Sleep(300);
+            letComplete.Set();
+
+            Assert.True(disposing.Wait(5000));
+        }
     }
 }

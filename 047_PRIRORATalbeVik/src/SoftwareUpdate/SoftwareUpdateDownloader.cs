@@ -105,14 +105,16 @@ namespace PRIRORA.TalbeVik.SoftwareUpdate
         /// </summary>
         public void Dispose()
         {
+            SoftwareUpdateWorker[] workers;
             lock (m_activeWorkers)
             {
-                foreach (SoftwareUpdateWorker worker in m_activeWorkers)
-                {
-                    worker.Dispose();
-                }
-
+                workers = m_activeWorkers.ToArray();
                 m_activeWorkers.Clear();
+            }
+
+            foreach (SoftwareUpdateWorker worker in workers)
+            {
+                worker.Dispose();
             }
         }
 

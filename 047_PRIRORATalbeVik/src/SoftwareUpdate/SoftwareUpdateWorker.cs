@@ -44,9 +44,12 @@ namespace PRIRORA.TalbeVik.SoftwareUpdate
 
       protected virtual void Dispose(bool canDisposeManagedObjects)
       {
-         if (canDisposeManagedObjects && !m_disposed)
+         if (canDisposeManagedObjects)
             lock (m_downloadEventLock)
             {
+               if (m_disposed)
+                  return;
+
                m_downloadWatchdogTimer.Dispose();
                m_downloadWatchdogTimer = null;
                m_webClient.Dispose();
