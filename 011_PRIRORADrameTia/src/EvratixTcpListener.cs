@@ -69,8 +69,7 @@ namespace PRIRORA.DrameTia
         }
 
         /// <summary>
-        /// Blocks until the listener is bound. If binding fails, the wait handle is never set and
-        /// this call never returns.
+        /// Blocks until the listener is bound. If binding fails, this returns 0.
         /// </summary>
         public ushort GetListenPort()
         {
@@ -106,7 +105,7 @@ namespace PRIRORA.DrameTia
 
                 s_trace.TraceEvent(TraceEventType.Information, 0, m_debugId + ": ListenThread: Waiting for a connection...");
 
-                // Set only after Listen succeeds, so GetListenPort returns the bound port.
+                // Set here only after Listen succeeds, so GetListenPort returns the bound port.
                 m_waitForListening.Set();
                 while (!m_stopListening)
                 {
@@ -132,6 +131,10 @@ namespace PRIRORA.DrameTia
             catch (Exception ex)
             {
                 s_trace.TraceEvent(TraceEventType.Warning, 0, m_debugId + ": ListenThread: Encountered an exception: " + ex.Message);
+                // A failed Bind or Listen releases GetListenPort. Once stopping, Dispose may have
+                // closed the handle already.
+                if (!m_stopListening)
+                    m_waitForListening.Set();
                 m_stopListening = true;
             }
         }

@@ -147,5 +147,20 @@ namespace ControlRoomCore.Tests
                 receiver.StopReceiving();
             }
         }
+
+        [Fact]
+        public void AListenerThatCannotBindGivesPortZeroInsteadOfBlocking()
+        {
+            // 192.0.2.1 is a documentation address that no local interface holds.
+            using (var listener = new EvratixTcpListener("TestTcp", IPAddress.Parse("192.0.2.1"), 0, 1))
+            {
+                listener.ConnectionAccepted += (sender, e) => { };
+                listener.StartListening();
+                var port = System.Threading.Tasks.Task.Run(() => listener.GetListenPort());
+
+                Assert.True(port.Wait(TimeSpan.FromSeconds(5)), "GetListenPort did not return");
+                Assert.Equal(0, port.Result);
+            }
+        }
     }
 }
