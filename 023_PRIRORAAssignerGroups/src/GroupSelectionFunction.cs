@@ -85,11 +85,11 @@ namespace PRIRORA.AssignerGroups
         {
             if (e is SwitchValueEventArgs curSwitchEvent)
             {
-                // For a switch-off function that is already selected, On or Held redirects to
-                // SelectOnSwitchOffFunction, and Released falls through to reselect it.
+                // For a switch-off function that is already selected, On or Released redirects to
+                // SelectOnSwitchOffFunction, and Press falls through and does nothing.
                 if (m_allowSwitchOff && m_currentlyDisplayingSelected)
                 {
-                    if ((curSwitchEvent.SwitchValue == SwitchEventType.Press) || (curSwitchEvent.SwitchValue == SwitchEventType.On))
+                    if ((curSwitchEvent.SwitchValue == SwitchEventType.Released) || (curSwitchEvent.SwitchValue == SwitchEventType.On))
                     {
                         m_intercancelSet?.SelectOnSwitchOffFunction?.Input(SwitchValueEventArgs.On);
                         return;

@@ -111,6 +111,32 @@ namespace ControlRoomCore.Tests
         }
 
         [Fact]
+        public void PressingASelectedFunctionThatAllowsSwitchOffLeavesTheSwitchOffGroupSwappedIn()
+        {
+            _ = TestAssigner.Instance;
+            var modeOffId = new FunctionGroupId("GroupsTests.ModeOff", AssignerRegularity.PerConsole, 2);
+            new FunctionGroup(modeOffId);
+            new FunctionGroup("GroupsTests.ModeA", AssignerRegularity.PerConsole, 2);
+            var modes = new FunctionGroup("GroupsTests.Modes", AssignerRegularity.PerConsole, 2)
+                .AddFunctionGroup("GroupsTests.ModeA", swapPoint: "Mode");
+            var intercancelSet = new GroupSelectionFunctionIntercancelSet();
+            var selectA = new GroupSelectionFunction("GroupsTests.SelectModeA", AssignerRegularity.PerConsole, 2, 0, new[] { "A" }, intercancelSet, allowSwitchOff: true);
+            var selectOff = new GroupSelectionFunction("GroupsTests.SelectModeOff", AssignerRegularity.PerConsole, 2, 0, new[] { "Off" }, intercancelSet);
+            intercancelSet.SelectOnSwitchOffFunction = selectOff;
+            selectA.FunctionGroupSwapper.AddGroup("Mode", modes.Id, new FunctionGroupId("GroupsTests.ModeA", AssignerRegularity.PerConsole, 2));
+            selectOff.FunctionGroupSwapper.AddGroup("Mode", modes.Id, modeOffId);
+
+            // The first press and release selects A, the second switches it off.
+            for (var i = 0; i < 2; i++)
+            {
+                selectA.Input(SwitchValueEventArgs.Press);
+                selectA.Input(SwitchValueEventArgs.Release);
+            }
+
+            Assert.Equal(new[] { modeOffId }, modes.GetContainedFunctionGroupIds());
+        }
+
+        [Fact]
         public void AssignNoFunctionsHandsTheControlsToTheAssignersNoFunction()
         {
             _ = TestAssigner.Instance;
