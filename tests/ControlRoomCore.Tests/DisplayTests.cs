@@ -105,6 +105,13 @@ namespace ControlRoomCore.Tests
             }
         }
 
+        [Fact]
+        public void ACentreFixedSpreadBarSpreadsByTheDistanceFromTheMidpoint()
+        {
+            Assert.Equal(50, PRIRORA.LogitonixDisplay.NcUf8GraphicsLowZoneModeHelpers.GetUf8GraphicsBarValue(
+                PRIRORA.NetworkTypes.BarValueDisplayMode.CentreFixedSpread, 0.25));
+        }
+
         private static bool SpinWait(Func<bool> condition) => System.Threading.SpinWait.SpinUntil(condition, TimeoutMs);
     }
 }

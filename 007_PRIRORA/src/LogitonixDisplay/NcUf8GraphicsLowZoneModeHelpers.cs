@@ -79,9 +79,9 @@ namespace PRIRORA.LogitonixDisplay
 					break;
 
 				case NcUf8GraphicsLowZoneMode.SolidBarSpread:
-					// LeftFixedSpread mirrors around the midpoint, so 0.25 and 0.75 both give 50.
+					// CentreFixedSpread mirrors around the midpoint, so 0.25 and 0.75 both give 50.
 					// Other spread modes scale linearly, so 0.3 gives 30.
-					barValue = barValueDisplayMode == BarValueDisplayMode.LeftFixedSpread ? Math.Abs((controlPositionFraction - 0.5) * 200.0) : (controlPositionFraction * 100.0);
+					barValue = barValueDisplayMode == BarValueDisplayMode.CentreFixedSpread ? Math.Abs((controlPositionFraction - 0.5) * 200.0) : (controlPositionFraction * 100.0);
 					setValueIfDefault = true;
 					break;
 
