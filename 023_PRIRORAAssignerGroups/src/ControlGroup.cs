@@ -352,7 +352,8 @@ namespace PRIRORA.AssignerGroups
             // containedControlGroups will be null if we haven't tried to resolve ControlGroupIds yet.
             if (m_containedControlGroups != null)
             {
-                return m_containedControlGroups.Select(fg => fg.Id);
+                // A nested id that was not found was resolved to null and gives a null id.
+                return m_containedControlGroups.Select(fg => fg?.Id);
             }
             // containedControlGroupIds will be null after we have resolved the names to groups
             else

@@ -174,5 +174,17 @@ namespace ControlRoomCore.Tests
             Assert.True(SpinWait.SpinUntil(
                 () => padKey.GetFunctionAsString().Contains(Assigner.TheAssigner.NoFunction.ToString()), s_timeout));
         }
+
+        [Fact]
+        public void ListingResolvedNestedGroupIdsGivesNullForANestedGroupIdThatWasNeverMade()
+        {
+            var drums = new ControlGroup("GroupsTests.Drums", AssignerRegularity.PerConsole, 2);
+            var parent = new ControlGroup("GroupsTests.DrumsParent", AssignerRegularity.PerConsole, 2)
+                .AddControlGroup("GroupsTests.DrumsNeverMade")
+                .AddControlGroup(drums);
+            parent.GetContainedControlGroups();
+
+            Assert.Equal(new[] { null, drums.Id }, parent.GetContainedControlGroupIds());
+        }
     }
 }
