@@ -192,13 +192,13 @@ namespace PRIRORA.NetworkTypes
         }
 
         /// <summary>
-        /// Multiplying by 10 in a short cast wraps once the stored value is above 3276 cs.
+        /// Worked out in int, as the stored range of centiseconds reaches past a short's milliseconds.
         /// </summary>
-        public short StartTimeMilliseconds => (short) (m_startTimeCentiseconds*10);
+        public int StartTimeMilliseconds => m_startTimeCentiseconds*10;
 
-        public short DurationMilliseconds => (short)(m_durationCentiseconds*10);
+        public int DurationMilliseconds => m_durationCentiseconds*10;
 
-        public short SwitchAtMilliseconds => (short) (m_switchAtCentiseconds*10);
+        public int SwitchAtMilliseconds => m_switchAtCentiseconds*10;
 
         public double StartTimeSeconds
         {

@@ -180,5 +180,11 @@ namespace ControlRoomCore.Tests
 
             Assert.Equal(0.5, seen);
         }
+
+        [Fact]
+        public void ASlimlineCrossfadeStartOfFortySecondsReadsAsFortyThousandMilliseconds()
+        {
+            Assert.Equal(40000, new SlimlineCrossfadeSettings { StartTimeSeconds = 40 }.StartTimeMilliseconds);
+        }
     }
 }
