@@ -151,8 +151,9 @@ namespace ControlRoomCore.Tests
         [Fact]
         public void AListenerThatCannotBindGivesPortZeroInsteadOfBlocking()
         {
-            // 192.0.2.1 is a documentation address that no local interface holds.
-            using (var listener = new EvratixTcpListener("TestTcp", IPAddress.Parse("192.0.2.1"), 0, 1))
+            var taken = new TcpListener(IPAddress.Loopback, 0);
+            taken.Start();
+            using (var listener = new EvratixTcpListener("TestTcp", IPAddress.Loopback, (ushort)((IPEndPoint)taken.LocalEndpoint).Port, 1))
             {
                 listener.ConnectionAccepted += (sender, e) => { };
                 listener.StartListening();
@@ -161,6 +162,7 @@ namespace ControlRoomCore.Tests
                 Assert.True(port.Wait(TimeSpan.FromSeconds(5)), "GetListenPort did not return");
                 Assert.Equal(0, port.Result);
             }
+            taken.Stop();
         }
     }
 }
