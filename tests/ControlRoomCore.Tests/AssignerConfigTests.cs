@@ -230,5 +230,48 @@ namespace ControlRoomCore.Tests
             selection.Send(new ScrollValueEventArgs(-20));
             Assert.Equal(3, scroller.LastSelectedRegular);
         }
+
+        [Fact]
+        public void TheUf1DawMessageReceiverKeepsTheDawsSelectionMadeWhileNoMessageIsPending()
+        {
+            _ = TestAssigner.Instance;
+            var dawSelection = new ReadonlyIntListAssignerFunction("PerDawSelectedDawChannels", AssignerRegularity.Daw, 3, 0, null);
+            using (var receiver = new PendingDawMessageReceiver(3, new DawSelectedChannelsListPublisher(3, null)))
+            {
+                Assert.True(SpinWait.SpinUntil(() => dawSelection.NumControls > 0, s_timeout));
+                dawSelection.SendValue(new List<int> { 4 });
+
+                Assert.Equal(new[] { 4 }, receiver.CurrentDawSelections);
+            }
+        }
+
+        /// <summary>
+        /// 041's UF1 meter plugin screen helpers, built once: they stay in the test process.
+        /// </summary>
+        private sealed class MeterPluginHelpers : Uf1MeterPluginTileGroups
+        {
+            private static readonly Lazy<MeterPluginHelpers> s_built = new Lazy<MeterPluginHelpers>(() =>
+            {
+                var helpers = new MeterPluginHelpers();
+                helpers.BuildHelperFunctions();
+                return helpers;
+            });
+
+            public static void BuildOnce() => _ = s_built.Value;
+        }
+
+        [Fact]
+        public void TheUf1MeterBackOrFineKeyIsFineAdjustWhileThePresetsAreClosed()
+        {
+            _ = TestAssigner.Instance;
+            int tile = Uf1MeterPluginTileGroups.Uf1TileRegular;
+            var fine = new List<SwitchEventType>();
+            new EventSwitchAssignerFunction("Momentary.EncoderFineAdjust", AssignerRegularity.CpUf1Tile, tile, 0, (f, e) => fine.Add(e.SwitchValue));
+            MeterPluginHelpers.BuildOnce();
+            var key = new EventAssignerControl(new ControlId("AssignerConfigTests.MeterBackOrFineKey", AssignerRegularity.CpUf1Tile, tile));
+            Assigner.TheAssigner.AssignById(key, new FunctionId("PresetsMenuBackOrFine", AssignerRegularity.CpUf1Tile, tile));
+
+            Assert.True(SpinWait.SpinUntil(() => { key.Send(SwitchValueEventArgs.Press); return fine.Contains(SwitchEventType.Press); }, s_timeout));
+        }
     }
 }

@@ -147,5 +147,22 @@ namespace ControlRoomCore.Tests
                 receiver.StopReceiving();
             }
         }
+
+        [Fact]
+        public void AListenerThatCannotBindGivesPortZeroInsteadOfBlocking()
+        {
+            var taken = new TcpListener(IPAddress.Loopback, 0);
+            taken.Start();
+            using (var listener = new EvratixTcpListener("TestTcp", IPAddress.Loopback, (ushort)((IPEndPoint)taken.LocalEndpoint).Port, 1))
+            {
+                listener.ConnectionAccepted += (sender, e) => { };
+                listener.StartListening();
+                var port = System.Threading.Tasks.Task.Run(() => listener.GetListenPort());
+
+                Assert.True(port.Wait(TimeSpan.FromSeconds(5)), "GetListenPort did not return");
+                Assert.Equal(0, port.Result);
+            }
+            taken.Stop();
+        }
     }
 }
