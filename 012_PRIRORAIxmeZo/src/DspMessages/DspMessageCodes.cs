@@ -56,5 +56,21 @@ namespace PRIRORA.IxmeZo.DspMessages
     /// Reply to PARAM_VALUE_REQUEST for int parameters.
     /// </summary>
     PARAM_VALUE_INT = 17,                  // message from DSP with the int parameter value
+
+    // The names the version requests and DspMessageCodesHelper give these codes.
+    DSP_BUILD_ID = REQUEST_PROTOCOL_VERSION,
+    GUI_VERSION_CHECK = REQUEST_DSP_VERSION,
+
+    // Codes DspMessageCodesHelper sizes that no message here sends or reads yet.
+    METER_VALUE_TABLE_7BIT = 18,
+    METER_VALUE_TABLE_3BIT = 19,
+    COEFFICIENT_ACKNOWLEDGE_BOOL = 20,
+    COEFFICIENT_ACKNOWLEDGE_SELECTION = 21,
+    CONFIGURATION_UPLOAD_REQUEST = 22,
+    CONFIGURATION_DOWNLOAD = 23,
+    ZERO_CAL_REQUEST = 24,
+    ZERO_CAL_COMPLETE = 25,
+    ZERO_CAL_VALUES = 26,
+    SYSTEM_STATUS = 27,
   }
 }

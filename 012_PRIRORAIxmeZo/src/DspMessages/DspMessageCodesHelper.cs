@@ -67,7 +67,7 @@ namespace PRIRORA.IxmeZo.DspMessages
         {
             { DspMessageCodes.NONE, 0 },
             { DspMessageCodes.DSP_BUILD_ID, 2 },
-            { DspMessageCodes.METER_VALUE_TABLE_15BIT, 6 },
+            { DspMessageCodes.METER_VALUE_TABLE_15BIT, 10 },
             { DspMessageCodes.METER_VALUE_TABLE_7BIT, 6 },
             { DspMessageCodes.METER_VALUE_TABLE_3BIT, 7 },
             { DspMessageCodes.COEFFICIENT_UPDATE_BOOL, 9 },
@@ -81,19 +81,25 @@ namespace PRIRORA.IxmeZo.DspMessages
             { DspMessageCodes.ZERO_CAL_VALUES, 24 },
             { DspMessageCodes.GUI_VERSION_CHECK, 2 },
             { DspMessageCodes.SYSTEM_STATUS, 6 },
-            { DspMessageCodes.DSP_VERSION_INFORMATION, 10 },
-            { DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN, 24 }
+            { DspMessageCodes.DSP_VERSION_INFORMATION, 6 },
+            { DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN, 24 },
+            // The version and parameter value replies: the code, then the fields their messages read.
+            { DspMessageCodes.PROTOCOL_VERSION_INFORMATION, 6 },
+            { DspMessageCodes.PARAM_VALUE_BOOL, 9 },
+            { DspMessageCodes.PARAM_VALUE_SELECTION, 10 },
+            { DspMessageCodes.PARAM_VALUE_LINEAR_GAIN, 24 },
+            { DspMessageCodes.PARAM_VALUE_INT, 24 }
         };
 
         /// <summary>
         /// Most entries equal their minimum, so those messages must have an exact size.
-        /// CONFIGURATION_UPLOAD_REQUEST accepts 10 to 65535 bytes.
+        /// CONFIGURATION_UPLOAD_REQUEST and METER_VALUE_TABLE_15BIT accept 10 to 65535 bytes.
         /// </summary>
         private static readonly Dictionary<DspMessageCodes, int> s_maximumMessageSizes = new Dictionary<DspMessageCodes, int>
         {
             { DspMessageCodes.NONE, 0 },
             { DspMessageCodes.DSP_BUILD_ID, 2 },
-            { DspMessageCodes.METER_VALUE_TABLE_15BIT, 6 },
+            { DspMessageCodes.METER_VALUE_TABLE_15BIT, UInt16.MaxValue }, // Variable length message
             { DspMessageCodes.METER_VALUE_TABLE_7BIT, 6 },
             { DspMessageCodes.METER_VALUE_TABLE_3BIT, 7 },
             { DspMessageCodes.COEFFICIENT_UPDATE_BOOL, 9 },
@@ -107,8 +113,14 @@ namespace PRIRORA.IxmeZo.DspMessages
             { DspMessageCodes.ZERO_CAL_VALUES, 24 },
             { DspMessageCodes.GUI_VERSION_CHECK, 2 },
             { DspMessageCodes.SYSTEM_STATUS, 6 },
-            { DspMessageCodes.DSP_VERSION_INFORMATION, 10 },
-            { DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN, 24 }
+            { DspMessageCodes.DSP_VERSION_INFORMATION, 6 },
+            { DspMessageCodes.COEFFICIENT_UPDATE_LINEAR_GAIN, 24 },
+            // The version and parameter value replies: the code, then the fields their messages read.
+            { DspMessageCodes.PROTOCOL_VERSION_INFORMATION, 6 },
+            { DspMessageCodes.PARAM_VALUE_BOOL, 9 },
+            { DspMessageCodes.PARAM_VALUE_SELECTION, 10 },
+            { DspMessageCodes.PARAM_VALUE_LINEAR_GAIN, 24 },
+            { DspMessageCodes.PARAM_VALUE_INT, 24 }
         };
     }
 }

@@ -9,7 +9,7 @@ namespace PRIRORA.IxmeZo.DspParameterMessages
     public class UpdateBoolParameterDspMessage : ParameterDspMessage
     {
         public UpdateBoolParameterDspMessage(ushort parameterNumber, ushort parameterIndex, bool value)
-            : base(DspMessageCodes.PARAM_REQUEST_UPDATE_BOOL, parameterNumber, parameterIndex)
+            : base(DspMessageCodes.PARAM_UPDATE_BOOL, parameterNumber, parameterIndex)
         {
             m_value = value;
         }

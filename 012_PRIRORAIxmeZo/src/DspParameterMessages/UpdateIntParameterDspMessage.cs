@@ -9,7 +9,7 @@ namespace PRIRORA.IxmeZo.DspParameterMessages
     public class UpdateIntParameterDspMessage : ParameterDspMessage
     {
         public UpdateIntParameterDspMessage(ushort parameterNumber, ushort parameterIndex, int intValue)
-            : base(DspMessageCodes.PARAM_REQUEST_UPDATE_INT, parameterNumber, parameterIndex)
+            : base(DspMessageCodes.PARAM_UPDATE_INT, parameterNumber, parameterIndex)
         {
             m_intParameterValue = intValue;
         }

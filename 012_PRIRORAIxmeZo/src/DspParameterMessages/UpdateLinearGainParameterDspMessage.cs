@@ -10,7 +10,7 @@ namespace PRIRORA.IxmeZo.DspParameterMessages
     public class UpdateLinearGainParameterDspMessage : ParameterDspMessage
     {
         public UpdateLinearGainParameterDspMessage(ushort parameterNumber, ushort parameterIndex, double linearGain)
-            : base(DspMessageCodes.PARAM_REQUEST_UPDATE_LINEAR_GAIN, parameterNumber, parameterIndex)
+            : base(DspMessageCodes.PARAM_UPDATE_LINEAR_GAIN, parameterNumber, parameterIndex)
         {
             // Converted once here with 25 fractional bits; the received values use the same 25.
             m_linearGainParameterValue = QNumberConversion.ToQFormatUint(linearGain, 25);

@@ -9,7 +9,7 @@ namespace PRIRORA.IxmeZo.DspParameterMessages
     public class UpdateSelectionParameterDspMessage : ParameterDspMessage
     {
         public UpdateSelectionParameterDspMessage(ushort parameterNumber, ushort parameterIndex, ushort selection)
-            : base(DspMessageCodes.PARAM_REQUEST_UPDATE_SELECTION, parameterNumber, parameterIndex)
+            : base(DspMessageCodes.PARAM_UPDATE_SELECTION, parameterNumber, parameterIndex)
         {
             m_selection = selection;
         }

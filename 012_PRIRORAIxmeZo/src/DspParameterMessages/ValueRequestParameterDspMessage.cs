@@ -8,7 +8,7 @@ namespace PRIRORA.IxmeZo.DspParameterMessages
     public class ValueRequestParameterDspMessage : ParameterDspMessage
     {
         public ValueRequestParameterDspMessage(ushort parameterNumber, ushort parameterIndex)
-            : base(DspMessageCodes.PARAM_REQUEST_VALUE, parameterNumber, parameterIndex)
+            : base(DspMessageCodes.PARAM_VALUE_REQUEST, parameterNumber, parameterIndex)
         {
         }
     }
